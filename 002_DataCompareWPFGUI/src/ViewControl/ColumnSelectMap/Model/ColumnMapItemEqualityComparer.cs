@@ -1,0 +1,50 @@
+using WelmeLio.Core.Extensions;
+using System.Collections.Generic;
+
+namespace DataCompare.WPFGUI.ViewControl.ColumnSelectMap.Model
+{
+    /// <summary>
+    /// Two pairs are equal when they share a left column ID, or when neither has a left column on
+    /// both sides and they share a right column ID.
+    /// </summary>
+    public class ColumnMapItemEqualityComparer : IEqualityComparer<ColumnMapItem>
+    {
+        public bool Equals(ColumnMapItem x, ColumnMapItem y)
+        {
+            if ((x == null) && (y == null))
+            {
+                return true;
+            }
+            if (x == null)
+            {
+                return false;
+            }
+
+            if (y == null)
+            { 
+                return false;
+            }
+            if ((x.LeftColumn != null) && (y.LeftColumn != null))
+            {
+                return x.LeftColumn.ID == y.LeftColumn.ID;
+            }
+            if ((x.RightColumn != null) && (y.RightColumn != null))
+            {
+                return x.RightColumn.ID == y.RightColumn.ID;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Hashes the column objects themselves, not their IDs as Equals does.
+        /// </summary>
+        public int GetHashCode(ColumnMapItem obj)
+        {
+            int n = 17;
+
+            n = n.HashObject(obj.LeftColumn);
+            n = n.HashObject(obj.RightColumn);
+            return n;
+        }
+    }
+}

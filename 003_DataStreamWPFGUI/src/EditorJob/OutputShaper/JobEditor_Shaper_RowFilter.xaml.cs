@@ -1,0 +1,50 @@
+using System.Windows;
+using System.Windows.Controls;
+using DataStream.Engine.Job.Rules;
+using DataStream.WPFGUI.EditorJob.Interface;
+
+namespace DataStream.WPFGUI.EditorJob.OutputShaper
+{
+    /// <summary>
+    /// Interaction logic for JobEditor_Shaper_RowFilter.xaml
+    /// </summary>
+    public partial class JobEditor_Shaper_RowFilter : UserControl, IJobEditor
+    {
+        #region Startup
+
+        /// <summary>
+        /// The DataContext is expected to be a JobEditor_Shaper_RowFilterModel; ViewModel and
+        /// IJobEditor.Rule cast it directly and throw if another type is bound.
+        /// </summary>
+        public JobEditor_Shaper_RowFilter()
+        {
+            InitializeComponent();
+
+            Unloaded += Control_Unloaded;
+        }
+
+        /// <summary>
+        /// View Model 
+        /// </summary>
+        public JobEditor_Shaper_RowFilterModel ViewModel => (JobEditor_Shaper_RowFilterModel)DataContext;
+
+        /// <summary>
+        /// Get Job Rule
+        /// </summary>
+        JobRule_Base IJobEditor.Rule => ViewModel.Rule;
+
+        /// <summary>
+        /// Control is unloaded 
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Control_Unloaded(object sender, RoutedEventArgs e)
+        {
+            // The handler removes itself so a control that is unloaded keeps no subscription to
+            // its own Unloaded event.
+            Unloaded -= Control_Unloaded;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,36 @@
+using WelmeLio.ApplicationCore.WPF.View;
+using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
+using WelmeLio.Core.WPFGUI.Areas.Dialog.MessageBox.Messages;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DataStream.WPFGUI.EditorJob.Shared
+{
+	/// <summary>
+	/// Interaction logic for JobHeaderOutputLogger.xaml
+	/// </summary>
+	public partial class JobHeaderOutputLogger : UserControl
+	{
+		#region Constructor
+
+		/// <summary>
+		/// Header view for the output logger step; only the Unloaded handler is wired.
+		/// </summary>
+		public JobHeaderOutputLogger()
+		{
+			InitializeComponent();
+
+			Unloaded += Control_Unloaded;
+		}
+		#endregion // Constructor
+
+		#region Events
+		private void Control_Unloaded(object sender, RoutedEventArgs e)
+		{
+			// Detaches itself so the handler runs only once.
+			Unloaded -= Control_Unloaded;
+		}
+
+		#endregion // Events
+	}
+}

@@ -1,0 +1,70 @@
+using DataStream.Engine.Interface;
+using DataStream.Engine.Job.Rules.Base;
+using DataStream.WPFGUI.Commands;
+using DataStream.WPFGUI.EditorJobGroup.Interface;
+using DataStream.WPFGUI.Model.View;
+using WelmeLio.Core.Architecture;
+using WelmeLio.Core.MVVM.Helper;
+using WelmeLio.Core.WPFGUI.Areas.Confirmation;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace DataStream.WPFGUI.EditorJobGroup
+{
+    public partial class EditorJob : UserControl, IEditJobHost
+    {
+        public EditorJob()
+        {
+            InitializeComponent();
+            Loaded += Panel_Loaded;
+            DataContextChanged += Panel_DataContextChanged;
+        }
+
+        public EditorJobModel ViewModel => (EditorJobModel)DataContext;
+
+        #region Layout
+
+        public EditorJobModel JobModel => ViewModel;
+
+        #endregion
+
+        /// <summary>
+        /// Rebuilt on every DataContext change so bindings never point at a previous model's
+        /// commands.
+        /// </summary>
+        private void UpdateCommandBindings()
+        {
+            CommandBindings.Clear();
+
+            // With no model the panel keeps no command bindings.
+            if(ViewModel == null) return;
+
+            // Paste top and bottom reuse the paste command and pass "top" or "bottom" as its
+            // parameter.
+            CommandBindings.AddRange(new[] {
+                CommandMap.MapTo(ApplicationCommands.Cut, ViewModel.CommandCut),
+                CommandMap.MapTo(ApplicationCommands.Copy, ViewModel.CommandCopy),
+                CommandMap.MapTo(ApplicationCommands.Paste, ViewModel.CommandPaste),
+                CommandMap.MapTo(DataStreamCommands.PasteTop, ViewModel.CommandPaste, "top"),
+                CommandMap.MapTo(DataStreamCommands.PasteBottom, ViewModel.CommandPaste, "bottom"),
+                CommandMap.MapTo(DataStreamCommands.DuplicateRule, ViewModel.CommandDuplicate),
+                CommandMap.MapTo(DataStreamCommands.DeleteRule, ViewModel.CommandDelete),
+                CommandMap.MapTo(ApplicationCommands.Undo, ViewModel.CommandUndo),
+                CommandMap.MapTo(ApplicationCommands.Redo, ViewModel.CommandRedo),
+                CommandMap.MapTo(DataStreamCommands.MoveRuleUp, ViewModel.CommandMoveUp),
+                CommandMap.MapTo(DataStreamCommands.MoveRuleDown, ViewModel.CommandMoveDown)
+            });
+        }
+
+        private void Panel_Loaded(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        private void Panel_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            UpdateCommandBindings();
+        }
+    }
+}

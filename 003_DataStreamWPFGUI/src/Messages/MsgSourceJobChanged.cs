@@ -1,0 +1,9 @@
+namespace DataStream.WPFGUI.Messages
+{
+    /// <summary>
+    /// Carries no data; receiving it is itself the signal.
+    /// </summary>
+    public class MsgSourceJobChanged
+    {
+    }
+}

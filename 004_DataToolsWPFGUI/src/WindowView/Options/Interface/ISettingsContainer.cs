@@ -1,0 +1,16 @@
+using WelmeLio.ApplicationCore.Boot.Model;
+using WelmeLio.ApplicationCore.Boot.Model.SettingFileModels;
+using WelmeLio.ApplicationCore.Boot.Service;
+
+namespace DataTools.WPFGUI.WindowView.Options.Interface
+{
+  /// <summary>
+  /// Separates application-wide settings from per-user settings.
+  /// </summary>
+  public interface ISettingsContainer
+  {
+    IOptionCache ApplicationSettings { get; }
+    IOptionCache UserSettings        { get; }
+
+  }
+}

@@ -1,0 +1,32 @@
+namespace WelmeLio.ApplicationCore.WPF.Messages
+{
+	public class MsgNewVersion
+	{
+		#region Data
+
+		private readonly string _strVersion;
+
+		#endregion
+
+		#region Constructors
+
+		public MsgNewVersion(string strVersion)
+		{
+			_strVersion = strVersion;
+		}
+
+		#endregion
+
+		#region Public Properties
+
+		public string Version
+		{
+			get
+			{
+				return _strVersion;
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace WelmeLio.Core.TextTable.Storage.DataStore.Interface
+{
+    /// <summary>
+    /// Column list exposing a count, index access and enumeration.
+    /// </summary>
+    public interface IDataColumnCollection : IEnumerable<IDataColumn>
+    {
+        int Count { get; }
+
+        IDataColumn this[int index] { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using WelmeLio.Core.WEBEngine.Interfaces;
+using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
+using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Shared;
+using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+
+namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Fetch
+{
+    /// <summary>
+    /// Base for results whose content is binary; adds no behaviour beyond ResultFetch.
+    /// </summary>
+    public abstract class ResultFetchBinary : ResultFetch
+    {
+        protected ResultFetchBinary(IResourceReader resourceReader) : base(resourceReader)
+        {}
+    }
+
+}

@@ -1,0 +1,138 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+using WelmeLio.Core.WPFGUI.Areas.Confirmation.ViewModel;
+using WelmeLio.Core.WPFGUI.Theme.WindowStyle;
+using WelmeLio.Windows.API.Helper;
+
+namespace WelmeLio.Core.WPFGUI.Areas.Confirmation.View
+{
+    public partial class DialogShowMessage : ThemeWindow
+    {
+        private CommandBindingCollection _routedCommandBindings;
+
+        public DialogShowMessage()
+        {
+            InitializeComponent();
+            Loaded += WindowView_Loaded;
+            Closing += WindowView_Closing;
+            Closed += WindowView_Closed;
+            // The bindings are added after InitializeComponent so the OK button's Close command
+            // finds a handler on this window.
+            CommandBindings.AddRange(RoutedCommandBindings);
+        }
+
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            if (Owner != null)
+            {
+                Icon = Owner.Icon;
+            }
+
+            WindowHelper.HideMinimizeAndMaximizeBoxes(this);
+            base.OnSourceInitialized(e);
+        }
+        #region Properties
+
+        public DialogShowMessageViewModel ViewModel
+        {
+            get { return DataContext as DialogShowMessageViewModel; }
+        }
+
+        public CommandBindingCollection RoutedCommandBindings
+        {
+            get
+            {
+                if (_routedCommandBindings == null)
+                {
+                    _routedCommandBindings = new CommandBindingCollection
+                    {
+                        new CommandBinding(ApplicationCommands.Close, ActionClose, CanClose),
+                    };
+                }
+
+                return _routedCommandBindings;
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// The OK button passes a boxed true, so the result is true; any parameter that is not a
+        /// bool gives null.
+        /// </summary>
+        private void ActionClose(object sender, ExecutedRoutedEventArgs e)
+        {
+            DialogResult = e.Parameter as bool?;
+            // Setting DialogResult already closes a modal dialog; this call also closes the window
+            // when it was opened modelessly.
+            Close(default(bool?));
+        }
+
+        private void CanClose(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = true;
+        }
+
+        /// <summary>
+        /// Grows the window by the amount the unwrapped message overruns the text box, capped at
+        /// 700 wide and 500 high.
+        /// </summary>
+        private void WindowView_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (ViewModel != null)
+            {
+                var objStringSize = MeasureString(ViewModel.Message);
+                var objTxtBlockSize = messageText.RenderSize;
+
+                if (objStringSize.Width > objTxtBlockSize.Width)
+                {
+                    double dblAdjustment = objStringSize.Width - objTxtBlockSize.Width;
+                    Width = Math.Min(Width + dblAdjustment, 700);
+                }
+
+                if(objStringSize.Height > objTxtBlockSize.Height)
+                {
+                    double dblAdjustment = objStringSize.Height - objTxtBlockSize.Height;
+                    Height = Math.Min(Height + dblAdjustment, 500);
+                }
+            }
+        }
+        private void WindowView_Closing(object sender, CancelEventArgs e)
+        {
+            
+        }
+
+        /// <summary>
+        /// Handlers are detached once the window has closed so this instance holds no references to
+        /// them.
+        /// </summary>
+        private void WindowView_Closed(object sender, EventArgs e)
+        {
+            Loaded -= WindowView_Loaded;
+            Closing -= WindowView_Closing;
+            Closed -= WindowView_Closed;
+        }
+
+        /// <summary>
+        /// Measures the text on one line, in the text box's font and at its DPI, before any
+        /// wrapping.
+        /// </summary>
+        private Size MeasureString(string candidate)
+        {
+            var formattedText = new FormattedText(
+                candidate,
+                CultureInfo.CurrentCulture,
+                FlowDirection.LeftToRight,
+                new Typeface(messageText.FontFamily, messageText.FontStyle, messageText.FontWeight, messageText.FontStretch),
+                messageText.FontSize,
+                Brushes.Black,
+                new NumberSubstitution(),
+                VisualTreeHelper.GetDpi(messageText).PixelsPerDip);
+
+            return new Size(formattedText.Width, formattedText.Height);
+        }
+    }
+}

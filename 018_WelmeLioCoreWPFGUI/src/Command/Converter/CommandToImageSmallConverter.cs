@@ -1,0 +1,46 @@
+using WelmeLio.Core.WPFGUI.Command.Helper;
+using WelmeLio.Core.WPFGUI.Command.Model;
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace WelmeLio.Core.WPFGUI.Command.Converter
+{
+    /// <summary>
+    /// Converts a RoutedCommand to a small image from Global resources.
+    /// </summary>
+    [ValueConversion(typeof(RoutedVALMEMEXCommand), typeof(ImageSource))]
+    public class CommandToImageSmallConverter : IValueConverter
+    {
+        /// <summary>
+        /// Passes true for the small-image name variant, and the string overload of FetchIcon is
+        /// used.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return FetchIcon(CommandHelper.GetImageName(value as RoutedCommand, true));
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+
+        public static object FetchIcon(RoutedCommand command)
+        {
+            string strResourceName = CommandHelper.GetImageName(command, true);
+
+            // FindResource throws on a missing key. A non-DrawingImage resource becomes null.
+            return string.IsNullOrEmpty(strResourceName) ? null : Application.Current.FindResource(strResourceName) as DrawingImage;
+        }
+
+        public static object FetchIcon(string resourceName)
+        {
+            // Empty or null name yields null. A missing resource throws.
+            return string.IsNullOrEmpty(resourceName) ? null : Application.Current.FindResource(resourceName) as DrawingImage;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// ReSharper disable once CheckNamespace
+namespace WelmeLio.Core.WPFGUI.Messages
+{
+    // Opens a link in a browser
+    public class MsgOpenLink
+    {
+        private readonly string _strLinkURL;
+
+        public MsgOpenLink(string strLinkURL)
+        {
+            _strLinkURL = strLinkURL;
+        }
+
+        public string LinkURL => _strLinkURL;
+    }
+}

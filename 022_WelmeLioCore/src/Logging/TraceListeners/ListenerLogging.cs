@@ -1,0 +1,125 @@
+using System.Diagnostics;
+using System.Text;
+using WelmeLio.Core.Logging.Components;
+
+namespace WelmeLio.Core.Logging.TraceListeners
+{
+	/// <summary>
+	/// Trace listener that passes completed trace lines to Logging as DebugTrace messages.
+	/// </summary>
+	public class ListenerLogging : TraceListener
+	{
+		private readonly StringBuilder _sbBuffer = new StringBuilder();
+
+		private	string	_strLastCategory = string.Empty;
+
+
+		#region Constructors
+		
+		public ListenerLogging()
+		{
+			NeedIndent = false;
+		}
+		
+		#endregion
+		
+
+		#region Properties
+
+		/// <summary>
+		/// This reports true, so Trace skips its global lock even though the shared buffer and
+		/// category are not locked here.
+		/// </summary>
+		public override bool IsThreadSafe
+		{
+			get { return true; }
+		}
+
+		#endregion
+
+
+		#region Methods
+
+		public override void Write( string message )
+		{
+			_strLastCategory = string.Empty;
+			_sbBuffer.Append( message );
+		}
+
+		/// <summary>
+		/// Only the category of the most recent Write is kept, and any later plain Write clears it.
+		/// </summary>
+		public override void Write( string message, string category )
+		{
+			_strLastCategory = category;
+			_sbBuffer.Append( message );
+		}
+
+		public override void WriteLine( string message )
+		{
+			_sbBuffer.Append( message );
+
+			// A WriteLine that follows no text writes nothing, so empty trace lines never reach
+			// the log.
+			if ( _sbBuffer.Length > 0 )
+			{
+				Logging.Write( _sbBuffer.ToString(), MessageType.DebugTrace );
+				_sbBuffer.Length = 0;
+				_strLastCategory = string.Empty;
+			}
+		}
+
+		/// <summary>
+		/// The category passed to this call is ignored; only a category buffered by an earlier
+		/// Write is used.
+		/// </summary>
+		public override void WriteLine( string message, string category )
+		{
+			_sbBuffer.Append( message );
+
+			if ( _sbBuffer.Length > 0 )
+			{
+				Logging.Write( _sbBuffer.ToString(), _strLastCategory, MessageType.DebugTrace );
+				_sbBuffer.Length = 0;
+				_strLastCategory = string.Empty;
+			}
+		}
+
+		public override void TraceEvent( TraceEventCache eventCache, string source, TraceEventType eventType, int id, string message )
+		{
+			base.TraceEvent( eventCache, source, eventType, id, message );
+		}
+
+
+		public override void TraceEvent( TraceEventCache eventCache, string source, TraceEventType eventType, int id, string format, params object[] args )
+		{
+			base.TraceEvent( eventCache, source, eventType, id, format, args );
+		}
+
+		public override void TraceEvent( TraceEventCache eventCache, string source, TraceEventType eventType, int id )
+		{
+			base.TraceEvent( eventCache, source, eventType, id );
+		}
+		#endregion
+
+
+		#region Static Helpers
+
+		public static ListenerLogging AddListener( )
+		{
+			ListenerLogging
+				tllfAdd;
+
+			tllfAdd = new ListenerLogging();
+			Trace.Listeners.Add( tllfAdd );
+
+			return tllfAdd;
+		}
+
+		public static void RemoveListener( ListenerLogging tllfRemove )
+		{
+			Trace.Listeners.Remove( tllfRemove );
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,7 @@
+namespace WelmeLio.Core.Architecture.DeviceID.DeviceId
+{
+    public interface IDeviceIdComponentEncoder
+    {
+        string Encode(IDeviceIdComponent component);
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelmeLio.ApplicationCore.Boot.Services
+{
+	public enum StartupType
+	{
+		MultiInstance,
+		SingleInstance
+	}
+}

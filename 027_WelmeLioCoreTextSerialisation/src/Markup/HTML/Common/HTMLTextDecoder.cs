@@ -1,0 +1,192 @@
+using System.Text;
+
+namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
+{
+
+    /// <summary>
+    /// Decodes an encoded HTML input string back into its original text content.
+    /// </summary>
+    public class HTMLTextDecoder
+    {
+        /// <summary>
+        /// 
+        /// </summary>
+        private delegate bool ProcessCharDelegate(char cProcess);
+
+        /// <summary>
+        /// 
+        /// </summary>
+        private ProcessCharDelegate _charProcDelegate;
+
+        /// <summary>
+        /// 
+        /// </summary>
+        private readonly StringBuilder _sbBuffer = new StringBuilder();
+
+        /// <summary>
+        /// 
+        /// </summary>
+        private readonly StringBuilder _sbSymbol = new StringBuilder();
+
+        /// <summary>
+        /// 
+        /// </summary>
+        public HTMLTextDecoder()
+        {
+        }
+
+        /// <summary>
+        /// Decodes the specified input string and returns the "normalised" [decoded] string.
+        /// </summary>
+        /// <param name="strSource">The string source.</param>
+        /// <returns></returns>
+        public string Decode(string strSource)
+        {
+            int intLength = strSource.Length;
+            // Buffers are cleared first, so one instance can be reused, but it is not for use from
+            // two threads at once.
+            ResetState();
+
+            _charProcDelegate = ProcessText;
+            char cProcess;
+            for (int p = 0; p < intLength; p++)
+            {
+                cProcess = strSource[p];
+                // The handler's return value is ignored; only the state switch each handler makes
+                // matters.
+                _charProcDelegate(cProcess);
+            }
+            // An entity with no closing ";" at the end of input is dropped, e.g. "a&amp" decodes
+            // to "a".
+            return GetBuffer();
+        }
+
+        /// <summary>
+        /// Processes the text.
+        /// </summary>
+        /// <param name="cProcess">The c process.</param>
+        private bool ProcessText(char cProcess)
+        {
+            switch (cProcess)
+            {
+                case '&':
+                    // The "&" itself is never written out; a lone "&" followed by text swallows
+                    // that text until the next ";".
+                    _charProcDelegate = ProcessSymbol;
+                    break;
+                default:
+                    _sbBuffer.Append(cProcess);
+                    break;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Processes the symbol.
+        /// </summary>
+        /// <param name="cProcess">The c process.</param>
+        private bool ProcessSymbol(char cProcess)
+        {
+
+            switch (cProcess)
+            {
+                case '#':
+                    // Only a "#" right after "&" starts a numeric entity; a later "#" becomes part
+                    // of a named symbol.
+                    if (_sbSymbol.Length == 0)
+                    {
+                        _charProcDelegate = ProcessSymbolNumeric;
+                    }
+                    else
+                    {
+                        _sbSymbol.Append(cProcess);
+                    }
+                    break;
+                case ';':
+                    char cDecoded = (char)0;
+                    cDecoded = HTMLText.DecodeSymbol(_sbSymbol.ToString());
+
+                    // A zero result from DecodeSymbol is taken as an unknown name and writes
+                    // nothing.
+                    if (cDecoded != (char)0)
+                    {
+                        _sbBuffer.Append(cDecoded);
+                    }
+                    _sbSymbol.Length = 0;
+                    _charProcDelegate = ProcessText;
+                    return true;
+
+                // Whitespace inside an entity is dropped, so "&am p;" is read as "&amp;".
+                case ' ':
+                case '\n':
+                case '\r':
+                case '\t':
+                    /* ignore these mid symbol as the symbol appears not to have been closed with ; */
+                    break;
+                default:
+                    _sbSymbol.Append(cProcess);
+                    break;
+            }
+            return false;
+        }
+
+
+
+        /// <summary>
+        /// Processes the symbol numeric.
+        /// </summary>
+        /// <param name="cProcess">The c process.</param>
+        private bool ProcessSymbolNumeric(char cProcess)
+        {
+            int intCode;
+            switch (cProcess)
+            {
+                case '\n':
+                case ' ':
+                case '\r':
+                case '\t':
+                /* ignore these mid symbol as the symbol appears not to have been closed with ; */
+                    break;
+                case ';':
+
+                    // Only decimal digits parse; "&#x41;" fails TryParse and is dropped.
+                    if (int.TryParse(_sbSymbol.ToString(), out intCode))
+                    {
+                        // The cast keeps only the low 16 bits, so codes above 65535 wrap and
+                        // produce an unrelated character, not a surrogate pair.
+                        _sbBuffer.Append((char)intCode);
+                    }
+                    _sbSymbol.Length = 0;
+                    _charProcDelegate = ProcessText;
+                    return true;
+                default:
+                    _sbSymbol.Append(cProcess);
+                    break;
+            }
+            return false;
+        }
+
+
+        /// <summary>
+        /// 
+        /// </summary>
+        private void ResetState()
+        {
+            _sbBuffer.Length = 0;
+            _sbSymbol.Length = 0;
+        }
+
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <returns></returns>
+        private string GetBuffer()
+        {
+            string strResult = _sbBuffer.ToString();
+            // The buffers are cleared after the result is read so large text is not held between
+            // calls.
+            ResetState();
+            return strResult;
+        }
+    }
+}

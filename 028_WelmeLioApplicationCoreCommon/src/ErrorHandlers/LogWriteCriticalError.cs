@@ -1,0 +1,26 @@
+using System;
+using WelmeLio.ApplicationCore.Common.ErrorHandling;
+using WelmeLio.Core.Logging;
+using WelmeLio.Core.Logging.Components;
+
+namespace WelmeLio.ApplicationCore.Common.ErrorHandlers
+{
+  /// <summary>
+  /// Error handler that writes any exception it is given to the log as an error, with a fixed
+  /// heading line before the exception details.
+  /// </summary>
+  public class LogWriteCriticalError : IErrorHandler
+  {
+    void IErrorHandler.ProcessError(Exception expError)
+    {
+      LogMessage logMSG;
+      
+      logMSG = new LogMessage(MessageType.Error);
+      logMSG.WriteLine("A critical application error occured:");
+      logMSG.WriteException(expError);
+
+      Logging.Write(logMSG, MessageType.Error);
+    } // ProcessError
+    
+  } // LogWriteCriticalError
+} // WelmeLio.ApplicationCore.Common.ErrorHandlers

@@ -1,0 +1,26 @@
+using WelmeLio.Core.Threading.Background;
+using WelmeLio.Core.Threading.Executor;
+
+namespace WelmeLio.ApplicationCore.Common.Maintenance
+{
+  //=============
+  public class Operator : ThreadBackground<ExecutorThread<TaskMonitored>> 
+  { 
+    //=============
+    
+    //------------
+    private
+    ExecutionContextCommon m_ecfOwner;
+    //------------
+
+    //------------
+    internal Operator(ExecutionContextCommon ecfOwner)
+    {
+      // The owner is only stored here; nothing in this class reads it.
+      m_ecfOwner = ecfOwner;
+    } // Operator
+    
+    //============
+  } // Operator
+  //============
+}

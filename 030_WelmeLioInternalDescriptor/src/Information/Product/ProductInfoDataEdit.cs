@@ -1,0 +1,23 @@
+using System.Drawing;
+using WelmeLio.Internal.Descriptor.Interface;
+using WelmeLio.Internal.Descriptor.Properties;
+
+namespace WelmeLio.Internal.Descriptor.Information.Product
+{
+    public class ProductInfoDataEdit : IProductInfo
+    {
+        /// <summary>
+        /// The code differs from the class name; exclusion and link building go by this value.
+        /// </summary>
+        public string Code => "DATA-EDIT";
+        public string Name => "Garridor Data Edit";
+        public string Description => "A new modern CSV Editor - the ultimate CSV and tabular text editor. Packed with powerful tools, it can open, edit and export any format of delimited text.";
+        public Image Icon => Resources.PROD_DATA_EDIT;
+        /// <summary>
+        /// Shares its path and home with ProductInfoDataStream, so both point to the same online
+        /// page.
+        /// </summary>
+        public string ProductPath => $"GarridorDataStream";
+        public string OnlineHome => "Products/GarridorDataStream";
+    }
+}

@@ -1,0 +1,23 @@
+using System.Drawing;
+using WelmeLio.Internal.Descriptor.Interface;
+using WelmeLio.Internal.Descriptor.Properties;
+
+namespace WelmeLio.Internal.Descriptor.Information.Product
+{
+    public class ProductInfoDataStream : IProductInfo
+    {
+        /// <summary>
+        /// The code is "DATA-CLNR", not the class name; callers excluding this product must pass
+        /// this code.
+        /// </summary>
+        public string Code => "DATA-CLNR";
+        public string Name => "Garridor Data Stream";
+        public string Description => "Complementing Garridor Data Edit, an application that automates cleaning, processing and converting large CSV and data files.";
+        public Image Icon => Resources.PROD_DATA_CLNR;
+        /// <summary>
+        /// Same path and home as ProductInfoDataEdit.
+        /// </summary>
+        public string ProductPath => $"GarridorDataStream";
+        public string OnlineHome => "Products/GarridorDataStream";
+    }
+}

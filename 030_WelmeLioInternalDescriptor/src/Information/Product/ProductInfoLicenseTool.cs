@@ -1,0 +1,20 @@
+using System.Drawing;
+using WelmeLio.Internal.Descriptor.Interface;
+using WelmeLio.Internal.Descriptor.Properties;
+
+namespace WelmeLio.Internal.Descriptor.Information.Product
+{
+    public class ProductInfoLicenseTool : IProductInfo
+    {
+        /// <summary>
+        /// Always excluded by the helper, though its type anchors assembly discovery, so this class
+        /// must stay in the assembly.
+        /// </summary>
+        public string Code => "UTIL-LIC";
+        public string Name => "Garridor License Tool";
+        public string Description => "A utility to help with licensing issues.";
+        public Image Icon => Resources.PROD_UTIL_LIC;
+        public string ProductPath => $"GarridorLicenseTool";
+        public string OnlineHome => "Products/GarridorLicenseTool";
+    }
+}

@@ -1,0 +1,143 @@
+using System;
+using System.Text;
+
+namespace WelmeLio.Core.WEB.Markup.HTML.Common
+{
+    /// <summary>
+    /// Decodes HTML character references: "&amp;name;" is resolved by HTMLText.DecodeSymbol, and
+    /// "&amp;#digits;" is parsed as a decimal code.
+    /// </summary>
+    public class HTMLTextDecoder
+    {
+        private ProcessCharDelegate _charProcDelegate = null;
+        private StringBuilder _sbBuffer = new StringBuilder();
+        private StringBuilder _sbSymbol = new StringBuilder(10);
+
+        public HTMLTextDecoder()
+        {
+        }
+
+        delegate bool ProcessCharDelegate(char cProcess);
+
+
+
+        /// <summary>
+        /// An entity left without ";" at the end of input is dropped, not copied as text.
+        /// </summary>
+        public string Decode(string strSource)
+        {
+            int intLength = strSource.Length;
+
+            ResetState();
+
+            _charProcDelegate = ProcessText;
+            for (int intIndex = 0; intIndex != intLength; intIndex++)
+            {
+                char ch = strSource[intIndex];
+                _charProcDelegate(ch);
+            }
+            return GetBuffer();
+        }
+
+        private bool ProcessText(char cProcess)
+        {
+            if (cProcess == '&')
+            {
+                _charProcDelegate = ProcessSymbol;
+            }
+            else
+            {
+                _sbBuffer.Append(cProcess);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Collects the name of a named entity; whitespace inside it is skipped, so "&amp;a mp;" is
+        /// read as "amp".
+        /// </summary>
+        private bool ProcessSymbol(char cProcess)
+        {
+            switch (cProcess)
+            {
+                // "#" only switches to numeric mode when it is the first character after "&".
+                case '#':
+                    if (_sbSymbol.Length == 0)
+                    {
+                        _charProcDelegate = ProcessSymbolNumeric;
+                        break;
+                    }
+                    else
+                    {
+                        _sbSymbol.Append(cProcess);
+                    }
+                    break;
+                case ';':
+                    char chCharCoce = HTMLText.DecodeSymbol(_sbSymbol.ToString());
+                    // Unknown names, which come back as zero, produce no output at all.
+                    if (chCharCoce != 0)
+                    {
+                        _sbBuffer.Append(chCharCoce);
+                    }
+                    _sbSymbol.Length = 0;
+                    _charProcDelegate = ProcessText;
+                    return true;
+                case '\t':
+                case '\n':
+                case '\r':
+                case ' ':
+                    break;
+                default:
+                    _sbSymbol.Append(cProcess);
+                    break;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Decimal only: "&amp;#65;" gives 'A', while a hex form such as "&amp;#x41;" fails to
+        /// parse and is dropped.
+        /// </summary>
+        private bool ProcessSymbolNumeric(char cProcess)
+        {
+            switch (cProcess)
+            {
+                case '\t':
+                case '\n':
+                case '\r':
+                case ' ':
+                    break;
+                case ';':
+                    int intCharCode;
+                    if (Int32.TryParse(_sbSymbol.ToString(), out intCharCode))
+                    {
+                        // The cast keeps only the low 16 bits, so codes above 65535 wrap instead
+                        // of producing a surrogate pair.
+                        _sbBuffer.Append((char)intCharCode);
+                    }
+
+                    _sbSymbol.Length = 0;
+                    _charProcDelegate = ProcessText;
+                    return true;
+                default:
+                    _sbSymbol.Append(cProcess);
+                    break;
+            }
+            return false;
+        }
+
+        private void ResetState()
+        {
+            _sbBuffer.Length = 0;
+            _sbSymbol.Length = 0;
+        }
+
+        private string GetBuffer()
+        {
+            string strText = _sbBuffer.ToString();
+            ResetState();
+            return strText;
+        }
+
+    }
+}

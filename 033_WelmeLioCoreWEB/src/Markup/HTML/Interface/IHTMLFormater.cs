@@ -1,0 +1,12 @@
+using WelmeLio.Core.WEB.Markup.HTML.Implementation;
+
+namespace WelmeLio.Core.WEB.Markup.HTML.Interface
+{
+    public interface IHTMLFormater : IHTMLProcessor
+    {
+        /// <summary>
+        /// Reports how far the formatter's output has got.
+        /// </summary>
+        int OutputPosition { get; }
+    }
+}

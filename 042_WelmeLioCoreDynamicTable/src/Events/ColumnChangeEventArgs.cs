@@ -1,0 +1,53 @@
+using System;
+
+using WelmeLio.Core.Architecture.EventManagement.SelfTypedWatcher;
+
+namespace WelmeLio.Core.DynamicTable.Events
+{
+    /// <summary>
+    /// Defines the aguments to communicate changes to columns
+    /// </summary>
+    public class ColumnChangeEventArgs
+    {
+        private readonly ColumnChangeType _ctChange;
+        private readonly int _nIndex;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ColumnChangeEventArgs"/> class.
+        /// </summary>
+        /// <param name="ctChange">The CT change.</param>
+        public ColumnChangeEventArgs(ColumnChangeType ctChange)
+            : this(ctChange, -1)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ColumnChangeEventArgs"/> class.
+        /// </summary>
+        /// <param name="ctChange">The CT change.</param>
+        /// <param name="nIndex">Index of the n.</param>
+        public ColumnChangeEventArgs(ColumnChangeType ctChange, int nIndex)
+        {
+            _ctChange = ctChange;
+            _nIndex = nIndex;
+        }
+
+        /// <summary>
+        /// Gets the change type
+        /// </summary>
+        /// <value>The type of the change.</value>
+        public ColumnChangeType Change
+        {
+            get { return _ctChange; }
+        }
+
+        /// <summary>
+        /// Gets the index.
+        /// </summary>
+        /// <value>The index.</value>
+        public int Index
+        {
+            get { return _nIndex; }
+        }
+    }
+}

@@ -1,0 +1,49 @@
+namespace WelmeLio.Core.DynamicTable.Events
+{
+	/// <summary>
+	/// Defines the aguments to communicate changes to the column view
+	/// </summary>
+	public class ColumnViewChangedEventArgs
+	{
+		private readonly ColumnViewChangeType _ctChange;
+		private readonly int _nIndex;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="ColumnViewChangedEventArgs"/> class.
+		/// </summary>
+		/// <param name="ctChange">The CT change.</param>
+		public ColumnViewChangedEventArgs(ColumnViewChangeType ctChange)
+			: this(ctChange, -1)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="ColumnViewChangedEventArgs"/> class.
+		/// </summary>
+		/// <param name="ctChange">The CT change.</param>
+		/// <param name="nIndex">Index of the n.</param>
+		public ColumnViewChangedEventArgs(ColumnViewChangeType ctChange, int nIndex)
+		{
+			_ctChange = ctChange;
+			_nIndex = nIndex;
+		}
+
+		/// <summary>
+		/// Gets the change type
+		/// </summary>
+		/// <value>The type of the change.</value>
+		public ColumnViewChangeType Change
+		{
+			get { return _ctChange; }
+		}
+
+		/// <summary>
+		/// Gets the index.
+		/// </summary>
+		/// <value>The index.</value>
+		public int Index
+		{
+			get { return _nIndex; }
+		}
+	}
+}

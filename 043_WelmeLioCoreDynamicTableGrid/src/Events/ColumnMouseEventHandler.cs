@@ -1,0 +1,10 @@
+using WelmeLio.Core.DynamicTable.Grid.EditorGrid;
+using WelmeLio.Core.DynamicTable.ReportSource;
+
+namespace WelmeLio.Core.DynamicTable.Grid.Events
+{
+    /// <summary>
+    /// Signature for mouse events on a grid column.
+    /// </summary>
+    public delegate void ColumnMouseEventHandler(EditorGridView sender, ColumnMouseEventArgs e);
+}

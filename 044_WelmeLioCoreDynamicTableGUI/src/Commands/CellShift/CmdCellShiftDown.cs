@@ -1,0 +1,33 @@
+using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.Forms.CommandStructure;
+using WelmeLio.Core.Forms.CommandStructure.Interfaces;
+using WelmeLio.Core.DynamicTable.ReportSource.Views;
+
+
+
+
+namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellShift
+{
+    /// <summary>
+    /// Shift down; needs a writable block more than one row high.
+    /// </summary>
+    public class CmdCellShiftDown : CmdCellShift
+	{
+		CmdCellShiftDown()
+		{
+			this.Shift = Shared.Direction.Down;
+		}
+
+		public static CommandState GetCommandState(ITarget target)
+		{
+			var _vwTarget = target.Control as ICellSelectionContainer;
+			if (_vwTarget != null && _vwTarget.DataSource is View && _vwTarget.Selection.IsBlock() && !_vwTarget.Selection.IsReadOnly())
+			{
+				// A single row has nothing to move vertically.
+				if (_vwTarget.Selection.Bounds.Height > 1)
+					return CommandState.ValueEnabled;
+			}
+			return CommandState.Disabled;
+		}
+	}
+}

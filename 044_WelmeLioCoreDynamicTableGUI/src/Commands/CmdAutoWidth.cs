@@ -1,0 +1,34 @@
+// Command Structure
+using WelmeLio.Core.Forms.CommandStructure;
+using WelmeLio.Core.Forms.CommandStructure.Interfaces;
+using WelmeLio.Core.DynamicTable.GUI.EditorGrid;
+using WelmeLio.Core.DynamicTable.GUI.CommandStructure;
+using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+
+namespace WelmeLio.Core.DynamicTable.GUI.Commands
+{
+	/// <summary>
+	/// Fits column widths to their content on a grid display.
+	/// </summary>
+	public class CmdAutoWidth : ICommand
+	{
+		private CmdAutoWidth() { }
+
+		#region ICommand Members
+		public bool Execute(ITarget target, object[] aobjParams)
+		{
+			((IGridDisplay)target.Control).AutoWidthColumns();
+			return true;
+		}
+		#endregion
+
+		public static CommandState GetCommandState(ITarget target)
+		{
+			if(target.Control is IGridDisplay)
+			{
+				return CommandState.Active;
+			}
+			return CommandState.Hidden;
+		}
+	}
+}

@@ -1,0 +1,76 @@
+// Forms
+using WelmeLio.Core.DynamicTable.ReportSource;
+using WelmeLio.Core.Forms.CommandStructure;
+using WelmeLio.Core.Forms.CommandStructure.Interfaces;
+using WelmeLio.Core.Forms.CommandStructure.Commands;
+using WelmeLio.Core.Forms.CommandStructure.Extension;
+
+using WelmeLio.Core.DynamicTable.GUI.Dialogs;
+using WelmeLio.Core.DynamicTable.ReportSource.Views;
+using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.ReportSource.Capture;
+
+namespace WelmeLio.Core.DynamicTable.GUI.Commands
+{
+	/// <summary>
+	/// Replaces one match, recording the edits so they can be undone and redone.
+	/// </summary>
+	public class CmdReplaceView : CmdReplace
+	{
+        #region ICommand Members
+        private EditCapture _ecUndo;
+        private EditCapture _ecRedo;
+        public override bool Execute(ITarget target, object[] aobjParams)
+		{
+            GridSearchInstance gsi = aobjParams.GetParameterAt<GridSearchInstance>(0, null);
+            if (gsi != null)
+            {
+                ViewTable vt = gsi.Target.DataSource as ViewTable;
+                if (vt != null)
+                {
+                    // Captures only the edits OnReplace makes between Begin and End.
+                    vt.Source.BeginCapture();
+                    gsi.OnReplace();
+                    _ecUndo = vt.Source.EndCapture();
+                    // Returns false when nothing changed, for example when no match was found.
+                    return _ecUndo.ChangeCount > 0;
+                }
+            }
+			return false;
+        }
+
+        public override void Undo()
+        {
+            if (_ecUndo != null)
+            {
+                // Reversing gives the capture that redoes the change; only one direction is held
+                // at a time.
+                _ecRedo = _ecUndo.ReverseChanges();
+                _ecUndo = null;
+            }
+        }
+
+        public override void Redo()
+        {
+            if(_ecRedo != null)
+            {
+                _ecUndo = _ecRedo.ReverseChanges();
+                _ecRedo = null;
+            }
+        }
+		#endregion
+
+		/// <summary>
+		/// Available whenever the target's data source is a ViewTable.
+		/// </summary>
+		public static CommandState GetCommandState(ITarget target)
+		{
+			ICellSelectionContainer cscTarget = target.Control as ICellSelectionContainer;
+			if(cscTarget != null && cscTarget.DataSource is ViewTable)
+			{
+				return CommandState.Active;
+			}
+			return CommandState.Hidden;
+		}
+	}
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Windows.Forms;
+using WelmeLio.Core.DynamicTable.DataOperation.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.ReportOutput;
+using WelmeLio.Core.Forms.Dialogs.Wizard;
+
+namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
+{
+    public partial class Page33ConfigXml : UserControl, IWizardPage
+    {
+        public Page33ConfigXml()
+        {
+            InitializeComponent();
+            InitialiseEncodings();
+            Disposed += Page22ConfigFixed_Disposed;
+        }
+
+        private void Page22ConfigFixed_Disposed(object sender, EventArgs e)
+        {
+            Disposed -= Page22ConfigFixed_Disposed;
+        }
+
+        public ExportProcessorXML.CellFormat DataCellFormat
+        {
+            get
+            {
+                // Checks run in a fixed order. If no radio button is checked, the result is
+                // Encoded.
+                if (rbCDATADynamic.Checked)
+                    return ExportProcessorXML.CellFormat.CDataDynamic;
+                if (rbCDATAAlways.Checked)
+                    return ExportProcessorXML.CellFormat.CDataAlways;
+                if (rbTextDirect.Checked)
+                    return ExportProcessorXML.CellFormat.TextDirect;
+                else
+                    return ExportProcessorXML.CellFormat.Encoded;
+            }
+            set
+            {
+                // Every button is assigned, so a known value leaves exactly one checked. A value
+                // outside the four clears them all, which the getter then reads as Encoded.
+                rbXmlEncoding.Checked = value == ExportProcessorXML.CellFormat.Encoded;
+                rbCDATADynamic.Checked = value == ExportProcessorXML.CellFormat.CDataDynamic;
+                rbCDATAAlways.Checked = value == ExportProcessorXML.CellFormat.CDataAlways;
+                rbTextDirect.Checked = value == ExportProcessorXML.CellFormat.TextDirect;
+            }
+        }
+
+        public IExportProcessor CreateProcessor(IExportTextStorage exportStorage)
+        {
+            // The format is taken from the selection at the moment the processor is created.
+            return new ExportProcessorXML(exportStorage)
+                   {
+                       DataCellFormat = DataCellFormat
+                   };
+        }
+
+        #region IWizardPage Members
+
+        public int PageID
+        {
+            get { return 33; }
+        }
+
+        public bool Persist
+        {
+            get { return false; }
+        }
+
+        public Type GetPreviousPage()
+        {
+            return typeof (Page1Destination);
+        }
+
+        public bool CanProceed()
+        {
+            return true;
+        }
+
+        public Type GetNextPage()
+        {
+            // Null marks this as the wizard's last page.
+            return null;
+        }
+
+        public string GetTitle()
+        {
+            return "Final Step - Select File Options";
+        }
+
+        public string MakeProse()
+        {
+            return "Change any file options (if needed) below.";
+        }
+
+        public void OnInitialise(WizardDialogBase wizardDialog)
+        {
+            // WizardForm is null when the page is not hosted in a FormExportWizard; the radio
+            // buttons then keep their designer state and DataCellFormat reads as Encoded.
+            if (WizardForm.Settings != null)
+            {
+                // Reads the same "XmlEncoding" key that OnDestroy writes, falling back to Encoded
+                // when nothing is stored.
+                DataCellFormat = WizardForm.Settings.GetValue("XmlEncoding", ExportProcessorXML.CellFormat.Encoded);
+            }
+        }
+
+        public void OnShow(WizardDialogBase wizardDialog)
+        {
+        }
+
+        public void OnHide(WizardDialogBase wizardDialog)
+        {
+        }
+
+        public void OnDestroy(WizardDialogBase wizardDialog)
+        {
+            var wizard = wizardDialog as FormExportWizard;
+            if (wizard != null && wizard.Settings != null)
+            {
+                // Stores the choice so the next run opens with it selected.
+                wizard.Settings["XmlEncoding"] = DataCellFormat;
+            }
+        }
+
+        #endregion
+
+        private void Page22ConfigFixed_Load(object sender, EventArgs e)
+        {
+        }
+
+        private FormExportWizard WizardForm
+        {
+            get { return ParentForm as FormExportWizard; }
+        }
+
+        private void InitialiseEncodings()
+        {
+            rbXmlEncoding.Tag = ExportProcessorXML.CellFormat.Encoded;
+            rbCDATADynamic.Tag = ExportProcessorXML.CellFormat.CDataDynamic;
+            rbCDATAAlways.Tag = ExportProcessorXML.CellFormat.CDataAlways;
+            rbTextDirect.Tag = ExportProcessorXML.CellFormat.TextDirect;
+        }
+    }
+}
