@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using WelmeLio.Core.Loader;
+using WelmeLio.Core.Architecture.Loader;
 
 namespace WelmeLio.Product.Descriptor
 {

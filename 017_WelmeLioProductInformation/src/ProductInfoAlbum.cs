@@ -36,7 +36,7 @@ namespace WelmeLio.Product.Information {
             }
         }
 
-        public override string Path {
+        public override string ProductPath {
             get {
                 return "GarridorAlbum";
             }
@@ -47,6 +47,8 @@ namespace WelmeLio.Product.Information {
                 return "WelmeLio/Products/GarridorAlbum";
             }
         }            
+
+        public override bool IsFree => false;
 
         #endregion
     }

@@ -12,7 +12,7 @@ using WelmeLio.ApplicationCore.Boot.Product;
 using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.ApplicationCore.Boot.Tasks;
 using WelmeLio.Core.Architecture.Background;
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Logging;
 using WelmeLio.Core.Architecture.Logging.Components;
@@ -46,8 +46,8 @@ namespace WelmeLio.ApplicationCore.Boot
 			Boolean boolDebugging = false;
 			Boolean boolTracing = false;
 
-			_environmentService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
-			_facilitiesService = ApplicationInstance.Current.Services.Locate<IAppFacilitiesService>();
+			_environmentService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
+			_facilitiesService = ZoneApplication.Current.Services.Locate<IAppFacilitiesService>();
 
 			// The log file must exist before InitialiseApplication, because StartFileCleanup reads
 			// its DirectoryPath and a null _lfAppLog would throw there.
@@ -79,7 +79,7 @@ namespace WelmeLio.ApplicationCore.Boot
 
 			// Services are fetched and timed one at a time, so one slow service delays all that
 			// follow; each is measured on its own stopwatch.
-			ilstScopedApplications = ApplicationInstance.Current.Services.FetchTypes<IScopeApplication>();
+			ilstScopedApplications = ZoneApplication.Current.Services.FetchTypes<IScopeApplication>();
 			foreach (IScopeApplication iscopelinstance in ilstScopedApplications)
 				{
 				Stopwatch watchLogTime = Stopwatch.StartNew();
@@ -121,7 +121,7 @@ namespace WelmeLio.ApplicationCore.Boot
 
 			// Same timing rule as InitialiseApplication, but for the start stage and logged under
 			// "Slow Start".
-			ilstScopedApplications = ApplicationInstance.Current.Services.FetchTypes<IScopeApplication>();
+			ilstScopedApplications = ZoneApplication.Current.Services.FetchTypes<IScopeApplication>();
 			foreach (IScopeApplication iscopelinstance in ilstScopedApplications)
 				{
 				Stopwatch watchLogTime = Stopwatch.StartNew();
@@ -148,7 +148,7 @@ namespace WelmeLio.ApplicationCore.Boot
 			{
 			IList<IScopeApplication> ilstScopedApplications;
 
-			ilstScopedApplications = ApplicationInstance.Current.Services.FetchTypes<IScopeApplication>();
+			ilstScopedApplications = ZoneApplication.Current.Services.FetchTypes<IScopeApplication>();
 			// Services are closed with no exception here, so none of them sees a crash; error
 			// handlers are not run on session end.
 			foreach (IScopeApplication iscopelinstance in ilstScopedApplications)
@@ -173,7 +173,7 @@ namespace WelmeLio.ApplicationCore.Boot
 
 			IList<IScopeApplication> ilstScopedApplications;
 
-			ilstScopedApplications = ApplicationInstance.Current.Services.FetchTypes<IScopeApplication>();
+			ilstScopedApplications = ZoneApplication.Current.Services.FetchTypes<IScopeApplication>();
 			foreach (IScopeApplication iscopelinstance in ilstScopedApplications)
 				iscopelinstance.CloseApplication(expError);
 			
@@ -223,7 +223,7 @@ namespace WelmeLio.ApplicationCore.Boot
 			where TService : class, IService
 			where TInstance : TService
 			{
-			ApplicationInstance.Current.Services.RegisterService<TService, TInstance>(instance);
+			ZoneApplication.Current.Services.RegisterService<TService, TInstance>(instance);
 			}
 
 		///<summary>
@@ -236,7 +236,7 @@ namespace WelmeLio.ApplicationCore.Boot
 			{
 			// Only instances that implement IScopeApplication are registered for auto-start.
 			Boolean isAutostart = typeof(IScopeApplication).IsAssignableFrom(typeof(TInstance));
-			ApplicationInstance.Current.Services.RegisterService<TService, TInstance>(isAutostart);
+			ZoneApplication.Current.Services.RegisterService<TService, TInstance>(isAutostart);
 			}
 
 		///<summary>
@@ -315,7 +315,7 @@ namespace WelmeLio.ApplicationCore.Boot
 		///</summary>
 		protected void LogApplicationParameters()
 			{
-			IAppLicenseService licensingSvc = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+			IAppLicenseService licensingSvc = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
 			LogMessageBuilder messageBuilder = new LogMessageBuilder("Application Core", "Environment", MessageType.Information);
 
 			messageBuilder.WriteLine(String.Concat("Product:\t'", _environmentService.ProductName, "'"));

@@ -12,7 +12,7 @@ namespace WelmeLio.Windows.COMWrapper.Excel
         {
             // GetTypeFromProgID returns null rather than throwing when the ProgID is not
             // registered, so a missing install ends up returning null.
-            Type applicationType = Type.GetTypeFromProgID("Excel.Application");
+            Type applicationType = Shared.ComHelpers.GetTypeFromProgID("Excel.Application");
             if(applicationType != null)
             {
                 object instance = Activator.CreateInstance(applicationType);
@@ -29,7 +29,7 @@ namespace WelmeLio.Windows.COMWrapper.Excel
         /// <returns>True if an Excel instance can be created.</returns>
         public static bool IsAvailable()
         {
-            Type applicationType = Type.GetTypeFromProgID("Excel.Application");
+            Type applicationType = Shared.ComHelpers.GetTypeFromProgID("Excel.Application");
             return applicationType != null && applicationType.IsCOMObject;
         }
     }

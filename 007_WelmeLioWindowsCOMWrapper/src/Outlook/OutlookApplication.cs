@@ -1,7 +1,6 @@
 using System;
 using WelmeLio.Windows.COMWrapper.Outlook.Common;
 using WelmeLio.Windows.COMWrapper.Outlook.Constant;
-using WelmeLio.Windows.COMWrapper.Outlook.Specialized;
 using WelmeLio.Windows.COMWrapper.Shared;
 
 namespace WelmeLio.Windows.COMWrapper.Outlook

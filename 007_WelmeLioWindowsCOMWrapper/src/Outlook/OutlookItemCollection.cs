@@ -1,6 +1,6 @@
 using WelmeLio.Windows.COMWrapper.Shared;
 using static WelmeLio.Windows.COMWrapper.Shared.ComHelpers;
-using static WelmeLio.Windows.COMWrapper.Outlook.Common;
+using WelmeLio.Windows.COMWrapper.Outlook.Common;
 
 namespace WelmeLio.Windows.COMWrapper.Outlook
 {

@@ -13,7 +13,7 @@ namespace WelmeLio.Windows.COMWrapper.Word
 		/// </summary>
 		public static Instance.Application Create()
 		{
-			Type typeFromProgID = Type.GetTypeFromProgID("Word.Application");
+			Type typeFromProgID = Shared.ComHelpers.GetTypeFromProgID("Word.Application");
 			if (typeFromProgID != null)
 			{
 				return COMProxy.Wrap(Activator.CreateInstance(typeFromProgID), typeof(Instance.Application)) as Instance.Application;
@@ -27,7 +27,7 @@ namespace WelmeLio.Windows.COMWrapper.Word
 		/// </summary>
 		public static bool IsAvailable()
 		{
-			Type typeFromProgID = Type.GetTypeFromProgID("Word.Application");
+			Type typeFromProgID = Shared.ComHelpers.GetTypeFromProgID("Word.Application");
 			return typeFromProgID != null && typeFromProgID.IsCOMObject;
 		}
 		

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using WelmeLio.Core.Text.Comparing;
 
 // Diff Result Object Library
 namespace WelmeLio.Core.Text.Comparison

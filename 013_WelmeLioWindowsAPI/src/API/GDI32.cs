@@ -65,5 +65,20 @@ namespace WelmeLio.Windows.API.API
 
         [DllImport("gdi32.dll")]
         public static extern IntPtr CreateBitmap(int nWidth, int nHeight, uint nPlanes, uint nBitCount, IntPtr lpBits);
+
+        public enum DeviceCap
+        {
+            PHYSICALOFFSETX = 112,
+            PHYSICALOFFSETY = 113,
+        }
+
+        [DllImport("gdi32.dll")]
+        public static extern int GetDeviceCaps(IntPtr hdc, DeviceCap nIndex);
+
+        /// <summary>
+        /// With a null buffer only the size in bytes is returned.
+        /// </summary>
+        [DllImport("gdi32.dll")]
+        public static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
     }
 }

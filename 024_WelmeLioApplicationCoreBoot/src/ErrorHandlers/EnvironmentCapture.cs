@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using WelmeLio.ApplicationCore.Boot.Architecture.ErrorHandling;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 
 namespace WelmeLio.ApplicationCore.Boot.ErrorHandlers
 {
@@ -15,7 +15,7 @@ namespace WelmeLio.ApplicationCore.Boot.ErrorHandlers
         /// </summary>
         void IErrorHandler.ProcessError(Exception expError)
         {
-            IAppEnvironmentService bootEnvService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
+            IAppEnvironmentService bootEnvService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
 
             // Failures here propagate to the caller; ErrorHandlerCollection swallows them.
             using (StreamWriter swErrorReport = new StreamWriter(bootEnvService.MakeUserLogName("Error Report", "Environment.htm"), false))

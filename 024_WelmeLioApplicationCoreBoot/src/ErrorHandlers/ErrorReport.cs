@@ -6,7 +6,7 @@ using System.Globalization;
 using System.IO;
 using WelmeLio.Core.WEB.Direct;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Extensions;
 using WelmeLio.Core.Architecture.Logging.Direct;
 
@@ -271,7 +271,7 @@ namespace WelmeLio.ApplicationCore.Boot.ErrorHandlers
 
         void Report_WriteLastLogEntries(HtmlDocumentCompiler documentCompiler, int intLineCount)
         {
-            IAppEnvironmentService baseService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
+            IAppEnvironmentService baseService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
 
             Report_WriteSection(documentCompiler, "Last Log Entries (max " + intLineCount.ToString() + " lines)");
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Net;
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.ApplicationCore.Boot.Constant;
 using WelmeLio.ApplicationCore.Boot.Local;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
@@ -26,7 +26,7 @@ namespace WelmeLio.ApplicationCore.Boot.Model
 			_procInfo = Process.GetCurrentProcess();
 			// The environment service is looked up once here; later changes to the registry are
 			// not seen.
-			_appEnvironment = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
+			_appEnvironment = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
 			}
 
 		public VersionInformation VersionInformation 

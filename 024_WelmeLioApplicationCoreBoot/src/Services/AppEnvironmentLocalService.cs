@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 
 namespace WelmeLio.ApplicationCore.Boot.Services
 	{
@@ -26,7 +26,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 			{
 			IAppProductService productService;
 
-			productService = ApplicationInstance.Current.Services.Locate<IAppProductService>();
+			productService = ZoneApplication.Current.Services.Locate<IAppProductService>();
 			// Portable builds that are not installed keep the base folders; every other case uses
 			// the system-wide locations below.
 			if (productService.AllowPortable && IsInstalledSystem() == false)
@@ -49,7 +49,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 			{
 			IAppProductService productService;
 
-			productService = ApplicationInstance.Current.Services.Locate<IAppProductService>();
+			productService = ZoneApplication.Current.Services.Locate<IAppProductService>();
 			// Same portable rule as the application data path, so all three folders move together.
 			if (productService.AllowPortable && IsInstalledSystem() == false)
 				return base.InitialiseUserDataPath();
@@ -71,7 +71,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 			{
 			IAppProductService productService;
 
-			productService = ApplicationInstance.Current.Services.Locate<IAppProductService>();
+			productService = ZoneApplication.Current.Services.Locate<IAppProductService>();
 			// Same portable rule again, applied to the temp folder.
 			if (productService.AllowPortable && IsInstalledSystem() == false)
 				return base.InitialiseTempDataPath();

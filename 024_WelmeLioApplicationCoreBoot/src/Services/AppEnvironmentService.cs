@@ -4,13 +4,12 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.WEB.Common.MIMETypes;
 using WelmeLio.Core.WEB.ProxyManager.Model;
 using WelmeLio.Core.WEB.Interface;
-using WelmeLio.Core.WEBEngine.Interfaces;
 
 using WelmeLio.ApplicationCore.Boot.Macro;
 using WelmeLio.ApplicationCore.Boot.Constant;
@@ -90,7 +89,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 		{
 			// TryLocate is used because the internet service is optional. When it is absent,
 			// ProxyConfig returns null and RefreshSettings does nothing.
-			_internetEnvironmentService = ApplicationInstance.Current.Services.TryLocate<IInternetEnvironmentService>();
+			_internetEnvironmentService = ZoneApplication.Current.Services.TryLocate<IInternetEnvironmentService>();
 
 			RefreshSettings();
 		}
@@ -612,7 +611,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 			{
 				// Locate is used here rather than TryLocate, so a missing product service would
 				// fail here. It is only reached when the internet service exists.
-				IAppProductService	appdefs = ApplicationInstance.Current.Services.Locate<IAppProductService>();
+				IAppProductService	appdefs = ZoneApplication.Current.Services.Locate<IAppProductService>();
 
 				_internetEnvironmentService.ProxyConfig = appdefs.LoadProxySettings();
 			}

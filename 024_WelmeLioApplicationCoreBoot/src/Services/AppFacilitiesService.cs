@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Logging;
 using WelmeLio.Core.Architecture.Logging.Extentions;
@@ -242,7 +242,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 		#region Private Functions
 		private void CreateSettings()
 		{
-			IAppEnvironmentService	appenv = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
+			IAppEnvironmentService	appenv = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
 
 			// The paths are compared without regard to case, because Windows paths are not
 			// case-sensitive. Both paths come trimmed from AppEnvironmentService, so a trailing

@@ -1,6 +1,6 @@
 #region using statements
 
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
@@ -85,7 +85,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         {
             // Sends one message at start-up, because the messages from loading were held back
             // while _bAppLoaded was false.
-            ApplicationInstance.Current.Mediator.SendAll(this, new MsgLicenseChanged());
+            ZoneApplication.Current.Mediator.SendAll(this, new MsgLicenseChanged());
         }
 
         /// <inheritdoc/>
@@ -246,7 +246,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
             }
 
 
-            LicenseCheckResponse lcrsCall = ApplicationInstance.Current.Services.Locate<IAppOnlineService>().CheckLicense();
+            LicenseCheckResponse lcrsCall = ZoneApplication.Current.Services.Locate<IAppOnlineService>().CheckLicense();
             // Compares against this exact status text. Any other value, or a null response, is
             // treated as a failed call.
             if (lcrsCall?.StatusCode == "SUCESS")
@@ -345,7 +345,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
                 {
                     // Worked out once and cached. The directory is created at the same time, so
                     // callers can write to it straight away.
-                    _strLicensePath = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>().AppDataPath + Path.DirectorySeparatorChar + "License";
+                    _strLicensePath = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>().AppDataPath + Path.DirectorySeparatorChar + "License";
 
                     Directory.CreateDirectory(_strLicensePath);
                 }
@@ -362,7 +362,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
                 {
                     // Kept in the user data path, unlike licenses, which go under the app data
                     // path.
-                    _strTokenPath = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>().UserDataPath + Path.DirectorySeparatorChar + "Token";
+                    _strTokenPath = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>().UserDataPath + Path.DirectorySeparatorChar + "Token";
 
                     Directory.CreateDirectory(_strTokenPath);
                 }
@@ -404,7 +404,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 
             if (_bAppLoaded)
             {
-                ApplicationInstance.Current.Mediator.SendAll(this, new MsgLicenseChanged());
+                ZoneApplication.Current.Mediator.SendAll(this, new MsgLicenseChanged());
             }
         }
 
@@ -416,7 +416,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
                 // attempted again.
                 _bLicensesLoaded = true;
 
-                IAppProductService msrService = ApplicationInstance.Current.Services.Locate<IAppProductService>();
+                IAppProductService msrService = ZoneApplication.Current.Services.Locate<IAppProductService>();
                 _strProductCode = msrService.ProductCode;
 
                 if (null != msrService.AlternativeProductCodes)

@@ -1,6 +1,6 @@
 #region using statements
 
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.ApplicationCore.Boot.Local;
 using WelmeLio.ApplicationCore.Boot.Product.Extensions;
@@ -63,8 +63,8 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         /// <inheritdoc/>
         public VersionResponse CheckVersion(bool latestVersion)
         {
-            IAppEnvironmentService envService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
-            IAppLicenseService msrService = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+            IAppEnvironmentService envService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
+            IAppLicenseService msrService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
 
             VersionEnquiry verEnquiry;
             VersionResponse verResponse = null;
@@ -97,8 +97,8 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         /// <inheritdoc/>
         public LicenseCheckResponse CheckLicense()
         {
-            IAppEnvironmentService envService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
-            IAppLicenseService msrService = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+            IAppEnvironmentService envService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
+            IAppLicenseService msrService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
 
             LicenseCheckRequest lsrRequest;
             LicenseCheckResponse lsrResponse = null;
@@ -131,8 +131,8 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         /// <inheritdoc/>
         public LicenseSyncResponse SyncLicense()
         {
-            IAppEnvironmentService envService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
-            IAppLicenseService msrService = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+            IAppEnvironmentService envService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
+            IAppLicenseService msrService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
 
             LicenseSyncRequest lsrRequest;
             LicenseSyncResponse lsrResponse = null;
@@ -164,8 +164,8 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         /// <inheritdoc/>
         public EvaluationCheckResponse CheckEvaluationLicense()
         {
-            IAppEnvironmentService envService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
-            IAppLicenseService msrService = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+            IAppEnvironmentService envService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
+            IAppLicenseService msrService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
 
             EvaluationCheckRequest verEnquiry;
             EvaluationCheckResponse verResponse = null;
@@ -193,8 +193,8 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         /// <inheritdoc/>
         public EvaluationFetchResponse FetchEvaluationLicense()
         {
-            IAppEnvironmentService envService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
-            IAppLicenseService msrService = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+            IAppEnvironmentService envService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
+            IAppLicenseService msrService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
 
             EvaluationFetchRequest verEnquiry;
             EvaluationFetchResponse verResponse = null;
@@ -220,8 +220,8 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         /// <inheritdoc/>
         public ErrorResponse PostError(ErrorHandlers.ErrorReport errorReport, string strReplyEmail, string strAdditionalInfo)
         {
-            IAppEnvironmentService envService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
-            IAppLicenseService msrService = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+            IAppEnvironmentService envService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
+            IAppLicenseService msrService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
 
             ErrorPost post;
 

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using WelmeLio.Core.Text.Serialisation.Extensions;
 using WelmeLio.Core.Text.Serialisation.Scripting.Interfaces;
 using WelmeLio.Core.Text.Serialisation.Scripting.Specialised;
+using WelmeLio.Core.Text.Serialisation.Scripting.Parser;
+using WelmeLio.Core.Text.Serialisation.Scripting.Resolver;
 
 namespace WelmeLio.Core.Text.Serialisation.Scripting
 {

@@ -17,6 +17,7 @@ namespace WelmeLio.Core.Text.Serialisation.Shared
         private readonly Dictionary<string, T> _dictLookup = new Dictionary<string, T>(StringComparer.OrdinalIgnoreCase);
         private readonly char[] _acSplit = {'\\', '/'};
         private readonly int _maxLength;
+        private readonly SortedSet<string> _setUnknown = new SortedSet<string>(StringComparer.OrdinalIgnoreCase);
         // Constructor
         public EnumCache(T enumMissing, int maxLength)
         {
@@ -56,9 +57,14 @@ namespace WelmeLio.Core.Text.Serialisation.Shared
                 else
                 {
                     enumValue = _enumMissing;
+                    _setUnknown.Add(strName);
                 }
             }
             return enumValue;
+        }
+        public string GetUnkownTags()
+        {
+            return string.Join(", ", _setUnknown);
         }
         /// <summary>
         /// Splits on both slash kinds; empty or blank segments are skipped, so "a//b/" yields two

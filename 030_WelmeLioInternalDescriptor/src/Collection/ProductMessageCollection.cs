@@ -1,4 +1,4 @@
-using WelmeLio.Core.Loader;
+using WelmeLio.Core.Architecture.Loader;
 using WelmeLio.Internal.Descriptor.Interface;
 
 namespace WelmeLio.Internal.Descriptor.Collection

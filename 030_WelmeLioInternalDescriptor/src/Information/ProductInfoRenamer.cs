@@ -23,10 +23,10 @@ namespace WelmeLio.Internal.Descriptor.Information
             get { return "A powerful tool for renaming many files in one go, using rules like search/replace and MP3/image tags."; }
         }
 
-        public System.Drawing.Image Icon
+        public System.Windows.Media.ImageSource Icon
         {
             // The icon is loaded by the resource manager on each get.
-            get { return Properties.Resources.PROD_RENAM; }
+            get { return Helper.ResourceHelper.LoadImage("PROD_RENAM"); }
         }
 
         public string ProductPath

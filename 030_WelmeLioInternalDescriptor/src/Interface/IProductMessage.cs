@@ -1,4 +1,4 @@
-using System.Drawing;
+using System.Windows.Media;
 
 namespace WelmeLio.Internal.Descriptor.Interface
 {
@@ -11,6 +11,6 @@ namespace WelmeLio.Internal.Descriptor.Interface
         string Title { get; }
         string Message { get; }
         string LinkURL { get; }
-        Image Icon { get; }
+        ImageSource Icon { get; }
     }
 }

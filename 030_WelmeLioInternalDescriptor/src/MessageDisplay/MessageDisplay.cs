@@ -1,4 +1,4 @@
-using System.Drawing;
+using System.Windows.Media;
 
 namespace WelmeLio.Internal.Descriptor.MessageDisplay
 {
@@ -12,6 +12,6 @@ namespace WelmeLio.Internal.Descriptor.MessageDisplay
         public string Title { get; set; }
         public string Message { get; set; }
         public string LinkURL { get; set; }
-        public Image Icon { get; set; }
+        public ImageSource Icon { get; set; }
     }
 }

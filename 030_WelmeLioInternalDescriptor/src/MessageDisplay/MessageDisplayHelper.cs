@@ -1,5 +1,6 @@
 using WelmeLio.Core.Text.Serialisation.Scripting;
 using WelmeLio.Internal.Descriptor.Collection;
+using WelmeLio.Internal.Descriptor.Information;
 using WelmeLio.Internal.Descriptor.Information.Product;
 using System.Collections.Generic;
 

@@ -9,7 +9,7 @@ using WelmeLio.Core.Text.Serialisation.Collections.Interfaces;
 using WelmeLio.Core.WEB.Common;
 using WelmeLio.Core.WEB.Markup.HTML;
 using WelmeLio.Core.WEB.Markup.HTML.Common;
-using WelmeLio.Core.WEB.Markup.HTML.ElementAttributes;
+using WelmeLio.Core.Text.Parsing.Parameter;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
 
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace WelmeLio.Core.WEB.Model
+namespace WelmeLio.Core.WEB.ProxyManager.Model
 {
     public class ProxyConfig
     {

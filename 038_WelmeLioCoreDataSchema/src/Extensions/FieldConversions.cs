@@ -53,7 +53,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
                 {
                     objRet = DBNull.Value;
                 }
-                else if (fieldSource.FieldType.GetFieldOrientation(true) == Alignment.Left)
+                else if (fieldSource.FieldType.GetFieldOrientation(false) == FieldTypeOrientation.Text)
                 {
                     objRet = string.Empty;
                 }

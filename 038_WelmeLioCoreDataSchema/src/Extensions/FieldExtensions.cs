@@ -156,7 +156,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
         /// The reverse of FieldTypeToType is not exact: byte[] becomes Image and char maps to
         /// NChar, so a round trip can change the field type.
         /// </summary>
-        public static FieldType TypeToFieldType(Type typConvert)
+        public static FieldType TypeToFieldType(this Type typConvert)
         {
             switch (Type.GetTypeCode(typConvert))
             {
@@ -214,7 +214,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
         /// <summary>
         /// Returns null for Unknown, so callers must check the result before using it.
         /// </summary>
-        public static Type FieldTypeToType(FieldType ftConvert)
+        public static Type FieldTypeToType(this FieldType ftConvert)
         {
             switch (ftConvert)
             {

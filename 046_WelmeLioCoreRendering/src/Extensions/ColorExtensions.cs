@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Linq;
 using WelmeLio.Core.Rendering.ColorWheel;
 
-namespace WelmeLio.Core.Rendering.Extensions
+namespace WelmeLio.Core.Rendering.ColorControl.Extensions
 {
     /// <summary>
     ///     Extension methods encapsulating color manipluation in various ways.

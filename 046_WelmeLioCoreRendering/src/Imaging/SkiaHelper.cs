@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 
 using SkiaSharp;
-using SkiaSharp.Extended.Svg;
+using Svg.Skia;
 
 
 namespace WelmeLio.Core.Rendering.Imaging {

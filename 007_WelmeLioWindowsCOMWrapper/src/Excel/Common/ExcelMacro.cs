@@ -16,7 +16,7 @@ namespace WelmeLio.Windows.COMWrapper.Excel.Common
         {
             // Returns null rather than throwing when the ProgID is not registered, so callers must
             // check for null.
-            Type officeType = Type.GetTypeFromProgID("Excel.Application");
+            Type officeType = Shared.ComHelpers.GetTypeFromProgID("Excel.Application");
             if (officeType != null)
             {
                 return new ExcelApplication();
@@ -34,7 +34,7 @@ namespace WelmeLio.Windows.COMWrapper.Excel.Common
             if (_excelAvailable.HasValue) return _excelAvailable.Value;
 
             // Excelインストール済みチェック
-            Type officeType = Type.GetTypeFromProgID("Excel.Application");
+            Type officeType = Shared.ComHelpers.GetTypeFromProgID("Excel.Application");
             if (officeType != null)
             {
                 // The result is cached for the life of the process, so installing or removing the

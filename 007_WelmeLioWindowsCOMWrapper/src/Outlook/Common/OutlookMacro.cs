@@ -21,7 +21,7 @@ namespace WelmeLio.Windows.COMWrapper.Outlook.Common
         {
             // Only the ProgID is checked here, so null means not registered, while registration
             // alone does not prove the server will start.
-            var t = Type.GetTypeFromProgID("Outlook.Application");
+            var t = Shared.ComHelpers.GetTypeFromProgID("Outlook.Application");
             return t == null ? null : new OutlookApplication();
         }
 
@@ -33,7 +33,7 @@ namespace WelmeLio.Windows.COMWrapper.Outlook.Common
         {
             // A ProgID that resolves to a COM class counts as installed; a null type means Outlook
             // is not registered.
-            var t = Type.GetTypeFromProgID("Outlook.Application");
+            var t = Shared.ComHelpers.GetTypeFromProgID("Outlook.Application");
             return t != null && t.IsCOMObject;
         }
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace WelmeLio.Core.Text.Helper.TextFile;
+namespace WelmeLio.Core.Text.TextFile;
 
 /// <summary>
 /// Raised when the text source changes; tscInfo describes the change.

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-namespace WelmeLio.Core.Text.Helper.TextFile
+namespace WelmeLio.Core.Text.TextFile
 {
     public static class TextFileEncoding
     {

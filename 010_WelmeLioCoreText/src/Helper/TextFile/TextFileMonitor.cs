@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Threading;
 using System.IO;
 
-namespace WelmeLio.Core.Text.Helper.TextFile
+namespace WelmeLio.Core.Text.TextFile
 {
-    /// <summary>
-    /// Delegate used to report changes to document.
-    /// </summary>
-    public delegate void TextSourceEvent(object sender, TextSourceChange e);
 
     public class TextSourceChange : EventArgs
     {

@@ -1,7 +1,7 @@
 using WelmeLio.Core.Text.Parsing.Splitter.Interface;
 using WelmeLio.Core.Text.Parsing.Splitter.Model;
-using WelmeLio.Core.Text.Parsing.TokenParser;
-using WelmeLio.Core.Text.Parsing.TokenParser.Tokens;
+using WelmeLio.Core.Text.TokenParser;
+using WelmeLio.Core.Text.TokenParser.Tokens;
 using System.Collections.Generic;
 
 

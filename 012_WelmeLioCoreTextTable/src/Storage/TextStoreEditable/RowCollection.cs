@@ -16,7 +16,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 	/// A collection of MetaRow objects.
 	/// </summary>
 	[Serializable]
-	public class RowCollection : IRowCollection
+	public class RowCollection : IRowCollection, ITextRowCollection
 	{
 		#region Data Elements
 		///<summary>Parent Table.</summary>

@@ -1,4 +1,4 @@
-using WelmeLio.ApplicationCore.Boot.Product.Version;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing.Helper;
 using WelmeLio.Product.Descriptor;
 
 namespace WelmeLio.ApplicationCore.Boot.Product.Extensions
@@ -13,12 +13,12 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Extensions
         /// </summary>
         /// <param name="piCurrent">The info to convert</param>
         /// <returns>ILicenseRecord</returns>
-        public static Interface.ILicenseRecord InfoToShippingLicense(
+        public static Licensing.Interface.ILicenseRecord InfoToShippingLicense(
             this ProductInfo piCurrent)
         {
             // The record starts from the helper's defaults; only product identity, path and a
             // single seat are copied from the description before conversion.
-            var irNew = Version.RecordHelper.CreateRecord();
+            var irNew = LicenseHelper.CreateRecord();
             irNew.ProductCode = piCurrent.Code;
             irNew.ProductName = piCurrent.Name;
             irNew.Quantity = 1;
@@ -32,12 +32,12 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Extensions
         /// </summary>
         /// <param name="piCurrent">The info to convert</param>
         /// <returns>ILicenseRecord</returns>
-        public static Interface.ILicenseRecord InfoToShippingLicense(
+        public static Licensing.Interface.ILicenseRecord InfoToShippingLicense(
             this ProductInfo piCurrent, string strDomain)
         {
             // Same as the overload without a domain, except the record is created for the given
             // activation domain.
-            var irNew = Version.RecordHelper.CreateRecord(strDomain);
+            var irNew = LicenseHelper.CreateRecord(strDomain);
             irNew.ProductCode = piCurrent.Code;
             irNew.ProductName = piCurrent.Name;
             irNew.Quantity = 1;

@@ -2,7 +2,7 @@
 
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.ApplicationCore.Boot.Product.Extensions;
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Text.Scripting;
 using WelmeLio.Core.Text.Scripting.Resolver;
 using WelmeLio.ApplicationCore.Boot.Product.Licensing;
@@ -32,7 +32,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Scripting
         /// </summary>
         protected TokenSupplierProduct()
         {
-            _productService = ApplicationInstance.Current.Services.Locate<IAppLicenseService>();
+            _productService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
                 
             _licSource = _productService.PrimaryLicense;
         }

@@ -1,7 +1,7 @@
 #region using statements
 
 using WelmeLio.ApplicationCore.Boot.Interfaces;
-using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.Architecture.ZoneManager;
 
 #endregion
 
@@ -26,7 +26,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Scripting
 
         public TokenSupplierProductEnv()
         {
-            _environmentService = ApplicationInstance.Current.Services.Locate<IAppEnvironmentService>();
+            _environmentService = ZoneApplication.Current.Services.Locate<IAppEnvironmentService>();
         }
 
         #endregion

@@ -15,5 +15,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Input
         Decimal = 0x0008,
         Integer = 0x0004,
         Fraction = 0x000C,
+        Sign    = 0x0010,
+        Compound = 0x0020,
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Serialisation.Scripting.TokenResolvers;
+using WelmeLio.Core.Text.Serialisation.Scripting.Resolver;
 
 namespace WelmeLio.Core.Text.Serialisation.Scripting.Interfaces
 {

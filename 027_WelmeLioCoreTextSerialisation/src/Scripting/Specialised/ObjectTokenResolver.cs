@@ -4,6 +4,8 @@ using System.Reflection;
 using System;
 
 using WelmeLio.Core.Text.Serialisation.Scripting.Interfaces;
+using WelmeLio.Core.Text.Serialisation.Scripting.Parser;
+using WelmeLio.Core.Text.Serialisation.Scripting.Resolver;
 
 namespace WelmeLio.Core.Text.Serialisation.Scripting.Specialised
 {

@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -16,6 +17,6 @@ namespace WelmeLio.Internal.Descriptor.Information.Message
         /// A token expression, not a plain URL; it is resolved when the entry is built.
         /// </summary>
         public string LinkURL => "<%MakeSiteLink('Contact')%>";
-        public Image Icon => Resources.MSG_FEEDBACK;
+        public ImageSource Icon => ResourceHelper.LoadImage("MSG_FEEDBACK");
     }
 }

@@ -1,5 +1,6 @@
 using WelmeLio.Internal.Descriptor.Interface;
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 
 namespace WelmeLio.Internal.Descriptor.Information.Message
 {
@@ -31,9 +32,9 @@ namespace WelmeLio.Internal.Descriptor.Information.Message
             get { return @"app:ProEval"; }
         }
 
-        public Image Icon
+        public ImageSource Icon
         {
-            get { return Properties.Resources.MSG_PROEVAL; }
+            get { return ResourceHelper.LoadImage("MSG_PROEVAL"); }
         }
     }
 }

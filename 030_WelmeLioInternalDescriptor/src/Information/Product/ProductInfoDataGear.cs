@@ -1,5 +1,6 @@
 using System;
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -16,7 +17,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         /// </summary>
         public string Description => String.Empty;
 
-        public Image Icon => Resources.PROD_DATA_GEAR;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_DATA_GEAR");
 
         public string ProductPath => "GarridorDataGear";
 

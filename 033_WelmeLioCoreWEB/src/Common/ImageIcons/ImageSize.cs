@@ -8,7 +8,6 @@ namespace WelmeLio.Core.WEB.Common.ImageIcons
     /// Mutable value type: setters change only the copy they are called on, so a size read from a
     /// property or collection must be reassigned after editing.
     /// </summary>
-    [DefaultProperty("Width")]
     [Serializable()]
     public struct ImageSize
     {

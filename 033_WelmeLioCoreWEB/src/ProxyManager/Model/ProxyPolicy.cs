@@ -57,7 +57,7 @@ namespace WelmeLio.Core.WEB.ProxyManager.Model
     {
       if (proxyConfig == null)
         return true;
-      if (RotationType.None == proxyConfig._rotationType)
+      if (RotationType.Simple == proxyConfig._rotationType)
         return true;
       if (proxyConfig._rotationValue < 1)
         return true;

@@ -1,4 +1,4 @@
-namespace WelmeLio.Core.TextTable.Storage.DataStore.Constants
+namespace WelmeLio.Core.TextTable.Storage.Shared.Constants
 {
     /// <summary>
     /// Outcome of converting a value; its stored width is one byte.

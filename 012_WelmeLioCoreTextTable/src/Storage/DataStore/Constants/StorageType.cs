@@ -1,6 +1,6 @@
 using System;
 
-namespace WelmeLio.Core.TextTable.Storage.DataStore.Constants
+namespace WelmeLio.Core.TextTable.Storage.Shared.Constants
 {
     /// <summary>
     /// The numbers are fixed explicitly, so changing them alters any stored value of this type.

@@ -1,12 +1,12 @@
 using WelmeLio.Core.Collections.Interfaces;
 using System;
 
-namespace WelmeLio.Core.TextTable.Storage.DataStore.Interface
+namespace WelmeLio.Core.TextTable.Storage.Shared.Interface
 {
     /// <summary>
     /// Defines a column (field) in the DataTable structure..
     /// </summary>
-    public interface IDataColumn : IDatum, IIdenifiable<UInt32>, IComparable, ICloneable
+    public interface IDataColumn : IColumnEx, IDatum, IIdenifiable<UInt32>, IComparable, ICloneable
     {
         /// <summary>
         /// The name of the Data column in the data store.

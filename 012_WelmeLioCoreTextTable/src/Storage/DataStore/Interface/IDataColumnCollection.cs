@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace WelmeLio.Core.TextTable.Storage.DataStore.Interface
+namespace WelmeLio.Core.TextTable.Storage.Shared.Interface
 {
     /// <summary>
     /// Column list exposing a count, index access and enumeration.

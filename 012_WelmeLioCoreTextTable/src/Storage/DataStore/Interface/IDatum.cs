@@ -1,4 +1,4 @@
-namespace WelmeLio.Core.TextTable.Storage.DataStore.Interface
+namespace WelmeLio.Core.TextTable.Storage.Shared.Interface
 {
     using Constants;
     using System;

@@ -17,7 +17,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
     /// A cell block for storing text in a grid
     /// </summary>
     [Serializable]
-    public sealed class CellBlock : IDisposable, ICellStore
+    public sealed class CellBlock : IDisposable, ICellStore, ICellSource
     {
         #region Enumerations
 

@@ -1,4 +1,3 @@
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Rows;
 
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Events
 {

@@ -1,7 +1,5 @@
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 {
-    using WelmeLio.Core.TextTable.Storage.DataSetHelper;
-    using WelmeLio.Core.TextTable.Storage.Shared.Exceptions;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views;

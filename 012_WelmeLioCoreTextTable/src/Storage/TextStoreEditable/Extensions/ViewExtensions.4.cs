@@ -1,8 +1,6 @@
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 {
-    using WelmeLio.Core.TextTable.Storage.Shared.Exceptions;
     using WelmeLio.Core.TextTable.Storage.Shared.Helper;
-    using WelmeLio.Core.TextTable.Storage.Shared.TextStore;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views;

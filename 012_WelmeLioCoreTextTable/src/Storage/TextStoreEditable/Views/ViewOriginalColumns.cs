@@ -2,7 +2,6 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
 {
   
     using Interfaces;
-    using Snapshot;
     using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 
     /// <summary>

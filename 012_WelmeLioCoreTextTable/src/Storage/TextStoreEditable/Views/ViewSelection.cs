@@ -1,7 +1,6 @@
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
 {
     using Interfaces;
-    using Snapshot;
     using System.Collections.Generic;
     /// <summary>
     /// Fixed set of rows copied once from the caller's sequence; no row is ever filtered out.

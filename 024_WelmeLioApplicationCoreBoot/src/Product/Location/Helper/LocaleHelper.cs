@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using WelmeLio.Core.Encrypt;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants;
 using WelmeLio.ApplicationCore.Boot.Product.Location.Record;
 
 namespace WelmeLio.ApplicationCore.Boot.Product.Location.Helper

@@ -229,7 +229,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Document {
             if(htmlDocoument != null) {
                 // Each path section is looked up as a child of the previous match. The first
                 // missing section stops the walk and null is returned, not the deepest node found.
-                TagID[] iarrPath = htmlDocoument.TagCache.ParsePath(strPath);
+                var iarrPath = htmlDocoument.TagCache.ParsePath(strPath);
                 foreach(TagID iValue in iarrPath) {
                     htmlPath = htmlPath.Children.FindFirst(iValue);
                     if(htmlPath == null) {
@@ -246,7 +246,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Document {
 
             HTMLDocument htmlDocoument = this.GetDocument();
             if(htmlDocoument != null) {
-                TagID[] iarrPath = htmlDocoument.TagCache.ParsePath(strPath);
+                var iarrPath = htmlDocoument.TagCache.ParsePath(strPath);
                 foreach(TagID iValue in iarrPath) {
                     // FindAdd is expected to create a missing child, so only a null from it stops
                     // the walk early.

@@ -1,8 +1,8 @@
-namespace WelmeLio.Core.WEB.Markup.HTML.Common
+namespace WelmeLio.Core.WEB.Markup.HTML.Constant
 {
     /// <summary>
     /// Values are given explicitly, so reordering members never changes a number; a new tag needs
-    /// an unused number, and 139 is the highest so far.
+    /// an unused number, and 142 is the highest so far.
     /// </summary>
     public enum TagID
     {
@@ -175,5 +175,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
         @var                          = 137,
         video                         = 138,
         wbr                           = 139,
+        data                          = 140,
+        slot                          = 141,
+        template                      = 142,
     }
 }

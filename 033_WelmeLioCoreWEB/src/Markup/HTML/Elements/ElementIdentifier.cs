@@ -1,4 +1,5 @@
 using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Elements
 {
@@ -95,7 +96,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Elements
             }
 
             // lets check to see if the attribute is valid
-            if (!string.IsNullOrEmpty(_attributeName) && string.Equals(htmlElement.ParsedParamters[_attributeName], _attributeValue, System.StringComparison.OrdinalIgnoreCase))
+            if (!string.IsNullOrEmpty(_attributeName) && string.Equals(htmlElement.ParsedParameters[_attributeName], _attributeValue, System.StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -131,7 +132,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Elements
             }
 
             // lets check to see if the attribute is valid
-            if (!string.IsNullOrEmpty(_attributeName) && string.Equals(htmlElement.ParsedParamters[_attributeName], _attributeValue, System.StringComparison.OrdinalIgnoreCase))
+            if (!string.IsNullOrEmpty(_attributeName) && string.Equals(htmlElement.ParsedParameters[_attributeName], _attributeValue, System.StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

@@ -1,5 +1,4 @@
 using WelmeLio.Core.WEB.Markup.ML.Elements;
-using WelmeLio.Core.WEB.Markup.ML.Interpretation;
 using System.Text;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Elements

@@ -3,6 +3,7 @@ using System.Text;
 using WelmeLio.Core.WEB.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Constant;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Extraction

@@ -1,4 +1,3 @@
-using WelmeLio.Core.WEB.Markup.HTML.Implementation;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Interface
 {

@@ -5,6 +5,7 @@ using WelmeLio.Core.WEB.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Constant;
 using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
 

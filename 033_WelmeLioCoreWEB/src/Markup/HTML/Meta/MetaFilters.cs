@@ -1,6 +1,5 @@
 using WelmeLio.Core.WEB.Markup.HTML.Constant;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
-using WelmeLio.Core.WEB.Markup.HTML.Metrics;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Meta
 {
@@ -244,7 +243,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta
                     return true;
                 // A bare font tag with no color or size is treated as having no content.
                 case TagID.font:
-                    return elementOpen.ParsedParameters.HasAnyValue("color", "size");
+                    return elementOpen.ParsedParameters.HasAnyValue(new string[] { "color", "size" });
                 // Media without a source shows nothing, so it does not count.
                 case TagID.img:
                 case TagID.video:

@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 
 using WelmeLio.Core.WEB.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Helper;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using WelmeLio.Core.Text.Splitter.Parsed;
 using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
@@ -35,6 +36,13 @@ public class HTMLParserText : IHTMLParser
     public IElementStack TagStack => _tagStack;
 
     private FactStore? _factStore;
+
+    private int _intElementCount;
+
+    /// <summary>
+    /// Count of elements handed out by the current or last run.
+    /// </summary>
+    public int ElementCount => _intElementCount;
 
     /// <inheritdoc />
     public FactStore MetaData => _factStore ??= new FactStore();
@@ -88,6 +96,7 @@ public class HTMLParserText : IHTMLParser
         try
         {
             _bProcessing = true;
+            _intElementCount = 0;
 
             htmlProcessor.OnBegin(this);
 
@@ -122,6 +131,7 @@ public class HTMLParserText : IHTMLParser
                 if (sbPara.Length > 0)
                 {
                     yield return PreProcessElement(new HTMLElementOpen(StructureType.TagOpen, TagID.p, TagID.p.ToString(), string.Empty));
+                    _intElementCount++;
                     yield return new HTMLElementText(StructureType.Text, sbPara.ToString());
                     yield return PostProcessElement(new HTMLElementClose(StructureType.TagClose, TagID.p, TagID.p.ToString(), string.Empty));
                     // Clearing keeps the builder's buffer for reuse by the next paragraph.
@@ -138,6 +148,7 @@ public class HTMLParserText : IHTMLParser
         if (sbPara.Length > 0)
         {
             yield return PreProcessElement(new HTMLElementOpen(StructureType.TagOpen, TagID.p, TagID.p.ToString(), string.Empty));
+            _intElementCount++;
             yield return new HTMLElementText(StructureType.Text, sbPara.ToString());
             yield return PostProcessElement(new HTMLElementClose(StructureType.TagClose, TagID.p, TagID.p.ToString(), string.Empty));
         }
@@ -145,6 +156,7 @@ public class HTMLParserText : IHTMLParser
 
     protected HTMLElement PreProcessElement(HTMLElement elementProcess)
     {
+        _intElementCount++;
         // Only open tags that take a close are pushed, so the stack holds only scopes that can be
         // unwound.
         if (elementProcess is HTMLElementOpen && TagFormat.HasClose(elementProcess.NameID))
@@ -156,6 +168,7 @@ public class HTMLParserText : IHTMLParser
 
     protected HTMLElement PostProcessElement(HTMLElement elementProcess)
     {
+        _intElementCount++;
         if (elementProcess is HTMLElementClose htmlElementClose && htmlElementClose.HasOpenTag())
         {
             // The stack is unwound to the matching name, keeping open and close pairs balanced.

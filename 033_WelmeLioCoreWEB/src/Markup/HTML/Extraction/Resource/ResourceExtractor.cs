@@ -1,10 +1,11 @@
 using WelmeLio.Core.Shared;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Common;
 using WelmeLio.Core.WEB.Common.MIMETypes;
 using WelmeLio.Core.WEB.Markup.HTML.Extraction.Model;
+using URLHelper = WelmeLio.Core.WEB.Common.URLHelper;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
 {

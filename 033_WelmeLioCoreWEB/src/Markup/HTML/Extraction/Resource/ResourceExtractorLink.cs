@@ -1,10 +1,10 @@
 using System;
 using System.Text;
 using WelmeLio.Core.Shared;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Common.MIMETypes;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
@@ -15,7 +15,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
   /// </summary>
   public class ResourceExtractorLink : ResourceExtractor
   {
-    private readonly MIMEType _mimeTypeDefault = new MIMEType(FileDisposition.Web, "html");
+    private readonly MIMEType _mimeTypeDefault = new MIMEType(FileDisposition.text, "html");
     private readonly StringBuilder _sbLinkText = new StringBuilder();
     private readonly Func<string, bool> _funcFilter;
     private readonly HTMLTextDecoder _textDecoder = new HTMLTextDecoder();
@@ -67,7 +67,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
 
     public override void OnOpenTag(IHTMLParser htmlParser, HTMLElementOpen elementOpen, bool bSingle)
     {
-      if (elementOpen.NameID == TagID.Anchor)
+      if (elementOpen.NameID == TagID.a)
       {
         // The entity-decoded href is used as the collection key, and the resolved address is used
         // only for filtering and storage.
@@ -119,7 +119,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
 
       // The capture closes at the anchor's own close tag, or at any close tag once no anchor is
       // left on the stack, so unclosed anchors still receive their text.
-      if (elementClose.NameID == TagID.Anchor || !htmlParser.TagStack.Contains(TagID.Anchor))
+      if (elementClose.NameID == TagID.a || !htmlParser.TagStack.Contains(TagID.a))
       {
         _Links[_strLastURL].AddName(_Cleaner.CleanText(_sbLinkText.ToString()));
         // The buffer must be cleared here, or the next anchor's name would begin with this text.

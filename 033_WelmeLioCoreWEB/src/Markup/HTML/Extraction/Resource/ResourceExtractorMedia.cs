@@ -1,8 +1,8 @@
 using WelmeLio.Core.Shared;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Common.MIMETypes;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
@@ -39,14 +39,14 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
 
       switch (elementOpen.NameID)
       {
-        case TagID.Iframe:
+        case TagID.iframe:
         {
           strLinkURL = _textDecoder.Decode(elementOpen.ParsedParameters["src"]);
           if (!string.IsNullOrEmpty(strLinkURL))
             _Links.Add(strLinkURL, MakeFullURL(strLinkURL), GetContentType(strLinkURL));
           break;
         }
-        case TagID.Link:
+        case TagID.link:
         {
           strLinkURL = _textDecoder.Decode(elementOpen.ParsedParameters["href"]);
           // The rel value is stored as the name without being cleaned, unlike image alt text.
@@ -56,8 +56,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
           break;
         }
         // Image and input tags share handling, and their alt text, cleaned, becomes the name.
-        case TagID.Image:
-        case TagID.Input:
+        case TagID.img:
+        case TagID.input:
         {
           strLinkURL = _textDecoder.Decode(elementOpen.ParsedParameters["src"]);
           strLinkText = elementOpen.ParsedParameters["alt"];
@@ -65,7 +65,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
             _Links.Add(strLinkURL, MakeFullURL(strLinkURL), GetContentType(strLinkURL)).AddName(_Cleaner.CleanText(strLinkText));
           break;
         }
-        case TagID.Script:
+        case TagID.script:
         {
           strLinkURL = _textDecoder.Decode(elementOpen.ParsedParameters["src"]);
           if (!string.IsNullOrEmpty(strLinkURL))

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
 {

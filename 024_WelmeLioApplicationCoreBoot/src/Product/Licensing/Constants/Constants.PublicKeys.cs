@@ -3,7 +3,7 @@
 
 #endregion // Using Directives
 
-namespace WelmeLio.ApplicationCore.Common.Licensing.Constants
+namespace WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants
 {
     static class PublicKeys
     {

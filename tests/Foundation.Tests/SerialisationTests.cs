@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using WelmeLio.Core.Text.Serialisation.JSON;
+using WelmeLio.Core.Text.Serialisation.Markup.HTML.Common;
+using Xunit;
+
+namespace Foundation.Tests
+{
+    public class SerialisationTests
+    {
+        public enum Mode { Off, Full }
+
+        public class Item
+        {
+            public string Name { get; set; }
+            public int Count { get; set; }
+        }
+
+        public class Job
+        {
+            public string Title { get; set; }
+            public int Retries { get; set; }
+            public decimal Rate { get; set; }
+            public bool Enabled { get; set; }
+            public Mode Mode { get; set; }
+            public Item Main { get; set; }
+            public List<string> Tags { get; set; }
+        }
+
+        [Fact]
+        public void JsonEncodeDecodeRoundTripKeepsValues()
+        {
+            var job = new Job
+            {
+                Title = "Say \"hi\"\n",
+                Retries = -3,
+                Rate = 1.25m,
+                Enabled = true,
+                Mode = Mode.Full,
+                Main = new Item { Name = "a", Count = 7 },
+                Tags = new List<string> { "x", "y" },
+            };
+
+            string json = JSON.Encode(job);
+            Job back = JSON.Decode<Job>(json);
+
+            Assert.Equal(job.Title, back.Title);
+            Assert.Equal(-3, back.Retries);
+            Assert.Equal(1.25m, back.Rate);
+            Assert.True(back.Enabled);
+            Assert.Equal(Mode.Full, back.Mode);
+            Assert.Equal(7, back.Main.Count);
+            Assert.Equal(new[] { "x", "y" }, back.Tags);
+        }
+
+        [Fact]
+        public void HtmlDecodeResolvesNamedAndNumericEntities()
+        {
+            Assert.Equal("a & b <c> A\u00A0", HTMLText.HtmlDecode("a &amp; b &lt;c&gt; &#65;&nbsp;"));
+        }
+    }
+}
