@@ -128,7 +128,7 @@ namespace HTMLCleaner.Command
                 var parser = new HTMLParser();
 
                 // --- Scan for any doc and docx files and convert them to htm.
-                if (Word.Instance.IsAvailable())
+                if (WelmeLio.Windows.COMWrapper.Word.Instance.IsAvailable())
                 {
                     // The converted pages are written under the temp data path. They are read from
                     // there later, in the processing loop.

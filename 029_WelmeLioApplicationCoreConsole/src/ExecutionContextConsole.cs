@@ -3,7 +3,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 
 using WelmeLio.ApplicationCore.Common;
-using WelmeLio.ApplicationCore.Common.Exceptions;
+using WelmeLio.ApplicationCore.Boot.Product.Exceptions;
 using WelmeLio.ApplicationCore.Common.Extensions;
 using WelmeLio.ApplicationCore.Console.TraceListeners;
 using WelmeLio.Internal.Descriptor.API.Model.OnlineV1;

@@ -1,4 +1,5 @@
 using WelmeLio.Core.Collections;
+using WelmeLio.Core.Text.Helper;
 
 
 
@@ -22,7 +23,7 @@ namespace WelmeLio.Core.Text.Common {
          // An optional leading entry with no value lets a pick list offer "no selection"; it is
          // skipped when the name is null or empty.
          if(!string.IsNullOrEmpty(_strNoEntryName)) { base.Add(new EnumEntry<TEnum>(_strNoEntryName)); }
-         TEnum[] atEnum= Enum<TEnum>.GetValues();
+         var atEnum= Enum<TEnum>.GetValues();
          foreach(TEnum tEnum in atEnum) { base.Add(new EnumEntry<TEnum>(tEnum)); }
       }
    }

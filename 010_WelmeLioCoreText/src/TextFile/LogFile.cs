@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Specialized;
 using System.Runtime.Serialization;
 
-using WelmeLio.Core.Serialization;
+using WelmeLio.Core.Text.Serialisation;
 
 namespace WelmeLio.Core.Text.TextFile
 {

@@ -57,6 +57,38 @@ namespace WelmeLio.Core.Text.TokenParser
       return _tokenMatch == null;
     }
 
+    /// <summary>
+    /// The text before the token followed by the token itself; bClear empties both.
+    /// </summary>
+    public string BufferGet(bool bClear)
+    {
+      string strBuffer = _textValue + _tokenValue;
+      if (bClear)
+      {
+        _textValue = string.Empty;
+        _tokenValue = string.Empty;
+      }
+      return strBuffer;
+    }
+
+    /// <summary>
+    /// Drops up to intLength characters from the end of the buffer, the token's first.
+    /// </summary>
+    public void BufferTrim(int intLength)
+    {
+      string strBuffer = _textValue + _tokenValue;
+      strBuffer = strBuffer.Substring(0, strBuffer.Length - System.Math.Min(intLength, strBuffer.Length));
+      if (strBuffer.Length >= _textValue.Length)
+      {
+        _tokenValue = strBuffer.Substring(_textValue.Length);
+      }
+      else
+      {
+        _textValue = strBuffer;
+        _tokenValue = string.Empty;
+      }
+    }
+
     internal void _ResetSate()
     {
       _textValue = string.Empty;

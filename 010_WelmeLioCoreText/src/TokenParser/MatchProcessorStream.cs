@@ -14,7 +14,8 @@ namespace WelmeLio.Core.Text.TokenParser
     /// Returns the collection's result, and tokenBase is whatever it reports.
     /// </summary>
     public bool ProcessChar(char cProcess, out TokenBase<TID> tokenBase) {
-      return _tokenCollection._ProcessChar(cProcess, out tokenBase);
+      tokenBase = _tokenCollection._ProcessChar(cProcess);
+      return tokenBase != null;
     }
 
     private readonly TokenCollection<TID> _tokenCollection = new TokenCollection<TID>();

@@ -1,12 +1,12 @@
 using WelmeLio.Core.Text.Collections.ValueBag;
 
-using WelmeLio.Core.Text.Format.HTML;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Document;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Document.Navigation;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Document;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
 namespace WelmeLio.Core.WEBEngine.Processor
 {
@@ -52,11 +52,11 @@ namespace WelmeLio.Core.WEBEngine.Processor
             {
                 // Switches the current processor to the head builder, so the head tag and
                 // everything up to its close are cached instead of passed on.
-                case TagID.HEAD:
+                case TagID.head:
                     OpenHeadCache(htmlParser);
                 break;
 
-                case TagID.BODY:
+                case TagID.body:
                     // Flushes the head before the body tag is forwarded. When no head has been
                     // seen yet, one is created so the charset tag still comes first.
                     CloseHeadCache(htmlParser, !_bHeadProcessed);
@@ -82,7 +82,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
         {
             CheckCurrentProcessor();
 
-            if(elementClose.NameID == TagID.HEAD)
+            if(elementClose.NameID == TagID.head)
             {
                 // The closing head tag is not forwarded; replaying the cached tree emits the head
                 // in its place.
@@ -120,14 +120,14 @@ namespace WelmeLio.Core.WEBEngine.Processor
             {
                 // The root holds at most the head subtree; FindAdd reuses an existing head node or
                 // adds one.
-                IHTMLNode headNode = _nodeRootHead.Children.FindAdd(TagID.HEAD, false);
+                IHTMLNode headNode = _nodeRootHead.Children.FindAdd(TagID.head, false);
                 // Reuses a meta tag that already declares Content-Type, so the head never ends up
                 // with two.
                 IHTMLNode headTag  = headNode.Children.FindFirst(tag => string.Equals(tag.OpenElement?.ParsedParameters["http-equiv"], "Content-Type"));
 
                 if(headTag == null)
                 {
-                    headTag = headNode.Children.Insert(0, TagID.META, true);
+                    headTag = headNode.Children.Insert(0, TagID.meta, true);
                 }
                 headTag.OpenElement.ParsedParameters["http-equiv"] = "Content-Type";
                 headTag.OpenElement.ParsedParameters["content"]    = "text/html; charset=utf-8";
@@ -142,7 +142,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
                 // Replays the cached head, now carrying the charset tag, into the wrapped
                 // processor before any later event reaches it, so the head stays ahead of the body
                 // in the output.
-                new HTMLNodeIterator(_nodeRootHead).PumpProcessor(_htmlProcessor);
+                new HTMLNodeIterator(_nodeRootHead).PumpProcessor(_htmlProcessor, null);
                 _htmlProcCurrent = _htmlProcessor;
                 _nodeRootHead    = null;
                 _nodeBuilderHead = null;

@@ -1,8 +1,8 @@
 using System;
-using WelmeLio.Core.Text.Format.HTML.Document;
-using WelmeLio.Core.Text.Format.HTML.Document.Navigation;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Common;
 
 
@@ -80,10 +80,10 @@ namespace WelmeLio.Core.WEBEngine.Processor
       {
         // Starts caching only; the HEAD open tag itself is forwarded to the builder below, not to
         // the inner processor.
-        case Text.Format.HTML.Constant.TagID.HEAD:
+        case WEB.Markup.HTML.Constant.TagID.head:
           OpenHeadCache(htmlParser);
           break;
-        case Text.Format.HTML.Constant.TagID.BODY:
+        case WEB.Markup.HTML.Constant.TagID.body:
           // A BODY with no HEAD seen still gets a generated head; if a head was already replayed,
           // this only flushes a head left unclosed.
           CloseHeadCache(htmlParser, !_bHeadProcessed);
@@ -96,7 +96,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
       {
         switch (elementOpen.NameID)
         {
-          case Text.Format.HTML.Constant.TagID.A:
+          case WEB.Markup.HTML.Constant.TagID.a:
             {
               string strLink = elementOpen.ParsedParameters["href"];
               // Links driven by an onclick handler keep their href, since rewriting it could
@@ -108,7 +108,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
             }
 
             break;
-          case Text.Format.HTML.Constant.TagID.IMG:
+          case WEB.Markup.HTML.Constant.TagID.img:
             {
               string strLink = elementOpen.ParsedParameters["src"];
               if (!string.IsNullOrEmpty(strLink))
@@ -125,7 +125,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
             }
 
             break;
-          case Text.Format.HTML.Constant.TagID.SCRIPT:
+          case WEB.Markup.HTML.Constant.TagID.script:
             {
               string strLink = elementOpen.ParsedParameters["src"];
               if (!string.IsNullOrEmpty(strLink))
@@ -135,7 +135,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
             }
 
             break;
-          case Text.Format.HTML.Constant.TagID.LINK:
+          case WEB.Markup.HTML.Constant.TagID.link:
             {
               string strLink = elementOpen.ParsedParameters["href"];
               if (!string.IsNullOrEmpty(strLink))
@@ -145,8 +145,8 @@ namespace WelmeLio.Core.WEBEngine.Processor
             }
 
             break;
-          case Text.Format.HTML.Constant.TagID.IFRAME:
-          case Text.Format.HTML.Constant.TagID.FRAME:
+          case WEB.Markup.HTML.Constant.TagID.iframe:
+          case WEB.Markup.HTML.Constant.TagID.frame:
             {
               string strLink = elementOpen.ParsedParameters["src"];
               if (!string.IsNullOrEmpty(strLink))
@@ -177,7 +177,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
 
       // The HEAD close tag is not forwarded; the replay of the cached tree emits the head, close
       // included.
-      if (elementClose.NameID == Text.Format.HTML.Constant.TagID.HEAD)
+      if (elementClose.NameID == WEB.Markup.HTML.Constant.TagID.head)
       {
         CloseHeadCache(htmlParser, false);
         return;
@@ -221,11 +221,11 @@ namespace WelmeLio.Core.WEBEngine.Processor
       if (_nodeRootHead != null)
       {
         // INFO: insert save comment
-        if (!string.IsNullOrEmpty(_strBaseAddress)) _nodeRootHead.Children.Insert(0, new HTMLElementText(Text.Format.Markup.Elements.StructureType.CommentBlock, $" saved from url={_strBaseAddress} "));
+        if (!string.IsNullOrEmpty(_strBaseAddress)) _nodeRootHead.Children.Insert(0, new HTMLElementText(WEB.Markup.ML.Elements.StructureType.Comment, $" saved from url={_strBaseAddress} "));
 
-        var tagHead = _nodeRootHead.Children.FindAdd(Text.Format.HTML.Constant.TagID.HEAD);
+        var tagHead = _nodeRootHead.Children.FindAdd(WEB.Markup.HTML.Constant.TagID.head, false);
         // Without a BaseAddress the base tag still gets target="_blank" but no href.
-        var tagBase = tagHead.Children.FindAdd(Text.Format.HTML.Constant.TagID.BASE, true);
+        var tagBase = tagHead.Children.FindAdd(WEB.Markup.HTML.Constant.TagID.@base, true);
 
         if (!string.IsNullOrEmpty(_strBaseAddress)) tagBase.OpenElement.ParsedParameters["href"] = _strBaseAddress;
         tagBase.OpenElement.ParsedParameters["target"] = "_blank";
@@ -239,7 +239,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
 
         if (tagMetaContentType == null)
         {
-          tagMetaContentType = tagHead.Children.Insert(0, Text.Format.HTML.Constant.TagID.META, true);
+          tagMetaContentType = tagHead.Children.Insert(0, WEB.Markup.HTML.Constant.TagID.meta, true);
         }
 
         tagMetaContentType.OpenElement.ParsedParameters["http-equiv"] = "Content-Type";
@@ -252,7 +252,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
 
         if (tagMetaRibbonCompatibility == null)
         {
-          tagMetaRibbonCompatibility = tagHead.Children.Insert(0, Text.Format.HTML.Constant.TagID.META, true);
+          tagMetaRibbonCompatibility = tagHead.Children.Insert(0, WEB.Markup.HTML.Constant.TagID.meta, true);
         }
 
         tagMetaRibbonCompatibility.OpenElement.ParsedParameters["http-equiv"] = "X-UA-Compatible";
@@ -269,7 +269,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
 
         var ioHTMLNodeIterator = new HTMLNodeIterator(_nodeRootHead);
 
-        ioHTMLNodeIterator.PumpProcessor(_htmlProcessor);
+        ioHTMLNodeIterator.PumpProcessor(_htmlProcessor, null);
 
         _htmlProcCurrent = _htmlProcessor;
 

@@ -3,11 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using WelmeLio.Core.Attributes.Classes;
 using WelmeLio.Core.Common;
 using WelmeLio.Core.Collections.Events;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.Interfaces;
-using WelmeLio.Core.Contexts.Interfaces;
 
 namespace WelmeLio.Core.Collections
 {

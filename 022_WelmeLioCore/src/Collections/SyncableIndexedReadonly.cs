@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using WelmeLio.Core.Collections.Events;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.Interfaces;
 
 namespace WelmeLio.Core.Collections

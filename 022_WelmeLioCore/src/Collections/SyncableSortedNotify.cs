@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using WelmeLio.Core.Attributes.Classes;
 using WelmeLio.Core.Collections.Events;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.Interfaces;
 
 namespace WelmeLio.Core.Collections

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 
 using WelmeLio.Core.Collections.Constant;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.Interfaces;
 

@@ -1,4 +1,5 @@
 using WelmeLio.Core.Architecture.EntityRelationship.Resources;
+using ModelMediator = WelmeLio.Core.Architecture.ZoneManager.Resources.ModelMediator;
 
 namespace WelmeLio.Core.Architecture.EntityRelationship
 {

@@ -4,7 +4,7 @@ using System.Text;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using WelmeLio.Core.WEB.Direct;
+using WelmeLio.Core.WEB;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Extensions;

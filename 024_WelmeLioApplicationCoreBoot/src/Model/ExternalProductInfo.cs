@@ -2,7 +2,6 @@ using System;
 using System.Windows.Media;
 using System.IO;
 using WelmeLio.ApplicationCore.Boot.Constant;
-using WelmeLio.Core.IO.Container;
 
 namespace WelmeLio.ApplicationCore.Boot.Model
 	{

@@ -22,7 +22,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
     /// Main handling for checking the application licensing.
     /// </summary>
     /// <seealso cref="WelmeLio.ApplicationCore.Boot.Interfaces.IAppLicenseService"/>
-    public class AppLicenseService : IAppLicenseService
+    public class AppLicenseService : IAppLicenseService, IScopeApplication
     {
         #region Fields
 

@@ -1,7 +1,7 @@
 using System;
-using WelmeLio.ApplicationCore.Common.ErrorHandling;
-using WelmeLio.Core.Logging;
-using WelmeLio.Core.Logging.Components;
+using WelmeLio.ApplicationCore.Boot.Architecture.ErrorHandling;
+using WelmeLio.Core.Architecture.Logging;
+using WelmeLio.Core.Architecture.Logging.Components;
 
 namespace WelmeLio.ApplicationCore.Common.ErrorHandlers
 {

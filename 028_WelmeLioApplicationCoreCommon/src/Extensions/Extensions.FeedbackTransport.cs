@@ -4,15 +4,16 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 
-using WelmeLio.ApplicationCore.Common.Licensing;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
 
 using WelmeLio.Internal.Descriptor.API;
 using WelmeLio.Internal.Descriptor.API.Model.OnlineV1;
 
 using WelmeLio.Core.WEB.Direct.API;
 
-using WelmeLio.ApplicationCore.Common.ErrorHandlers;
-using WelmeLio.ApplicationCore.Common.Local;
+using WelmeLio.ApplicationCore.Boot.ErrorHandlers;
+using WelmeLio.ApplicationCore.Boot.Local;
 
 using WelmeLio.Core.Encrypt;
 

@@ -1,5 +1,5 @@
-using WelmeLio.Core.Threading.Background;
-using WelmeLio.Core.Threading.Executor;
+using WelmeLio.Core.Architecture.Threading.Background;
+using WelmeLio.Core.Architecture.Threading.Executor;
 
 namespace WelmeLio.ApplicationCore.Common.Maintenance
 {

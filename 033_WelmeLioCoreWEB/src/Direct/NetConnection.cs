@@ -14,13 +14,13 @@ namespace WelmeLio.Core.WEB.Direct
 
         public static bool HaveNetWork()
         {
-            var flags = WinInet.InetConnStateFlags.Configured;
+            var flags = WinInet.InetConnStateFlags.INTERNET_CONNECTION_CONFIGURED;
             return WinInet.InternetGetConnectedState(ref flags, 0);
         }
 
         public static bool HaveInternet()
         {
-            var lpdwFlags = WinInet.InetCheckConnFlags.Routine;
+            var lpdwFlags = WinInet.InetCheckConnFlags.FLAG_ICC_FORCE_CONNECTION;
             const string lpszDestination = "www.microsoft.com";
             return WinInet.InternetCheckConnection(lpszDestination, ref lpdwFlags, 0);
         }

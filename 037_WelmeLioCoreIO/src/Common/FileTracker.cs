@@ -2,7 +2,6 @@ namespace WelmeLio.Core.IO.Common {
 	using System;
 	using System.IO;
 
-	using WelmeLio.Core.Architecture.Logic;
 	using WelmeLio.Core.IO.Extentions;
 
 	/// <summary>

@@ -1,28 +1,4 @@
-using WelmeLio.Core.Data.Dialect;
-using WelmeLio.Core.Data.Management.ConnectionInterface;
-using WelmeLio.Core.Data.Management.ConnectionInterface.OleDb;
-using WelmeLio.Core.Data.Schema.DatabaseProvider.OleDbHosted;
-using WelmeLio.Core.Data.Management.DataProvider.TableDialect;
-using WelmeLio.Core.Data.Management.DataProvider.TableEnricher;
-using WelmeLio.Core.Data.Management.DataProvider.TableValidator;
-using WelmeLio.Core.Data.Management.DataProvider.TableValueRules;
-using WelmeLio.Core.Data.Management.TableResource;
-using WelmeLio.Core.Data.Management.TableResource.ResourceManager;
-using WelmeLio.Core.Data.Management.Entities;
-using WelmeLio.Core.Data.Management.Entities.Interface.EntitySelector;
-using WelmeLio.Core.Data.Management.Entities.Interface.SourceSelection;
-using WelmeLio.Core.Data.Management.Entities.SourceSelection;
-using WelmeLio.Core.Data.Management.Entities.SourceSelection.Selector;
-using WelmeLio.Core.Data.Management.EntityResource;
-using WelmeLio.Core.Data.Management.DataAccess;
-using WelmeLio.Core.Data.Management.EventLogging.EntityLogging;
-using WelmeLio.Core.Data.Management.EventLogging.SchemaLogging;
-using WelmeLio.Core.Data.Management.Interfaces.DataAccess.Structure;
-using WelmeLio.Core.Data.Management.EventLogging;
 using WelmeLio.Core.Data.Management.DataSourceSupplier;
-using WelmeLio.Core.Data.Management.EntityResource.Resource;
-using WelmeLio.Core.Data.Management.TableResource.Resource;
-using WelmeLio.Core.Data.Management.EntityResource.ResourceManager;
 
 namespace WelmeLio.Core.Data.Management
 {

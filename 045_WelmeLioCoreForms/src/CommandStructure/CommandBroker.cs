@@ -129,7 +129,7 @@ namespace WelmeLio.Core.Forms.CommandStructure
         /// Returns false without raising any event when no registered target handles the command
         /// type.
         /// </summary>
-        public bool Execute(Type tpyCommand, object[] aobjParams)
+        public bool Execute(Type tpyCommand, params object[] aobjParams)
         {
             bool bExecuted = false;
             ICommand icCommand = null;

@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 
 using WelmeLio.Core.Rendering;
-using WelmeLio.Core.Rendering.Extensions;
+using WelmeLio.Core.Rendering.ColorControl.Extensions;
 
 namespace WelmeLio.Core.Forms.Controls
 {

@@ -1,5 +1,6 @@
 using WelmeLio.Core.Forms.Dialogs.Search;
 using WelmeLio.Core.Text.Common;
+using WelmeLio.Core.Text.Helper;
 
 namespace WelmeLio.Core.Forms.SettingsSpecialised
 {
@@ -29,7 +30,7 @@ namespace WelmeLio.Core.Forms.SettingsSpecialised
 
 		    // The stored key is spelled "Meathod". Renaming it would leave earlier saved values
 		    // unread.
-		    srdSearchReplace.SearchMeathod = ssLoad.GetValue<TextSearch.Meathod>("Meathod", TextSearch.Meathod.Regex);
+		    srdSearchReplace.SearchMeathod = ssLoad.GetValue<TextSearch.Meathod>("Meathod", TextSearch.Meathod.RegEx);
 	    }
 
 	    /// <summary>

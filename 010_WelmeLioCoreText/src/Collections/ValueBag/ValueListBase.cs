@@ -1,5 +1,5 @@
 using WelmeLio.Core.Text.Collections.ValueBag.Interfaces;
-using WelmeLio.Core.Text.Scripting.Interfaces;
+using WelmeLio.Core.Text.Serialisation.Scripting.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;

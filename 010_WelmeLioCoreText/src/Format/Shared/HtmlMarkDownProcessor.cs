@@ -15,6 +15,7 @@ using WelmeLio.Core.Text.Format.Shared.Mapper;
 using TagID = WelmeLio.Core.Text.Format.HTML.Constant.TagID;
 using MarkDownTagID = WelmeLio.Core.Text.Format.MarkDown.Constant.TagID;
 using MarkDownStructureType = WelmeLio.Core.Text.Format.MarkDown.Constant.StructureType;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
 namespace WelmeLio.Core.Text.Format.Shared
 {
@@ -749,7 +750,7 @@ namespace WelmeLio.Core.Text.Format.Shared
 				return false;
 
 			index++;
-			MarkDownTagID rowTag = section == "header" ? MarkDownTagID.TableHead : MarkDownTagID.TableRow;
+			MarkDownTagID rowTag = section == "header" ? MarkDownTagID.TableHeadRow : MarkDownTagID.TableRow;
 			built.Add( OpenElement( rowTag ) );
 
 			while( index < events.Count )

@@ -1,4 +1,4 @@
-using WelmeLio.Core.Serialization.Extensions;
+using WelmeLio.Core.Text.Serialisation.Extensions;
 using System.Xml.Serialization;
 
 namespace WelmeLio.Core.Text.Parser.Breaks

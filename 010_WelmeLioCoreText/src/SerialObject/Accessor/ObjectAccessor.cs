@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
 using static WelmeLio.Core.Text.SerialObject.Accessor.Common.Compiled;
+using ValueCode = WelmeLio.Core.Text.Serialisation.Accessor.ValueCode;
 
 namespace WelmeLio.Core.Text.SerialObject.Accessor
 {
@@ -612,7 +613,7 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor
       if (_typeDescribed.IsValueType && !_typeDescribed.IsPrimitive && ! _typeDescribed.IsEnum && _typeDescribed != typeof(decimal))
         _valueFlags |= ValueFlags.Struct;
       _valueFlags = _valueFlags | (_typeDescribed.IsInterface ? ValueFlags.Interface : 0);
-      _valueFlags = _valueFlags | (_typeDescribed.IsValueType ? ValueFlags.Value : 0);
+      _valueFlags = _valueFlags | (_typeDescribed.IsValueType ? ValueFlags.ValueType : 0);
 
       if (_typeDescribed.IsGenericType)
       {

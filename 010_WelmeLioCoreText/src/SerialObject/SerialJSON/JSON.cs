@@ -12,6 +12,7 @@ using WelmeLio.Core.Text.SerialObject.SerialJSON.Output;
 using WelmeLio.Core.Text.SerialObject.Shared.Helper;
 using WelmeLio.Core.Text.SerialObject.Shared.Interface;
 using WelmeLio.Core.Text.SerialObject.Shared.Output;
+using ValueCode = WelmeLio.Core.Text.Serialisation.Accessor.ValueCode;
 
 namespace WelmeLio.Core.Text.SerialObject.SerialJSON
 {

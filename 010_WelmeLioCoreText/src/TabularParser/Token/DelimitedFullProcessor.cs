@@ -21,7 +21,7 @@ namespace WelmeLio.Core.Text.TabularParser.Token
         /// A token set that marks a separator as newline passes null, so the newline token is used
         /// for records and no field separator token is added.
         /// </summary>
-        public DelimitedFullProcessor(TokenSet tokenSet)
+        public DelimitedFullProcessor(Details.TokenSet tokenSet)
             : this(tokenSet.RecordSeparateNewLine ? null : tokenSet.RecordSeparate
                 , tokenSet.RecordOpen
                 , tokenSet.RecordClose

@@ -17,7 +17,7 @@ namespace WelmeLio.Core.Text.TabularParser.Token
         private readonly MatchProcessor<DelimitedTokenID> _matchProcessor;
         private readonly NewLineAlternativeToken<DelimitedTokenID> _newLineToken;
 
-        public DelimitedSimpleProcessor(TokenSet tokenSet)
+        public DelimitedSimpleProcessor(Details.TokenSet tokenSet)
             : this(tokenSet.RecordSeparateNewLine ? null : tokenSet.RecordSeparate
                     , tokenSet.FieldSeparateNewLine ? null : tokenSet.FieldSeparate)
         {

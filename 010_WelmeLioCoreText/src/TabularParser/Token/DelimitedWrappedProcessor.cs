@@ -17,7 +17,7 @@ namespace WelmeLio.Core.Text.TabularParser.Token
         private readonly MatchProcessor<DelimitedTokenID> _matchProcessor;
         private readonly NewLineAlternativeToken<DelimitedTokenID> _newLineToken;
 
-        public DelimitedWrappedProcessor(TokenSet tokenSet)
+        public DelimitedWrappedProcessor(Details.TokenSet tokenSet)
             : this(tokenSet.RecordSeparateNewLine ? null : tokenSet.RecordSeparate
                     , tokenSet.FieldSeparateNewLine ? null : tokenSet.FieldSeparate
                     , tokenSet.FieldOpen

@@ -1,3 +1,6 @@
+using System.Text;
+using WelmeLio.Core.Text.TokenParser.Extensions;
+
 namespace WelmeLio.Core.Text.TokenParser.Tokens
 {
   /// <summary>
@@ -73,6 +76,12 @@ namespace WelmeLio.Core.Text.TokenParser.Tokens
     }
 
     //-----------------------------------------------------------------------------
+
+    public override void PostMatch(StringBuilder buffer, StringBuilder token)
+    {
+      // Moves the one matched CR or NL into the token.
+      buffer.TransferEnd(buffer.Length - Length, token);
+    }
 
     //-----------------------------------------------------------------------------
 

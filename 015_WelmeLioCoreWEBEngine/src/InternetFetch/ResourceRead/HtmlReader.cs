@@ -2,9 +2,8 @@ using System;
 
 using WelmeLio.Core.WEB.Location;
 
-using WelmeLio.Core.WEB.Common.Data;
 using WelmeLio.Core.WEB.Common.MIMETypes;
-using MIME = WelmeLio.Core.WEB.Common.MIMETypes.MIME;
+using MIME = WelmeLio.Core.WEB.Common.MIMETypes.MIMETypes;
 
 using System.Net;
 using System.IO;

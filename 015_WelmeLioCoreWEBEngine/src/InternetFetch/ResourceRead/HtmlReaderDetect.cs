@@ -11,6 +11,10 @@ namespace WelmeLio.Core.WEBEngine.InternetFetch.ResourceRead
 		/// Indicates if the resource exists
 		/// </summary>
 		private bool _bExists;
+		/// <summary>
+		/// The Accept header asked for, if any
+		/// </summary>
+		private readonly string _strAcceptResponse;
 
 		/// <summary>
 		/// Create a binary resource
@@ -18,6 +22,16 @@ namespace WelmeLio.Core.WEBEngine.InternetFetch.ResourceRead
 		/// <param name="strURL"></param>
 		public HtmlReaderDetect(Interfaces.ISiteResourceManager resourceManager, string strURL)
 			: base(resourceManager, strURL) { }
+		/// <summary>
+		/// Create a detect that asks for a response type
+		/// </summary>
+		/// <param name="strURL"></param>
+		/// <param name="strAcceptResponse"></param>
+		public HtmlReaderDetect(Interfaces.ISiteResourceManager resourceManager, string strURL, string strAcceptResponse)
+			: base(resourceManager, strURL)
+		{
+			_strAcceptResponse = strAcceptResponse;
+		}
 		/// <summary>
 		/// Determine if the resource exists
 		/// </summary>
@@ -43,6 +57,8 @@ namespace WelmeLio.Core.WEBEngine.InternetFetch.ResourceRead
 		{
 			// HEAD asks for headers only, so existence is checked without downloading the body.
 			webRequest.Method = "HEAD";
+			if (!string.IsNullOrEmpty(_strAcceptResponse))
+				((HttpWebRequest)webRequest).Accept = _strAcceptResponse;
 			base.ConfigureRequest(webRequest);
 		}
 	}

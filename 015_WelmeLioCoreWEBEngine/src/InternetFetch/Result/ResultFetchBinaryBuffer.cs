@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 using WelmeLio.Core.WEB.Extensions;
-using WelmeLio.Core.WEBEngine.InternetFetch.ResourceRead;
+using WelmeLio.Core.WEBEngine.Helper;
 
 using System.IO;
 
@@ -86,7 +86,7 @@ namespace WelmeLio.Core.WEBEngine.InternetFetch.Result
 				_memoryStream.Seek(0, SeekOrigin.Begin);
 				// Encoding detection starts at offset zero, which is why the seek comes first;
 				// UTF-8 is the fallback when nothing is detected.
-				var encoding = FileReaderText.DetectEncoding(_memoryStream, Encoding.UTF8);
+				var encoding = HTMLFileHelper.DetectEncoding(_memoryStream, Encoding.UTF8);
 				return new StreamReader(_memoryStream, encoding);
 			}
 

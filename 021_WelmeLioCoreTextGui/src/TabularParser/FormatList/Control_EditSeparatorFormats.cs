@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using WelmeLio.Core.Forms;
 using WelmeLio.Core.Forms.Collections;
-using WelmeLio.Core.Text.Laf;
 using WelmeLio.Core.Text.Gui.Properties;
 
 namespace WelmeLio.Core.Text.Gui.TabularParser.FormatList

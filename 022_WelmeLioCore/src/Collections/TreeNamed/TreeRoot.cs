@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using WelmeLio.Core.Collections.Events;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.Extras;
 using WelmeLio.Core.Collections.TreeNamed.Events;
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using WelmeLio.Core.Text.Serialisation.Markup.Common;
+using WelmeLio.Core.Text.Serialisation.Markup.Extensions;
 
 namespace WelmeLio.Core.WEB.Parser
 {
@@ -296,7 +298,7 @@ namespace WelmeLio.Core.WEB.Parser
 					}
 					if (this._bCompileParams)
 					{
-						this.i_pbParams.SetFromParams(this.Parameters);
+						this.i_pbParams.Clear(); this.i_pbParams.AddFromHTMLParams(this.Parameters);
 						this._bCompileParams = false;
 					}
 					return  (this.i_pbParams);
@@ -316,7 +318,7 @@ namespace WelmeLio.Core.WEB.Parser
 				// The bag is emptied, not dropped, so it can be reused.
 				if (this.i_pbParams != null)
 				{
-					this.i_pbParams.Reset();
+					this.i_pbParams.Clear();
 				}
 				this._wpParams.Reset();
 				this._bCompileParams = true;
@@ -528,7 +530,7 @@ namespace WelmeLio.Core.WEB.Parser
 		public ParseHTML()
 		{
 			this._chtTagStack = new TagCollection();
-			this._htcTagCache = new Common.EnumCache<TagID>(TagID.Unknown);
+			this._htcTagCache = new Text.Serialisation.Shared.EnumCache<TagID>(TagID.Unknown);
 		}
 		//------------------------------------------------------------------
 		//------------------------------------------------------------------
@@ -580,7 +582,7 @@ namespace WelmeLio.Core.WEB.Parser
 		//------------------------------------------------------------------
 		//------------------------------------------------------------------
 		readonly TagCollection                  _chtTagStack;
-		readonly Common.EnumCache<TagID>        _htcTagCache;
+		readonly Text.Serialisation.Shared.EnumCache<TagID>        _htcTagCache;
 		//------------------------------------------------------------------
 		//------------------------------------------------------------------
 		IEnumerable<TagHTML> Process_Direct(String strPageHTML)

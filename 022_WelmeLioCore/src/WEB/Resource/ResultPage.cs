@@ -6,7 +6,6 @@ using WelmeLio.Core.Text.Serialisation.Markup.HTML.Elements;
 using WelmeLio.Core.Text.Serialisation.Markup.HTML.Interface;
 using WelmeLio.Core.Text.Serialisation.Markup.HTML.Parsing;
 using WelmeLio.Core.Text.Serialisation.Markup.ML.Elements;
-using WelmeLio.Core.Text.Serialisation.Markup.XML.Common;
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -133,7 +132,7 @@ namespace WelmeLio.Core.WEB.Resource
             TagID                                           enNameID    = elementOpen.NameID;
             switch ( enNameID )
             {
-                case TagID.Meta:
+                case TagID.meta:
                     pbParams = elementOpen.ParsedParamters;
                     // Attribute names are matched without regard to case. Only name="description"
                     // is kept, and a later one overwrites an earlier one.
@@ -145,7 +144,7 @@ namespace WelmeLio.Core.WEB.Resource
                     }
                     break;
 
-                case TagID.Link:
+                case TagID.link:
                     pbParams = elementOpen.ParsedParamters;
                     // Both "icon" and "shortcut icon" are accepted. The href is resolved against
                     // the response URL, so a relative link becomes absolute, and the last matching
@@ -165,7 +164,7 @@ namespace WelmeLio.Core.WEB.Resource
         {
             // Text is collected only while a title tag is open. It may arrive in several blocks,
             // which are joined in the buffer.
-            if ( htmlParser.TagStack.Contains(TagID.Title) )
+            if ( htmlParser.TagStack.Contains(TagID.title) )
                 _sbBuffer.Append(elementText.Content);
         }
 
@@ -173,14 +172,11 @@ namespace WelmeLio.Core.WEB.Resource
         {
             switch ( elementClose.NameID )
             {
-                case TagID.Title:
+                case TagID.title:
                     // The buffer is emptied after each title, so a second title element replaces
                     // the first instead of being added to it.
                     _strTitle = _sbBuffer.ToString().Clean();
                     _sbBuffer.Length = 0;
-                    break;
-
-                case TagID.Icon:
                     break;
             }
         }

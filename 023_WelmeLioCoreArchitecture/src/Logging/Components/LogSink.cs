@@ -1,6 +1,5 @@
 using System;
 using WelmeLio.Core.Architecture.Logging.Extentions;
-using WelmeLio.Core.Architecture.Logging.Sinks;
 
 namespace WelmeLio.Core.Architecture.Logging.Components
 {

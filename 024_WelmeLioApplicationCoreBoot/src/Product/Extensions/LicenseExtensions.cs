@@ -99,8 +99,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Extensions
 				{
 				return string.Empty;
 				}
-			StringBuilder sbRet = new StringBuilder();
-			license.AppendDomain( sbRet, bSecure );
+			StringBuilder sbRet = new StringBuilder( OnlineServiceSetting.Address.AbsoluteUri );
 			// Both branches share the product prefix; latest gives
 			// "contentproduct/code/latest/entry", otherwise "contentproduct/code/entry".
 			if ( latestVersion ) 
@@ -127,8 +126,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Extensions
 				return string.Empty;
 				}
 
-			StringBuilder sbRet = new StringBuilder();
-			license.AppendDomain( sbRet, bSecure );
+			StringBuilder sbRet = new StringBuilder( OnlineServiceSetting.Address.AbsoluteUri );
 			// API root and entry point are both lower-cased, e.g. root "Api" and entry "Check"
 			// give "api/check".
 			sbRet.Append( license.APIRoot.ToLower() );

@@ -53,7 +53,7 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 		/// </summary>
 		public Comparer()
 		{
-			_compDeapth = CompareDeapth.Shallow;
+			_compDeapth = CompareDeapth.Medium;
 			_srcSide = Comparer.Source.Both;
 			_diffRequired = Comparer.Difference.Same;
 		}

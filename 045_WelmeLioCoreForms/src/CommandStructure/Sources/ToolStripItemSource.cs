@@ -16,6 +16,12 @@ namespace WelmeLio.Core.Forms.CommandStructure.Sources
 			set { Source.Enabled = value; }
 		}
 
+		public override bool Checked
+		{
+			get { return false; }
+			set { }
+		}
+
 		/// <summary>
 		/// UnBind removes exactly what Bind adds. Binding twice without UnBind would run
 		/// ClickHandler twice per click.

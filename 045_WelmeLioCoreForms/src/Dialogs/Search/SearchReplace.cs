@@ -1,5 +1,6 @@
 using WelmeLio.Core.Forms.Collections;
 using WelmeLio.Core.Text.Common;
+using WelmeLio.Core.Text.Helper;
 using System;
 using System.ComponentModel;
 using System.Text.RegularExpressions;

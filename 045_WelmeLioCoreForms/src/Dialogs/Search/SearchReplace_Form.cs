@@ -2,6 +2,7 @@ using WelmeLio.Core.Forms.Collections;
 using WelmeLio.Core.Forms.Extensions;
 using WelmeLio.Core.Forms.Windows;
 using WelmeLio.Core.Text.Common;
+using WelmeLio.Core.Text.Helper;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -492,13 +493,13 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
                 return cbUse.Checked
                     ? cbSearchMeathod.SelectedIndex == 0
                                ? TextSearch.Meathod.WildCard
-                               : cbSearchMeathod.SelectedIndex == 1 ? TextSearch.Meathod.RegEx : TextSearch.Meathod.Standard
-                    : TextSearch.Meathod.Standard;
+                               : cbSearchMeathod.SelectedIndex == 1 ? TextSearch.Meathod.RegEx : TextSearch.Meathod.Normal
+                    : TextSearch.Meathod.Normal;
             }
             set {
                 // Setting cbUse raises cbUse_CheckedChanged, which updates the enabled state of
                 // Whole Word and the method list.
-                cbUse.Checked = value != TextSearch.Meathod.Standard;
+                cbUse.Checked = value != TextSearch.Meathod.Normal;
                 if (cbUse.Checked) {
                     // Any value other than Standard and WildCard selects the regular-expression
                     // entry.

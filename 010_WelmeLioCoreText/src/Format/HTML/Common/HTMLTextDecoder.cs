@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using WelmeLio.Core.Text.Extensions;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
 
 

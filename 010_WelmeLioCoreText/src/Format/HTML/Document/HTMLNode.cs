@@ -108,7 +108,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Document
 
 			if(root != null)
 			{
-				TagID[]				tagIDs=root.TagCache.ParsePath(strPath);
+				TagID[]				tagIDs=root.TagCache.ParsePath(strPath).ToArray();
 
 				for(int intIndex=0;intIndex < tagIDs.Length;intIndex++)
 				{
@@ -132,7 +132,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Document
 
 			if(root != null)
 			{
-				TagID[]				tagIDs=root.TagCache.ParsePath(strPath);
+				TagID[]				tagIDs=root.TagCache.ParsePath(strPath).ToArray();
 
 				for(int intIndex=0;intIndex < tagIDs.Length;intIndex++)
 				{

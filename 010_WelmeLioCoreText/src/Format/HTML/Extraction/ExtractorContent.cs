@@ -253,8 +253,8 @@ namespace WelmeLio.Core.Text.Format.HTML.Extraction
                 return;
             }
         
-            if (!htmlParser.TagStack.ContainsAny(TagID.script,
-                                                 TagID.style))
+            if (!htmlParser.TagStack.ContainsAny(new[] { TagID.script,
+                                                 TagID.style }))
             {
                 _htmlProcessor.OnTextBlock(htmlParser, elementText);
             }

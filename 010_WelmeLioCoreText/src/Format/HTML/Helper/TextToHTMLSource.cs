@@ -21,6 +21,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Helper
     private readonly StackElement _tagStack;
     private FactStore _factStore;
     private bool _processInline;
+    private int _intElementCount;
 
     public TextToHTMLSource()
     {
@@ -28,6 +29,10 @@ namespace WelmeLio.Core.Text.Format.HTML.Helper
     }
 
     public IElementStack TagStack { get { return _tagStack; } }
+    /// <summary>
+    /// Count of elements handed out by the current or last run.
+    /// </summary>
+    public int ElementCount { get { return _intElementCount; } }
     /// <summary>
     /// Created on first use.
     /// </summary>
@@ -66,13 +71,14 @@ namespace WelmeLio.Core.Text.Format.HTML.Helper
       try
       {
         _bProcessing = true;
+        _intElementCount = 0;
 
         // In inline mode OnBegin and OnEnd are left to the caller, so this output can be fed into
         // a run already in progress.
         if (!_processInline)
           htmlProcessor.OnBegin(this);
 
-        HTMLParser.DisperseElements(this, _ProcessSource(textReader), htmlProcessor, funcRunning);
+        HTMLParser.DisperseElements(this, _CountElements(_ProcessSource(textReader)), htmlProcessor, funcRunning);
 
         if (!_processInline)
           htmlProcessor.OnEnd(this);
@@ -81,6 +87,15 @@ namespace WelmeLio.Core.Text.Format.HTML.Helper
       {
         // Reset in finally so an exception does not block later calls.
         _bProcessing = false;
+      }
+    }
+
+    private IEnumerable<HTMLElement> _CountElements(IEnumerable<HTMLElement> enumElements)
+    {
+      foreach (HTMLElement element in enumElements)
+      {
+        _intElementCount++;
+        yield return element;
       }
     }
 

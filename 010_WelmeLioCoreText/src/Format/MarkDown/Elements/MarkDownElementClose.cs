@@ -7,7 +7,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Elements {
     public class MarkDownElementClose : MarkDownElement {
         private readonly TagID _tag;
 
-        public MarkDownElementClose(TagID tag, int start, int end)
+        public MarkDownElementClose(TagID tag, int start = 0, int end = 0)
             : base(StructureType.TagClose, start, end) {
             _tag = tag;
         }

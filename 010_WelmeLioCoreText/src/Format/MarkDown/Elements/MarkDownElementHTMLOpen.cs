@@ -10,7 +10,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Elements {
         private readonly TagID _htmlTag;
         private readonly string _markup;
 
-        public MarkDownElementHTMLOpen(StructureType structure, TagID htmlTag, string markup, int start, int end)
+        public MarkDownElementHTMLOpen(StructureType structure, TagID htmlTag, string markup, int start = 0, int end = 0)
             : base(structure, WelmeLio.Core.Text.Format.MarkDown.Constant.TagID.HTMLOpen, start, end) {
             _htmlTag = htmlTag;
             _markup = markup ?? string.Empty;
@@ -29,7 +29,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Elements {
             get { return Parameter("block").Length > 0; }
         }
 
-        public void SetHtmlBlock(string kind) {
+        public void SetHtmlBlock(string kind = null) {
             // An empty or null kind is replaced by a default, so the element always counts as a
             // block afterwards.
             if (string.IsNullOrEmpty(kind)) kind = "6";

@@ -10,7 +10,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Elements {
         /// </summary>
         private ParameterBag _parameters;
 
-        public MarkDownElementOpen(StructureType structure, TagID tag, int start, int end)
+        public MarkDownElementOpen(StructureType structure, TagID tag, int start = 0, int end = 0)
             : base(structure, start, end) {
             _tag = tag;
         }

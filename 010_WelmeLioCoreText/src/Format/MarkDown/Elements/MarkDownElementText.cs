@@ -4,7 +4,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Elements {
     public class MarkDownElementText : MarkDownElement {
         private readonly string _text;
 
-        public MarkDownElementText(string text, int start, int end)
+        public MarkDownElementText(string text, int start = 0, int end = 0)
             : base(StructureType.Text, start, end) {
             // A null text becomes empty, so Text never returns null.
             _text = text ?? string.Empty;

@@ -3,6 +3,7 @@ using System.Text;
 using WelmeLio.Core.Text.Format.HTML.Common;
 using WelmeLio.Core.Text.Format.MarkDown.Constant;
 using WelmeLio.Core.Text.Format.MarkDown.Elements;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
 namespace WelmeLio.Core.Text.Format.MarkDown.Parsing
 {

@@ -1,6 +1,7 @@
 using WelmeLio.Core.Text.Format.HTML.Common;
 using System;
 using System.Text;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
 namespace WelmeLio.Core.Text.Format.MarkDown.Parsing
 {

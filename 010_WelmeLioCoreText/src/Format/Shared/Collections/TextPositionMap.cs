@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Extensions;
+using WelmeLio.Core.Text.Serialisation.Extensions;
 
 namespace WelmeLio.Core.Text.Format.Shared.Collections;
 

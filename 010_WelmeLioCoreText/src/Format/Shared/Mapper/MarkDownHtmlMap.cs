@@ -1,6 +1,7 @@
 using System;
 using WelmeLio.Core.Text.Format.HTML.Constant;
 using WelmeLio.Core.Text.Format.HTML.Elements;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
 namespace WelmeLio.Core.Text.Format.Shared.Mapper;
 
@@ -21,7 +22,7 @@ public static class MarkDownHtmlMap
     // Emit a text element with its content escaped for safe HTML rendering (as the
     // minimal, text-safe encoding).
     public static HTMLElementText Text(string content) =>
-        new HTMLElementText(HTML.Common.HTMLText.HtmlEncodeMin(content));
+        new HTMLElementText(HTMLText.HtmlEncodeMin(content));
 
     // Construct a link (<a href title>) opening tag.
     public static HTMLElementOpen Link(string destination, string title)
@@ -106,7 +107,7 @@ public static class MarkDownHtmlMap
     // Escape a value for use inside a double-quoted HTML attribute.
     private static string EncodeAttribute(string value)
     {
-        string encoded = HTML.Common.HTMLText.HtmlEncodeMin(value);
+        string encoded = HTMLText.HtmlEncodeMin(value);
         // HtmlEncodeMin is applied first, and any double quote left is then replaced so it cannot
         // end a double-quoted attribute value.
         return encoded.IndexOf('"') < 0 ? encoded : encoded.Replace("\"", "&quot;");

@@ -45,7 +45,7 @@ public class XMLElementOpen : XMLElement
         get {
             if (_elementParams == null) {
                 _elementParams = new ParameterBag();
-                _ = _elementParams.SetFromHTMLParams(Content);
+                _elementParams.SetFromHTMLParams(Content);
             }
             return _elementParams;
         }
@@ -76,7 +76,7 @@ public class XMLElementOpen : XMLElement
         // source text.
         if (HaveParameters()) {
             _ = stringBuilder.Append(' ');
-            _ = ParsedParamters.CompileToHTMLParams(stringBuilder);
+            ParsedParamters.CompileToHTMLParams(stringBuilder);
         }
         if (IsSingle) {
             _ = stringBuilder.Append('/');

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using WelmeLio.Core.Text.SerialObject.Accessor.Interface;
+using ValueCode = WelmeLio.Core.Text.Serialisation.Accessor.ValueCode;
 
 namespace WelmeLio.Core.Text.SerialObject.Accessor.Common
 {

@@ -5,6 +5,7 @@ using System.Text;
 
 using WelmeLio.Core.Text.SerialObject.Accessor;
 using WelmeLio.Core.Text.SerialObject.Shared.Output;
+using ValueCode = WelmeLio.Core.Text.Serialisation.Accessor.ValueCode;
 
 namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 {

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using WelmeLio.Core.Text.SerialObject.Accessor;
 using WelmeLio.Core.Text.SerialObject.SerialJSON.Input;
+using ValueCode = WelmeLio.Core.Text.Serialisation.Accessor.ValueCode;
 
 namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 {

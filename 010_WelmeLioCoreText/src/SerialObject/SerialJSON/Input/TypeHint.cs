@@ -16,5 +16,8 @@ public enum TypeHint
     Decimal = 8,
 
     Integer = 4,
-    Fraction = Decimal | Number
+    Fraction = Decimal | Number,
+
+    SignBefore = 16,
+    SignAfter = 32
 }

@@ -15,6 +15,8 @@ using WelmeLio.Core.Text.SerialObject.Accessor.Interface;
 using WelmeLio.Core.Text.SerialObject.SerialJSON.Helper;
 using WelmeLio.Core.Text.SerialObject.Shared.Helper;
 using WelmeLio.Core.Text.SerialObject.Shared.Interface;
+using ValueCode = WelmeLio.Core.Text.Serialisation.Accessor.ValueCode;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
 namespace WelmeLio.Core.Text.SerialObject.SerialXML.Reader
 {

@@ -15,6 +15,7 @@ using WelmeLio.Core.Text.SerialObject.SerialXML.Helper;
 using WelmeLio.Core.Text.SerialObject.SerialXML.Model;
 using WelmeLio.Core.Text.SerialObject.Shared.Helper;
 using WelmeLio.Core.Text.SerialObject.Shared.Output;
+using ValueCode = WelmeLio.Core.Text.Serialisation.Accessor.ValueCode;
 
 namespace WelmeLio.Core.Text.SerialObject.SerialXML.Writer
 {
@@ -386,7 +387,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialXML.Writer
         {
             // Every name passes through ToXmlTag, including names the caller already converted, so
             // that mapping must be stable when applied twice.
-            XMLElementOpen open = new XMLElementOpen(single ? StructureType.TagEncloser : StructureType.TagOpen, TypeNames.ToXmlTag(name));
+            XMLElementOpen open = new XMLElementOpen(single ? StructureType.TagSingle : StructureType.TagOpen, TypeNames.ToXmlTag(name));
             
             if (attributes != null)
             {

@@ -1,8 +1,6 @@
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 using WelmeLio.Core.TextTable.TableReader.TabularParser;
-using WelmeLio.Core.TextTable.TableReader.Storage;
-using WelmeLio.Core.TextTable.DataQuality;
 using WelmeLio.Core.TextTable.TabularFormat;
 
 namespace WelmeLio.Core.TextTable.Implementation.TableRecord.Extensions

@@ -3,13 +3,10 @@ using System.IO;
 using System.Linq;
 
 using WelmeLio.Core.Collections.Interfaces;
-using WelmeLio.Core.TextTable.Selection;
 using WelmeLio.Core.TextTable.Storage.Shared;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Common;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Serialisation;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Columns;
 
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
 {

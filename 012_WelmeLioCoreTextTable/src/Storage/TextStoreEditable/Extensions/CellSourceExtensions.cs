@@ -6,7 +6,7 @@ using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
 using WelmeLio.Core.Collections.IDCollection;
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 {
-  using Shared.Interface;
+  using WelmeLio.Core.TextTable.Storage.Shared.Interface;
   using Helper;
   public static class CellSourceExtensions
   {

@@ -1,5 +1,4 @@
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Helper;
 using System;
 using System.Globalization;
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions

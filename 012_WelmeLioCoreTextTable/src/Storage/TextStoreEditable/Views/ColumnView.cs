@@ -1,7 +1,6 @@
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Common;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Events;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Structs;
 
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
 {

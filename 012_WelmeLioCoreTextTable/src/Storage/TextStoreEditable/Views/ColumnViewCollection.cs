@@ -6,7 +6,6 @@ using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Events;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Structs;
 
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
 {

@@ -1,7 +1,5 @@
 using System.IO;
-using WelmeLio.Core.Fabric;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 using System.Text;
 using WelmeLio.Core.WEBEngine.Shared;
 

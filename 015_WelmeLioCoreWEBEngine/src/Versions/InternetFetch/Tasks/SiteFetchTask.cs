@@ -1,14 +1,14 @@
 using System;
 using WelmeLio.Core.WEB.Common;
-using WelmeLio.Core.WEB.Exceptions;
+using WelmeLio.Core.WEBEngine.InternetFetch.Extras;
 using WelmeLio.Core.WEB.Extensions;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Threading;
 using WelmeLio.Core.WEBEngine.Interfaces;
 using WelmeLio.Core.WEBEngine.Shared;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Reader;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
+using WelmeLio.Core.WEBEngine.InternetFetch.ResourceRead;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Shared;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Shared;
 
@@ -128,7 +128,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Tasks
 
 			try
 			{
-				this.Tracker_UpdateState( ActionState.Status.CREATED );
+				this.Tracker_UpdateState( ActionState.Status.Preparing );
 
 				// An empty or null URL skips fetching entirely, so the task completes with a null
 				// result and no error.
@@ -142,7 +142,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Tasks
 						this._sourceReader = source;
 					}
 
-					this.Tracker_UpdateState( ActionState.Status.RUNNING );
+					this.Tracker_UpdateState( ActionState.Status.Executing );
 					source.Open();
 					if(this._tracker == null)
 					{

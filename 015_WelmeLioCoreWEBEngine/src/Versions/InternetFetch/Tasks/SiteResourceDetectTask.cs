@@ -1,8 +1,8 @@
 using System;
 using WelmeLio.Core.WEB.Common;
 using WelmeLio.Core.WEBEngine.Interfaces;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Reader;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
+using WelmeLio.Core.WEBEngine.InternetFetch.ResourceRead;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Detect;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Shared;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Shared;

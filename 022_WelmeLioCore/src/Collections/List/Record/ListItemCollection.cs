@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using WelmeLio.Core.Collections.Constant;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.Collections.Interfaces;

@@ -1,6 +1,7 @@
 using System;
 
 using WelmeLio.Core.Collections.Events;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.Interfaces;
 
 

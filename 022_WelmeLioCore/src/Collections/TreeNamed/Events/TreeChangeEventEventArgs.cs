@@ -1,6 +1,7 @@
 using System;
 
 using WelmeLio.Core.Collections.Events;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 
 
 namespace WelmeLio.Core.Collections.TreeNamed.Events

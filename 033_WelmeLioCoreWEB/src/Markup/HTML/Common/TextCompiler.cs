@@ -1,5 +1,6 @@
 using WelmeLio.Core.Text.Parsing.Splitter.Parsed;
 using System.Text;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
 namespace WelmeLio.Core.WEB.Markup.HTML.Common
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using WelmeLio.Core.Text.Splitter.Parsed;
+using WelmeLio.Core.Text.Parsing.Splitter.Parsed;
 using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Constant;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;

@@ -1,7 +1,5 @@
-using WelmeLio.Core.WEBEngine.Enumerations;
 using WelmeLio.Core.WEBEngine.Interfaces;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Engine;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
 using System;
 

@@ -1,7 +1,7 @@
 using WelmeLio.Core.WEBEngine.Interfaces;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Shared;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 
 namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Fetch
 {

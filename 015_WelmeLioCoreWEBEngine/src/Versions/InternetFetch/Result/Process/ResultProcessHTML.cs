@@ -1,8 +1,8 @@
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.HTML.Parsing;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
 using WelmeLio.Core.WEBEngine.Interfaces;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Fetch;
 
@@ -79,7 +79,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       {
          // The parser type made here must match the cast in OnFetchProcess; any other parser type
          // makes processing skip silently.
-         return new ParserHTML(resourceReader);
+         return new ParserPage(resourceReader);
       }
 
       /// <summary>
@@ -103,7 +103,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       {
          // A parser not of this type, such as one supplied from elsewhere, gives null here and the
          // content is left unprocessed without an error.
-         var parserHTML = parser as ParserHTML;
+         var parserHTML = parser as ParserPage;
 
          if(parserHTML != null)
          {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.HTML.Parsing;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
 using WelmeLio.Core.WEBEngine.Interfaces;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Fetch;
 
@@ -15,7 +15,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// <summary>
       /// Holds the list of processors to use
       /// </summary>
-      private readonly List<Text.Format.HTML.Interface.IHTMLProcessor> _listProcessors;
+      private readonly List<WEB.Markup.HTML.Interface.IHTMLProcessor> _listProcessors;
 
       /// <summary>
       /// Holds the prepared HTML parser
@@ -32,7 +32,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       {
          // Starts empty; with no processors added before the fetch runs, OnFetchProcess does
          // nothing.
-         _listProcessors = new List<Text.Format.HTML.Interface.IHTMLProcessor>();
+         _listProcessors = new List<WEB.Markup.HTML.Interface.IHTMLProcessor>();
       }
 
       /// <summary>
@@ -40,12 +40,12 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// </summary>
       /// <param name="resourceReader">The details about the source of the content</param>
       /// <param name="enumProcessors">The list of HTML Processors to be used to then decode the content</param>
-      protected ResultProcessHTMLList(IResourceReader resourceReader, IEnumerable<Text.Format.HTML.Interface.IHTMLProcessor> enumProcessors)
+      protected ResultProcessHTMLList(IResourceReader resourceReader, IEnumerable<WEB.Markup.HTML.Interface.IHTMLProcessor> enumProcessors)
          : base(resourceReader)
       {
          // Copies the sequence, so later changes to the caller's collection are not seen; a null
          // sequence throws here.
-         _listProcessors = new List<Text.Format.HTML.Interface.IHTMLProcessor>(enumProcessors);
+         _listProcessors = new List<WEB.Markup.HTML.Interface.IHTMLProcessor>(enumProcessors);
       }
 
       /// <summary>
@@ -55,14 +55,14 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// <returns>The parsing object</returns>
       public override ParserBase CreatePreferedParser(IResourceReaderBinary resourceReader)
       {
-         return new ParserHTML(resourceReader);
+         return new ParserPage(resourceReader);
       }
 
       /// <summary>
       /// Called to add an HTML processor to this list for processing any command content parsed
       /// </summary>
       /// <param name="htmlProcessor">The processor to be added to the end of the stack for processing</param>
-      protected void AddProcessor(Text.Format.HTML.Interface.IHTMLProcessor htmlProcessor)
+      protected void AddProcessor(WEB.Markup.HTML.Interface.IHTMLProcessor htmlProcessor)
       {
          // Order of adding is the order held in the list handed to the parser.
          _listProcessors.Add(htmlProcessor);
@@ -72,7 +72,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// Called to add a list of processors to be used in this object
       /// </summary>
       /// <param name="enumProcessors">The list of processors to be appended to the end of the stack to be used</param>
-      protected void AddProcessors(IEnumerable<Text.Format.HTML.Interface.IHTMLProcessor> enumProcessors)
+      protected void AddProcessors(IEnumerable<WEB.Markup.HTML.Interface.IHTMLProcessor> enumProcessors)
       {
          // A null sequence throws; items are appended after any already present.
          _listProcessors.AddRange(enumProcessors);
@@ -97,7 +97,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// <param name="funcRunning">The controller to let the task know that we are still running, or to stop</param>
       protected override void OnFetchProcess(ISiteFetchTaskMonitor taskMonitor, ParserBase parser, System.Func<bool> funcRunning)
       {
-         ParserHTML parserHTML = parser as ParserHTML;
+         ParserPage parserHTML = parser as ParserPage;
 
          // Skips parsing entirely when there are no processors or the parser is of another type,
          // so the stream is never read in either case.

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Fabric;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using WelmeLio.Core.WEB.Markup.HTML.Interface;
 using WelmeLio.Core.WEB.Markup.HTML.Parsing;
 using WelmeLio.Core.WEBEngine.Interfaces;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Fetch;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Interface;
 
 namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
 {

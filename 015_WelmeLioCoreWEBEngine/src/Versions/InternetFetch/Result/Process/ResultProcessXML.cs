@@ -1,8 +1,8 @@
-using WelmeLio.Core.Text.Format.XML.Elements;
-using WelmeLio.Core.Text.Format.XML.Interface;
-using WelmeLio.Core.Text.Format.XML.Parsing;
+using WelmeLio.Core.WEB.Markup.XML.Elements;
+using WelmeLio.Core.WEB.Markup.XML.Interface;
+using WelmeLio.Core.WEB.Markup.XML.Parsing;
 using WelmeLio.Core.WEBEngine.Interfaces;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Fetch;
 
@@ -77,8 +77,8 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// <returns>The parsing object</returns>
       public override ParserBase CreatePreferedParser(IResourceReaderBinary resourceReader)
       {
-         // Must stay a ParserXML, since OnFetchProcess casts to it and ignores anything else.
-         return new ParserXML(resourceReader);
+         // Must stay a ParserText, since OnFetchProcess casts to it and ignores anything else.
+         return new ParserText(resourceReader);
       }
 
       /// <summary>
@@ -101,7 +101,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       protected override void OnFetchProcess(ISiteFetchTaskMonitor taskMonitor, ParserBase parser, System.Func<bool> funcRunning)
       {
          // Any other parser type yields null and the content is skipped with no error raised.
-         var parserXML = parser as ParserXML;
+         var parserXML = parser as ParserText;
 
          if(parserXML != null)
          {

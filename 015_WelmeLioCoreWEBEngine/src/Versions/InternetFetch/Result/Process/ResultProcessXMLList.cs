@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.XML.Parsing;
-using WelmeLio.Core.Text.Format.XML.Interface;
+using WelmeLio.Core.WEB.Markup.XML.Parsing;
+using WelmeLio.Core.WEB.Markup.XML.Interface;
 using WelmeLio.Core.WEBEngine.Interfaces;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Parser;
 using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Fetch;
 
@@ -74,8 +74,8 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// <returns>The parsing object</returns>
       public override ParserBase CreatePreferedParser(IResourceReaderBinary resourceReader)
       {
-         // Must match the ParserXML cast in OnFetchProcess or nothing is parsed.
-         return new ParserXML(resourceReader);
+         // Must match the ParserText cast in OnFetchProcess or nothing is parsed.
+         return new ParserText(resourceReader);
       }
 
       /// <summary>
@@ -97,7 +97,7 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Process
       /// <param name="funcRunning">The controller to let the task know that we are still running, or to stop</param>
       protected override void OnFetchProcess(ISiteFetchTaskMonitor taskMonitor, ParserBase parser, System.Func<bool> funcRunning)
       {
-         ParserXML parserXML = parser as ParserXML;
+         ParserText parserXML = parser as ParserText;
 
          // With no processors or another parser type the stream is left unread and nothing is
          // reported.

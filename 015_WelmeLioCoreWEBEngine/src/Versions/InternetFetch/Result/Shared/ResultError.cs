@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using WelmeLio.Core.WEB.Extensions;
-using WelmeLio.Core.WEBEngine.Versions.InternetFetch.Interface;
+using WelmeLio.Core.WEBEngine.InternetFetch.Interfaces;
 
 namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Shared
 {

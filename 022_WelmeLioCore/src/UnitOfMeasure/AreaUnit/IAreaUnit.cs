@@ -1,0 +1,6 @@
+namespace WelmeLio.Core.UnitOfMeasure.AreaUnit
+{
+    public interface IAreaUnit : IUnit<double>
+    {
+    }
+}

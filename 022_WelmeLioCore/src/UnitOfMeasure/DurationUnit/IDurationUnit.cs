@@ -1,0 +1,6 @@
+namespace WelmeLio.Core.UnitOfMeasure.DurationUnit
+{
+    public interface IDurationUnit : IUnit<double>
+    {
+    }
+}

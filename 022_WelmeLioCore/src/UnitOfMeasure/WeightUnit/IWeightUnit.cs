@@ -1,0 +1,6 @@
+namespace WelmeLio.Core.UnitOfMeasure.WeightUnit
+{
+    public interface IWeightUnit : IUnit<double>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace WelmeLio.Core.UnitOfMeasure.WeightUnit
+{
+    public class WeightUnitFactory : UnitFactoryBase<double, IWeightUnit>
+    {
+    }
+}

@@ -1,0 +1,53 @@
+using System.IO;
+using WelmeLio.Core.Text.RuleEngine;
+using WelmeLio.Core.Text.RuleEngine.RuleProcessors;
+using WelmeLio.Core.Text.RuleEngine.Rules;
+using WelmeLio.Core.Text.TabularParser;
+using WelmeLio.Core.Text.TabularParser.Details;
+using WelmeLio.Core.Text.TabularParser.Direct;
+using Xunit;
+
+namespace Text.Tests
+{
+	public class TextTests
+	{
+		[Fact]
+		public void RuleSet_AppliedToString_RunsRulesInOrder()
+		{
+			var ruleSet = new RuleSet();
+			ruleSet.Rules.Add(new Rule_TextReplace { SearchFor = "cat", ReplaceWith = "dog" });
+			ruleSet.Rules.Add(new Rule_ChangeCase { NewCase = Rule_ChangeCase.CaseChange.Upper });
+
+			var context = new ProcessorContext();
+			string text = "the cat sat";
+			foreach (Rule_Base rule in ruleSet.Rules)
+				text = rule.GetProcessor().ProcessString(context, text);
+
+			Assert.Equal("THE DOG SAT", text);
+			Assert.Equal(2, ruleSet.ChangeCount);
+		}
+
+		[Fact]
+		public void TextDataReader_ReadsDelimitedTextWithHeader()
+		{
+			string csv = "Name,City\r\n\"Smith, J\",Leeds\r\nJones,\"York\"\r\n";
+			var parser = new CellParserSeparatorWrapped(DelimeterSet.CreateCSV());
+			using (var reader = new TextDataReader(new StringReader(csv), parser, true))
+			{
+				Assert.Equal(2, reader.Headers.Count);
+				Assert.Equal("City", reader.Headers[1].Name);
+
+				Assert.True(reader.Read());
+				Assert.Equal("Smith, J", reader[0]);
+				Assert.Equal("Leeds", reader[1]);
+
+				Assert.True(reader.Read());
+				Assert.Equal("Jones", reader[0]);
+				Assert.Equal("York", reader[1]);
+
+				Assert.False(reader.Read());
+				Assert.True(reader.HadTrailingLine);
+			}
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System.IO;
+using WelmeLio.Core.WEB.Markup.HTML.Document;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Formatting;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
+using Xunit;
+
+namespace WebIO.Tests
+{
+    public class HtmlDocumentTests
+    {
+        [Fact]
+        public void PageParsedIntoDocumentIsWrittenBackByTheFormatter()
+        {
+            const string page = "<html><head><title>Test page</title></head>"
+                              + "<body><div class=\"main\"><p>Hello <b>world</b></p><img src=\"a.png\"></div></body></html>";
+
+            var document = new HTMLDocument();
+            new HTMLParser().ProcessSource(page, new HTMLDocumentBuilder(document));
+
+            var iterator = new HTMLNodeIterator(document);
+            var formatter = new HTMLFormatter();
+            var output = new StringWriter();
+            formatter.SetTarget(output);
+            formatter.OnBegin(iterator);
+            iterator.PumpProcessor(formatter, () => true);
+            formatter.OnEnd(iterator);
+
+            string html = output.ToString();
+            Assert.Contains("<title>", html);
+            Assert.Contains("Test page", html);
+            Assert.Contains("class=\"main\"", html);
+            Assert.Contains("<b>world</b>", html);
+            Assert.Contains("<img src=\"a.png\"/>", html);
+            Assert.True(html.IndexOf("<head>") < html.IndexOf("<body>"));
+            Assert.Contains("</html>", html);
+        }
+    }
+}
