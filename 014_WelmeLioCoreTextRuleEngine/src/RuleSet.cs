@@ -416,7 +416,7 @@ namespace WelmeLio.Core.Text.RuleEngine
             {
                 using (XmlTextWriter xtwOut = new XmlTextWriter(twOut))
                 {
-                    xtwOut.Formatting = Formatting.Indented;
+                    xtwOut.Formatting = System.Xml.Formatting.Indented;
                     xsSave.Serialize(xtwOut, rcSave);
                 }
             }

@@ -115,8 +115,8 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                 _sbBuffer.Replace(':', '.');
                 switch (_ataAdd.TextAction)
                 {
-                    case AddTextAction.Action.StartOfName:
-                    case AddTextAction.Action.EndOfName:
+                    case AddTextAction.Action.AddFront:
+                    case AddTextAction.Action.AddEnd:
                         // The padding is added only on sides where the date does not meet the edge
                         // of the source, and only for start or end placement.
                         if (!_ataAdd.IsAtStart(strSource, _sbBuffer.Length))

@@ -9,6 +9,7 @@ using static WelmeLio.Core.Text.RuleEngine.Rules.Rule_DateTimeReplace;
 
 namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
 {
+    using Format = WelmeLio.Core.Text.RuleEngine.Rules.Rule_DateTimeReplace.Format;
     /// <summary>
     /// Finds dates, or dates with times, in the text and replaces the chosen ones with a fixed
     /// value or shifts them by a time span. Each replaced value is then written back in the output

@@ -4,6 +4,8 @@ using WelmeLio.Core.Text.RuleEngine.Rules;
 using WelmeLio.Core.Text.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Common;
+using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
+using URLHelper = WelmeLio.Core.WEB.Markup.HTML.Common.URLHelper;
 
 namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
 {

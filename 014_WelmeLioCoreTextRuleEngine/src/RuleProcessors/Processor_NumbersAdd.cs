@@ -33,8 +33,8 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
 
             switch (_ataAdd.TextAction)
             {
-                case AddTextAction.Action.Front:
-                case AddTextAction.Action.End:
+                case AddTextAction.Action.AddFront:
+                case AddTextAction.Action.AddEnd:
                     // Text padding is added only on a side where the number does not sit at the
                     // start or end of the source.
                     if (!_ataAdd.IsAtStart(strSource, _sbBuffer.Length)) _sbBuffer.Insert(0, _strTextPadding);

@@ -90,8 +90,8 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
             //Add separation
             switch (_ataAdd.TextAction)
             {
-                case AddTextAction.Action.Prepend:
-                case AddTextAction.Action.Append:
+                case AddTextAction.Action.AddFront:
+                case AddTextAction.Action.AddEnd:
                     // Padding is added only on sides where the new text will sit next to existing
                     // text.
                     if (!_ataAdd.IsAtStart(strSource, _sbBuffer.Length))

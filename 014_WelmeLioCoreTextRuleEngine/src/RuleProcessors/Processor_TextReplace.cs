@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using WelmeLio.Core.Text.Common;
 using WelmeLio.Core.Text.Extensions;
 using WelmeLio.Core.Text.RuleEngine.Rules;
+using WelmeLio.Core.Text.Helper;
+using Search = WelmeLio.Core.Text.Extensions.Search;
 
 namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
 {

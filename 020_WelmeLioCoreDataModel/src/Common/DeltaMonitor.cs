@@ -42,7 +42,7 @@ namespace WelmeLio.Core.Data.Model.Common
             // state is then reset.
             if (changeTrack.IsNullOrEmpty())
             {
-                change = this.IsNullOrEmpty() ? DeltaChange.None : DeltaChange.Delete;
+                change = this.IsNullOrEmpty() ? DeltaChange.None : DeltaChange.Clear;
                 Reset();
             }
             else if (this.IsNullOrEmpty())

@@ -1,3 +1,4 @@
+using WelmeLio.Core.Collections.List.Record.Interface;
 using WelmeLio.Core.Data.Model.Interfaces.StorageList;
 using System;
 using System.Collections.Generic;

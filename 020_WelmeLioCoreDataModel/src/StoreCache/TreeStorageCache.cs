@@ -1,3 +1,4 @@
+using WelmeLio.Core.Collections.Tree.Record.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;

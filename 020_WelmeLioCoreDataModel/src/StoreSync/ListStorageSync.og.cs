@@ -1,3 +1,5 @@
+using WelmeLio.Core.Collections.List.Record.Interface;
+using WelmeLio.Core.Collections.Constant;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Data.Model.Interfaces.StorageList;
@@ -89,18 +91,18 @@ namespace WelmeLio.Core.Data.Model.StoreSync
 
                 switch (args.ChangeAction)
                 {
-                    case CollectionChangeAction.Add:
+                    case CollectionChangeAction.Added:
                         // The item is read at args.Index from the sender, so the list must still
                         // hold it at that position when the event is raised.
                         _listStorage.AddItem((TItem)sender[args.Index]);
                         break;
-                    case CollectionChangeAction.Update:
+                    case CollectionChangeAction.Changed:
                         _listStorage.UpdateItem((TItem)sender[args.Index]);
                         break;
-                    case CollectionChangeAction.Remove:
+                    case CollectionChangeAction.Removing:
                         _listStorage.DeleteItem((TItem)sender[args.Index]);
                         break;
-                    case CollectionChangeAction.Clear:
+                    case CollectionChangeAction.Reseting:
                         // Deletes every item still in the sender. This relies on Clear being
                         // raised before the items are removed.
                         if (sender.Count > 0)

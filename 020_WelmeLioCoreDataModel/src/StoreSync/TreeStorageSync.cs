@@ -1,3 +1,5 @@
+using WelmeLio.Core.Collections.Tree.Record.Interface;
+using WelmeLio.Core.Collections.Constant;
 using WelmeLio.Core.Data.Model.Interfaces.StorageTree;
 using WelmeLio.Core.Data.Model.Structure;
 using WelmeLio.Core.Data.Model.Structure.Events;
@@ -98,18 +100,18 @@ namespace WelmeLio.Core.Data.Model.StoreSync
 
                 switch (args.ChangeAction)
                 {
-                    case Core.Collections.Events.CollectionChangeAction.Add:
+                    case Core.Collections.Constant.CollectionChangeAction.Added:
                         // The new child is stored under the parent's ID, to keep the same
                         // parent-child link in storage.
                         _treeStorage.AddItem(args.Parent.ID, args.Parent.Children[args.Index].Item);
                         break;
-                    case Core.Collections.Events.CollectionChangeAction.Update:
+                    case Core.Collections.Constant.CollectionChangeAction.Changed:
                         _treeStorage.UpdateItem(args.Parent.Children[args.Index].Item);
                         break;
-                    case Core.Collections.Events.CollectionChangeAction.Remove:
+                    case Core.Collections.Constant.CollectionChangeAction.Removing:
                         _treeStorage.DeleteItem(args.Parent.Children[args.Index].Item);
                         break;
-                    case Core.Collections.Events.CollectionChangeAction.Clear:
+                    case Core.Collections.Constant.CollectionChangeAction.Reseting:
                         if (args.Parent.Children.Count > 0)
                         {
                             using (_treeStorage.EnterLargeUpdate())

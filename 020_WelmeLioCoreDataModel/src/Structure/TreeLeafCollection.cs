@@ -1,3 +1,5 @@
+using WelmeLio.Core.Collections.Tree.Record.Interface;
+using WelmeLio.Core.Collections.Constant;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +56,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 				// Throws on a duplicate ID, since the flat map uses Dictionary.Add.
 				treeRoot._ItemMapAdd(flNew);
 
-				OnCollectionChanged(treeRoot, CollectionChangeAction.Add, ~intIndex);
+				OnCollectionChanged(treeRoot, CollectionChangeAction.Added, ~intIndex);
 			}
 			else {
 				// An existing name keeps its node and item; the caller's update callback receives
@@ -85,7 +87,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 
 					treeRoot._ItemMapAdd(flNew);
 
-					OnCollectionChanged(treeRoot, CollectionChangeAction.Add, ~intIndex);
+					OnCollectionChanged(treeRoot, CollectionChangeAction.Added, ~intIndex);
 				}
 				else {
 					flNew = (TreeLeaf<TID, TItem>)_lstItems[intIndex];
@@ -116,7 +118,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 
 				treeRoot._ItemMapAdd(flNew);
 
-				OnCollectionChanged(treeRoot, CollectionChangeAction.Add, ~intIndex);
+				OnCollectionChanged(treeRoot, CollectionChangeAction.Added, ~intIndex);
 			}
 			else {
 				flNew = (TreeLeaf<TID, TItem>)_lstItems[intIndex];
@@ -143,7 +145,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 				// Only the outermost remove of a cascade raises Pre/Remove events; nested child
 				// clears bump the counter and stay quiet.
 				if (treeRoot._StartRemove()) {
-					OnCollectionChanged(treeRoot, CollectionChangeAction.PreRemove, intIndex);
+					OnCollectionChanged(treeRoot, CollectionChangeAction.Removing, intIndex);
 				}
 
 				//... remove children of this flat list item...
@@ -157,7 +159,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 				_lstItems.RemoveAt(intIndex);
 
 				if (treeRoot._EndRemove()) {
-					OnCollectionChanged(treeRoot, CollectionChangeAction.Remove, intIndex);
+					OnCollectionChanged(treeRoot, CollectionChangeAction.Removed, intIndex);
 				}
 			} //if...
 		}
@@ -172,7 +174,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 			TreeRoot<TID, TItem> treeRoot = _tlOwner._GetRootItem();
 
 			if (treeRoot._StartRemove()) {
-				OnCollectionChanged(treeRoot, CollectionChangeAction.PreClear, -1);
+				OnCollectionChanged(treeRoot, CollectionChangeAction.Reseting, -1);
 			}
 
 			foreach (TreeLeaf<TID, TItem> flItem in _lstItems) {
@@ -185,7 +187,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 			 _lstItems.Clear();
 
 			if (treeRoot._EndRemove()) {
-				OnCollectionChanged(treeRoot, CollectionChangeAction.Clear, -1);
+				OnCollectionChanged(treeRoot, CollectionChangeAction.Reset, -1);
 			}
 		}
 
@@ -328,7 +330,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 					// The node still holds the old name here, so this finds its current slot.
 					intOldLocation = _FindLocation(flChanged.Name);
 
-					OnCollectionChanged(treeRoot, CollectionChangeAction.PreRename, intOldLocation);
+					OnCollectionChanged(treeRoot, CollectionChangeAction.Moving, intOldLocation);
 
 					_lstItems.RemoveAt(intOldLocation);
 
@@ -343,7 +345,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 
 					_lstItems.Insert(intLocation, flChanged);
 
-					OnCollectionChanged(treeRoot, CollectionChangeAction.Rename, intLocation, intOldLocation);
+					OnCollectionChanged(treeRoot, CollectionChangeAction.Moved, intLocation, intOldLocation);
 				}
 				finally {
 					_bRenaming = false;
@@ -352,7 +354,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 
 			// After a rename this is the new index; otherwise the search result for the item's
 			// name.
-			OnCollectionChanged(treeRoot, CollectionChangeAction.Change, intLocation);
+			OnCollectionChanged(treeRoot, CollectionChangeAction.Changed, intLocation);
 		}
 
 		internal void _LeafOpening() {

@@ -1,7 +1,7 @@
 namespace WelmeLio.Core.Text.Gui.SettingsSpecialised
 {
     using System.Text.RegularExpressions;
-    using WelmeLio.Core.Settings;
+    using WelmeLio.Core.Architecture.Settings;
     using WelmeLio.Core.Text.Gui.TabularParser.FormatList;
 
     /// <summary>

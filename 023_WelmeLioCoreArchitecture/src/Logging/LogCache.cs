@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using WelmeLio.Core.Architecture.Logging.Components;
+using WelmeLio.Core.Architecture.Logging.Extentions;
 
 namespace WelmeLio.Core.Architecture.Logging
 {
@@ -63,7 +64,7 @@ namespace WelmeLio.Core.Architecture.Logging
 
 	  // This is reached only when some bit survived the filter, so a stored message never carries
 	  // a zero type.
-	  lmOut.SetType(mtTypeFiltered);
+	  lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtTypeFiltered, lmOut.Message);
 
 	  _CacheAdd(lmOut);
 		}
@@ -79,7 +80,7 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  lmOut.SetType(mtTypeFiltered);
+	  lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtTypeFiltered, lmOut.Message);
 
 	  _CacheAdd(lmOut);
 		}
@@ -98,10 +99,10 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(mtTypeFiltered);
+	  LogMessageBuilder logMessage = new LogMessageBuilder(mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string strMessage,
@@ -112,11 +113,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string strMessage,
@@ -128,12 +129,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		/// <summary>
@@ -149,11 +150,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string strMessage,
@@ -166,12 +167,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 
@@ -183,10 +184,10 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(mtTypeFiltered);
+	  LogMessageBuilder logMessage = new LogMessageBuilder(mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		/// <summary>
@@ -201,11 +202,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(aiExtraInfo,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string         strMessage,
@@ -217,12 +218,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string         strMessage,
@@ -235,13 +236,13 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string         strMessage,
@@ -254,12 +255,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string         strMessage,
@@ -273,13 +274,13 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void Write(string strMessage,
@@ -291,11 +292,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(aiExtraInfo,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 
@@ -310,10 +311,10 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(mtTypeFiltered);
+	  LogMessageBuilder logMessage = new LogMessageBuilder(mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteInformation(string strMessage,
@@ -324,11 +325,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteInformation(string strMessage,
@@ -340,12 +341,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteInformation(string         strMessage,
@@ -357,12 +358,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteInformation(string         strMessage,
@@ -375,13 +376,13 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 
@@ -396,7 +397,7 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  lmOut.SetType(mtTypeFiltered);
+	  lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtTypeFiltered, lmOut.Message);
 	  _CacheAdd(lmOut);
 		}
 
@@ -408,10 +409,10 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(mtTypeFiltered);
+	  LogMessageBuilder logMessage = new LogMessageBuilder(mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteActivity(string strMessage,
@@ -422,11 +423,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteActivity(string strMessage,
@@ -438,12 +439,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteActivity(string         strMessage,
@@ -455,12 +456,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteActivity(string         strMessage,
@@ -473,13 +474,13 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		/// <summary>
@@ -493,7 +494,7 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  lmOut.SetType(mtTypeFiltered);
+	  lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtTypeFiltered, lmOut.Message);
 	  _CacheAdd(lmOut);
 		}
 
@@ -505,10 +506,10 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(mtTypeFiltered);
+	  LogMessageBuilder logMessage = new LogMessageBuilder(mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteWarning(string strMessage,
@@ -519,11 +520,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteWarning(string strMessage,
@@ -535,12 +536,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteWarning(string         strMessage,
@@ -552,12 +553,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteWarning(string         strMessage,
@@ -570,13 +571,13 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 
@@ -591,7 +592,7 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  lmOut.SetType(mtTypeFiltered);
+	  lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtTypeFiltered, lmOut.Message);
 	  _CacheAdd(lmOut);
 		}
 
@@ -603,10 +604,10 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(mtTypeFiltered);
+	  LogMessageBuilder logMessage = new LogMessageBuilder(mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteError(string strMessage,
@@ -617,11 +618,11 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteError(string strMessage,
@@ -633,12 +634,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteError(string         strMessage,
@@ -650,12 +651,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		public void WriteError(string         strMessage,
@@ -668,13 +669,13 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 aiExtraInfo,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 
@@ -689,7 +690,7 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  lmOut.SetType(mtTypeFiltered);
+	  lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtTypeFiltered, lmOut.Message);
 	  _CacheAdd(lmOut);
 		}
 
@@ -706,12 +707,12 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(mtTypeFiltered);
+	  LogMessageBuilder logMessage = new LogMessageBuilder(mtTypeFiltered);
 	  logMessage.Write(strMessage);
 	  logMessage.WriteSeparatorLine();
 	  logMessage.WriteException(expError);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		/// <summary>
@@ -726,13 +727,13 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 	  logMessage.WriteSeparatorLine();
 	  logMessage.WriteException(expError);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		/// <summary>
@@ -749,14 +750,14 @@ namespace WelmeLio.Core.Architecture.Logging
 	  if (mtTypeFiltered == 0U)
 		return;
 
-	  LogMessage logMessage = new LogMessage(strSource,
+	  LogMessageBuilder logMessage = new LogMessageBuilder(strSource,
 											 strCategory,
 											 mtTypeFiltered);
 	  logMessage.Write(strMessage);
 	  logMessage.WriteSeparatorLine();
 	  logMessage.WriteException(expError);
 
-	  _CacheAdd(logMessage);
+	  _CacheAdd(logMessage.ToLogMessage());
 		}
 
 		/// <summary>

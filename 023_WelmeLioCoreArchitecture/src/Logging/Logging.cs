@@ -1,5 +1,6 @@
 using System;
 using WelmeLio.Core.Architecture.Logging.Components;
+using WelmeLio.Core.Architecture.Logging.Extentions;
 using WelmeLio.Core.Architecture.Logging.Formater;
 
 namespace WelmeLio.Core.Architecture.Logging
@@ -121,7 +122,7 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                lmOut.SetType(mtType);
+                lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtType, lmOut.Message);
                 Sinks.Write(lmOut);
             }
         }
@@ -137,7 +138,7 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtOut != MessageType.None)
             {
-                lmOut.SetType(mtOut);
+                lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtOut, lmOut.Message);
                 Sinks.Write(lmOut);
             }
         }
@@ -154,10 +155,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -172,10 +173,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -193,10 +194,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -212,10 +213,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtOut != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, mtOut);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, mtOut);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -232,10 +233,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtOut != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, mtOut);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, mtOut);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -250,10 +251,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtOut != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(mtOut);
+                LogMessageBuilder lmOut = new LogMessageBuilder(mtOut);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -268,10 +269,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -287,10 +288,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -307,10 +308,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -327,10 +328,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtOut != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, aiExtraInfo, mtOut);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, aiExtraInfo, mtOut);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -348,10 +349,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtOut != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, aiExtraInfo, mtOut);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, aiExtraInfo, mtOut);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -367,10 +368,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtOut != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(aiExtraInfo, mtOut);
+                LogMessageBuilder lmOut = new LogMessageBuilder(aiExtraInfo, mtOut);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
         #endregion
@@ -387,10 +388,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -405,10 +406,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -424,10 +425,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -443,10 +444,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -463,10 +464,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -480,7 +481,7 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                lmOut.SetType(mtType);
+                lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtType, lmOut.Message);
                 Sinks.Write(lmOut);
             }
         }
@@ -498,10 +499,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -516,10 +517,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -535,10 +536,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -554,10 +555,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -574,10 +575,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -591,7 +592,7 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                lmOut.SetType(mtType);
+                lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtType, lmOut.Message);
                 Sinks.Write(lmOut);
             }
         }
@@ -609,10 +610,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -627,10 +628,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -646,10 +647,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -665,10 +666,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -685,10 +686,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -702,7 +703,7 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                lmOut.SetType(mtType);
+                lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtType, lmOut.Message);
                 Sinks.Write(lmOut);
             }
         }
@@ -720,10 +721,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -738,10 +739,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -757,10 +758,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -776,10 +777,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -796,10 +797,10 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, aiExtraInfo, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, aiExtraInfo, mtType);
 
                 lmOut.Write(strMessage);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -813,7 +814,7 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                lmOut.SetType(mtType);
+                lmOut = new LogMessage(lmOut.Source, lmOut.Category, lmOut.ExtraInfo, mtType, lmOut.Message);
                 Sinks.Write(lmOut);
             }
         }
@@ -829,12 +830,12 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(mtType);
 
                 lmOut.Write(strMessage);
                 lmOut.WriteSeparatorLine();
                 lmOut.WriteException(expError);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -850,12 +851,12 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, mtType);
 
                 lmOut.Write(strMessage);
                 lmOut.WriteSeparatorLine();
                 lmOut.WriteException(expError);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
 
@@ -872,12 +873,12 @@ namespace WelmeLio.Core.Architecture.Logging
 
             if (mtType != MessageType.None)
             {
-                LogMessage lmOut = new LogMessage(strSource, strCategory, mtType);
+                LogMessageBuilder lmOut = new LogMessageBuilder(strSource, strCategory, mtType);
 
                 lmOut.Write(strMessage);
                 lmOut.WriteSeparatorLine();
                 lmOut.WriteException(expError);
-                Sinks.Write(lmOut);
+                Sinks.Write(lmOut.ToLogMessage());
             }
         }
         #endregion

@@ -3,7 +3,7 @@ using WelmeLio.Core.Architecture.AsyncWorker;
 
 namespace WelmeLio.Core.Architecture.Specific
 {
-	public class Message
+	public class Message : IParameter
 	{
 		private static readonly Message		s_messageEmpty = new Message();
 

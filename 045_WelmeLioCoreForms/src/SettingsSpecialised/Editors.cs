@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using WelmeLio.Core.Forms.ExternalEditor;
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using WelmeLio.Core.Forms.Collections;
 
 namespace WelmeLio.Core.Forms.SettingsSpecialised

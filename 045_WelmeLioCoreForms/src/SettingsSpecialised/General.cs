@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using System.Collections.Generic;
 using WelmeLio.Core.Forms.Collections;
 

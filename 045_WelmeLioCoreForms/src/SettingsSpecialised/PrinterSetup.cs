@@ -53,11 +53,11 @@ namespace WelmeLio.Core.Forms.SettingsSpecialised
 		/// <param name="strPath">Path to save to. For example: 'Page Printer'</param>
 		/// <param name="pdTarget">Printer</param>
 		/// <param name="paperMeasure">Optional: Measurements for the page</param>
-	    public static void Printing_LoadSettings(Settings.Setting ssSettings, string strPath, PrintDocument pdTarget, PaperMeasure paperMeasure)
+	    public static void Printing_LoadSettings(Architecture.Settings.Setting ssSettings, string strPath, PrintDocument pdTarget, PaperMeasure paperMeasure)
 	    {
 		    // Keys missing from the stored settings fall back to the document's current page
 		    // settings, so a first load keeps the printer's own defaults.
-		    Settings.Setting ssLoad = ssSettings.AddPath(strPath);
+		    Architecture.Settings.Setting ssLoad = ssSettings.AddPath(strPath);
 
 		    pdTarget.DefaultPageSettings.Landscape = ssLoad.GetValue<bool>("Landscape", false);
 
@@ -110,9 +110,9 @@ namespace WelmeLio.Core.Forms.SettingsSpecialised
 	    /// <param name="strPath">Path to save to. For example: 'Page Printer'</param>
 	    /// <param name="pdSource">Printer</param>
 	    /// <param name="paperMeasure">Optional: Measurements for the page</param>
-        public static void Printing_SaveSettings(Settings.Setting ssSettings, string strPath, PrintDocument pdSource, PaperMeasure paperMeasure)
+        public static void Printing_SaveSettings(Architecture.Settings.Setting ssSettings, string strPath, PrintDocument pdSource, PaperMeasure paperMeasure)
 	    {
-		    Settings.Setting ssSave = ssSettings.AddPath(strPath);
+		    Architecture.Settings.Setting ssSave = ssSettings.AddPath(strPath);
 
 		    // Existing children are removed first so keys from earlier saves do not survive. The
 		    // key names written here must match those read in Printing_LoadSettings.

@@ -12,11 +12,11 @@ namespace WelmeLio.Core.Forms.SettingsSpecialised
 	    /// <summary>
 	    /// Loads settings from the user profile file
 	    /// </summary>
-	    public static void SearchReplace_LoadSettings(Settings.Setting ssSettings, string strPath, Dialogs.Search.SearchReplace srdSearchReplace, bool bIncReplace)
+	    public static void SearchReplace_LoadSettings(Architecture.Settings.Setting ssSettings, string strPath, Dialogs.Search.SearchReplace srdSearchReplace, bool bIncReplace)
 	    {
 		    // Missing keys fall back to an empty history, no whole-word or case matching, and a
 		    // regex search.
-		    Settings.Setting ssLoad = ssSettings.AddPath(strPath);
+		    Architecture.Settings.Setting ssLoad = ssSettings.AddPath(strPath);
 
             srdSearchReplace.FindWhatMRU = ssLoad.GetValue<string>("FindWhatMRU", string.Empty);
 
@@ -36,9 +36,9 @@ namespace WelmeLio.Core.Forms.SettingsSpecialised
 	    /// <summary>
 	    /// Saves settings to the user profile file
 	    /// </summary>
-	    public static void SearchReplace_SaveSettings(Settings.Setting ssSettings, string strPath, Dialogs.Search.SearchReplace srdSearchReplace, bool bIncReplace)
+	    public static void SearchReplace_SaveSettings(Architecture.Settings.Setting ssSettings, string strPath, Dialogs.Search.SearchReplace srdSearchReplace, bool bIncReplace)
         {
-		    Settings.Setting ssSave = ssSettings.AddPath(strPath);
+		    Architecture.Settings.Setting ssSave = ssSettings.AddPath(strPath);
 		    // Children are cleared before writing, so saving with bIncReplace false also drops any
 		    // replace history stored earlier.
 		    ssSave.Children.Clear();

@@ -1,3 +1,4 @@
+using WelmeLio.Core.Collections.List.Record.Interface;
 using WelmeLio.Core.Collections.Interfaces;
 
 namespace WelmeLio.Core.Data.Model.Interfaces.StorageList

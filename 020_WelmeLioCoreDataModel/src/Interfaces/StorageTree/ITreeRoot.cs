@@ -1,3 +1,4 @@
+using WelmeLio.Core.Collections.Tree.Record.Interface;
 using System.Collections.Generic;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Data.Model.Structure;

@@ -1,3 +1,5 @@
+using WelmeLio.Core.Collections.Tree.Record.Interface;
+using WelmeLio.Core.Collections.Constant;
 using WelmeLio.Core.Data.Model.Interfaces.StorageTree;
 using WelmeLio.Core.Collections.Events;
 

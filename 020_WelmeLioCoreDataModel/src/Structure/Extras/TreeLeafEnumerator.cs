@@ -1,3 +1,5 @@
+using WelmeLio.Core.Collections.Tree.Record.Interface;
+using WelmeLio.Core.Collections.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;

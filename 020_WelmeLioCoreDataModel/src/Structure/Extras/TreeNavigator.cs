@@ -1,3 +1,4 @@
+using WelmeLio.Core.Collections.Tree.Record.Interface;
 using WelmeLio.Core.Data.Model.Interfaces.StorageTree;
 using System;
 using System.Collections.Generic;

@@ -110,6 +110,18 @@ namespace WelmeLio.Core.Architecture.Logging.Components
 		}
 
 		/// <summary>
+		/// Writes every message held in the cache, emptying it when bClearMessages is set.
+		/// </summary>
+		internal void Write(LogCache logCache, bool bClearMessages)
+		{
+			lock (_syncLock)
+			{
+				foreach (LogMessage lmOut in logCache.GetMessages(bClearMessages))
+					WriteToSinks(lmOut);
+			}
+		}
+
+		/// <summary>
 		/// Makes a pass through all registered LogSinks and dispatches the passed-in LogMessage
 		/// to each one whose filter matches.
 		/// </summary>

@@ -20,7 +20,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
             // The target's FilterType decides. A result of Off means the target would drop this
             // severity, and a null target counts the same, so callers can test before building
             // costly text.
-            return logTarget.FilterType(mtType) != MessageType.Off;
+            return logTarget.FilterType(mtType) != MessageType.None;
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
             // type, is what the message is stamped with.
             MessageType mtModified = logTarget.FilterType(lmOut.Type);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -56,7 +56,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
             // depends only on the target's current setting.
             MessageType mtModified = logTarget.FilterType(logTarget.MessageFilter);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -78,7 +78,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(logTarget.MessageFilter);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -95,7 +95,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(logTarget.MessageFilter);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -116,7 +116,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(mtType);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -137,7 +137,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(mtType);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -154,7 +154,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(mtType);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -175,7 +175,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(logTarget.MessageFilter);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -192,7 +192,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(logTarget.MessageFilter);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -209,7 +209,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(logTarget.MessageFilter);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -226,7 +226,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(mtType);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -243,7 +243,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(mtType);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -260,7 +260,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(mtType);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -282,7 +282,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Information);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -300,7 +300,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Information);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -317,7 +317,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Information);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -334,7 +334,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Information);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -351,7 +351,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Information);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -372,7 +372,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Information);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -386,7 +386,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Activity);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -403,7 +403,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Activity);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -420,7 +420,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Activity);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -437,7 +437,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Activity);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -454,7 +454,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Activity);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -474,7 +474,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Activity);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -488,7 +488,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Warning);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -505,7 +505,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Warning);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -522,7 +522,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Warning);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -539,7 +539,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Warning);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -556,7 +556,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Warning);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -576,7 +576,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Warning);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -590,7 +590,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -607,7 +607,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -624,7 +624,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -641,7 +641,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -658,7 +658,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -678,7 +678,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -696,7 +696,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -724,7 +724,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 
@@ -748,7 +748,7 @@ namespace WelmeLio.Core.Architecture.Logging.Extentions {
 
             MessageType mtModified = logTarget.FilterType(MessageType.Error);
 
-            if ( mtModified == MessageType.Off ) {
+            if ( mtModified == MessageType.None ) {
                 return;
             }
 

@@ -2,6 +2,7 @@
 
 using System;
 using WelmeLio.Core.Architecture.Logging.Components;
+using WelmeLio.Core.Architecture.Logging.Direct;
 using WelmeLio.Core.Architecture.Logging.Formater;
 
 #endregion
@@ -117,7 +118,7 @@ namespace WelmeLio.Core.Architecture.Logging.LogSinks
     {
       // The open, write and close steps must come in this order to fill the formatter's buffer
       // before the LogFile reads it.
-      _tfhFormatter.OpenMessage(lmMessage);
+      _tfhFormatter.OpenMessage(lmMessage, MakeExtraInfo(AdditionalInfo.None));
       _tfhFormatter.WriteLine(lmMessage);
       _tfhFormatter.CloseMessage(true);
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using WelmeLio.Core.Architecture.Logging.Components;
+using WelmeLio.Core.Architecture.Logging.Direct;
 using WelmeLio.Core.Architecture.Logging.Formater;
 
 #endregion
@@ -93,7 +94,7 @@ namespace WelmeLio.Core.Architecture.Logging.LogSinks
 
             using ( StreamWriter swTarget = new StreamWriter(fsDiskFile) )
             {
-              _tfhFormatter.OpenMessage(lmMessage);
+              _tfhFormatter.OpenMessage(lmMessage, MakeExtraInfo(AdditionalInfo.None));
               _tfhFormatter.WriteLine(lmMessage);
               _tfhFormatter.CloseMessage(true);
               _tfhFormatter.OutputBuffer(swTarget);

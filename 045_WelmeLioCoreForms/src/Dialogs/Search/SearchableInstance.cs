@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using WelmeLio.Core.Forms.Dialogs.Search;
 using WelmeLio.Core.Forms.SettingsSpecialised;
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 
 using WelmeLio.Core.Forms.CommandStructure;
 using WelmeLio.Core.Forms.CommandStructure.Commands;

@@ -234,11 +234,11 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
             splitContainer.Panel2.ResumeLayout(true);
         }
 
-        private void PageCache_CollectionChanged(Collections.Interfaces.IObservableCollection<IWizardPage> sender, Collections.Events.CollectionChangeEventEventArgs<IWizardPage> args)
+        private void PageCache_CollectionChanged(Core.Collections.Interfaces.IObservableCollection<IWizardPage> sender, Core.Collections.Events.CollectionChangeEventEventArgs<IWizardPage> args)
         {
             switch (args.ChangeAction)
             {
-                case Collections.Events.CollectionChangeAction.Add:
+                case Core.Collections.Constant.CollectionChangeAction.Added:
                     Control controlAdded = args.Item as Control;
                     if (controlAdded != null)
                     {
@@ -252,7 +252,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
 
                     args.Item.OnInitialise(this);
                     break;
-                case Collections.Events.CollectionChangeAction.Remove:
+                case Core.Collections.Constant.CollectionChangeAction.Removing:
                     // OnDestroy runs while the page is still in Panel2 and before the cache
                     // disposes it.
                     args.Item.OnDestroy(this);

@@ -10,7 +10,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
     /// Holds one page per Type, created on first request by the indexer. Raises Add after creation,
     /// Remove before a page leaves the cache, and Destroy after it has gone.
     /// </summary>
-    public class WizardPageCache : Collections.Interfaces.IObservableCollection<IWizardPage>
+    public class WizardPageCache : Core.Collections.Interfaces.IObservableCollection<IWizardPage>
     {
         #region Constructor
 
@@ -79,7 +79,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
                 KeyValuePair<Type, IWizardPage> pair = stackDelete.Pop();
                 // Remove is raised and the entry dropped before Dispose. The Disposed handler then
                 // finds nothing and raises no second pair of events.
-                EventExtensions.Raise(CollectionChanged, this, Collections.Events.CollectionChangeAction.Remove, pair.Value);
+                EventExtensions.Raise(CollectionChanged, this, Core.Collections.Constant.CollectionChangeAction.Removing, pair.Value);
                 _dictPages.Remove(pair.Key);
 
                 IDisposable disposable = pair.Value as IDisposable;
@@ -88,7 +88,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
                     disposable.Dispose();
                 }
 
-                EventExtensions.Raise(CollectionChanged, this, Collections.Events.CollectionChangeAction.Destroy, pair.Value);
+                EventExtensions.Raise(CollectionChanged, this, Core.Collections.Constant.CollectionChangeAction.Removed, pair.Value);
             }
         }
 
@@ -108,10 +108,10 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
 
                 if(_dictPages.TryGetValue(typeControl, out page))
                 {
-                    EventExtensions.Raise(CollectionChanged, this, Collections.Events.CollectionChangeAction.Remove, page);
+                    EventExtensions.Raise(CollectionChanged, this, Core.Collections.Constant.CollectionChangeAction.Removing, page);
                     _dictPages.Remove(typeControl);
 
-                    EventExtensions.Raise(CollectionChanged, this, Collections.Events.CollectionChangeAction.Destroy, page);
+                    EventExtensions.Raise(CollectionChanged, this, Core.Collections.Constant.CollectionChangeAction.Removed, page);
                 }
             }
         }
@@ -133,7 +133,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
                     // see it.
                     _dictPages.Add(typePage, page);
 
-                    EventExtensions.Raise(CollectionChanged, this, Collections.Events.CollectionChangeAction.Add, page);
+                    EventExtensions.Raise(CollectionChanged, this, Core.Collections.Constant.CollectionChangeAction.Added, page);
                 }
 
                 return page;
@@ -144,7 +144,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
 
         #region Events
 
-        public event Collections.Events.CollectionChangeEventDelegate<IWizardPage> CollectionChanged;
+        public event Core.Collections.Events.CollectionChangeEventDelegate<IWizardPage> CollectionChanged;
 
         #endregion
 

@@ -230,5 +230,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation {
         }
         #endregion
 
+        #region Private Data Members
+        private readonly RowSortProperty[] _lstProperties;
+        #endregion
+
     }
 }
