@@ -396,7 +396,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
       {
       // The element that ended the previous cell may already be the next cell or row, so it is
       // used before reading further.
-      if(_lastElement != null && _lastElement.Structure == StructureType.Open)
+      if(_lastElement != null && _lastElement.Structure == StructureType.TagOpen)
         {
         switch(_lastElement.NameID)
           {
@@ -415,7 +415,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
         {
         switch(_enumElements.Current.Structure)
           {
-          case StructureType.Open:
+          case StructureType.TagOpen:
             {
             switch(_enumElements.Current.NameID)
               {
@@ -442,7 +442,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
 
           // Closing a cell, row, table or html ends the row, and the close is kept so ReadNextLine
           // can tell when the table is over.
-          case StructureType.Close:
+          case StructureType.TagClose:
             {
             switch(_enumElements.Current.NameID)
               {
@@ -479,7 +479,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
         {
         switch(_enumElements.Current.Structure)
           {
-          case StructureType.Open:
+          case StructureType.TagOpen:
             {
             switch(_enumElements.Current.NameID)
               {
@@ -497,11 +497,11 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
             break;
             }
 
-          case StructureType.Value:
+          case StructureType.Text:
             _cellBuffer.Append(((MarkUpElement)_enumElements.Current).Content);
             break;
 
-          case StructureType.Close:
+          case StructureType.TagClose:
             {
             switch(_enumElements.Current.NameID)
               {

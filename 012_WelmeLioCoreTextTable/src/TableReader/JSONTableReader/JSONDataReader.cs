@@ -241,7 +241,7 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                 Node jnValue = _jsonIterator.Node;
                 switch ( jnValue.Type )
                 {
-                    case NodeType.ArrayBegin:
+                    case NodeType.EnterArray:
                         // Matching is done on the full node path with wildcards; the true argument
                         // is passed through to IsWildcardMatch unchanged.
                         if ( string.IsNullOrEmpty( _containerPath ) || _jsonIterator.NodeStack.Path.IsWildcardMatch( _containerPath, true ) )
@@ -249,7 +249,7 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                             return jnValue;
                         }
                         break;
-                    case NodeType.ArrayEnd:
+                    case NodeType.ExitArray:
                         if ( _jsonIterator.NodeStack.Count > 0 && _jsonIterator.NodeStack.LastNode == _containerNode )
                         {
                             _containerNode = null;
@@ -280,7 +280,7 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                 Node jnValue = _jsonIterator.Node;
                 switch ( jnValue.Type )
                 {
-                    case NodeType.ObjectBegin:
+                    case NodeType.EnterObject:
                         // The element name is matched against the name of the last node on the
                         // stack.
                         if ( string.IsNullOrEmpty( _elementName ) || _jsonIterator.NodeStack.LastName.IsWildcardMatch( _elementName, true ) )
@@ -288,7 +288,7 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                             return jnValue;
                         }
                         break;
-                    case NodeType.ArrayEnd:
+                    case NodeType.ExitArray:
                         // The end of the current container array ends its records, so objects
                         // after it are not taken from this container.
                         if ( _jsonIterator.NodeStack.Count > 0 && _jsonIterator.NodeStack.LastNode == _containerNode )
@@ -329,14 +329,14 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                 jnValue = _jsonIterator.Node;
                 switch ( jnValue.Type )
                 {
-                    case NodeType.ArrayBegin:
+                    case NodeType.EnterArray:
                         // Arrays are contained in arrays
                         // {"n":[[1,2,3],["a","b"]]}
                         dlaParent = dlcParent.Add( strName ).Items;
                         dlcParent = null;
                         break;
 
-                    case NodeType.ArrayEnd:
+                    case NodeType.ExitArray:
                         // When the array ends, set the parent container to the array that is containing this array.
                         DataLeaf dlEnd = dlaParent?.Owner ?? dlcParent?.Owner;
                         DataLeaf dlParent = dlEnd?.Parent;
@@ -347,11 +347,11 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                         }
                         break;
 
-                    case NodeType.FieldName:
+                    case NodeType.Name:
                         strName = jnValue.Value;
                         break;
 
-                    case NodeType.FieldValue:
+                    case NodeType.Value:
                         if ( dlaParent != null )
                         {
                             // Each array value becomes its own item holding one leaf named after
@@ -364,7 +364,7 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                         }
                         break;
 
-                    case NodeType.ObjectBegin:
+                    case NodeType.EnterObject:
                         if ( dlaParent != null )
                         {
                             dlcParent = dlaParent.Add();
@@ -376,7 +376,7 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                         }
                         break;
 
-                    case NodeType.ObjectEnd:
+                    case NodeType.ExitObject:
                         // A close array means the current array closed.
                         // A close object means the close of the current object.
                         // Any open array would mean that parent is the current array.

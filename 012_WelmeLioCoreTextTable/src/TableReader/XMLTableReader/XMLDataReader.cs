@@ -212,8 +212,8 @@ namespace WelmeLio.Core.TextTable.TableReader.XMLTableReader {
             var nNotFoundCount = 0;
             while(_enumElements.MoveNext()) {
                 switch(_enumElements.Current.Structure) {
-                    case StructureType.StandAlone:
-                    case StructureType.Open:
+                    case StructureType.TagSingle:
+                    case StructureType.TagOpen:
                         if(_enumElements.Current is XMLElementOpen) {
                             var xmlOpen = (XMLElementOpen)_enumElements.Current;
                             if(xmlOpen.Name.IsWildcardMatch(_elementName, true)
@@ -224,7 +224,7 @@ namespace WelmeLio.Core.TextTable.TableReader.XMLTableReader {
 
                     // If we get to the point that the container element has successfully closed,
                     // with no records found, return normal
-                    case StructureType.Close:
+                    case StructureType.TagClose:
                         if(_enumElements.Current is XMLElementClose) {
                             var xmlClose = (XMLElementClose)_enumElements.Current;
                             // Matched by ID so a nested element with the same name as the
@@ -259,7 +259,7 @@ namespace WelmeLio.Core.TextTable.TableReader.XMLTableReader {
 
             // Attributes were added above; a self-closing record has no children, so the table is
             // built straight away.
-            if(_enumElements.Current.Structure == StructureType.StandAlone) {
+            if(_enumElements.Current.Structure == StructureType.TagSingle) {
                 if(_enumElements.Current is XMLElementOpen) {
                     // A self-closing record element is already complete
                     var xmlElementOpen = (XMLElementOpen)_enumElements.Current;
@@ -273,7 +273,7 @@ namespace WelmeLio.Core.TextTable.TableReader.XMLTableReader {
 
             while(_enumElements.MoveNext()) {
                 switch(_enumElements.Current.Structure) {
-                    case StructureType.StandAlone:
+                    case StructureType.TagSingle:
                         if(_enumElements.Current is XMLElementOpen) {
                             var xmlOpen = (XMLElementOpen)_enumElements.Current;
                             var bAttributed = _includeAttributes && xmlOpen.ParsedParamters.Count > 0;
@@ -290,7 +290,7 @@ namespace WelmeLio.Core.TextTable.TableReader.XMLTableReader {
                         }
                         break;
 
-                    case StructureType.Open:
+                    case StructureType.TagOpen:
                         if(_enumElements.Current is XMLElementOpen) {
                             var xmlOpen = (XMLElementOpen)_enumElements.Current;
                             var bAttributed = _includeAttributes && xmlOpen.ParsedParamters.Count > 0;
@@ -308,7 +308,7 @@ namespace WelmeLio.Core.TextTable.TableReader.XMLTableReader {
                         }
                         break;
 
-                    case StructureType.Content:
+                    case StructureType.Text:
                         if(_enumElements.Current is XMLElementText) {
                             var xmlElementText = (XMLElementText)_enumElements.Current;
                             // Text is gathered until the next Close, so text from before and after
@@ -317,7 +317,7 @@ namespace WelmeLio.Core.TextTable.TableReader.XMLTableReader {
                         }
                         break;
 
-                    case StructureType.Close:
+                    case StructureType.TagClose:
                         if(_enumElements.Current is XMLElementClose) {
                             var xmlElementClose = (XMLElementClose)_enumElements.Current;
                             // Record ends only at the close tag with the same ID, so same-named

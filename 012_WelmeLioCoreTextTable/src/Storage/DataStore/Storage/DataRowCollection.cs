@@ -227,7 +227,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 
 		public bool ContainsID(ulong rowID)
 		{
-			return _riIndex.Contains(rowID);
+			return _riIndex.ContainsID(rowID);
 		}
 
 		public int FindIDIndex(ulong rowID)

@@ -59,7 +59,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
         /// <summary>
         /// Helper that replaces each whitespace character with a space and line breaks with a single new line
         /// </summary>
-        public static string CleanNameSpace(string strSource, int intExtraSpace)
+        public static string CleanNameSpace(string strSource, int intExtraSpace = 0)
         {
             if (string.IsNullOrEmpty(strSource))
                 return string.Empty;

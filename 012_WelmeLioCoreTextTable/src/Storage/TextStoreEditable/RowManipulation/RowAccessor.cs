@@ -94,7 +94,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation
 		// The GetValue methods are similar to GetText, but non-generic type columns will have a parse passed upon them.
 		public IComparable GetValue(Column colCompare, Row rowSource) {
 			// Generic columns return the raw text, which may be null.
-			if (colCompare.ColumnType == Constant.TextType.Generic)
+			if (colCompare.ColumnType == Constant.TextType.Text)
 				return rowSource[colCompare];
 			// The parse result is ignored; when parsing fails, objParsed is returned as whatever
 			// TryParseValue leaves, and that becomes null if it is not IComparable.

@@ -76,7 +76,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation {
 				_cultureInfo = cultureInfo;
 				// Only parsed columns are cached. The cache is keyed by row ID, so a row edited
 				// during the executer's lifetime keeps its old parsed value.
-				if (_sortType != TextType.Generic) // We don't cache value generic reads.
+				if (_sortType != TextType.Text) // We don't cache value generic reads.
 					_valueCache = new Dictionary<ulong, IComparable>();
 			}
 			#endregion

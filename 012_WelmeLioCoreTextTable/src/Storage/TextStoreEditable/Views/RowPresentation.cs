@@ -381,7 +381,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
 
         public bool ContainsID(ulong rowID)
         {
-            return _riIndex.Contains(rowID);
+            return _riIndex.ContainsID(rowID);
         }
 
         public int FindIDIndex(ulong rowID)
