@@ -11,7 +11,7 @@ using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.ApplicationCore.Boot.Product;
 using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.ApplicationCore.Boot.Tasks;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Logging;

@@ -1,5 +1,6 @@
 namespace WelmeLio.Core.Text.Gui.SettingsSpecialised
 {
+    using System.Linq;
     using System.Text.RegularExpressions;
     using WelmeLio.Core.Architecture.Settings;
     using WelmeLio.Core.Text.Gui.TabularParser.FormatList;
@@ -18,7 +19,7 @@ namespace WelmeLio.Core.Text.Gui.SettingsSpecialised
         {
             // Formats are appended, not used to replace the target, so callers load into an empty
             // collection to avoid duplicates.
-            foreach (Setting ssEach in ssSettings.AddPath("ClipboardFormats").Children.Values)
+            foreach (Setting ssEach in ssSettings.AddPath("ClipboardFormats").Children.Select(kvp => kvp.Value))
             {
                 // The name is passed through as stored and not made unique, so saved duplicates
                 // come back as duplicates.

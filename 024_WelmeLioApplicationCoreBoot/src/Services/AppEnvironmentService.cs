@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.WEB.Common.MIMETypes;
 using WelmeLio.Core.WEB.ProxyManager.Model;
 using WelmeLio.Core.WEB.Interface;
@@ -538,7 +538,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 		public InstallType InstallMode()
 		{
 			// Unitialised means not yet computed. The result is cached after the first call.
-			if (_installMode == InstallType.Unitialised)
+			if (_installMode == InstallType.Unknown)
 			{
 				string	strExeDirectory	= ExeDirectory;
 
@@ -703,7 +703,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 
 				if (locale != null)
 				{
-					if (locale.Status == Constants.LocaleStatus.SignedValid)
+					if (locale.Status == Product.Location.Constants.LocaleStatus.SignedValid)
 					{
 						// A "valid" locale is required - all valid ones are both 'captured and signed'
 						return locale;

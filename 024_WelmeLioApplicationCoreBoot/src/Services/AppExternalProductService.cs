@@ -6,7 +6,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
     using WelmeLio.ApplicationCore.Boot.Action ;
     using WelmeLio.ApplicationCore.Boot.Interfaces ;
     using WelmeLio.ApplicationCore.Boot.Model ;
-    using WelmeLio.Core.Architecture.Background ;
+    using static WelmeLio.Core.Architecture.Background ;
     using WelmeLio.Core.Architecture.Interface ;
     using WelmeLio.Core.WEB.Action ;
 
@@ -108,9 +108,7 @@ namespace WelmeLio.ApplicationCore.Boot.Services
         private void StartLocateProducts()
         {
             // Locating External Products can only be a singleton runner.
-            var type = typeof(AsyncOnlineAction<
-                    AsyncLocateExternalProductsParams ,
-                    AsyncLocateExternalProductsResult>) ;
+            var type = typeof(AsyncLocateExternalProducts) ;
             // When another locate of this action type is already running, no tracker is stored, so
             // a later StartInitialise call can try again.
             if(Messenger.IsTaskRunning(type)) return ;

@@ -8,6 +8,7 @@ using WelmeLio.ApplicationCore.Boot.Messages;
 using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants;
 using WelmeLio.ApplicationCore.Boot.Product.Exceptions;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
 using WelmeLio.Internal.Descriptor.API.Model.OnlineV1;
 using System;
 using System.Collections.Generic;

@@ -120,20 +120,20 @@ namespace WelmeLio.Core.MVVM.ListSync {
             }
 
             switch (args.ChangeAction) {
-                case CollectionChangeAction.AddPreserve:
+                case CollectionChangeAction.Added:
                     // The model is read back from the sender at args.Index, so the source must
                     // already contain it when the event is raised.
                     this._collectionTarget.Insert(args.Index, sender[args.Index]);
                     break;
-                case CollectionChangeAction.RemovePreserveEntity:
+                case CollectionChangeAction.Removed:
                     this._collectionTarget.RemoveAt(args.Index);
                     break;
-                case CollectionChangeAction.Move:
+                case CollectionChangeAction.Moved:
                     // OtherIndex is the position the item moves from, and Index is the position it
                     // moves to.
                     this._collectionTarget.MoveTo(args.OtherIndex, args.Index);
                     break;
-                case CollectionChangeAction.Clear:
+                case CollectionChangeAction.Reseting:
                     this._collectionTarget.Clear();
                     break;
                 case CollectionChangeAction.Reset:

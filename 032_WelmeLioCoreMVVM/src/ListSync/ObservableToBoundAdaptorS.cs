@@ -117,20 +117,20 @@ namespace WelmeLio.Core.MVVM.ListSync {
             }
 
             switch (args.ChangeAction) {
-                case CollectionChangeAction.AddPreserve:
+                case CollectionChangeAction.Added:
                     // The inserted model is taken from the sender at the event's index, not from
                     // the args.
                     this._collectionTarget.Insert(args.Index, sender[args.Index]);
                     break;
-                case CollectionChangeAction.RemovePreserveEntity:
+                case CollectionChangeAction.Removed:
                     this._collectionTarget.RemoveAt(args.Index);
                     break;
-                case CollectionChangeAction.Move:
+                case CollectionChangeAction.Moved:
                     // Arguments go as (from, to): OtherIndex is the old position and Index is the
                     // new one.
                     this._collectionTarget.MoveTo(args.OtherIndex, args.Index);
                     break;
-                case CollectionChangeAction.Clear:
+                case CollectionChangeAction.Reseting:
                     this._collectionTarget.Clear();
                     break;
                 case CollectionChangeAction.Reset:

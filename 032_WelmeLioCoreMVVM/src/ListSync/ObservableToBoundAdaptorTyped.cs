@@ -83,19 +83,19 @@ namespace WelmeLio.Core.MVVM.ListSync {
 
         private void Source_CollectionChanged(IObservableCollectionIndexed<TModel> sender, CollectionChangeEventIndexedEventArgs<TModel> args) {
             switch (args.ChangeAction) {
-                case CollectionChangeAction.AddPreserve:
+                case CollectionChangeAction.Added:
                     // The source must already hold the new model at args.Index when it raises the
                     // event, since the model is read from there.
                     this._collectionTarget.Insert(args.Index, sender[args.Index]);
                     break;
-                case CollectionChangeAction.RemovePreserveEntity:
+                case CollectionChangeAction.Removed:
                     this._collectionTarget.RemoveAt(args.Index);
                     break;
-                case CollectionChangeAction.Move:
+                case CollectionChangeAction.Moved:
                     // OtherIndex is the origin and Index is the destination.
                     this._collectionTarget.MoveTo(args.OtherIndex, args.Index);
                     break;
-                case CollectionChangeAction.Clear:
+                case CollectionChangeAction.Reseting:
                     this._collectionTarget.Clear();
                     break;
                 case CollectionChangeAction.Reset:

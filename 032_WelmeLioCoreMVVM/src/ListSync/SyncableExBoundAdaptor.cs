@@ -76,16 +76,16 @@ namespace WelmeLio.Core.MVVM.ListSync {
                     _bSourceUpdating = true;
 
                     switch (args.ChangeAction) {
-                        case CollectionChangeAction.AddPreserve:
+                        case CollectionChangeAction.Added:
                             this._collectionTarget.Insert(args.Index, sender[args.Index]);
                             break;
-                        case CollectionChangeAction.RemovePreserve:
+                        case CollectionChangeAction.Removed:
                             this._collectionTarget.RemoveAt(args.Index);
                             break;
-                        case CollectionChangeAction.Move:
+                        case CollectionChangeAction.Moved:
                             this._collectionTarget.MoveTo(args.OtherIndex, args.Index);
                             break;
-                        case CollectionChangeAction.Clear:
+                        case CollectionChangeAction.Reseting:
                             this._collectionTarget.Clear();
                             break;
                         case CollectionChangeAction.Reset:

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Common;
-using CollectionChangeAction = WelmeLio.Core.Collections.Events.CollectionChangeAction;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 
 namespace WelmeLio.Core.MVVM.ViewModel
 {
@@ -123,7 +123,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 				if (value == null)
 				{ throw new ArgumentNullException("value"); }
 
-				this.SetAndNotify(ref _cultureInfo, value, () => this.Culture);
+				this.SetAndNotify(ref _cultureInfo, value, nameof(Culture));
 			}
 		}
 
@@ -355,7 +355,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 
 			switch (args.ChangeAction)
 			{
-				case CollectionChangeAction.ItemAdd:
+				case CollectionChangeAction.Added:
 				{
 					// The pending rebuild must run first, otherwise the incoming index would be
 					// applied to a stale list; no Reset is raised because an Add event follows.
@@ -384,12 +384,12 @@ namespace WelmeLio.Core.MVVM.ViewModel
 						// gives current 4.
 						this.Position_SyncAdd(intInsertIndex);
 
-						RaisePropertyChanged(() => this.Count);
+						RaisePropertyChanged(nameof(Count));
 					}
 					break;
 				}
 				
-				case CollectionChangeAction.ItemMove:
+				case CollectionChangeAction.Moved:
 				{
 					// When sorted, the source order does not decide the view order, so a move
 					// changes nothing here.
@@ -435,7 +435,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 					break;
 				}
 
-				case CollectionChangeAction.ItemRemove:
+				case CollectionChangeAction.Removing:
 				{
 					this.Refresh_Check(false);
 
@@ -462,12 +462,12 @@ namespace WelmeLio.Core.MVVM.ViewModel
 
 						this.OnItemRemoved(tModelView);
 
-						RaisePropertyChanged(() => this.Count);
+						RaisePropertyChanged(nameof(Count));
 					}
 					break;
 				}
 
-				case CollectionChangeAction.EnumerableReset:
+				case CollectionChangeAction.Reset:
 				{
 					this.Refresh_Content(true);
 					break;
@@ -554,7 +554,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			if (bFireResetEvent)
 			{ this.OnCollectionChanged_Reset(); }
 
-			this.RaisePropertyChanged(() => this.Count);
+			this.RaisePropertyChanged(nameof(Count));
 		}
 
 		private void Refresh_DeferedInc()
@@ -620,8 +620,8 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			}
 
 			_currentPosition = position;
-			this.RaisePropertyChanged(() => this.CurrentItem);
-			this.RaisePropertyChanged(() => this.CurrentPosition);
+			this.RaisePropertyChanged(nameof(CurrentItem));
+			this.RaisePropertyChanged(nameof(CurrentPosition));
 
 			if (bFireEvents)
 			{

@@ -50,7 +50,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			return
 				this.ItemCollection
 					.Where(m => m.IsChecked ?? false)
-					.Select(m => m.Item)
+					.Select(m => m.Model)
 					.ToList();
 		}
 
@@ -66,7 +66,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			_holdCheckChange.Hold();
 
 			foreach (TModelView tModelView in this.ItemCollection)
-			{ tModelView.IsChecked = hastModel.Contains(tModelView.Item); }
+			{ tModelView.IsChecked = hastModel.Contains(tModelView.Model); }
 
 			if (_holdCheckChange.Release())
 			{ OnCheckChanged(null); }
@@ -80,7 +80,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			_holdCheckChange.Hold();
 
 			foreach (TModelView tModelView in this.ItemCollection)
-			{ if (hastModel.Contains(tModelView.Item)) { tModelView.IsChecked = bCheck; } }
+			{ if (hastModel.Contains(tModelView.Model)) { tModelView.IsChecked = bCheck; } }
 
 			if (_holdCheckChange.Release())
 			{ OnCheckChanged(null); }
@@ -91,7 +91,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			_holdCheckChange.Hold();
 
 			foreach (TModelView tModelView in this.ItemCollection)
-			{ tModelView.IsChecked = funcCheck(tModelView.Item); }
+			{ tModelView.IsChecked = funcCheck(tModelView.Model); }
 
 			if (_holdCheckChange.Release())
 			{ OnCheckChanged(null); }
@@ -102,7 +102,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			_holdCheckChange.Hold();
 
 			foreach (TModelView tModelView in this.ItemCollection)
-			{ if (funcSelect(tModelView.Item)) { tModelView.IsChecked = bCheck; } }
+			{ if (funcSelect(tModelView.Model)) { tModelView.IsChecked = bCheck; } }
 
 			if (_holdCheckChange.Release())
 			{ OnCheckChanged(null); }

@@ -16,7 +16,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
     /// </summary>
     /// <typeparam name="TModel">Model type of collection.</typeparam>
     /// <typeparam name="TModelView">View type, must derive from ItemSelect.</typeparam>
-    public class MMVCollectionSelect<TModel, TModelView> : MMVCollectionBase<TModel, TModelView>, ISelectableContainer_Int<TModel>
+    public class MMVCollectionSelect<TModel, TModelView> : MMVCollectionBase<TModel, TModelView>, IEditableContainer_Int<TModel>
         where TModelView : ItemSelect<TModel>
         {
         #region Interface IModelViewItem<TModel>
@@ -25,7 +25,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
         /// Holds the single item open for editing across the whole collection; null when nothing is
         /// being edited.
         /// </summary>
-        private IModelViewItem<TModel>                                       _itemEditing = null;
+        private IViewModelItem<TModel>                                       _itemEditing = null;
         private event SelectChangeEventDelegate<TModel, TModelView> _evntSelectionChanged;
         private event SelectChangeEventDelegate<TModel, TModelView> _evntBeginEdit;
         private event SelectChangeEventDelegate<TModel, TModelView> _evntEndEdit;
@@ -91,7 +91,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
         ///     Retrieves all items in the collection.
         /// </summary>
         /// <returns>All items in the collection.</returns>
-        public IEnumerable<TModel> GetAllItems() => ItemCollection.Select(m => m.Item);
+        public IEnumerable<TModel> GetAllItems() => ItemCollection.Select(m => m.Model);
 
         /// <summary>
         ///     Retrieves all selected entries.
@@ -103,7 +103,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
         ///     Retrieves all selected items.
         /// </summary>
         /// <returns>Iteration of selected items.</returns>
-        public IEnumerable<TModel> GetSelectedItems() => ItemCollection.Where(m => m.IsSelected).Select(m => m.Item);
+        public IEnumerable<TModel> GetSelectedItems() => ItemCollection.Where(m => m.IsSelected).Select(m => m.Model);
 
         /// <summary>
         ///     Sets the selection, if any, to only the given index provided.
@@ -125,7 +125,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
             {
             // Matches by Equals, so several entries holding equal models all end up selected.
             foreach (var item in ItemCollection)
-                item.IsSelected = Equals(item.Item, tModel);
+                item.IsSelected = Equals(item.Model, tModel);
             }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
             // null item instead of one per entry.
             _holdSelectionChange.Hold();
             foreach (var item in ItemCollection)
-                item.IsSelected = setModel.Contains(item.Item);
+                item.IsSelected = setModel.Contains(item.Model);
             // Raises the single batched event only when Release reports it should; the null
             // argument tells listeners several items may have changed.
             if (_holdSelectionChange.Release())
@@ -175,9 +175,9 @@ namespace WelmeLio.Core.MVVM.ViewModel
             _holdSelectionChange.Hold();
             foreach (var item in ItemCollection)
                 {
-                if (setModelAdd.Contains(item.Item))
+                if (setModelAdd.Contains(item.Model))
                     item.IsSelected = true;
-                else if (setModelRemove.Contains(item.Item))
+                else if (setModelRemove.Contains(item.Model))
                     item.IsSelected = false;
                 }
             if (_holdSelectionChange.Release())
@@ -385,7 +385,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
         #endregion // Event Overrides
         #region Event Setup
 
-        void ISelectableContainer_Int<TModel>.NotifySelectChanged(IModelViewItem<TModel> item)
+        void ISelectableContainer_Int<TModel>.NotifySelectChanged(IViewModelItem<TModel> item)
             {
             // Drops per-item notices while a bulk update holds them; the bulk method raises one
             // event at the end.
@@ -396,13 +396,13 @@ namespace WelmeLio.Core.MVVM.ViewModel
                 OnSelectionChanged(select);
             }
 
-        bool ISelectableContainer_Int<TModel>.IsItemEditing(IModelViewItem<TModel> item) => _itemEditing == item;
+        bool IEditableContainer_Int<TModel>.IsItemEditing(IViewModelItem<TModel> item) => _itemEditing == item;
 
         /// <summary>
         /// Only one item edits at a time: the old item ends editing before the new one begins, and
         /// EndEdit fires before BeginEdit.
         /// </summary>
-        void ISelectableContainer_Int<TModel>.SetEditingItem(IModelViewItem<TModel> item)
+        void IEditableContainer_Int<TModel>.SetEditingItem(IViewModelItem<TModel> item)
             {
             if (_itemEditing != item)
                 {

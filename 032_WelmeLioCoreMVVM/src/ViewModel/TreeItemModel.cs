@@ -95,7 +95,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
                 {
                 // Stops when the value is unchanged, which also ends the upward chain once an
                 // ancestor is already expanded.
-                if (!SetAndNotify(ref _isExpanded, value, () => IsExpanded))
+                if (!SetAndNotify(ref _isExpanded, value, nameof(IsExpanded)))
                     return;
                 // Expanding a node expands every ancestor up to the root; collapsing leaves the
                 // ancestors alone.
@@ -137,7 +137,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
             get { return _isChecked; }
             set
                 {
-                if (!SetAndNotify(ref _isChecked, value, () => IsChecked))
+                if (!SetAndNotify(ref _isChecked, value, nameof(IsChecked)))
                     return;
                 // The root's check event fires only when the value actually changed.
                 var tTreeRoot = FindRoot();
@@ -169,12 +169,12 @@ namespace WelmeLio.Core.MVVM.ViewModel
         /// <summary>
         ///     For notifying event when selected status changes.
         /// </summary>
-        internal void NotifyIsSelectedChanged() => RaisePropertyChanged(() => IsSelected);
+        internal void NotifyIsSelectedChanged() => RaisePropertyChanged(nameof(IsSelected));
 
         /// <summary>
         ///     For notifying event when editing status changes.
         /// </summary>
-        internal void NotifyIsEditingChanged() => RaisePropertyChanged(() => IsEditing);
+        internal void NotifyIsEditingChanged() => RaisePropertyChanged(nameof(IsEditing));
 
         /// <summary>
         ///     Retreives the root of this tree.

@@ -2,7 +2,6 @@ using WelmeLio.Core.Collections.Extras;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Common;
-using WelmeLio.Core.Enums;
 using WelmeLio.Core.Events;
 using WelmeLio.Core.Extensions;
 using WelmeLio.Core.MVVM.ViewModel.Events;

@@ -5,7 +5,6 @@ using WelmeLio.Core.Common;
 using WelmeLio.Core.Extensions;
 using WelmeLio.Core.MVVM.ViewModel.Events;
 using WelmeLio.Core.MVVM.ViewModel.Interfaces;
-using WelmeLio.Core.ObjectManip.Interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -120,7 +120,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                 // is missing, so ~intLoc keeps the order. For example, -3 means insert at index 2.
                 m_lstItems.Insert(~intLoc, treeLeaf);
                 OnCollectionChanged(NotifyCollectionChangedAction.Add, treeLeaf, ~intLoc);
-                treeItemRoot._FireChangeEvent(CollectionChangeAction.Add, treeLeaf, ~intLoc);
+                treeItemRoot._FireChangeEvent(CollectionChangeAction.Added, treeLeaf, ~intLoc);
             }
             else
             {
@@ -152,7 +152,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                 treeLeaf = new BoundTreeLeaf<TModel>(this, tModel);
                 m_lstItems.Insert(~intLoc, treeLeaf);
                 OnCollectionChanged(NotifyCollectionChangedAction.Add, treeLeaf, ~intLoc);
-                treeItemRoot._FireChangeEvent(CollectionChangeAction.Add, treeLeaf, ~intLoc);
+                treeItemRoot._FireChangeEvent(CollectionChangeAction.Added, treeLeaf, ~intLoc);
             }
             else
             {
@@ -186,7 +186,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                     var treeLeaf = new BoundTreeLeaf<TModel>(this, updateItem);
                     m_lstItems.Insert(~loc, treeLeaf);
                     OnCollectionChanged(NotifyCollectionChangedAction.Add, treeLeaf, ~loc);
-                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Add, treeLeaf, ~loc);
+                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Added, treeLeaf, ~loc);
                 }
                 else
                 {
@@ -222,7 +222,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                 treeLeaf.Name = strName;
                 m_lstItems.Insert(~intLoc, treeLeaf);
                 OnCollectionChanged(NotifyCollectionChangedAction.Add, treeLeaf, ~intLoc);
-                treeItemRoot._FireChangeEvent(CollectionChangeAction.Add, treeLeaf, ~intLoc);
+                treeItemRoot._FireChangeEvent(CollectionChangeAction.Added, treeLeaf, ~intLoc);
             }
             else
             {
@@ -253,7 +253,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                 // call stack has previously already told it to start removing, we need
                 // to just make sure the root item knows it's about to change.
                 if (bNotify)
-                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Remove, treeLeafRemove, intIndex);
+                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Removing, treeLeafRemove, intIndex);
 
                 // Descendants are cleared before the node is unlinked, because _Unlink does not
                 // touch children.
@@ -264,7 +264,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                 if (bNotify)
                 {
                     OnCollectionChanged(NotifyCollectionChangedAction.Remove, treeLeafRemove, intIndex);
-                    treeItemRoot._FireChangeEvent(CollectionChangeAction.ItemRemoved, treeLeafRemove, intIndex);
+                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Removed, treeLeafRemove, intIndex);
 
                 }
             }
@@ -291,7 +291,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
             if (treeItemRoot._EndRemove())
             {
                 OnCollectionChanged(NotifyCollectionChangedAction.Reset);
-                treeItemRoot._FireChangeEvent(CollectionChangeAction.CollectionCleared, m_tlOwner);
+                treeItemRoot._FireChangeEvent(CollectionChangeAction.Reset, m_tlOwner);
             }
         }
 
@@ -373,7 +373,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                         intLoc--;
                     m_lstItems.Insert(intLoc, treeLeaf);
                     OnCollectionChanged(NotifyCollectionChangedAction.Move, treeLeaf, intLoc, intOldLoc);
-                    treeItemRoot._FireChangeEvent(CollectionChangeAction.ItemMoved, treeLeaf, intLoc, intOldLoc);
+                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Moved, treeLeaf, intLoc, intOldLoc);
                 }
                 finally
                 {

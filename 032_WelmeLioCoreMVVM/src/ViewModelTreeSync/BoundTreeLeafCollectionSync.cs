@@ -8,6 +8,7 @@ using System.Windows;
 
 using WelmeLio.Core.Extensions;
 using WelmeLio.Core.Collections.Constant;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Common;
 using WelmeLio.Core.Collections.Tree.Record.Interface;
 
@@ -79,7 +80,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 				// look the leaf up.
 				rootItem._ItemMapAdd(fLeafAdded);
 				OnCollectionChanged(NotifyCollectionChangedAction.Add, fLeafAdded, ~intIndex);
-				rootItem._FireChangeEvent(CollectionChangeAction.ItemAdded, fLeafAdded, ~intIndex);
+				rootItem._FireChangeEvent(CollectionChangeAction.Added, fLeafAdded, ~intIndex);
 			}
 			else
 			{
@@ -104,7 +105,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 				// Send the before change item remove notification
 				if (rootItem._StartRemove())
 				{
-					rootItem._FireChangeEvent(CollectionChangeAction.ItemRemoving, fLeafRemove, intIndex);
+					rootItem._FireChangeEvent(CollectionChangeAction.Removing, fLeafRemove, intIndex);
 				}
 
 				// Descendants are cleared first so their map entries and model hooks are dropped
@@ -120,7 +121,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 				if (rootItem._EndRemove())
 				{
 					OnCollectionChanged(NotifyCollectionChangedAction.Remove, fLeafRemove, intIndex);
-					rootItem._FireChangeEvent(CollectionChangeAction.ItemRemoved, fLeafRemove, intIndex);
+					rootItem._FireChangeEvent(CollectionChangeAction.Removed, fLeafRemove, intIndex);
 				}
 			}
 		}
@@ -148,7 +149,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 			if (rootItem._EndRemove())
 			{
 				OnCollectionChanged(NotifyCollectionChangedAction.Reset);
-				rootItem._FireChangeEvent(CollectionChangeAction.Clear, _tlOwner);
+				rootItem._FireChangeEvent(CollectionChangeAction.Reset, _tlOwner);
 			}
 		}
 

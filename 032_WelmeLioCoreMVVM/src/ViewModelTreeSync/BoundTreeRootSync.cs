@@ -11,7 +11,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync;
 /// Root of a bound view-model tree; it keeps a flat identity index of nodes and the single selected
 /// and single edited node for the whole tree.
 /// </summary>
-public abstract class BoundTreeRootSync<TID, TModel> : BoundTreeLeafSync<TID, TModel>, IBoundTreeRootSync<TID, TModel> where TModel : ITreeItem<TID>
+public abstract class BoundTreeRootSync<TID, TModel> : BoundTreeLeafSync<TID, TModel>, IBoundTreeRootSync<TID, TModel>, IEnumerable<BoundTreeLeafSync<TID, TModel>> where TModel : ITreeItem<TID>
 {
    /// <summary>
    /// Flat index of every node by identity; nodes whose identity IsEmptyIdentity reports as empty
@@ -85,6 +85,8 @@ public abstract class BoundTreeRootSync<TID, TModel> : BoundTreeLeafSync<TID, TM
    {
       return false;
    }
+
+   public abstract void Load(IEnumerable<TModel> enumItems, System.Action<TModel, TModel> actionUpdate);
 
    #endregion //Public Methods
 

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 
 using WelmeLio.Core.Architecture.Threading;
-using WelmeLio.Windows.API.API;
+using API = WelmeLio.Windows.API.API;
 namespace WelmeLio.Core.Forms.ExternalEditor
 {
 	/// <summary>

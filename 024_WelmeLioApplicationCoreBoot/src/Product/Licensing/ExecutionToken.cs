@@ -619,7 +619,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Licensing
             if (iFind < 0)
             {
                 this._lstExecutionTokens.Insert(~iFind, executionToken);
-                this.OnCollectionChanged(Core.Collections.Constant.CollectionChangeAction.Add, ~iFind);
+                this.OnCollectionChanged(Core.Collections.Constant.CollectionChangeAction.Added, ~iFind);
                 return true;
             }
             // An equal entry (same status, same issue day) is replaced in place and raises no

@@ -158,7 +158,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Licensing
                     iReturn = _Add(licAdd, false);
 
                     this.OnCollectionChanged(
-                        CollectionChangeAction.Add,
+                        CollectionChangeAction.Added,
                         iReturn);
 
                     _licenseService.OnLicensesChanged();

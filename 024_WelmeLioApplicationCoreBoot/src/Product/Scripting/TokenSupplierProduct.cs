@@ -3,8 +3,8 @@
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.ApplicationCore.Boot.Product.Extensions;
 using WelmeLio.Core.Architecture.ZoneManager;
-using WelmeLio.Core.Text.Scripting;
-using WelmeLio.Core.Text.Scripting.Resolver;
+using WelmeLio.Core.Text.Serialisation.Scripting;
+using WelmeLio.Core.Text.Serialisation.Scripting.Resolver;
 using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using System;
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.EntityRelationship.Resources;
+using WelmeLio.Core.Architecture.ZoneManager.Resources;
 using WelmeLio.Core.Common;
 using WelmeLio.Core.MVVM.EntityRelationship.Helper;
 using WelmeLio.Core.MVVM.EntityRelationship.Interface;

@@ -1,4 +1,5 @@
 using WelmeLio.Core.Architecture.EntityRelationship.Resources;
+using WelmeLio.Core.Architecture.ZoneManager.Resources;
 using System.ComponentModel;
 
 namespace WelmeLio.Core.MVVM.EntityRelationship.Interface

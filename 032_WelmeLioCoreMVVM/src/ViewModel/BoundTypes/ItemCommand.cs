@@ -30,7 +30,7 @@ namespace WelmeLio.Core.MVVM.ViewModel.BoundTypes
         public bool IsStatic
             {
             get { return _bIsStatic; }
-            set { SetAndNotify(ref _bIsStatic, value, () => IsStatic); }
+            set { SetAndNotify(ref _bIsStatic, value, nameof(IsStatic)); }
             }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace WelmeLio.Core.MVVM.ViewModel.BoundTypes
         public string ShortName
             {
             get { return _strShortName; }
-            set { SetAndNotify(ref _strShortName, value, () => ShortName); }
+            set { SetAndNotify(ref _strShortName, value, nameof(ShortName)); }
             }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace WelmeLio.Core.MVVM.ViewModel.BoundTypes
         public string Name
             {
             get { return _strName; }
-            set { SetAndNotify(ref _strName, value, () => Name); }
+            set { SetAndNotify(ref _strName, value, nameof(Name)); }
             }
         
         /// <summary>
@@ -57,7 +57,7 @@ namespace WelmeLio.Core.MVVM.ViewModel.BoundTypes
         public ICommand Command
             {
             get { return _command; }
-            set { SetAndNotify(ref _command, value, () => Command); }
+            set { SetAndNotify(ref _command, value, nameof(Command)); }
             }
         
         /// <summary>
@@ -67,7 +67,7 @@ namespace WelmeLio.Core.MVVM.ViewModel.BoundTypes
             {
             get { return _strParameter; }
             // Passed as a string; the command must parse any other type itself.
-            set { SetAndNotify(ref _strParameter, value, () =>Parameter); }
+            set { SetAndNotify(ref _strParameter, value, nameof(Parameter)); }
             }
         
         /// <summary>
@@ -76,7 +76,7 @@ namespace WelmeLio.Core.MVVM.ViewModel.BoundTypes
         public bool IsSeparator
             {
             get { return _bIsSeparator; }
-            set { SetAndNotify(ref _bIsSeparator, value, () => IsSeparator); }
+            set { SetAndNotify(ref _bIsSeparator, value, nameof(IsSeparator)); }
             }
         }
     }

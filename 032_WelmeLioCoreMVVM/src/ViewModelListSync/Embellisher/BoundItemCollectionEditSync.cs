@@ -1,9 +1,7 @@
 using WelmeLio.Core.MVVM.Interface;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypesSync;
 using WelmeLio.Core.MVVM.ViewModel.Interfaces;
-using WelmeLio.Core.MVVM.ViewModelListSync.Config;
 using WelmeLio.Core.MVVM.ViewModelListSync.Events;
-using WelmeLio.Core.MVVM.ViewModelListSync.List;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -1,11 +1,8 @@
-using WelmeLio.Core.Common.Extensions;
 using WelmeLio.Core.Events;
 using WelmeLio.Core.MVVM.Interface;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypesSync;
 using WelmeLio.Core.MVVM.ViewModel.Interfaces;
-using WelmeLio.Core.MVVM.ViewModelListSync.Config;
 using WelmeLio.Core.MVVM.ViewModelListSync.Events;
-using WelmeLio.Core.MVVM.ViewModelListSync.List;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -260,7 +257,7 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
                 {
                     // Lookups go by model, so view models from another collection are matched to
                     // this collection's entries; unknown models are skipped.
-                    int indexItem = this.IndexOf(tModel);
+                    int indexItem = this.IndexOf(tModel.ID);
                     
                     if (indexItem != -1)
                     {
@@ -270,7 +267,7 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
 
                 foreach (TModel tModel in enumModelAdd.Select(i => i.Model))
                 {
-                    int indexItem = this.IndexOf(tModel);
+                    int indexItem = this.IndexOf(tModel.ID);
 
                     if (indexItem != -1)
                     {

@@ -95,19 +95,19 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 		public string FieldDefinition(IField fldField) {
 			var bufferOutput = new StringBuilder();
 			switch (fldField.FieldType) {
-				case FieldType.FixedAnsiString:
-				case FieldType.FixedString:
+				case FieldType.Char:
+				case FieldType.NChar:
 				// Double takes a size in parentheses like fixed strings. A missing size becomes 1.
-				case FieldType.Double:
+				case FieldType.Float:
 					bufferOutput.Append(_dataFactory.TypeConverter.GetTypeName(fldField.FieldType));
 					bufferOutput.Append("(");
 					bufferOutput.Append(fldField.Size ?? 1);
 					bufferOutput.Append(")");
 					break;
-				case FieldType.AnsiString:
-				case FieldType.String:
-				case FieldType.FixedBinary:
+				case FieldType.VarChar:
+				case FieldType.NVarChar:
 				case FieldType.Binary:
+				case FieldType.VarBinary:
 					bufferOutput.Append(this._dataFactory.TypeConverter.GetTypeName(fldField.FieldType));
 					if (fldField.Size.HasValue) {
 						bufferOutput.Append("(");

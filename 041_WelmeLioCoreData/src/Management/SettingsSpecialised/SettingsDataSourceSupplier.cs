@@ -1,5 +1,5 @@
 using WelmeLio.Core.Data.Management.Interfaces;
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using System.Linq;
 
 namespace WelmeLio.Core.Data.Management.SettingsSpecialised

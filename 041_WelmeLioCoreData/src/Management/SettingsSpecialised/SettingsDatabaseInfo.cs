@@ -1,4 +1,4 @@
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using System;
 using System.Diagnostics.Contracts;
 

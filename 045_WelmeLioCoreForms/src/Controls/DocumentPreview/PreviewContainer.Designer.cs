@@ -88,7 +88,7 @@ namespace WelmeLio.Core.Forms.Controls.DocumentPreview
             Type typeHost;
             switch (displayType)
             {
-                case ContentDisplayType.Plain:
+                case ContentDisplayType.Text:
                     typeHost = typeof(TextPreviewHandlerHost);
                     break;
                 case ContentDisplayType.XML:

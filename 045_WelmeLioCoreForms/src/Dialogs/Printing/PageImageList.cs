@@ -1,4 +1,4 @@
-using WelmeLio.Windows.API;
+using API = WelmeLio.Windows.API.API;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -358,7 +358,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
         private void InitializeComponent()
         {
             this.splitContainer = new System.Windows.Forms.SplitContainer();
-            this.panelHeader = new WelmeLio.Core.Forms.PanelShaded();
+            this.panelHeader = new WelmeLio.Core.Forms.Dialogs.Wizard.PanelShaded();
             this.lblDescription = new System.Windows.Forms.Label();
             this.lblStepTitle = new System.Windows.Forms.Label();
             this.btnCancel = new System.Windows.Forms.Button();

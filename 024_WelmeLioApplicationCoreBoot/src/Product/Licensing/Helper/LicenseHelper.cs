@@ -123,7 +123,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Licensing.Helper
 			return strRet;
 			}
 		/// <summary>Converts a <see cref="DateTime"/> to a long integer for signing a license</summary>
-		internal static Int64 DateStamp ( DateTime dtSource )
+		internal static Int64 DateStamp ( this DateTime dtSource )
 			{
 			// Ticks are 100 ns, so dividing by 10,000,000 gives whole seconds since 0001-01-01
 			// UTC, e.g. 15 ticks of a second plus 9,999,999 ticks still give 15. Local times are

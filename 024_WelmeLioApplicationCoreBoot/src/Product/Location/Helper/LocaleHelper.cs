@@ -31,7 +31,7 @@ namespace WelmeLio.ApplicationCore.Boot.Product.Location.Helper
         public static bool VerifySignature(int intVersion, string signature, string validationContent)
         {
             // Verification always uses one fixed public key, whatever the record version.
-            return Encryption.VerifySignatureSHA256(Constants.PublicKeys.LicenseKey_2017, signature, validationContent);
+            return Encryption.VerifySignatureSHA256(PublicKeys.LicenseKey_2017, signature, validationContent);
         }
 
         public static string MakeStatusDescription(Constants.LocaleStatus localeStatus, string strValidAddition)

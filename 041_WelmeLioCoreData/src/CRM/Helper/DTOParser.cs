@@ -12,7 +12,7 @@ using WelmeLio.Core.Data.Schema.Shared;
 
 using WelmeLio.Core.Data.Model.Attributes;
 
-namespace WelmeLio.Core.Data.Persistance.CRM.Helper
+namespace WelmeLio.Core.Data.CRM.Helper
 {
     /// <summary>
     /// Parses user model object to determine db entities.
@@ -158,33 +158,33 @@ namespace WelmeLio.Core.Data.Persistance.CRM.Helper
                     switch (type.DataType)
                     {
                         case DataType.CreditCard:
-                            fieldRecord.FieldType = FieldType.String;
+                            fieldRecord.FieldType = FieldType.NVarChar;
                             fieldRecord.Size = 25;
                             break;
 
                         case DataType.EmailAddress:
-                            fieldRecord.FieldType = FieldType.String;
+                            fieldRecord.FieldType = FieldType.NVarChar;
                             fieldRecord.Size = 255;
                             break;
 
                         case DataType.Password:
-                            fieldRecord.FieldType = FieldType.String;
+                            fieldRecord.FieldType = FieldType.NVarChar;
                             fieldRecord.Size = 75;
                             break;
 
                         case DataType.PhoneNumber:
-                            fieldRecord.FieldType = FieldType.String;
+                            fieldRecord.FieldType = FieldType.NVarChar;
                             fieldRecord.Size = 40;
                             break;
 
                         case DataType.PostalCode:
-                            fieldRecord.FieldType = FieldType.String;
+                            fieldRecord.FieldType = FieldType.NVarChar;
                             fieldRecord.Size = 20;
                             break;
 
                         case DataType.Url:
                         case DataType.ImageUrl:
-                            fieldRecord.FieldType = FieldType.String;
+                            fieldRecord.FieldType = FieldType.NVarChar;
                             fieldRecord.Size = 512;
                             break;
 
@@ -208,7 +208,7 @@ namespace WelmeLio.Core.Data.Persistance.CRM.Helper
                             break;
 
                         case DataType.Duration:
-                            fieldRecord.FieldType = FieldType.Interval;
+                            fieldRecord.FieldType = FieldType.Time;
                             break;
 
                         case DataType.Time:
@@ -216,7 +216,7 @@ namespace WelmeLio.Core.Data.Persistance.CRM.Helper
                             break;
 
                         case DataType.Upload:
-                            fieldRecord.FieldType = FieldType.Blob;
+                            fieldRecord.FieldType = FieldType.VarBinary;
                             break;
 
                         case DataType.Custom:
@@ -292,7 +292,7 @@ namespace WelmeLio.Core.Data.Persistance.CRM.Helper
                 }
 
                 if (attribute is TimestampAttribute)
-                    fieldRecord.FieldType = FieldType.Timestamp;
+                    fieldRecord.FieldType = FieldType.TimeStamp;
 
                 if (attribute is DefaultValueAttribute)
                 {

@@ -3,7 +3,7 @@ using System.Data;
 using WelmeLio.Core.Data.Schema.Extensions;
 using WelmeLio.Core.Data.Schema.Shared;
 
-namespace WelmeLio.Core.Data.Dialect.Common {
+namespace WelmeLio.Core.Data.Persistance.Dialect.Common {
 	/// <summary>
 	/// Maps between ADO.NET DbType values and the program's FieldType, in both directions and not
 	/// symmetrically: several FieldTypes share one DbType, so a round trip can change the type.

@@ -1,0 +1,9 @@
+namespace DataApp.Shared.Engine.DataClean.Rules.Selection.Row.Shared
+{
+    /// <summary>
+    /// Chooses the rows an operation works on; CreateProcessor gives a ProcessorSelectionRow_Base.
+    /// </summary>
+    public abstract class RuleSelectionRow_Base : CleanRule_Base
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace DataApp.Shared.Engine.Exchange.Constant
+{
+    /// <summary>
+    /// Result of checking one source/target pair against the others of a run.
+    /// </summary>
+    public enum ConflictState
+    {
+        Clear,
+        SourceSourceMatch,
+        TargetClash
+    }
+}

@@ -1,0 +1,35 @@
+using System.IO;
+using System.Text;
+using DataApp.Shared.Engine.Exchange.Target.Interface;
+using DataApp.Shared.Engine.FormatList;
+using DataApp.Shared.Engine.FormatList.Helper;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
+
+namespace DataApp.Shared.Engine.Exchange.Target.Descriptor
+{
+    /// <summary>
+    /// A file written through a data profile; its folder is created when missing.
+    /// </summary>
+    public class TargetDescriptorFile : ITargetDescriptor
+    {
+        public TargetDescriptorFile(string filePath, DataProfile profile)
+        {
+            Location = filePath;
+            Profile = profile;
+        }
+
+        public string Name => Path.GetFileName(Location);
+
+        public string Location { get; }
+
+        public string LocationName => Path.GetDirectoryName(Location);
+
+        public DataProfile Profile { get; }
+
+        public void WriteTable(RecordTable table)
+        {
+            Directory.CreateDirectory(LocationName);
+            DataProfileHelper.WriteTable(Profile, table, new StreamWriter(Location, false, new UTF8Encoding(false)));
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
+using WelmeLio.Core.TextTable.Implementation.TableRecord.Extensions;
+using WelmeLio.Core.TextTable.TableReader.TabularParser;
+using WelmeLio.Core.TextTable.TableReader.TabularParser.Helper;
+using WelmeLio.Core.TextTable.TabularFormat;
+
+namespace DataApp.Shared.Engine.FormatList.Helper
+{
+    /// <summary>
+    /// Finds the profile of a file and reads or writes a table in that profile's format.
+    /// </summary>
+    public static class DataProfileHelper
+    {
+        /// <summary>
+        /// The extension is matched without case, with or without its dot ("csv" finds ".csv").
+        /// The first profile listing it wins; null when none does.
+        /// </summary>
+        public static DataProfile FindFromExtension(IEnumerable<DataProfile> profiles, string extension)
+        {
+            if (profiles == null || string.IsNullOrEmpty(extension))
+                return null;
+
+            string strFind = extension.StartsWith(".") ? extension : "." + extension;
+            return profiles.FirstOrDefault(profile => (profile.Extensions ?? string.Empty)
+                .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Any(ext => string.Equals(ext.Trim(), strFind, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        public static DataProfileCollection CreateDefaults()
+        {
+            return new DataProfileCollection(new[]
+            {
+                new DataProfile { Name = "CSV", Extensions = ".csv", Separator = ",", Quote = "\"" },
+                new DataProfile { Name = "Tab Separated", Extensions = ".tsv;.tab", Separator = "\t", Quote = "\"" },
+                new DataProfile { Name = "Pipe Separated", Extensions = ".psv", Separator = "|", Quote = "\"" }
+            });
+        }
+
+        public static RecordTable ReadTable(DataProfile profile, TextReader textReader)
+        {
+            using (TextDataReader dataReader = new TextDataReader(textReader, CellParserFactory.FromTokenSet(profile.CreateDelimeters()), profile.HasHeader))
+            {
+                return dataReader.FromReader();
+            }
+        }
+
+        /// <summary>
+        /// The writer is closed with the output.
+        /// </summary>
+        public static void WriteTable(DataProfile profile, RecordTable table, TextWriter textWriter)
+        {
+            using (TextDataWriter dataWriter = new TextDataWriter(textWriter, profile.CreateDelimeters()))
+            {
+                dataWriter.IncludeHeaders = profile.HasHeader;
+                table.ToWriter(dataWriter);
+            }
+        }
+    }
+}
