@@ -2,6 +2,7 @@ using System;
 using WelmeLio.ApplicationCore.Boot.Architecture.ErrorHandling;
 using WelmeLio.Core.Architecture.Logging;
 using WelmeLio.Core.Architecture.Logging.Components;
+using WelmeLio.Core.Architecture.Logging.Extentions;
 
 namespace WelmeLio.ApplicationCore.Common.ErrorHandlers
 {
@@ -13,13 +14,13 @@ namespace WelmeLio.ApplicationCore.Common.ErrorHandlers
   {
     void IErrorHandler.ProcessError(Exception expError)
     {
-      LogMessage logMSG;
+      LogMessageBuilder logMSG;
       
-      logMSG = new LogMessage(MessageType.Error);
+      logMSG = new LogMessageBuilder(MessageType.Error);
       logMSG.WriteLine("A critical application error occured:");
       logMSG.WriteException(expError);
 
-      Logging.Write(logMSG, MessageType.Error);
+      Logging.Write(logMSG.ToLogMessage(), MessageType.Error);
     } // ProcessError
     
   } // LogWriteCriticalError

@@ -373,7 +373,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
                         intLoc--;
                     m_lstItems.Insert(intLoc, treeLeaf);
                     OnCollectionChanged(NotifyCollectionChangedAction.Move, treeLeaf, intLoc, intOldLoc);
-                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Moved, treeLeaf, intLoc, intOldLoc);
+                    treeItemRoot._FireChangeEvent(CollectionChangeAction.Moved, treeLeaf, intOldLoc, intLoc);
                 }
                 finally
                 {

@@ -245,6 +245,45 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 			rootItem._ItemMapAdd(treeLeaf);
 		}
 
+		/// <summary>
+		/// Moves a leaf whose model was renamed to its new sorted place; _bRenaming blocks re-entry.
+		/// </summary>
+		internal void _RenameItem(BoundTreeLeafSync<TID, TModel> treeLeaf, TModel tItem)
+		{
+			if (_bRenaming)
+				return;
+			BoundTreeRootSync<TID, TModel> rootItem = _tlOwner._GetRootItem();
+			try
+			{
+				_bRenaming = true;
+				Int32 intLoc = _FindLocation(tItem.Name);
+				Int32 intOldLoc = _FindLocation(treeLeaf.Name);
+
+				if (intLoc >= 0)
+				{
+					if (intLoc == intOldLoc)
+					{
+						treeLeaf.Name = tItem.Name;
+						return;
+					}
+					throw new ArgumentOutOfRangeException("The name '" + tItem.Name + "' already exists in this folder.");
+				}
+
+				_lstItems.RemoveAt(intOldLoc);
+				treeLeaf.Name = tItem.Name;
+				intLoc = ~intLoc;
+				if (intLoc > intOldLoc)
+					intLoc--;
+				_lstItems.Insert(intLoc, treeLeaf);
+				OnCollectionChanged(NotifyCollectionChangedAction.Move, treeLeaf, intLoc, intOldLoc);
+				rootItem._FireChangeEvent(CollectionChangeAction.Moved, treeLeaf, intOldLoc, intLoc);
+			}
+			finally
+			{
+				_bRenaming = false;
+			}
+		}
+
 		internal void _LeafOpening()
 		{
 			_tlOwner._GetRootItem()._FireLeafOpening(_tlOwner, this);

@@ -40,6 +40,19 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 			_strName = strRootName;
 		}
 
+		internal BoundTreeLeafSync(BoundTreeLeafCollectionSync<TID, TModel> flcOwner, TModel itemWrap)
+		{
+			_tlcOwner = flcOwner;
+			_itemWrap = itemWrap;
+			_strName = itemWrap?.Name;
+			_HookPropertyChanged(itemWrap);
+		}
+
+		/// <summary>
+		/// Identity of the model; the root, which has no model, gives the default identity.
+		/// </summary>
+		public TID ID => HasItem ? _itemWrap.ID : default(TID);
+
 		public String Name
 		{
 			get => _strName;

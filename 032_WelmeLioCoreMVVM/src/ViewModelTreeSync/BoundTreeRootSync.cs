@@ -212,7 +212,7 @@ public abstract class BoundTreeRootSync<TID, TModel> : BoundTreeLeafSync<TID, TM
          if (_dictFlatStore.ContainsKey(treeRemove.ID))
          {
             // A node with no parent, such as the root, is counted but not removed.
-            treeRemove.Parent?.Children.Remove(treeRemove);
+            treeRemove.Parent?.Children.Remove(treeRemove.Name);
          }
          count++;
       }
@@ -246,7 +246,7 @@ public abstract class BoundTreeRootSync<TID, TModel> : BoundTreeLeafSync<TID, TM
          BoundTreeLeafSync<TID, TModel> treeRemove = queueFound.Dequeue();
          if (_dictFlatStore.ContainsKey(treeRemove.ID))
          {
-            treeRemove.Parent?.Children.Remove(treeRemove);
+            treeRemove.Parent?.Children.Remove(treeRemove.Name);
          }
          count++;
       }

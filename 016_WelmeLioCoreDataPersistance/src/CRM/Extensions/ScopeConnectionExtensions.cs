@@ -1,6 +1,6 @@
 using WelmeLio.Core.Data.Model.ModelDTO.Composite;
-using WelmeLio.Core.Data.Persistance.CRM.Interface;
-using WelmeLio.Core.Data.Persistance.CRM.Macro;
+using WelmeLio.Core.Data.CRM.Interface;
+using WelmeLio.Core.Data.Macro;
 using WelmeLio.Core.Data.Schema.Model;
 using System.Collections.Generic;
 

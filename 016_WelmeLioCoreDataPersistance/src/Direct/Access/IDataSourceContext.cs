@@ -1,4 +1,4 @@
-using WelmeLio.Core.Data.Persistance.Management;
+using WelmeLio.Core.Data.Management;
 using System.Data;
 
 namespace WelmeLio.Core.Data.Persistance.Direct.Access

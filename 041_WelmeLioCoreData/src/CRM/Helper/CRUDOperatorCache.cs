@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Data.Persistance.CRM.Interface;
+using WelmeLio.Core.Data.CRM.Interface;
 
-namespace WelmeLio.Core.Data.Persistance.CRM.Helper
+namespace WelmeLio.Core.Data.CRM.Helper
 {
     /// <summary>
     /// Stores collection of CRUD operator instances against type.

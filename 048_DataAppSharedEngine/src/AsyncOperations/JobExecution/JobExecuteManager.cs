@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared;
+using DataApp.Shared.Engine.DataClean;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataApp.Shared.Engine.Exchange.Target.Interface;
+using WelmeLio.Core.Architecture;
+
+namespace DataApp.Shared.Engine.AsyncOperations.JobExecution
+{
+    /// <summary>
+    /// Queues clean tasks on a private background pool (at least four threads) that runs nothing
+    /// until StartProcessing. Disposing it stops the pool.
+    /// </summary>
+    public class JobExecuteManager : IDisposable
+    {
+        private readonly Background _background;
+        private readonly List<DataCleanTracker> _trackers = new List<DataCleanTracker>();
+        private readonly object _syncLock = new object();
+
+        public JobExecuteManager()
+        {
+            _background = Background.CreatePrivate(ThreadPriority.Normal, Math.Max(4, Environment.ProcessorCount));
+            _background.Enabled = false;
+        }
+
+        public int TasksQueued
+        {
+            get { lock (_syncLock) return _trackers.Count; }
+        }
+
+        public DataCleanTracker QueueCleanTask(ISourceDescriptor source, ITargetDescriptor target, DataCleanExecutor cleanerExecutor)
+        {
+            DataCleanTracker tracker = new DataCleanTracker();
+            DataCleanTaskParams taskParams = new DataCleanTaskParams
+            {
+                Source = source,
+                Target = target,
+                Executor = cleanerExecutor,
+                Tracker = tracker
+            };
+
+            tracker.Attach(_background.Start<DataCleanTaskParams, DataCleanTracker>(taskParams, () => new DataCleanTask(), null));
+            lock (_syncLock)
+            {
+                _trackers.Add(tracker);
+            }
+            return tracker;
+        }
+
+        public void StartProcessing()
+        {
+            _background.Enabled = true;
+        }
+
+        public bool IsActive()
+        {
+            lock (_syncLock)
+            {
+                return _trackers.Any(tracker => tracker.IsActive());
+            }
+        }
+
+        public void Dispose()
+        {
+            _background.Dispose();
+        }
+    }
+}

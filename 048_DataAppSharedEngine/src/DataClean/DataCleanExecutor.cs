@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Shared;
+using DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared;
+using DataApp.Shared.Engine.DataClean.Processors.Selection.Row.Shared;
+using DataApp.Shared.Engine.DataClean.Rules.Operation.Cell.Shared;
+using DataApp.Shared.Engine.DataCleanContext;
+using WelmeLio.Core.Architecture.Interface;
+using WelmeLio.Core.Architecture.Logging;
+using WelmeLio.Core.Architecture.Logging.Extentions;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
+using WelmeLio.Core.TextTable.Storage.Shared.Storage;
+
+namespace DataApp.Shared.Engine.DataClean
+{
+    /// <summary>
+    /// Applies the cell operations of its Cleaners, in order, to every row of a table. Processors
+    /// are built for each table, so one executor can serve tasks running side by side.
+    /// </summary>
+    public class DataCleanExecutor
+    {
+        private readonly List<DataCleanRules> _cleaners;
+
+        public DataCleanExecutor(IEnumerable<DataCleanRules> cleaners)
+        {
+            _cleaners = cleaners.Where(cleaner => cleaner != null).ToList();
+        }
+
+        public IReadOnlyList<DataCleanRules> Cleaners => _cleaners;
+
+        /// <summary>
+        /// A row whose operations throw keeps the changes made before the error and counts as a
+        /// row error. Stops early when the tracker is cancelled or the monitor stops running.
+        /// </summary>
+        public void ProcessTable(RecordTable table, DataCleanTracker tracker, IMonitor monitor)
+        {
+            List<CellOperation> operations = CreateOperations();
+            ProcessorContextDirect processorContext = new ProcessorContextDirect();
+
+            monitor?.Initialise(table.Rows.Count);
+            for (int intRow = 0; intRow < table.Rows.Count; intRow++)
+            {
+                if (tracker.CancelRequested || (monitor != null && !monitor.Running))
+                    break;
+
+                RecordRow row = table.Rows[intRow];
+                processorContext.Increment();
+                try
+                {
+                    foreach (CellOperation operation in operations)
+                    {
+                        if (!operation.RowSelector.IsRowMatch(processorContext, row))
+                            continue;
+
+                        for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
+                        {
+                            DataColumn column = table.Columns[intColumn];
+                            if (operation.ColumnSelector.IsColumnMatch(processorContext, column))
+                            {
+                                row[column] = operation.CellProcessor.ProcessValue(processorContext, column, row, row[column]);
+                            }
+                        }
+                    }
+                }
+                catch (Exception expError)
+                {
+                    AppLog.Output.WriteError($"Cleaning row {intRow + 1}.", "Data Clean", expError);
+                    tracker.AddError();
+                }
+
+                tracker.SetRowCount(intRow + 1);
+                monitor?.UpdateProgress(intRow + 1);
+            }
+        }
+
+        /// <summary>
+        /// An operation whose selectors are not in its Cleaner selects nothing and is left out.
+        /// </summary>
+        private List<CellOperation> CreateOperations()
+        {
+            List<CellOperation> operations = new List<CellOperation>();
+            foreach (DataCleanRules cleaner in _cleaners)
+            {
+                foreach (RuleOperationCell_Base ruleCell in cleaner.CellOperators)
+                {
+                    var rowSelector = cleaner.RowSelectors.FirstOrDefault(rule => rule.ID == ruleCell.RowSelectorID)?.CreateProcessor() as ProcessorSelectionRow_Base;
+                    var columnSelector = cleaner.ColumnSelectors.FirstOrDefault(rule => rule.ID == ruleCell.ColumnSelectorID)?.CreateProcessor() as ProcessorSelectionColumn_Base;
+                    var cellProcessor = ruleCell.CreateProcessor() as ProcessorOperationCell_Base;
+                    if (rowSelector != null && columnSelector != null && cellProcessor != null)
+                    {
+                        operations.Add(new CellOperation(rowSelector, columnSelector, cellProcessor));
+                    }
+                }
+            }
+            return operations;
+        }
+
+        private class CellOperation
+        {
+            public CellOperation(ProcessorSelectionRow_Base rowSelector, ProcessorSelectionColumn_Base columnSelector, ProcessorOperationCell_Base cellProcessor)
+            {
+                RowSelector = rowSelector;
+                ColumnSelector = columnSelector;
+                CellProcessor = cellProcessor;
+            }
+
+            public ProcessorSelectionRow_Base RowSelector { get; }
+            public ProcessorSelectionColumn_Base ColumnSelector { get; }
+            public ProcessorOperationCell_Base CellProcessor { get; }
+        }
+    }
+}
