@@ -19,61 +19,61 @@ namespace WelmeLio.Core.Data.FactorySql
             switch (ftSource)
             {
                 case SqlDbType.Char:
-                    return FieldType.TypeChar;
+                    return FieldType.Char;
                 case SqlDbType.NChar:
-                    return FieldType.TypeNChar;
+                    return FieldType.NChar;
                 case SqlDbType.VarChar:
-                    return FieldType.TypeVarChar;
+                    return FieldType.VarChar;
                 case SqlDbType.NVarChar:
-                    return FieldType.TypeNVarChar;
+                    return FieldType.NVarChar;
                 case SqlDbType.Binary:
-                    return FieldType.TypeBinary;
+                    return FieldType.Binary;
                 case SqlDbType.VarBinary:
-                    return FieldType.TypeVarBinary;
+                    return FieldType.VarBinary;
                 case SqlDbType.Float:
-                    return FieldType.TypeDouble;
+                    return FieldType.Float;
                 case SqlDbType.Decimal:
-                    return FieldType.TypeDecimal;
+                    return FieldType.Decimal;
                 case SqlDbType.Timestamp:
-                    return FieldType.TypeTimestamp;
+                    return FieldType.TimeStamp;
                 case SqlDbType.Bit:
-                    return FieldType.TypeBoolean;
+                    return FieldType.Bit;
                 case SqlDbType.TinyInt:
-                    return FieldType.TypeTinyInteger;
+                    return FieldType.TinyInt;
                 case SqlDbType.SmallInt:
-                    return FieldType.TypeShortInteger;
+                    return FieldType.SmallInt;
                 case SqlDbType.Int:
-                    return FieldType.TypeInteger;
+                    return FieldType.Integer;
                 case SqlDbType.BigInt:
-                    return FieldType.TypeLongInteger;
+                    return FieldType.BigInt;
                 case SqlDbType.Date:
-                    return FieldType.TypeDate;
+                    return FieldType.Date;
                 case SqlDbType.Time:
-                    return FieldType.TypeTime;
+                    return FieldType.Time;
                 case SqlDbType.SmallDateTime:
-                    return FieldType.TypeShortDateTime;
+                    return FieldType.SmallDateTime;
                 case SqlDbType.DateTime:
-                    return FieldType.TypeDateTime;
+                    return FieldType.DateTime;
                 case SqlDbType.DateTime2:
-                    return FieldType.TypeLongDateTime;
+                    return FieldType.BigDateTime;
                 case SqlDbType.DateTimeOffset:
-                    return FieldType.TypeDateTimezone;
+                    return FieldType.DateTimeOffset;
                 case SqlDbType.Image:
-                    return FieldType.TypeImage;
+                    return FieldType.Image;
                 case SqlDbType.Money:
-                    return FieldType.TypeMoney;
+                    return FieldType.Money;
                 case SqlDbType.NText:
-                    return FieldType.TypeNText;
+                    return FieldType.NText;
                 case SqlDbType.Real:
-                    return FieldType.TypeFloat;
+                    return FieldType.Real;
                 case SqlDbType.SmallMoney:
-                    return FieldType.TypeShortMoney;
+                    return FieldType.SmallMoney;
                 case SqlDbType.Text:
-                    return FieldType.TypeText;
+                    return FieldType.Text;
                 case SqlDbType.UniqueIdentifier:
-                    return FieldType.TypeGuid;
+                    return FieldType.UniqueIdentifier;
                 default:
-                    return FieldType.TypeUnknown;
+                    return FieldType.Unknown;
             }
         }
 
@@ -86,66 +86,66 @@ namespace WelmeLio.Core.Data.FactorySql
         {
             switch (ftSource)
             {
-                case FieldType.TypeTinyInteger:
-                case FieldType.TypeByte:
+                case FieldType.TinyInt:
+                case FieldType.UnsignedTinyInt:
                     return SqlDbType.TinyInt;
-                case FieldType.TypeShortInteger:
-                case FieldType.TypeShort:
+                case FieldType.SmallInt:
+                case FieldType.UnsignedSmallInt:
                     return SqlDbType.SmallInt;
-                case FieldType.TypeTimestampLong:
-                case FieldType.TypeInteger:
+                case FieldType.UnsignedInteger:
+                case FieldType.Integer:
                     return SqlDbType.Int;
-                case FieldType.TypeLongInteger:
-                case FieldType.TypeLong:
+                case FieldType.BigInt:
+                case FieldType.UnsignedBigInt:
                     return SqlDbType.BigInt;
-                case FieldType.TypeChar:
+                case FieldType.Char:
                     return SqlDbType.Char;
-                case FieldType.TypeNChar:
+                case FieldType.NChar:
                     return SqlDbType.NChar;
-                case FieldType.TypeVarChar:
+                case FieldType.VarChar:
                     return SqlDbType.VarChar;
-                case FieldType.TypeNVarChar:
+                case FieldType.NVarChar:
                     return SqlDbType.NVarChar;
-                case FieldType.TypeBinary:
+                case FieldType.Binary:
                     return SqlDbType.Binary;
-                case FieldType.TypeVarBinary:
+                case FieldType.VarBinary:
                     return SqlDbType.VarBinary;
                 // The two floating-point names swap: TypeDouble maps to SQL float, which is 8
                 // bytes, and TypeFloat maps to SQL real, which is 4 bytes.
-                case FieldType.TypeDouble:
+                case FieldType.Float:
                     return SqlDbType.Float;
-                case FieldType.TypeDecimal:
+                case FieldType.Decimal:
                     return SqlDbType.Decimal;
                 // SQL timestamp is the row-version binary, not a date and time value.
-                case FieldType.TypeTimestamp:
+                case FieldType.TimeStamp:
                     return SqlDbType.Timestamp;
-                case FieldType.TypeBoolean:
+                case FieldType.Bit:
                     return SqlDbType.Bit;
-                case FieldType.TypeDate:
+                case FieldType.Date:
                     return SqlDbType.Date;
-                case FieldType.TypeTime:
+                case FieldType.Time:
                     return SqlDbType.Time;
-                case FieldType.TypeShortDateTime:
+                case FieldType.SmallDateTime:
                     return SqlDbType.SmallDateTime;
-                case FieldType.TypeDateTime:
+                case FieldType.DateTime:
                     return SqlDbType.DateTime;
-                case FieldType.TypeLongDateTime:
+                case FieldType.BigDateTime:
                     return SqlDbType.DateTime2;
-                case FieldType.TypeDateTimezone:
+                case FieldType.DateTimeOffset:
                     return SqlDbType.DateTimeOffset;
-                case FieldType.TypeImage:
+                case FieldType.Image:
                     return SqlDbType.Image;
-                case FieldType.TypeMoney:
+                case FieldType.Money:
                     return SqlDbType.Money;
-                case FieldType.TypeNText:
+                case FieldType.NText:
                     return SqlDbType.NText;
-                case FieldType.TypeFloat:
+                case FieldType.Real:
                     return SqlDbType.Real;
-                case FieldType.TypeShortMoney:
+                case FieldType.SmallMoney:
                     return SqlDbType.SmallMoney;
-                case FieldType.TypeText:
+                case FieldType.Text:
                     return SqlDbType.Text;
-                case FieldType.TypeGuid:
+                case FieldType.UniqueIdentifier:
                     return SqlDbType.UniqueIdentifier;
                 default:
                     throw new ArgumentOutOfRangeException(string.Format("No mapping for field type '{0}'.", ftSource.ToString()));
@@ -158,13 +158,13 @@ namespace WelmeLio.Core.Data.FactorySql
         /// </summary>
         public override FieldType ParseType(Type dataType, int providerType, string dataTypeName)
         {
-            FieldType ftType = FieldType.TypeUnknown;
+            FieldType ftType = FieldType.Unknown;
             if (Enum.IsDefined(typeof(SqlDbType), providerType))
             {
                 ftType = ConvertType((SqlDbType)providerType);
             }
 
-            if (ftType == FieldType.TypeUnknown)
+            if (ftType == FieldType.Unknown)
             {
                 ftType = dataType.TypeToFieldType();
             }

@@ -35,8 +35,10 @@ public class TextTableTests
     public void TableSortedByColumn()
     {
         var table = new Table();
+        table.Columns.BeginEdit();
         var name = table.Columns.Add("Name");
         var age = table.Columns.Add("Age", TextType.Number);
+        table.Columns.EndEdit();
         foreach (var (n, a) in new[] { ("Cid", "30"), ("Ann", "9"), ("Bob", "100") })
         {
             var row = table.CreateRow();

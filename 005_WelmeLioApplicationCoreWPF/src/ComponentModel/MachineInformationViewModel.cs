@@ -3,7 +3,7 @@ using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel;
 using System.Windows;
 
-namespace WelmeLio.ApplicationCore.WPF.ComponentModel {
+namespace WelmeLio.ApplicationCore.WPF.Component.ViewModel {
 	public class MachineInformationViewModel:BaseViewModel {
 		private readonly MachineInformation _machineInformation;
 		private RelayCommand _rcCopyComputerID;

@@ -24,12 +24,12 @@ namespace WelmeLio.Core.Data.FactorySqLite
             // other type uses the base naming.
             switch (ftType)
             {
-                case FieldType.AnsiString:
-                case FieldType.AnsiStringFixedLength:
-                case FieldType.String:
-                case FieldType.StringFixedLength:
-                case FieldType.Object:
-                case FieldType.Xml:
+                case FieldType.VarChar:
+                case FieldType.Char:
+                case FieldType.NVarChar:
+                case FieldType.NChar:
+                case FieldType.Text:
+                case FieldType.NText:
                     return "Text";
                 default:
                     return base.GetTypeName(ftType);
@@ -49,19 +49,19 @@ namespace WelmeLio.Core.Data.FactorySqLite
             switch (ftSource)
             {
                 case DbType.AnsiString:
-                    return FieldType.AnsiString;
+                    return FieldType.VarChar;
                 case DbType.AnsiStringFixedLength:
-                    return FieldType.AnsiStringFixedLength;
+                    return FieldType.Char;
                 case DbType.String:
-                    return FieldType.String;
+                    return FieldType.NVarChar;
                 case DbType.StringFixedLength:
-                    return FieldType.StringFixedLength;
+                    return FieldType.NChar;
                 case DbType.Binary:
-                    return FieldType.Blob;
+                    return FieldType.VarBinary;
                 case DbType.Boolean:
-                    return FieldType.Boolean;
+                    return FieldType.Bit;
                 case DbType.Guid:
-                    return FieldType.Guid;
+                    return FieldType.UniqueIdentifier;
                 case DbType.Date:
                     return FieldType.Date;
                 case DbType.Time:
@@ -69,39 +69,39 @@ namespace WelmeLio.Core.Data.FactorySqLite
                 case DbType.DateTime:
                     return FieldType.DateTime;
                 case DbType.DateTime2:
-                    return FieldType.Timestamp;
+                    return FieldType.BigDateTime;
                 case DbType.DateTimeOffset:
                     return FieldType.DateTimeOffset;
                 case DbType.Currency:
-                    return FieldType.Currency;
+                    return FieldType.Money;
                 case DbType.Decimal:
                     return FieldType.Decimal;
                 case DbType.Single:
-                    return FieldType.Single;
+                    return FieldType.Real;
                 case DbType.Double:
-                    return FieldType.Double;
+                    return FieldType.Float;
                 // VarNumeric has no separate field type, so it collapses onto Decimal; converting
                 // back yields DbType.Decimal, not VarNumeric.
                 case DbType.VarNumeric:
                     return FieldType.Decimal;
                 case DbType.SByte:
-                    return FieldType.SByte;
+                    return FieldType.TinyInt;
                 case DbType.Int16:
-                    return FieldType.Int16;
+                    return FieldType.SmallInt;
                 case DbType.Int32:
-                    return FieldType.Int32;
+                    return FieldType.Integer;
                 case DbType.Int64:
-                    return FieldType.Int64;
+                    return FieldType.BigInt;
                 case DbType.Byte:
-                    return FieldType.Byte;
+                    return FieldType.UnsignedTinyInt;
                 case DbType.UInt16:
-                    return FieldType.UInt16;
+                    return FieldType.UnsignedSmallInt;
                 case DbType.UInt32:
-                    return FieldType.UInt32;
+                    return FieldType.UnsignedInteger;
                 case DbType.UInt64:
-                    return FieldType.UInt64;
+                    return FieldType.UnsignedBigInt;
                 case DbType.Object:
-                    return FieldType.Object;
+                    return FieldType.Text;
             }
             return FieldType.Unknown;
         }
@@ -118,66 +118,66 @@ namespace WelmeLio.Core.Data.FactorySqLite
             // share one DbType, e.g. Binary, Blob and Image all become Binary.
             switch (ftSource)
             {
-                case FieldType.AnsiStringFixedLength:
+                case FieldType.Char:
                     return DbType.AnsiStringFixedLength;
-                case FieldType.StringFixedLength:
+                case FieldType.NChar:
                     return DbType.StringFixedLength;
-                case FieldType.AnsiString:
+                case FieldType.VarChar:
                     return DbType.AnsiString;
-                case FieldType.String:
+                case FieldType.NVarChar:
                     return DbType.String;
                 // Object and Xml are sent as strings, matching the Text type name given above.
-                case FieldType.Object:
-                case FieldType.Xml:
+                case FieldType.Text:
+                case FieldType.NText:
                     return DbType.String;
 
                 case FieldType.Binary:
-                case FieldType.Blob:
+                case FieldType.VarBinary:
                 case FieldType.Image:
                     return DbType.Binary;
-                case FieldType.Boolean:
+                case FieldType.Bit:
                     return DbType.Boolean;
-                case FieldType.Guid:
+                case FieldType.UniqueIdentifier:
                     return DbType.Guid;
                 case FieldType.Date:
                     return DbType.Date;
                 case FieldType.Time:
                     return DbType.Time;
-                case FieldType.DateTimeLocal:
+                case FieldType.TimeStamp:
                     return DbType.DateTime;
                 case FieldType.DateTime:
                     return DbType.DateTime;
-                case FieldType.Timestamp:
+                case FieldType.BigDateTime:
                     return DbType.DateTime2;
                 case FieldType.SmallDateTime:
                     return DbType.DateTime2;
                 case FieldType.DateTimeOffset:
                     return DbType.DateTimeOffset;
-                case FieldType.Currency:
+                case FieldType.Money:
                     return DbType.Currency;
                 case FieldType.SmallMoney:
                     return DbType.Currency;
                 case FieldType.Decimal:
                     return DbType.Decimal;
-                case FieldType.Single:
+                case FieldType.Real:
                     return DbType.Single;
-                case FieldType.Double:
+                case FieldType.Float:
                     return DbType.Double;
-                case FieldType.SByte:
+                case FieldType.TinyInt:
                     return DbType.SByte;
-                case FieldType.Int16:
+                case FieldType.SmallInt:
                     return DbType.Int16;
-                case FieldType.Int32:
+                case FieldType.Integer:
                     return DbType.Int32;
-                case FieldType.Int64:
+                case FieldType.BigInt:
                     return DbType.Int64;
-                case FieldType.Byte:
+                case FieldType.UnsignedTinyInt:
                     return DbType.Byte;
-                case FieldType.UInt16:
+                case FieldType.UnsignedSmallInt:
                     return DbType.UInt16;
-                case FieldType.UInt32:
+                case FieldType.UnsignedInteger:
                     return DbType.UInt32;
-                case FieldType.UInt64:
+                case FieldType.UnsignedBigInt:
                     return DbType.UInt64;
 
                 // Unknown and any unmapped field type throw here, so CreateParameter fails for

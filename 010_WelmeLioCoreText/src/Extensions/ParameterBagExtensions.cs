@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using WelmeLio.Core.Text.Collections.ValueBag;
 using WelmeLio.Core.Text.Collections.ValueBag.Interfaces;
-using WelmeLio.Core.Text.Format.HTML.Common;
 using WelmeLio.Core.Text.Parsing.Parameter;
 using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 

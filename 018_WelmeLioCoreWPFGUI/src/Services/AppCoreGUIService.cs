@@ -32,7 +32,7 @@ namespace WelmeLio.Core.WPFGUI.Services
 	/// Answers mediator messages for dialogs and shell actions. Each handler writes its results
 	/// back onto the message object.
 	/// </summary>
-	public class AppCoreGUIService : IAppCoreGUIService
+	public class AppCoreGUIService : IAppCoreGUIService, IDisposable
 	{
 		private IViewManagerService _viewManager;
 

@@ -11,7 +11,7 @@ using System.Windows;
 namespace WelmeLio.Core.WPFGUI.Services
 {
     // Produces a mapping between ViewModel and View for desktop applications
-    public class ViewManagerDesktopService : IViewManagerService
+    public class ViewManagerDesktopService : IViewManagerService, IDisposable
     {
         // Data for a view of a given type
         private class ViewData

@@ -4,7 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.Architecture.Mediator;
+using static WelmeLio.Core.Architecture.Mediator;
+using WelmeLio.Core.Collections.Constant;
 using WelmeLio.Core.Collections.Events;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Collections.TreeKeyed;
@@ -233,7 +234,7 @@ namespace WelmeLio.Core.WPFGUI.Services
           }
           break;
 
-        case CollectionChangeAction.ItemRemoved:
+        case CollectionChangeAction.Removed:
           // For ItemRemoved the Index field carries the removed object, which is disposed here
           // rather than used as a position.
           if (args.Index != null)

@@ -17,6 +17,22 @@ namespace WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro
         }
 
         /// <summary>
+        /// WPF Color to HSB; alpha is dropped.
+        /// </summary>
+        public static HSB ColorToHSB(this Color color)
+        {
+            return TransformModel.RGBtoHSB(color.R, color.G, color.B);
+        }
+
+        /// <summary>
+        /// "#AARRGGBB", "#RRGGBB" or "#RGB" to a WPF Color.
+        /// </summary>
+        public static Color HexToColor(string hex)
+        {
+            return (Color)ColorConverter.ConvertFromString(hex);
+        }
+
+        /// <summary>
         /// HSL to WPF Color with the given alpha.
         /// </summary>
         public static Color HSLtoColor(this HSL hsl, byte alpha)

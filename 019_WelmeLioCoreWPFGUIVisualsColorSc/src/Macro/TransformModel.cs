@@ -37,6 +37,32 @@ namespace WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro
         }
 
         /// <summary>
+        /// Converts 0..255 RGB channels to HSB (hue 0..360, saturation and brightness 0..1).
+        /// </summary>
+        public static HSB RGBtoHSB(int red, int green, int blue)
+        {
+            RGBP rgb = new RGBP(red, green, blue);
+            double max = Math.Max(rgb.Red, Math.Max(rgb.Green, rgb.Blue));
+            double min = Math.Min(rgb.Red, Math.Min(rgb.Green, rgb.Blue));
+            double delta = max - min;
+            double h = 0, s = max > 0 ? delta / max : 0;
+
+            if (delta > 0)
+            {
+                if (max == rgb.Red)
+                    h = (rgb.Green - rgb.Blue) / delta + (rgb.Green < rgb.Blue ? 6 : 0);
+                else if (max == rgb.Green)
+                    h = (rgb.Blue - rgb.Red) / delta + 2;
+                else
+                    h = (rgb.Red - rgb.Green) / delta + 4;
+
+                h *= 60.0;
+            }
+
+            return new HSB(h, s, max);
+        }
+
+        /// <summary>
         /// Converts HSL to RGB.
         /// </summary>
         public static RGB HSLtoRGB(HSL hsl)

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using WelmeLio.Core.WEB;
-using WelmeLio.Core.IO.Extentions;
+using WelmeLio.ApplicationCore.Boot.Extensions;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Extensions;

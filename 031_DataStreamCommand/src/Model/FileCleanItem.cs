@@ -5,7 +5,7 @@ using DataApp.Shared.Engine.Exchange.Constant;
 using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
-using WelmeLio.Core.Architecture.AsyncWorker.ActionState;
+using static WelmeLio.Core.Architecture.AsyncWorker.ActionState;
 using System;
 using System.Text;
 using ActionStatus = WelmeLio.Core.Architecture.AsyncWorker.ActionState.Status;
@@ -56,14 +56,14 @@ namespace DataStream.Command.Model
                 {
                     case ConflictState.SourceSourceMatch:
                     case ConflictState.TargetClash:
-                        return ActionStatus.Failed;
+                        return ActionStatus.Error;
                     default:
                         if ((_trackerTask != null) && (
                             (_trackerTask.Status == ActionStatus.Complete) ||
-                            (_trackerTask.Status == ActionStatus.Canceled) ||
-                            (_trackerTask.Status == ActionStatus.Failed)))
+                            (_trackerTask.Status == ActionStatus.Abandoned) ||
+                            (_trackerTask.Status == ActionStatus.Error)))
                         {
-                            return _trackerTask.ErrorCount > 0 ? ActionStatus.Failed : _trackerTask.Status;
+                            return _trackerTask.ErrorCount > 0 ? ActionStatus.Error : _trackerTask.Status;
                         }
                         else
                         {
@@ -117,11 +117,11 @@ namespace DataStream.Command.Model
             bool appendRowCount = false;
             switch (_trackerTask.Status)
             {
-                case ActionStatus.Processing:
+                case ActionStatus.Executing:
                     sb.Append("Processing row ");
                     appendRowCount = true;
                     break;
-                case ActionStatus.Canceled:
+                case ActionStatus.Abandoned:
                     sb.Append("Canceled at ");
                     appendRowCount = true;
                     break;
@@ -129,7 +129,7 @@ namespace DataStream.Command.Model
                     sb.Append("Complete at ");
                     appendRowCount = true;
                     break;
-                case ActionStatus.Failed:
+                case ActionStatus.Error:
                     sb.Append("Error: ");
                     sb.Append(_trackerTask.Message);
                     break;

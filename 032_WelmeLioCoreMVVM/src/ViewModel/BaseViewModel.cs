@@ -41,6 +41,20 @@ namespace WelmeLio.Core.MVVM.ViewModel
       #endregion
 
 
+      /// <summary>
+      /// Called by the view model registry once the model's view is registered.
+      /// </summary>
+      public virtual void Registered()
+      {
+      }
+
+      /// <summary>
+      /// Called by the view model registry before the model's view leaves the registry.
+      /// </summary>
+      public virtual void UnRegistering()
+      {
+      }
+
       #region Protected Properties
 
       /// <summary>

@@ -4,9 +4,7 @@ using DataStream.Engine.Job;
 using DataStream.Engine.Job.Rules;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
-using DataStream.Engine.VariableResolver;
-using WelmeLio.Core.Text.Scripting;
-using WelmeLio.Core.Text.Serializer;
+using WelmeLio.Core.Text.Serialisation.Scripting;
 
 
 namespace DataStream.Engine.Macro

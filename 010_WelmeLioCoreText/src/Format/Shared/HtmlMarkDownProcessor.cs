@@ -5,14 +5,14 @@ using System.Text;
 
 using WelmeLio.Core.Text.Format.MarkDown.Elements;
 using WelmeLio.Core.Text.Format.MarkDown.Mapper;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Formatting;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Formatting;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 using WelmeLio.Core.Text.Format.Shared.Mapper;
 
-using TagID = WelmeLio.Core.Text.Format.HTML.Constant.TagID;
+using TagID = WelmeLio.Core.WEB.Markup.HTML.Constant.TagID;
 using MarkDownTagID = WelmeLio.Core.Text.Format.MarkDown.Constant.TagID;
 using MarkDownStructureType = WelmeLio.Core.Text.Format.MarkDown.Constant.StructureType;
 using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;

@@ -1,14 +1,14 @@
 namespace WelmeLio.Core.Text.Format.Shared
 {
-	using WelmeLio.Core.Text.Format.HTML.Elements;
-	using WelmeLio.Core.Text.Format.HTML.Interface;
-	using WelmeLio.Core.Text.Format.HTML.Parsing;
+	using WelmeLio.Core.WEB.Markup.HTML.Elements;
+	using WelmeLio.Core.WEB.Markup.HTML.Interface;
+	using WelmeLio.Core.WEB.Markup.HTML.Parsing;
 	using WelmeLio.Core.Text.Format.MarkDown.Elements;
 	using WelmeLio.Core.Text.Format.MarkDown.Interface;
 	using WelmeLio.Core.Text.Format.MarkDown.Mapper;
 	using WelmeLio.Core.Text.Format.MarkDown.Parsing;
 	using WelmeLio.Core.Text.Format.Shared.Mapper;
-	using HTMLTagID = WelmeLio.Core.Text.Format.HTML.Constant.TagID;
+	using HTMLTagID = WelmeLio.Core.WEB.Markup.HTML.Constant.TagID;
 	using MarkDownTagID = WelmeLio.Core.Text.Format.MarkDown.Constant.TagID;
 
 	// receive MarkDown parser events and emit HTML outlet events for every markdown element.

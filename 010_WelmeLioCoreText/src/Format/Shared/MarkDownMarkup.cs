@@ -1,8 +1,8 @@
 namespace WelmeLio.Core.Text.Format.Shared
 {
 	using System.IO;
-	using WelmeLio.Core.Text.Format.HTML.Formatting;
-	using WelmeLio.Core.Text.Format.HTML.Parsing;
+	using WelmeLio.Core.WEB.Markup.HTML.Formatting;
+	using WelmeLio.Core.WEB.Markup.HTML.Parsing;
 	using WelmeLio.Core.Text.Format.MarkDown.Formatting;
 	using WelmeLio.Core.Text.Format.MarkDown.Parsing;
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-using WelmeLio.Core.Text.Format.XML.Parsing;
+using WelmeLio.Core.WEB.Markup.XML.Parsing;
 using WelmeLio.Core.Text.SerialObject.Accessor;
 using WelmeLio.Core.Text.SerialObject.Shared.Interface;
 using WelmeLio.Core.Text.SerialObject.Shared.Output;

@@ -5,11 +5,11 @@ using System.Linq;
 using System.Text;
 
 using WelmeLio.Core.Text.Extensions;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Parsing;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 using WelmeLio.Core.TextTable.TableReader.HTMLTableReader.Details;
 
 namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader

@@ -1,4 +1,4 @@
-using WelmeLio.Core.Text.Format.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.TextTable.TableReader.MarkDownTableReader.Direct;
 using System.Collections.Generic;
 using System.IO;

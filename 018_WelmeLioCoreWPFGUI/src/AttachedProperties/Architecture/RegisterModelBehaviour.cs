@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using WelmeLio.Core.Architecture.Service;
+using static WelmeLio.Core.Architecture.Service;
 using WelmeLio.Core.WPFGUI.Interfaces;
 using WelmeLio.Core.WPFGUI.Services;
 

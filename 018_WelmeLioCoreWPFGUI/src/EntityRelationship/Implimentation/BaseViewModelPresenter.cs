@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Threading;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.EntityRelationship.Resources;
+using ModelMediator = WelmeLio.Core.Architecture.ZoneManager.Resources.ModelMediator;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.MVVM.EntityRelationship.Implimentation;
 using WelmeLio.Core.MVVM.EntityRelationship.Interface;

@@ -16,7 +16,7 @@ namespace WelmeLio.Core.WPFGUI.Services.Messenging
     /// <summary>
     /// Reference comparison keeps lookups from depending on any Equals override on view models.
     /// </summary>
-    private readonly Dictionary<BaseViewModel, ModelMediator> _dictMediators = new Dictionary<BaseViewModel, ModelMediator>(new ReferenceComparer<object>());
+    private readonly Dictionary<BaseViewModel, ModelMediator> _dictMediators = new Dictionary<BaseViewModel, ModelMediator>(ReferenceComparer<object>.Default);
 
     internal ModelMediatorCollection(ViewModelRegisteryService registeryService)
     {

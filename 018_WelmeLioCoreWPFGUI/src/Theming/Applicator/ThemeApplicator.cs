@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Media;
 using WelmeLio.Core.WPFGUI.Theming.Applicator.Model;
-using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro;
 using WelmeLio.Core.WPFGUI.Theming.ColorThemes;
 
 namespace WelmeLio.Core.WPFGUI.Theming.Applicator {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro;
-using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Model;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Model;
 
 namespace WelmeLio.Core.WPFGUI.Theming.ColorThemes
 {

@@ -1,7 +1,7 @@
 using System;
-using WelmeLio.Core.Text.Scripting;
-using WelmeLio.Core.Text.Scripting.Parser;
-using WelmeLio.Core.Text.Scripting.Resolver;
+using WelmeLio.Core.Text.Serialisation.Scripting;
+using WelmeLio.Core.Text.Serialisation.Scripting.Parser;
+using WelmeLio.Core.Text.Serialisation.Scripting.Resolver;
 
 namespace WelmeLio.Core.WPFGUI.Theming.HTMLStyle
 {

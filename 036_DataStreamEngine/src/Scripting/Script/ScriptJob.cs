@@ -5,31 +5,14 @@ using DataStream.Engine.Job;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
-using DataStream.Engine.Job.Rules.OutputContainer.Interface;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
-using DataStream.Engine.VariableResolver;
 using WelmeLio.Core.Data;
 using WelmeLio.Core.Data.Schema;
-using WelmeLio.Core.Data.Sql;
-using WelmeLio.Core.Text.Scripting;
+using WelmeLio.Core.Text.Serialisation.Scripting;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
-using WelmeLio.Core.Architecture.Enums;
-using DataApp.Shared.Engine.Exchange.Sql.Metadata;
 using WelmeLio.Core.Data.FactorySql;
 using WelmeLio.Core.IO.Extentions;
-using WelmeLio.Core.Text.Extentions;
-using DataStream.Engine.Job.OutputTarget;
-using WelmeLio.Core.Data.Sql.Target;
-using WelmeLio.Core.Text.Serializer;
-using WelmeLio.Core.Data.Sql.Execution;
-using WelmeLio.Core.IO.FilePart;
 using WelmeLio.Core.IO;
-using WelmeLio.Core.Data.SystemCore;
-using DataApp.Shared.Engine.Exchange.Sql.Analytic;
-using WelmeLio.Core.Data.Analytic;
-using DataStream.Engine.Job.Rules.SourceContainer.Interface;
-using WelmeLio.Core.Data.ADOSql.Declare;
-using WelmeLio.Core.Data.Interface;
 
 
 
@@ -87,7 +70,7 @@ namespace DataStream.Engine.Scripting.Script
                     string strVariableName = match.Groups["var"].Value;
                     // If several rules share an ExternalID, only the first one gets the value. An
                     // unknown ID gives null, which ApplyVariable rejects.
-                    if (ApplyVariable(jobRules.AllRules().FirstOrDefault(rule => rule.ExternalID == strExternalID), strVariableName, kvpVariable.Value))
+                    if (ApplyVariable(jobRules.AllRules().FirstOrDefault(rule => string.Equals(rule.ExternalID, strExternalID, System.StringComparison.OrdinalIgnoreCase)), strVariableName, kvpVariable.Value))
                         count++;
                 }
             }
@@ -101,8 +84,8 @@ namespace DataStream.Engine.Scripting.Script
             if (jobRule == null) return false;
             if (jobRule is RuleSource_Directory rule_SourceDirectory)
             {
-                // Names are compared case-sensitively, unlike the key pattern.
-                if (variableName == "SourceLocation")
+                // Names are compared without case, like the key pattern (command-line option names arrive upper-cased).
+                if (string.Equals(variableName, "SourceLocation", System.StringComparison.OrdinalIgnoreCase))
                 {
                     rule_SourceDirectory.DirectoryPath = variableValue;
                     return true;
@@ -115,7 +98,7 @@ namespace DataStream.Engine.Scripting.Script
             }
             else if (jobRule is RuleOutput_Directory rule_OutputDirectory)
             {
-                if (variableName == "OutputLocation")
+                if (string.Equals(variableName, "OutputLocation", System.StringComparison.OrdinalIgnoreCase))
                 {
                     rule_OutputDirectory.DirectoryPath = variableValue;
                     return true;
@@ -125,12 +108,12 @@ namespace DataStream.Engine.Scripting.Script
             }
             else if (jobRule is RuleOutput_SQLServer outputSQLServer)
             {
-                switch (variableName)
+                switch (variableName.ToUpperInvariant())
                 {
-                    case "ServerName":
+                    case "SERVERNAME":
                         outputSQLServer.ServerName = variableValue;
                         return true;
-                    case "DatabaseName":
+                    case "DATABASENAME":
                         outputSQLServer.DataBaseName = variableValue;
                         return true;
                     default:

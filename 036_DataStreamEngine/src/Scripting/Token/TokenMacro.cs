@@ -1,15 +1,13 @@
 using System;
 using System.IO;
-using DataApp.Shared.Engine;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Scripting.Token.Constant;
 using DataApp.Shared.Engine.Scripting.Token.Model;
 using DataStream.Engine.Job.Processors.Interface;
 using DataStream.Engine.Job.Rules;
-using WelmeLio.Core.Text.Scripting;
-using WelmeLio.Core.Text.Scripting.Parser;
-using WelmeLio.Core.Text.Scripting.Resolver;
-using WelmeLio.Core.TextTable.SpreadSheet;
+using WelmeLio.Core.Text.Serialisation.Scripting;
+using WelmeLio.Core.Text.Serialisation.Scripting.Parser;
+using WelmeLio.Core.Text.Serialisation.Scripting.Resolver;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.IO.Extentions;
 
@@ -101,7 +99,7 @@ namespace DataStream.Engine.Scripting.Token
             {
                 // Path.Combine and FileInfo throw on invalid path characters; the cleaned path is
                 // only used for the existence check, while the raw values are stored below.
-                FileInfo fileInfo = new FileInfo(Path.Combine(sourcePath.CleanPath(), fileName.CleanFileName()));
+                FileInfo fileInfo = new FileInfo(Path.Combine(sourcePath.CleanPath(string.Empty), fileName.CleanFileName(string.Empty)));
                 tokenProcessor.UpdateTokenSource<SourcePresenter>("Source", sourceModel =>
                 {
                     // A missing file still gets a date, the current time, so date tokens always

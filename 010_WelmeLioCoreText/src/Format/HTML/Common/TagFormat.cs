@@ -1,11 +1,11 @@
 using System;
-using WelmeLio.Core.Text.Format.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
 
 
 
 
 
-namespace WelmeLio.Core.Text.Format.HTML.Common;
+namespace WelmeLio.Core.WEB.Markup.HTML.Common;
 
 // Reference:
 // https://developer.mozilla.org/en-US/docs/Web/HTML/Element

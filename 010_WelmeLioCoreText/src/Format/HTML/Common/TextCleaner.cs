@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 
 
-namespace WelmeLio.Core.Text.Format.HTML.Common;
+namespace WelmeLio.Core.WEB.Markup.HTML.Common;
 
 /// <summary>
 /// Steps always run in this order: decode, trim ends, then collapse inner whitespace. Collapsing

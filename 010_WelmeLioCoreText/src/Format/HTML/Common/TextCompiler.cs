@@ -2,7 +2,7 @@ using WelmeLio.Core.Text.Parsing.Splitter.Parsed;
 using System.Text;
 using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
 
-namespace WelmeLio.Core.Text.Format.HTML.Common
+namespace WelmeLio.Core.WEB.Markup.HTML.Common
 {
     /// <summary>
     /// Converts text into wrapped text fit for HTML and other source code.

@@ -1,11 +1,11 @@
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.HTML.Document.Events;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
-using WelmeLio.Core.Text.Format.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Events;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document
+namespace WelmeLio.Core.WEB.Markup.HTML.Document
 {
 	/// <summary>
 	/// Root node of a parsed tree that also owns the element metadata and raises the tree change

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.Markup.Elements;
-using WelmeLio.Core.Text.Format.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
 using System.IO;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Document.Navigation;
-using WelmeLio.Core.Text.Format.HTML.Parsing;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document
+namespace WelmeLio.Core.WEB.Markup.HTML.Document
 {
 	/// <summary>
 	/// Tree node wrapping one element; a null element marks a root container, and only open tags or

@@ -1,9 +1,9 @@
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document
+namespace WelmeLio.Core.WEB.Markup.HTML.Document
 {
 	/// <summary>
 	/// Turns parser callbacks into tree nodes under a target node, and forwards each callback to an

@@ -1,13 +1,13 @@
 using System;
 using System.Text;
-using WelmeLio.Core.Text.Collections;
-using WelmeLio.Core.Text.Extensions;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Common;
+using WelmeLio.Core.WEB.Extensions;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Elements
+namespace WelmeLio.Core.WEB.Markup.HTML.Elements
 {
     /// <summary>
     /// Base class for all HTML elements. Each new element gets a process-wide ID, and copies keep

@@ -1,9 +1,9 @@
 using System;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Extensions
+namespace WelmeLio.Core.WEB.Extensions
 {
     public static class HTMLProcessorExtensions
     {

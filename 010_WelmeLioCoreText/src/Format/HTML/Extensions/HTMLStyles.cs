@@ -1,4 +1,4 @@
-namespace WelmeLio.Core.Text.Format.HTML.Extensions
+namespace WelmeLio.Core.WEB.Extensions
 {
     public static class HTMLStyles
     { 

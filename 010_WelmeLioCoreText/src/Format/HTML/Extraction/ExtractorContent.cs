@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.HTML.Meta;
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
-using WelmeLio.Core.Text.Format.HTML.PipeLine;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Meta;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.PipeLine;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Extraction
+namespace WelmeLio.Core.WEB.Markup.HTML.Extraction
 {
     // class ExtractorContent ========================================================
     public class ExtractorContent : IHTMLProcessor
@@ -515,4 +515,4 @@ namespace WelmeLio.Core.Text.Format.HTML.Extraction
            return _elementFrame.CreateClose();
         }
     }
-} // WelmeLio.Core.Text.Format.HTML.Extraction
+} // WelmeLio.Core.WEB.Markup.HTML.Extraction

@@ -4,12 +4,12 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Extraction
+namespace WelmeLio.Core.WEB.Markup.HTML.Extraction
 {
     // class ExtractorText ==================================================
     public class ExtractorText : IHTMLProcessor
@@ -408,4 +408,4 @@ namespace WelmeLio.Core.Text.Format.HTML.Extraction
             _stkTablePositions.Clear();
         }
     }
-} // WelmeLio.Core.Text.Format.HTML.Extraction
+} // WelmeLio.Core.WEB.Markup.HTML.Extraction

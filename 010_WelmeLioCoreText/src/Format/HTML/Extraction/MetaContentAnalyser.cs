@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.HTML.Document;
-using WelmeLio.Core.Text.Format.HTML.Document.Events;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Extensions;
-using WelmeLio.Core.Text.Format.HTML.Meta;
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.Document;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Events;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Extensions;
+using WelmeLio.Core.WEB.Markup.HTML.Meta;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
 
-namespace WelmeLio.Core.Text.Format.HTML.Extraction
+namespace WelmeLio.Core.WEB.Markup.HTML.Extraction
 {
     /// <summary>
     /// Watches a document while its builder runs. It marks block containers that hold text as

@@ -1,9 +1,9 @@
 using System.IO;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Formatting
+namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 {
   public class HTMLCompiler : IHTMLProcessor
   {
@@ -24,13 +24,13 @@ namespace WelmeLio.Core.Text.Format.HTML.Formatting
     public void WriteOpen(TagID tagId)
     {
       // Writes the tag on its own, outside any parsing run and regardless of AddLines.
-      HTMLElementOpen elementOpen = new HTMLElementOpen(Markup.Elements.StructureType.TagOpen, tagId);
+      HTMLElementOpen elementOpen = new HTMLElementOpen(ML.Elements.StructureType.TagOpen, tagId);
       _textWriter.Write(elementOpen.ToMarkUp());
     }
 
     public void WriteClose(TagID tagId)
     {
-      HTMLElementClose elementClose = new HTMLElementClose(Markup.Elements.StructureType.TagClose, tagId);
+      HTMLElementClose elementClose = new HTMLElementClose(ML.Elements.StructureType.TagClose, tagId);
       _textWriter.Write(elementClose.ToMarkUp());
     }
 

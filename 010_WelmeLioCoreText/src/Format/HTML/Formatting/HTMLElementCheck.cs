@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Formatting
+namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 {
   /// <summary>
   /// Inserts closes for elements whose closing tag may be left out, before the next open tag.

@@ -1,10 +1,11 @@
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
 using WelmeLio.Core.Text.Format.Shared.Collections;
+using IHTMLFormatter = WelmeLio.Core.WEB.Markup.HTML.Interface.IHTMLFormater;
 
-namespace WelmeLio.Core.Text.Format.HTML.Formatting
+namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 {
 	/// <summary>
 	/// Wraps an HTML formatter and records, for each parser event, which source position produced

@@ -1,19 +1,19 @@
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.HTML.PipeLine;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.PipeLine;
 using System;
 using System.IO;
 
-namespace WelmeLio.Core.Text.Format.HTML.Formatting
+namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 {
 	/// <summary>
 	/// Writes markup with one tab per open block tag, buffering inline tags and text in a compiler
 	/// so they are wrapped together.
 	/// </summary>
 	public class HTMLFormatter :
-		IHTMLFormatter
+		IHTMLFormater
 	{
 		private class TagEntry :
 			IElementWrapper

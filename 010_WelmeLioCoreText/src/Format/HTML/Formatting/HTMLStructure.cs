@@ -1,12 +1,12 @@
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Extensions;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Extensions;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 using System;
 using System.Collections.Generic;
 
-namespace WelmeLio.Core.Text.Format.HTML.Formatting
+namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 {
 	/// <summary>
 	/// Inserts any html, head (with default style) and body tags the source lacks before passing

@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using WelmeLio.Core.Text.Extensions;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
-using WelmeLio.Core.Text.Format.HTML.Parsing;
-using WelmeLio.Core.Text.Format.HTML.PipeLine;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
+using WelmeLio.Core.WEB.Markup.HTML.PipeLine;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 using WelmeLio.Core.Text.Parsing.Splitter.Parsed;
 
-namespace WelmeLio.Core.Text.Format.HTML.Helper
+namespace WelmeLio.Core.WEB.Markup.HTML.Helper
 {
   public class TextToHTMLSource : IHTMLParser
   {

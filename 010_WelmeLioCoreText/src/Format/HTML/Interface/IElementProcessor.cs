@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Interface
+namespace WelmeLio.Core.WEB.Markup.HTML.Interface
 {
     /// <summary>
     /// Callbacks made for each open tag, text block and close tag while parsing. bSingle marks a

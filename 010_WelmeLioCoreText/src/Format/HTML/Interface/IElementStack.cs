@@ -1,9 +1,9 @@
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using System;
 using System.Collections.Generic;
 
-namespace WelmeLio.Core.Text.Format.HTML.Interface;
+namespace WelmeLio.Core.WEB.Markup.HTML.Interface;
 /// <summary>
 /// Read-only view of the HTML parser's open-element stack, handed to processors so they can inspect
 /// nesting without changing it.

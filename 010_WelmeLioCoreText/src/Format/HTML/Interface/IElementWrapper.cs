@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Interface;
+namespace WelmeLio.Core.WEB.Markup.HTML.Interface;
 /// <summary>
 /// Exposes the HTMLElement an object wraps, so callers reach it without knowing the wrapper type.
 /// </summary>

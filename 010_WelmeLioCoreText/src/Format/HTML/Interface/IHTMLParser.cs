@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
 
-namespace WelmeLio.Core.Text.Format.HTML.Interface;
+namespace WelmeLio.Core.WEB.Markup.HTML.Interface;
 
 /// <summary>
 /// What a processor can query from the HTML parser during callbacks.

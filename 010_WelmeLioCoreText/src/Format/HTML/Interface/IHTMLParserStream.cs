@@ -1,4 +1,4 @@
-namespace WelmeLio.Core.Text.Format.HTML.Interface;
+namespace WelmeLio.Core.WEB.Markup.HTML.Interface;
 
 public interface IHTMLParserStream : IHTMLParser
 {

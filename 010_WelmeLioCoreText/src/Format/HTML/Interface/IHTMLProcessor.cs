@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Interface;
+namespace WelmeLio.Core.WEB.Markup.HTML.Interface;
 
 /// <summary>
 /// Callbacks raised in document order as the HTML parser streams elements; OnBegin comes first and

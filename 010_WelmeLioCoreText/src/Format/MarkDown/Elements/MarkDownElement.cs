@@ -1,5 +1,5 @@
 using WelmeLio.Core.Text.Collections;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
 using WelmeLio.Core.Text.Format.MarkDown.Constant;
 
 namespace WelmeLio.Core.Text.Format.MarkDown.Elements {

@@ -1,4 +1,4 @@
-using WelmeLio.Core.Text.Format.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
 
 namespace WelmeLio.Core.Text.Format.MarkDown.Elements {
     /// <summary>

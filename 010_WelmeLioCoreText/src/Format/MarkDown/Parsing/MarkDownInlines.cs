@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
-using WelmeLio.Core.Text.Format.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.Text.Format.MarkDown.Constant;
 using WelmeLio.Core.Text.Format.MarkDown.Elements;
 using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
@@ -1642,7 +1642,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Parsing
 				else
 				if ( node.Tag == TagID.HTMLOpen )
 				{
-					output.Add( new MarkDownElementHTMLOpen( StructureType.HTMLSingle, WelmeLio.Core.Text.Format.HTML.Constant.TagID.Unknown, node.Text ?? string.Empty, At( node.Start ), At( node.End ) ) );
+					output.Add( new MarkDownElementHTMLOpen( StructureType.HTMLSingle, WelmeLio.Core.WEB.Markup.HTML.Constant.TagID.Unknown, node.Text ?? string.Empty, At( node.Start ), At( node.End ) ) );
 				}
 				else
 				if ( node.Tag == TagID.SoftBreak || node.Tag == TagID.HardBreak )

@@ -8,7 +8,7 @@ using WelmeLio.Core.Text.Format.MarkDown.Elements;
 using WelmeLio.Core.Text.Format.MarkDown.Interface;
 using WelmeLio.Core.Text.Format.MarkDown.Mapper;
 using WelmeLio.Core.Text.Format.MarkDown.PipeLine;
-using HTMLTagID = WelmeLio.Core.Text.Format.HTML.Constant.TagID;
+using HTMLTagID = WelmeLio.Core.WEB.Markup.HTML.Constant.TagID;
 
 namespace WelmeLio.Core.Text.Format.MarkDown.Parsing
 {

@@ -1,4 +1,4 @@
-using WelmeLio.Core.Text.Format.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using System;
 using System.Text;
 using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;

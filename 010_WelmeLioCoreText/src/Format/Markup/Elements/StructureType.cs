@@ -1,6 +1,6 @@
 using System;
 
-namespace WelmeLio.Core.Text.Format.Markup.Elements;
+namespace WelmeLio.Core.WEB.Markup.ML.Elements;
 
 /// <summary>
 /// Type of content element that was parsed

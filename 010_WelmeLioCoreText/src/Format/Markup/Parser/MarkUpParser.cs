@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using WelmeLio.Core.Text.Extensions;
 
-namespace WelmeLio.Core.Text.Format.Markup.Parser;
+namespace WelmeLio.Core.WEB.Markup.ML.Parser;
 
 // Abstract base class for parsing a mark up.
 // (To facilitate some type checking, the type T can be used to restrict the types of MarkUpElements returned.)

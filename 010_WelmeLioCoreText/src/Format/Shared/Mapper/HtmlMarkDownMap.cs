@@ -1,6 +1,6 @@
 namespace WelmeLio.Core.Text.Format.Shared.Mapper
 {
-	using WelmeLio.Core.Text.Format.HTML.Constant;
+	using WelmeLio.Core.WEB.Markup.HTML.Constant;
 
 	// HTML-name classification shared by the html→markdown conversion: which html element names are inline formatting, which
 	// are transparent containers, and how the block names and attributes map back to their markdown equivalents.

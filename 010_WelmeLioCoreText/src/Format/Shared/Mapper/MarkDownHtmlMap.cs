@@ -1,7 +1,8 @@
 using System;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using HTMLText = WelmeLio.Core.Text.Serialisation.Markup.HTML.Common.HTMLText;
+using Markup = WelmeLio.Core.WEB.Markup.ML;
 
 namespace WelmeLio.Core.Text.Format.Shared.Mapper;
 

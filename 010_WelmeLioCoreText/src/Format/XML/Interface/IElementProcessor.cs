@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.XML.Elements;
+using WelmeLio.Core.WEB.Markup.XML.Elements;
 
-namespace WelmeLio.Core.Text.Format.XML.Interface;
+namespace WelmeLio.Core.WEB.Markup.XML.Interface;
 
 /// <summary>
 /// Per-element hook in the XML parser; the bool result is returned to the parser, and the processor

@@ -4,10 +4,10 @@ using System.Globalization;
 using System.IO;
 
 using WelmeLio.Core.Collections.Extras;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 using WelmeLio.Core.Text.Format.XML;
-using WelmeLio.Core.Text.Format.XML.Elements;
-using WelmeLio.Core.Text.Format.XML.Formatting;
+using WelmeLio.Core.WEB.Markup.XML.Elements;
+using WelmeLio.Core.WEB.Markup.XML.Formatting;
 using WelmeLio.Core.Text.SerialObject.Accessor;
 using WelmeLio.Core.Text.SerialObject.Accessor.Interface;
 using WelmeLio.Core.Text.SerialObject.SerialJSON.Helper;

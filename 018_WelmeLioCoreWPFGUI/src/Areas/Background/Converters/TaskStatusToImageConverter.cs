@@ -1,4 +1,4 @@
-using WelmeLio.Core.Architecture.AsyncWorker.ActionState;
+using static WelmeLio.Core.Architecture.AsyncWorker.ActionState;
 using System;
 using System.Globalization;
 using System.Windows;
@@ -26,11 +26,11 @@ namespace WelmeLio.Core.WPFGUI.Areas.Background.Converters
                         strResourceName = "action-play-filled-large";
                         break;
 
-                    case Status.Completed:
+                    case Status.Complete:
                         strResourceName = "button-ok-large";
                         break;
 
-                    case Status.Warning:
+                    case Status.Abandoned:
                         strResourceName = "warning-sign-large";
                         break;
 

@@ -1,5 +1,5 @@
 using System;
-using WelmeLio.Core.Architecture.AsyncWorker.ActionState;
+using static WelmeLio.Core.Architecture.AsyncWorker.ActionState;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Common;
 

@@ -129,7 +129,7 @@ namespace WelmeLio.Core.WPFGUI.Areas.Background.ViewModel
         {
             switch (args.ChangeAction)
             {
-                case Collections.Constant.CollectionChangeAction.Insert:
+                case Collections.Constant.CollectionChangeAction.Added:
                     {
                         // Indexes come from the source collection, so the view list must stay in
                         // the same order for insert and remove positions to match.
@@ -141,11 +141,11 @@ namespace WelmeLio.Core.WPFGUI.Areas.Background.ViewModel
                     }
                     break;
 
-                case Collections.Constant.CollectionChangeAction.Remove:
+                case Collections.Constant.CollectionChangeAction.Removed:
                     _viewTracker.RemoveAt(args.Index);
                     break;
 
-                case Collections.Constant.CollectionChangeAction.Replace:
+                case Collections.Constant.CollectionChangeAction.Changed:
                     // A replacement is handled by rebuilding the whole list rather than swapping
                     // one row.
                     LoadTasks();

@@ -1,5 +1,5 @@
 using System.Collections;
-using WelmeLio.Core.MVVM.Command;
+using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.EntityRelationship.Implimentation;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Constant;
 

@@ -1,4 +1,4 @@
-using WelmeLio.Core.MVVM.Command;
+using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.EntityRelationship.Implimentation;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Constant;
 

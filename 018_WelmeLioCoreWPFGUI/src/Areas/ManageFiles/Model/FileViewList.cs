@@ -95,14 +95,14 @@ namespace WelmeLio.Core.WPFGUI.Areas.ManageFiles.Model
         {
             switch (changeAction)
             {
-                case CollectionChangeAction.ItemAdded:
+                case CollectionChangeAction.Added:
                 {
                     // Owner is set after the item is in place, so intIndex refers to the item that
                     // was just added.
                     this[intIndex].UpdateOwner(this);
                     break;
                 }
-                case CollectionChangeAction.ItemRemoved:
+                case CollectionChangeAction.Removed:
                 {
                     this[intIndex].UpdateOwner(null);
                     break;

@@ -424,7 +424,7 @@ namespace WelmeLio.Core.WPFGUI.Areas.ManageFiles.ViewModel
 			switch (_manageFileParams.Mode)
 			{
 				// Open needs the file to already exist; Save only needs a non-empty name.
-				case ManageMode.Open: return Windows.API.LongPath.File.Exists(_fileViewList.MakeFullFilePath(_strFileName.CleanFileName(string.Empty)));
+				case ManageMode.Open: return System.IO.File.Exists(_fileViewList.MakeFullFilePath(_strFileName.CleanFileName(string.Empty)));
 				case ManageMode.Save: return (!string.IsNullOrEmpty(_strFileName));
 			}
 

@@ -1,4 +1,4 @@
-using WelmeLio.Core.MVVM.Abstraction;
+using WelmeLio.Core.MVVM.Interface;
 
 namespace WelmeLio.Core.WPFGUI.Areas.OpenLink.Messages
 {

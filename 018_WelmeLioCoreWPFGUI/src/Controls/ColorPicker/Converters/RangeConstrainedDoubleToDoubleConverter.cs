@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using WelmeLio.Core.WPFGUI.Controls.ColorPicker.Models;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Helper;
 using System.Windows;
 
 namespace WelmeLio.Core.WPFGUI.Controls.ColorPicker.Converters
@@ -57,7 +58,7 @@ namespace WelmeLio.Core.WPFGUI.Controls.ColorPicker.Converters
                 return DependencyProperty.UnsetValue;
             }
 
-            return MathHelper.Clamp(result, Min, Max);
+            return RangeHelper.Trim(result, Min, Max);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Windows.Media;
-using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro;
-using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Model;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Model;
 using WelmeLio.Core.WPFGUI.Theming.ColorThemes;
 
 namespace WelmeLio.Core.WPFGUI.Theming.Applicator.Model {

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Helper;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Helper;
 
 namespace WelmeLio.Core.WPFGUI.Theming.ColorScheme.Model
 {

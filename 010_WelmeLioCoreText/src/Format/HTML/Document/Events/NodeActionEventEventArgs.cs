@@ -1,4 +1,4 @@
-namespace WelmeLio.Core.Text.Format.HTML.Document.Events
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Events
 {
 	public class NodeActionEventEventArgs<T>
 		{

@@ -1,4 +1,4 @@
-namespace WelmeLio.Core.Text.Format.HTML.Document.Events
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Events
 {
     /// <summary>
     /// Raised on an HTMLNodeCollection when a node in it changes.

@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Events
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Events
 {
     public delegate void NodeActionEventDelegate<T>(object sender, NodeActionEventEventArgs<T> args);
     /// <summary>

@@ -1,7 +1,7 @@
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
 using System;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Interface
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Interface
 {
     /// <summary>
     /// A named, typed value stored per identifiable object in a FactStore, with Default as its

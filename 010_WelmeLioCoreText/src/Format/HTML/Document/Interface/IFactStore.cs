@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Interface
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Interface
 {
     /// <summary>
     /// Gives internal access to an object's attached fact data.

@@ -1,9 +1,9 @@
-using WelmeLio.Core.Text.Format.HTML.Document.Navigation;
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using System;
 using System.Collections.Generic;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Interface
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Interface
 {
     /// <summary>
     /// A node in a parsed HTML tree. Owner is the collection holding the node, and Children holds

@@ -1,6 +1,6 @@
-using WelmeLio.Core.Text.Format.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Interface
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Interface
 {
     /// <summary>
     /// A parser whose input comes from an existing node and document.

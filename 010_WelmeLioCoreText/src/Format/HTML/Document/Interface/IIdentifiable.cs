@@ -1,4 +1,4 @@
-namespace WelmeLio.Core.Text.Format.HTML.Document.Interface
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Interface
 {
     public interface IIdentifiable
     {

@@ -1,10 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Navigation
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Navigation
 	{
 	/// <summary>
 	/// Walks the tree depth first in document order. It yields each element and, after the children

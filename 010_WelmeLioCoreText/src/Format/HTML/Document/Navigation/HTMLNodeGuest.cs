@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.HTML.Constant;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Navigation
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Navigation
 	{
 	/// <summary>
 	/// Stands in for a hosted node under a second parent. All content and navigation are forwarded,

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.HTML.Common;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
-using WelmeLio.Core.Text.Format.HTML.Elements;
-using WelmeLio.Core.Text.Format.HTML.Interface;
-using WelmeLio.Core.Text.Format.HTML.Meta.Attatched;
-using WelmeLio.Core.Text.Format.HTML.PipeLine;
-using WelmeLio.Core.Text.Format.Markup.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched;
+using WelmeLio.Core.WEB.Markup.HTML.PipeLine;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Navigation
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Navigation
 	{
 	/// <summary>
 	/// Feeds a subtree's elements to processors in document order and keeps a stack of open tags

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using WelmeLio.Core.Text.Format.HTML.Document.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Interface;
 
-namespace WelmeLio.Core.Text.Format.HTML.Document.Navigation
+namespace WelmeLio.Core.WEB.Markup.HTML.Document.Navigation
 	{
 	/// <summary>
 	/// Depth first walk over nodes only, with no close steps. Unlike ElementEnumerator it descends

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataApp.Shared.Engine.FormatList;
+using DataApp.Shared.Engine.FormatList.Helper;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
+
+namespace DataStream.Engine.Descriptor.Source
+{
+    /// <summary>
+    /// A file fetched with an HTTP GET; Name is the last part of its path.
+    /// </summary>
+    public class SourceDescriptorHTTP : ISourceDescriptor
+    {
+        private readonly Uri _uri;
+
+        public SourceDescriptorHTTP(Uri uri, DataProfile profile)
+        {
+            _uri = uri;
+            Profile = profile;
+        }
+
+        public string Name => Path.GetFileName(_uri.AbsolutePath);
+
+        public string Location => new Uri(_uri, ".").ToString();
+
+        public DataProfile Profile { get; }
+
+        public RecordTable ReadTable()
+        {
+            using (WebClient webClient = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                return DataProfileHelper.ReadTable(Profile, new StringReader(webClient.DownloadString(_uri)));
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataApp.Shared.Engine.Exchange.Target.Interface;
+using DataStream.Engine.Job.Processors.Interface;
+
+namespace DataStream.Engine.Job.Rules
+{
+    public abstract class RuleOutput_Base : JobRule_Base, IOutputContainer
+    {
+        public abstract ITargetDescriptor CreateTarget(ISourceDescriptor source);
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataStream.Engine.Job.Interface;
+using DataStream.Engine.Job.Processors.Interface;
+
+namespace DataStream.Engine.Job.Rules
+{
+    public abstract class RuleSource_Base : JobRule_Base, ISourceContainer
+    {
+        public abstract IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment);
+    }
+}

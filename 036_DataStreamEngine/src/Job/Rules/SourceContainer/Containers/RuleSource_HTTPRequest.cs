@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataApp.Shared.Engine.FormatList;
+using DataStream.Engine.Descriptor.Source;
+using DataStream.Engine.Job.Interface;
+
+namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
+{
+    /// <summary>
+    /// One file fetched from a URL, read through the data profile of the URL's extension.
+    /// </summary>
+    public class RuleSource_HTTPRequest : RuleSource_Base
+    {
+        public string Url { get; set; } = string.Empty;
+
+        public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment)
+        {
+            Uri uri = new Uri(Url);
+            DataProfile profile = environment.ResolveProfile(Path.GetExtension(uri.AbsolutePath));
+            if (profile != null)
+            {
+                yield return new SourceDescriptorHTTP(uri, profile);
+            }
+        }
+    }
+}
