@@ -469,8 +469,8 @@ namespace HTMLCleaner.Command
             _lfAppLog = new LogFile(ZoneApplication.Current.Services.Locate<IAppEnvironmentService>().UserDataPath);
             // The file sink takes error, warning, info and debug messages, each with caller, time
             // and thread details.
-            AppLog.Output.Sinks.Add(new LogFileSink((MessageType.Error | MessageType.Warning | MessageType.Info | MessageType.Debug),
-                                (AdditionalInfo.Caller | AdditionalInfo.Time | AdditionalInfo.Thread), _lfAppLog));
+            AppLog.Output.Sinks.Add(new LogFileSink((MessageType.Error | MessageType.Warning | MessageType.Information | MessageType.DebugTrace),
+                                (AdditionalInfo.CallStack | AdditionalInfo.TimeStamp | AdditionalInfo.ThreadID), _lfAppLog));
         }
 
         private static void UnRegisterServices()
