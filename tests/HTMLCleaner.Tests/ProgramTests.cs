@@ -1,14 +1,15 @@
 using System;
+using System.Diagnostics;
 using System.IO;
-using System.Reflection;
-using HTMLCleaner.Command.Services;
-using WelmeLio.ApplicationCore.Boot.Interfaces;
-using WelmeLio.ApplicationCore.Boot.Services;
-using WelmeLio.Core.Architecture.ZoneManager;
+using System.Linq;
 using Xunit;
 
 namespace HTMLCleaner.Tests
 {
+    /// <summary>
+    /// Runs HTMLCleaner.Command.exe (its Main) in a child process, as a user starts it, with the
+    /// user's configuration folder moved into a temporary folder.
+    /// </summary>
     public class ProgramTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "htmlcleaner-" + Guid.NewGuid().ToString("N"));
@@ -20,8 +21,8 @@ namespace HTMLCleaner.Tests
             _source = Path.Combine(_root, "source");
             _dest = Path.Combine(_root, "dest");
             Directory.CreateDirectory(Path.Combine(_source, "sub"));
-            File.WriteAllText(Path.Combine(_source, "index.htm"), "<html><body><p style=\"x\">Top page</p><script>bad()</script></body></html>");
-            File.WriteAllText(Path.Combine(_source, "sub", "page.html"), "<html><body><p>Sub page</p></body></html>");
+            File.WriteAllText(Path.Combine(_source, "index.htm"), "<html><body><h1>Top</h1><p style=\"x\">Top page</p><script>bad()</script></body></html>");
+            File.WriteAllText(Path.Combine(_source, "sub", "page.html"), "<html><body><h1>Sub</h1><p>Sub page</p></body></html>");
         }
 
         public void Dispose()
@@ -29,45 +30,45 @@ namespace HTMLCleaner.Tests
             Directory.Delete(_root, true);
         }
 
-        private static void RunMain(params string[] args)
+        /// <summary>
+        /// The command line reads '/' as the start of an option, so paths go in double quotes.
+        /// </summary>
+        private string Run(params string[] args)
         {
-            var program = typeof(AppProductDataCleanerService).Assembly.GetType("HTMLCleaner.Command.Program");
-            program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HTMLCleaner.Command.exe");
+            var arguments = string.Join(" ", new[] { Quote(_source), Quote(_dest) }.Concat(args));
+            var mono = Type.GetType("Mono.Runtime") != null;
+            var startInfo = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + arguments : arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                WorkingDirectory = _root
+            };
+            startInfo.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(_root, "config");
+            using (var process = Process.Start(startInfo))
+            {
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
         }
 
-        /// <summary>
-        /// The Cleaners folder that the program's environment service gives.
-        /// </summary>
-        private static string CleanersFolder()
+        private static string Quote(string path)
         {
-            var services = ZoneApplication.Current.Services;
-            services.RegisterService<IAppProductService, AppProductDataCleanerService>(false);
-            services.RegisterService<IAppEnvironmentService, AppEnvironmentLocalService>(false);
-            try
-            {
-                return services.Locate<IAppEnvironmentService>().MakeUserSubDirectory("Cleaners");
-            }
-            finally
-            {
-                services.Remove<IAppProductService>();
-                services.Remove<IAppEnvironmentService>();
-            }
+            return "\"\\\"" + path + "\\\"\"";
         }
 
         [Fact]
         public void MainWritesTheThreeOutputsOfEveryPage()
         {
-            var cleanerName = "test-" + Guid.NewGuid().ToString("N");
-            var cleanerFile = Path.Combine(CleanersFolder(), cleanerName + ".cleaner");
-            File.WriteAllText(cleanerFile, "{ \"ElementRules\": [ { \"Tags\": \"script\", \"Action\": \"RemoveElement\" }, { \"Tags\": \"*\", \"RemoveAttributes\": \"style\" } ] }");
-            try
-            {
-                RunMain(_source, _dest, "/S:Yes", "/O:PCT", "/C:" + cleanerName, "/F:Suffix", "/N:_x");
-            }
-            finally
-            {
-                File.Delete(cleanerFile);
-            }
+            string[] args = { "/S:Yes", "/O:PCT", "/C:test", "/F:Suffix", "/N:_x" };
+
+            // The first run finds no cleaner, and makes the Cleaners folder where it looks.
+            Assert.Contains("Cleaner 'test' not found", Run(args));
+            var cleaners = Directory.GetDirectories(Path.Combine(_root, "config"), "Cleaners", SearchOption.AllDirectories).Single();
+            File.WriteAllText(Path.Combine(cleaners, "test.cleaner"), "{ \"ElementRules\": [ { \"Tags\": \"script\", \"Action\": \"RemoveElement\" }, { \"Tags\": \"*\", \"RemoveAttributes\": \"style\" } ] }");
+
+            Assert.Contains("Complete - 2 of 2 files processed", Run(args));
 
             var cleaned = File.ReadAllText(Path.Combine(_dest, "index_x.htm"));
             Assert.Contains("Top page", cleaned);
@@ -83,7 +84,7 @@ namespace HTMLCleaner.Tests
         [Fact]
         public void PrefixNamingAndNoSubFolders()
         {
-            RunMain(_source, _dest, "/S:No", "/O:T", "/F:Prefix", "/N:clean_");
+            Assert.Contains("Complete - 1 of 1 files processed", Run("/S:No", "/O:T", "/F:Prefix", "/N:clean_"));
 
             Assert.True(File.Exists(Path.Combine(_dest, "clean_index-text.txt")));
             Assert.False(Directory.Exists(Path.Combine(_dest, "sub")));
@@ -92,10 +93,19 @@ namespace HTMLCleaner.Tests
         [Fact]
         public void SourceNamingKeepsTheName()
         {
-            RunMain(_source, _dest, "/S:Yes", "/O:T", "/F:Source", "/N:ignored");
+            Run("/S:Yes", "/O:T", "/F:Source", "/N:ignored");
 
             Assert.True(File.Exists(Path.Combine(_dest, "index-text.txt")));
             Assert.True(File.Exists(Path.Combine(_dest, "sub", "page-text.txt")));
+        }
+
+        [Fact]
+        public void WrongStartsPrintTheirMessage()
+        {
+            Assert.Contains("usage:", Run("/?"));
+            Assert.Contains("No output options specified", Run("/O:X"));
+            Directory.Delete(_source, true);
+            Assert.Contains("' not found", Run("/O:T"));
         }
     }
 }

@@ -1,4 +1,3 @@
-using WelmeLio.ApplicationCore.Boot.Diagnostics.Logging;
 using System.Windows;
 using System.Windows.Markup;
 

@@ -1,4 +1,3 @@
-using WelmeLio.Core.MVVM.ViewModel.Interface;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using System.Windows;

@@ -3,6 +3,8 @@ using WelmeLio.ApplicationCore.Boot.Product.Licensing.Helper;
 using WelmeLio.ApplicationCore.WPF.Banner;
 using WelmeLio.ApplicationCore.WPF.Banner.Helper;
 using WelmeLio.ApplicationCore.WPF.Banner.Interfaces;
+using WelmeLio.ApplicationCore.WPF.Banner.View;
+using Constants = WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using System.Windows;
 
@@ -36,7 +38,7 @@ namespace WelmeLio.ApplicationCore.WPF.Helper
                         case Constants.ApplicationMode.Free:
                             BannerHelper.InjectBanner<PanelBannerFree>(window);
                             break;
-                        case Constants.ApplicationMode.Eval:
+                        case Constants.ApplicationMode.Evaluation:
                             BannerHelper.InjectBanner<PanelBannerEval>(window);
                             break;
                         case Constants.ApplicationMode.Lite:

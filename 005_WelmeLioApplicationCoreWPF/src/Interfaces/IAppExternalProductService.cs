@@ -8,7 +8,7 @@ namespace WelmeLio.ApplicationCore.WPF.Interfaces
     /// Service that handles detection of other products that are installed on
     /// the same machine.
     /// </summary>
-    public interface IAppExternalProductService : IService
+    public interface IAppExternalProductService : Boot.Interfaces.IAppExternalProductService
     {
         /// <summary>
         /// Products found installed on the same machine; product codes are used as the lookup key

@@ -15,7 +15,7 @@ using WelmeLio.ApplicationCore.WPF.Areas.CheckVersion.Messages;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.ApplicationCore.WPF.Messages;
 using WelmeLio.ApplicationCore.WPF.Services;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.Logging;
 using WelmeLio.Core.Architecture.Logging.Extentions;

@@ -15,7 +15,7 @@ using System.Linq;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.ApplicationCore.WPF.Messages;
 using WelmeLio.ApplicationCore.Boot.Local;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.WEB.Direct.API.Model;
 
 namespace WelmeLio.ApplicationCore.WPF.Services

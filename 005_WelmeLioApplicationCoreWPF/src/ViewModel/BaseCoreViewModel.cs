@@ -1,7 +1,7 @@
 using System.Windows;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.Core.Architecture.ZoneManager;
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using WelmeLio.Core.WPFGUI.ViewModel;
 
 namespace WelmeLio.ApplicationCore.WPF.ViewModel
@@ -20,6 +20,10 @@ namespace WelmeLio.ApplicationCore.WPF.ViewModel
         private IAppLicenseService _appLicenseService;
         
         protected BaseCoreViewModel()
+        {
+        }
+
+        protected BaseCoreViewModel(ZoneBase zone) : base(zone)
         {
         }
 

@@ -3,6 +3,7 @@ using WelmeLio.ApplicationCore.Boot.Messages;
 using WelmeLio.ApplicationCore.WPF.Services;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.EntityRelationship.Resources;
+using ModelMediator = WelmeLio.Core.Architecture.ZoneManager.Resources.ModelMediator;
 using WelmeLio.Core.Architecture.Settings;
 using WelmeLio.Core.MVVM.EntityRelationship.Interface;
 using WelmeLio.Core.WPFGUI.EntityRelationship.Helper;

@@ -138,7 +138,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
 
             if(_nodeRootHead != null)
             {
-                _nodeBuilderHead.OnEnd(htmlParser);
+                _nodeBuilderHead?.OnEnd(htmlParser);
                 // Replays the cached head, now carrying the charset tag, into the wrapped
                 // processor before any later event reaches it, so the head stays ahead of the body
                 // in the output.

@@ -1,6 +1,5 @@
 using System;
 
-using WelmeLio.Core.Architecture.EventManagement.SelfTypedWatcher;
 
 namespace WelmeLio.Core.DynamicTable.Events
 {

@@ -1,4 +1,3 @@
-using WelmeLio.Core.Architecture.EventManagement.SelfTypedWatcher;
 
 namespace WelmeLio.Core.DynamicTable.Events
 {

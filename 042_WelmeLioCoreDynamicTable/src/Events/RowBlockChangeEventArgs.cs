@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 
-using WelmeLio.Core.Architecture.EventManagement.SelfTypedWatcher;
 using WelmeLio.Core.IO;
 using WelmeLio.Core.DynamicTable.ReportSource;
 using WelmeLio.Core.DynamicTable.DataOperation.Input;
-using WelmeLio.Core.DynamicTable.Regions;
 
 namespace WelmeLio.Core.DynamicTable.Events
 {

@@ -361,7 +361,7 @@ namespace WelmeLio.Core.DynamicTable.Extensions
         /// </summary>
         /// <param name="objInput">Non-formatted object value to check</param>
         /// <returns>True if value is empty</returns>
-        public static bool IsEmpty(object objInput)
+        public static bool IsEmpty(this object objInput)
         {
             if (objInput == null) return true;
             // Only null and "" count as empty; whitespace, zero and false are not empty here.
@@ -373,7 +373,7 @@ namespace WelmeLio.Core.DynamicTable.Extensions
         /// </summary>
         /// <param name="objInput">Non-formatted object value to check</param>
         /// <returns>True if value is empty or only whitespace</returns>
-        public static bool IsEmptyOrWhiteSpace(object objInput)
+        public static bool IsEmptyOrWhiteSpace(this object objInput)
         {
             if (objInput == null) return true;
             return objInput is string && string.IsNullOrWhiteSpace((string)objInput);
@@ -445,7 +445,7 @@ namespace WelmeLio.Core.DynamicTable.Extensions
         /// <param name="storageType">Column storage type</param>
         /// <param name="strFormat">Format string to test</param>
         /// <returns>True if format is valid</returns>
-        public static bool IsDisplayFormatValid(Column.StorageType storageType, string strFormat)
+        public static bool IsDisplayFormatValid(this Column.StorageType storageType, string strFormat)
         {
             // An empty format is always valid, since display then falls back to ToString.
             if (string.IsNullOrEmpty(strFormat)) return true;

@@ -233,7 +233,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 
 						if (_evtCellChanged != null)
 						{
-							_cceaCached.Update(bIsNew ? CellChangedType.Added : CellChangedType.Modified, cellTest.ID, objOldValue);
+							_cceaCached.Update(bIsNew ? CellChangedType.Added : CellChangedType.Changed, cellTest.ID, objOldValue);
 							_evtCellChanged(this, _cceaCached);
 						}
 					}
@@ -336,7 +336,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 						{
 							// The same event args object is reused for every event, so handlers
 							// must not keep it after returning.
-							_cceaCached.Update(bIsNew ? CellChangedType.Added : CellChangedType.Modified, ulngCellID, objOldValue);
+							_cceaCached.Update(bIsNew ? CellChangedType.Added : CellChangedType.Changed, ulngCellID, objOldValue);
 							_evtCellChanged(this, _cceaCached);
 						}
 					}

@@ -211,7 +211,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
             OnEditStarted( );
          }
          else {
-            LogMessageBuilder msg = new LogMessageBuilder( "Column Collection", AdditionalInfo.Location, MessageType.Error );
+            LogMessageBuilder msg = new LogMessageBuilder( "Column Collection", AdditionalInfo.CallStack, MessageType.Error );
             msg.Write( "Begin Edit called when already editing." );
             AppLog.Output.Write( msg );
             // BeginEdit and EndEdit do not nest; a second BeginEdit throws instead of counting
@@ -229,7 +229,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
             OnEditCompleted( );
          }
          else {
-            LogMessageBuilder msg = new LogMessageBuilder( "Column Collection", AdditionalInfo.Location, MessageType.Error );
+            LogMessageBuilder msg = new LogMessageBuilder( "Column Collection", AdditionalInfo.CallStack, MessageType.Error );
             msg.Write( "End Edit called when not editing." );
             AppLog.Output.Write( msg );
             throw new ArgumentException( "Columns are not being edited." );
@@ -944,7 +944,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 
       internal void CheckEdit( ) {
          if ( !CanEdit( ) ) {
-            LogMessageBuilder msg = new LogMessageBuilder( "Column Collection", AdditionalInfo.Location, MessageType.Error );
+            LogMessageBuilder msg = new LogMessageBuilder( "Column Collection", AdditionalInfo.CallStack, MessageType.Error );
             msg.Write( "Check Edit - editing not enabled." );
             AppLog.Output.Write( msg );
             throw new ReadOnlyException( "Column collection is read only." );

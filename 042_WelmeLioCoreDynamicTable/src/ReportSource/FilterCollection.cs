@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 
 using WelmeLio.Core.DynamicTable.Extensions;
 using WelmeLio.Core.Text.Extensions;
+using WelmeLio.Core.Text.Helper;
 using WelmeLio.Core.Text.Common;
 
 namespace WelmeLio.Core.DynamicTable.ReportSource
@@ -834,7 +835,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 			Clear();
 			foreach (Column col in rsSource.Columns)
 			{
-				if (col.ColumnType == DataType.String)
+				if (col.ColumnType == Column.StorageType.Text)
 				{
 					this.Add(col).Add(Filter.Comparison.Contain, strFilter);
 				}

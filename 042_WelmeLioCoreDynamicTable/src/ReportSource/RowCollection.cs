@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Collections.IDCollection;
@@ -198,7 +199,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 
 			// The hit positions come from the index, and each one is used directly with RemoveAt,
 			// so the order of that list decides which rows are actually removed.
-			List<int> aintHitRows = _riIndex.RemoveBlock( arowRemove );
+			List<int> aintHitRows = _riIndex.RemoveBlock( arowRemove.Select( r => r.ID ) );
 			for( int i = 0 ; i < aintHitRows.Count ; i++ )
 			{
 				int intRow = aintHitRows[i];

@@ -2,7 +2,7 @@
 
 using System.Collections.Generic;
 using WelmeLio.Core.DynamicTable.CellOperation;
-using WelmeLio.Core.DynamicTable.CellOperation.CellBlock;
+using static WelmeLio.Core.DynamicTable.CellOperation.CellBlock;
 using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource;

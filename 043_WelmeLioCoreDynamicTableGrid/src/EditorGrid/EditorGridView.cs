@@ -21,6 +21,7 @@ using System.Drawing.Text;
 using System.Text;
 using System.Windows.Forms;
 using WelmeLio.Core.Rendering.ColorControl;
+using View = WelmeLio.Core.DynamicTable.ReportSource.Views.View;
 
 namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
 {
@@ -961,7 +962,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
                     _columnWidths.AddColumn(colThis);
                     _bUpdateLayout = true;
                     break;
-                case ColumnChangeType.Updated:
+                case ColumnChangeType.Changed:
                     _bUpdateLayout = true;
                     break;
                 case ColumnChangeType.Removed:
@@ -970,7 +971,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
                     _selCurrent.Refresh();
                     _bUpdateLayout = true;
                     break;
-                case ColumnChangeType.Cleared:
+                case ColumnChangeType.Reset:
                     _selCurrent.Refresh();
                     _bUpdateLayout = true;
                     _bAutoWidth = true;
@@ -1020,10 +1021,10 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
         {
             switch (e.Change)
             {
-                case BlockMoveEventType.BlockMoving:
+                case BlockMoveEventType.Moving:
                     Editor_Close(true);
                     break;
-                case BlockMoveEventType.BlockMoved:
+                case BlockMoveEventType.Moved:
                     break;
             }
             Invalidate();
@@ -2135,7 +2136,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
                             case Column.HAlignment.Left:
                                 rectBounds.X += 1;
                                 break;
-                            case Column.HAlignment.Centre:
+                            case Column.HAlignment.Center:
                                 // The check box is a line-height square. Centre and Right shift it
                                 // within the cell. For example, a 100 px cell with 20 px lines
                                 // centres it at X + 39.
@@ -2224,7 +2225,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
                 {
                     switch (column.Alignment.Value)
                     {
-                        case Column.HAlignment.Centre:
+                        case Column.HAlignment.Center:
                             tffReturn = TextFormatFlags.HorizontalCenter;
                             break;
                         case Column.HAlignment.Right:
@@ -3143,7 +3144,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
                     {
                         // After typing straight into a single cell, Enter commits and moves down,
                         // or up with Shift. Otherwise Enter only commits.
-                        if (_bDirectEdit && Selection.BlockShape == CellBlock.Shape.Cell)
+                        if (_bDirectEdit && Selection.BlockShape == CellBlock.Shape.Single)
                         {
                             if (!bShiftDown)
                             {

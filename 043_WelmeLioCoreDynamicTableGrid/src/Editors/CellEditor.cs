@@ -16,10 +16,10 @@ namespace WelmeLio.Core.DynamicTable.Grid.Editors
                 return typeof(EditorText);
             switch (colEdit.ColumnType)
             {
-                case Column.StorageType.String: return typeof(EditorText);
-                case Column.StorageType.Int32: return typeof(EditorNumber);
-                case Column.StorageType.Float:
-                case Column.StorageType.Double:
+                case Column.StorageType.Text: return typeof(EditorText);
+                case Column.StorageType.Number: return typeof(EditorNumber);
+                case Column.StorageType.Currency:
+                case Column.StorageType.Percent:
                 case Column.StorageType.Decimal: return typeof(EditorDecimal);
                 case Column.StorageType.Time: return typeof(EditorTime);
                 case Column.StorageType.Date: return typeof(EditorDate);
@@ -49,9 +49,9 @@ namespace WelmeLio.Core.DynamicTable.Grid.Editors
                 return typeof(EditorText);
             switch (ctEdit)
             {
-                case Column.StorageType.Int32: return typeof(EditorNumber);
-                case Column.StorageType.Float:
-                case Column.StorageType.Double:
+                case Column.StorageType.Number: return typeof(EditorNumber);
+                case Column.StorageType.Currency:
+                case Column.StorageType.Percent:
                 case Column.StorageType.Decimal: return typeof(EditorDecimal);
                 case Column.StorageType.Time: return typeof(EditorTime);
                 case Column.StorageType.Date: return typeof(EditorDate);
@@ -74,7 +74,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.Editors
         /// </summary>
         public static bool NeedsTextEditor(Column.StorageType ctEdit, object objEdit)
         {
-            if (ctEdit == Column.StorageType.String)
+            if (ctEdit == Column.StorageType.Text)
                 return true;
             if (objEdit != null)
             {

@@ -11,7 +11,8 @@ using WelmeLio.Core.DynamicTable.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource;
 using WelmeLio.Core.Measurement.Distance;
 using WelmeLio.Core.Text.Extensions;
-using Excel = WelmeLio.Windows.COMWrapper.Excel;
+using WelmeLio.Windows.COMWrapper.Excel.Constant;
+using Excel = WelmeLio.Windows.COMWrapper.COMObjects.Excel;
 
 namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 {
@@ -63,7 +64,8 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
       // patterns.
       System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
-      _excelApp = Excel.Instance.Create();
+      _excelApp = WelmeLio.Windows.COMWrapper.Excel.Instance.Create();
+      if (_excelApp == null) throw new NotSupportedException("Excel is not available.");
       _excelApp.Visible = false;
       _excelApp.ScreenUpdating = false;
 
@@ -146,7 +148,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
         case Column.StorageType.DateTime: Prepare_DateTimeColumn(_wsReportSheet, colSource, _nTitleRow, intColumn + 1); break;
         case Column.StorageType.Currency: Prepare_CurrencyColumn(_wsReportSheet, colSource, _nTitleRow, intColumn + 1); break;
         case Column.StorageType.Percent: Prepare_PercentColumn(_wsReportSheet, colSource, _nTitleRow, intColumn + 1); break;
-        case Column.StorageType.Float: Prepare_FloatColumn(_wsReportSheet, colSource, _nTitleRow, intColumn + 1); break;
+        case Column.StorageType.Decimal: Prepare_FloatColumn(_wsReportSheet, colSource, _nTitleRow, intColumn + 1); break;
         case Column.StorageType.Number: Prepare_NumberColumn(_wsReportSheet, colSource, _nTitleRow, intColumn + 1); break;
         case Column.StorageType.Text: Prepare_TextColumn(_wsReportSheet, colSource, _nTitleRow, intColumn + 1); break;
       }
@@ -192,7 +194,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
         case Column.StorageType.Text: _aobjData[intColumn] = Format_MultiLine((string)objValue); break;
         case Column.StorageType.Currency:
         case Column.StorageType.Percent:
-        case Column.StorageType.Float:
+        case Column.StorageType.Decimal:
           break;
 
       }
@@ -206,7 +208,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
       // lands in row 2, and _nExcelRow always ends up as the last row written.
       _nExcelRow++;
       using(Excel.Range rngExcelRow = _rngReport[_nExcelRow, 1])
-      using(Excel.Range rngRow = rngExcelRow.Resize[1, _cellSource.Columns.Count])
+      using(Excel.Range rngRow = rngExcelRow.Resize(1, _cellSource.Columns.Count))
       try
       {
         // The whole row is written in one COM call.
@@ -239,8 +241,8 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
       {
         rngReport.Font.Name = _strBodyFontName;
         rngReport.Font.Size = 10;
-        rngReport.HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
-        rngReport.VerticalAlignment = Excel.XlVAlign.xlVAlignTop;
+        rngReport.HorizontalAlignment = XlHAlign.xlHAlignLeft;
+        rngReport.VerticalAlignment = XlVAlign.xlVAlignTop;
         rngReport.WrapText = false;
         rngReport.Orientation = 0;
         rngReport.AddIndent = false;
@@ -304,13 +306,13 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
           objPageSetup.HeaderMargin = _excelApp.CentimetersToPoints(1.3);
           objPageSetup.FooterMargin = _excelApp.CentimetersToPoints(1.3);
           objPageSetup.PrintGridlines = true;
-          objPageSetup.PrintComments = Excel.XlPrintLocation.xlPrintNoComments;
+          objPageSetup.PrintComments = XlPrintLocation.xlPrintNoComments;
           objPageSetup.CenterHorizontally = true;
           objPageSetup.CenterVertically = false;
-          objPageSetup.Orientation = Excel.XlPageOrientation.xlLandscape;
+          objPageSetup.Orientation = XlPageOrientation.xlLandscape;
           objPageSetup.Draft = false;
           objPageSetup.FirstPageNumber = -4105;
-          objPageSetup.Order = Excel.XlOrder.xlOverThenDown;
+          objPageSetup.Order = XlOrder.xlOverThenDown;
           // With Zoom off, the fit settings apply: the page is one page wide and up to 100 pages
           // tall.
           objPageSetup.Zoom = false;
@@ -349,7 +351,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
         try
         {
           rngColumn.NumberFormatLocal = "@";
-          rngColumn.VerticalAlignment = Excel.XlVAlign.xlVAlignTop;
+          rngColumn.VerticalAlignment = XlVAlign.xlVAlignTop;
         }
         catch(Exception expError)
         {
@@ -503,7 +505,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
         {
           rngCell = rngCells[nTop, nLeft];
           // Resize takes the row count first, so the height is passed before the width.
-          rngBlock = rngCell.Resize[nHeight, nWidth];
+          rngBlock = rngCell.Resize(nHeight, nWidth);
         }
       }
       catch(Exception)
@@ -517,13 +519,13 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
       return rngBlock;
     }
 
-    private Excel.XlHAlign GetExcelAlignment(Column rcDetails)
+    private XlHAlign GetExcelAlignment(Column rcDetails)
     {
       switch(rcDetails.Alignment ?? Column.HAlignment.Left)
       {
-        case Column.HAlignment.Centred: return Excel.XlHAlign.xlHAlignCenter;
-        case Column.HAlignment.Right: return Excel.XlHAlign.xlHAlignRight;
-        default: return Excel.XlHAlign.xlHAlignLeft;
+        case Column.HAlignment.Center: return XlHAlign.xlHAlignCenter;
+        case Column.HAlignment.Right: return XlHAlign.xlHAlignRight;
+        default: return XlHAlign.xlHAlignLeft;
       }
     }
 
@@ -533,13 +535,13 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
       // Lowercase m is mapped to minutes and uppercase M to months. The .NET letters are replaced
       // with Excel's own codes for the installed language, because the format is set through
       // NumberFormatLocal.
-      sbFormat.Replace("H", appDest.International[Excel.XlApplicationInternational.xlHourCode]);
-      sbFormat.Replace("m", appDest.International[Excel.XlApplicationInternational.xlMinuteCode]);
-      sbFormat.Replace("s", appDest.International[Excel.XlApplicationInternational.xlSecondCode]);
+      sbFormat.Replace("H", appDest.International(XlApplicationInternational.xlHourCode));
+      sbFormat.Replace("m", appDest.International(XlApplicationInternational.xlMinuteCode));
+      sbFormat.Replace("s", appDest.International(XlApplicationInternational.xlSecondCode));
 
-      sbFormat.Replace("y", appDest.International[Excel.XlApplicationInternational.xlYearCode]);
-      sbFormat.Replace("M", appDest.International[Excel.XlApplicationInternational.xlMonthCode]);
-      sbFormat.Replace("d", appDest.International[Excel.XlApplicationInternational.xlDayCode]);
+      sbFormat.Replace("y", appDest.International(XlApplicationInternational.xlYearCode));
+      sbFormat.Replace("M", appDest.International(XlApplicationInternational.xlMonthCode));
+      sbFormat.Replace("d", appDest.International(XlApplicationInternational.xlDayCode));
 
       // "tt" must be replaced before "t". Otherwise each t in "tt" would become "A/P" separately.
       sbFormat.Replace("tt", "AM/PM");

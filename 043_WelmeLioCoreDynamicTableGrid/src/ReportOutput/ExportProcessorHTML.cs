@@ -154,7 +154,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
                 strValue = colSource.NullText;
             }
 
-            else if (colSource.ColumnType == Column.StorageType.String)
+            else if (colSource.ColumnType == Column.StorageType.Text)
             {
                 // String columns are cast directly and skip display formatting; a non-string value
                 // in such a column throws here.
@@ -175,7 +175,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
                     // Encoding runs before link processing so that the anchor markup the processor
                     // adds is not escaped. Null text is encoded too.
                     strValue = WebUtility.HtmlEncode(strValue);
-                    if (colSource.ColumnType == Column.StorageType.String)
+                    if (colSource.ColumnType == Column.StorageType.Text)
                     {
                         strValue = _linkProcessor.ProcessString(strValue);
                     }

@@ -175,7 +175,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 
                 switch (colSource.ColumnType)
                 {
-                    case Column.StorageType.String:
+                    case Column.StorageType.Text:
                         // String columns are written as stored, without the column's display or
                         // edit formatting.
                         strValue = (string)objValue;

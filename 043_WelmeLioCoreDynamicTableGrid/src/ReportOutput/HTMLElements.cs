@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Text;
 
 using WelmeLio.Core.DynamicTable.ReportSource;
-using WelmeLio.Core.Text.Extensions.LineBreak;
+using WelmeLio.Core.Text.Extensions;
 
 namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 {

@@ -83,7 +83,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
                     {
                         strValue = column.NullText;
                     }
-                    else if (column.ColumnType == Column.StorageType.String)
+                    else if (column.ColumnType == Column.StorageType.Text)
                     {
                         // Values are encoded before link processing, the same order as the table
                         // export, so the generated anchors survive.

@@ -38,7 +38,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 					{
 						strValue = columnInfo.NullText;
 					}
-					else if (columnInfo.ColumnType == ReportSource.Column.StorageType.Object)
+					else if (columnInfo.ColumnType == ReportSource.Column.StorageType.Text)
 					{
 						// cast the value to text
 						strValue = (string)objValue;

@@ -118,7 +118,7 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.CheckLicense
 		private bool MsgCloseView_Handler(object sender, MsgCloseView message)
 		{
             // IF valid CLOSE
-			if (message.Sender == this.ViewModel)
+			if (sender == this.ViewModel)
 			{
                 // DialogResult can only be set on a window shown with ShowDialog; it also closes
                 // the window, and Close then runs the normal closing path.

@@ -1,9 +1,7 @@
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.Architecture.Options;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WEB.Direct.API.Model;
-using WelmeLio.ApplicationCore.WPF.Ext.Service;
 using WelmeLio.ApplicationCore.WPF.Component.ViewModel;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using System;
@@ -12,10 +10,8 @@ using System.Windows.Interop;
 using System.Windows.Input;
 using System.Windows.Threading;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
-using WelmeLio.ApplicationCore.WPF.Settings;
 using WelmeLio.ApplicationCore.WPF.Helper;
 using System.Net;
-using Ext = WelmeLio.Internal.Descriptor.Ext.Model;
 
 namespace WelmeLio.ApplicationCore.WPF.Areas.CheckNetwork
 {

@@ -1,11 +1,9 @@
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.Architecture.Options;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WEB;
 using WelmeLio.Core.WEB.Action;
 using WelmeLio.ApplicationCore.WPF.UpdateManagment.Constant;
-using WelmeLio.ApplicationCore.WPF.UpdateManagment.Manager;
 using WelmeLio.ApplicationCore.WPF.UpdateManagment.Model;
 using WelmeLio.Internal.Descriptor.API.Model.OnlineV1;
 using WelmeLio.Core.WPFGUI.Messages;
@@ -17,7 +15,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using WelmeLio.ApplicationCore.WPF.Helper;
 using WelmeLio.ApplicationCore.WPF.UpdateManagment.Helper;
-using WelmeLio.Internal.Descriptor.Ext.Model;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
 
 namespace WelmeLio.ApplicationCore.WPF.Areas.CheckVersion

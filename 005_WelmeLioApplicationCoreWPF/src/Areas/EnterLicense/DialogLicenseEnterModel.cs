@@ -1,16 +1,15 @@
 using WelmeLio.ApplicationCore.Boot.Product.Licensing;
+using Constants = WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants;
+using License = WelmeLio.ApplicationCore.Boot.Product.Licensing.License;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.Architecture.Options;
 using WelmeLio.Core.MVVM.Helper;
-using WelmeLio.ApplicationCore.WPF.Ext.Service;
 using WelmeLio.ApplicationCore.WPF.Component.ViewModel;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Interop;
-using WelmeLio.ApplicationCore.WPF.Settings;
 using WelmeLio.ApplicationCore.WPF.Helper;
 using WelmeLio.Core.Text.Helper;
 using System.Text.RegularExpressions;
@@ -128,7 +127,7 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.EnterLicense
         public bool CanCompleteOperation(string parameter)
         {
             if (parameter == "Add")
-                return _licenseNew != null && _licenseNew.Status == Constants.LicenseStatus.ValidCurrent && AppLicenses.ShouldAllowProductCode(_licenseNew.ProductCode);
+                return _licenseNew != null && _licenseNew.Status == Constants.LicenseStatus.SignedValid && AppLicenses.ShouldAllowProductCode(_licenseNew.ProductCode);
             return true;
         }
 

@@ -12,6 +12,7 @@ using WelmeLio.ApplicationCore.WPF.Helper;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.MVVM.Helper;
+using WelmeLio.Core.MVVM.ViewModelList;
 using WelmeLio.Core.MVVM.ViewModelList.Embellisher;
 using WelmeLio.Core.MVVM.ViewModelList.Events;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using WelmeLio.ApplicationCore.Boot.Model;
 using WelmeLio.ApplicationCore.WPF.Banner.Model;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
-using WelmeLio.Core.Text.Scripting;
+using WelmeLio.Core.Text.Serialisation.Scripting;
 
 namespace WelmeLio.ApplicationCore.WPF.Banner.Helper
 {

@@ -2,7 +2,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.ViewModel
 {
     using System;
 
-    using WelmeLio.Core.Architecture.Mediator;
+    using static WelmeLio.Core.Architecture.Mediator;
     using WelmeLio.Core.MVVM.Helper;
     using WelmeLio.Core.WPFGUI.Messages;
     using WelmeLio.ApplicationCore.WPF.ViewModel;

@@ -1,7 +1,6 @@
 using WelmeLio.ApplicationCore.WPF.Areas.EnterLicense.Messages;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
-using WelmeLio.Core.MVVM.Controls.ViewModel;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Messages;
 
@@ -54,6 +53,11 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.ViewModel {
                     RaisePropertyChanged(nameof(HaveMessage));
                 }
             }
+        }
+
+        string Interfaces.IMessageBanner.LiteMessage {
+            get => Message;
+            set => Message = value;
         }
 
         public bool HaveMessage {

@@ -60,15 +60,15 @@ namespace WelmeLio.ApplicationCore.WPF.Component.Converter
         // load status
         switch (source)
         {
-          case ExecutionTokenStatus.Valid:
+          case ExecutionTokenStatus.SignedValid:
             lookUpString += ".Valid";
             break;
-          case ExecutionTokenStatus.HardFailure:
-          case ExecutionTokenStatus.ProductMisMatch:
+          case ExecutionTokenStatus.SignedInvalid:
+          case ExecutionTokenStatus.SignedBadComputerID:
             lookUpString += ".Invalid";
             break;
-          case ExecutionTokenStatus.SoftFailure:
-          case ExecutionTokenStatus.MachineMisMatch:
+          case ExecutionTokenStatus.BadSignature:
+          case ExecutionTokenStatus.Unsigned:
             lookUpString += ".Bad";
             break;
           // An unknown status still gets a part suffix, giving a key without a state segment.

@@ -59,15 +59,15 @@ namespace WelmeLio.ApplicationCore.WPF.Component.Converter
         // load resource status
         switch (source)
         {
-          case LicenseStatus.Valid:
+          case LicenseStatus.SignedValid:
             lookUpString += ".Valid";
             break;
-          case LicenseStatus.Invalid:
-          case LicenseStatus.NoMachineLock:
+          case LicenseStatus.SignedInvalid:
+          case LicenseStatus.SignedBadComputerID:
             lookUpString += ".Invalid";
             break;
-          case LicenseStatus.Expired:
-          case LicenseStatus.Undefined:
+          case LicenseStatus.BadSignature:
+          case LicenseStatus.Unsigned:
             lookUpString += ".Bad";
             break;
           // An unknown status still gets a part suffix, giving a key without a state segment.

@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-using WelmeLio.Core.Collections.DataCollections;
-using WelmeLio.Core.Collections.Generic.HistoricalList;
 using WelmeLio.Core.DynamicTable.ReportSource;
 using WelmeLio.Core.Text;
 using WelmeLio.Core.Text.Extensions;
@@ -18,7 +16,7 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Input
 	/// <summary>
 	/// Reads delimited or fixed-width text lines as a data source
 	/// </summary>
-	public class CSVReader : Interfaces.IDataSource, IDisposable
+	public class CSVReader : DynamicTable.Interfaces.IDataSource, IDisposable
 	{
 		private bool _bDisposed;
 		private readonly bool _bFirstLineHeader;
@@ -245,8 +243,8 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Input
 			ICellParserLine cpLine;
 
 			cpLine = _lineParser.CellParser as ICellParserLine;
-			formatRow = LineBreak.Format.None;
-			formatCell = LineBreak.Format.None;
+			formatRow = LineBreak.Format.CRNL;
+			formatCell = LineBreak.Format.CRNL;
 
 			if (cpLine != null)
 			{
@@ -256,11 +254,11 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Input
 				{
 					if (cpLine.RowNLCount > cpLine.RowCRCount)
 					{
-						formatRow = LineBreak.Format.N;
+						formatRow = LineBreak.Format.NL;
 					}
 					else
 					{
-						formatRow = LineBreak.Format.R;
+						formatRow = LineBreak.Format.CR;
 					}
 				}
 
@@ -268,11 +266,11 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Input
 				{
 					if (cpLine.CellNLCount > cpLine.CellCRCount)
 					{
-						formatCell = LineBreak.Format.N;
+						formatCell = LineBreak.Format.NL;
 					}
 					else
 					{
-						formatCell = LineBreak.Format.R;
+						formatCell = LineBreak.Format.CR;
 					}
 				}
 				else if (cpLine.CellNLCount == 0)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using WelmeLio.Core.DynamicTable.ReportSource;
-using WelmeLio.Core.Collections.Generic.Comparer;
 
 namespace WelmeLio.Core.DynamicTable.DataOperation.Output
 {

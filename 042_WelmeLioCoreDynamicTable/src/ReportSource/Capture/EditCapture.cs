@@ -173,7 +173,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Capture
 
     private void Row_BlockChange(IRowCollection sender, RowBlockChangeEventArgs e)
     {
-      if (e.Change == RowChangeType.Removed)
+      if (e.Change == RowBlockChangeType.Removing)
       {
         foreach (Row rowRemove in e.Rows)
         {

@@ -127,7 +127,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.RowManipulation
             if (objTest == null)
                 return true;
             if (objTest is string)
-                return ((string)objTest).IsNullEmptyOrSpace();
+                return Search.IsNullEmptyOrSpace((string)objTest);
             // False counts as empty, so a false checkbox does not make a row non-empty.
             if (objTest is bool)
                 return !((bool)objTest);

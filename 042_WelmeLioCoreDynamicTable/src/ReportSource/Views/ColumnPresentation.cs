@@ -2,13 +2,10 @@ using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.DynamicTable.Events;
 using WelmeLio.Core.DynamicTable.Interfaces;
 using WelmeLio.Core.Collections.IDCollection;
-using WelmeLio.Core.DynamicTable.ReportSource.Columns;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using WelmeLio.Core.DynamicTable.ReportSource.Presenters;
 using WelmeLio.Core.DynamicTable.ReportSource;
-using WelmeLio.Core.DynamicTable.Footer;
 
 namespace WelmeLio.Core.DynamicTable.ReportSource.Views
 {

@@ -2,14 +2,13 @@ using WelmeLio.Core.Architecture;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.DynamicTable.Events;
-using WelmeLio.Core.DynamicTable.Footer;
 using WelmeLio.Core.DynamicTable.Interfaces;
-using WelmeLio.Core.DynamicTable.ReportSource.Rows;
 using WelmeLio.Core.DynamicTable.ReportSource.RowManipulation;
 using WelmeLio.Core.DynamicTable.ReportSource.Shared;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace WelmeLio.Core.DynamicTable.ReportSource.Views
 {
@@ -567,7 +566,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
             // The positions are removed one by one in the order the index returns them. The loop
             // is only correct if that order keeps later positions valid, for example highest
             // first.
-            List<int> alstPos = _riIndex.RemoveBlock(arowRemove);
+            List<int> alstPos = _riIndex.RemoveBlock(arowRemove.Select(r => r.ID));
             for(int intLoop = 0; intLoop < alstPos.Count; intLoop++)
             {
                 int intItem = alstPos[intLoop];

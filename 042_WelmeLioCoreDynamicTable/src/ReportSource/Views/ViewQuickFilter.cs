@@ -4,6 +4,7 @@ using System.Linq;
 using WelmeLio.Core.DynamicTable.Extensions;
 using WelmeLio.Core.Text.Common;
 using WelmeLio.Core.Text.Extensions;
+using WelmeLio.Core.Text.Helper;
 
 namespace WelmeLio.Core.DynamicTable.ReportSource.Views
 {

@@ -1,8 +1,5 @@
-using WelmeLio.Core.Architecture.Help;
-using WelmeLio.ApplicationCore.WPF.Ext.Service;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using System.Windows;
-using WelmeLio.ApplicationCore.Boot.Product.Constants;
 using WelmeLio.ApplicationCore.WPF.Messages;
 
 namespace WelmeLio.ApplicationCore.WPF.Areas.CheckVersion.Messages

@@ -1,11 +1,9 @@
-using WelmeLio.Core.Architecture.Help;
-using WelmeLio.ApplicationCore.WPF.Ext.Service;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using System.ComponentModel;
 using System.Windows;
-using WelmeLio.ApplicationCore.Boot.Product.Constants;
 using WelmeLio.ApplicationCore.WPF.Messages;
 using WelmeLio.ApplicationCore.Boot.Product.Licensing;
+using License = WelmeLio.ApplicationCore.Boot.Product.Licensing.License;
 
 namespace WelmeLio.ApplicationCore.WPF.Areas.EnterLicense.Messages
 {

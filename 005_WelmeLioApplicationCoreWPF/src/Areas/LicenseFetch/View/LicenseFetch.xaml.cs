@@ -1,4 +1,3 @@
-using WelmeLio.Core.WPFGUI.Interop;
 using System;
 using System.ComponentModel;
 using System.Windows;
