@@ -1,6 +1,6 @@
 namespace WelmeLio.ApplicationCore.WPF.Messages
 {
-	public abstract class MsgInteractive
+	public abstract class MsgInteractive : Core.Architecture.Interface.IParameter
 	{
 		#region Constructors
 

@@ -1,6 +1,6 @@
 namespace WelmeLio.ApplicationCore.WPF.Messages
 {
-	public class MsgNewVersion
+	public class MsgNewVersion : Core.Architecture.Interface.IParameter
 	{
 		#region Data
 

@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.ApplicationCore.Boot.Product;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.ApplicationCore.Boot.Services;
 using WelmeLio.ApplicationCore.WPF.Areas.About.Messages;
 using WelmeLio.ApplicationCore.WPF.Areas.About;
@@ -15,7 +16,7 @@ using WelmeLio.ApplicationCore.WPF.Areas.ManageLicense.Messages;
 using WelmeLio.ApplicationCore.WPF.Areas.ManageLicense;
 using WelmeLio.ApplicationCore.WPF.Messages;
 using static WelmeLio.Core.Architecture.Mediator;
-using static WelmeLio.Core.Architecture.Service;
+using WelmeLio.Core.Architecture;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.View;
 using WelmeLio.Core.WPFGUI.Interfaces;
@@ -82,7 +83,7 @@ namespace WelmeLio.ApplicationCore.WPF.Services {
 			} else {
 				sbTitle.Append( "licensed to " );
 				// An empty licensee falls back to the licence email.
-				sbTitle.Append( string.IsNullOrEmpty( l.Licensee ) ? l.Email : l.Licensee );
+				sbTitle.Append( string.IsNullOrEmpty( l.Licensee ) ? l.Owner : l.Licensee );
 			}
 			return sbTitle.ToString();
 		}

@@ -13,6 +13,7 @@ using WelmeLio.ApplicationCore.WPF.Areas.ManageLicense.Messages;
 using WelmeLio.ApplicationCore.WPF.Areas.CheckVersion;
 using WelmeLio.ApplicationCore.WPF.Areas.CheckVersion.Messages;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
+using IAppExternalProductService = WelmeLio.ApplicationCore.WPF.Interfaces.IAppExternalProductService;
 using WelmeLio.ApplicationCore.WPF.Messages;
 using WelmeLio.ApplicationCore.WPF.Services;
 using static WelmeLio.Core.Architecture.Background;

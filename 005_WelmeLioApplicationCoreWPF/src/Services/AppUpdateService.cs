@@ -266,7 +266,7 @@ namespace WelmeLio.ApplicationCore.WPF.Services
 
 			_updatePath = _appEnvironmentService.MakeApplicationSubDirectory("New Version");
 
-			if (_appEnvironmentService.InstallMode() != InstallType.AuthorMode)
+			if (_appEnvironmentService.InstallMode() != InstallType.Unknown)
 			{
 				_autoDownload = _facilitiesService.AppSettings.GetValue<bool>("Application/Updates/Download", true);
 			}

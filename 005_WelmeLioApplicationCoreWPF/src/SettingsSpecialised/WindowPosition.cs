@@ -42,22 +42,22 @@ namespace WelmeLio.ApplicationCore.WPF.SettingsSpecialised {
         }
 
         public double? Left {
-            get => _setLeft.GetValue<double?>( null );
+            get => _setLeft.GetValue<double?>( (double?)null );
             private set => _setLeft.Value = value;
         }
 
         public double? Top {
-            get => _setTop.GetValue<double?>( null );
+            get => _setTop.GetValue<double?>( (double?)null );
             private set => _setTop.Value = value;
         }
 
         public double? Width {
-            get => _setWidth.GetValue<double?>( null );
+            get => _setWidth.GetValue<double?>( (double?)null );
             private set => _setWidth.Value = value;
         }
 
         public double? Height {
-            get => _setHeight.GetValue<double?>( null );
+            get => _setHeight.GetValue<double?>( (double?)null );
             private set => _setHeight.Value = value;
         }
 
@@ -85,8 +85,8 @@ namespace WelmeLio.ApplicationCore.WPF.SettingsSpecialised {
 
         private Rect WindowPositionPixels( DpiScale dpiScale, Window window ) {
             return new Rect(
-                ToPixelsY( dpiScale, window.Left ),
-                ToPixelsX( dpiScale, window.Top ),
+                ToPixelsX( dpiScale, window.Left ),
+                ToPixelsY( dpiScale, window.Top ),
                 ToPixelsX( dpiScale, window.Width ),
                 ToPixelsY( dpiScale, window.Height )
                 );

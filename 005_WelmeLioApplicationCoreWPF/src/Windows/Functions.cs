@@ -79,8 +79,8 @@ namespace WelmeLio.ApplicationCore.WPF.Windows
 
 			if (string.IsNullOrEmpty(strSource) == false)
 			{
-				ParameterHeaderParser	parser = new ParameterHeaderParser(ParameterHeaderParser.ExitMode.UseLengthFromValue);
-				ParameterHeaderParser.Entry[]	arrParams = parser.ProcessExpression(strSource);
+				ParameterHeaderParser	parser = new ParameterHeaderParser(ParameterHeaderParser.ExitMode.EndOfSource);
+				System.Collections.Generic.IEnumerable<ParameterHeaderParser.Entry>	arrParams = parser.ProcessExpression(strSource);
 				foreach (ParameterHeaderParser.Entry entry in arrParams)
 				{
 					parameters[entry.Name] = entry.Value;

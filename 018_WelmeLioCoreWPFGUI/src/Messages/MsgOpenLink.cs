@@ -2,7 +2,7 @@
 namespace WelmeLio.Core.WPFGUI.Messages
 {
     // Opens a link in a browser
-    public class MsgOpenLink
+    public class MsgOpenLink : WelmeLio.Core.Architecture.Interface.IParameter
     {
         private readonly string _strLinkURL;
 

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace WelmeLio.Core.Common
 {
@@ -14,7 +15,7 @@ namespace WelmeLio.Core.Common
         public event PropertyChangedEventHandler PropertyChanged;
 
 
-        protected virtual bool SetAndNotify<T>(ref T field, T tNewValue, string propertyName)
+        protected virtual bool SetAndNotify<T>(ref T field, T tNewValue, [CallerMemberName] string propertyName = null)
         {
             // object.Equals handles null on either side, but boxes value types on every call.
             if (!Equals(field, tNewValue))
@@ -97,7 +98,7 @@ namespace WelmeLio.Core.Common
         }
 
 
-        protected virtual void RaisePropertyChanged(string propertyName)
+        protected virtual void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             // With no subscribers nothing is raised.
             if (PropertyChanged != null)

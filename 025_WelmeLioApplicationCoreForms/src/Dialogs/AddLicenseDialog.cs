@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using WelmeLio.Core;
 using WelmeLio.Core.Forms;
-using WelmeLio.Core.Persistency.Xml;
-using WelmeLio.Core.Security;
 
 namespace WelmeLio.ApplicationCore.Forms.Dialogs
 {

@@ -5,7 +5,8 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
     using System.Windows.Forms;
     using WelmeLio.Core.Forms.Extensions;
     using WelmeLio.ApplicationCore.Forms.Controls;
-    using WelmeLio.ApplicationCore.Common.Product;
+    using WelmeLio.ApplicationCore.Boot.Product.Licensing;
+    using WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants;
     
     public class AddLicenseDialogForm : Form
     {
@@ -251,7 +252,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             bool bAcceptable = false;
             if (_licCurrent != null)
             {
-                bAcceptable = (viewLicenseControl.CorrectProduct && (_licCurrent.Status == LicenseStatus.Valid));
+                bAcceptable = (viewLicenseControl.CorrectProduct && (_licCurrent.Status == LicenseStatus.SignedValid));
             }
 
             btnPaste.Enabled = bClipboardAvailable;
@@ -292,7 +293,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
                 viewLicenseControl.License = _licCurrent;
                 switch (_licCurrent.Status)
                 {
-                    case (LicenseStatus.Valid):
+                    case (LicenseStatus.SignedValid):
                         strMessage = "The license is valid - press 'Add' to proceed";
                         break;
                     default:

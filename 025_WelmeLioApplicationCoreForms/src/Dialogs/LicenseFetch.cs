@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using WelmeLio.ApplicationCore.Common.Product;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
+using WelmeLio.ApplicationCore.Common.Scripting;
 using WelmeLio.ApplicationCore.Forms.Extensions;
 using WelmeLio.ApplicationCore.Forms.Properties;
 using WelmeLio.Core.Forms.Extensions;
@@ -10,6 +12,8 @@ using WelmeLio.Core.Interfaces;
 using WelmeLio.Core.Scripting;
 using WelmeLio.Core.WEB;
 using WelmeLio.Product.Descriptor.Online;
+using ObjectTokenResolver = WelmeLio.Core.Text.Serialisation.Scripting.Resolver.TokenResolverBatch;
+using TokenParser = WelmeLio.Core.Text.Serialisation.Scripting.TokenProcessor;
 
 namespace WelmeLio.ApplicationCore.Forms.Dialogs
 {
@@ -175,7 +179,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // With a licence, this opens the product's Download.aspx page. Without one, it falls
             // back to the company web address.
             if (_licCurrent != null)
-                Functions.OpenURL(_licCurrent.MakeProductURL(@"Download.aspx"));
+                Functions.OpenURL(_licCurrent.MakeProductLink("Download"));
             else
             {
                 var vtSupplier = new TokenSupplierProduct(ExecutionContextForm.Current);
@@ -557,7 +561,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
                 _licCurrent = ExecutionContextForm.Current.PrimaryLicense;
 
                 lblStatus.Text = @"License installed";
-                pbStatus.Image = Resources.Tick.ToBitmap();
+                pbStatus.Image = Resources.Tick;
 
                 // Set extra action text
                 Text_ShowComplete_GotLicense(false);
@@ -569,7 +573,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             else if (!string.IsNullOrEmpty(fetchLicenseResponse.ErrorMessage))
             {
                 lblStatus.Text = @"Unable to fetch license";
-                pbStatus.Image = Resources.Cross.ToBitmap();
+                pbStatus.Image = Resources.Cross;
                 // Any error count above zero switches the button to "Re-try", and in the Initial
                 // state it also reveals the Enter and Buy links.
                 _intErrorCount++;
@@ -582,7 +586,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
                 // A response with neither a licence nor an error message counts as success: the
                 // licence went out by e-mail, so the page lists the steps to paste it in.
                 lblStatus.Text = @"License sent";
-                pbStatus.Image = Resources.Tick.ToBitmap();
+                pbStatus.Image = Resources.Tick;
 
                 // Set extra action text
                 Text_ShowComplete_GotLicense(true);
@@ -806,12 +810,12 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             var vtParse = new TokenParser(vtResolver);
 
             // Constant tokens
-            vtResolver.Add(new TokenSupplierProduct(ExecutionContextForm.Current), false);
+            vtResolver.Add(new TokenSupplierProduct(ExecutionContextForm.Current));
 
             // Tokens that come from the licence are only available once a licence exists. Before
             // the first fetch completes, only the product tokens resolve.
             if (_licCurrent != null)
-                vtResolver.Add(_licCurrent, false);
+                vtResolver.Add(_licCurrent);
 
             return vtParse;
         }

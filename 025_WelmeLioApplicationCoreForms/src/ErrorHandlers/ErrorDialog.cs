@@ -1,6 +1,6 @@
 using System;
-using WelmeLio.ApplicationCore.Common.ErrorHandling;
-using WelmeLio.ApplicationCore.Common.Licensing;
+using WelmeLio.ApplicationCore.Boot.Architecture.ErrorHandling;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.ApplicationCore.Forms.Dialogs;
 
 namespace WelmeLio.ApplicationCore.Forms.ErrorHandlers

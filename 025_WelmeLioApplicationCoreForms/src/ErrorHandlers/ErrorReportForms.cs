@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
-using WelmeLio.ApplicationCore.Common.ErrorHandlers;
-using WelmeLio.Core.WEB.Direct;
+using WelmeLio.ApplicationCore.Boot.ErrorHandlers;
+using WelmeLio.Core.WEB;
 
 namespace WelmeLio.ApplicationCore.Forms.ErrorHandlers
   {

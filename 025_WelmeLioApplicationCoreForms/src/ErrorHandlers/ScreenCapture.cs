@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using WelmeLio.ApplicationCore.Common;
-using WelmeLio.ApplicationCore.Common.ErrorHandling;
+using WelmeLio.ApplicationCore.Boot.Architecture.ErrorHandling;
 
 namespace WelmeLio.ApplicationCore.Forms.ErrorHandlers
   {
@@ -12,7 +12,7 @@ namespace WelmeLio.ApplicationCore.Forms.ErrorHandlers
     void IErrorHandler.ProcessError(Exception expError)
       {
       String strReportFile = String.Empty;
-      strReportFile = ExecutionContextCommon.Current.MakeErrorReportLocation("Screen Capture.jpg");
+      strReportFile = ExecutionContextForm.Current.MakeErrorReportLocation("Screen Capture.jpg");
       // Only the primary screen is captured; other monitors are left out.
       Bitmap printscreen = new Bitmap(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
       try

@@ -1,9 +1,10 @@
 using System;
 using System.Linq;
 using WelmeLio.ApplicationCore.Common;
-using WelmeLio.ApplicationCore.Common.ErrorHandlers;
-using WelmeLio.ApplicationCore.Common.Licensing;
-using WelmeLio.ApplicationCore.Common.Local;
+using WelmeLio.ApplicationCore.Boot.ErrorHandlers;
+using WelmeLio.ApplicationCore.Boot.Local;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.ApplicationCore.Forms.Tasks;
 using WelmeLio.Core.Encrypt;
 using WelmeLio.Core.WEB;
@@ -136,6 +137,40 @@ namespace WelmeLio.ApplicationCore.Forms.Extensions
     /// </summary>
     /// <param name="contextForm">Executing context / pipeline</param>
     public static void CancelLicenseSync(this ExecutionContextForm contextForm) => contextForm.Maintenance.CancelTask<SyncLicenses>();
+
+    /// <summary>
+    /// Starts a background fetch of an evaluation license
+    /// </summary>
+    /// <param name="contextForm">Executing context / pipeline</param>
+    /// <param name="strEmailAddress">Where a renewed license is sent (empty for the automatic fetch)</param>
+    /// <param name="actionCallback">Callback to call with response</param>
+    public static void StartFetchLicense(this ExecutionContextForm contextForm, String strEmailAddress, System.Action<WelmeLio.Product.Descriptor.Online.FetchLicenseResponse> actionCallback)
+      {
+      // Dropped without notice if a fetch is already running; without a primary licence there is
+      // no endpoint, so no fetch is queued.
+      if (!contextForm.Maintenance.IsTaskRunning<FetchLicense>())
+        {
+        License licSource = contextForm.PrimaryLicense;
+        if (licSource != null)
+          {
+          WelmeLio.Product.Descriptor.Online.FetchLicenseRequest fetchLicenseRequest = new WelmeLio.Product.Descriptor.Online.FetchLicenseRequest
+            {
+            ProductCode = contextForm.ProductCode, EmailAddress = strEmailAddress, CurrentLicense = licSource.MakeCertificate(true)
+            };
+
+          FetchLicense fetchLicense = new FetchLicense(licSource.MakeProductWEBCallURL("FetchLicense", _bSecureConnection), contextForm.ProxyConfig, fetchLicenseRequest, actionCallback);
+          contextForm.Maintenance.QueueTask(fetchLicense);
+          } // if
+        } // if
+      } // StartFetchLicense
+
+    public static bool IsFetchingLicense(this ExecutionContextForm contextForm) => contextForm.Maintenance.IsTaskRunning<FetchLicense>();
+
+    /// <summary>
+    /// Cancels a license fetch if it is in progress
+    /// </summary>
+    /// <param name="contextForm">Executing context / pipeline</param>
+    public static void CancelFetchLicense(this ExecutionContextForm contextForm) => contextForm.Maintenance.CancelTask<FetchLicense>();
 
     /// <summary>
     /// Sends an error to the cloud to be tracked

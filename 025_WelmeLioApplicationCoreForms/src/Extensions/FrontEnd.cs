@@ -27,7 +27,7 @@ namespace WelmeLio.ApplicationCore.Forms.Extensions
     public static String MakeWindowTitle(this ExecutionContextForm contextForm, String strWindowTitle, String strDocumentName, bool bDirty)
       {
       System.Text.StringBuilder   stringBuilder = new System.Text.StringBuilder();
-      WelmeLio.ApplicationCore.Common.Licensing.License licCurrent;
+      WelmeLio.ApplicationCore.Boot.Product.Licensing.License licCurrent;
 
       licCurrent = contextForm.PrimaryLicense;
       if (!(String.IsNullOrEmpty(strDocumentName)))

@@ -1,15 +1,16 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using WelmeLio.ApplicationCore.Common.ErrorHandlers;
-using WelmeLio.ApplicationCore.Common.Licensing;
+using WelmeLio.ApplicationCore.Boot.ErrorHandlers;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.ApplicationCore.Forms.Dialogs;
 using WelmeLio.Core;
-using WelmeLio.ApplicationCore.Common.Local;
+using WelmeLio.ApplicationCore.Boot.Local;
 using WelmeLio.Core.Architecture.Logging;
 using WelmeLio.Core.Architecture.Logging.Extentions;
 using WelmeLio.Core.Architecture.Logging.Target;
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using WelmeLio.Core.WEB;
 using WelmeLio.Core.WEB.Direct;
 using WelmeLio.Core.WEB.Direct.API;
@@ -33,7 +34,7 @@ namespace WelmeLio.ApplicationCore.Forms.Extensions
       // The licence is checked again after the dialog closes, so a licence added from the dialog
       // counts at once.
       if (!contextForm.HasAnyLicense())
-        using (LicenseErrorDialog licenseErrorDialog = new LicenseErrorDialog())
+        using (LicenseFetch licenseErrorDialog = new LicenseFetch())
           licenseErrorDialog.ShowDialog(frmOwner);
 
       return(contextForm.HasAnyLicense());
@@ -49,6 +50,39 @@ namespace WelmeLio.ApplicationCore.Forms.Extensions
       // The form is always shown at start, whatever the time since the last check.
       CheckLicenseShowForm(contextForm);
       } // LicenseStartCheck
+
+    /// <summary>
+    /// Starts the online checks due at start: a licence check while any licence still needs one
+    /// (its reply carries the latest version too), else a version check once the gap in days
+    /// since the last check has passed. Replies are processed on the forms thread.
+    /// </summary>
+    /// <param name="contextForm">The context form</param>
+    internal static void NewVersionStartCheck(this ExecutionContextForm contextForm)
+      {
+      if (contextForm.Licenses?.HaveInvalidLicenses() == true)
+        {
+        contextForm.StartLicenseCheck(licenseCheckResponse => ProcessOnlineLicense(contextForm, licenseCheckResponse));
+        return;
+        } // if
+
+      Setting settingOnline = contextForm.AppSettings.AddPath(@"Application\Online");
+      if (settingOnline.GetValue("VersionCheckEnabled", true))
+        {
+        // A stored date in the future is pulled back to now; the gap counts whole days and is
+        // clamped to 0..14 as NewVersionScheduleCheck stores it.
+        DateTime dtLast = settingOnline.GetValue("LastVersionCheck", DateTime.Now);
+        if (dtLast > DateTime.Now)
+          dtLast = DateTime.Now;
+        int iDaysGap = Math.Min(14, Math.Max(0, settingOnline.GetValue("VersionCheckGap", 1)));
+
+        if (DateTime.Now - dtLast.Date > TimeSpan.FromDays(iDaysGap))
+          {
+          contextForm.StartVersionCheck(versionResponse => ProcessOnlineVersion(contextForm, versionResponse));
+          // A gap set by NewVersionScheduleCheck applies to one interval only.
+          settingOnline["VersionCheckGap"] = 1;
+          } // if
+        } // if
+      } // NewVersionStartCheck
 
     /// <summary>
     /// Changes the schedule to check in the future to online verify 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
 using WelmeLio.ApplicationCore.Forms.Properties;
 
 namespace WelmeLio.ApplicationCore.Forms.Extensions
@@ -41,7 +42,7 @@ namespace WelmeLio.ApplicationCore.Forms.Extensions
 
     static void btnCheck_Click(object sender, EventArgs e)
       {
-      WelmeLio.ApplicationCore.Common.Licensing.License licCurrent = ExecutionContextForm.Current.PrimaryLicense;
+      WelmeLio.ApplicationCore.Boot.Product.Licensing.License licCurrent = ExecutionContextForm.Current.PrimaryLicense;
       if (licCurrent != null)
         WelmeLio.Core.Forms.Windows.Functions.OpenURL(licCurrent.MakeProductLink("Download"));
       }

@@ -1,6 +1,7 @@
 using System;
 using WelmeLio.ApplicationCore.Common;
-using WelmeLio.ApplicationCore.Common.Licensing;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 using WelmeLio.Internal.Descriptor.API.Model.OnlineV1;
 using WelmeLio.Internal.Descriptor.Interface;
 

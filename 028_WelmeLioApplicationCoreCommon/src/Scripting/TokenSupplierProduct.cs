@@ -1,8 +1,7 @@
 using System;
 
-using WelmeLio.Core.Scripting.Interface;
-using WelmeLio.Core.Text.Serialisation;
-using WelmeLio.ApplicationCore.Common.Licensing;
+using WelmeLio.ApplicationCore.Boot.Product.Extensions;
+using WelmeLio.ApplicationCore.Boot.Product.Licensing;
 
 namespace WelmeLio.ApplicationCore.Common.Scripting
 {

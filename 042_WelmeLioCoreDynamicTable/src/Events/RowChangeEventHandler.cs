@@ -14,7 +14,9 @@ namespace WelmeLio.Core.DynamicTable.Events
     Removed,
     Clearing,
     Cleared,
-    Reset
+    Reset,
+    ReSort,
+    Updated
   }
 
 

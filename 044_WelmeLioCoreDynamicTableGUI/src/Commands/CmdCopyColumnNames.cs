@@ -1,7 +1,7 @@
 namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using System;
    using System.Windows.Forms;
-   using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+   using WelmeLio.Core.DynamicTable.Grid.Interfaces;
    using WelmeLio.Core.DynamicTable.Interfaces;
    using WelmeLio.Core.DynamicTable.ReportSource;
    using WelmeLio.Core.Forms.CommandStructure;

@@ -1,6 +1,6 @@
 namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using System;
-   using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+   using WelmeLio.Core.DynamicTable.Grid.Interfaces;
    using WelmeLio.Core.DynamicTable.Extensions;
    using WelmeLio.Core.DynamicTable.ReportSource.Capture;
    using WelmeLio.Core.DynamicTable.ReportSource.Views;

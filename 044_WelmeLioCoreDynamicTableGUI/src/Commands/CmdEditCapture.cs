@@ -1,5 +1,5 @@
 namespace WelmeLio.Core.DynamicTable.GUI.Commands {
-   using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+   using WelmeLio.Core.DynamicTable.Grid.Interfaces;
    using WelmeLio.Core.DynamicTable.ReportSource.Capture;
    using WelmeLio.Core.DynamicTable.ReportSource.RowManipulation;
    using WelmeLio.Core.DynamicTable.ReportSource.Views;

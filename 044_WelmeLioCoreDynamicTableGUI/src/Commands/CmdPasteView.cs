@@ -1,8 +1,8 @@
 namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using System;
    using System.Windows.Forms;
-   using WelmeLio.Core.DynamicTable.GUI.Interfaces;
-   using WelmeLio.Core.DynamicTable.GUI.Macro;
+   using WelmeLio.Core.DynamicTable.Grid.Interfaces;
+   using WelmeLio.Core.DynamicTable.Grid.Macro;
    using WelmeLio.Core.DynamicTable.CellOperation;
    using WelmeLio.Core.DynamicTable.Extensions;
    using WelmeLio.Core.DynamicTable.ReportSource.Capture;

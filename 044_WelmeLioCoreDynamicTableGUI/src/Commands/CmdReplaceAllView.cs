@@ -7,7 +7,7 @@ using WelmeLio.Core.Forms.CommandStructure.Extension;
 
 using WelmeLio.Core.DynamicTable.GUI.Dialogs;
 using WelmeLio.Core.DynamicTable.ReportSource.Views;
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource.Capture;
 
 namespace WelmeLio.Core.DynamicTable.GUI.Commands

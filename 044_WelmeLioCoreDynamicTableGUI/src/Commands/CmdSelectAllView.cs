@@ -1,6 +1,6 @@
 namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using System;
-   using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+   using WelmeLio.Core.DynamicTable.Grid.Interfaces;
    using WelmeLio.Core.DynamicTable.ReportSource.Views;
    using WelmeLio.Core.Forms.CommandStructure;
    using WelmeLio.Core.Forms.CommandStructure.Commands;

@@ -4,7 +4,7 @@ using System.Linq;
 // Command Structure
 using WelmeLio.Core.Forms.CommandStructure;
 using WelmeLio.Core.Forms.CommandStructure.Interfaces;
-using WelmeLio.Core.DynamicTable.GUI.EditorGrid;
+using WelmeLio.Core.DynamicTable.Grid.EditorGrid;
 using WelmeLio.Core.DynamicTable.GUI.Dialogs;
 
 // Report Source
@@ -13,10 +13,8 @@ using WelmeLio.Core.DynamicTable.ReportSource;
 using WelmeLio.Core.DynamicTable.ReportSource.Capture;
 
 // Styles
-using WelmeLio.Core.DynamicTable.Styles;
 using WelmeLio.Core.DynamicTable.CellOperation;
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
-using WelmeLio.Core.DynamicTable.GUI.CommandStructure;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 
 namespace WelmeLio.Core.DynamicTable.GUI.Commands
 {

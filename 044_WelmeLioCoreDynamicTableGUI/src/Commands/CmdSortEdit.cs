@@ -1,13 +1,14 @@
 using System.Windows.Forms;
 
 using WelmeLio.Core.DynamicTable.GUI.Dialogs;
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource;
 using WelmeLio.Core.DynamicTable.ReportSource.RowManipulation;
 using WelmeLio.Core.DynamicTable.ReportSource.Views;
 using WelmeLio.Core.Forms.CommandStructure.Extension;
 using WelmeLio.Core.Forms.CommandStructure.Interfaces;
 using WelmeLio.Core.Collections.IDCollection;
+using View = WelmeLio.Core.DynamicTable.ReportSource.Views.View;
 
 
 

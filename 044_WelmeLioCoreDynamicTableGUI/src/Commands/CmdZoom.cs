@@ -1,9 +1,8 @@
 // Command Structure
 using WelmeLio.Core.Forms.CommandStructure;
 using WelmeLio.Core.Forms.CommandStructure.Interfaces;
-using WelmeLio.Core.DynamicTable.GUI.EditorGrid;
-using WelmeLio.Core.DynamicTable.GUI.CommandStructure;
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.EditorGrid;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 
 namespace WelmeLio.Core.DynamicTable.GUI.Commands
 {

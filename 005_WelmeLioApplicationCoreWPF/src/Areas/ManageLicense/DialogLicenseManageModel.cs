@@ -193,7 +193,7 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.ManageLicense
             {
                 // The clipboard gets the certificate text of the selected license, not its display
                 // values.
-                ClipboardHelper.SetText(_licenseViewModel.License.MakeCertificate());
+                ClipboardHelper.SetText(_licenseViewModel.License.MakeCertificate(true));
             }
         }
 

@@ -5,6 +5,7 @@ using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Logging;
+using WelmeLio.Core.Architecture.Logging.Extentions;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Messages;
 using WelmeLio.Internal.Descriptor.API.Model.OnlineV1;

@@ -2,6 +2,7 @@ using WelmeLio.ApplicationCore.WPF.UpdateManagment.Constant;
 using WelmeLio.ApplicationCore.WPF.UpdateManagment.Model;
 using WelmeLio.Core.Text.SerialObject.Shared.Output;
 using WelmeLio.Core.Text.SerialObject.SerialJSON;
+using SerialJSON = WelmeLio.Core.Text.SerialObject.SerialJSON;
 using System;
 using System.IO;
 using System.Text;

@@ -19,6 +19,14 @@ namespace WelmeLio.Core.Text.Parsing.Constant
         public const int MAX_CELL_SIZE_DEFAULT = CELL_SIZE_BASE * DEFAULT_CELL_SIZE_KB;
         #endregion
 
+        #region Parser Characters
+        public const char NullChar = '\0';
+        public const char TAB = '\t';
+        public const char SPACE = ' ';
+        public const char CR = '\r';
+        public const char NL = '\n';
+        #endregion
+
         /// <summary>
         /// Clamps to 1..1024 KB; e.g. 0 gives 1 and 5000 gives 1024.
         /// </summary>

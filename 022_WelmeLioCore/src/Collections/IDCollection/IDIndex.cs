@@ -130,6 +130,52 @@ namespace WelmeLio.Core.Collections.IDCollection
 		}
 
 		//--------------------------------------------------------------------
+		public void UpdateSource(List<TItem> lstSource, bool bClear)
+		{
+			this._lstSource = lstSource;
+
+			// Passing false keeps the map, which only fits when positions in the new list are
+			// unchanged.
+			if (bClear)
+			{
+				this._dictIndex.Clear();
+				this._intRebuildIndex = 0;
+			}
+		}
+
+		//--------------------------------------------------------------------
+		public void MarkChange(int intIndex)
+		{
+			this._UpdateRebuildPoint(intIndex);
+		}
+
+		//--------------------------------------------------------------------
+		public List<int> RemoveBlock(IEnumerable<TID> enumRemove)
+		{
+			List<int> lstIndex = new List<int>();
+
+			this._CheckRebuild();
+
+			foreach(TID tID in enumRemove)
+			{
+				if (this._dictIndex.TryGetValue(tID, out int intFoundIndex))
+				{
+					this._dictIndex.Remove(tID);
+
+					this._UpdateRebuildPoint(intFoundIndex);
+
+					lstIndex.Add(intFoundIndex);
+				}
+			}
+
+			// Sorted descending, so removing them from the list in this order leaves the
+			// remaining positions valid.
+			lstIndex.Sort(delegate(int left, int right){ return right-left; });
+
+			return lstIndex;
+		}
+
+		//--------------------------------------------------------------------
 		void _UpdateRebuildPoint(int intIndex)
 		{
 			this._intRebuildIndex = Math.Min(this._intRebuildIndex, intIndex);
@@ -148,5 +194,27 @@ namespace WelmeLio.Core.Collections.IDCollection
 				this._intRebuildIndex = Int32.MaxValue;
 			}
 		}
+	}
+
+	/// <summary>
+	/// The same index for items keyed by 32-bit IDs.
+	/// </summary>
+	[Serializable]
+	public class IDIndex32<T> : IDIndex<uint, T>
+		where T : IIdenifiable<uint>
+	{
+		public IDIndex32(List<T> lstSource) : base(lstSource)
+		{ }
+	}
+
+	/// <summary>
+	/// The same index for items keyed by 64-bit IDs.
+	/// </summary>
+	[Serializable]
+	public class IDIndex64<T> : IDIndex<ulong, T>
+		where T : IIdenifiable<ulong>
+	{
+		public IDIndex64(List<T> lstSource) : base(lstSource)
+		{ }
 	}
 }

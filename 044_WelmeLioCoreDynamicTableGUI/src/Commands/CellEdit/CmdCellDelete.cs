@@ -1,6 +1,6 @@
-using Shared;
+using static WelmeLio.Core.DynamicTable.GUI.Commands.Shared;
 using WelmeLio.Core.DynamicTable.CellOperation;
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource;
 using WelmeLio.Core.DynamicTable.ReportSource.Capture;

@@ -1,4 +1,4 @@
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.Forms.CommandStructure;
 using WelmeLio.Core.Forms.CommandStructure.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource.Views;

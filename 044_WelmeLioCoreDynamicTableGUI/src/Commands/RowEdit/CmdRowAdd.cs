@@ -1,6 +1,6 @@
-using Shared;
+using static WelmeLio.Core.DynamicTable.GUI.Commands.Shared;
 using System;
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource.Capture;
 using WelmeLio.Core.DynamicTable.ReportSource.Views;

@@ -1,5 +1,5 @@
-using Shared;
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using static WelmeLio.Core.DynamicTable.GUI.Commands.Shared;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource.Shared;
 using WelmeLio.Core.DynamicTable.ReportSource.Views;
 using WelmeLio.Core.Forms.CommandStructure;

@@ -1,8 +1,8 @@
-using WelmeLio.Core.DynamicTable.GUI.Interfaces;
+using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.Interfaces;
 using WelmeLio.Core.Forms.CommandStructure;
 using WelmeLio.Core.Forms.CommandStructure.Interfaces;
-using Shared;
+using static WelmeLio.Core.DynamicTable.GUI.Commands.Shared;
 using ReportSource = WelmeLio.Core.DynamicTable.ReportSource;
 
 namespace WelmeLio.Core.DynamicTable.GUI.Commands.RowEdit

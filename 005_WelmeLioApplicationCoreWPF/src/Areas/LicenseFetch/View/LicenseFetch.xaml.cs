@@ -1,3 +1,4 @@
+using WelmeLio.Windows.API.Helper;
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -25,8 +26,8 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.LicenseFetch.View {
             if (Owner != null) {
                 this.imgAppIcon.Source = Owner.Icon;
             }
-            IconHelper.HideSysMenu(this);
-            IconHelper.HideMinimizeAndMaximizeBoxes(this);
+            WindowHelper.HideCloseButton(this);
+            WindowHelper.HideMinimizeAndMaximizeBoxes(this);
             base.OnSourceInitialized(e);
         }
 

@@ -199,7 +199,7 @@ namespace WelmeLio.ApplicationCore.WPF.Control.MessageBar.MessageBarItems
 			// guard
 			if (_appUpdateService == null) { return; }
 			// show the check window
-			this.ModelHelper().SendMessageBubbleOne(new MsgShowCheckVersion(), true);
+			this.SendMessageBubbleOne(new MsgShowCheckVersion(), true);
 		}
 		private Boolean CanDownloadNow(Object obj)
 		{
@@ -295,7 +295,7 @@ namespace WelmeLio.ApplicationCore.WPF.Control.MessageBar.MessageBarItems
 				// check state
 				switch (_updateState.UpdateState)
 				{
-					case UpdateState.Ready:
+					case UpdateState.VersionUpToDate:
 						break;
 					case UpdateState.VersionChecking:
 					case UpdateState.OnlineError:

@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Net;
+using WelmeLio.Core.Architecture.AsyncWorker;
+using WelmeLio.Core.Architecture.Interface;
+using WelmeLio.Core.WEB.ProxyManager.Model;
+
+namespace WelmeLio.Core.WEB.Action
+{
+    /// <summary>
+    /// Downloads SourceURL into TargetFolder under DefaultFileName; the file's full path is the
+    /// result. The file is kept as sent (an end marker, if any, is checked by the caller).
+    /// </summary>
+    public class AsyncOnlineDownload : IAsynAction<AsyncOnlineDownloadParams, AsyncOnlineDownloadResult>
+    {
+        private const int TIMEOUT = 60;
+
+        private HttpWebRequest _request;
+
+        public void Initialise(Monitor<AsyncOnlineDownloadParams, AsyncOnlineDownloadResult> monitor)
+        {
+            // Progress is counted in percent of the reply's length.
+            monitor.Initialise(100);
+        }
+
+        public void Execute(Monitor<AsyncOnlineDownloadParams, AsyncOnlineDownloadResult> monitor)
+        {
+            AsyncOnlineDownloadParams download = monitor.Parameter;
+            string strFileName = Path.Combine(download.TargetFolder, download.DefaultFileName);
+
+            try
+            {
+                _request = (HttpWebRequest)WebRequest.Create(new Uri(download.SourceURL));
+                if (!ProxyConfig.IsNullOrEmpty(download.ProxyConfig))
+                {
+                    _request.Proxy = new WebProxy(new UriBuilder(download.ProxyConfig.Location) { Port = download.ProxyConfig.Port }.Uri, download.ProxyConfig.BypassLocal)
+                    {
+                        Credentials = CredentialCache.DefaultCredentials
+                    };
+                }
+                _request.Credentials = CredentialCache.DefaultCredentials;
+                _request.Timeout = TIMEOUT * 1000;
+                _request.ReadWriteTimeout = TIMEOUT * 1000;
+
+                Directory.CreateDirectory(download.TargetFolder);
+                using (var response = (HttpWebResponse)_request.GetResponse())
+                using (Stream stmSource = response.GetResponseStream())
+                using (var stmTarget = new FileStream(strFileName, FileMode.Create, FileAccess.Write, FileShare.None))
+                {
+                    long lngLength = response.ContentLength;
+                    byte[] buffer = new byte[65536];
+                    long lngRead = 0;
+                    int nRead;
+                    while ((nRead = stmSource.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        stmTarget.Write(buffer, 0, nRead);
+                        lngRead += nRead;
+                        if (lngLength > 0)
+                            monitor.UpdateProgress((int)(lngRead * 100 / lngLength));
+                    }
+                }
+            }
+            finally
+            {
+                _request = null;
+            }
+
+            monitor.Result = new AsyncOnlineDownloadResult { FileName = strFileName };
+        }
+
+        public void Abandon()
+        {
+            _request?.Abort();
+        }
+    }
+}
