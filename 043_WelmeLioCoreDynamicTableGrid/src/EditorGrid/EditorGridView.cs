@@ -25,7 +25,7 @@ using View = WelmeLio.Core.DynamicTable.ReportSource.Views.View;
 
 namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
 {
-    public class EditorGridView
+    public partial class EditorGridView
         : ScrollableControl
           , ISupportInitialize
     {

@@ -17,7 +17,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
         public bool Execute(ITarget target, object[] aobjParams)
 		{
 			IGridDisplay igdTarget = (IGridDisplay)target.Control;
-            igdTarget.AutoHeightMode = igdTarget.AutoHeightMode == EditorGridView.AutoHeight.Expand ? EditorGridView.AutoHeight.Never : EditorGridView.AutoHeight.Expand;
+            igdTarget.AutoHeightMode = igdTarget.AutoHeightMode == EditorGridView.AutoHeight.Expand ? EditorGridView.AutoHeight.None : EditorGridView.AutoHeight.Expand;
 			return true;
 		}
 		#endregion
@@ -25,13 +25,13 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 		public static CommandState GetCommandState(ITarget target)
 		{
 			IGridDisplay igdTarget = target.Control as IGridDisplay;
-			CommandState cs = CommandState.Hidden;
+			CommandState cs = CommandState.None;
 			if(igdTarget != null)
 			{
-				cs = cs | CommandState.Active;
+				cs = cs | CommandState.Executable;
 				// Hidden is combined in when unchecked, so it presumably leaves Active unchanged
 				// as the empty flag.
-				cs = cs | (igdTarget.AutoHeightMode == EditorGridView.AutoHeight.Expand ? CommandState.Checked : CommandState.Hidden);
+				cs = cs | (igdTarget.AutoHeightMode == EditorGridView.AutoHeight.Expand ? CommandState.Checked : CommandState.None);
             }
             return cs;
 		}

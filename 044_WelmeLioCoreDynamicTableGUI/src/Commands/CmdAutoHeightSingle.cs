@@ -17,7 +17,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
         public bool Execute(ITarget target, object[] aobjParams)
         {
             IGridDisplay igdTarget = (IGridDisplay)target.Control;
-            igdTarget.AutoHeightMode = igdTarget.AutoHeightMode == EditorGridView.AutoHeight.Always ? EditorGridView.AutoHeight.Never : EditorGridView.AutoHeight.Always;
+            igdTarget.AutoHeightMode = igdTarget.AutoHeightMode == EditorGridView.AutoHeight.SingleLine ? EditorGridView.AutoHeight.None : EditorGridView.AutoHeight.SingleLine;
             return true;
         }
         #endregion
@@ -25,12 +25,12 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
         public static CommandState GetCommandState(ITarget target)
         {
             IGridDisplay igdTarget = target.Control as IGridDisplay;
-            CommandState cs = CommandState.Hidden;
+            CommandState cs = CommandState.None;
             if (igdTarget != null)
             {
-                cs = cs | CommandState.Active;
+                cs = cs | CommandState.Executable;
                 // Checked only while the mode is Always.
-                cs = cs | (igdTarget.AutoHeightMode == EditorGridView.AutoHeight.Always ? CommandState.Checked : CommandState.Hidden);
+                cs = cs | (igdTarget.AutoHeightMode == EditorGridView.AutoHeight.SingleLine ? CommandState.Checked : CommandState.None);
             }
             return cs;
         }

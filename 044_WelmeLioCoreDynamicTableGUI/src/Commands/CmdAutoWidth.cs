@@ -25,9 +25,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 		{
 			if(target.Control is IGridDisplay)
 			{
-				return CommandState.Active;
+				return CommandState.Executable;
 			}
-			return CommandState.Hidden;
+			return CommandState.None;
 		}
 	}
 }

@@ -50,8 +50,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
       public static CommandState GetCommandState(ITarget target) {
          // The cast throws for a control of another type; it never yields null here.
          ICellSelectionContainer dgGui = (ICellSelectionContainer)target.Control;
-         if(dgGui != null && !dgGui.Selection.IsEmpty()) return CommandState.Enabled;
-         return CommandState.Default;
+         if(dgGui != null && !dgGui.Selection.IsEmpty()) return CommandState.Executable;
+         return CommandState.None;
       }
       #endregion
    }

@@ -8,13 +8,14 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using WelmeLio.Core.DynamicTable.Interfaces;
    using WelmeLio.Core.DynamicTable.DataOperation.Output;
    using WelmeLio.Core.DynamicTable.ReportSource.Views;
+   using View = WelmeLio.Core.DynamicTable.ReportSource.Views.View;
    using WelmeLio.Core.Forms.CommandStructure;
    using WelmeLio.Core.Forms.CommandStructure.Commands;
    using WelmeLio.Core.Forms.CommandStructure.Extension;
    using WelmeLio.Core.Forms.CommandStructure.Interfaces;
    using WelmeLio.Core.Architecture.Threading.Background;
    using WelmeLio.Core.Text.Gui.TabularParser.FormatList;
-   using WelmeLio.Core.Text.TabularParser;
+   using WelmeLio.Core.TextTable.Shared;
 
    public class CmdCopyView : CmdCopy {
       #region  Vars 
@@ -62,16 +63,16 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
             else {
                ExportProcessorCSV epCSV = null;
                format = format ?? _formatDefault;
-               TokenSet tokens;
+               DelimeterSet tokens;
                Boolean bIncludeHeader;
                Boolean bAlwaysSurround;
                if(format != null) {
-                  tokens = format.ToTokens();
+                  tokens = Shared.ToDelimeters(format);
                   bAlwaysSurround = format.AlwaysSurround;
                   bIncludeHeader = format.IncludeHeader;
                   }
                else {
-                  tokens = TokenSet.CreateTAB();
+                  tokens = DelimeterSet.CreateTAB();
                   bAlwaysSurround = false;
                   bIncludeHeader = true;
                   }
@@ -107,9 +108,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
          ICellSelectionContainer dgGui = (ICellSelectionContainer)target.Control;
          // The null-conditional compare is false both for a null container and for an empty
          // selection.
-         if (dgGui?.Selection.IsEmpty() == false) return CommandState.Enabled;
+         if (dgGui?.Selection.IsEmpty() == false) return CommandState.Executable;
 
-         return CommandState.Default;
+         return CommandState.None;
          }
       #endregion
       }

@@ -8,10 +8,11 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using WelmeLio.Core.DynamicTable.DataOperation.Output;
    using WelmeLio.Core.DynamicTable.ReportSource.Capture;
    using WelmeLio.Core.DynamicTable.ReportSource.Views;
+   using View = WelmeLio.Core.DynamicTable.ReportSource.Views.View;
    using WelmeLio.Core.Forms.CommandStructure;
    using WelmeLio.Core.Forms.CommandStructure.Commands;
    using WelmeLio.Core.Forms.CommandStructure.Interfaces;
-   using WelmeLio.Core.Text.TabularParser;
+   using WelmeLio.Core.TextTable.Shared;
    using WelmeLio.Core.Architecture.Threading.Background;
 
    /// <summary>
@@ -48,7 +49,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
             else {
                ExportProcessorCSV epCSV = null;
                ExportStorageBuffer csStore = new ExportStorageBuffer();
-               epCSV = new ExportProcessorCSV(csStore, TokenSet.CreateTAB());
+               epCSV = new ExportProcessorCSV(csStore, DelimeterSet.CreateTAB());
                epCSV.UseDisplayFormat = true;
 
                ExportPump date = new ExportPump(cbClip, epCSV);
@@ -116,9 +117,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
       public static CommandState GetCommandState(ITarget target) {
          ICellSelectionContainer dgGui = target.Control as ICellSelectionContainer;
          // Read-only selections cannot be cut, though they can still be copied.
-         if (dgGui != null && !dgGui.Selection.IsEmpty() && !dgGui.Selection.IsReadOnly()) return CommandState.Enabled;
+         if (dgGui != null && !dgGui.Selection.IsEmpty() && !dgGui.Selection.IsReadOnly()) return CommandState.Executable;
 
-         return CommandState.Default;
+         return CommandState.None;
          }
       #endregion
       }

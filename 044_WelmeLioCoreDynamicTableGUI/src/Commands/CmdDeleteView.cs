@@ -67,10 +67,10 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
          ICellSelectionContainer dgGui = target.Control as ICellSelectionContainer;
          if (dgGui != null) {
             if(dgGui.DataSource is ViewTable || !dgGui.Selection.IsColumns()) {
-               if(dgGui.Selection.IsEmpty() == false && !dgGui.Selection.IsReadOnly()) return CommandState.Enabled;
+               if(dgGui.Selection.IsEmpty() == false && !dgGui.Selection.IsReadOnly()) return CommandState.Executable;
                }
             }
-         return CommandState.Default;
+         return CommandState.None;
          }
       #endregion
       }

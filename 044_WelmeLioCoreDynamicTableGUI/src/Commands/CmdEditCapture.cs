@@ -71,8 +71,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
 
       public static CommandState GetCommandState(ITarget target) {
          ICellSelectionContainer dgGui = target.Control as ICellSelectionContainer;
-         if (dgGui != null && dgGui.DataSource is View) return CommandState.Enabled;
-         return CommandState.Default;
+         if (dgGui != null && dgGui.DataSource is View) return CommandState.Executable;
+         return CommandState.None;
          }
       #endregion
       }

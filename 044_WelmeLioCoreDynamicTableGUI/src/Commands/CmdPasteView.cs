@@ -7,12 +7,14 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using WelmeLio.Core.DynamicTable.Extensions;
    using WelmeLio.Core.DynamicTable.ReportSource.Capture;
    using WelmeLio.Core.DynamicTable.ReportSource.Views;
+   using View = WelmeLio.Core.DynamicTable.ReportSource.Views.View;
    using WelmeLio.Core.Forms.CommandStructure;
    using WelmeLio.Core.Forms.CommandStructure.Commands;
    using WelmeLio.Core.Forms.CommandStructure.Extension;
    using WelmeLio.Core.Forms.CommandStructure.Interfaces;
    using WelmeLio.Core.Text.Gui.TabularParser.FormatList;
-   using WelmeLio.Core.Text.TabularParser;
+   using WelmeLio.Core.TextTable.Shared;
+   using WelmeLio.Core.Text.Parsing.Constant;
 
    public class CmdPasteView : CmdPaste {
       #region  Vars 
@@ -59,9 +61,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
                if (cbOri == null) return false;
                vwUpdate.Source.BeginCapture();
                // A single value is written into every cell of the selection.
-               if(plcDirection == Shared.Placement.Overwrite && cbOri.IsSingle()) vwUpdate.RangeSetValue(rgGui.Selection, cbOri[0, 0]);
+               if(plcDirection == Shared.Placement.Overwrite && cbOri.IsSingle()) vwUpdate.RangeSetValue(rgGui.Selection, cbOri[0, 0], false);
                else if(plcDirection == Shared.Placement.Overwrite && cbOri.IsBlock() && cbOri.Rows.Count == 1 && cbOri.Columns.Count == rgGui.Selection.Bounds.Width) {
-                  vwUpdate.RangeSetValues(rgGui.Selection.Bounds, cbOri.GetRowData(0));
+                  vwUpdate.RangeSetValues(rgGui.Selection.Bounds, cbOri.GetRowData(0), false);
                   }
                else {
                   if(cbOri.IsRows()) {
@@ -99,7 +101,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
                      CellRect cpSelection = new CellRect(cellInsert, cbOri);
                      // Overwrite replaces existing cells; any other placement inserts and shifts
                      // them.
-                     vwUpdate.RangeInsert(cellInsert, cbOri, plcDirection == Shared.Placement.Overwrite);
+                     vwUpdate.RangeInsert(cellInsert, cbOri, plcDirection == Shared.Placement.Overwrite, false);
                      rgGui.SelectCells(cpSelection);
                      rgGui.GotoRow(cellInsert.Row);
                      }
@@ -115,22 +117,22 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
                Cell cellInsert;
                if(plcDirection == Shared.Placement.Append) cellInsert = new Cell(rgGui.Selection.Bounds.LeftColumn, vwUpdate.Rows.Count);
                else cellInsert = new Cell(rgGui.Selection.Bounds.LeftColumn, rgGui.Selection.Bounds.TopRow);
-               TokenSet tokens;
-               if (_formatDefault != null) tokens = _formatDefault.ToTokens();
-               else tokens = TokenSet.CreateTAB();
+               DelimeterSet tokens;
+               if (_formatDefault != null) tokens = Shared.ToDelimeters(_formatDefault);
+               else tokens = DelimeterSet.CreateTAB();
                vwUpdate.Source.BeginCapture();
                Boolean bHavePriorValues;
                // The text is split with the default format's tokens, or with tabs when none is
                // set.
-               CellBlock cbOri = CellBlock.FromDelimetedText(sClip, tokens, true, out bHavePriorValues);
+               CellBlock cbOri = CellBlock.FromDelimetedText(sClip, tokens, true, ParserConstants.MAX_CELL_SIZE_DEFAULT, out bHavePriorValues);
                if(plcDirection == Shared.Placement.Overwrite && cbOri.IsSingle()) {
-                  vwUpdate.RangeSetValue(rgGui.Selection, cbOri[0, 0]);
+                  vwUpdate.RangeSetValue(rgGui.Selection, cbOri[0, 0], false);
                   }
                else if(plcDirection == Shared.Placement.Overwrite && cbOri.IsBlock() && cbOri.Rows.Count == 1 && cbOri.Columns.Count == rgGui.Selection.Bounds.Width) {
-                  vwUpdate.RangeSetValues(rgGui.Selection.Bounds, cbOri.GetRowData(0));
+                  vwUpdate.RangeSetValues(rgGui.Selection.Bounds, cbOri.GetRowData(0), false);
                   }
                else {
-                  vwUpdate.RangeInsert(cellInsert, cbOri, plcDirection == Shared.Placement.Overwrite);
+                  vwUpdate.RangeInsert(cellInsert, cbOri, plcDirection == Shared.Placement.Overwrite, false);
                   CellRect crTarget = new CellRect(cellInsert, cbOri);
                   rgGui.SelectCells(crTarget);
                   rgGui.GotoRow(cellInsert.Row);
@@ -161,8 +163,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
       public static CommandState GetCommandState(ITarget target) {
          // Only checks for clipboard data; the selection and data source are checked when the
          // command runs.
-         if (target.Control is ICellSelectionContainer && ClipboardData.HaveClipboardData()) return CommandState.Enabled;
-         return CommandState.Default;
+         if (target.Control is ICellSelectionContainer && ClipboardData.HaveClipboardData()) return CommandState.Executable;
+         return CommandState.None;
          }
       #endregion
       }

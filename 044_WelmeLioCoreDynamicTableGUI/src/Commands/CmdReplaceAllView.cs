@@ -68,9 +68,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 			ICellSelectionContainer cscTarget = target.Control as ICellSelectionContainer;
 			if(cscTarget != null && cscTarget.DataSource is ViewTable)
 			{
-				return CommandState.Active;
+				return CommandState.Executable;
 			}
-			return CommandState.Hidden;
+			return CommandState.None;
 		}
 	}
 }

@@ -32,8 +32,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
          ICellSelectionContainer dgGui = target.Control as ICellSelectionContainer;
          // Enabled only when there is at least one row, though Execute also requires the data
          // source to be a View.
-         if (dgGui?.DataSource != null && dgGui.DataSource.Rows.Count > 0) return CommandState.Enabled;
-         return CommandState.Default;
+         if (dgGui?.DataSource != null && dgGui.DataSource.Rows.Count > 0) return CommandState.Executable;
+         return CommandState.None;
          }
       #endregion
       }

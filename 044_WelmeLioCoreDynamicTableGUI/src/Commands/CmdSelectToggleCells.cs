@@ -73,11 +73,11 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 				// Shown only when some row or column form of selection exists.
 				if(control.Selection.IsColumns() || control.Selection.IsCellColumns() || control.Selection.IsRows() || control.Selection.IsCellRows())
 				{
-					return CommandState.Active;
+					return CommandState.Executable;
 				}
 			}
 			
-			return CommandState.Hidden;
+			return CommandState.None;
 		}
 	}
 }

@@ -50,7 +50,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 					// state.
 					var bCaptureFullRowOrder = _viewUpdate is ViewTable;
 					if (bAddEditColumn)
-						sEdit.AddTop(_viewUpdate.Columns[_vwTarget.LastColumnIndexHit]);
+						sEdit.AddTop(_viewUpdate.Columns[_vwTarget.LastColumnIndexHit], RowSort.Direction.Ascending);
 					if (frmTopLevel != null)
 						form.Icon = frmTopLevel.Icon;
 					form.Columns = _viewUpdate.Columns;

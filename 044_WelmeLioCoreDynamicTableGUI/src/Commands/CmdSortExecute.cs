@@ -87,7 +87,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 		/// </summary>
 		public static CommandState GetCommandState(ITarget target)
 		{
-			return CommandState.ValueEnabled;
+			return CommandState.Executable;
 		}
 	}
 }

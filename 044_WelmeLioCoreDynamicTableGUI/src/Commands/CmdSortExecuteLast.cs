@@ -78,8 +78,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 			var view = _vwTarget.DataSource as View;
 			// Disabled when there is no View or no remembered sort.
 			if (view != null && view.Rows.LastSort != RowSort.Empty)
-				return CommandState.ValueEnabled;
-			return CommandState.Disabled;
+				return CommandState.Executable;
+			return CommandState.Block;
 		}
 	}
 }

@@ -44,9 +44,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
 		{
 			if(target.Control is IGridDisplay)
 			{
-				return CommandState.Active;
+				return CommandState.Executable;
 			}
-			return CommandState.Hidden;
+			return CommandState.None;
 		}
 	}
 }

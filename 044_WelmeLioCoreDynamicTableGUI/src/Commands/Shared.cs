@@ -1,6 +1,8 @@
 namespace WelmeLio.Core.DynamicTable.GUI.Commands {
    using System;
    using System.Windows.Forms;
+   using WelmeLio.Core.Text.Gui.TabularParser.FormatList;
+   using WelmeLio.Core.TextTable.Shared;
 
    /// <summary>
    /// Small helpers and enums used by the table view editing commands.
@@ -15,6 +17,16 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands {
       public static Form FindForm(Object objPossibleControl) {
          if(objPossibleControl is Control ctlCtonrol) return ctlCtonrol.FindForm();
          return null;
+      }
+      #endregion
+      #region  Separator Formats 
+
+      /// <summary>
+      /// The format's tokens as the delimiter set that the table's exports and parsers take.
+      /// </summary>
+      public static DelimeterSet ToDelimeters(SeparatorFormat sfFormat) {
+         WelmeLio.Core.Text.TabularParser.TokenSet tsFormat = sfFormat.ToTokens();
+         return new DelimeterSet { FieldOpen = tsFormat.FieldOpen, FieldClose = tsFormat.FieldClose, FieldSeparate = tsFormat.FieldSeparate };
       }
       #endregion
       #region  Move Direction 

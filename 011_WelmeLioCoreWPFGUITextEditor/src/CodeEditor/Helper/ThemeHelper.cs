@@ -4,7 +4,7 @@ using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme.Macro;
-using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro;
+using WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro;
 using WelmeLio.Core.WPFGUI.Theming.Interface;
 using System.Windows.Media;
 

@@ -75,8 +75,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellEdit
                 && cscSrc.DataSource is ReportSource.Views.View
                 && !cscSrc.Selection.IsEmpty()
                 && !cscSrc.Selection.IsReadOnly()
-                ? CommandState.Enabled
-                : CommandState.Disabled;
+                ? CommandState.Executable
+                : CommandState.Block;
         }
     }
 }

@@ -119,8 +119,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellEdit
                 && !cscSrc.Selection.IsColumns()
                 && !cscSrc.Selection.IsRows()
                 && !cscSrc.Selection.IsReadOnly()
-                ? CommandState.Enabled
-                : CommandState.Disabled;
+                ? CommandState.Executable
+                : CommandState.Block;
         }
     }
 }

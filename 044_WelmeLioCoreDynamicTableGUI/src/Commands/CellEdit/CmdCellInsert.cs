@@ -126,8 +126,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellEdit
                 && !cscSrc.Selection.IsEmpty()
                 && !cscSrc.Selection.IsColumns()
                 && !cscSrc.Selection.IsRows()
-                ? CommandState.Enabled
-                : CommandState.Disabled;
+                ? CommandState.Executable
+                : CommandState.Block;
         }
     }
 }

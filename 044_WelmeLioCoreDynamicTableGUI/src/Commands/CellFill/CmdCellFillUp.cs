@@ -26,9 +26,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellFill
 			{
 				// With a single row there are no other cells to fill into.
 				if (_vwTarget.Selection.Bounds.Height > 1)
-					return CommandState.ValueEnabled;
+					return CommandState.Executable;
 			}
-			return CommandState.Disabled;
+			return CommandState.Block;
 		}
 	}
 }

@@ -54,16 +54,16 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellShift
 				switch (_dirShift)
 				{
 				case Shared.Direction.Down:
-					vwTarget.DataSource.RangeShiftDown(vwTarget.Selection.Bounds, _bRotate);
+					vwTarget.DataSource.RangeShiftDown(vwTarget.Selection.Bounds, _bRotate, 1);
 					break;
 				case Shared.Direction.Up:
-					vwTarget.DataSource.RangeShiftUp(vwTarget.Selection.Bounds, _bRotate);
+					vwTarget.DataSource.RangeShiftUp(vwTarget.Selection.Bounds, _bRotate, 1);
 					break;
 				case Shared.Direction.Right:
-					vwTarget.DataSource.RangeShiftRight(vwTarget.Selection.Bounds, _bRotate);
+					vwTarget.DataSource.RangeShiftRight(vwTarget.Selection.Bounds, _bRotate, 1);
 					break;
 				case Shared.Direction.Left:
-					vwTarget.DataSource.RangeShiftLeft(vwTarget.Selection.Bounds, _bRotate);
+					vwTarget.DataSource.RangeShiftLeft(vwTarget.Selection.Bounds, _bRotate, 1);
 					break;
 				}
 				_ecUndo = view.Source.EndCapture();

@@ -25,9 +25,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellShift
 			{
 				// A single column has nothing to move sideways.
 				if (_vwTarget.Selection.Bounds.Width > 1)
-					return CommandState.ValueEnabled;
+					return CommandState.Executable;
 			}
-			return CommandState.Disabled;
+			return CommandState.Block;
 		}
 	}
 }

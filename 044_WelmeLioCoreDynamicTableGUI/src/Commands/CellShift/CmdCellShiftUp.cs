@@ -25,9 +25,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellShift
 			{
 				// A single row has nothing to move vertically.
 				if (_vwTarget.Selection.Bounds.Height > 1)
-					return CommandState.ValueEnabled;
+					return CommandState.Executable;
 			}
-			return CommandState.Disabled;
+			return CommandState.Block;
 		}
 	}
 }

@@ -99,8 +99,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.ColumnEdit
 		{
 			var _vwTarget = target.Control as ICellSelectionContainer;
 			if (_vwTarget != null && _vwTarget.DataSource is ViewTable)
-				return CommandState.ValueEnabled;
-			return CommandState.Disabled;
+				return CommandState.Executable;
+			return CommandState.Block;
 		}
 	}
 }

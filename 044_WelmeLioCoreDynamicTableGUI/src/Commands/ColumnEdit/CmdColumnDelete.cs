@@ -79,10 +79,10 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.ColumnEdit
 				{
 					// Needs either a selection or a clicked column; -1 means none was hit.
 					if (!_vwTarget.Selection.IsEmpty() || _vwTarget.LastColumnIndexHit != -1)
-						return CommandState.ValueEnabled;
+						return CommandState.Executable;
 				}
 			}
-			return CommandState.Disabled;
+			return CommandState.Block;
 		}
 	}
 }

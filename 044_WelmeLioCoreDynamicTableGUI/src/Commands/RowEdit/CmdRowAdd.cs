@@ -119,8 +119,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.RowEdit
                 && (((ICellSource)cscSrc.DataSource).Rows.Count == 0
                     || !cscSrc.Selection.IsColumns()
                     || cscSrc.Selection.IsAll())
-                ? CommandState.Enabled
-                : CommandState.Disabled;
+                ? CommandState.Executable
+                : CommandState.Block;
         }
     }
 }

@@ -73,8 +73,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.RowEdit
             return cscSrc != null
                 && cscSrc.DataSource is View
                 && !cscSrc.Selection.IsEmpty()
-                ? CommandState.Enabled
-                : CommandState.Disabled;
+                ? CommandState.Executable
+                : CommandState.Block;
         }
     }
 }

@@ -29,8 +29,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.RowEdit
                 && cscSrc.Selection.IsRows()
                 && !cscSrc.Selection.IsReadOnly()
                 && cscSrc.Selection.Bounds.BottomRow < ((ICellSource)cscSrc.DataSource).Rows.Count-1
-                ? CommandState.Enabled
-                : CommandState.Disabled;
+                ? CommandState.Executable
+                : CommandState.Block;
         }
     }
 }

@@ -28,8 +28,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.RowEdit
                 && cscSrc.Selection.IsRows()
                 && !cscSrc.Selection.IsReadOnly()
                 && cscSrc.Selection.Bounds.TopRow > 0
-                ? CommandState.Enabled
-                : CommandState.Disabled;
+                ? CommandState.Executable
+                : CommandState.Block;
         }
     }
 }

@@ -27,22 +27,22 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
                 // Checks run in a fixed order. If no radio button is checked, the result is
                 // Encoded.
                 if (rbCDATADynamic.Checked)
-                    return ExportProcessorXML.CellFormat.CDataDynamic;
+                    return ExportProcessorXML.CellFormat.CDATADynamic;
                 if (rbCDATAAlways.Checked)
-                    return ExportProcessorXML.CellFormat.CDataAlways;
+                    return ExportProcessorXML.CellFormat.CDATAAlways;
                 if (rbTextDirect.Checked)
-                    return ExportProcessorXML.CellFormat.TextDirect;
+                    return ExportProcessorXML.CellFormat.DirectText;
                 else
-                    return ExportProcessorXML.CellFormat.Encoded;
+                    return ExportProcessorXML.CellFormat.XmlEncoded;
             }
             set
             {
                 // Every button is assigned, so a known value leaves exactly one checked. A value
                 // outside the four clears them all, which the getter then reads as Encoded.
-                rbXmlEncoding.Checked = value == ExportProcessorXML.CellFormat.Encoded;
-                rbCDATADynamic.Checked = value == ExportProcessorXML.CellFormat.CDataDynamic;
-                rbCDATAAlways.Checked = value == ExportProcessorXML.CellFormat.CDataAlways;
-                rbTextDirect.Checked = value == ExportProcessorXML.CellFormat.TextDirect;
+                rbXmlEncoding.Checked = value == ExportProcessorXML.CellFormat.XmlEncoded;
+                rbCDATADynamic.Checked = value == ExportProcessorXML.CellFormat.CDATADynamic;
+                rbCDATAAlways.Checked = value == ExportProcessorXML.CellFormat.CDATAAlways;
+                rbTextDirect.Checked = value == ExportProcessorXML.CellFormat.DirectText;
             }
         }
 
@@ -101,7 +101,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
             {
                 // Reads the same "XmlEncoding" key that OnDestroy writes, falling back to Encoded
                 // when nothing is stored.
-                DataCellFormat = WizardForm.Settings.GetValue("XmlEncoding", ExportProcessorXML.CellFormat.Encoded);
+                DataCellFormat = WizardForm.Settings.GetValue("XmlEncoding", ExportProcessorXML.CellFormat.XmlEncoded);
             }
         }
 
@@ -136,10 +136,10 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
 
         private void InitialiseEncodings()
         {
-            rbXmlEncoding.Tag = ExportProcessorXML.CellFormat.Encoded;
-            rbCDATADynamic.Tag = ExportProcessorXML.CellFormat.CDataDynamic;
-            rbCDATAAlways.Tag = ExportProcessorXML.CellFormat.CDataAlways;
-            rbTextDirect.Tag = ExportProcessorXML.CellFormat.TextDirect;
+            rbXmlEncoding.Tag = ExportProcessorXML.CellFormat.XmlEncoded;
+            rbCDATADynamic.Tag = ExportProcessorXML.CellFormat.CDATADynamic;
+            rbCDATAAlways.Tag = ExportProcessorXML.CellFormat.CDATAAlways;
+            rbTextDirect.Tag = ExportProcessorXML.CellFormat.DirectText;
         }
     }
 }

@@ -3,7 +3,6 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.Presenter;
-using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.Source;
 using static WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Helper.CellStateHelper;
 
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised

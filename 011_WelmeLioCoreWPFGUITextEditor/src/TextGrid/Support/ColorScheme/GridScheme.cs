@@ -2,7 +2,6 @@ using System.Media;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
-using WelmeLio.Core.Structures.BasicNode;
 
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme
 {

@@ -1,8 +1,5 @@
 using System.Windows.Media;
-using WelmeLio.Core.Structures.BasicNode;
-using WelmeLio.Core.Structures.Graph;
-using WelmeLio.Core.Structures.Graph.Interface;
-using RWF = WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro;
+using RWF = WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro;
 
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme.Macro
 {

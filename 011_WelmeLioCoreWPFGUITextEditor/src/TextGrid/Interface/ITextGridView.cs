@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme;
+
+namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
+{
+    /// <summary>
+    /// The grid control as its model sees it: scrolling, sizing, inline editing and change notices.
+    /// </summary>
+    public interface ITextGridView
+    {
+        string EditingCellValue { get; }
+
+        bool SetColumnScroll(double columnPosition);
+        bool SetColumnScrollPercent(double scrollPositionPerc);
+        int GetTopRowVisible();
+        bool SetTopRowVisible(int topRow);
+        int GetBottomRowVisible();
+        void UpdateColorScheme(GridScheme createScheme);
+
+        void ShowInlineColumnEditor();
+        void ShowInlineCellEditor(bool overWrite);
+        void HideInlineEditor(bool saveCellValue = true);
+
+        bool SetRowHeaderVisible(bool rowHeaderVisible);
+        bool GetRowHeaderVisible();
+        bool SetRowHeightMode(LineSizeMode lineSizeMode);
+        LineSizeMode GetRowHeightMode();
+        bool SetColumnWidth(int column, double newColumnWidth);
+        double GetColumnWidth(int column);
+        bool SetFontSizePoints(double newFontSize);
+        double GetFontSizePoints();
+        bool SetFontSize(double newFontSize);
+        double GetFontSize();
+        bool SetMaxColumnWidthPerc(double maxWidthPerc);
+        double GetMaxColumnWidthPerc();
+        bool SetMaxRowHeightPerc(double maxHeightPerc);
+        double GetMaxRowHeightPerc();
+
+        void InvalidateAll();
+        void NotifyRefresh();
+        void NotifyAddedRows();
+        void NotifyColumnArrangeChanged();
+        void NotifyRowArrangeChanged();
+
+        void AutoSizeVisibleColumns(bool allColumns);
+        bool ManualSizeAllColumns(Dictionary<uint, double> columnSizes);
+        void AutoSizeVisibleRows();
+        void ScrollModelIntoView(Cell cell);
+    }
+}

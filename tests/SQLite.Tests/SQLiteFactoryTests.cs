@@ -1,0 +1,65 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.IO;
+using System.Linq;
+using WelmeLio.Core.Data.CRM.Helper;
+using WelmeLio.Core.Data.FactorySqLite;
+using WelmeLio.Core.Data.Helper;
+using WelmeLio.Core.Data.Macro;
+using Xunit;
+
+namespace SQLite.Tests
+{
+    [Table("Contact")]
+    public class Contact
+    {
+        [Key]
+        public int Id { get; set; }
+        [MaxLength(50)]
+        public string Name { get; set; }
+        public DateTime Born { get; set; }
+    }
+
+    public class SQLiteFactoryTests
+    {
+        [Fact]
+        public void DatabaseFileStoresAndReadsBackRecords()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "sqlite-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var file = Path.Combine(folder, "contacts.db");
+            try
+            {
+                using (var scope = SQLiteScopeConnection.CreateDataBase(file))
+                {
+                    Assert.True(File.Exists(file));
+
+                    var table = new DTOParser().GetTableDefinition<Contact>();
+                    using (var instance = scope.EnterUpdate())
+                        instance.Execute(new TableToSql(scope.Factory).CreateTableStatement(table));
+
+                    var crud = CRUDOperatorCache.Operator<Contact>(scope);
+                    crud.Insert(scope, new[]
+                    {
+                        new Contact { Id = 1, Name = "Ann", Born = new DateTime(1980, 5, 17) },
+                        new Contact { Id = 2, Name = "O'Neil", Born = new DateTime(1975, 1, 2) },
+                    });
+
+                    var all = crud.FetchAll(scope).OrderBy(c => c.Id).ToList();
+                    Assert.Equal(new[] { "Ann", "O'Neil" }, all.Select(c => c.Name));
+                    Assert.Equal(new DateTime(1980, 5, 17), all[0].Born);
+
+                    var second = crud.FetchSingle(scope, new { Id = 2 });
+                    Assert.Equal(new DateTime(1975, 1, 2), second.Born);
+                }
+                using (var reopened = SQLiteScopeConnection.OpenDataBase(file))
+                    Assert.Equal(2, CRUDOperatorCache.Operator<Contact>(reopened).FetchAll(reopened).Count());
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
