@@ -9,6 +9,7 @@ using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Helper;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support;
+using ColorScheme = WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme;
 using SkiaSharp;
 using SkiaSharp.Views.WPF;
 using WelmeLio.Core.WPFGUI;
@@ -169,12 +170,12 @@ public class GridRendererSkia : IGridRenderer
             Color bg = scheme.BackgroundColor;
             // The blend order and weights here (frozen 0.15, highlight 0.9, hover 0.25) match
             // Compose. That keeps custom schemes consistent with the cached fills.
-            if (frozen) bg = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(_frozenBlend, 0.15, bg);
+            if (frozen) bg = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(_frozenBlend, 0.15, bg);
             Color fill = Colors.Transparent;
             if (current) fill = scheme.BackgroundColorCurrent;
             else if (selected) fill = scheme.BackgroundColorSelected;
-            if (fill != Colors.Transparent) bg = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(fill, 0.9, bg);
-            if (hoverAxis) bg = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(_hoverBlend, 0.25, bg);
+            if (fill != Colors.Transparent) bg = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(fill, 0.9, bg);
+            if (hoverAxis) bg = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(_hoverBlend, 0.25, bg);
             return SKHelper.ToSKColor(bg);
         }
 
@@ -184,8 +185,8 @@ public class GridRendererSkia : IGridRenderer
             Color fill = Colors.Transparent;
             if (current) fill = scheme.BackgroundColorCurrent;
             else if (selected) fill = scheme.BackgroundColorSelected;
-            if (fill != Colors.Transparent) color = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(fill, 0.9, color);
-            if (hover) color = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(_hoverBlend, 0.25, color);
+            if (fill != Colors.Transparent) color = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(fill, 0.9, color);
+            if (hover) color = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(_hoverBlend, 0.25, color);
             return SKHelper.ToSKColor(color);
         }
 
@@ -200,7 +201,7 @@ public class GridRendererSkia : IGridRenderer
             // The frozen tint goes on first, so any highlight and hover blends are layered over
             // it.
             if (frozen)
-                color = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(_frozenBlend, 0.15, color);
+                color = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(_frozenBlend, 0.15, color);
 
             Color fill = Colors.Transparent;
             if (highlight == HighlightCurrent) fill = cell.BackgroundColorCurrent;
@@ -208,10 +209,10 @@ public class GridRendererSkia : IGridRenderer
             // A transparent highlight colour counts as "no highlight" and leaves the colour
             // unchanged.
             if (fill != Colors.Transparent)
-                color = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(fill, 0.9, color);
+                color = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(fill, 0.9, color);
 
             if (hover)
-                color = WPFGUI.Theming.ColorScheme.Macro.ColorHelper.MixColor(_hoverBlend, 0.25, color);
+                color = WPFGUI.Visuals.ColorScheme.Macro.ColorHelper.MixColor(_hoverBlend, 0.25, color);
 
             return SKHelper.ToSKColor(color);
         }
