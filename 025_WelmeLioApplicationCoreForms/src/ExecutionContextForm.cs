@@ -185,7 +185,12 @@ namespace WelmeLio.ApplicationCore.Forms
 
             RefreshLicenseState();
             _formManger.Add(frmMain);
-            frmMain.Show();
+
+            // Shown inside the message loop: Mono raises Shown within Show itself, and a form that
+            // fails the licence check is closed from Shown, which must end a running loop. BeginInvoke
+            // needs the handle made first.
+            IntPtr hwndMain = frmMain.Handle;
+            frmMain.BeginInvoke(new Action(frmMain.Show));
 
             // Runs until the last tracked form is disposed.
             Application.Run(_formManger);

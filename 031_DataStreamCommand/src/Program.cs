@@ -317,7 +317,7 @@ namespace DataStream.Command
             // Kept in a field so UnRegisterServices can close it.
             _lfAppLog = new LogFile(ZoneApplication.Current.Services.Locate<IAppEnvironmentService>().UserDataPath);
 
-            AppLog.Output.Sinks.Add(new LogFileSink(MessageType.All, AdditionalInfo.PathLine, _lfAppLog));
+            AppLog.Output.Sinks.Add(new LogFileSink(MessageType.All, AdditionalInfo.CallStack, _lfAppLog));
 
             _licenseService = ZoneApplication.Current.Services.Locate<IAppLicenseService>();
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DataApp.Shared.Engine.DataClean;
@@ -26,7 +27,6 @@ using Xunit;
 public class DataStreamTests : IDisposable
 {
     private readonly string _folder = Path.Combine(Path.GetTempPath(), "DataStreamTests-" + Guid.NewGuid().ToString("N"));
-    private readonly string _currentDirectory = Environment.CurrentDirectory;
 
     public DataStreamTests()
     {
@@ -41,7 +41,6 @@ public class DataStreamTests : IDisposable
 
     public void Dispose()
     {
-        Environment.CurrentDirectory = _currentDirectory;
         Directory.Delete(_folder, true);
     }
 
@@ -50,26 +49,31 @@ public class DataStreamTests : IDisposable
         public Func<string, DataProfile> ResolveProfile => ext => DataProfileHelper.FindFromExtension(DataProfileHelper.CreateDefaults(), ext);
     }
 
-    private static string RunMain(params string[] args)
+    /// <summary>
+    /// Runs the program's Main in its own process (the app services need an entry assembly).
+    /// </summary>
+    private string RunMain(params string[] args)
     {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try
+        string exe = new Uri(typeof(DataStream.Command.Services.AppProductDataStreamService).Assembly.CodeBase).LocalPath;
+        bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+        string arguments = string.Join(" ", args.Select(arg => "\"" + arg + "\""));
+        var start = new ProcessStartInfo(windows ? exe : "mono", windows ? arguments : "\"" + exe + "\" " + arguments)
         {
-            typeof(DataStream.Command.Services.AppProductDataStreamService).Assembly.EntryPoint.Invoke(null, new object[] { args });
-        }
-        finally
+            UseShellExecute = false,
+            RedirectStandardOutput = true,
+            WorkingDirectory = _folder,
+        };
+        using (Process process = Process.Start(start))
         {
-            Console.SetOut(console);
+            string output = process.StandardOutput.ReadToEnd();
+            Assert.True(process.WaitForExit(60000));
+            return output;
         }
-        return output.ToString();
     }
 
     [Fact]
     public void MainRunsExampleJobAsLite()
     {
-        Environment.CurrentDirectory = _folder;
         string output = RunMain("Example.job");
 
         string jobPath = Path.Combine(_folder, "Example.job");

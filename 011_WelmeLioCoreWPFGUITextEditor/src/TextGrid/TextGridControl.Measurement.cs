@@ -2472,7 +2472,7 @@ partial class TextGridControl
             var cellPresenter = GetCell(_mouseOverCell, CellState.Measurement);
             // Cell tooltips show when the presenter asks for them or the drawn text was trimmed.
             if (cellPresenter != null
-                && (cellPresenter.ToolTipVisibility == ToolTipVisibility.DefaultVisible || _mouseOverCellIsTrimmed))
+                && (cellPresenter.ToolTipVisibility == TooltipVisibilityMode.Always || _mouseOverCellIsTrimmed))
             {
                 var toolTip = cellPresenter.ToolTipText;
                 if (toolTip != null)

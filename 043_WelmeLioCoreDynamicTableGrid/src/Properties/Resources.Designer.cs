@@ -49,14 +49,14 @@ namespace WelmeLio.Core.DynamicTable.Grid.Properties {
 
         internal static System.Drawing.Bitmap information {
             get {
-                object obj = ResourceManager.GetObject("information", resourceCulture);
+                object obj = new System.Drawing.Bitmap(typeof(Resources).Assembly.GetManifestResourceStream("WelmeLio.Core.DynamicTable.Grid.Properties.Images.information.png"));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
 
         internal static System.Drawing.Bitmap sign_warning {
             get {
-                object obj = ResourceManager.GetObject("sign_warning", resourceCulture);
+                object obj = new System.Drawing.Bitmap(typeof(Resources).Assembly.GetManifestResourceStream("WelmeLio.Core.DynamicTable.Grid.Properties.Images.sign_warning.png"));
                 return ((System.Drawing.Bitmap)(obj));
             }
         }

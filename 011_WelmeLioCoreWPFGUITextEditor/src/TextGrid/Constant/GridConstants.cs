@@ -54,18 +54,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant
     }
 
     /// <summary>
-    /// How the inline editor takes the cell's text: replacing it, appending to it, inserting at the start,
-    /// or starting from typed text.
-    /// </summary>
-    public enum EditStartMode
-    {
-        Overwrite,
-        Append,
-        Insert,
-        TextType
-    }
-
-    /// <summary>
     /// A user action on the grid with the modifier keys held during it.
     /// </summary>
     [Flags]

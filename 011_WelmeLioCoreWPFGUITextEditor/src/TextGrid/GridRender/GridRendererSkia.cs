@@ -690,7 +690,8 @@ public class GridRendererSkia : IGridRenderer
                 SKFont fontText = new (SKTypeface.Default, size: 14, scaleX: 1, skewX: 0);
                 _renderPaint.Style = SKPaintStyle.Fill;
                 _renderPaint.Color = SKColors.Black;
-                _renderCanvas.DrawText($"{fps:0.00} fps", pixelWidth - 150, pixelHeight - 50, SKTextAlign.Right, fontText, _renderPaint);
+                _renderPaint.TextAlign = SKTextAlign.Right;
+                _renderCanvas.DrawText($"{fps:0.00} fps", pixelWidth - 150, pixelHeight - 50, fontText, _renderPaint);
             }
         }
         catch (Exception)
@@ -887,7 +888,7 @@ public class GridRendererSkia : IGridRenderer
     private double RenderBlock(Rect rectContent, WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces.ICell cellAddr, WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface.ICellPresenter cellPresenter, Color cellTextColor,
         double leftPos, double rightPos, WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface.ICellPresenterSegment cellSegement, bool leftAlign, out bool truncated)
     {
-        bool hover = (cellSegement.MouseHoverBehaviour != WelmeLio.Core.TextTable.Constant.RenderHoverBehaviour.None) || cellPresenter.CellStatus.IsHover();
+        bool hover = (cellSegement.MouseHoverBehaviour != WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant.MouseHoverBehaviours.HideWhenMouseOut) || cellPresenter.CellStatus.IsHover();
         double blockWidth = 0;
 
         // Calculate block bounds

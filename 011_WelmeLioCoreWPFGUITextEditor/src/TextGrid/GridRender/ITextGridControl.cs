@@ -40,7 +40,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.GridRender
         bool MouseOverCellIsTrimmed { get; set; }
         Point? MouseCursorPoint { get; }
         List<TextGridControl.ActiveRegion> CurrentCellActiveRegions { get; }
-        TextGridControl.ActiveRegion CurrentHoverRegion { get; }
+        TextGridControl.ActiveRegion CurrentHoverRegion { get; set; }
         bool IsDragFillActive { get; }
 
         bool IsDragFillSourceCell(int row, int column);

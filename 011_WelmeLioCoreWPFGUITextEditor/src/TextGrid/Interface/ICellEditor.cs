@@ -1,7 +1,17 @@
-using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
-
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
 {
+    /// <summary>
+    /// How the inline editor takes the cell's text: replacing it, appending to it, inserting at the start,
+    /// or starting from typed text.
+    /// </summary>
+    public enum EditStartMode
+    {
+        Overwrite,
+        Append,
+        Insert,
+        TextType
+    }
+
     /// <summary>
     /// The inline editor the grid opens over a cell or column header.
     /// </summary>

@@ -179,7 +179,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support
         internal void UpdateSelection(Cell cellTrailing, Cell cellLeading)
         {
             // The shape is rebuilt from scratch on every update.
-            _cbsShape = CellBlockShape.Empty;
+            _cbsShape = CellBlockShape.None;
 
             if (cellLeading.IsEmpty)
             {
@@ -214,7 +214,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support
 
 
             if (cellLeading.IsTableHead)
-                _cbsShape |= CellBlockShape.Table;
+                _cbsShape |= CellBlockShape.All;
 
             if (cellLeading.IsRowHead)
                 _cbsShape |= CellBlockShape.Rows;

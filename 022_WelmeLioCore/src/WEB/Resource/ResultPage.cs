@@ -1,11 +1,12 @@
 using WelmeLio.Core.Extensions;
 using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
-using WelmeLio.Core.Text.Serialisation.Markup.Common;
-using WelmeLio.Core.Text.Serialisation.Markup.HTML.Common;
-using WelmeLio.Core.Text.Serialisation.Markup.HTML.Elements;
-using WelmeLio.Core.Text.Serialisation.Markup.HTML.Interface;
-using WelmeLio.Core.Text.Serialisation.Markup.HTML.Parsing;
-using WelmeLio.Core.Text.Serialisation.Markup.ML.Elements;
+using WelmeLio.Core.WEB.Common;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using URLHelper = WelmeLio.Core.WEB.Markup.HTML.Common.URLHelper;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
+using WelmeLio.Core.WEB.Markup.HTML.Interface;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
+using WelmeLio.Core.WEB.Markup.ML.Elements;
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -133,7 +134,7 @@ namespace WelmeLio.Core.WEB.Resource
             switch ( enNameID )
             {
                 case TagID.meta:
-                    pbParams = elementOpen.ParsedParamters;
+                    pbParams = elementOpen.ParsedParameters;
                     // Attribute names are matched without regard to case. Only name="description"
                     // is kept, and a later one overwrites an earlier one.
                     switch ( pbParams["name"].ToLower() )
@@ -145,7 +146,7 @@ namespace WelmeLio.Core.WEB.Resource
                     break;
 
                 case TagID.link:
-                    pbParams = elementOpen.ParsedParamters;
+                    pbParams = elementOpen.ParsedParameters;
                     // Both "icon" and "shortcut icon" are accepted. The href is resolved against
                     // the response URL, so a relative link becomes absolute, and the last matching
                     // link wins.
