@@ -5,7 +5,6 @@ using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.WPFGUI.WindowView.DataBuilder.PreviewStore;
 
 using WelmeLio.Core.TextTable;
-using WelmeLio.Core.WPFGUI.TextEditor.TextEditor;
 
 
 namespace DataStream.WPFGUI.Actions;

@@ -6,7 +6,6 @@ using DataStream.WPFGUI.Model;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.WPFGUI.FileCollection;
-using WelmeLio.Core.WPFGUI.Utility.Setting;
 
 namespace DataStream.WPFGUI.Contract
 {

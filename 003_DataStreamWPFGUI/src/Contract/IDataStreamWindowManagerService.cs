@@ -3,7 +3,6 @@ using DataStream.WPFGUI.Model;
 using DataStream.WPFGUI.WindowView.Main.Interface;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.WPFGUI.WindowClosure;
 using System.Collections.ObjectModel;
 using System.Windows;
 

@@ -10,7 +10,6 @@ using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Collections.List.Record.Interface;
 using WelmeLio.Core.Common;
-using WelmeLio.Core.Encrypt.Hash.FNV;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Messages;
 using System;

@@ -1,6 +1,6 @@
 using DataApp.Shared.Engine.Configuration.Store;
 using DataStream.Engine.Job.Interface;
-using WelmeLio.Core.Text.Extensions.LineBreak;
+using static WelmeLio.Core.Text.Extensions.LineBreak;
 using WelmeLio.Core.Text.TextFile;
 using System.Text;
 

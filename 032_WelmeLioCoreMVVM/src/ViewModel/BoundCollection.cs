@@ -568,7 +568,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
 
             // Unlike _FindAddLocation, this returns the raw BinarySearch result, which is negative
             // when no match is found.
-            return _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(item, tModel));
+            return _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(tModel, item));
         }
 
         private int _FindAddLocation(TModel tModel)
@@ -582,7 +582,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
             {
                 // The comparison delegate ignores its first argument and compares each list item
                 // with tModel.
-                intLocation = _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(item, tModel));
+                intLocation = _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(tModel, item));
                 if (intLocation < 0)
                 {
                     // A negative result is the complement of the insertion point.

@@ -613,14 +613,14 @@ namespace WelmeLio.Core.MVVM.ViewModelList {
         private int _FindLocation(TModel tModel) {
             // The first lambda argument is always the searched model, so the comparison uses the
             // captured value directly.
-            return _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(item.Model, tModel));
+            return _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(tModel, item.Model));
         }
         private int _FindAddLocation(TModel tModel) {
             int intIndex;
             if (_comparerModel == null) {
                 intIndex = _lstItems.Count;
             } else {
-                intIndex = _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(item.Model, tModel));
+                intIndex = _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(tModel, item.Model));
                 if (intIndex < 0)
                     intIndex = ~intIndex;
                 else {

@@ -739,7 +739,7 @@ INotifyCollectionChanged, IReadOnlyList<TViewModel>, IListCollectionSync<TID, TM
 
   private int _FindLocation(TModel tModel)
   {
-   return _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(item.Model, tModel));
+   return _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(tModel, item.Model));
   }
 
   private int _FindAddLocation(TModel tModel)
@@ -750,7 +750,7 @@ INotifyCollectionChanged, IReadOnlyList<TViewModel>, IListCollectionSync<TID, TM
     intAddLocation = _lstItems.Count;
    else
    {
-    intAddLocation = _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(item.Model, tModel));
+    intAddLocation = _lstItems.BinarySearch(tModel, (model, item) => _comparerModel.Compare(tModel, item.Model));
 
     if (intAddLocation < 0)
      intAddLocation = ~intAddLocation;

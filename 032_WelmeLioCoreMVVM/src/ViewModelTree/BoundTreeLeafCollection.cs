@@ -387,7 +387,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
         /// </summary>
         private int _FindLocation(string strName)
         {
-            return m_lstItems.BinarySearch(strName, (name, item) => string.Compare(item.Name, name, m_stringComparison));
+            return m_lstItems.BinarySearch(strName, (name, item) => string.Compare(name, item.Name, m_stringComparison));
         }
 
 

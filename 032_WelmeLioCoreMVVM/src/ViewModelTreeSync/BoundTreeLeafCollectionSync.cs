@@ -299,7 +299,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 			// The comparer receives the search key first and the list element second.
 			return _lstItems.BinarySearch(strName, (String name, BoundTreeLeafSync<TID, TModel> item) =>
 			{
-				return String.Compare(item.Name, name, _stringComparison);
+				return String.Compare(name, item.Name, _stringComparison);
 			});
 		}
 

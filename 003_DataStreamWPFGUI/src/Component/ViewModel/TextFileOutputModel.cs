@@ -8,8 +8,8 @@ namespace DataStream.WPFGUI.Component.ViewModel
 
 	using DataStream.Engine.Job.Rules.Model;
 	using WelmeLio.Core.Text.Common;
-	using WelmeLio.Core.Text.TextFile.TextFileEncoding;
-	using WelmeLio.Core.Text.Extensions.LineBreak;
+	using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
+	using static WelmeLio.Core.Text.Extensions.LineBreak;
 	using DataApp.Shared.WPFGUI.Helper;
 
 	/// <summary>

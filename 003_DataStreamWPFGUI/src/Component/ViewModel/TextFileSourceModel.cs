@@ -3,7 +3,7 @@ namespace DataStream.WPFGUI.Component.ViewModel
 	using WelmeLio.Core.WPFGUI.Services.Contract;
 	using WelmeLio.Core.MVVM.ViewModel;
 	using WelmeLio.Core.Text.Common;
-	using WelmeLio.Core.Text.TextFile.TextFileEncoding;
+	using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 	using DataStream.Engine.Job.Rules.Model;
 
 	/// <summary>

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.Architecture.AsyncWorker;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.ZoneManager;
 

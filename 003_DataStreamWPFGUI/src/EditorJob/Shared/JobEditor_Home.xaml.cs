@@ -1,6 +1,4 @@
-using WelmeLio.ApplicationCore.WPF.View;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
-using WelmeLio.Core.WPFGUI.Areas.Dialog.MessageBox.Messages;
 using System.Windows;
 using System.Windows.Controls;
 

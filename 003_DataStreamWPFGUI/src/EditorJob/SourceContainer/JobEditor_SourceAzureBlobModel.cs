@@ -2,7 +2,7 @@ using DataStream.Engine.Job.Rules.SourceContainer.Containers;
 using DataStream.WPFGUI.EditorJob.Interface;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;

@@ -1,7 +1,7 @@
 using DataApp.Shared.WPFGUI.Areas.Confirmation;
 using DataStream.WPFGUI.EditorJob.Interface;
 using WelmeLio.Core.Architecture.AsyncWorker;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Data.Dialect.Interface;
@@ -9,7 +9,6 @@ using WelmeLio.Core.Data.FactorySql;
 using WelmeLio.Core.Data.Management;
 using WelmeLio.Core.Encrypt;
 using WelmeLio.Core.MVVM.Helper;
-using WelmeLio.Core.WPFGUI.Areas.Confirmation.Helpers;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
 using System;
 using System.Windows;

@@ -1,6 +1,5 @@
 using DataStream.Engine.Job.Constant;
 using DataStream.Engine.Job.Rules;
-using WelmeLio.Core.WPFGUI.Converter;
 using System;
 using System.Globalization;
 using System.Windows;

@@ -6,7 +6,6 @@ using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Helper;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter;
-using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.Interface;
 using System.Windows;
 using System.Windows.Media;
 

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
-using WelmeLio.Core.WPFGUI.TextEditor.Controls.Helper;
 using DataStream.WPFGUI.Services;
 using WelmeLio.Core.WPFGUI.Theming.Interface;
 using System.Diagnostics.CodeAnalysis;

@@ -5,7 +5,6 @@ using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
 using DataStream.WPFGUI.WindowView.DataBuilder.PreviewStore;
 using WelmeLio.Core.Collections;
 using WelmeLio.Core.Collections.Interfaces;
-using WelmeLio.Core.Collections.Helpers;
 using WelmeLio.Core.TextTable.Storage.DataStore.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;

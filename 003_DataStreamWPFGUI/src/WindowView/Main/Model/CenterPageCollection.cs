@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using DataStream.WPFGUI.WindowView.Main.Interface;
 using WelmeLio.Core.Common;
-using WelmeLio.Core.Common.Exception;
 
 namespace DataStream.WPFGUI.WindowView.Main.Model;
 

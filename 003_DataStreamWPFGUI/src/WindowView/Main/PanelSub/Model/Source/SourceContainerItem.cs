@@ -6,7 +6,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
     using DataStream.Engine.Job.Rules;
     using DataStream.Engine.Job.Rules.SourceContainer.Shared;
     using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Interface;
-    using WelmeLio.Core.Architecture.Background;
+    using static WelmeLio.Core.Architecture.Background;
     using WelmeLio.Core.Architecture.Interface;
     using WelmeLio.Core.MVVM.Helper;
     using WelmeLio.Core.MVVM.ViewModel.BoundTypes;

@@ -9,10 +9,9 @@ using DataStream.Engine.Job.Processors.Interface;
 using DataStream.Engine.Job.Rules;
 using DataStream.Engine.Job.Rules.OutputFormat.Shared;
 using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Interface;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Common;
-using WelmeLio.Core.Common.Interface;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.Text;
 

@@ -10,7 +10,7 @@ using DataStream.Engine.Job.Rules;
 using DataStream.Engine.Job.Rules.OutputContainer.Shared;
 using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Interface;
 using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Target.Events;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;

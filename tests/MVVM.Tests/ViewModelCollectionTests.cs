@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using WelmeLio.Core.Collections.Constant;
+using WelmeLio.Core.Collections.Interfaces;
+using WelmeLio.Core.Collections.List.Indexed;
+using WelmeLio.Core.MVVM.ListSync;
+using WelmeLio.Core.MVVM.ViewModel;
+using WelmeLio.Core.MVVM.ViewModel.Interfaces;
+using WelmeLio.Core.MVVM.ViewModelList;
+using WelmeLio.Core.MVVM.ViewModelTree;
+using Xunit;
+
+namespace MVVM.Tests
+{
+    public class ViewModelCollectionTests
+    {
+        private sealed class ItemView : IViewModelItem<string>
+        {
+            public ItemView(string model) => Model = model;
+            public string Model { get; }
+        }
+
+        private sealed class Folder : INamedItem
+        {
+            public Folder(string name) => Name = name;
+            public string Name { get; }
+        }
+
+        private sealed class FolderRoot : BoundTreeRoot<Folder>
+        {
+            public FolderRoot() : base("Root", StringComparison.OrdinalIgnoreCase) { }
+            public override Folder CreateItem(BoundTreeLeaf<Folder> treeLeafParent, string strName) => new Folder(strName);
+        }
+
+        [Fact]
+        public void ListViewModelsFollowTheirModelCollection()
+        {
+            var models = new SyncableIndexed<string>(new[] { "a", "b" });
+            var mirror = new MMVCollectionBase<string, ItemView>(models, model => new ItemView(model));
+            var bound = new BoundItemCollection<string, ItemView>(model => new ItemView(model));
+            var changes = new List<NotifyCollectionChangedAction>();
+            bound.CollectionChanged += (sender, args) => changes.Add(args.Action);
+
+            using (new ObservableToBoundAdaptor<string, ItemView>(models, bound, syncContentWithLifetime: true))
+            {
+                models.Add("c");
+                models.Insert(0, "z");
+                models.MoveTo(0, 3);
+                models.Remove("b");
+
+                var expected = new[] { "a", "c", "z" };
+                Assert.Equal(expected, models.ToArray());
+                Assert.Equal(expected, mirror.Select(view => view.Model).ToArray());
+                Assert.Equal(expected, bound.Select(view => view.Model).ToArray());
+                // The bound list finds each entry by its model, also after the move.
+                Assert.All(expected, model => Assert.Same(bound[Array.IndexOf(expected, model)], bound[model]));
+                Assert.Contains(NotifyCollectionChangedAction.Move, changes);
+
+                models.Load(new[] { "x" });
+                Assert.Equal(new[] { "x" }, mirror.Select(view => view.Model).ToArray());
+                Assert.Equal(new[] { "x" }, bound.Select(view => view.Model).ToArray());
+            }
+
+            // The adaptor bound the content to its lifetime, so disposing it empties the list.
+            Assert.Equal(0, bound.Count);
+        }
+
+        [Fact]
+        public void SortedListViewModelsKeepTheirOrder()
+        {
+            var bound = new BoundItemCollection<string, ItemView>(model => new ItemView(model)) { SortComparer = StringComparer.Ordinal };
+            bound.Load(new[] { "m", "c" });
+            bound.Add("x");
+            bound.Add("a");
+            bound.Add("f");
+
+            Assert.Equal(new[] { "a", "c", "f", "m", "x" }, bound.Select(view => view.Model).ToArray());
+            Assert.Equal(3, bound.IndexOf("m"));
+        }
+
+        [Fact]
+        public void TreeLeavesStaySortedAndRemoveWithTheirChildren()
+        {
+            var root = new FolderRoot();
+            var treeChanges = new List<CollectionChangeAction>();
+            root.TreeChanged += (sender, args) => treeChanges.Add(args.ChangeAction);
+
+            var leaf = root.EnsurePath("Docs/Letters/2024");
+            root.Children.Add("Archive");
+            root.Children.Add("Code");
+
+            Assert.Equal("2024", leaf.Model.Name);
+            Assert.Same(root.Children.Find("Docs"), leaf.Parent.Parent);
+            Assert.Equal(new[] { "Archive", "Code", "Docs" }, root.Children.Select(child => child.Name).ToArray());
+
+            root.Children.Remove("docs");
+
+            Assert.Equal(new[] { "Archive", "Code" }, root.Children.Select(child => child.Name).ToArray());
+            Assert.Null(root.Children.Find("Docs"));
+            Assert.Equal(CollectionChangeAction.Removed, treeChanges.Last());
+        }
+    }
+}
