@@ -16,7 +16,7 @@ using WelmeLio.ApplicationCore.UpdateDownload.Helper;
 using WelmeLio.ApplicationCore.UpdateDownload.Services;
 using WelmeLio.ApplicationCore.WPF.Instance;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
-using WelmeLio.Core.Architecture.Background;
+using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.Logging;
 using WelmeLio.Core.Architecture.Logging.Components;
 using WelmeLio.Core.Architecture.Logging.Direct;
@@ -120,8 +120,8 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 				Messenger.Enabled = true;
 
 				stateInfo = SharedStateHelper.CheckState_FromFile();
-				stateInfo.UpdateState = UpdateState.NoSearch;
-				stateInfo.ProcessState = UpdateProcessState.Running;
+				stateInfo.UpdateState = UpdateState.Unknown;
+				stateInfo.ProcessState = UpdateProcessState.Started;
 				SharedStateHelper.CheckState_ToFile(stateInfo);
 
 				_latestVersion = cmdLine.HasOption("latest");
@@ -152,17 +152,17 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 					{
 						if (checkResultPrompt.HaveNewVersion)
 						{
-							stateInfo.UpdateState = UpdateState.NewVersion;
+							stateInfo.UpdateState = UpdateState.VersionAvailable;
 							stateInfo.NewVersion = checkResultPrompt.NewVersion.ToString();
 						}
 						else
 						{
-							stateInfo.UpdateState = UpdateState.NoNewVersion;
+							stateInfo.UpdateState = UpdateState.VersionUpToDate;
 							stateInfo.NewVersion = null;
 						}
 						if (checkResultPrompt.HaveInstall)
 						{
-							stateInfo.UpdateState = UpdateState.InstallReady;
+							stateInfo.UpdateState = UpdateState.InstallDownloaded;
 						}
 					}
 				}
@@ -179,14 +179,14 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 
 					if (this.CheckForNewVersion(out onlineVersion))
 					{
-						stateInfo.UpdateState = UpdateState.NewVersion;
+						stateInfo.UpdateState = UpdateState.VersionAvailable;
 						stateInfo.NewVersion = onlineVersion.ToString();
 
 						checkResult = true;
 					}
 					else
 					{
-						stateInfo.UpdateState = UpdateState.NoNewVersion;
+						stateInfo.UpdateState = UpdateState.VersionUpToDate;
 						stateInfo.NewVersion = null;
 					}
 				}
@@ -202,7 +202,7 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 				installProgramFile = GetLatestInstallFile();
 				if (File.Exists(installProgramFile))
 				{
-                    stateInfo.UpdateState = UpdateState.InstallReady;
+                    stateInfo.UpdateState = UpdateState.InstallDownloaded;
 				}
 
 				// -- Start installer
@@ -239,7 +239,7 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 						blockInstall = IsProductRunning();
 						count--;
 					}
-                    stateInfo.UpdateState = UpdateState.InstallReady;
+                    stateInfo.UpdateState = UpdateState.InstallDownloaded;
 					if (blockInstall == false)
 					{
 						AppLog.Output.WriteInformation($"Starting installation of '{installProgramFile}'", "Installation");
@@ -259,15 +259,15 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 			{
 				AppLog.Output.WriteError("Start up", ex);
 				stateInfo = stateInfo ?? new UpdateShareStateModel();
-				stateInfo.ProcessState = UpdateProcessState.Exception;
+				stateInfo.ProcessState = UpdateProcessState.Error;
 				stateInfo.ErrorMessage = ex.Message;
 			}
 			finally
 			{
 				stateInfo = stateInfo ?? new UpdateShareStateModel();
-				if (stateInfo.ProcessState != UpdateProcessState.Exception)
+				if (stateInfo.ProcessState != UpdateProcessState.Error)
 				{
-					stateInfo.ProcessState = UpdateProcessState.Complete;
+					stateInfo.ProcessState = UpdateProcessState.Stopped;
 					stateInfo.ErrorMessage = null;
 				}
 			}
@@ -318,7 +318,7 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 			LogMessageBuilder msg;
 			License license;
 
-			msg = new LogMessageBuilder("Version Check", "Environment");
+			msg = new LogMessageBuilder("Version Check", "Environment", MessageType.Information);
 			msg.WriteLine("Product Code:\t'" + _productCode + "'");
 			msg.WriteLine("Product Path:\t'" + _productPath + "'");
 			msg.WriteLine("Mode:\t'" + _operationMode + "'");
@@ -394,7 +394,7 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 
 				AppLog.Output.WriteInformation($"Downloading '{_productCode}' to '{folderName}'", "Download New Version");
 
-				var tracker = onlineService.StartProductDownload(_productCode, _latestVersion, folderName, null, "#RSP:EM#");
+				var tracker = onlineService.StartProductDownload(_latestVersion, folderName, null, "#RSP:EM#");
 				if (tracker != null)
 				{
 					do
@@ -564,7 +564,7 @@ namespace WelmeLio.ApplicationCore.UpdateDownload
 			ZoneApplication.Current.Services.RegisterService<IAppLicenseService, Boot.Services.AppLicenseService>();
 
 			_lfAppLog = new LogFile(this.AppEnvironment.UserDataPath);
-			AppLog.Output.Sinks.Add(new LogFileSink(MessageType.Full, AdditionalInfo.Basic, _lfAppLog));
+			AppLog.Output.Sinks.Add(new LogFileSink(MessageType.All, AdditionalInfo.TimeStamp, _lfAppLog));
 
 			foreach (var service in ZoneApplication.Current.Services.FetchTypes<IScopeApplication>())
 			{

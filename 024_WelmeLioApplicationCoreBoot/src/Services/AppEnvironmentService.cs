@@ -78,6 +78,18 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 			// It will auto-migrate when used.
 			SystemMaintainanceMacros.MigrateCompanyName(this);
 		}
+
+		/// <summary>
+		/// Initialise the <see cref="AppEnvironmentService"/> class for another executable than the running one
+		/// </summary>
+		protected AppEnvironmentService(string strExePath)
+		{
+			_strExePath = strExePath;
+			_strExeName = Path.GetFileNameWithoutExtension(_strExePath);
+			_strExeDirectory = Path.GetDirectoryName(_strExePath);
+
+			SystemMaintainanceMacros.MigrateCompanyName(this);
+		}
 		#endregion
 
 		#region IScopeApplication Members

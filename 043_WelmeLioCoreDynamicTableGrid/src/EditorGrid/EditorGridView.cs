@@ -1132,10 +1132,15 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
         {
             Graphics grPaint = e.Graphics;
             // An infinite clip region means there is nothing definite to paint, and the painting
-            // below is skipped.
+            // below is skipped. Mono's double-buffer graphics carry no clip: there the paint
+            // rectangle is the clip.
             if (grPaint.Clip.IsInfinite(grPaint))
             {
-                return;
+                if (e.ClipRectangle.IsEmpty)
+                {
+                    return;
+                }
+                grPaint.SetClip(e.ClipRectangle);
             }
             grPaint.TextContrast = 12;
             grPaint.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;

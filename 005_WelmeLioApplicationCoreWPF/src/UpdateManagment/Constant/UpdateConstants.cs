@@ -24,5 +24,6 @@ namespace WelmeLio.ApplicationCore.WPF.UpdateManagment.Constant
         VersionAvailable,
         InstallDownloading,
         InstallDownloaded,
+        SetupStarted,
     }
 }

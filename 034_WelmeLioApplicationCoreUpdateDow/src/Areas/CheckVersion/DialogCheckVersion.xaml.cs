@@ -3,8 +3,8 @@ using System.Windows;
 using System.Windows.Input;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.WPFGUI.Messages;
-using WelmeLio.Core.WPFGUI.Visuals.Interop;
-using WelmeLio.Core.WPFGUI.Visuals.Theme.WindowStyle;
+using WelmeLio.Windows.API.Helper;
+using WelmeLio.Core.WPFGUI.Theme.WindowStyle;
 
 
 

@@ -310,7 +310,7 @@ namespace WelmeLio.ApplicationCore.UpdateDownload.Areas.CheckVersion
             // With no primary license nothing happens and the dialog stays as it is.
             if (license != null)
             {
-                TrackerDownload = _appOnlineService.StartProductDownload(license.ProductCode, _latestVersion,
+                TrackerDownload = _appOnlineService.StartProductDownload(_latestVersion,
                                                                      strDirectory, ProcessDownload,
                                                                      UpdateConstants.DOWNLOAD_END_MARKER);
                 // Cancels any check still pending once the download has started.
