@@ -17,7 +17,7 @@ namespace DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Processors
             _textProcessor = textProcessor;
         }
 
-        public override string ProcessValue(ProcessorContextDirect processorContext, IDataColumn column, ITextRow row, string value)
+        public override string ProcessValue(ProcessorContextDirect processorContext, IColumnEx column, ITextRow row, string value)
         {
             if (value == null || _textProcessor == null)
                 return value;

@@ -8,6 +8,6 @@ namespace DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Shared
         /// <summary>
         /// Returns the new value of the cell.
         /// </summary>
-        public abstract string ProcessValue(ProcessorContextDirect processorContext, IDataColumn column, ITextRow row, string value);
+        public abstract string ProcessValue(ProcessorContextDirect processorContext, IColumnEx column, ITextRow row, string value);
     }
 }

@@ -1,0 +1,18 @@
+namespace DataStream.Engine.Job.Interface
+{
+    /// <summary>
+    /// A list of Job elements; its owner is the Job or the rule that holds it.
+    /// </summary>
+    public interface IJobRuleContainer
+    {
+        object Owner { get; }
+
+        int Count { get; }
+
+        int IndexOf(object item);
+
+        void RemoveAt(int index);
+
+        object GetRootElement();
+    }
+}
