@@ -6,6 +6,7 @@ using WelmeLio.ApplicationCore.WPF;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.WPFGUI.Interfaces;
+using WelmeLio.Core.MVVM.EntityRelationship.Service;
 
 using LicenseTool.ViewModel;
 using LicenseTool.ViewModel.WindowModel.Main;

@@ -1,19 +1,15 @@
-using DataApp.Shared.Engine.Actions.AbstractCellIterator;
 using DataApp.Shared.Engine.ExchangeEdit.Configuration;
 using DataApp.Shared.Engine.FormatList;
 using WelmeLio.Core.IO.Helper;
-using WelmeLio.Core.Settings;
-using WelmeLio.Core.Text.Extensions.LineBreak;
-using WelmeLio.Core.Text.TextFile.TextFileEncoding;
+using WelmeLio.Core.Architecture.Settings;
+using static WelmeLio.Core.Text.Extensions.LineBreak;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 using WelmeLio.Core.TextTable.Shared;
-using WelmeLio.Core.TextTable.Shared.Enumerators;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views.BlockUi;
 using DataApp.Shared.Engine.ExchangeEdit.Interface;
 using System.Text;
 using System.Windows;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Regex.Storage;
 using DataCompare.Engine.Actions.Interface;
 
 namespace DataCompare.Engine.Helper

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DataCompare.Engine.Actions.Interface;
-using WelmeLio.Core.TextTable.Storage.Shared.Facades;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views;
 

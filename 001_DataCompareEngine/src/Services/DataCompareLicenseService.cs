@@ -64,8 +64,7 @@ namespace DataCompare.Engine.Services
         {
             switch (AppLicenses.ApplicationMode)
             {
-                case WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants.ApplicationMode.Professional:
-                case WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants.ApplicationMode.NonProfit:
+                case WelmeLio.ApplicationCore.Boot.Product.Licensing.Constants.ApplicationMode.Full:
                     return false;
                 default:
                     return countTest > MAX_LITE_ROWS;

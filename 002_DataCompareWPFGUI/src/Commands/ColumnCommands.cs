@@ -1,6 +1,5 @@
 using System.Windows;
 using WelmeLio.Core.WPFGUI.Command.Model;
-using DataCompare.WPFGUI.Properties;
 
 namespace DataCompare.WPFGUI.Commands
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using WelmeLio.Core.WPFGUI.Command.Model;
-using DataCompare.WPFGUI.Properties;
 
 namespace DataCompare.WPFGUI.Commands
 {

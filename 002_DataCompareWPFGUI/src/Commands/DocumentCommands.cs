@@ -1,5 +1,4 @@
 using WelmeLio.Core.WPFGUI.Command.Model;
-using WelmeLio.Core.WPFGUI.Command.Services;
 
 namespace DataCompare.WPFGUI.Commands
 {

@@ -1,6 +1,4 @@
 using WelmeLio.Core.WPFGUI.Command.Model;
-using WelmeLio.Core.WPFGUI.Command.Services;
-using WelmeLio.Core.WPFGUI.Helper;
 
 namespace DataCompare.WPFGUI.Commands
 {

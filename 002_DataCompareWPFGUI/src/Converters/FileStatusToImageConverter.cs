@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-using WelmeLio.Core.Architecture.AsyncWorker.ActionState;
+using static WelmeLio.Core.Architecture.AsyncWorker.ActionState;
 using System.Windows.Controls;
 
 namespace DataCompare.WPFGUI.Converters

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
-using WelmeLio.Core.Helper.Extension.Shared;
 using WelmeLio.Core.Text.Extensions;
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using WelmeLio.Core.IO.Helper;
 using DataApp.Shared.Engine.ExchangeEdit.Configuration;
 using DataApp.Shared.Engine.FormatList.Helper;

@@ -1,11 +1,5 @@
-using WelmeLio.Core.Macro.Host;
-using WelmeLio.Core.MVVM.Model;
-using WelmeLio.Core.MVVM.Service;
-using WelmeLio.Core.Helper.File.Extension;
 using WelmeLio.Core.MVVM.EntityRelationship.Service;
 using DataCompare.WPFGUI.WindowView.Main.Page.Compare;
-using DataCompare.WPFGUI.WindowView.Main.Page.FixedTable;
-using DataCompare.Engine.Table;
 using DataCompare.WPFGUI.WindowView.Main;
 using DataCompare.WPFGUI.WindowView.Main.Interface;
 using WelmeLio.ApplicationCore.WPF.Banner.Interfaces;

@@ -1,4 +1,3 @@
-using WelmeLio.Core.Helper.Extension.Shared;
 using WelmeLio.Core.MVVM.Mapper;
 using DataCompare.Engine.Document.DocumentView;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel;

@@ -3,11 +3,7 @@ namespace DataCompare.WPFGUI.Model {
     using System.Collections.Generic;
     using WelmeLio.Core.Collections;
     using WelmeLio.Core.Collections.Interfaces;
-    using WelmeLio.Core.MVVM.EntityRelationship.Association;
-    using WelmeLio.Core.MVVM.EntityRelationship.Constant;
     using WelmeLio.Core.MVVM.EntityRelationship.Implimentation;
-    using WelmeLio.Core.MVVM.EntityRelationship.Notification.EventArguments._ObservableCollection;
-    using WelmeLio.Core.MVVM.ViewModel.BoundTypes.Selector;
     using WelmeLio.Core.MVVM.ViewModelList.Embellisher;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
     using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Events;

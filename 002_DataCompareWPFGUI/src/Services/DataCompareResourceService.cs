@@ -27,7 +27,7 @@ namespace DataCompare.WPFGUI.Services {
     /// Application-wide holder of profiles, recent-file lists, default values and the background
     /// processor. Most members are created on first use and then saved back whenever they change.
     /// </summary>
-    public class DataCompareResourceService : IDataCompareResourceService {
+    public class DataCompareResourceService : IDataCompareResourceService, IScopeApplication {
         private readonly ToolDefaultValues _defaultValues = new ToolDefaultValues();
 
         private DataProfileCollection _dataProfiles;

@@ -16,7 +16,7 @@ namespace DataCompare.WPFGUI.Services {
     /// Tracks open page containers through the view manager. All window actions are queued on the
     /// UI dispatcher.
     /// </summary>
-    public class DataCompareWindowManagerService : IDataCompareWindowManagerService {
+    public class DataCompareWindowManagerService : IDataCompareWindowManagerService, IScopeApplication {
         private IViewManagerService _viewManager;
 
         private readonly List<IPageContainer> _openWindows = new List<IPageContainer>();

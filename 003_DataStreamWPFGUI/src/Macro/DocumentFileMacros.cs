@@ -3,6 +3,7 @@ using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.WPFGUI.Services.Contract;
 using System.Windows;
 using DataStream.WPFGUI.WindowView.Main;
+using WelmeLio.Core.MVVM.EntityRelationship.Service;
 
 namespace DataStream.WPFGUI.Macro
 {

@@ -197,8 +197,8 @@ namespace DataStream.WPFGUI.Services
         {
             IAppFacilitiesService svcFacilities = ZoneApplication.Current.Services.Locate<IAppFacilitiesService>();
             _defaultValues.Encoding = svcFacilities.AppSettings.GetValue("Defaults/Encoding", WelmeLio.Core.Text.TextFile.TextFileEncoding.EncodingSupported.UTF8BOM);
-            _defaultValues.CellSeparator = svcFacilities.AppSettings.GetValue("Defaults/CellSeperator", WelmeLio.Core.Text.Extensions.LineBreak.Format.WINDOWS);
-            _defaultValues.LineSeparator = svcFacilities.AppSettings.GetValue("Defaults/LineSeperator", WelmeLio.Core.Text.Extensions.LineBreak.Format.WINDOWS);
+            _defaultValues.CellSeparator = svcFacilities.AppSettings.GetValue("Defaults/CellSeperator", WelmeLio.Core.Text.Extensions.LineBreak.Format.CRNL);
+            _defaultValues.LineSeparator = svcFacilities.AppSettings.GetValue("Defaults/LineSeperator", WelmeLio.Core.Text.Extensions.LineBreak.Format.CRNL);
             _defaultValues.AppendExtraLine = svcFacilities.AppSettings.GetValue("Defaults/AppendExtraLine", false);
             // Unlike the other defaults, the maximum cell size comes from user settings rather
             // than app settings.

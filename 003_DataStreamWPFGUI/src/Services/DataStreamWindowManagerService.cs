@@ -10,6 +10,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
+using WelmeLio.Core.MVVM.EntityRelationship.Service;
+using IDocumentContainer = DataStream.WPFGUI.WindowView.Main.Interface.IDocumentContainer;
 
 namespace DataStream.WPFGUI.Services
 {

@@ -5,6 +5,7 @@ using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.EntityRelationship.Resources;
 using ModelMediator = WelmeLio.Core.Architecture.ZoneManager.Resources.ModelMediator;
 using WelmeLio.Core.Architecture.Settings;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.EntityRelationship.Interface;
 using WelmeLio.Core.WPFGUI.EntityRelationship.Helper;
 using WelmeLio.Core.WPFGUI.EntityRelationship.Implimentation;
@@ -40,6 +41,42 @@ namespace WelmeLio.ApplicationCore.WPF.ViewModel
 		protected BaseWindowViewModel(IViewModel parentViewModel) : base(parentViewModel)
 		{
 			ApplicationInstance.Current.Mediator.Register<MsgLicenseChanged>(this, Handler_LicenseChanged);
+		}
+
+		/// <summary>
+		/// Initialises a new instance of the <see cref="BaseWindowViewModel"/> class in a zone.
+		/// </summary>
+		/// <param name="zone">Zone whose mediator and registry the window uses</param>
+		protected BaseWindowViewModel(ZoneBase zone) : this()
+		{
+			Zone = zone;
+		}
+
+		private ZoneBase _zone;
+
+		/// <summary>
+		/// The zone the window lives in; the hooks run only when it really changes.
+		/// </summary>
+		public ZoneBase Zone
+		{
+			get => _zone;
+			protected set
+			{
+				if (!ReferenceEquals(_zone, value))
+				{
+					OnZoneChanging();
+					_zone = value;
+					OnZoneChanged();
+				}
+			}
+		}
+
+		protected virtual void OnZoneChanging()
+		{
+		}
+
+		protected virtual void OnZoneChanged()
+		{
 		}
 
 		/// <summary>

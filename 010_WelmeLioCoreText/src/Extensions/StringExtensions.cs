@@ -36,7 +36,7 @@ namespace WelmeLio.Core.Text.Extensions
         #region [ NullEquals ]
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool NullEquals(string valueOne, string valueTwo)
+        public static bool NullEquals(this string valueOne, string valueTwo)
         {
             // Null and "" count as equal. "" against "x" falls through and compares unequal.
             if (string.IsNullOrEmpty(valueOne) && string.IsNullOrEmpty(valueTwo))
@@ -47,7 +47,7 @@ namespace WelmeLio.Core.Text.Extensions
             return string.Equals(valueOne, valueTwo);
         }
 
-        public static bool NullEquals(string valueOne, string valueTwo, StringComparison currentCulture)
+        public static bool NullEquals(this string valueOne, string valueTwo, StringComparison currentCulture)
         {
             if (string.IsNullOrEmpty(valueOne) && string.IsNullOrEmpty(valueTwo))
             {

@@ -1,3 +1,7 @@
+using System;
+using System.Windows;
+using System.Windows.Threading;
+using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.ViewModel;
 
@@ -51,6 +55,21 @@ namespace WelmeLio.Core.WPFGUI.ViewModel
 
         protected virtual void OnZoneChanged()
         {
+        }
+
+        /// <summary>
+        /// Queues a tracker callback onto the UI thread, as BaseViewModelPresenter does; dropped
+        /// when there is no dispatcher.
+        /// </summary>
+        protected void ThreadSafeHandler<T>(Action<ITracker<T>> actionCallback, ITracker<T> tracker)
+        {
+            Dispatcher dispatcher = Application.Current?.Dispatcher;
+            if (dispatcher == null)
+            {
+                return;
+            }
+
+            dispatcher.BeginInvoke(actionCallback, tracker);
         }
     }
 }

@@ -5,7 +5,8 @@ namespace DataApp.Shared.Engine.FormatList
 {
     /// <summary>
     /// How a delimited text file is read and written, and which file extensions use it.
-    /// Extensions are separated by ';', for example ".csv;.txt".
+    /// Extensions are separated by ';', for example ".csv;.txt". The delimiter characters are
+    /// written as DelimeterSet.EncodeChar gives them, so a tab is "Tab".
     /// </summary>
     public class DataProfile
     {
@@ -13,19 +14,34 @@ namespace DataApp.Shared.Engine.FormatList
 
         public string Extensions { get; set; } = string.Empty;
 
-        public string Separator { get; set; } = ",";
+        public string FieldSeparate { get; set; } = ",";
 
-        public string Quote { get; set; } = "\"";
+        public string FieldOpen { get; set; } = "\"";
 
-        public bool HasHeader { get; set; } = true;
+        public string FieldClose { get; set; } = "\"";
+
+        public string EscapeCharacter { get; set; } = string.Empty;
+
+        public bool FirstRowHeader { get; set; } = true;
+
+        /// <summary>
+        /// Every written cell is surrounded by the open and close characters.
+        /// </summary>
+        public bool AlwaysSurround { get; set; }
+
+        /// <summary>
+        /// Copying to the clipboard in this profile includes the column names.
+        /// </summary>
+        public bool ClipboardIncludeHeader { get; set; }
 
         public DelimeterSet CreateDelimeters()
         {
             return new DelimeterSet
             {
-                FieldSeparate = DelimeterSet.StringToChar(Separator),
-                FieldOpen = DelimeterSet.StringToChar(Quote),
-                FieldClose = DelimeterSet.StringToChar(Quote)
+                FieldSeparate = DelimeterSet.DecodeChar(FieldSeparate),
+                FieldOpen = DelimeterSet.DecodeChar(FieldOpen),
+                FieldClose = DelimeterSet.DecodeChar(FieldClose),
+                EscapeCharacter = DelimeterSet.DecodeChar(EscapeCharacter)
             };
         }
 

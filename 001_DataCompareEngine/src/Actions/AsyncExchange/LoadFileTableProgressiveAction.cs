@@ -1,12 +1,8 @@
-using DataApp.Shared.Engine.EngineSavedState;
 using DataApp.Shared.Engine.ExchangeEdit.Interface;
 using DataApp.Shared.Engine.InputStream;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.Interface;
-using WelmeLio.Core.IO.Thread;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
-using WelmeLio.Core.WPFGUI.Helper.Dispatcher;
-using WelmeLio.Core.WPFGUI.Helper.Dispatcher.Extensions;
 using System;
 
 namespace DataCompare.Engine.Actions.AsyncExchange

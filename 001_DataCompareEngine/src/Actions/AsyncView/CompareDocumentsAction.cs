@@ -2,7 +2,6 @@ using DataApp.Shared.Engine.Exchange;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Collections;
-using WelmeLio.Core.TextTable.Extension;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
@@ -22,8 +21,6 @@ using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views;
 using WelmeLio.Core.Text.Extensions;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation.Sort;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation.Sort.Thread;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -411,7 +408,7 @@ namespace DataCompare.Engine.Actions.AsyncView
         {
             // ToDictionary throws if two mappings share the same left column.
             var columnJoin = columnMaps.Where(map => map.LeftColumn != null && map.RightColumn != null).ToDictionary(map => map.LeftColumn, map => map);
-            foreach (var columnLeft in viewLeft.Columns)
+            foreach (Column columnLeft in viewLeft.Columns)
             {
                 if (columnJoin.TryGetValue(columnLeft, out var map))
                 {
@@ -428,7 +425,7 @@ namespace DataCompare.Engine.Actions.AsyncView
         {
             // ToDictionary throws if two mappings share the same right column.
             var columnJoin = columnMaps.Where(map => map.LeftColumn != null && map.RightColumn != null).ToDictionary(map => map.RightColumn, map => map);
-            foreach (var columnRight in viewRight.Columns)
+            foreach (Column columnRight in viewRight.Columns)
             {
                 if (columnJoin.TryGetValue(columnRight, out var map))
                 {

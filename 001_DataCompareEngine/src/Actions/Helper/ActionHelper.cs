@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Text;
 using DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Shared;
-using DataCompare.Engine.Actions.DataClean.Direct.Builtin.Rule;
 using DataCompare.Engine.Actions.Shared.Model;
 using DataCompare.Engine.Contract;
 using DataCompare.Engine.Document;

@@ -30,7 +30,37 @@ namespace DataCompare.Engine.Document.Constant
         /// <summary>
         /// Storage is loaded and complete.
         /// </summary>
-        Complete
+        Complete,
+
+        /// <summary>
+        /// Storage is read and its size is being checked against the licence.
+        /// </summary>
+        CheckingLicense,
+
+        /// <summary>
+        /// Storage is read and is being handed to the view.
+        /// </summary>
+        Loaded,
+
+        /// <summary>
+        /// Storage is open for editing.
+        /// </summary>
+        Session,
+
+        /// <summary>
+        /// Storage could not be read, or not in full.
+        /// </summary>
+        Invalid,
+
+        NoState,
+
+        AutoSave,
+
+        Save,
+
+        SaveAs,
+
+        SavedError
 
     }
 

@@ -3,7 +3,6 @@ using DataCompare.Engine.Actions.Helper;
 using DataCompare.Engine.Actions.Interface;
 using DataCompare.Engine.Actions.Shared.Model;
 using DataCompare.Engine.Document.Constant;
-using DataCompare.Engine.Session.Context;
 using DataCompare.WPFGUI.WindowView.Main.Interface;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Interface;
 
@@ -38,7 +37,7 @@ namespace DataCompare.WPFGUI.ActionView.Document
             // The side is stored on the instance, not kept local, so later code on this action can
             // see which side was targeted.
             Orientation = ParameterHelper.ExtractSide(objParam);
-            DataPresenterContext dataContext = context?.ResolveSide(Orientation);
+            DocumentContext dataContext = context?.ResolveSide(Orientation);
             IDocumentPanelData panel = dataContext?.Presenter as IDocumentPanelData;
             IPageCompare? page = (panel as IDocumentPanel)?.DocumentPage;
             // Stops when there is no context, no presenter, no panel of this type, or no document.
@@ -83,7 +82,7 @@ namespace DataCompare.WPFGUI.ActionView.Document
         {
             bool? readWrite = ParameterHelper.ExtractLock(objParam);
             CommandSide side = ParameterHelper.ExtractSide(objParam);
-            DataPresenterContext dataContext = context?.ResolveSide(side);
+            DocumentContext dataContext = context?.ResolveSide(side);
             IDocumentPanelData panel = dataContext?.Presenter as IDocumentPanelData;
             IPageCompare? page = (panel as IDocumentPanel)?.DocumentPage;
             if (panel?.DataDocument == null)

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using DataCompare.WPFGUI.Model;
 using DataCompare.WPFGUI.ViewControl.ColumnSelectMap.Model;
-using DataCompare.WPFGUI.ViewControl.ColumnSelectMap.ViewModel;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.MVVM.EntityRelationship.Implimentation;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;

@@ -5,7 +5,7 @@ using WelmeLio.Core.MVVM.Extensions;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.MVVM.ViewModel.Events;
-using WelmeLio.Core.Text.Cleaner;
+using WelmeLio.Core.Text.Formatting.Cleaner;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Events;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;

@@ -5,6 +5,7 @@ using WelmeLio.Core.Common;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;
 using WelmeLio.Core.Text.Common;
+using WelmeLio.Core.Text.Helper;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Events;

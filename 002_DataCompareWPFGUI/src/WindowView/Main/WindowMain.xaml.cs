@@ -22,7 +22,6 @@ using WelmeLio.Core.WPFGUI.Enhancements.AttachedProperties.Interfaces;
 using WelmeLio.Core.WPFGUI.Enhancements.MarkupExtensions;
 using WelmeLio.Core.WPFGUI.Extensions;
 using WelmeLio.Core.WPFGUI.FileCollection;
-using WelmeLio.Core.WPFGUI.Html.Fonts;
 using WelmeLio.Core.WPFGUI.SettingsSpecialised;
 using WelmeLio.Core.WPFGUI.Theme.WindowStyle;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
@@ -182,7 +181,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 DocumentCommands.DocumentUnlock.MapTo(ViewModel.CommandDocumentLock, false),
                 DocumentCommands.DocumentCopyName.MapTo(ViewModel.CommandDocumentCopyPath, PathPart.Name),
                 DocumentCommands.DocumentCopyPath.MapTo(ViewModel.CommandDocumentCopyPath, PathPart.Path),
-                DocumentCommands.DocumentCopyFilePath.MapTo(ViewModel.CommandDocumentCopyPath, PathPart.File),
+                DocumentCommands.DocumentCopyFilePath.MapTo(ViewModel.CommandDocumentCopyPath, PathPart.Full),
 
                 // Copying commands.
                 ApplicationCommands.Cut.MapTo(ViewModel.CommandCut),

@@ -4,6 +4,7 @@ namespace DataStream.WPFGUI.Component.ViewModel
 	using WelmeLio.Core.WPFGUI.Services.Contract;
 
 	using WelmeLio.Core.MVVM.ViewModel;
+	using WelmeLio.Core.MVVM.EntityRelationship.Service;
 
 	/// <summary>
 	/// View model for the file source.

@@ -7,10 +7,12 @@ namespace DataStream.WPFGUI.Component.ViewModel
 	using WelmeLio.Core.MVVM.ViewModel;
 
 	using DataStream.Engine.Job.Rules.Model;
-	using WelmeLio.Core.Text.Common;
+
 	using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 	using static WelmeLio.Core.Text.Extensions.LineBreak;
 	using DataApp.Shared.WPFGUI.Helper;
+	using WelmeLio.Core.Text.Helper;
+	using WelmeLio.Core.MVVM.EntityRelationship.Service;
 
 	/// <summary>
 	/// View model for the file output.
@@ -210,9 +212,9 @@ namespace DataStream.WPFGUI.Component.ViewModel
 		private System.Collections.Generic.IEnumerable<ListEntry<Format>> GetLineSeperators()
 		{
 			// return the items
-			yield return new ListEntry<Format>("Carriage Return/New Line", Format.CRLF);
+			yield return new ListEntry<Format>("Carriage Return/New Line", Format.CRNL);
 			// The order here is the order shown in the drop-down, with CRLF first.
-			yield return new ListEntry<Format>("New Line", Format.LF);
+			yield return new ListEntry<Format>("New Line", Format.NL);
 			yield return new ListEntry<Format>("Carriage Return", Format.CR);
 		}
 	}

@@ -5,6 +5,8 @@ namespace DataStream.WPFGUI.Component.ViewModel
 	using WelmeLio.Core.Text.Common;
 	using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 	using DataStream.Engine.Job.Rules.Model;
+	using WelmeLio.Core.Text.Helper;
+	using WelmeLio.Core.MVVM.EntityRelationship.Service;
 
 	/// <summary>
 	/// View model for the text file source.

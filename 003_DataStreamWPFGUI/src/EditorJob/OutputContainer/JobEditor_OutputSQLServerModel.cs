@@ -13,6 +13,7 @@ using WelmeLio.Core.Encrypt;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
 using System.Data;
+using AsyncWorker = WelmeLio.Core.Architecture.AsyncWorker;
 
 namespace DataStream.WPFGUI.EditorJob.OutputContainer
 {

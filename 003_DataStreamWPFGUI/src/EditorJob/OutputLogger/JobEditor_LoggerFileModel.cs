@@ -8,6 +8,7 @@ using DataStream.WPFGUI.EditorJob.Interface;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.Text.Common;
 using WelmeLio.Core.Text.TextFile;
+using WelmeLio.Core.Text.Helper;
 
 namespace DataStream.WPFGUI.EditorJob.OutputLogger
 {
@@ -68,7 +69,7 @@ namespace DataStream.WPFGUI.EditorJob.OutputLogger
         /// <summary>
         /// Enable Encodings Supported 
         /// </summary>
-        public bool EnableEncodingsSpecific => Rule.Encoding == TextFileEncoding.EncodingSupported.Custom;
+        public bool EnableEncodingsSpecific => Rule.Encoding == TextFileEncoding.EncodingSupported.Specific;
 
         /// <summary>
         /// Edit Template 

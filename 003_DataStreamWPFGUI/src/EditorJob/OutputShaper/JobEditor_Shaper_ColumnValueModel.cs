@@ -92,7 +92,7 @@ namespace DataStream.WPFGUI.EditorJob.OutputShaper
 					using (OpenCleanerHandle handle = sharedResource.OpenCleanerCache.Open(reference))
 					{
 						// A handle without a DataCleaner is skipped and adds no items.
-						if (handle.DataCleaner is DataCleaner cleaner)
+						if (handle.DataCleaner is DataCleanRules cleaner)
 						{
 							foreach (RuleSelectionColumn_Base selector in cleaner.ColumnSelectors.Where(FilterColumnSelector))
 							{

@@ -8,6 +8,7 @@ using WelmeLio.Core.MVVM.ListSync;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;
 using WelmeLio.Core.MVVM.ViewModelList;
 using WelmeLio.Core.Text.Common;
+using WelmeLio.Core.Text.Helper;
 
 namespace DataStream.WPFGUI.EditorJob.OutputShaper
 {
@@ -19,7 +20,7 @@ namespace DataStream.WPFGUI.EditorJob.OutputShaper
         #region Fields
         private readonly ListEntryCollection<RuleShaper_RowRatio.AllocationType> _allocationTypes;
         private readonly BoundItemCollection<RatioBucket, ItemList<RatioBucket>> _viewRatioBuckets;
-        private ObservableToBoundAdaptor<RatioBucket, ItemList<RatioBucket>> _viewRatioBucketsAdaptor;
+        private ObservableToBoundAdaptorTyped<RatioBucket, ItemList<RatioBucket>> _viewRatioBucketsAdaptor;
 
         private RelayCommand _cmdAddColumn;
         private RelayCommand _cmdDelete;
@@ -38,7 +39,7 @@ namespace DataStream.WPFGUI.EditorJob.OutputShaper
             _viewRatioBuckets = new BoundItemCollection<RatioBucket, ItemList<RatioBucket>>(rule => new ItemSelect<RatioBucket>(rule));
             // The adaptor mirrors Rule.Buckets into the view collection, so buckets are added or
             // removed on the rule and the view follows.
-            _viewRatioBucketsAdaptor = new ObservableToBoundAdaptor<RatioBucket, ItemList<RatioBucket>>(ruleEdit.Buckets, _viewRatioBuckets, true);
+            _viewRatioBucketsAdaptor = new ObservableToBoundAdaptorTyped<RatioBucket, ItemList<RatioBucket>>(ruleEdit.Buckets, _viewRatioBuckets, true);
             _viewRatioBuckets.CollectionChanged += _viewRatioBuckets_CollectionChanged;
         }
 

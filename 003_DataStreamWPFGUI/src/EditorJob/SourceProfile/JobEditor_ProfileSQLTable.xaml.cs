@@ -19,6 +19,7 @@ using WelmeLio.Core.MVVM.ViewModelList.Interface;
 using WelmeLio.Core.Collections.Interfaces;
 using System.Windows.Input;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
+using WelmeLio.Core.Text.Helper;
 
 namespace DataStream.WPFGUI.EditorJob.SourceProfile
 {
@@ -65,7 +66,7 @@ namespace DataStream.WPFGUI.EditorJob.SourceProfile
         /// </summary>
         private readonly BoundItemCollection<TableMarker, ItemList<TableMarker>> _viewTableMarkers = new BoundItemCollection<TableMarker, ItemList<TableMarker>>(rule => new ItemSelect<TableMarker>(rule));
 
-        private ObservableToBoundAdaptor<TableMarker, ItemList<TableMarker>> _viewTableMarkersAdaptor;
+        private ObservableToBoundAdaptorTyped<TableMarker, ItemList<TableMarker>> _viewTableMarkersAdaptor;
 
         private RelayCommand _cmdAddTable;
         private RelayCommand _relayCmdDelete;
@@ -77,7 +78,7 @@ namespace DataStream.WPFGUI.EditorJob.SourceProfile
         {
             // Keeps ViewTables in step with ruleEdit.Tables, so commands change Rule.Tables and
             // the grid follows through the adaptor.
-            _viewTableMarkersAdaptor = new ObservableToBoundAdaptor<TableMarker, ItemList<TableMarker>>(ruleEdit.Tables, _viewTableMarkers, true);
+            _viewTableMarkersAdaptor = new ObservableToBoundAdaptorTyped<TableMarker, ItemList<TableMarker>>(ruleEdit.Tables, _viewTableMarkers, true);
             _viewTableMarkers.CollectionChanged += _viewTableMarkers_CollectionChanged;
 
             // Table profiles need a database connection, so only SQL Server containers are

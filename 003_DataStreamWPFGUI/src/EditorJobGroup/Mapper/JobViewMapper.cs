@@ -25,6 +25,7 @@ using DataStream.WPFGUI.EditorJob.SourceProfile;
 using WelmeLio.Core.MVVM.Mapper;
 using WelmeLio.Core.Text.Common;
 using System.Collections.Generic;
+using WelmeLio.Core.Text.Helper;
 
 namespace DataStream.WPFGUI.EditorJobGroup.Mapper;
 

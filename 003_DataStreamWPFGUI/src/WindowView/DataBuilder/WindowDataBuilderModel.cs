@@ -40,7 +40,7 @@ using DataApp.Shared.Engine.Exchange.Source.Common;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Source.Instance.Container;
 using DataApp.Shared.Engine.Exchange.Source.Instance.Profile;
-using DataApp.Shared.Engine.Exchange.Stage;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using DataApp.Shared.WPFGUI.Shared;
 using DataApp.Shared.WPFGUI.Reference;
 using DataApp.Shared.WPFGUI.Resources;
@@ -63,6 +63,7 @@ using DataStream.WPFGUI.Model;
 using DataStream.WPFGUI.Contract;
 
 using ICSharpCode.AvalonEdit.Document;
+using ISidePanel = DataStream.WPFGUI.WindowView.DataBuilder.Interface.ISidePanel;
 
 namespace DataStream.WPFGUI.WindowView.DataBuilder {
     public class WindowDataBuilderModel : BaseWindowViewModel, IBuilderContainer {

@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
+using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
+using WelmeLio.Core.Architecture.Logging.Interface;
+using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
 using WelmeLio.Core.Data.CRM.Interface;
 using WelmeLio.Core.Data.Dialect.Interface;
 using WelmeLio.Core.Data.FactorySql;
@@ -30,6 +33,11 @@ namespace DataStream.Engine.Descriptor.Target
         public string Location => $"{_serverName}/{_databaseName}/{Name}";
 
         public string LocationName => $"{_serverName}/{_databaseName}";
+
+        public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
+        {
+            return new TargetTableBuffer(WriteTable, groupName, valueBag, logTarget);
+        }
 
         public void WriteTable(RecordTable table)
         {

@@ -7,7 +7,11 @@ namespace DataStream.Engine.Job.CleanerManagement
     /// </summary>
     public class CleanerReferenceEmbedded : CleanerReference
     {
-        public DataCleanRules Cleaner { get; set; } = new DataCleanRules();
+        private DataCleanRules _cleaner = new DataCleanRules();
+
+        public DataCleanRules Cleaner { get => _cleaner; set => SetAndNotify(ref _cleaner, value); }
+
+        public override bool IsExecutable => Cleaner != null;
 
         public DataCleanRules Open()
         {

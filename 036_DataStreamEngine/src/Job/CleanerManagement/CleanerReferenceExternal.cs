@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace DataStream.Engine.Job.CleanerManagement
 {
     /// <summary>
@@ -5,6 +7,29 @@ namespace DataStream.Engine.Job.CleanerManagement
     /// </summary>
     public class CleanerReferenceExternal : CleanerReference
     {
-        public string FileName { get; set; } = string.Empty;
+        private string _fileName = string.Empty;
+
+        public string FileName { get => _fileName; set { if (SetAndNotify(ref _fileName, value)) RaisePropertyChanged(nameof(ResolvedPath)); } }
+
+        /// <summary>
+        /// The folder of the Cleaner file, a relative name taken from the Job's folder.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string ResolvedPath
+        {
+            get
+            {
+                string filePath = JobPathHelper.ResolvePath(GetRootElement() as JobRules, FileName);
+                return string.IsNullOrEmpty(filePath) ? string.Empty : Path.GetDirectoryName(filePath);
+            }
+        }
+
+        /// <summary>
+        /// The Cleaner file itself, a relative name taken from the Job's folder.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string ResolvedFileName => JobPathHelper.ResolvePath(GetRootElement() as JobRules, FileName);
+
+        public override bool IsExecutable => File.Exists(ResolvedFileName);
     }
 }

@@ -1,17 +1,17 @@
 namespace DataStream.Engine.Job.Constant
 {
     /// <summary>
-    /// The steps of a Job, in processing order; Null marks no step.
+    /// The steps of a Job; Null marks no step.
     /// </summary>
     public enum JobClass
     {
         Null,
-        Cleaner,
-        Source,
-        Profile,
-        Output,
-        Format,
-        Shaper,
-        Logger
+        CleanerReference,
+        SourceContainer,
+        SourceFormat,
+        OutputContainer,
+        OutputFormat,
+        OutputShaper,
+        OutputLogger
     }
 }

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using DataStream.Engine.Job.Rules;
 using System.Collections.ObjectModel;
 using DataStream.Engine.Job.Events;
 using DataStream.Engine.Job.Interface;
@@ -44,6 +47,16 @@ namespace DataStream.Engine.Job.Helper
         }
 
         int IJobRuleContainer.IndexOf(object item) => item is T tItem ? IndexOf(tItem) : -1;
+
+        void IJobRuleContainer.Insert(int index, object item) => Insert(index, (T)item);
+
+        /// <summary>
+        /// The rule with the ID, or null.
+        /// </summary>
+        public T FindByID(Guid id)
+        {
+            return this.FirstOrDefault(item => (item as JobRule_Base)?.ID == id);
+        }
 
         public void AddRange(IEnumerable<T> items)
         {

@@ -13,6 +13,10 @@ namespace DataStream.Engine.Job.Interface
 
         void RemoveAt(int index);
 
+        void Insert(int index, object item);
+
+        void Move(int oldIndex, int newIndex);
+
         object GetRootElement();
     }
 }

@@ -8,8 +8,8 @@ using WelmeLio.ApplicationCore.WPF.Commands;
 using WelmeLio.ApplicationCore.WPF.SettingsSpecialised;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
-using WelmeLio.Core.MVVM.ViewModel;
-using WelmeLio.Core.WPFGUI.AttachedProperties.Interfaces;
+using WelmeLio.Core.MVVM.EntityRelationship.Implimentation;
+using WelmeLio.Core.WPFGUI.Enhancements.AttachedProperties.Interfaces;
 
 using Fluent;
 

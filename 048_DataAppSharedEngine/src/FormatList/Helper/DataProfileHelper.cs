@@ -34,15 +34,15 @@ namespace DataApp.Shared.Engine.FormatList.Helper
         {
             return new DataProfileCollection(new[]
             {
-                new DataProfile { Name = "CSV", Extensions = ".csv", Separator = ",", Quote = "\"" },
-                new DataProfile { Name = "Tab Separated", Extensions = ".tsv;.tab", Separator = "\t", Quote = "\"" },
-                new DataProfile { Name = "Pipe Separated", Extensions = ".psv", Separator = "|", Quote = "\"" }
+                new DataProfile { Name = "CSV", Extensions = ".csv", FieldSeparate = "," },
+                new DataProfile { Name = "Tab Separated", Extensions = ".tsv;.tab", FieldSeparate = "Tab" },
+                new DataProfile { Name = "Pipe Separated", Extensions = ".psv", FieldSeparate = "|" }
             });
         }
 
         public static RecordTable ReadTable(DataProfile profile, TextReader textReader)
         {
-            using (TextDataReader dataReader = new TextDataReader(textReader, CellParserFactory.FromTokenSet(profile.CreateDelimeters()), profile.HasHeader))
+            using (TextDataReader dataReader = new TextDataReader(textReader, CellParserFactory.FromTokenSet(profile.CreateDelimeters()), profile.FirstRowHeader))
             {
                 return dataReader.FromReader();
             }
@@ -55,7 +55,7 @@ namespace DataApp.Shared.Engine.FormatList.Helper
         {
             using (TextDataWriter dataWriter = new TextDataWriter(textWriter, profile.CreateDelimeters()))
             {
-                dataWriter.IncludeHeaders = profile.HasHeader;
+                dataWriter.IncludeHeaders = profile.FirstRowHeader;
                 table.ToWriter(dataWriter);
             }
         }

@@ -40,7 +40,7 @@ namespace DataCompare.Engine.Actions.Direct.Auto
                 view = (field_source.Source as View);
                 // The selection is rebuilt from the iterator bounds so undo restores the edited
                 // area.
-                selection = new CellSelection(CellBlock.Shape.Freeform, field_source.Bounds);
+                selection = new CellSelection(CellBlock.Shape.Block, field_source.Bounds);
                 iterator = field_source;
             }
             else

@@ -488,7 +488,7 @@ namespace DataCompare.Engine.Actions.Direct.Edit
         /// </summary>
         public static string MakeClipboardLockError()
         {
-            string szLockingProcess = ClipboardHelper.GetLockingWindowText();
+            string szLockingProcess = ClipboardExt.GetLockingWindowText();
             string szError = "The clipboard operation failed.";
             if (!string.IsNullOrEmpty(szLockingProcess))
             {

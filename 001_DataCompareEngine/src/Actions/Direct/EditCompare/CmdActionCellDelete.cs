@@ -104,7 +104,7 @@ namespace DataCompare.Engine.Actions.Direct.EditCompare
 
                 IEditCapture capture = view.Source.EndCapture();
 
-                ResultMessage = this.MakeCaptureChangeMessage(capture, "deleted", "No cells deleted.");
+                ResultMessage = ActionHelper.MakeCaptureChangeMessage(capture, "deleted", "No cells deleted.");
                 // Only a capture with at least one change marks the comparison as changed.
                 CompareChange = (capture.ChangeCount > 0);
 

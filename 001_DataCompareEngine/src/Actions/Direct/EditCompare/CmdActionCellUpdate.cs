@@ -117,7 +117,7 @@ namespace DataCompare.Engine.Actions.Direct.EditCompare
 
                 IEditCapture capture = view.Source.EndCapture();
 
-                ResultMessage = this.MakeCaptureChangeMessage(capture, "updated", "No cells updated.");
+                ResultMessage = ActionHelper.MakeCaptureChangeMessage(capture, "updated", "No cells updated.");
                 CompareChange = (capture.ChangeCount > 0);
 
                 return new ActionCaptureGridChange(this, context, selection, capture);

@@ -140,7 +140,7 @@ namespace DataCompare.Engine.Actions.Direct.EditCompare
 
                 var result = viewSideView.Source.EndCapture();
 
-                ResultMessage = this.MakeCaptureChangeMessage(result, "added", "No columns added.");
+                ResultMessage = ActionHelper.MakeCaptureChangeMessage(result, "added", "No columns added.");
                 CompareChange = (result.ChangeCount > 0);
 
                 return new ActionCaptureGridChange(this, context, selection, result);

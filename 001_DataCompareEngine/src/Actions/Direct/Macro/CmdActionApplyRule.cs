@@ -7,8 +7,6 @@ using DataCompare.Engine.Actions.Interface;
 using DataCompare.Engine.Actions.Shared;
 using DataCompare.Engine.Actions.Shared.Constant;
 using DataCompare.Engine.Actions.Shared.Model;
-using DataCompare.Engine.Algorithm.AlgorithmDocument;
-using WelmeLio.Core.Architecture.Delegate.Func;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.MVVM.Extensions;
 using WelmeLio.Core.Text.Extensions;

@@ -1,13 +1,11 @@
 using System.ComponentModel;
 using DataApp.Shared.Engine.DataClean.Processors.Operation;
-using DataApp.Shared.Engine.DataClean.Processors.Rule.Builtin;
 using DataApp.Shared.WPFGUI.EditorDataCleaner;
 using DataCompare.Engine.Actions.Constant;
 using DataCompare.Engine.Actions.Helper;
 using DataCompare.Engine.Actions.Interface;
 using DataCompare.Engine.Actions.Shared;
 using DataCompare.Engine.Actions.Shared.Model;
-using DataCompare.Engine.Algorithm.AlgorithmDocument;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Text.Extensions;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;

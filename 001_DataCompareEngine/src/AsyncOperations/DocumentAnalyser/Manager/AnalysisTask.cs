@@ -100,7 +100,7 @@ namespace DataCompare.Engine.AsyncOperations.DocumentAnalyser.Manager
             {
                 // Complete, Error and Abandoned all count as completed; only None and Executing do
                 // not.
-                return _taskState != TaskState.None && _taskState != TaskState.Executing;
+                return _taskState != TaskState.Queued && _taskState != TaskState.Executing;
             }
         }
 

@@ -11,7 +11,6 @@ using WelmeLio.Core.Architecture.Logging;
 using WelmeLio.Core.Architecture.Logging.Extentions;
 using WelmeLio.Core.Architecture.Logging.Interface;
 using WelmeLio.Core.Collections.Interfaces;
-using WelmeLio.Core.Enums.Interface;
 using WelmeLio.Core.MVVM.EntityRelationship;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ListSync;

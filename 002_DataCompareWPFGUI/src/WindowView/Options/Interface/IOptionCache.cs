@@ -1,5 +1,4 @@
 using System;
-using WelmeLio.Core.Base.ValueState;
 
 namespace DataCompare.WPFGUI.WindowView.Options.Interface
 {

@@ -1,5 +1,6 @@
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Text.Common;
+using WelmeLio.Core.Text.Helper;
 using System.Collections.Generic;
 using System.Linq;
 using DataCompare.WPFGUI.WindowView.Options.Pages.Shared;

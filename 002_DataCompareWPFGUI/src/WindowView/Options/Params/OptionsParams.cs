@@ -1,4 +1,4 @@
-using WelmeLio.Core.Settings;
+using WelmeLio.Core.Architecture.Settings;
 using DataCompare.WPFGUI.WindowView.Options.Common;
 using DataCompare.WPFGUI.WindowView.Options.Interface;
 

@@ -5,7 +5,7 @@ using DataApp.Shared.Engine.DataClean.Rules.Operation.Cell.Shared;
 using DataApp.Shared.Engine.DataClean.Rules.Selection.Column.Shared;
 using DataApp.Shared.Engine.DataClean.Rules.Selection.Row.Shared;
 using DataApp.Shared.Engine.DataCleanContext;
-using DataApp.Shared.Engine.Exchange.Stage;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using WelmeLio.Core.TextTable.Storage.Shared.Extensions;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
@@ -22,7 +22,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
   /// </summary>
   public class CellSelectorEffect : ICellPresentEffect
   {
-    private readonly StageTable _dataSource;
+    private readonly RecordTable _dataSource;
     private readonly ProcessorContextDirect _processorContext;
 
     private RuleSelectionColumn_Base? _columnSelector;
@@ -37,7 +37,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
     private readonly Color? _colorCellSelect;
     private readonly Color? _colorCellChange;
 
-    public CellSelectorEffect( StageTable dataSource, ProcessorContextDirect processorContext, Color? colorCellSelect, Color? colorCellChange )
+    public CellSelectorEffect( RecordTable dataSource, ProcessorContextDirect processorContext, Color? colorCellSelect, Color? colorCellChange )
     {
       _dataSource = dataSource;
       _processorContext = processorContext;
@@ -111,7 +111,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
       }
 
       // Headers and other presenter kinds are left to the column and row effects.
-      if ( cellPresenter is not CellPresenterCellSimple cell )
+      if ( cellPresenter is not CellPresenterCellText cell )
       {
         return;
       }
@@ -129,7 +129,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
       }
 
       DataColumn column = _dataSource.Columns[cell.Column];
-      StageRow rowSource = _dataSource.Rows[cell.Row];
+      RecordRow rowSource = _dataSource.Rows[cell.Row];
 
       // Cells outside the selection keep whatever colour they already have; this effect never
       // clears a background.

@@ -1,7 +1,7 @@
 using DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared;
 using DataApp.Shared.Engine.DataClean.Rules.Selection.Column.Shared;
 using DataApp.Shared.Engine.DataCleanContext;
-using DataApp.Shared.Engine.Exchange.Stage;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using WelmeLio.Core.TextTable.Storage.Shared.Extensions;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
@@ -18,7 +18,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
   /// </summary>
   public class ColumnSelectorEffect : ICellPresentEffect
   {
-    private readonly StageTable _dataSource;
+    private readonly RecordTable _dataSource;
     private readonly ProcessorContextDirect _processorContext;
 
     private RuleSelectionColumn_Base? _columnSelector;
@@ -26,7 +26,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
 
     private readonly Color? _colorColumnSelect;
 
-    public ColumnSelectorEffect( StageTable dataSource, ProcessorContextDirect processorContext, Color? colorColumnSelect )
+    public ColumnSelectorEffect( RecordTable dataSource, ProcessorContextDirect processorContext, Color? colorColumnSelect )
     {
       _dataSource = dataSource;
       _processorContext = processorContext;

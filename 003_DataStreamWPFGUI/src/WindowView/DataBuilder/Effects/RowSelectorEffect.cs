@@ -3,7 +3,7 @@ using DataApp.Shared.Engine.DataClean.Processors.Selection.Row.Shared;
 using DataApp.Shared.Engine.DataClean.Rules.Selection.Row.Selectors;
 using DataApp.Shared.Engine.DataClean.Rules.Selection.Row.Shared;
 using DataApp.Shared.Engine.DataCleanContext;
-using DataApp.Shared.Engine.Exchange.Stage;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using WelmeLio.Core.TextTable.Storage.Shared.Extensions;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
@@ -20,7 +20,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
   /// </summary>
   public class RowSelectorEffect : ICellPresentEffect
   {
-    private readonly StageTable _dataSource;
+    private readonly RecordTable _dataSource;
     private readonly ProcessorContextDirect _processorContext;
 
     private RuleSelectionRow_Base? _rowSelector;
@@ -28,7 +28,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
 
     private readonly Color? _colorRowSelect;
 
-    public RowSelectorEffect( StageTable dataSource, ProcessorContextDirect processorContext, Color? colorRowSelect )
+    public RowSelectorEffect( RecordTable dataSource, ProcessorContextDirect processorContext, Color? colorRowSelect )
     {
       _dataSource = dataSource;
       _processorContext = processorContext;
@@ -94,7 +94,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Effects
     /// <summary>
     /// Reached only after Apply has checked the processor for null.
     /// </summary>
-    private bool _IsRowMatch( StageRow rowSource )
+    private bool _IsRowMatch( RecordRow rowSource )
     {
       return _processorRowSelection!.IsRowMatch( _processorContext, rowSource );
     }

@@ -1,5 +1,5 @@
 using DataApp.Shared.Engine.DataCleanContext;
-using DataApp.Shared.Engine.Exchange.Stage;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using DataStream.WPFGUI.WindowView.DataBuilder.Effects;
 using WelmeLio.Core.TextTable.Storage.Shared.Extensions;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
@@ -22,7 +22,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Model
         /// Grid model over the staged source rows; the effects below paint the column, row and cell
         /// selections.
         /// </summary>
-        private StageTable _dataSource;
+        private RecordTable _dataSource;
         private ProcessorContextDirect _processorContext;
 
         private ColumnSelectorEffect _columnSelectorEffect;
@@ -71,7 +71,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Model
         /// <summary>
         /// 数据源
         /// </summary>
-        public StageTable DataSource
+        public RecordTable DataSource
         {
             get => _dataSource;
             private set
@@ -310,7 +310,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Model
         /// <summary>
         /// 呈现单元格数据(数据源起自0起始索引)
         /// </summary>
-        public override void PresentCell(CellPresenterCellSimple presenter)
+        public override void PresentCell(CellPresenterCellText presenter)
         {
             if (_dataSource == null)
                 return;

@@ -136,7 +136,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder.Model
         /// <summary>
         /// 呈现单元格数据(数据源起自0起始索引)
         /// </summary>
-        public override void PresentCell(CellPresenterCellSimple presenter)
+        public override void PresentCell(CellPresenterCellText presenter)
         {
             if (_dataSource == null)
                 return;

@@ -33,7 +33,7 @@ public class TargetPreview : TargetBase
 		this._previewTable.Columns.AddShadowCopy(destSchema);
 	}
 
-	public override void WriteRow(DataColumnCollection<DataColumn> destSchema, DataApp.Shared.Engine.Exchange.Stage.StageRow dataRow)
+	public override void WriteRow(DataColumnCollection<DataColumn> destSchema, WelmeLio.Core.TextTable.Implementation.TableRecord.RecordRow dataRow)
 	{
 		// Create copy of the row
 		IDataRow copyRow = this._previewTable.CreateRow(dataRow);

@@ -1,3 +1,4 @@
+using System;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 
@@ -8,6 +9,8 @@ namespace DataStream.Engine.Job.Processors.Interface
     /// </summary>
     public interface IOutputContainer
     {
+        Guid ID { get; }
+
         string ExternalID { get; }
 
         ITargetDescriptor CreateTarget(ISourceDescriptor source);

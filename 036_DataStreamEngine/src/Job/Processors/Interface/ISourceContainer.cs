@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataStream.Engine.Job.Interface;
@@ -9,6 +10,8 @@ namespace DataStream.Engine.Job.Processors.Interface
     /// </summary>
     public interface ISourceContainer
     {
+        Guid ID { get; }
+
         string ExternalID { get; }
 
         IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment);

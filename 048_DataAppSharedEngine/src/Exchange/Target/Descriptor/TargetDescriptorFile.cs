@@ -1,6 +1,9 @@
 using System.IO;
 using System.Text;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
+using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
+using WelmeLio.Core.Architecture.Logging.Interface;
+using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
@@ -25,6 +28,11 @@ namespace DataApp.Shared.Engine.Exchange.Target.Descriptor
         public string LocationName => Path.GetDirectoryName(Location);
 
         public DataProfile Profile { get; }
+
+        public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
+        {
+            return new TargetTableBuffer(WriteTable, groupName, valueBag, logTarget);
+        }
 
         public void WriteTable(RecordTable table)
         {

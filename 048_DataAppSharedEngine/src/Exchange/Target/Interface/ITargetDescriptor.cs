@@ -1,11 +1,8 @@
-using WelmeLio.Core.TextTable.Implementation.TableRecord;
+using WelmeLio.Core.Architecture.Logging.Interface;
+using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
 
 namespace DataApp.Shared.Engine.Exchange.Target.Interface
 {
-    /// <summary>
-    /// Where one processed source is written. Location identifies the target (a file path,
-    /// a table); LocationName is its container for display.
-    /// </summary>
     public interface ITargetDescriptor
     {
         string Name { get; }
@@ -14,6 +11,9 @@ namespace DataApp.Shared.Engine.Exchange.Target.Interface
 
         string LocationName { get; }
 
-        void WriteTable(RecordTable table);
+        /// <summary>
+        /// A writer for the target (or for one group of it); valueBag and logTarget may be null.
+        /// </summary>
+        ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget);
     }
 }

@@ -1,5 +1,4 @@
 using System.Windows;
-using DataCompare.WPFGUI.ViewModels.MainPageViews;
 using WelmeLio.Core.WPFGUI.Extensions;
 using UserControl = System.Windows.Controls.UserControl;
 

@@ -2,6 +2,7 @@ using System.IO;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Descriptor;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
+using DataStream.Engine.Job.Rules.OutputContainer.Shared;
 
 namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
 {
@@ -10,7 +11,15 @@ namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
     /// </summary>
     public class RuleOutput_Directory : RuleOutput_Base
     {
-        public string DirectoryPath { get; set; } = string.Empty;
+        private string _directoryPath = string.Empty;
+
+        public string DirectoryPath { get => _directoryPath; set { if (SetAndNotify(ref _directoryPath, value)) RaisePropertyChanged(nameof(ResolvedPath)); } }
+
+        /// <summary>
+        /// DirectoryPath, with a relative path taken from the Job's folder.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string ResolvedPath => JobPathHelper.ResolvePath(GetRootElement() as JobRules, DirectoryPath);
 
         public override ITargetDescriptor CreateTarget(ISourceDescriptor source)
         {

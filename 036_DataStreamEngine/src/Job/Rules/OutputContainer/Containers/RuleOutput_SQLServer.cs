@@ -2,6 +2,7 @@ using System.IO;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.Engine.Descriptor.Target;
+using DataStream.Engine.Job.Rules.OutputContainer.Shared;
 
 namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
 {
@@ -11,11 +12,27 @@ namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
     /// </summary>
     public class RuleOutput_SQLServer : RuleOutput_Base
     {
-        public string ServerName { get; set; } = string.Empty;
+        private string _serverName = string.Empty;
+        private string _dataBaseName = string.Empty;
+        private string _tableName = string.Empty;
+        private bool _useIntegratedSecurity = true;
+        private string _userName = string.Empty;
+        private string _userPassword = string.Empty;
 
-        public string DataBaseName { get; set; } = string.Empty;
+        public string ServerName { get => _serverName; set => SetAndNotify(ref _serverName, value); }
 
-        public string TableName { get; set; } = string.Empty;
+        public string DataBaseName { get => _dataBaseName; set => SetAndNotify(ref _dataBaseName, value); }
+
+        public string TableName { get => _tableName; set => SetAndNotify(ref _tableName, value); }
+
+        public bool UseIntegratedSecurity { get => _useIntegratedSecurity; set => SetAndNotify(ref _useIntegratedSecurity, value); }
+
+        public string UserName { get => _userName; set => SetAndNotify(ref _userName, value); }
+
+        /// <summary>
+        /// Kept encrypted (PasswordHelper).
+        /// </summary>
+        public string UserPassword { get => _userPassword; set => SetAndNotify(ref _userPassword, value); }
 
         public override ITargetDescriptor CreateTarget(ISourceDescriptor source)
         {

@@ -6,6 +6,7 @@ using DataApp.Shared.Engine.Exchange.Source.Descriptor;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.FormatList;
 using DataStream.Engine.Job.Interface;
+using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 
 namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
 {
@@ -15,11 +16,21 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
     /// </summary>
     public class RuleSource_Directory : RuleSource_Base
     {
-        public string DirectoryPath { get; set; } = string.Empty;
+        private string _directoryPath = string.Empty;
+        private string _fileFilter = "*.*";
+        private bool _includeSubDirectories;
 
-        public string FileFilter { get; set; } = "*.*";
+        public string DirectoryPath { get => _directoryPath; set { if (SetAndNotify(ref _directoryPath, value)) RaisePropertyChanged(nameof(ResolvedPath)); } }
 
-        public bool IncludeSubDirectories { get; set; } = false;
+        public string FileFilter { get => _fileFilter; set => SetAndNotify(ref _fileFilter, value); }
+
+        public bool IncludeSubDirectories { get => _includeSubDirectories; set => SetAndNotify(ref _includeSubDirectories, value); }
+
+        /// <summary>
+        /// DirectoryPath, with a relative path taken from the Job's folder.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string ResolvedPath => JobPathHelper.ResolvePath(GetRootElement() as JobRules, DirectoryPath);
 
         public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment)
         {

@@ -5,6 +5,7 @@ using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.FormatList;
 using DataStream.Engine.Descriptor.Source;
 using DataStream.Engine.Job.Interface;
+using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 
 namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
 {
@@ -13,7 +14,9 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
     /// </summary>
     public class RuleSource_HTTPRequest : RuleSource_Base
     {
-        public string Url { get; set; } = string.Empty;
+        private string _url = string.Empty;
+
+        public string Url { get => _url; set => SetAndNotify(ref _url, value); }
 
         public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment)
         {

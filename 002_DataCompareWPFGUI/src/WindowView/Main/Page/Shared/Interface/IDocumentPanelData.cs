@@ -5,20 +5,16 @@ using DataCompare.Engine.AsyncOperations.DocumentAnalyser.Interface;
 using DataCompare.Engine.Document;
 using DataCompare.Engine.Document.Compare;
 using DataCompare.Engine.Document.Constant;
-using DataCompare.Engine.Document.StoreTable.Model;
 using DataCompare.WPFGUI.Messages.Constant;
 using DataCompare.WPFGUI.WindowView.Main.Constant;
 using WelmeLio.Core.MVVM.EntityRelationship;
 using WelmeLio.Core.MVVM.EntityRelationship.Interface;
 using System;
 using WelmeLio.Core.MVVM;
-using WelmeLio.Core.TextTable.Storage.TextStore.Interfaces;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
-using WelmeLio.Core.WPFGUI.TextEditor.Text.Parser.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared;
-using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared.Interface;
 
 namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Interface
 {

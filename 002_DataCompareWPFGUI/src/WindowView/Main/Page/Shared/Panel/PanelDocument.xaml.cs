@@ -1,6 +1,4 @@
 using DataCompare.Engine.Actions.Shared.Constant;
-using DataCompare.WPFGUI.ColorSchemes;
-using DataCompare.WPFGUI.EntityRelationship;
 using DataCompare.WPFGUI.Messages;
 using DataCompare.WPFGUI.Services;
 using WelmeLio.ApplicationCore.WPF.Interfaces;

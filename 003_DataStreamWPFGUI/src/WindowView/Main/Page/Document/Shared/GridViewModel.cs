@@ -206,7 +206,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
             }
         }
 
-        public override void PresentCell(CellPresenterCellSimple presenter)
+        public override void PresentCell(CellPresenterCellText presenter)
         {
             if (_dataSource is null)
             {

@@ -1,4 +1,3 @@
-using DataCompare.Engine.Actions.Interface.Extensions;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Presenter;
 using System;

@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.EditorJob.Interface
+{
+    public interface IEditorPanel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.EditorJobGroup
+{
+    public class EditorJobModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.WindowView.Main.Control
+{
+    public class Popup_CurrentProcessModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.WindowView.Main.Interface
+{
+    public interface ISidePanel
+    {
+    }
+}

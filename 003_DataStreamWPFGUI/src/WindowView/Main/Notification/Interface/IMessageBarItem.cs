@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.WindowView.Main.Notification.Interface
+{
+    public interface IMessageBarItem : System.IDisposable
+    {
+    }
+}

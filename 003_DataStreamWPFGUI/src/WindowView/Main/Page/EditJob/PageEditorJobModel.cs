@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.WindowView.Main.Page.EditJob
+{
+    public class PageEditorJobModel
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.WindowView.Main.Page.Start
+{
+    public class PageStartModel
+    {
+    }
+}

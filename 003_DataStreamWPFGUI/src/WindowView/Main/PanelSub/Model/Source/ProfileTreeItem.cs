@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataStream.Engine.Job;
+using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Interface;
+using WelmeLio.Core.Common;
+
+namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
+{
+    /// <summary>
+    /// A node of a source container's tree: a profile, a folder or a source file.
+    /// </summary>
+    public abstract class ProfileTreeItem : NotificationObject, ISourceDescriptorContainer
+    {
+        private ProfileTreeDirectory _objParent;
+
+        public abstract string Name { get; }
+
+        public abstract IEnumerable<ISourceDescriptor> ResolveSources();
+
+        protected ProfileTreeItem() { }
+
+        public ProfileTreeDirectory Parent => _objParent;
+
+        public ProfileTreeRoot Root
+        {
+            get
+            {
+                var objWork = this as ProfileTreeDirectory;
+                if (objWork == null)
+                    objWork = _objParent;
+                while (objWork?._objParent != null)
+                    objWork = objWork._objParent;
+                return objWork as ProfileTreeRoot;
+            }
+        }
+
+        public JobRules JobRules => Root?.Owner?.JobRules;
+
+        public bool IsDirectory => this is ProfileTreeDirectory;
+
+        public bool IsProfile => this is ProfileTreeItemProfile;
+
+        public string FullPath => GetPath();
+
+        public bool IsSelected
+        {
+            get => Root?.IsItemSelected(this) == true;
+            set => Root?.SetSelectedItem(value ? this : null);
+        }
+
+        public string GetPath()
+        {
+            var sbPath = new StringBuilder();
+            var asStack = new Stack<string>();
+            for (var objWork = Parent; objWork != null; objWork = objWork.Parent)
+            {
+                if (objWork.IsRoot == false)
+                    asStack.Push(objWork.Name);
+            }
+            while (asStack.Count > 0)
+            {
+                if (sbPath.Length > 0)
+                    sbPath.Append(Path.DirectorySeparatorChar);
+                sbPath.Append(asStack.Pop());
+            }
+            return sbPath.ToString();
+        }
+
+        internal ProfileTreeDirectory _Parent { get => _objParent; set => _objParent = value; }
+
+        internal void NotifyIsSelectedChanged()
+        {
+            RaisePropertyChanged(nameof(IsSelected));
+        }
+    }
+}

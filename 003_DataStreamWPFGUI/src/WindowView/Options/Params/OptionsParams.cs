@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.WindowView.Options.Params
+{
+    public class OptionsParams
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataStream.WPFGUI.WindowView.Options
+{
+    public class WindowOptionsModel
+    {
+    }
+}

@@ -1,0 +1,39 @@
+using System.IO;
+using System.Text;
+using Azure.Storage.Blobs;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataApp.Shared.Engine.FormatList;
+using DataApp.Shared.Engine.FormatList.Helper;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
+
+namespace DataStream.Engine.Descriptor.Source
+{
+    /// <summary>
+    /// A blob of an Azure storage container, downloaded when read.
+    /// </summary>
+    public class SourceDescriptorAzureBlob : ISourceDescriptor
+    {
+        private readonly BlobContainerClient _container;
+
+        public SourceDescriptorAzureBlob(BlobContainerClient container, string blobName, DataProfile profile)
+        {
+            _container = container;
+            Name = blobName;
+            Profile = profile;
+        }
+
+        public string Name { get; }
+
+        public string Location => _container.Name;
+
+        public DataProfile Profile { get; }
+
+        public RecordTable ReadTable()
+        {
+            using (Stream stream = _container.GetBlobClient(Name).OpenRead())
+            {
+                return DataProfileHelper.ReadTable(Profile, new StreamReader(stream, Encoding.UTF8, true));
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DataStream.Engine.Job.Rules.Model
+{
+    /// <summary>
+    /// The text settings of a source file.
+    /// </summary>
+    public class TextFileSource : JobRuleElement
+    {
+    }
+}

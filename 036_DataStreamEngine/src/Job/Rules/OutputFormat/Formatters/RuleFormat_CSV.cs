@@ -1,0 +1,8 @@
+using DataStream.Engine.Job.Rules.OutputFormat.Shared;
+
+namespace DataStream.Engine.Job.Rules.OutputFormat.Formatters
+{
+    public class RuleFormat_CSV : RuleFormat_Base
+    {
+    }
+}

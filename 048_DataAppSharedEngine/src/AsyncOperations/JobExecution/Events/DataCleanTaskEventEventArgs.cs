@@ -1,0 +1,6 @@
+namespace DataApp.Shared.Engine.AsyncOperations.JobExecution.Events
+{
+    public class DataCleanTaskEventEventArgs : System.EventArgs
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataApp.Shared.Engine.Configuration.Store
+{
+    public interface IDefaultValues
+    {
+    }
+}

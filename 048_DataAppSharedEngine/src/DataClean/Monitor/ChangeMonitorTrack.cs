@@ -1,0 +1,6 @@
+namespace DataApp.Shared.Engine.DataClean.Monitor
+{
+    public class ChangeMonitorTrack
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataApp.Shared.Engine.Exchange.LoggerDescriptor.Interface
+{
+    public interface ILoggerDescriptor
+    {
+    }
+}

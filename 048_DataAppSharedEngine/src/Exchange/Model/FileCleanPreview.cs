@@ -1,0 +1,6 @@
+namespace DataApp.Shared.Engine.Exchange.Model
+{
+    public class FileCleanPreview
+    {
+    }
+}

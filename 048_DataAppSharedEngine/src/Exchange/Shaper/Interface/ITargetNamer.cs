@@ -1,0 +1,6 @@
+namespace DataApp.Shared.Engine.Exchange.Shaper.Interface
+{
+    public interface ITargetNamer
+    {
+    }
+}

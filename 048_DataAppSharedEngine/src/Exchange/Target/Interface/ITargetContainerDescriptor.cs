@@ -1,0 +1,6 @@
+namespace DataApp.Shared.Engine.Exchange.Target.Interface
+{
+    public interface ITargetContainerDescriptor
+    {
+    }
+}

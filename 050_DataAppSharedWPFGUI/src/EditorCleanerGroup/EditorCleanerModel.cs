@@ -1,0 +1,6 @@
+namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
+{
+    public class EditorCleanerModel
+    {
+    }
+}

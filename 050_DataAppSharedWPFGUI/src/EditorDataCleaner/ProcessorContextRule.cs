@@ -1,0 +1,37 @@
+using DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Shared;
+using DataApp.Shared.Engine.DataCleanContext;
+using WelmeLio.Core.TextTable.Storage.Shared.Interface;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views;
+
+namespace DataApp.Shared.WPFGUI.EditorDataCleaner
+{
+    /// <summary>
+    /// Runs one cell processor over the cells of a view; the context index is the row being
+    /// processed, -1 for a column name.
+    /// </summary>
+    public class ProcessorContextRule : ProcessorContextDirect
+    {
+        private readonly View _view;
+
+        public ProcessorContextRule(View view)
+        {
+            _view = view;
+        }
+
+        public View View => _view;
+
+        public ProcessorOperationCell_Base CellProcessor { get; set; }
+
+        /// <summary>
+        /// The processed value; the value unchanged when there is no processor.
+        /// </summary>
+        public string ProcessValue(IColumnEx column, ITextRow row, int rowIndex, string value)
+        {
+            if (CellProcessor == null)
+                return value;
+
+            MoveTo(rowIndex);
+            return CellProcessor.ProcessValue(this, column, row, value);
+        }
+    }
+}

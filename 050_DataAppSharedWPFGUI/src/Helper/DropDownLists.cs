@@ -1,0 +1,6 @@
+namespace DataApp.Shared.WPFGUI.Helper
+{
+    public static class DropDownLists
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataApp.Shared.WPFGUI.Model
+{
+    public class OpenCleanerCache
+    {
+    }
+}

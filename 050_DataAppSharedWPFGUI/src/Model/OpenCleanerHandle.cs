@@ -1,0 +1,9 @@
+namespace DataApp.Shared.WPFGUI.Model
+{
+    public class OpenCleanerHandle : System.IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DataApp.Shared.WPFGUI.Shared
+{
+    public class DebounceFlag
+    {
+    }
+}
