@@ -61,13 +61,13 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
             {
                 switch (navType.Value)
                 {
-                    case NavigationType.FirstCell:
+                    case NavigationType.First:
                         gotoCell = topLeft;
                         includeCurrent = true;
                         break;
                     // Starts one row above the selection's bottom-right corner and includes that
                     // start cell, then searches backward.
-                    case NavigationType.FirstLine:
+                    case NavigationType.Above:
                         if (selection.HasBounds())
                         {
                             gotoCell = selection.Bounds.BottomRightCell();
@@ -80,19 +80,19 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                             gotoCell = bottomRight;
                         }
                         break;
-                    case NavigationType.NextCell:
+                    case NavigationType.Next:
                         // Next starts at the selection's top-left without including it, so the
                         // current cell itself is skipped.
                         gotoCell = selection.HasBounds() ? selection.Bounds.TopLeftCell() : topLeft;
 
                         break;
-                    case NavigationType.LastCell:
+                    case NavigationType.Last:
                         gotoCell = bottomRight;
                         includeCurrent = true;
                         break;
                     // Starts one row below the selection's top-left and includes that start cell,
                     // then searches forward.
-                    case NavigationType.LastLine:
+                    case NavigationType.Below:
                         if (selection.HasBounds())
                         {
                             gotoCell = selection.Bounds.TopLeftCell();
@@ -104,7 +104,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                             gotoCell = bottomRight;
                         }
                         break;
-                    case NavigationType.PreviousCell:
+                    case NavigationType.Previous:
                         gotoCell = selection.HasBounds() ? selection.Bounds.BottomRightCell() : bottomRight;
                         break;
                 }
@@ -118,9 +118,9 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                 switch (navType.Value)
                 {
                     // These types scan forward; the types in the group below scan backward.
-                    case NavigationType.FirstCell:
-                    case NavigationType.NextCell:
-                    case NavigationType.LastLine:
+                    case NavigationType.First:
+                    case NavigationType.Next:
+                    case NavigationType.Below:
                         if (FindNext(iter, includeCurrent, (cell) => IsDifferent(context, cell)))
                         {
                             // The selection is reset to the single found cell before scrolling to
@@ -129,9 +129,9 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                             source.GotoCell(iter.Position);
                         }
                         break;
-                    case NavigationType.PreviousCell:
-                    case NavigationType.LastCell:
-                    case NavigationType.FirstLine:
+                    case NavigationType.Previous:
+                    case NavigationType.Last:
+                    case NavigationType.Above:
                         if (FindPrevious(iter, includeCurrent, (cell) => IsDifferent(context, cell)))
                         {
                             source.Selection = CellSelection.FromCell(iter.Position);

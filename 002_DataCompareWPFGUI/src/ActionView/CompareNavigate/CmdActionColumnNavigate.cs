@@ -27,7 +27,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
             // compare document does nothing.
             if (!CanExecute(context, objParams)) return null;
 
-            NavigationType navType = objParams.GetParameter(NavigationType.Unknown);
+            NavigationType navType = objParams.GetParameter(NavigationType.None);
             var presenter = context?.ResolveSide()?.Presenter;
             var document = context?.CompareDocument;
             if (presenter == null) return null;
@@ -42,7 +42,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
 
             switch (navType)
             {
-                case NavigationType.Next:
+                case NavigationType.First:
                     // Starts one before the first column, so the +1 step below tests column 0
                     // first.
                     nStart = -1;
@@ -66,7 +66,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                     nStep = -1;
                     break;
 
-                case NavigationType.ExpandNext:
+                case NavigationType.Next:
                     if (selection.HasBounds())
                     {
                         // Starting at the right edge skips every column inside the current
@@ -80,7 +80,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                     nStep = 1;
                     break;
 
-                case NavigationType.ExpandPrevious:
+                case NavigationType.Last:
                     nStart = columns.Count;
                     nStep = -1;
                     break;
@@ -118,8 +118,8 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
         {
             if (!ActionHelper.CanReadAll(context)) return false;
             if (!ActionHelper.HasCompareDocument(context)) return false;
-            NavigationType navType = objParams.GetParameter(NavigationType.Unknown);
-            if (navType == NavigationType.Unknown) return false;
+            NavigationType navType = objParams.GetParameter(NavigationType.None);
+            if (navType == NavigationType.None) return false;
 
             return true;
         }

@@ -20,7 +20,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
         {
             if (!CanExecute(context, objParams)) return null;
 
-            NavigationType navType = objParams.GetParameter(NavigationType.Unknown);
+            NavigationType navType = objParams.GetParameter(NavigationType.None);
             // These are dereferenced without null checks, so this relies on CanExecute having
             // confirmed the compare document and context.
             var presenter = context.ResolveSide().Presenter;
@@ -32,7 +32,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
 
             switch (navType)
             {
-                case NavigationType.Next:
+                case NavigationType.First:
                     nStart = -1;
                     nStep = 1;
                     break;
@@ -52,7 +52,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                     nStep = -1;
                     break;
 
-                case NavigationType.ExpandNext:
+                case NavigationType.Next:
                     if (selection.HasBounds())
                     {
                         // Starting at the bottom row skips every row in the current selection.
@@ -65,7 +65,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                     nStep = 1;
                     break;
 
-                case NavigationType.ExpandPrevious:
+                case NavigationType.Last:
                     nStart = document.RowsCompare.Count;
                     nStep = -1;
                     break;
@@ -103,8 +103,8 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
             if (!ActionHelper.CanReadAll(context)) return false;
 
             if (!ActionHelper.HasCompareDocument(context)) return false;
-            NavigationType navType = objParams.GetParameter(NavigationType.Unknown);
-            if (navType == NavigationType.Unknown) return false;
+            NavigationType navType = objParams.GetParameter(NavigationType.None);
+            if (navType == NavigationType.None) return false;
 
             return true;
         }

@@ -212,12 +212,12 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 GridViewCommands.AutoSizeRowHeightWrap.MapTo(ViewModel.CommandSetLineHeightMode, LineSizeMode.Wrap),
                 GridViewCommands.ZoomIn.MapTo(ViewModel.CommandZoom, ZoomDirection.In),
                 GridViewCommands.ZoomOut.MapTo(ViewModel.CommandZoom, ZoomDirection.Out),
-                GridViewCommands.ZoomReset.MapTo(ViewModel.CommandZoom, ZoomDirection.Default),
+                GridViewCommands.ZoomReset.MapTo(ViewModel.CommandZoom, ZoomDirection.Reset),
 
                 // Selection commands.
-                GridViewCommands.SelectRow.MapTo(ViewModel.CommandSelect, SelectionScope.RowMultiple),
-                GridViewCommands.SelectColumn.MapTo(ViewModel.CommandSelect, SelectionScope.ColumnMultiple),
-                GridViewCommands.SelectCells.MapTo(ViewModel.CommandSelect, SelectionScope.CellMultiple),
+                GridViewCommands.SelectRow.MapTo(ViewModel.CommandSelect, SelectionScope.Row),
+                GridViewCommands.SelectColumn.MapTo(ViewModel.CommandSelect, SelectionScope.Column),
+                GridViewCommands.SelectCells.MapTo(ViewModel.CommandSelect, SelectionScope.Cell),
                 GridViewCommands.SelectAll.MapTo(ViewModel.CommandSelect, SelectionScope.All),
                 GridViewCommands.SelectNone.MapTo(ViewModel.CommandSelect, SelectionScope.None),
                 ApplicationCommands.Undo.MapTo(ViewModel.CommandUndo),
@@ -238,7 +238,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 // Misc cell commands.
                 CellCommands.CellsEditOverwrite.MapTo(ViewModel.CommandCellsEdit, true),
                 CellCommands.CellsEditAppend.MapTo(ViewModel.CommandCellsEdit, false),
-                CellCommands.CellsClear.MapTo(ViewModel.CommandCellsClear, SelectionScope.CellMultiple),
+                CellCommands.CellsClear.MapTo(ViewModel.CommandCellsClear, SelectionScope.Cell),
 
                 // Column comparison commands.
                 DocumentCommands.ClearCompare.MapTo(ViewModel.CommandClearCompare, NavigationType.First),
@@ -258,10 +258,10 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
                 // Cell comparison commands.
                 CompareNavigationCommands.GotoCellFirst.MapTo(ViewModel.CommandNavigateCell, NavigationType.First),
-                CompareNavigationCommands.GotoCellAbove.MapTo(ViewModel.CommandNavigateCell, NavigationType.FirstDifference),
+                CompareNavigationCommands.GotoCellAbove.MapTo(ViewModel.CommandNavigateCell, NavigationType.Above),
                 CompareNavigationCommands.GotoCellPrevious.MapTo(ViewModel.CommandNavigateCell, NavigationType.Previous),
                 CompareNavigationCommands.GotoCellNext.MapTo(ViewModel.CommandNavigateCell, NavigationType.Next),
-                CompareNavigationCommands.GotoCellBelow.MapTo(ViewModel.CommandNavigateCell, NavigationType.LastDifference),
+                CompareNavigationCommands.GotoCellBelow.MapTo(ViewModel.CommandNavigateCell, NavigationType.Below),
                 CompareNavigationCommands.GotoCellLast.MapTo(ViewModel.CommandNavigateCell, NavigationType.Last),
                 CompareNavigationCommands.ShowGotoCellPanel.MapTo(ViewModel.CommandShowCellPanel),
 

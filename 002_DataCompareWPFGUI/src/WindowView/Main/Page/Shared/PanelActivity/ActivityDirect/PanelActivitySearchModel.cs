@@ -51,7 +51,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
         private readonly SearchHighlightEffect _searchHighlight;
         private event System.EventHandler _searchChanged;
 	    
-        private EditScope _editScopeApply = EditScope.All;
+        private EditScope _editScopeApply = EditScope.Document;
         private bool _headerInclude;
         private bool _bodyInclude = true;
         private bool _wrapSearch;
@@ -86,7 +86,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
 
             // Starts in Selection scope only when a block is selected, so a single cursor cell
             // does not limit the search.
-            _editScopeApply = (DocumentPanel != null && DocumentPanel.Selection.IsBlock()) ? EditScope.Selection : EditScope.All;
+            _editScopeApply = (DocumentPanel != null && DocumentPanel.Selection.IsBlock()) ? EditScope.Selection : EditScope.Document;
 
             CaptureSelection();
 
@@ -649,7 +649,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
                 switch (_editScopeApply)
                 {
                     case EditScope.Selection:
-                    case EditScope.All:
+                    case EditScope.Document:
                         {
                             var pnActivity = DocumentPage;
                             if (pnActivity == null)
@@ -679,7 +679,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
                 switch (_editScopeApply)
                 {
                     case EditScope.Selection:
-                    case EditScope.All:
+                    case EditScope.Document:
                     default:
                         return (CmdActionApplyRuleReplace.CanExecute(pnActivity?.ActionContext, objParam));
                 }
@@ -1053,7 +1053,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
             // ApplyScope setter.
             if(!_enableReplace)
             {
-                ApplyScope = EditScope.All;
+                ApplyScope = EditScope.Document;
             }
         }
 
@@ -1092,7 +1092,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
             else
             {
                 // In Selection scope only the snapshot is previewed, not the live selection.
-                _searchHighlight.Selection = _editScopeApply == EditScope.All ? null : _selectionSnapShot;
+                _searchHighlight.Selection = _editScopeApply == EditScope.Document ? null : _selectionSnapShot;
                 // Search mode shows matches only, never previewed changes.
                 if (_enableReplace)
                 {

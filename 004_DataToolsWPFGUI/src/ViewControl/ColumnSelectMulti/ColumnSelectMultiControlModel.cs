@@ -1,0 +1,58 @@
+using System.Collections.ObjectModel;
+using System.Linq;
+using DataTools.WPFGUI.Model;
+using WelmeLio.Core.MVVM.ViewModel;
+using WelmeLio.Core.TextTable.Storage.Shared.Interface;
+
+namespace DataTools.WPFGUI.ViewControl.ColumnSelectMulti
+{
+    /// <summary>
+    /// Picks several columns of a source table: the available columns and the selected ones, in
+    /// the order picked. A new source drops selections whose column it no longer has, unless the
+    /// picker only declares columns.
+    /// </summary>
+    public class ColumnSelectMultiControlModel : BaseViewModel
+    {
+        private readonly bool _declareOnly;
+        private readonly ColumnItemCollection _viewColumnsSource = new ColumnItemCollection(true);
+        private readonly ObservableCollection<ColumnItem> _viewColumnsSelected = new ObservableCollection<ColumnItem>();
+        private string _selectedTitle = string.Empty;
+
+        public ColumnSelectMultiControlModel(bool declareOnly)
+        {
+            _declareOnly = declareOnly;
+        }
+
+        public string SelectedTitle
+        {
+            get => _selectedTitle;
+            set => SetAndNotify(ref _selectedTitle, value);
+        }
+
+        public ColumnItemCollection ViewColumnsSource => _viewColumnsSource;
+
+        public ObservableCollection<ColumnItem> ViewColumnsSelected => _viewColumnsSelected;
+
+        public IDataColumnCollection SourceColumns
+        {
+            get => _viewColumnsSource.SourceColumns;
+            set
+            {
+                _viewColumnsSource.SourceColumns = value;
+                if (!_declareOnly)
+                {
+                    // Selections are kept by column name, so a reloaded table keeps the same picks.
+                    var names = _viewColumnsSelected.Select(item => item.Name).ToList();
+                    _viewColumnsSelected.Clear();
+                    foreach (string name in names)
+                    {
+                        ColumnItem item = _viewColumnsSource.FirstOrDefault(c => c.Name == name);
+                        if (item != null)
+                            _viewColumnsSelected.Add(item);
+                    }
+                }
+                RaisePropertyChanged(nameof(SourceColumns));
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DataTools.WPFGUI.WindowView.Main.Interface
+{
+  /// <summary>
+  /// A panel shown beside the centre panel for the chosen operation.
+  /// </summary>
+  public interface IPanelOperation
+  {
+  }
+}
