@@ -76,7 +76,7 @@ namespace DataCompare.WPFGUI
                 return;
             }
             // No main window exists yet, so a new one is created and shown.
-            objExisting = viewManager.ShowView<DataCompare.WPFGUI.WindowView.Main.WindowMainModel>();
+            objExisting = viewManager.ShowView<DataCompare.WPFGUI.WindowView.Main.WindowMainModel>(null);
             return;
         }
 

@@ -50,6 +50,8 @@ namespace AppCore.Tests
             System.Console.WriteLine("Mode=" + license.ApplicationMode);
             System.Console.WriteLine("FullLicence=" + license.IsFullFunctionality());
             System.Console.WriteLine("LicenceCheckNeeded=" + LicenseCheckNeeded());
+            System.Console.WriteLine("AnyLicence=" + license.HasAnyLicense());
+            System.Console.WriteLine("LicencePath=" + Path.Combine(environment.AppDataPath, "License"));
         }
 
         public static void Main(string[] args)

@@ -7,8 +7,7 @@ namespace AppCore.Tests
 {
     public class ConsoleStartTests
     {
-        [Fact]
-        public void ConsoleStartRegistersServicesAndRunsWithoutFullLicence()
+        private static string RunProgram()
         {
             // CodeBase, not Location: the runner may shadow-copy the test assembly away from its references.
             string exe = new Uri(typeof(ConsoleStartProgram).Assembly.CodeBase).LocalPath;
@@ -26,6 +25,41 @@ namespace AppCore.Tests
                 output = process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(60000));
             }
+
+            return output;
+        }
+
+        [Fact]
+        public void ForgedLicenceFileNeverGivesFullMode()
+        {
+            string path = null;
+            foreach (string line in RunProgram().Split('\n'))
+                if (line.StartsWith("LicencePath="))
+                    path = line.Substring("LicencePath=".Length).Trim();
+            Assert.False(string.IsNullOrEmpty(path));
+            Directory.CreateDirectory(path);
+            string forged = Path.Combine(path, "DATA-CLNR.license");
+            string garbage = Path.Combine(path, "garbage.license");
+            File.WriteAllText(forged, "<License><ProductCode>DATA-CLNR</ProductCode><Role>PRO_FULL</Role><Signature>AAAA</Signature></License>");
+            File.WriteAllText(garbage, "not a licence");
+            try
+            {
+                string output = RunProgram();
+                Assert.DoesNotContain("Mode=Full", output);
+                Assert.Contains("FullLicence=False", output);
+                Assert.Contains("AnyLicence=False", output);
+            }
+            finally
+            {
+                File.Delete(forged);
+                File.Delete(garbage);
+            }
+        }
+
+        [Fact]
+        public void ConsoleStartRegistersServicesAndRunsWithoutFullLicence()
+        {
+            string output = RunProgram();
 
             Assert.Contains("ExeName=AppCore.Tests", output);
             Assert.Contains("Cleaners=True", output);

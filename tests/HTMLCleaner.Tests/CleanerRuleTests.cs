@@ -33,7 +33,7 @@ namespace HTMLCleaner.Tests
         /// <summary>
         /// The cleaner is saved and read back through its file, then run as the program runs it.
         /// </summary>
-        private static string Clean(Cleaner cleaner, string html)
+        internal static string Clean(Cleaner cleaner, string html)
         {
             var fileName = Path.GetTempFileName();
             try

@@ -100,6 +100,21 @@ namespace HTMLCleaner.Tests
         }
 
         [Fact]
+        public void UnreadableCleanerStopsTheRunBeforeAnyOutput()
+        {
+            string[] args = { "/S:Yes", "/O:PT", "/C:broken", "/F:Source" };
+            Run(args);
+            var cleaners = Directory.GetDirectories(Path.Combine(_root, "config"), "Cleaners", SearchOption.AllDirectories).Single();
+            File.WriteAllText(Path.Combine(cleaners, "broken.cleaner"), "not a cleaner");
+
+            var output = Run(args);
+
+            Assert.Contains("Opening Cleaner", output);
+            Assert.DoesNotContain("Complete", output);
+            Assert.False(Directory.Exists(_dest));
+        }
+
+        [Fact]
         public void WrongStartsPrintTheirMessage()
         {
             Assert.Contains("usage:", Run("/?"));

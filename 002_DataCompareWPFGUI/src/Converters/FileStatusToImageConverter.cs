@@ -28,22 +28,22 @@ namespace DataCompare.WPFGUI.Converters
                 switch(status)
                 {
                     case Status.Queued:
-                    case Status.Working:
+                    case Status.Executing:
                         imageKey = "hourglass-small";
                         break;
 
                     // Complete and Success get different icons.
-                    case Status.Complete:
+                    case Status.BufferComplete:
                         imageKey = "action-play-filled-small";
                         break;
 
-                    case Status.Success:
+                    case Status.Complete:
                         imageKey = "button-ok-small";
                         break;
 
                     // Fail and Abort share the error icon.
-                    case Status.Fail:
-                    case Status.Abort:
+                    case Status.Error:
+                    case Status.Abandoned:
                         imageKey = "button-error-small";
                         break;
 

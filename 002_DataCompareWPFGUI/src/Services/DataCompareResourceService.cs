@@ -163,7 +163,7 @@ namespace DataCompare.WPFGUI.Services {
         /// </summary>
         private void EndUndoCleanUp(WelmeLio.Core.Architecture.Interface.ITracker<UndoCleanUpReply> trackerCleanUp) {
 
-            var summaryMessage = new LogMessageBuilder("Undo cleanup", MessageType.Output);
+            var summaryMessage = new LogMessageBuilder("Undo cleanup", MessageType.Information);
             summaryMessage.Write("'");
             summaryMessage.Write(trackerCleanUp.Result.DirectoryPath);
             summaryMessage.WriteLine("'");
@@ -189,9 +189,9 @@ namespace DataCompare.WPFGUI.Services {
         public void RefreshDefaultValues() {
             var sourceAppSettings = ApplicationInstance.Current.Services.Locate<IAppFacilitiesService>();
 
-            _defaultValues.Encoding = sourceAppSettings.AppSettings.GetValue<TextFileEncoding.EncodingSupported>("Defaults/Encoding", TextFileEncoding.EncodingSupported.UTF8NoBOM);
-            _defaultValues.CellSeparator = sourceAppSettings.AppSettings.GetValue<LineBreak.Format>("Defaults/CellSeperator", LineBreak.Format.CRLF);
-            _defaultValues.LineSeparator = sourceAppSettings.AppSettings.GetValue<LineBreak.Format>("Defaults/LineSeperator", LineBreak.Format.CRLF);
+            _defaultValues.Encoding = sourceAppSettings.AppSettings.GetValue<TextFileEncoding.EncodingSupported>("Defaults/Encoding", TextFileEncoding.EncodingSupported.UTF8_NOBOM);
+            _defaultValues.CellSeparator = sourceAppSettings.AppSettings.GetValue<LineBreak.Format>("Defaults/CellSeperator", LineBreak.Format.CRNL);
+            _defaultValues.LineSeparator = sourceAppSettings.AppSettings.GetValue<LineBreak.Format>("Defaults/LineSeperator", LineBreak.Format.CRNL);
             _defaultValues.AppendExtraLine = sourceAppSettings.AppSettings.GetValue<bool>("Defaults/AppendExtraLine", false);
             _defaultValues.MaxCellSize = sourceAppSettings.UserSettings.GetValue<int>("File/MaxCellSize", 128);
         }

@@ -1,3 +1,4 @@
+using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.DataClean.Helper;
 using DataApp.Shared.Engine.Exchange.Shaper;
 using DataApp.Shared.Engine.Exchange.Model;
@@ -7,10 +8,6 @@ using DataStream.Engine.Descriptor.Target;
 using DataStream.Engine.Descriptor.Source;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared;
 using DataStream.WPFGUI.WindowView.DataBuilder.Target;
-using DataStream.Engine.Descriptor.Target.Implement;
-using DataApp.Shared.Engine.Exchange.Shaper.Mapping;
-using DataApp.Shared.Engine.Exchange.Shaper.Models;
-using DataStream.Engine.Descriptor.Target.Handle;
 using WelmeLio.Core.Architecture.Interface;
 using DataStream.WPFGUI.WindowView.DataBuilder.PreviewStore;
 using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;

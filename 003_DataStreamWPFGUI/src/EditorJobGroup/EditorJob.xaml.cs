@@ -1,8 +1,5 @@
-using DataStream.Engine.Interface;
-using DataStream.Engine.Job.Rules.Base;
 using DataStream.WPFGUI.Commands;
 using DataStream.WPFGUI.EditorJobGroup.Interface;
-using DataStream.WPFGUI.Model.View;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation;

@@ -29,7 +29,7 @@ namespace DataStream.WPFGUI.Macro
                 dataObject.SetData(ClipboardFormatJob, Encoding.UTF8.GetBytes(json));
             }
 
-            ClipboardHelper.SetDataObjectSafe(dataObject, forceCopy: false);
+            ClipboardHelper.SetDataObjectSafe(dataObject, copyData: false);
 
             return true;
         }

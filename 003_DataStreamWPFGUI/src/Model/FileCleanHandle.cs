@@ -17,6 +17,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Text;
 using System.Windows.Input;
+using WelmeLio.Core.Encrypt.Hash.FNV;
 
 namespace DataStream.WPFGUI.Model
 {
@@ -275,7 +276,7 @@ namespace DataStream.WPFGUI.Model
         /// Polled by the caller. It raises change notifications only when the tracker's LastChange
         /// has moved, or when forced.
         /// </summary>
-        public bool CheckChanged(bool forceUpdate)
+        public bool CheckChanged(bool forceUpdate = false)
         {
             if (_trackerTask == null)
             {

@@ -311,7 +311,7 @@ namespace DataStream.WPFGUI.Model
                 {
                     // Forced so the cancelled state is taken up even if the item's own change
                     // check would not report it.
-                    item.CheckChanged(force: true);
+                    item.CheckChanged(forceUpdate: true);
                     cancelCount++;
                 }
             }

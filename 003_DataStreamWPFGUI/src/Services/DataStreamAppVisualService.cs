@@ -26,9 +26,9 @@ namespace DataStream.WPFGUI.Services
 
       // Auto follows the Windows light or dark setting at the time of this call; a later Windows
       // change is not tracked here.
-      switch ( facilities.UserSettings.GetValue<ColorMode>( "Appearance/ColorMode", ColorMode.Auto ) )
+      switch ( facilities.UserSettings.GetValue<ColorMode>( "Appearance/ColorMode", ColorMode.System ) )
       {
-        case ColorMode.Auto:
+        case ColorMode.System:
           DarkMode = !IsWindowsThemeLight();
           break;
 

@@ -196,7 +196,7 @@ namespace DataStream.WPFGUI.Services
         public void RefreshDefaultValues()
         {
             IAppFacilitiesService svcFacilities = ZoneApplication.Current.Services.Locate<IAppFacilitiesService>();
-            _defaultValues.Encoding = svcFacilities.AppSettings.GetValue("Defaults/Encoding", WelmeLio.Core.Text.TextFile.TextFileEncoding.EncodingSupported.UTF8BOM);
+            _defaultValues.Encoding = svcFacilities.AppSettings.GetValue("Defaults/Encoding", WelmeLio.Core.Text.TextFile.TextFileEncoding.EncodingSupported.UTF8);
             _defaultValues.CellSeparator = svcFacilities.AppSettings.GetValue("Defaults/CellSeperator", WelmeLio.Core.Text.Extensions.LineBreak.Format.CRNL);
             _defaultValues.LineSeparator = svcFacilities.AppSettings.GetValue("Defaults/LineSeperator", WelmeLio.Core.Text.Extensions.LineBreak.Format.CRNL);
             _defaultValues.AppendExtraLine = svcFacilities.AppSettings.GetValue("Defaults/AppendExtraLine", false);

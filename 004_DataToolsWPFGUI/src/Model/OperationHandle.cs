@@ -6,6 +6,7 @@ using System.Windows.Input;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution.Interface;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared;
+using DataApp.Shared.Engine.DataClean;
 using DataTools.Engine.Operation.Interface;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.ZoneManager;
@@ -13,7 +14,7 @@ using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Common;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Messages;
-using WelmeLio.Core.Data.Model.Interfaces.StorageList;
+using WelmeLio.Core.Collections.List.Record.Interface;
 using WelmeLio.Core.Encrypt.Hash.FNV;
 
 namespace DataTools.WPFGUI.Model
@@ -89,10 +90,10 @@ namespace DataTools.WPFGUI.Model
         {
           case ActionState.Status.Complete:
           case ActionState.Status.Canceled:
-          case ActionState.Status.Failed:
+          case ActionState.Status.Error:
             if (_trackerTask.ErrorCount > 0)
             {
-              return ActionState.Status.Failed;
+              return ActionState.Status.Error;
             }
             break;
         }
@@ -168,10 +169,10 @@ namespace DataTools.WPFGUI.Model
       switch (this.Status)
       {
         case ActionState.Status.Pending:
-        case ActionState.Status.Running: return false;
+        case ActionState.Status.Executing: return false;
         case ActionState.Status.Complete:
         case ActionState.Status.Canceled: return this.AgeMillSeconds >= normalAge;
-        case ActionState.Status.Failed:  return this.AgeMillSeconds >= warningAge;
+        case ActionState.Status.Error:  return this.AgeMillSeconds >= warningAge;
       }
 
       return false;
@@ -284,7 +285,7 @@ namespace DataTools.WPFGUI.Model
         case ActionState.Status.Pending:
         // Unknown states share the Pending text through the default label.
         default: sb.Append("Pending"); break;
-        case ActionState.Status.Running:
+        case ActionState.Status.Executing:
           sb.Append("Processing row ");
           bSetEnd = true;
           break;
@@ -298,7 +299,7 @@ namespace DataTools.WPFGUI.Model
           sb.Append("Complete at ");
           bSetEnd = true;
           break;
-        case ActionState.Status.Failed:
+        case ActionState.Status.Error:
           sb.Append("Error: ");
           sb.Append(_trackerTask.Message);
           break;

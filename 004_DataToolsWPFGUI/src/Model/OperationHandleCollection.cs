@@ -45,13 +45,13 @@ namespace DataTools.WPFGUI.Model
           return ActionState.Status.Complete;
 
         if (_runningCount > 0)
-          return ActionState.Status.Running;
+          return ActionState.Status.Executing;
 
         if (_pendingCount > 0)
           return ActionState.Status.Pending;
 
         if (_erroredCount > 0)
-          return ActionState.Status.Failed;
+          return ActionState.Status.Error;
 
         return ActionState.Status.Complete;
       }
@@ -120,8 +120,8 @@ namespace DataTools.WPFGUI.Model
         switch (operationHandle.Status)
         {
           case ActionState.Status.Pending:
-          case ActionState.Status.Starting: statusReport.PendingCount++; break;
-          case ActionState.Status.Running:  statusReport.RunningCount++; break;
+          case ActionState.Status.Preparing: statusReport.PendingCount++; break;
+          case ActionState.Status.Executing:  statusReport.RunningCount++; break;
 
           case ActionState.Status.Canceled: statusReport.CompleteCount++;
             break;
@@ -132,13 +132,13 @@ namespace DataTools.WPFGUI.Model
             sortToLast = true;
             statusReport.CompleteCount++;
             break;
-          case ActionState.Status.Failed: statusReport.ErroredCount++; break;
+          case ActionState.Status.Error: statusReport.ErroredCount++; break;
         }
 
         if (isChanged && sortToLast)
         {
           this.RemoveAt(index: i);
-          this.Insert(index: this.Count, operationHandle);
+          this.Insert(this.Count, operationHandle);
           tmTaskCount--;
         }
         else
@@ -175,7 +175,7 @@ namespace DataTools.WPFGUI.Model
       var i = 0;
       while (i < this.Count)
       {
-        if (this[i].Status.IsSucessful())
+        if (ActionState.IsSucessful(this[i].Status))
         {
           this.RemoveAt(i);
         }
@@ -193,7 +193,7 @@ namespace DataTools.WPFGUI.Model
       var i = 0;
       while (i < this.Count)
       {
-        if (this[i].Status.IsErrored())
+        if (ActionState.IsErrored(this[i].Status))
         {
           this.RemoveAt(i);
         }

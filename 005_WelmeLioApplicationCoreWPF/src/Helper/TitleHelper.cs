@@ -8,7 +8,7 @@ namespace WelmeLio.ApplicationCore.WPF.Helper
     public static class TitleHelper
     {
         // publics
-        public static string MakeFileTitle(string strDocumentName, bool? bDirty)
+        public static string MakeFileTitle(this string strDocumentName, bool? bDirty)
         {
             // A null bDirty counts as clean in every title builder.
             return MakeFileTitle(string.Empty, strDocumentName, bDirty);

@@ -75,6 +75,17 @@ namespace WelmeLio.ApplicationCore.WPF.ViewModel
 		{
 		}
 
+		/// <summary>
+		/// A new area of the window's zone (of the application's without one), for a page the
+		/// window opens.
+		/// </summary>
+		public ZoneArea AreaZone => new ZoneArea(Zone ?? ZoneApplication.Current);
+
+		/// <summary>
+		/// True outside the running application (a designer).
+		/// </summary>
+		public static bool InDesignMode() => BaseCoreViewModel.InDesignMode();
+
 		protected virtual void OnZoneChanged()
 		{
 		}

@@ -17,7 +17,13 @@ namespace WelmeLio.Core.Architecture.AsyncWorker
             Executing,
             Complete,
             Abandoned,
-            Error
+            Error,
+            Pending,
+            Refresh,
+            BufferComplete,
+            Canceled,
+            Running = Executing,
+            Errored = Error
         }
 
         #endregion

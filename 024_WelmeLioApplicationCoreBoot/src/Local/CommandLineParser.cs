@@ -87,8 +87,8 @@ namespace WelmeLio.ApplicationCore.Boot.Local
 				}
 
 			// Text left at the end is flushed; a name still being read becomes an option with an
-			// empty value.
-			if ( _sbBuffer.Length > 0 )
+			// empty value, as does a name ended by ":" with no value after it.
+			if ( _sbBuffer.Length > 0 || String.IsNullOrEmpty( _optionName ) == false )
 				{
 				if ( _charProcDelegate == ProcessOption )
 					{

@@ -9,7 +9,7 @@ namespace WelmeLio.Core.MVVM.Extensions {
         /// give it a default value if null 
         /// in line grab for direct initialization
         /// </summary>
-        public static T GetParameter<T>(this Object objValue, T tDefault) {
+        public static T GetParameter<T>(this Object objValue, T tDefault = default) {
             // An exact type match is returned as is and null gives the default. Anything else goes
             // through Convert.ChangeType, so "12" becomes 12 for int, while "abc" also falls back
             // to the default.

@@ -89,7 +89,7 @@ namespace WelmeLio.Core.MVVM.Mapper
             return null;
         }
 
-        public TInstance Create<TService, TInstance>(TService tService, object[] objParams)
+        public TInstance Create<TService, TInstance>(TService tService, params object[] objParams)
         {
             return (TInstance)Create(tService, objParams);
         }

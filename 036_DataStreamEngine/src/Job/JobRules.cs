@@ -23,7 +23,7 @@ namespace DataStream.Engine.Job
     /// A saved Job: its sources, outputs and the Cleaners applied on the way. Stored as JSON.
     /// Changes made to its rules are reported through JobChanged and can be undone.
     /// </summary>
-    public class JobRules
+    public class JobRules : DataApp.Shared.Engine.DataClean.Interface.ICleanerHost
     {
         private CleanerReferenceCollection _cleanerReferences;
         private JobRuleCollection<RuleSource_Base> _sourceContainers;
@@ -67,6 +67,8 @@ namespace DataStream.Engine.Job
         public JobRuleCollection<RuleShaper_Base> OutputShapers { get => _outputShapers; set { _outputShapers = value; value?.SetOwner(this); } }
 
         public JobRuleCollection<RuleLogger_Base> OutputLoggers { get => _outputLoggers; set { _outputLoggers = value; value?.SetOwner(this); } }
+
+        IEnumerable<DataApp.Shared.Engine.DataClean.Interface.ICleanerReference> DataApp.Shared.Engine.DataClean.Interface.ICleanerHost.CleanerReferences => CleanerReferences;
 
         /// <summary>
         /// The path the Job was opened from.
@@ -120,6 +122,24 @@ namespace DataStream.Engine.Job
                 .Concat(OutputFormats)
                 .Concat(OutputShapers)
                 .Concat(OutputLoggers);
+        }
+
+        /// <summary>
+        /// The list a rule of this kind belongs in, or null.
+        /// </summary>
+        public IJobRuleContainer FindContainer(JobRule_Base rule)
+        {
+            switch (rule)
+            {
+                case CleanerReference _: return CleanerReferences;
+                case RuleSource_Base _: return SourceContainers;
+                case RuleProfile_Base _: return SourceProfiles;
+                case RuleOutput_Base _: return OutputContainers;
+                case RuleFormat_Base _: return OutputFormats;
+                case RuleShaper_Base _: return OutputShapers;
+                case RuleLogger_Base _: return OutputLoggers;
+                default: return null;
+            }
         }
 
         public JobRule_Base FindRule(Guid ruleID)

@@ -81,6 +81,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
                 case FieldType.SmallDateTime:
                 case FieldType.DateTime:
                 case FieldType.BigDateTime:
+                case FieldType.DateTimeOffset:
                     return FieldTypeOrientation.DateTime;
                 case FieldType.Bit:
                     return FieldTypeOrientation.Boolean;
@@ -95,7 +96,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
                     return FieldTypeOrientation.Binary;
             }
 
-            // Reached for DateTimeOffset and Unknown, which have no case above.
+            // Reached for Unknown, which has no case above.
             return FieldTypeOrientation.Unknown;
         }
 

@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DataApp.Shared.Engine.DataClean.Monitor;
 using DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Shared;
+using DataApp.Shared.Engine.DataClean.Processors.Operation.Column.Shared;
+using DataApp.Shared.Engine.DataClean.Processors.Operation.Row.Shared;
 using DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared;
 using DataApp.Shared.Engine.DataClean.Processors.Selection.Row.Shared;
 using DataApp.Shared.Engine.DataClean.Rules.Operation.Cell.Shared;
+using DataApp.Shared.Engine.DataClean.Rules.Operation.Column.Shared;
+using DataApp.Shared.Engine.DataClean.Rules.Operation.Row.Shared;
 using DataApp.Shared.Engine.DataCleanContext;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Logging;
@@ -15,8 +20,9 @@ using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 namespace DataApp.Shared.Engine.DataClean
 {
     /// <summary>
-    /// Applies the cell operations of its Cleaners, in order, to every row of a table. Processors
-    /// are built for each table, so one executor can serve tasks running side by side.
+    /// Applies its Cleaners, in order, to a table: each cleaner's column operations, then its row
+    /// operations, then its cell operations on every row. Processors are built for each table, so
+    /// one executor can serve tasks running side by side.
     /// </summary>
     public class DataCleanExecutor
     {
@@ -29,19 +35,47 @@ namespace DataApp.Shared.Engine.DataClean
 
         public IReadOnlyList<DataCleanRules> Cleaners => _cleaners;
 
+        public void ProcessTable(RecordTable table, DataCleanTracker tracker, IMonitor monitor)
+        {
+            ProcessTable(table, tracker, monitor, null);
+        }
+
         /// <summary>
         /// A row whose operations throw keeps the changes made before the error and counts as a
         /// row error. Stops early when the tracker is cancelled or the monitor stops running.
+        /// changes (when given) records which rules changed which columns, rows and cells.
         /// </summary>
-        public void ProcessTable(RecordTable table, DataCleanTracker tracker, IMonitor monitor)
+        public void ProcessTable(RecordTable table, DataCleanTracker tracker, IMonitor monitor, ChangeMonitorTrack changes)
         {
-            List<CellOperation> operations = CreateOperations();
-            ProcessorContextDirect processorContext = new ProcessorContextDirect();
+            ProcessorContextDirect processorContext = new ProcessorContextDirect { ViewSource = table };
 
+            foreach (DataCleanRules cleaner in _cleaners)
+            {
+                foreach (RuleOperationColumn_Base ruleColumn in cleaner.ColumnOperators)
+                {
+                    var columnSelector = cleaner.ColumnSelectors.FirstOrDefault(rule => rule.ID == ruleColumn.SelectorID)?.CreateProcessor() as ProcessorSelectionColumn_Base;
+                    if (columnSelector != null && ruleColumn.CreateProcessor() is ProcessorOperationColumn_Base processor)
+                    {
+                        List<DataColumn> columns = table.Columns.Cast<DataColumn>().Where(column => columnSelector.IsColumnMatch(processorContext, column)).ToList();
+                        processor.ProcessTable(processorContext, table, columns, changes);
+                    }
+                }
+
+                foreach (RuleOperationRow_Base ruleRow in cleaner.RowOperators)
+                {
+                    var rowSelector = cleaner.RowSelectors.FirstOrDefault(rule => rule.ID == ruleRow.SelectorID)?.CreateProcessor() as ProcessorSelectionRow_Base;
+                    if (rowSelector != null && ruleRow.CreateProcessor() is ProcessorOperationRow_Base processor)
+                    {
+                        processor.ProcessTable(processorContext, table, row => rowSelector.IsRowMatch(processorContext, row), changes);
+                    }
+                }
+            }
+
+            List<CellOperation> operations = CreateOperations();
             monitor?.Initialise(table.Rows.Count);
             for (int intRow = 0; intRow < table.Rows.Count; intRow++)
             {
-                if (tracker.CancelRequested || (monitor != null && !monitor.Running))
+                if ((tracker != null && tracker.CancelRequested) || (monitor != null && !monitor.Running))
                     break;
 
                 RecordRow row = table.Rows[intRow];
@@ -58,7 +92,11 @@ namespace DataApp.Shared.Engine.DataClean
                             DataColumn column = table.Columns[intColumn];
                             if (operation.ColumnSelector.IsColumnMatch(processorContext, column))
                             {
-                                row[column] = operation.CellProcessor.ProcessValue(processorContext, column, row, row[column]);
+                                string value = row[column];
+                                string result = operation.CellProcessor.ProcessValue(processorContext, column, row, value);
+                                row[column] = result;
+                                if (changes != null && !string.Equals(value, result))
+                                    changes.AddCellChange(column.Name, row.ID, operation.RuleID);
                             }
                         }
                     }
@@ -66,10 +104,10 @@ namespace DataApp.Shared.Engine.DataClean
                 catch (Exception expError)
                 {
                     AppLog.Output.WriteError($"Cleaning row {intRow + 1}.", "Data Clean", expError);
-                    tracker.AddError();
+                    tracker?.AddError();
                 }
 
-                tracker.SetRowCount(intRow + 1);
+                tracker?.SetRowCount(intRow + 1);
                 monitor?.UpdateProgress(intRow + 1);
             }
         }
@@ -89,7 +127,7 @@ namespace DataApp.Shared.Engine.DataClean
                     var cellProcessor = ruleCell.CreateProcessor() as ProcessorOperationCell_Base;
                     if (rowSelector != null && columnSelector != null && cellProcessor != null)
                     {
-                        operations.Add(new CellOperation(rowSelector, columnSelector, cellProcessor));
+                        operations.Add(new CellOperation(ruleCell.ID, rowSelector, columnSelector, cellProcessor));
                     }
                 }
             }
@@ -98,13 +136,15 @@ namespace DataApp.Shared.Engine.DataClean
 
         private class CellOperation
         {
-            public CellOperation(ProcessorSelectionRow_Base rowSelector, ProcessorSelectionColumn_Base columnSelector, ProcessorOperationCell_Base cellProcessor)
+            public CellOperation(Guid ruleID, ProcessorSelectionRow_Base rowSelector, ProcessorSelectionColumn_Base columnSelector, ProcessorOperationCell_Base cellProcessor)
             {
+                RuleID = ruleID;
                 RowSelector = rowSelector;
                 ColumnSelector = columnSelector;
                 CellProcessor = cellProcessor;
             }
 
+            public Guid RuleID { get; }
             public ProcessorSelectionRow_Base RowSelector { get; }
             public ProcessorSelectionColumn_Base ColumnSelector { get; }
             public ProcessorOperationCell_Base CellProcessor { get; }

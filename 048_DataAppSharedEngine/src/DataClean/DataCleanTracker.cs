@@ -1,4 +1,7 @@
+using System;
 using System.Threading;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataApp.Shared.Engine.Exchange.Target.Interface;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.Interface;
 
@@ -14,12 +17,44 @@ namespace DataApp.Shared.Engine.DataClean
         private int _rowCount;
         private int _errorCount;
         private volatile bool _cancelRequested;
+        private DateTime? _lastChange;
 
         public DataCleanTracker()
         {
         }
 
-        public ActionState.Status Status => _tracker?.Status ?? ActionState.Status.Queued;
+        public DataCleanTracker(ISourceDescriptor source, ITargetDescriptor target)
+        {
+            Source = source;
+            Target = target;
+        }
+
+        public ISourceDescriptor Source { get; }
+
+        public ITargetDescriptor Target { get; }
+
+        /// <summary>
+        /// Queued and preparing tasks are Pending; a cancelled one is Canceled.
+        /// </summary>
+        public ActionState.Status Status
+        {
+            get
+            {
+                ActionState.Status status = _tracker?.Status ?? ActionState.Status.Queued;
+                if (status == ActionState.Status.Queued || status == ActionState.Status.Preparing)
+                    return _cancelRequested ? ActionState.Status.Canceled : ActionState.Status.Pending;
+                if (status == ActionState.Status.Abandoned || (_cancelRequested && status == ActionState.Status.Complete))
+                    return ActionState.Status.Canceled;
+                return status;
+            }
+        }
+
+        /// <summary>
+        /// When the task last moved on (a row, an error, its end), or null before it started.
+        /// </summary>
+        public DateTime? LastChange => _lastChange;
+
+        public bool IsCompleted() => _tracker?.IsCompleted() ?? _cancelRequested;
 
         public int RowCount => _rowCount;
 
@@ -35,6 +70,12 @@ namespace DataApp.Shared.Engine.DataClean
         {
             _cancelRequested = true;
             _tracker?.Cancel();
+            MarkChange();
+        }
+
+        internal void MarkChange()
+        {
+            _lastChange = DateTime.Now;
         }
 
         internal void Attach(ITracker tracker)
@@ -45,11 +86,13 @@ namespace DataApp.Shared.Engine.DataClean
         internal void SetRowCount(int rowCount)
         {
             Interlocked.Exchange(ref _rowCount, rowCount);
+            MarkChange();
         }
 
         internal void AddError()
         {
             Interlocked.Increment(ref _errorCount);
+            MarkChange();
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using WelmeLio.Core.TextTable.Shared;
 
 namespace DataApp.Shared.Engine.FormatList
@@ -43,6 +45,26 @@ namespace DataApp.Shared.Engine.FormatList
                 FieldClose = DelimeterSet.DecodeChar(FieldClose),
                 EscapeCharacter = DelimeterSet.DecodeChar(EscapeCharacter)
             };
+        }
+
+        /// <summary>
+        /// The name shown for the profile's files in a file dialog.
+        /// </summary>
+        public string DisplayNameFile => Name + " Files";
+
+        /// <summary>
+        /// The name shown for copying in the profile's format.
+        /// </summary>
+        public string DisplayNameClipboard => "Copy as " + Name;
+
+        /// <summary>
+        /// The extensions, without their dots.
+        /// </summary>
+        public IEnumerable<string> GetExtensions()
+        {
+            return (Extensions ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(extension => extension.Trim().TrimStart('*').TrimStart('.'))
+                .Where(extension => extension.Length > 0);
         }
 
         public override string ToString() => Name;

@@ -161,7 +161,7 @@ namespace DataApp.Shared.Engine.Helper
         /// The candidate found the same number of times, and most often, on the first lines; the
         /// given separator when none is.
         /// </summary>
-        private static char DetectSeparator(string text, char fallback)
+        internal static char DetectSeparator(string text, char fallback)
         {
             string[] lines = (text ?? string.Empty).Lines().Where(line => line.Length > 0).Take(10).ToArray();
             if (lines.Length == 0)

@@ -33,5 +33,22 @@ namespace DataApp.Shared.WPFGUI.EditorDataCleaner
             MoveTo(rowIndex);
             return CellProcessor.ProcessValue(this, column, row, value);
         }
+
+        /// <summary>
+        /// True when the processor finds what it works on in a cell of the view, or a column name
+        /// when row is -1.
+        /// </summary>
+        public bool IsMatch(int column, int row, string text)
+        {
+            if (CellProcessor == null || _view == null || column < 0 || column >= _view.Columns.Count)
+                return false;
+
+            bool? match = CellProcessor.IsMatch(text);
+            if (match.HasValue)
+                return match.Value;
+
+            var rowValue = row >= 0 && row < _view.Rows.Count ? _view.Rows[row] : null;
+            return !string.Equals(ProcessValue(_view.Columns[column], rowValue, row, text), text);
+        }
     }
 }

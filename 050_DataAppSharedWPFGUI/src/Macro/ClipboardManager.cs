@@ -32,6 +32,32 @@ namespace DataApp.Shared.WPFGUI.Macro
         /// The file of the block on the clipboard; null when the clipboard holds none or the file
         /// is gone.
         /// </summary>
+        /// <summary>
+        /// Removes the saved cell blocks the clipboard no longer points to.
+        /// </summary>
+        public static void CheckClipboardData()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), CellBlockFolder);
+            if (!Directory.Exists(folder))
+                return;
+            string current = GetCellBlockPath();
+            foreach (string file in Directory.GetFiles(folder, "*.cellblock"))
+            {
+                if (string.Equals(file, current, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                try
+                {
+                    File.Delete(file);
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
+        }
+
         public static string GetCellBlockPath()
         {
             try

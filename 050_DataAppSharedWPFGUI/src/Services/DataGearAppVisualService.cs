@@ -1,4 +1,5 @@
 using System.Windows.Media;
+using DataApp.Shared.WPFGUI.AppearanceManagement.Model;
 using WelmeLio.ApplicationCore.WPF.Services;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme.Macro;
@@ -11,6 +12,18 @@ namespace DataApp.Shared.WPFGUI.Services
     /// </summary>
     public abstract class DataGearAppVisualService : AppVisualService
     {
+        private GridSchemeHighlight _schemeHighlight;
+
+        /// <summary>
+        /// The grid scheme of the current theme, set by ApplyCurrentTheme.
+        /// </summary>
+        public GridScheme Scheme { get; protected set; }
+
+        /// <summary>
+        /// The grid highlight colours, read from the application resources on first use.
+        /// </summary>
+        public GridSchemeHighlight SchemeHighlight => _schemeHighlight ?? (_schemeHighlight = GridSchemeHighlight.CreateSchema());
+
         /// <summary>
         /// A data grid colour scheme for the current light or dark mode and accent; typeHint tints
         /// the cells by their text type (Transparent for none).

@@ -22,7 +22,7 @@ public partial class ColumnSelectMapControl : UserControl, IViewModelContainer
     /// </summary>
     public ColumnSelectMapControlModel ViewModel => (ColumnSelectMapControlModel)this.DataContext;
     public BaseViewModel? LocalViewModel 
-        => this.DataContext as BaseComponentViewModel;
+        => this.DataContext as BaseViewModel;
 
     private void ListColumnsSource_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
     {

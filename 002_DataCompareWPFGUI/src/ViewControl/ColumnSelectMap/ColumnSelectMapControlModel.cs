@@ -459,23 +459,21 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectMap
 
             switch (args.Change)
             {
-                case ColumnChangeType.Rename:
+                case ColumnChangeType.Changed:
                     // A rename changes no mapping; raising a change on the row only updates what
                     // the row displays.
                     _viewColumnMap.Find(col => col.LeftColumn != null && col.LeftColumn.ID == sender[args.Index].ID)?.FireChanged();
                     break;
-                case ColumnChangeType.Remove:
+                case ColumnChangeType.Removing:
                     _viewColumnMap.Remove(sender[args.Index]);
                     break;
-                case ColumnChangeType.RemoveAll:
+                case ColumnChangeType.Reseting:
                     _viewColumnMap.Clear();
                     break;
                 // These changes leave column identity intact, so existing rows stay valid and
                 // nothing is done.
                 case ColumnChangeType.Added:
-                case ColumnChangeType.Reordered:
-                case ColumnChangeType.Reindex:
-                case ColumnChangeType.Swap:
+                case ColumnChangeType.Moved:
                     break;
             }
         }
@@ -486,19 +484,17 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectMap
                 return;
             switch (args.Change)
             {
-                case ColumnChangeType.Rename:
+                case ColumnChangeType.Changed:
                     _viewColumnMap.Find(col => col.RightColumn != null && col.RightColumn.ID == sender[args.Index].ID)?.FireChanged();
                     break;
-                case ColumnChangeType.Remove:
+                case ColumnChangeType.Removing:
                     _viewColumnMap.Remove(sender[args.Index]);
                     break;
-                case ColumnChangeType.RemoveAll:
+                case ColumnChangeType.Reseting:
                     _viewColumnMap.Clear();
                     break;
                 case ColumnChangeType.Added:
-                case ColumnChangeType.Reordered:
-                case ColumnChangeType.Reindex:
-                case ColumnChangeType.Swap:
+                case ColumnChangeType.Moved:
                     break;
             }
         }

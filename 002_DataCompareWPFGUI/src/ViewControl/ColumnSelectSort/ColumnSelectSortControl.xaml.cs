@@ -26,7 +26,7 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectSort
         public ColumnSelectSortControlModel ViewModel => (ColumnSelectSortControlModel)DataContext;
         
         public WelmeLio.Core.MVVM.EntityRelationship.Implimentation.BaseViewModel LocalViewModel =>
-            DataContext as BaseComponentViewModel;
+            DataContext as WelmeLio.Core.MVVM.EntityRelationship.Implimentation.BaseViewModel;
 
         private void ListColumnsSource_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {

@@ -46,7 +46,7 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectSort
 			_viewColumnSort   = new ColumnSortItemCollection(rule => new ItemSelect<ColumnSortItem>(rule));
 
 			// Load the localised Column Sort rules
-			_columnTypes  = Enum<TextType>.GetDisplayList().ToList();
+			_columnTypes  = WelmeLio.Core.Text.Helper.Enum<TextType>.GetDisplayList().ToList();
 		}
 
 		/// <summary>Gets or sets the table whose columns are described by the <see cref="ColumnSelectSortControlModel"/></summary>
@@ -315,7 +315,7 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectSort
 			{
 				switch (args.Change)
 				{
-					case ColumnChangeType.Rename:
+					case ColumnChangeType.Changed:
 						// The search is by ID, so the sort entry is matched even if another column
 						// object now stands at that position; only DisplayName is re-raised, as
 						// the entry holds the column itself.
@@ -323,13 +323,13 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectSort
 						sortColumn?.FireChanged();
 						break;
 
-					case ColumnChangeType.Remove:
+					case ColumnChangeType.Removing:
 						// The column is read from the sender at args.Index, so this relies on the
 						// event being raised before the column leaves the table.
 						_viewColumnSort.Remove(sender[args.Index]);
 						break;
 
-					case ColumnChangeType.RemoveAll:
+					case ColumnChangeType.Reseting:
 						_viewColumnSort.Clear();
 						break;
 				}

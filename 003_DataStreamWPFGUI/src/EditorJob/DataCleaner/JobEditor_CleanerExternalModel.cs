@@ -3,7 +3,6 @@ using DataApp.Shared.WPFGUI.EditorCleanerGroup;
 using DataApp.Shared.WPFGUI.Model;
 using DataStream.Engine.Job.CleanerManagement;
 using DataStream.WPFGUI.EditorJob.Interface;
-using DataStream.WPFGUI.Template;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.MVVM.Extensions;
 using WelmeLio.Core.MVVM.Helper;
@@ -12,6 +11,7 @@ using System;
 using System.IO;
 using System.Windows.Input;
 using DCT = DataApp.Shared.WPFGUI.EditorCleanerGroup.ViewerCleanerModel.DisplayContent;
+using WelmeLio.Core.Architecture.ZoneManager;
 
 namespace DataStream.WPFGUI.EditorJob.DataCleaner
 {

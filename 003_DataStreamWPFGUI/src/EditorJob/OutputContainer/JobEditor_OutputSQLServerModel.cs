@@ -1,7 +1,6 @@
 using DataApp.Shared.WPFGUI;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
 using DataStream.WPFGUI.EditorJob.Interface;
-using DataStream.WPFGUI.Template;
 using WelmeLio.Core.Architecture;
 using static WelmeLio.Core.Architecture.Background;
 using WelmeLio.Core.Architecture.Interface;

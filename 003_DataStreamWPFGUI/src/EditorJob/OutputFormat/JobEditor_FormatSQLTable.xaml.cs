@@ -1,4 +1,3 @@
-using DataApp.Shared.WPFGUI.Job.Mappings;
 using DataStream.Engine.Job.Rules;
 using DataStream.WPFGUI.EditorJob.Interface;
 using System.Windows;

@@ -1,4 +1,3 @@
-using DataApp.Shared.WPFGUI.Areas.Confirmation;
 using DataStream.WPFGUI.EditorJob.Interface;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using static WelmeLio.Core.Architecture.Background;

@@ -1,6 +1,5 @@
 using DataStream.Engine.Job.Rules;
 using DataStream.WPFGUI.EditorJob.Interface;
-using DataStream.WPFGUI.EditorJob.SourceNode;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;
 using System.Linq;

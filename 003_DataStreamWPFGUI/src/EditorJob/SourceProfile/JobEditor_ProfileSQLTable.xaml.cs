@@ -2,7 +2,6 @@ using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Rules;
 using DataStream.WPFGUI.EditorJob.Interface;
-using DataStream.WPFGUI.EditorJob.SourceNode;
 using WelmeLio.Core.Collections.List.Indexed;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ListSync;

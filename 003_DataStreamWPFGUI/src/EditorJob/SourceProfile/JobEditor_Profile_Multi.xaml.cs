@@ -1,11 +1,7 @@
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules;
-using DataStream.PluginManager.Job;
 using DataStream.WPFGUI.EditorJob.Interface;
-using DataStream.WPFGUI.EditorJob.RuleTitle;
-using DataStream.WPFGUI.EditorJob.SourceNode;
-using DataStream.WPFGUI.EditorJob.SourceProfile.Shared;
 using WelmeLio.Core.Collections.List.Indexed;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;

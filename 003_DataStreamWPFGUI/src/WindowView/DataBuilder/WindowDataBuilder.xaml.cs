@@ -90,7 +90,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder
         {
             // Saves to the same "Position" settings path that Window_DataContextChanged restores
             // from, so the size and position are kept between sessions.
-            new WindowPosition(((BaseCoreViewModel)ViewModel).ViewSettings.AddPath("Position")).WindowToSettings(this);
+            new WindowPosition(ViewModel.ViewSettings.AddPath("Position")).WindowToSettings(this);
 
             CommandBindings.Clear();
 
@@ -107,7 +107,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder
             // The settings path comes from the view model, so restoring has to wait for a
             // DataContext. The numbers 1600 and 1000 are passed to SettingsToWindow along with the
             // window.
-            new WindowPosition(((BaseCoreViewModel)ViewModel).ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
+            new WindowPosition(ViewModel.ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
             UpdateCommandBindings();
         }
     }

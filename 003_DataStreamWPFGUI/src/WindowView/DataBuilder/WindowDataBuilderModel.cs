@@ -42,8 +42,6 @@ using DataApp.Shared.Engine.Exchange.Source.Instance.Container;
 using DataApp.Shared.Engine.Exchange.Source.Instance.Profile;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using DataApp.Shared.WPFGUI.Shared;
-using DataApp.Shared.WPFGUI.Reference;
-using DataApp.Shared.WPFGUI.Resources;
 
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.CleanerManagement;

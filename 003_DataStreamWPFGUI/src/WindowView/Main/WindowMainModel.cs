@@ -1,9 +1,7 @@
 using DataApp.Shared.Engine.AsyncOperations.JobExecution;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution.Events;
-using DataApp.Shared.Engine.AsyncOperations.OpenCleaner;
 using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.DataClean.Helper;
-using DataApp.Shared.Engine.DataClean.Macro;
 using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
@@ -18,7 +16,6 @@ using DataStream.Engine.Actions.Process;
 using DataStream.Engine.Constant;
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.CleanerManagement;
-using DataStream.Engine.Job.CleanerManagement.Contracts;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Macro;
 using DataStream.WPFGUI.Contract;
@@ -1327,7 +1324,7 @@ public class WindowMainModel :
     {
         try
         {
-            bool liteMode = AppLicenses.ApplicationMode != ApplicationMode.FullLicense;
+            bool liteMode = AppLicenses.ApplicationMode != ApplicationMode.Full;
             int nProcess = _taskProcessMonitor.ProcessDescriptors(liteMode ? listDescriptors.Take(3) : listDescriptors, cleanerExecutor, sourceName);
             if (nProcess > 0)
             {
@@ -1505,7 +1502,7 @@ public class WindowMainModel :
                 break;
             default:
                 IDataStreamResourceService dataSource = ZoneApplication.Current!.Services.Locate<IDataStreamResourceService>();
-                FileFormat? fileFormat = dataSource.DataProfiles.FindFromExtension(ext);
+                DataProfile? fileFormat = dataSource.DataProfiles.FindFromExtension(ext);
                 if (fileFormat is not null)
                 {
                     Data_Open(fileName);
@@ -2099,7 +2096,7 @@ public class WindowMainModel :
     {
         // The message shows only in Lite mode, with at least one tab open and more than 3 outputs
         // requested. Otherwise an empty string clears any earlier message.
-        if (Pages.Count > 0 && AppLicenses.ApplicationMode != ApplicationMode.FullLicense && _outputCount > 3)
+        if (Pages.Count > 0 && AppLicenses.ApplicationMode != ApplicationMode.Full && _outputCount > 3)
         {
             DocumentFileMacros.Document_ShowMessage(ViewManager!, this, $"Data Stream will only process 3 of {_outputCount} output files in Lite mode.\nGet Garridor Data Stream PRO for full usage.");
         }

@@ -95,7 +95,7 @@ namespace WelmeLio.Core.Text.TabularParser.Direct
 			}
 
 			// Handle end of buffer.
-			if (sbCell.Length > 0)
+			if (sbCell.Length > 0 || cellCount > 0)
 			{
 				yield return sbCell.ToString();
 				sbCell.Length = 0;

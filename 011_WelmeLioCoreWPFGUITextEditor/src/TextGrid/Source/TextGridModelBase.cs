@@ -41,6 +41,11 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source
 
         #region Views
 
+        /// <summary>
+        /// The views showing this model.
+        /// </summary>
+        public IReadOnlyList<ITextGridView> Views => _views;
+
         public virtual void AttachView(ITextGridView view)
         {
             if (!_views.Contains(view))
@@ -54,9 +59,46 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source
 
         public void InvalidateAll() => _views.ForEach(view => view.InvalidateAll());
 
-        public void NotifyRefresh() => _views.ForEach(view => view.NotifyRefresh());
+        public void NotifyRefresh()
+        {
+            if (_holdNotify > 0)
+                _pendingRefresh = true;
+            else
+                _views.ForEach(view => view.NotifyRefresh());
+        }
 
-        public void NotifyAddedRows() => _views.ForEach(view => view.NotifyAddedRows());
+        public void NotifyAddedRows()
+        {
+            if (_holdNotify > 0)
+                _pendingAddedRows = true;
+            else
+                _views.ForEach(view => view.NotifyAddedRows());
+        }
+
+        private int _holdNotify;
+        private bool _pendingRefresh;
+        private bool _pendingAddedRows;
+
+        /// <summary>
+        /// Holds refresh notices (nested) until ReleaseNotify, which sends them once.
+        /// </summary>
+        public void HoldNotify() => _holdNotify++;
+
+        public void ReleaseNotify()
+        {
+            if (_holdNotify == 0 || --_holdNotify > 0)
+                return;
+            if (_pendingRefresh)
+                _views.ForEach(view => view.NotifyRefresh());
+            else if (_pendingAddedRows)
+                _views.ForEach(view => view.NotifyAddedRows());
+            _pendingRefresh = false;
+            _pendingAddedRows = false;
+        }
+
+        public void AutoSizeColumns(bool allColumns) => _views.ForEach(view => view.AutoSizeVisibleColumns(allColumns));
+
+        public void ScrollModelIntoView(Cell cell) => _views.ForEach(view => view.ScrollModelIntoView(cell));
 
         /// <summary>
         /// True when any view scrolled.

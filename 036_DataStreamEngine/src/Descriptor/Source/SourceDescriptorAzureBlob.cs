@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text;
 using Azure.Storage.Blobs;
+using DataApp.Shared.Engine.Exchange.Source.Instance.Profile;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
@@ -25,6 +26,8 @@ namespace DataStream.Engine.Descriptor.Source
         public string Name { get; }
 
         public string Location => _container.Name;
+
+        public ISourceInstanceDescriptor Instance => new SourceInstanceProfile(Profile);
 
         public DataProfile Profile { get; }
 

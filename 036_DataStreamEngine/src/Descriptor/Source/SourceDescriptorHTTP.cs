@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using DataApp.Shared.Engine.Exchange.Source.Instance.Profile;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
@@ -25,6 +26,8 @@ namespace DataStream.Engine.Descriptor.Source
         public string Name => Path.GetFileName(_uri.AbsolutePath);
 
         public string Location => new Uri(_uri, ".").ToString();
+
+        public ISourceInstanceDescriptor Instance => new SourceInstanceProfile(Profile);
 
         public DataProfile Profile { get; }
 

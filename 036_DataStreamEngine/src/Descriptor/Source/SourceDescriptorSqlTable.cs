@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DataApp.Shared.Engine.Exchange.Source.Instance.Profile;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.FormatList;
 using WelmeLio.Core.Data.CRM.Interface;
@@ -29,6 +30,8 @@ namespace DataStream.Engine.Descriptor.Source
         public string Name { get; }
 
         public string Location => $"{_serverName}/{_databaseName}";
+
+        public ISourceInstanceDescriptor Instance => new SourceInstanceProfile(Profile);
 
         public DataProfile Profile { get; }
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text;
 using Azure.Storage.Blobs;
+using DataApp.Shared.Engine.Exchange.Target.Instance;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
 using WelmeLio.Core.Architecture.Logging.Interface;
@@ -32,6 +33,10 @@ namespace DataStream.Engine.Descriptor.Target
         public string LocationName => _container.Name;
 
         public DataProfile Profile { get; }
+
+        ITargetInstanceDescriptor ITargetDescriptor.Profile => new TargetInstanceProfile(Profile);
+
+        public bool SupportPreview => false;
 
         public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
         {

@@ -32,6 +32,10 @@ namespace DataStream.Engine.Descriptor.Target
 
         public string Location => $"{_serverName}/{_databaseName}/{Name}";
 
+        public ITargetInstanceDescriptor Profile => null;
+
+        public bool SupportPreview => false;
+
         public string LocationName => $"{_serverName}/{_databaseName}";
 
         public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)

@@ -13,6 +13,10 @@ namespace DataStream.Engine.Job.CleanerManagement
 
         public override bool IsExecutable => Cleaner != null;
 
+        public override bool IsEmbedded => true;
+
+        public override DataCleanRules OpenCleaner() => Cleaner;
+
         public DataCleanRules Open()
         {
             return Cleaner;

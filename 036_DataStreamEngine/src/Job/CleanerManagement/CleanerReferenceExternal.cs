@@ -31,5 +31,9 @@ namespace DataStream.Engine.Job.CleanerManagement
         public string ResolvedFileName => JobPathHelper.ResolvePath(GetRootElement() as JobRules, FileName);
 
         public override bool IsExecutable => File.Exists(ResolvedFileName);
+
+        public override bool IsEmbedded => false;
+
+        public override DataApp.Shared.Engine.DataClean.DataCleanRules OpenCleaner() => DataApp.Shared.Engine.DataClean.DataCleanRules.FromFile(ResolvedFileName);
     }
 }

@@ -7,6 +7,9 @@ namespace DataApp.Shared.Engine.Exchange.Constant
     {
         Clear,
         SourceSourceMatch,
-        TargetClash
+        TargetClash,
+        Unaffected = Clear,
+        Byepass = SourceSourceMatch,
+        DuplicateTarget = TargetClash
     }
 }

@@ -19,7 +19,7 @@ namespace DataApp.Shared.Engine.FormatList.Helper
         /// The extension is matched without case, with or without its dot ("csv" finds ".csv").
         /// The first profile listing it wins; null when none does.
         /// </summary>
-        public static DataProfile FindFromExtension(IEnumerable<DataProfile> profiles, string extension)
+        public static DataProfile FindFromExtension(this IEnumerable<DataProfile> profiles, string extension)
         {
             if (profiles == null || string.IsNullOrEmpty(extension))
                 return null;
@@ -28,6 +28,28 @@ namespace DataApp.Shared.Engine.FormatList.Helper
             return profiles.FirstOrDefault(profile => (profile.Extensions ?? string.Empty)
                 .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
                 .Any(ext => string.Equals(ext.Trim(), strFind, StringComparison.OrdinalIgnoreCase)));
+        }
+
+        /// <summary>
+        /// The list separator of the current culture, such as "," or ";".
+        /// </summary>
+        public static string LocalListSeparator => System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+
+        /// <summary>
+        /// Every extension of the profiles, without dots, each once.
+        /// </summary>
+        public static IEnumerable<string> GetAllExtensions(IEnumerable<DataProfile> profiles)
+        {
+            return (profiles ?? Enumerable.Empty<DataProfile>()).SelectMany(profile => profile.GetExtensions())
+                .Distinct(StringComparer.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The profiles that name at least one extension; with includeEmpty the others too.
+        /// </summary>
+        public static IEnumerable<DataProfile> GetAllExtensionProfiles(IEnumerable<DataProfile> profiles, bool includeEmpty)
+        {
+            return (profiles ?? Enumerable.Empty<DataProfile>()).Where(profile => includeEmpty || profile.GetExtensions().Any());
         }
 
         public static DataProfileCollection CreateDefaults()

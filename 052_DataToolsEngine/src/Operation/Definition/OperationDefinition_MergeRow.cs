@@ -1,5 +1,6 @@
 using System;
 using DataApp.Shared.Engine.FormatList;
+using DataTools.Engine.Operation.Definition.Shared;
 using DataTools.Engine.Operation.Execution;
 using DataTools.Engine.Operation.Interface;
 

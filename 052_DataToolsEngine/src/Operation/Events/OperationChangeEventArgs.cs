@@ -1,4 +1,4 @@
-using DataTools.Engine.Operation.Definition;
+using DataTools.Engine.Operation.Definition.Shared;
 using System;
 
 namespace DataTools.Engine.Operation.Events

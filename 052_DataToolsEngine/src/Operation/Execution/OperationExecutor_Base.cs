@@ -5,7 +5,7 @@ using DataApp.Shared.Engine.AsyncOperations.JobExecution.Interface;
 using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.FormatList;
 using DataTools.Engine.Macro;
-using DataTools.Engine.Operation.Definition;
+using DataTools.Engine.Operation.Definition.Shared;
 using DataTools.Engine.Operation.Interface;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;

@@ -142,26 +142,24 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectMap.Model
 
             switch (args.Change)
             {
-            case ColumnChangeType.Insert:
+            case ColumnChangeType.Added:
                 Add(sender[args.Index]);
                 break;
 
-            case ColumnChangeType.Delete:
+            case ColumnChangeType.Removing:
                 Remove(sender[args.Index]);
                 break;
 
-            case ColumnChangeType.Rename:
+            case ColumnChangeType.Changed:
                 FindEntry(sender[args.Index])?.FireChanged();
                 break;
 
-            case ColumnChangeType.Clear:
+            case ColumnChangeType.Reset:
                 Load(sender);
                 break;
 
             // These change types need no work here; they leave the list as it is.
-            case ColumnChangeType.Move:
-            case ColumnChangeType.IndexChange:
-            case ColumnChangeType.LoadRange:
+            case ColumnChangeType.Moved:
                 break;
 
             }

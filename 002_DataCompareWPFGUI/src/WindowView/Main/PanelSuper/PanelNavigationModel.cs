@@ -1,7 +1,7 @@
 using DataApp.Shared.Engine.DataLocation.Location;
 using DataApp.Shared.Engine.DataLocation.Location.Implimentation;
 using DataApp.Shared.Engine.DataLocation.Location.Interface;
-using DataApp.Shared.Engine.DataLocation.LocationFilter;
+using WelmeLio.Core.IO.FileSystem.DeviceFilter;
 using DataCompare.Engine.Actions.Constant;
 using DataCompare.WPFGUI.Contract;
 using DataCompare.WPFGUI.WindowView.Main.Constant;
@@ -12,6 +12,7 @@ using WelmeLio.Core.Architecture.Logging.Extentions;
 using WelmeLio.Core.Architecture.Logging.Interface;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.MVVM.EntityRelationship;
+using WelmeLio.Core.MVVM.EntityRelationship.Interface;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ListSync;
 using WelmeLio.Core.MVVM.ViewModelList.Interface;
@@ -35,8 +36,6 @@ using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
 using DataApp.Shared.Engine.Constant;
 using WelmeLio.ApplicationCore.WPF.Helper;
 using WelmeLio.Core.Architecture.Interface;
-using DataApp.Shared.Engine.Context.File.Content.Interface;
-using DataApp.Shared.Engine.Context.File.Content;
 using DataCompare.Engine;
 using DataApp.Shared.Engine.FormatList.Helper;
 

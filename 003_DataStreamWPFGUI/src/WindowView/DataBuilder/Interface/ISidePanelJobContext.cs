@@ -1,5 +1,4 @@
 using DataStream.Engine.Job;
-using DataStream.Engine.Shared;
 using DataStream.WPFGUI.WindowView.DataBuilder.PreviewStore;
 using DataStream.WPFGUI.WindowView.Main.Constants;
 using DataStream.WPFGUI.WindowView.Main.Interface;

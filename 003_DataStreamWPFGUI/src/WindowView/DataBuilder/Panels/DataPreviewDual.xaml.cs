@@ -4,6 +4,7 @@ using WelmeLio.ApplicationCore.WPF.Interfaces;
 using DataStream.WPFGUI.Services;
 using WelmeLio.Core.WPFGUI.Theming.Interface;
 using System.Diagnostics.CodeAnalysis;
+using WelmeLio.Core.WPFGUI.TextEditor.CodeEditor.Helper;
 
 namespace DataStream.WPFGUI.WindowView.DataBuilder.Panels;
 

@@ -6,7 +6,6 @@ using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.Engine;
 using DataStream.Engine.Constant;
 using DataStream.Engine.Job;
-using DataStream.Engine.Job.Configuration;
 using DataStream.WPFGUI.WindowView.Main.Constants;
 using DataStream.WPFGUI.WindowView.Main.Model;
 using DataStream.WPFGUI.WindowView.Main.Page.EditCleaner;

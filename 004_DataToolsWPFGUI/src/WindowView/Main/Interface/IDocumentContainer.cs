@@ -1,4 +1,5 @@
 using DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared;
+using DataApp.Shared.Engine.DataClean;
 using DataTools.Engine.Operation.Interface;
 using DataTools.WPFGUI.Model;
 using System;

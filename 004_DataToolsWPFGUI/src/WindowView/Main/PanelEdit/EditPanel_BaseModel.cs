@@ -4,12 +4,9 @@ using DataTools.Engine.Operation.Definition.Shared;
 using DataTools.Engine.Operation.Events;
 using DataTools.WPFGUI.Contract;
 using DataTools.WPFGUI.WindowView.Main.Interface;
-using WelmeLio.ApplicationCore.WPF.Message.Model;
-using WelmeLio.ApplicationCore.WPF.Message.View;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.ViewModel;
-using WelmeLio.Core.Text.Serialisation.Extension;
 using WelmeLio.Internal.Descriptor;
 
 

@@ -1,20 +1,11 @@
 using DataTools.Engine.Operation;
-using DataTools.WPFGUI.Engine.Extensions;
 using DataTools.WPFGUI.Model;
-using DataTools.WPFGUI.Outside;
 using DataTools.WPFGUI.ViewControl;
-using DataTools.WPFGUI.WindowView.Helper;
-using WelmeLio.ApplicationCore.WPF.View;
-using WelmeLio.Core.MVVM.Converter;
-using WelmeLio.Core.MVVM.Model;
-using WelmeLio.Core.WPFGUI.AttachedProperties.Events;
 using WelmeLio.Core.WPFGUI.AttachedProperties.Interfaces;
 using WelmeLio.Core.WPFGUI.Extensions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using WelmeLio.Core.WPFGUI.TextEditor.Control;
-using WelmeLio.Core.WPFGUI.TextEditor.Utility;
 using DataTools.WPFGUI.WindowView.Main.Interface;
 using static DataTools.WPFGUI.WindowView.Main.PanelEdit.EditPanel_HomeModel;
 

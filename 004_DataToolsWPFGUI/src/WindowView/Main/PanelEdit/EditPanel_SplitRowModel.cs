@@ -1,15 +1,11 @@
 using DataApp.Shared.WPFGUI.Shared;
 using DataTools.Engine.Macro;
-using DataTools.Engine.Model;
 using DataTools.Engine.Operation.Definition;
 using DataTools.Engine.Operation.Definition.RowSplit;
 using DataTools.Engine.Operation.Definition.RowSplit.Model;
 using DataTools.Engine.Operation.Definition.Shared;
 using DataTools.Engine.Operation.Events;
-using DataTools.Engine.Operation.Extensions;
-using DataTools.WPFGUI.Engine.Extensions;
 using DataTools.WPFGUI.Model;
-using DataTools.WPFGUI.Support;
 using DataTools.WPFGUI.ViewControl.ColumnSelectMulti;
 using DataTools.WPFGUI.ViewControl.PreviewSource;
 using DataTools.WPFGUI.ViewControl.TextFileInput;

@@ -1,11 +1,9 @@
 using DataTools.Engine.Operation.Definition;
 using DataTools.Engine.Operation.Execution;
-using DataTools.Engine.Operation.Profile;
 using DataTools.WPFGUI.WindowView.Main.Interface;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.ViewModel;
-using WelmeLio.Core.Text.Parsing.Policy;
 
 
 namespace DataTools.WPFGUI.WindowView.Main.PanelOperation

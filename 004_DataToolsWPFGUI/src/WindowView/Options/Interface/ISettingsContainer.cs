@@ -1,6 +1,4 @@
 using WelmeLio.ApplicationCore.Boot.Model;
-using WelmeLio.ApplicationCore.Boot.Model.SettingFileModels;
-using WelmeLio.ApplicationCore.Boot.Service;
 
 namespace DataTools.WPFGUI.WindowView.Options.Interface
 {

@@ -51,7 +51,7 @@ namespace WelmeLio.Core.Text.TabularParser.Direct.Resistant
 			}
 
 			// Handle end of buffer.
-			if (_sbCell.Length > 0)
+			if (_sbCell.Length > 0 || _intCellCount > 0)
 			{
 				yield return _sbCell.ToString();
 				_sbCell.Length = 0;

@@ -128,7 +128,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
 				}
 				if ( _captureReader.HaveRowsDeleted () )
 				{
-					foreach ( var rowRecord in _captureReader.RowsDeleted () )
+					foreach ( var rowRecord in _captureReader.RowsDeleted ().Reverse () )
 					{
 						_tblMonitor.Rows.Insert ( rowRecord.Index,
 						                          _tblMonitor._CreateRow ( rowRecord.RowID ) );
@@ -291,7 +291,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
 		/// </summary>
 		private void PushRowsDeleted ( IRowCollection sender, IEnumerable<ulong> rowsDeleted )
 		{
-			foreach ( var rowID in rowsDeleted )
+			foreach ( var rowID in rowsDeleted.OrderByDescending ( sender.GetIndexByID ) )
 			{
 				_captureWriter.WriteRowDeleted ( sender.GetIndexByID ( rowID ), rowID );
 				_intRowChangeCount++;

@@ -113,11 +113,11 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
 				{
 					_tblMonitor.Rows.RemoveBlock ( this );
 				}
-				// Deleted rows go back at their recorded indexes in the order they were recorded,
-				// recreated with their original IDs.
+				// Deleted rows go back at their recorded indexes, last deleted first, recreated with
+				// their original IDs.
 				if ( _lstRowsDeleted != null )
 				{
-					foreach ( var rowRecord in _lstRowsDeleted )
+					foreach ( var rowRecord in Enumerable.Reverse ( _lstRowsDeleted ) )
 					{
 						_tblMonitor.Rows.Insert ( rowRecord.Index,
 						                          _tblMonitor._CreateRow ( rowRecord.RowID ) );
@@ -296,7 +296,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
 			{
 				_lstRowsDeleted = new List<RowRec> ();
 			}
-			foreach ( var rowID in rowsDeleted )
+			foreach ( var rowID in rowsDeleted.OrderByDescending ( sender.GetIndexByID ) )
 			{
 				_lstRowsDeleted.Add ( new RowRec
 				                      	{

@@ -13,6 +13,7 @@ namespace DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared
         public ITargetDescriptor Target { get; set; }
         public DataCleanExecutor Executor { get; set; }
         public DataCleanTracker Tracker { get; set; }
+        public JobExecuteManager Manager { get; set; }
     }
 
     /// <summary>
@@ -31,19 +32,27 @@ namespace DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared
         {
             DataCleanTaskParams taskParams = monitor.Parameter;
             monitor.Result = taskParams.Tracker;
-
-            monitor.SetMessageTemplate("Reading");
-            RecordTable table = taskParams.Source.ReadTable();
-
-            monitor.SetMessageTemplate("Cleaning row <%TaskPosition%> of <%TaskSize%>");
-            taskParams.Executor?.ProcessTable(table, taskParams.Tracker, monitor);
-
-            if (monitor.Running && !taskParams.Tracker.CancelRequested && taskParams.Target != null)
+            taskParams.Manager?.OnTaskStarting(taskParams.Tracker);
+            try
             {
-                monitor.SetMessageTemplate("Writing");
-                taskParams.Target.WriteTable(table);
+                monitor.SetMessageTemplate("Reading");
+                RecordTable table = taskParams.Source.ReadTable();
+
+                monitor.SetMessageTemplate("Cleaning row <%TaskPosition%> of <%TaskSize%>");
+                taskParams.Executor?.ProcessTable(table, taskParams.Tracker, monitor);
+
+                if (monitor.Running && !taskParams.Tracker.CancelRequested && taskParams.Target != null)
+                {
+                    monitor.SetMessageTemplate("Writing");
+                    taskParams.Target.WriteTable(table);
+                }
+                monitor.SetMessageTemplate(string.Empty);
             }
-            monitor.SetMessageTemplate(string.Empty);
+            finally
+            {
+                taskParams.Tracker.MarkChange();
+                taskParams.Manager?.OnTaskComplete(taskParams.Tracker);
+            }
         }
 
         public void Abandon()

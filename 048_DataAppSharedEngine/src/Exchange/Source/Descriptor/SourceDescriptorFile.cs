@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using DataApp.Shared.Engine.Exchange.Source.Instance.Profile;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
@@ -10,7 +11,7 @@ namespace DataApp.Shared.Engine.Exchange.Source.Descriptor
     /// <summary>
     /// A file read through its data profile.
     /// </summary>
-    public class SourceDescriptorFile : ISourceDescriptor
+    public class SourceDescriptorFile : ISourceDescriptorText
     {
         public SourceDescriptorFile(string filePath, DataProfile profile)
         {
@@ -24,7 +25,14 @@ namespace DataApp.Shared.Engine.Exchange.Source.Descriptor
 
         public string Location => Path.GetDirectoryName(FilePath);
 
+        public ISourceInstanceDescriptor Instance => new SourceInstanceProfile(Profile);
+
         public DataProfile Profile { get; }
+
+        public TextReader OpenText()
+        {
+            return new StreamReader(FilePath, Encoding.UTF8, true);
+        }
 
         public RecordTable ReadTable()
         {

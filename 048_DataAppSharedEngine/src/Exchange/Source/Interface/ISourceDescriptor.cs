@@ -3,9 +3,6 @@ using WelmeLio.Core.TextTable.Implementation.TableRecord;
 
 namespace DataApp.Shared.Engine.Exchange.Source.Interface
 {
-    /// <summary>
-    /// One readable item of a source: Name is the item (file name), Location where it is found.
-    /// </summary>
     public interface ISourceDescriptor
     {
         string Name { get; }
@@ -13,6 +10,11 @@ namespace DataApp.Shared.Engine.Exchange.Source.Interface
         string Location { get; }
 
         DataProfile Profile { get; }
+
+        /// <summary>
+        /// How the source is read (its profile), or null.
+        /// </summary>
+        ISourceInstanceDescriptor Instance { get; }
 
         RecordTable ReadTable();
     }

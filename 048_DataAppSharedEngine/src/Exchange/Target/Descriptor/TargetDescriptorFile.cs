@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using DataApp.Shared.Engine.Exchange.Target.Instance;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
 using WelmeLio.Core.Architecture.Logging.Interface;
@@ -28,6 +29,10 @@ namespace DataApp.Shared.Engine.Exchange.Target.Descriptor
         public string LocationName => Path.GetDirectoryName(Location);
 
         public DataProfile Profile { get; }
+
+        ITargetInstanceDescriptor ITargetDescriptor.Profile => new TargetInstanceProfile(Profile);
+
+        public bool SupportPreview => false;
 
         public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
         {

@@ -243,16 +243,16 @@ namespace DataStream.WPFGUI.WindowView.Main.Notification.MessageBarItems
             {
                 switch (_updateState.UpdateState)
                 {
-                    case UpdateState.Downloaded:
+                    case UpdateState.InstallDownloaded:
                         hasUpdate = true;
                         showInstall = true;
                         break;
                     // Checking and up-to-date keep the bar open with a status text but no buttons.
-                    case UpdateState.Checking:
-                    case UpdateState.UpToDate:
+                    case UpdateState.VersionChecking:
+                    case UpdateState.VersionUpToDate:
                         hasUpdate = true;
                         break;
-                    case UpdateState.UpdateAvailable:
+                    case UpdateState.VersionAvailable:
                         hasUpdate = true;
                         showDownload = true;
                         break;

@@ -4,7 +4,6 @@ using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.WPFGUI.EditorCleanerGroup;
 using DataApp.Shared.WPFGUI.EditorCleanerGroup.Interface;
 using DataApp.Shared.WPFGUI.Model;
-using DataApp.Shared.WPFGUI.Service;
 using DataStream.WPFGUI.WindowView.Main.Interface;
 using WelmeLio.ApplicationCore.WPF.Helper;
 using WelmeLio.ApplicationCore.WPF.ViewModel;

@@ -31,7 +31,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared
         /// Does nothing when any effect of type T is already present, even if it is a different
         /// instance from the argument.
         /// </summary>
-        public void AddIfAbsent<T>(ICellPresentEffect presentEffect) where T : ICellPresentEffect
+        public void AddIfAbsent<T>(T presentEffect) where T : ICellPresentEffect
         {
             for (int i = 0; i < _listEffects.Count; i++)
                 if (_listEffects[i] is T) return;

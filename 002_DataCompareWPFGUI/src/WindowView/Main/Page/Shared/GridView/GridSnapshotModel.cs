@@ -121,7 +121,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
                     {
                         presenter.SortImage = "triangle-up-filled-small";
                     }
-                    else if (rowSortProperty.Direction == TextStoreConstant.SortDirection.Decending)
+                    else if (rowSortProperty.Direction == TextStoreConstant.SortDirection.Descending)
                     {
                         presenter.SortImage = "triangle-down-filled-small";
                     }

@@ -268,7 +268,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
 				if (_dataSource is WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views.ViewManual && _dataSource.Rows.IsIndexInRange(presenter.Row))
 				{
 					presenter.ToolTipText = $"Row: {presenter.Row + RowNumberOffset}";
-					presenter.ToolTipVisibility = TooltipVisibilityMode.OnDemand;
+					presenter.ToolTipVisibility = TooltipVisibilityMode.OnlyWhenTrimmed;
 				}
 			}
 			else
@@ -475,12 +475,12 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
 		public override void HandleCommand(ITextGridView view, CommandAction commandAction, Cell address, object commandParameter, ref bool handled)
 		{
 			// Request sorting, when the user has double clicked the column header name
-			if (commandAction.HasFlag(CommandAction.CellActivated) && address.IsColumnHead)
+			if (commandAction.HasFlag(CommandAction.DoubleClick) && address.IsColumnHead)
 			{
 				var actionSortView = new CmdActionSortView()
 				{
 					ColumnIndex = address.Column,
-					AddColumn = commandAction.HasFlag(CommandAction.SwitchPressed), // shift key is used flag
+					AddColumn = commandAction.HasFlag(CommandAction.Shift), // shift key is used flag
 				};
 				_gridView?.DocumentPage?.ProcessCommandAction(actionSortView, null);
 				handled = true;
@@ -488,7 +488,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
 
 			// Request hyperlink activation
 			// we support link load only from cell for now
-			if (commandAction == CommandAction.CellLoadContent && address.IsCell)
+			if (commandAction == CommandAction.Click && address.IsCell)
 			{
 				if (commandParameter is string link)
 				{
@@ -507,11 +507,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
 			{
 				// Every listed column change can alter how cells look, so the whole grid is
 				// refreshed. Change types not listed are ignored.
-				case ColumnChangeType.Add:
-				case ColumnChangeType.Remove:
-				case ColumnChangeType.TypeChange:
-				case ColumnChangeType.Update:
-				case ColumnChangeType.Change:
+				case ColumnChangeType.Added:
+				case ColumnChangeType.Removed:
+				case ColumnChangeType.Changed:
 					// A change in the column can influence the cell display,
 					// hence we invalidate the full set
 					NotifyRefresh();
@@ -527,9 +525,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
 				// Any listed row change, including removal and moves, goes through
 				// NotifyAddedRows, which refreshes the row set.
 				case RowChangeType.Added:
-				case RowChangeType.Remove:
-				case RowChangeType.Update:
-				case RowChangeType.Move:
+				case RowChangeType.Removed:
 					NotifyAddedRows();
 					break;
 			}
@@ -538,7 +534,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
 		private void Rows_RowBlockChange(IRowCollection sender, RowBlockChangeEventArgs e)
 		{
 			// Only block additions trigger a refresh. Other block change types are ignored here.
-			if (e.Change == RowBlockChangeType.Added)
+			if (e.Change == RowBlockChangeType.Removed)
 			{
 				NotifyAddedRows();
 			}

@@ -218,9 +218,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
                     presenter.ColumnID = column.ID;
                     presenter.ColumnName = column.Name;
                     presenter.ToolTipText = presenter.ColumnName;
-                    presenter.ToolTipVisibility = TooltipVisibilityMode.WhenTextIsTrimmed;
+                    presenter.ToolTipVisibility = TooltipVisibilityMode.OnlyWhenTrimmed;
 
-                    if (column.ColumnType != TextStoreConstant.TextType.String)
+                    if (column.ColumnType != TextStoreConstant.TextType.Text)
                     {
                         presenter.LeftAlign = false;
                     }
@@ -233,7 +233,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
                         {
                             presenter.SortImage = "triangle-up-filled-small";
                         }
-                        else if (rowSortProperty.Direction == TextStoreConstant.SortDirection.Decending)
+                        else if (rowSortProperty.Direction == TextStoreConstant.SortDirection.Descending)
                         {
                             presenter.SortImage = "triangle-down-filled-small";
                         }
@@ -319,9 +319,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView
 
                 presenter.CellText = valueView;
                 presenter.ToolTipText = presenter.CellText;
-                presenter.ToolTipVisibility = TooltipVisibilityMode.WhenTextIsTrimmed;
+                presenter.ToolTipVisibility = TooltipVisibilityMode.OnlyWhenTrimmed;
 
-                if ((columnUse != null) && (columnUse.ColumnType != TextStoreConstant.TextType.String))
+                if ((columnUse != null) && (columnUse.ColumnType != TextStoreConstant.TextType.Text))
                 {
                     presenter.LeftAlign = false;
                 }

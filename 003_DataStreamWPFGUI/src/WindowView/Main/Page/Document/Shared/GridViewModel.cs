@@ -38,7 +38,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
             // Uses the application's highlight scheme only when the visual service is a
             // DataEditAppVisualService. Otherwise it builds its own scheme, so the model still
             // works without that service.
-            var appService = ZoneApplication.Current.Services.Locate<IAppVisualService>() as DataEditAppVisualService;
+            var appService = ZoneApplication.Current.Services.Locate<IAppVisualService>() as DataGearAppVisualService;
             _gridSchemeHighlight = appService?.SchemeHighlight ?? GridSchemeHighlight.CreateSchema();
         }
 
@@ -122,11 +122,11 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
                 presenter.ColumnID = column.ID;
                 presenter.ColumnName = column.Name;
                 presenter.ToolTipText = presenter.ColumnName;
-                presenter.ToolTipVisibility = TooltipVisibilityMode.WhenTextDoesNotFit;
+                presenter.ToolTipVisibility = TooltipVisibilityMode.OnlyWhenTrimmed;
 
                 // Non-string columns are right aligned here and in PresentCell, so each header
                 // lines up with its values.
-                if (column.ColumnType != TextType.String)
+                if (column.ColumnType != TextType.Text)
                 {
                     presenter.LeftAlign = false;
                 }
@@ -180,7 +180,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
                     if(view.Rows.IsIndexInRange(presenter.Row))
                     {
                         presenter.ToolTipText = $"Row: {presenter.Row + RowNumberOffset}";
-                        presenter.ToolTipVisibility = TooltipVisibilityMode.Visible;
+                        presenter.ToolTipVisibility = TooltipVisibilityMode.Always;
                     }
                 }
                 return;
@@ -226,9 +226,9 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
 
                 presenter.CellText = row[column];
                 presenter.ToolTipText = presenter.CellText;
-                presenter.ToolTipVisibility = TooltipVisibilityMode.WhenTextDoesNotFit;
+                presenter.ToolTipVisibility = TooltipVisibilityMode.OnlyWhenTrimmed;
 
-                if (column.ColumnType != TextType.String)
+                if (column.ColumnType != TextType.Text)
                 {
                     presenter.LeftAlign = false;
                 }
@@ -259,7 +259,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
         /// </summary>
         public override void HandleCommand(ITextGridView view, CommandAction commandAction, Cell address, object commandParameter, ref bool handled)
         {
-            if (commandAction == CommandAction.Hyperlink)
+            if (commandAction == CommandAction.Click)
             {
                 if(address.IsCell)
                 {
@@ -280,10 +280,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
             switch (e.Change)
             {
                 case ColumnChangeType.Reset:
-                case ColumnChangeType.ForeColor:
-                case ColumnChangeType.BackColor:
-                case ColumnChangeType.Type:
-                case ColumnChangeType.Settings:
+                case ColumnChangeType.Changed:
                     NotifyRefresh();
                     break;
 
@@ -300,9 +297,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
             switch (e.Change)
             {
                 case RowChangeType.Reset:
-                case RowChangeType.Add:
-                case RowChangeType.AddBefore:
-                case RowChangeType.AddMoveVisible:
+                case RowChangeType.Added:
                     NotifyAddedRows();
                     break;
                 default:
@@ -314,7 +309,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document.Shared
         {
             switch (e.Change)
             {
-                case RowBlockChangeType.Reset:
+                case RowBlockChangeType.Removed:
                     NotifyAddedRows();
                     break;
             }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using DataApp.Shared.Engine.Exchange.Model;
-using DataApp.Shared.WPFGUI.Common;
 using DataStream.Engine.Job;
 using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Interface;
 using WelmeLio.Core.Common;

@@ -3,7 +3,6 @@ using System.IO;
 using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
-using DataApp.Shared.WPFGUI.Common;
 using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Interface;
 using WelmeLio.Core.Common;
 

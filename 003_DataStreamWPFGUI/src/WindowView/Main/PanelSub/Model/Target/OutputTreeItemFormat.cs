@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
-using DataApp.Shared.Engine.Actions.Target;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
-using DataApp.Shared.WPFGUI.Common;
 using DataStream.Engine.Actions.Preview;
 using DataStream.Engine.Job;
 using DataStream.Engine.Job.Processors.Interface;

@@ -1,7 +1,6 @@
 using DataTools.Engine.Operation.Definition.RowSplit;
 using DataTools.WPFGUI.Model;
 using DataTools.WPFGUI.WindowView.Main.Interface;
-using DataTools.WPFGUI.WindowView.Main.PanelEdit.SubPanels.RowRemove;
 using DataTools.WPFGUI.WindowView.Main.PanelEdit.SubPanels.Shared;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.Helper;

@@ -8,7 +8,6 @@ using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using System;
 using System.Collections.Specialized;
 using System.Windows.Input;
-using DataTools.Engine.Helper;
 using DataTools.Engine.Operation.Definition.RowSplit;
 using DataTools.Engine.Operation.Definition.RowSplit.Model;
 using DataTools.WPFGUI.Model;

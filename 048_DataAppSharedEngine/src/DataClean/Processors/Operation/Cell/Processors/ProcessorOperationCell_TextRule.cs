@@ -24,5 +24,13 @@ namespace DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Processors
 
             return _textProcessor.ProcessString(processorContext, value);
         }
+
+        public override bool? IsMatch(string value)
+        {
+            if (_textProcessor == null || !_textProcessor.SupportsMatch())
+                return null;
+
+            return _textProcessor.IsMatch(value ?? string.Empty);
+        }
     }
 }

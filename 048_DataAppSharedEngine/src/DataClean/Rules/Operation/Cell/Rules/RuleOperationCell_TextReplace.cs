@@ -9,6 +9,8 @@ namespace DataApp.Shared.Engine.DataClean.Rules.Operation.Cell.Rules
     /// </summary>
     public class RuleOperationCell_TextReplace : RuleOperationCell_Base
     {
+        public override DataApp.Shared.Engine.DataClean.Constant.RuleTypeOperatorCell RuleType => DataApp.Shared.Engine.DataClean.Constant.RuleTypeOperatorCell.Text_Replace;
+
         public string SearchFor { get; set; } = string.Empty;
 
         public string ReplaceWith { get; set; } = string.Empty;

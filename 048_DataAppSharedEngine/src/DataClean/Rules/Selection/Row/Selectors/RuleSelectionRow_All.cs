@@ -8,6 +8,8 @@ namespace DataApp.Shared.Engine.DataClean.Rules.Selection.Row.Selectors
     /// </summary>
     public class RuleSelectionRow_All : RuleSelectionRow_Base
     {
+        public override Constant.RuleTypeSelectorRow RuleType => Constant.RuleTypeSelectorRow.All;
+
         public override object CreateProcessor() => new ProcessorSelectionRow_All();
     }
 }

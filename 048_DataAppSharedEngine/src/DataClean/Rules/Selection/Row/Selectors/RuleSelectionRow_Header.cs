@@ -8,6 +8,8 @@ namespace DataApp.Shared.Engine.DataClean.Rules.Selection.Row.Selectors
     /// </summary>
     public class RuleSelectionRow_Header : RuleSelectionRow_Base
     {
+        public override Constant.RuleTypeSelectorRow RuleType => Constant.RuleTypeSelectorRow.Header;
+
         public override object CreateProcessor() => new ProcessorSelectionRow_Header();
     }
 }

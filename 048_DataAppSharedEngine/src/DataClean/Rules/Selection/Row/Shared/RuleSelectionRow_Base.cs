@@ -5,5 +5,7 @@ namespace DataApp.Shared.Engine.DataClean.Rules.Selection.Row.Shared
     /// </summary>
     public abstract class RuleSelectionRow_Base : CleanRule_Base
     {
+        [System.Xml.Serialization.XmlIgnore]
+        public abstract Constant.RuleTypeSelectorRow RuleType { get; }
     }
 }

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using DataApp.Shared.Engine.FormatList;
-using DataTools.Engine.Operation.Definition.Shared;
 using DataTools.Engine.Operation.Events;
 using DataTools.Engine.Operation.Interface;
 
-namespace DataTools.Engine.Operation.Definition
+namespace DataTools.Engine.Operation.Definition.Shared
 {
     /// <summary>
     /// An operation on one source text table written to an output file; every change to it or to

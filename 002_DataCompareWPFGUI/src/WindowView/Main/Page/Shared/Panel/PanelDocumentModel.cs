@@ -1,0 +1,733 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using DataApp.Shared.Engine.ExchangeEdit.Interface;
+using DataApp.Shared.Engine.ExchangeEdit.Macro;
+using DataApp.Shared.Engine.FormatList.Helper;
+using DataCompare.Engine.Actions.AsyncExchange;
+using DataCompare.Engine.Actions.Helper;
+using DataCompare.Engine.Actions.Shared.Constant;
+using DataCompare.Engine.Document;
+using DataCompare.Engine.Document.Compare;
+using DataCompare.Engine.Document.Constant;
+using DataCompare.Engine.Document.DocumentView;
+using DataCompare.Engine.Document.Interface;
+using DataCompare.Engine.Helper;
+using DataCompare.WPFGUI.Helper;
+using DataCompare.WPFGUI.Messages;
+using DataCompare.WPFGUI.Messages.Constant;
+using DataCompare.WPFGUI.WindowView.Main.Constant;
+using DataCompare.WPFGUI.WindowView.Main.Interface;
+using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Constant;
+using DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView;
+using DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView.Shared;
+using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Interface;
+using WelmeLio.Core.Architecture.Interface;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.Sync;
+
+namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
+{
+    /// <summary>
+    /// One side of a compare page: the document, the grid showing it (its own rows, one side of a
+    /// comparison, or a snapshot of its rows), the selection, and loading and saving the file.
+    /// </summary>
+    public class PanelDocumentModel : PanelBaseModel, IDocumentPanelData
+    {
+        private const int SNAPSHOT_ROWS = 1000;
+
+        private readonly DocumentViewMain _documentView;
+        private readonly GridViewModel _gridModel = new GridViewModel();
+        private TextGridModelSimple _gridCurrent;
+        private DataDocument _dataDocument;
+        private CellSelection _selection = new CellSelection();
+        private BlockPanelType _blockPanel;
+        private bool _readOnly;
+        private bool _editorVisible;
+        private int? _frozenColumn;
+        private int _holdNotify;
+        private bool _notifyPending;
+        private ITracker _taskExchange;
+
+        public PanelDocumentModel(IPageCompare documentPage, DocumentViewMain documentView)
+            : base(documentPage)
+        {
+            _documentView = documentView;
+            _gridModel.GridView = this;
+            _gridCurrent = _gridModel;
+
+            if (documentView != null)
+                DataDocument = documentView.Document;
+        }
+
+        protected override void DisposeObject()
+        {
+            _taskExchange?.Cancel();
+            _taskExchange = null;
+            _gridModel.ResetView();
+            DataDocument = null;
+            base.DisposeObject();
+        }
+
+        #region Panel
+
+        public override string Title => _dataDocument?.Name ?? "New Document";
+
+        public override string TitleExpanded => string.IsNullOrEmpty(FileName) ? Title : FileName;
+
+        public override string Name => _dataDocument?.Name;
+
+        public override bool DocumentLocked => _dataDocument?.ReadOnly == true;
+
+        public override DocumentPanelType ViewType => DocumentPanelType.Document;
+
+        /// <summary>
+        /// The grid source shown: the document, one side of the comparison, or a snapshot.
+        /// </summary>
+        public TextGridModelSimple GridModel
+        {
+            get => _gridCurrent;
+            private set
+            {
+                if (!ReferenceEquals(_gridCurrent, value))
+                {
+                    _gridCurrent = value;
+                    RaisePropertyChanged(nameof(GridModel));
+                }
+            }
+        }
+
+        public DataDocument DataDocument
+        {
+            get => _dataDocument;
+            private set
+            {
+                if (!ReferenceEquals(_dataDocument, value))
+                {
+                    SendDocumentChange(ChangeType.Changing);
+                    if (_dataDocument != null)
+                    {
+                        _gridModel.DataSource = null;
+                        _dataDocument.Dispose();
+                    }
+
+                    _dataDocument = value;
+                    _gridModel.DataSource = _dataDocument?.MainView?.DataView;
+                    _selection = new CellSelection();
+
+                    RaisePropertyChanged(nameof(DataDocument));
+                    RaisePropertyChanged(nameof(DocumentView));
+                    UpdateTitle();
+                    UpdateReadOnly();
+                    SendDocumentChange(ChangeType.Changed);
+                }
+            }
+        }
+
+        public string FileName => _dataDocument?.FileName;
+
+        public bool ReadOnlyUser
+        {
+            get => _dataDocument?.ReadOnlyUser == true;
+            set
+            {
+                if (_dataDocument != null && _dataDocument.ReadOnlyUser != value)
+                {
+                    _dataDocument.ReadOnlyUser = value;
+                    RaisePropertyChanged(nameof(ReadOnlyUser));
+                    UpdateReadOnly();
+                }
+            }
+        }
+
+        public BlockPanelType BlockPanel
+        {
+            get => _blockPanel;
+            set => SetAndNotify(ref _blockPanel, value);
+        }
+
+        public int RowNumberOffset
+        {
+            get => _gridModel.RowNumberOffset;
+            set
+            {
+                if (_gridModel.RowNumberOffset != value)
+                {
+                    _gridModel.RowNumberOffset = value;
+                    RaisePropertyChanged(nameof(RowNumberOffset));
+                    _gridCurrent.InvalidateAll();
+                }
+            }
+        }
+
+        public PresentEffectCollection GridHeaderEffects => _gridCurrent.GridHeaderEffects;
+
+        public PresentEffectCollection ColumnHeaderEffects => _gridCurrent.ColumnHeaderEffects;
+
+        public PresentEffectCollection RowHeaderEffects => _gridCurrent.RowHeaderEffects;
+
+        public PresentEffectCollection CellEffects => _gridCurrent.CellEffects;
+
+        public void UpdateTitle()
+        {
+            RaisePropertyChanged(nameof(Title));
+            RaisePropertyChanged(nameof(TitleExpanded));
+            RaisePropertyChanged(nameof(Name));
+            RaisePropertyChanged(nameof(FileName));
+            DocumentPage?.UpdateTitle();
+        }
+
+        public void UpdateReadOnly()
+        {
+            ReadOnly = _dataDocument?.ReadOnly == true;
+            RaisePropertyChanged(nameof(DocumentLocked));
+        }
+
+        public void UpdateStatus()
+        {
+            RaisePropertyChanged(nameof(IsProcessing));
+            DocumentPage?.UpdateStatus();
+        }
+
+        #endregion
+
+        #region Presenter
+
+        public int RowCount => _gridCurrent.RowCount;
+
+        public int ColumnCount => _gridCurrent.ColumnCount;
+
+        public CellSelection Selection
+        {
+            get => _selection;
+            set
+            {
+                value ??= new CellSelection();
+                if (_selection != value)
+                {
+                    _selection = value;
+                    RaisePropertyChanged(nameof(Selection));
+                    ScopedMediator?.SendAll(DocumentPage, new MsgSelectionChange(ChangeType.Changed));
+                }
+            }
+        }
+
+        public bool ReadOnly
+        {
+            get => _readOnly;
+            set => SetAndNotify(ref _readOnly, value);
+        }
+
+        public bool IsProcessing => _taskExchange?.IsActive() == true || DocumentPage?.IsProcessing == true;
+
+        public IDataView DocumentView => _dataDocument?.MainView;
+
+        public int? TopVisibleRow => GridView?.GetTopRowVisible();
+
+        public int? BottomVisibleRow => GridView?.GetBottomRowVisible();
+
+        public int? FrozenColumn => _frozenColumn;
+
+        public int? FrozenRow => _gridCurrent.GetFrozenRows();
+
+        public bool IsEditorVisible => _editorVisible;
+
+        /// <summary>
+        /// The grid control showing this panel; null before it is laid out.
+        /// </summary>
+        private ITextGridView GridView => _gridCurrent.Views.FirstOrDefault();
+
+        public void SelectColumns(int column, int count) => Selection = CellSelection.ColumnRange(column, count);
+
+        public void SelectRows(int row, int count) => Selection = CellSelection.RowRange(row, count);
+
+        public void SelectCells(CellRect cellRect) => Selection = CellSelection.CellRange(cellRect);
+
+        public void SelectAll(bool select) => Selection = CellSelection.AllRange(select);
+
+        /// <summary>
+        /// Fits the selection to the document after rows or columns went.
+        /// </summary>
+        public void CheckSelection()
+        {
+            var view = DocumentView?.DataView;
+            if (view != null)
+                Selection = _selection.CheckSelection(view);
+        }
+
+        public void ShowSelection(CellSelection documentLeftSelection)
+        {
+            Selection = new CellSelection(documentLeftSelection);
+            if (!_selection.IsEmpty())
+                GotoCell(_selection.Bounds.TopLeftCell());
+        }
+
+        public void ShowColumnEditor()
+        {
+            _editorVisible = true;
+            GridView?.ShowInlineColumnEditor();
+        }
+
+        public void ShowCellEditor(bool overWrite)
+        {
+            _editorVisible = true;
+            GridView?.ShowInlineCellEditor(overWrite);
+        }
+
+        public void HideCellEditor(bool saveValue)
+        {
+            _editorVisible = false;
+            GridView?.HideInlineEditor(saveValue);
+        }
+
+        public bool SetRowHeightMode(LineSizeMode lineSizeMode) => GridView?.SetRowHeightMode(lineSizeMode) == true;
+
+        public LineSizeMode GetRowHeightMode() => GridView?.GetRowHeightMode() ?? LineSizeMode.Single;
+
+        public double GetBaseFontSizePoints() => DocumentPage?.GridMainFontInfo?.Size ?? GetFontSizePoints();
+
+        public bool SetFontSizePoints(double newFontSize) => GridView?.SetFontSizePoints(newFontSize) == true;
+
+        public double GetFontSizePoints() => GridView?.GetFontSizePoints() ?? 0;
+
+        public bool SetFontSize(double newFontSize) => GridView?.SetFontSize(newFontSize) == true;
+
+        public double GetFontSize() => GridView?.GetFontSize() ?? 0;
+
+        public void ColumnsFreeze(int? column)
+        {
+            _frozenColumn = column;
+            RaisePropertyChanged(nameof(FrozenColumn));
+            _gridCurrent.InvalidateAll();
+        }
+
+        public void RowsFreeze(int? row)
+        {
+            if (_gridCurrent.SetFrozenRow(row))
+            {
+                RaisePropertyChanged(nameof(FrozenRow));
+                _gridCurrent.NotifyRefresh();
+            }
+        }
+
+        public void GotoColumn(int column) => GotoCell(new Cell(column, TopVisibleRow ?? 0));
+
+        public void GotoRow(int row) => GotoCell(new Cell(Math.Max(_selection.Bounds.LeftColumn, 0), row));
+
+        public void GotoCell(Cell cell) => GridView?.ScrollModelIntoView(cell);
+
+        public bool SetRowHeaderVisible(bool maxWidthPerc) => GridView?.SetRowHeaderVisible(maxWidthPerc) == true;
+
+        public bool GetRowHeaderVisible() => GridView?.GetRowHeaderVisible() ?? true;
+
+        public bool SetMaxColumnWidthPerc(double maxWidthPerc) => GridView?.SetMaxColumnWidthPerc(maxWidthPerc) == true;
+
+        public double GetMaxColumnWidthPerc() => GridView?.GetMaxColumnWidthPerc() ?? 0;
+
+        public bool SetMaxRowHeightPerc(double maxHeightPerc) => GridView?.SetMaxRowHeightPerc(maxHeightPerc) == true;
+
+        public double GetMaxRowHeightPerc() => GridView?.GetMaxRowHeightPerc() ?? 0;
+
+        public void AutoSizeColumns(bool allColumns) => GridView?.AutoSizeVisibleColumns(allColumns);
+
+        public void AutoSizeRows() => GridView?.AutoSizeVisibleRows();
+
+        public void RedrawAll() => _gridCurrent.InvalidateAll();
+
+        #endregion
+
+        #region Iterators
+
+        public ICellIterator CreateCellIterator(CellRect bounds, bool wrap)
+        {
+            return new CellIterator(bounds) { Wrap = wrap };
+        }
+
+        public ICellIterator CreateCellColumnIterator(CellRect bounds, bool wrap)
+        {
+            return new CellColumnIterator(bounds) { Wrap = wrap };
+        }
+
+        public ICellIterator CreateColumnIterator(CellRect bounds, bool wrap)
+        {
+            return new ColumnIterator(bounds) { Wrap = wrap };
+        }
+
+        public ICellIterator CreateCellIterator(CellRect bounds, Cell position, bool wrap)
+        {
+            var iterator = new CellIterator(bounds) { Wrap = wrap };
+            iterator.Position = position;
+            return iterator;
+        }
+
+        #endregion
+
+        #region Views
+
+        public void OnViewAttached()
+        {
+            UpdateStatus();
+        }
+
+        public void OnViewDetaching()
+        {
+            _editorVisible = false;
+        }
+
+        public void RefreshGridLayout()
+        {
+            if (_holdNotify > 0)
+            {
+                _notifyPending = true;
+                return;
+            }
+
+            if (_gridCurrent is GridViewModelCompare compareModel)
+                compareModel.RefreshLayout();
+            else
+            {
+                _gridCurrent.NotifyAddedRows();
+                _gridCurrent.NotifyRefresh();
+            }
+
+            CheckSelection();
+        }
+
+        /// <summary>
+        /// Shows one side of the comparison instead of the document's own rows.
+        /// </summary>
+        public bool ShowCompare(DocumentCompare documentCompare, bool left)
+        {
+            if (documentCompare == null)
+                return false;
+
+            GridModel = new GridViewModelCompare(documentCompare, left) { GridView = this };
+            Selection = new CellSelection();
+            return true;
+        }
+
+        /// <summary>
+        /// Scrolls this comparison side and the other together.
+        /// </summary>
+        public bool SyncCompare(IDocumentPanelData other)
+        {
+            if (!(_gridCurrent is GridViewModelCompare compareThis) || !(other is PanelDocumentModel otherPanel)
+                || !(otherPanel._gridCurrent is GridViewModelCompare compareOther))
+                return false;
+
+            var sync = new GridViewSync(compareThis, compareOther);
+            compareThis.GridViewWidthSync = sync;
+            compareOther.GridViewWidthSync = sync;
+            return true;
+        }
+
+        public bool CloseCompare()
+        {
+            if (!(_gridCurrent is GridViewModelCompare compareModel))
+                return false;
+
+            compareModel.ResetView();
+            GridModel = _gridModel;
+            RefreshGridLayout();
+            return true;
+        }
+
+        /// <summary>
+        /// Freezes a copy of the rows around the top of the view, for example while a long action
+        /// changes the document.
+        /// </summary>
+        public bool ShowSnapShot()
+        {
+            if (!ReferenceEquals(_gridCurrent, _gridModel) || _gridModel.DataSource == null)
+                return false;
+
+            GridModel = new GridSnapshotModel(_gridModel, TopVisibleRow ?? 0, SNAPSHOT_ROWS);
+            return true;
+        }
+
+        public bool CloseSnapShot()
+        {
+            if (!(_gridCurrent is GridSnapshotModel))
+                return false;
+
+            GridModel = _gridModel;
+            RefreshGridLayout();
+            return true;
+        }
+
+        public void HoldNotify()
+        {
+            _holdNotify++;
+        }
+
+        /// <summary>
+        /// True when the last hold ended and a refresh held back was made.
+        /// </summary>
+        public bool ReleaseNotify()
+        {
+            if (_holdNotify > 0)
+                _holdNotify--;
+
+            if (_holdNotify == 0 && _notifyPending)
+            {
+                _notifyPending = false;
+                RefreshGridLayout();
+                return true;
+            }
+
+            return false;
+        }
+
+        #endregion
+
+        #region Document
+
+        public void Document_New(DataDocument dataDocument)
+        {
+            DataDocument = dataDocument;
+            if (dataDocument != null && dataDocument.StorageStatus == StorageState.None)
+                dataDocument.StorageStatus = StorageState.Session;
+            SendDocumentChange(ChangeType.Loaded);
+        }
+
+        /// <summary>
+        /// Reads a new document from the adapter. columnMappings, when given, lists for each
+        /// column of the new document the source column it takes (null for an empty column).
+        /// </summary>
+        public void Document_New(IAdapter adapter, int?[] columnMappings)
+        {
+            var document = new DataDocument("New Document", new Table(), adapter.Configuration);
+            DataDocument = document;
+            LoadDocument(document, adapter, columnMappings);
+        }
+
+        public void Document_Open(string strFileName)
+        {
+            var document = new DataDocument(Path.GetFileName(strFileName), new Table(), null) { FileName = strFileName };
+            DataDocument = document;
+            LoadDocument(document, CreateFileAdapter(strFileName), null);
+        }
+
+        public bool Document_CanSave()
+        {
+            return _dataDocument != null && !IsProcessing && _dataDocument.CanSave(false) && !string.IsNullOrEmpty(_dataDocument.FileName);
+        }
+
+        public bool Document_CanSaveAs()
+        {
+            return _dataDocument != null && !IsProcessing && _dataDocument.CanSave(true);
+        }
+
+        public bool Document_HasChanged()
+        {
+            return _dataDocument?.DocumentTable?.IsDirty() == true;
+        }
+
+        /// <summary>
+        /// Saves to the document's own file, or asks for one. With closeOnComplete the document
+        /// closes once the save finishes.
+        /// </summary>
+        public bool Document_Save(bool closeOnComplete)
+        {
+            if (_dataDocument == null)
+                return false;
+
+            if (!_dataDocument.SourceCanAutoSave() || _dataDocument.ReadOnly)
+                return Document_SaveAs();
+
+            return SaveDocument(_dataDocument.FileName, closeOnComplete);
+        }
+
+        public bool Document_SaveNow()
+        {
+            return Document_CanSave() && SaveDocument(_dataDocument.FileName, false);
+        }
+
+        public bool Document_SaveAs()
+        {
+            if (!Document_CanSaveAs())
+                return false;
+
+            var dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                FileName = _dataDocument.Name,
+                Filter = "Delimited text (*.csv;*.tsv;*.txt)|*.csv;*.tsv;*.txt|All files (*.*)|*.*"
+            };
+            if (dialog.ShowDialog() != true)
+                return false;
+
+            return SaveDocument(dialog.FileName, false);
+        }
+
+        /// <summary>
+        /// Reads the file again, dropping unsaved edits.
+        /// </summary>
+        public void Document_Reload()
+        {
+            if (_dataDocument == null || string.IsNullOrEmpty(_dataDocument.FileName) || IsProcessing)
+                return;
+
+            LoadDocument(_dataDocument, CreateFileAdapter(_dataDocument.FileName), null);
+        }
+
+        /// <summary>
+        /// Reads the file again when it changed on disk and the document has no edits.
+        /// </summary>
+        public void Document_Refresh()
+        {
+            if (_dataDocument != null && _dataDocument.SourceHasChanged() && !Document_HasChanged())
+                Document_Reload();
+        }
+
+        public void Document_Close()
+        {
+            DocumentPage?.Document_Close(this);
+        }
+
+        private IAdapter CreateFileAdapter(string fileName)
+        {
+            var profile = DataProfileHelper.FindFromExtension(SharedResource.DataProfiles, Path.GetExtension(fileName));
+            var userSettings = AppFacilities.UserSettings;
+            IConfiguration configuration = profile?.ToConfiguration(false) ?? _dataDocument?.Configuration;
+            configuration = configuration?.FileNameToCompressed(fileName)?.ApplySettings(userSettings, false);
+
+            return AdapterMacros.CreateCSVFileAdaptor(fileName, configuration,
+                userSettings.FetchExchangeOptionsFile(userSettings.ShouldAutoDetectFile(fileName)));
+        }
+
+        private void LoadDocument(DataDocument document, IAdapter adapter, int?[] columnMappings)
+        {
+            document.StorageStatus = StorageState.Loading;
+            UpdateStatus();
+
+            _taskExchange = DocumentPage.Processor.Start<LoadFileTableAction, LoadFileTableParams, LoadFileTableResult>(
+                new LoadFileTableParams { Source = adapter },
+                tracker => Application.Current.Dispatcher.BeginInvoke(new Action(() => LoadComplete(document, tracker, columnMappings))));
+        }
+
+        private void LoadComplete(DataDocument document, ITracker<LoadFileTableResult> tracker, int?[] columnMappings)
+        {
+            if (!ReferenceEquals(_taskExchange, tracker))
+                return;
+            _taskExchange = null;
+
+            if (!ReferenceEquals(document, _dataDocument))
+                return;
+
+            if (!tracker.IsSucessful() || tracker.Result?.Result == null)
+            {
+                document.StorageStatus = StorageState.Invalid;
+                DocumentPage?.ShowNotification(GetType(), $"Could not read {document.Name}.", MessageLevel.Error);
+                UpdateStatus();
+                return;
+            }
+
+            document.StorageStatus = StorageState.CheckingLicense;
+            Table table = columnMappings == null ? tracker.Result.Result : MapColumns(tracker.Result.Result, columnMappings);
+            document.Configuration = tracker.Result.Configuration;
+            document.ReplaceTable(table);
+            document.SourceSync();
+            document.StorageStatus = StorageState.Loaded;
+
+            _gridModel.DataSource = document.MainView?.DataView;
+            document.StorageStatus = StorageState.Session;
+
+            UpdateTitle();
+            UpdateReadOnly();
+            RefreshGridLayout();
+            UpdateStatus();
+            SendDocumentChange(ChangeType.Loaded);
+        }
+
+        /// <summary>
+        /// A table whose columns are taken from the source columns the mappings name.
+        /// </summary>
+        private static Table MapColumns(Table source, int?[] columnMappings)
+        {
+            var result = new Table();
+            result.Columns.BeginEdit();
+            foreach (int? mapping in columnMappings)
+            {
+                string name = mapping.HasValue && mapping.Value < source.Columns.Count ? source.Columns[mapping.Value].Name : string.Empty;
+                result.Columns.AddNextName(name);
+            }
+            result.Columns.EndEdit();
+
+            foreach (Row rowSource in source.Rows)
+            {
+                Row row = result.CreateRow();
+                result.Rows.Add(row);
+                for (int index = 0; index < columnMappings.Length; index++)
+                {
+                    int? mapping = columnMappings[index];
+                    if (mapping.HasValue && mapping.Value < source.Columns.Count)
+                        row[result.Columns[index]] = rowSource[source.Columns[mapping.Value]];
+                }
+            }
+
+            source.Dispose();
+            return result;
+        }
+
+        private bool SaveDocument(string fileName, bool closeOnComplete)
+        {
+            var document = _dataDocument;
+            var view = document?.MainView?.DataView;
+            if (view == null)
+                return false;
+
+            IConfiguration configuration = document.Configuration ?? CreateFileAdapter(fileName).Configuration;
+            var adapter = AdapterMacros.CreateCSVFileAdaptor(fileName, configuration, null);
+
+            document.StorageStatus = StorageState.Saving;
+            UpdateStatus();
+
+            _taskExchange = DocumentPage.Processor.Start<SaveFileTableAction, SaveFileTableParams, SaveFileTableResult>(
+                new SaveFileTableParams { Target = adapter, Source = view, IsView = false },
+                tracker => Application.Current.Dispatcher.BeginInvoke(new Action(() => SaveComplete(document, fileName, tracker, closeOnComplete))));
+            return true;
+        }
+
+        private void SaveComplete(DataDocument document, string fileName, ITracker<SaveFileTableResult> tracker, bool closeOnComplete)
+        {
+            if (ReferenceEquals(_taskExchange, tracker))
+                _taskExchange = null;
+
+            if (!tracker.IsSucessful())
+            {
+                document.StorageStatus = StorageState.SavedError;
+                DocumentPage?.ShowNotification(GetType(), $"Could not save {fileName}.", MessageLevel.Error);
+                UpdateStatus();
+                return;
+            }
+
+            document.FileName = fileName;
+            document.DocumentTable?.ResetDirty();
+            document.UndoBroker.UndoStack.SetStorageMarker();
+            document.SourceSync();
+            document.StorageStatus = StorageState.Session;
+
+            UpdateTitle();
+            UpdateStatus();
+            PageContainer?.Document_AfterSave(this);
+
+            if (closeOnComplete)
+                Document_Close();
+        }
+
+        private void SendDocumentChange(ChangeType changeType)
+        {
+            if (DocumentPage != null)
+                ScopedMediator?.SendAll(DocumentPage, new MsgDocumentChange(changeType));
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using DataApp.Shared.Engine.DataClean.Rules;
+using DataApp.Shared.WPFGUI.EditorCleaner.Interface;
+using WelmeLio.Core.Common;
+
+namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
+{
+    /// <summary>
+    /// Edits the properties of a clean rule; for a replace rule the replacement can be hidden so
+    /// the rule only finds.
+    /// </summary>
+    public class EditorRuleModel : NotificationObject, IEditorPanelReplace
+    {
+        private readonly CleanRule_Base _rule;
+        private bool _showReplace = true;
+
+        public EditorRuleModel(CleanRule_Base rule)
+        {
+            _rule = rule;
+        }
+
+        public CleanRule_Base Rule => _rule;
+
+        public bool ShowReplace
+        {
+            get => _showReplace;
+            set => SetAndNotify(ref _showReplace, value);
+        }
+    }
+}

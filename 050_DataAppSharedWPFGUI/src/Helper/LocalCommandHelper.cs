@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Windows.Input;
+using WelmeLio.ApplicationCore.WPF.Commands;
+using WelmeLio.Core.WPFGUI.Command.Helper;
+
+namespace DataApp.Shared.WPFGUI.Helper
+{
+    /// <summary>
+    /// The commands every data product offers, and the keys a user gesture may use.
+    /// </summary>
+    public static class LocalCommandHelper
+    {
+        public static IEnumerable<RoutedCommand> ListAppCommands()
+        {
+            yield return ApplicationCommands.Cut;
+            yield return ApplicationCommands.Copy;
+            yield return ApplicationCommands.Paste;
+            yield return ApplicationCommands.Undo;
+            yield return ApplicationCommands.Redo;
+            yield return ApplicationCommands.SelectAll;
+            foreach (RoutedCommand command in CommandHelper.GetCommands(typeof(CoreCommands)))
+                yield return command;
+        }
+
+        /// <summary>
+        /// A gesture needs a key that is not a modifier on its own.
+        /// </summary>
+        public static bool IsValid(Key key, ModifierKeys modifierKeys)
+        {
+            switch (key)
+            {
+                case Key.None:
+                case Key.LeftCtrl:
+                case Key.RightCtrl:
+                case Key.LeftAlt:
+                case Key.RightAlt:
+                case Key.LeftShift:
+                case Key.RightShift:
+                case Key.LWin:
+                case Key.RWin:
+                case Key.System:
+                    return false;
+                default:
+                    return true;
+            }
+        }
+    }
+}

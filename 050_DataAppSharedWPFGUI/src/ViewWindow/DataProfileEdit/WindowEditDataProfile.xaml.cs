@@ -1,0 +1,17 @@
+using System.Windows;
+
+namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit
+{
+    /// <summary>
+    /// The window of WindowEditDataProfileModel.
+    /// </summary>
+    public partial class WindowEditDataProfile : Window
+    {
+        public WindowEditDataProfile()
+        {
+            InitializeComponent();
+        }
+
+        public WindowEditDataProfileModel ViewModel => DataContext as WindowEditDataProfileModel;
+    }
+}

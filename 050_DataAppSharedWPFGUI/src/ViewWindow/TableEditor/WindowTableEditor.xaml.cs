@@ -1,0 +1,17 @@
+using System.Windows;
+
+namespace DataApp.Shared.WPFGUI.ViewWindow.TableEditor
+{
+    /// <summary>
+    /// The window of WindowTableEditorModel.
+    /// </summary>
+    public partial class WindowTableEditor : Window
+    {
+        public WindowTableEditor()
+        {
+            InitializeComponent();
+        }
+
+        public WindowTableEditorModel ViewModel => DataContext as WindowTableEditorModel;
+    }
+}

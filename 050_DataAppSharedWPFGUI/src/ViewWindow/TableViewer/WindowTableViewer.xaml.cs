@@ -1,0 +1,17 @@
+using System.Windows;
+
+namespace DataApp.Shared.WPFGUI.ViewWindow.TableViewer
+{
+    /// <summary>
+    /// The window of WindowTableViewerModel.
+    /// </summary>
+    public partial class WindowTableViewer : Window
+    {
+        public WindowTableViewer()
+        {
+            InitializeComponent();
+        }
+
+        public WindowTableViewerModel ViewModel => DataContext as WindowTableViewerModel;
+    }
+}

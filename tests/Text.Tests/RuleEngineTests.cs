@@ -1,0 +1,65 @@
+using System.IO;
+using WelmeLio.Core.Text.RuleEngine;
+using WelmeLio.Core.Text.RuleEngine.RuleProcessors;
+using WelmeLio.Core.Text.RuleEngine.Rules;
+using Xunit;
+
+namespace Text.Tests
+{
+	public class RuleEngineTests
+	{
+		private static string Apply(Rule_Base rule, string text)
+		{
+			return rule.GetProcessor().ProcessString(new ProcessorContext(), text);
+		}
+
+		[Theory]
+		[InlineData("cat", false, false, Rule_TextReplace.SearchOptions.Normal, "Cat concat cat.", "dog condog dog.")]
+		[InlineData("cat", true, false, Rule_TextReplace.SearchOptions.Normal, "Cat concat cat.", "Cat condog dog.")]
+		[InlineData("cat", true, true, Rule_TextReplace.SearchOptions.Normal, "Cat concat cat.", "Cat concat dog.")]
+		[InlineData("c?t", false, true, Rule_TextReplace.SearchOptions.Wildcard, "cot cut scat", "dog dog scat")]
+		[InlineData("(\\w+)@(\\w+)", false, false, Rule_TextReplace.SearchOptions.Regular_Expression, "me@home", "home-me")]
+		[InlineData("a.b", false, false, Rule_TextReplace.SearchOptions.Normal, "axb a.b", "axb $1")]
+		public void ReplaceHonoursCaseWholeWordAndSearchType(string search, bool matchCase, bool wholeWord, Rule_TextReplace.SearchOptions type, string text, string expected)
+		{
+			string replace = type == Rule_TextReplace.SearchOptions.Regular_Expression ? "$2-$1" : expected.Contains("$1") ? "$1" : "dog";
+			var rule = new Rule_TextReplace { SearchFor = search, ReplaceWith = replace, MatchCase = matchCase, WholeWord = wholeWord, SearchType = type };
+
+			Assert.Equal(expected, Apply(rule, text));
+		}
+
+		[Fact]
+		public void InvalidPatternLeavesTextUnchanged()
+		{
+			var rule = new Rule_TextReplace { SearchFor = "(", ReplaceWith = "x", SearchType = Rule_TextReplace.SearchOptions.Regular_Expression };
+
+			Assert.Equal("a(b", Apply(rule, "a(b"));
+		}
+
+		[Theory]
+		[InlineData(Rule_ChangeCase.CaseChange.Sentence, "hELLO world. it IS me", "Hello world. It is me")]
+		[InlineData(Rule_ChangeCase.CaseChange.Title, "o'neil mcDONALD-smith", "O'neil Mcdonald-Smith")]
+		[InlineData(Rule_ChangeCase.CaseChange.Capitalise, "o'neil mcDONALD", "O'neil McDONALD")]
+		public void ChangeCaseRules(Rule_ChangeCase.CaseChange newCase, string text, string expected)
+		{
+			Assert.Equal(expected, Apply(new Rule_ChangeCase { NewCase = newCase }, text));
+		}
+
+		[Fact]
+		public void EditingARuleRebuildsItsProcessorAndCountsAsAChange()
+		{
+			var ruleSet = new RuleSet();
+			var rule = new Rule_TextReplace { SearchFor = "a", ReplaceWith = "b" };
+			ruleSet.Rules.Add(rule);
+			Assert.Equal("bb", Apply(rule, "aa"));
+			int changes = ruleSet.ChangeCount;
+
+			rule.SearchFor = "x";
+			Assert.Equal("aa", Apply(rule, "aa"));
+			Assert.True(ruleSet.ChangeCount > changes);
+
+			rule.Enabled = false;
+			Assert.Null(rule.GetProcessor());
+		}
+	}
+}

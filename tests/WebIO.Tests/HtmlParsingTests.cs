@@ -1,0 +1,39 @@
+using System.IO;
+using WelmeLio.Core.WEB.Markup.HTML.Document;
+using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Formatting;
+using WelmeLio.Core.WEB.Markup.HTML.Parsing;
+using Xunit;
+
+namespace WebIO.Tests
+{
+    public class HtmlParsingTests
+    {
+        private static string RoundTrip(string page)
+        {
+            var document = new HTMLDocument();
+            new HTMLParser().ProcessSource(page, new HTMLDocumentBuilder(document));
+            var iterator = new HTMLNodeIterator(document);
+            var formatter = new HTMLFormatter();
+            var output = new StringWriter();
+            formatter.SetTarget(output);
+            formatter.OnBegin(iterator);
+            iterator.PumpProcessor(formatter, () => true);
+            formatter.OnEnd(iterator);
+            return output.ToString();
+        }
+
+        [Theory]
+        [InlineData("<body><b><i>x</b>y</i></body>", "<body><b><i>x</i></b>y</body>")]
+        [InlineData("<body><p>a</div>b</p></body>", "<body><p>ab</p></body>")]
+        [InlineData("<body><ul><li>a</ul><br><div>c", "<body><ul><li>a</li></ul><br/><div>c</div></body>")]
+        [InlineData("<body><!-- note <b> --><p>a</p></body>", "<body><!-- note <b> --><p>a</p></body>")]
+        [InlineData("<body><script>if (a < b) { x = '</p>'; }</script></body>", "<body><script>if (a < b) { x = '</p>'; }</script></body>")]
+        [InlineData("<body><p title=\"a &amp; b\">x &lt; y &copy; &#65;</p></body>", "<body><p title=\"a &amp; b\">x &lt; y &copy; &#65;</p></body>")]
+        [InlineData("<BODY><P CLASS=x>A</P></BODY>", "<body><p CLASS=\"x\">A</p></body>")]
+        public void MalformedPagesAreMendedIntoAWellFormedTree(string page, string expected)
+        {
+            Assert.Equal(expected, RoundTrip(page).Replace("\r", "").Replace("\n", "").Replace("\t", ""));
+        }
+    }
+}
