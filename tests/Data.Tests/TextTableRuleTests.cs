@@ -253,7 +253,7 @@ public class TextTableRuleTests
 
     private static string Names(Table table, Column name)
     {
-        return Names(table, name);
+        return string.Concat(Enumerable.Range(0, table.Rows.Count).Select(i => table.Rows[i][name]));
     }
 
     [Fact]
