@@ -30,7 +30,7 @@ public class DataStreamTests : IDisposable
 
     public DataStreamTests()
     {
-        string examples = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "examples");
+        string examples = Path.Combine(Path.GetDirectoryName(typeof(DataStreamTests).Assembly.Location), "examples");
         foreach (string file in Directory.GetFiles(examples, "*", SearchOption.AllDirectories))
         {
             string target = Path.Combine(_folder, file.Substring(examples.Length + 1));

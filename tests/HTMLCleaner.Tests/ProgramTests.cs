@@ -35,7 +35,7 @@ namespace HTMLCleaner.Tests
         /// </summary>
         private string Run(params string[] args)
         {
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HTMLCleaner.Command.exe");
+            var exe = Path.Combine(Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location), "HTMLCleaner.Command.exe");
             var arguments = string.Join(" ", new[] { Quote(_source), Quote(_dest) }.Concat(args));
             var mono = Type.GetType("Mono.Runtime") != null;
             var startInfo = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + arguments : arguments)
