@@ -30,6 +30,7 @@ namespace DataStream.WPFGUI
         {
             viewManager.Register<WindowView.Main.WindowMainModel, WindowView.Main.WindowMain>();
             viewManager.Register<WindowView.DataBuilder.WindowDataBuilderModel, WindowView.DataBuilder.WindowDataBuilder>();
+            viewManager.Register<DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit.WindowEditDataProfileModel, DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit.WindowEditDataProfile>();
             base.RegisterViews(viewManager);
         }
 

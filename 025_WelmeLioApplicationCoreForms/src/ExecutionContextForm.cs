@@ -37,8 +37,6 @@ namespace WelmeLio.ApplicationCore.Forms
         /// </summary>
         public new static ExecutionContextForm Current => (ExecutionContextForm)ExecutionContextCommon.Current;
 
-        public FormManger Forms => _formManger;
-
         public Setting AppSettings => ZoneApplication.Current.Services.Locate<IAppFacilitiesService>().AppSettings;
 
         /// <summary>
@@ -47,8 +45,6 @@ namespace WelmeLio.ApplicationCore.Forms
         public ApplicationMode ApplicationMode => LicenseService?.ApplicationMode ?? ApplicationMode.None;
 
         public bool HasRoleAny(string strRoles) => LicenseService?.HasRoleAny(strRoles) ?? false;
-
-        public string MakeErrorReportLocation(string strFileName) => EnvironmentService.MakeUserLogName("Error Report", strFileName);
 
         /// <summary>
         /// Invokes a delegate on the forms thread. Without an open form the delegate is skipped and

@@ -93,7 +93,7 @@ namespace WelmeLio.ApplicationCore.Common
 
         public bool IsInstalledSystem() => EnvironmentService.IsInstalledSystem();
 
-        public string GetCompanyPathName() => EnvironmentService.GetCompanyPathName();
+        public string MakeErrorReportLocation(string strFileName) => EnvironmentService.MakeUserLogName("Error Report", strFileName);
 
         /// <summary>
         /// By default the paths are those of the environment service.

@@ -43,16 +43,6 @@ namespace ICSharpCode.AvalonEdit.Document
 
     public class DocumentChangeEventArgs : EventArgs
     {
-        public DocumentChangeEventArgs(int offset, string removedText, string insertedText)
-        {
-            Offset = offset;
-            RemovedText = removedText;
-            InsertedText = insertedText;
-        }
-
-        public int Offset { get; }
-        public string RemovedText { get; }
-        public string InsertedText { get; }
     }
 
     /// <summary>
@@ -61,15 +51,6 @@ namespace ICSharpCode.AvalonEdit.Document
     public class TextDocument
     {
         private string _text = string.Empty;
-
-        public TextDocument()
-        {
-        }
-
-        public TextDocument(string text)
-        {
-            _text = text ?? string.Empty;
-        }
 
         public event EventHandler<DocumentChangeEventArgs> Changed;
 
@@ -80,9 +61,8 @@ namespace ICSharpCode.AvalonEdit.Document
             get => _text;
             set
             {
-                string old = _text;
                 _text = value ?? string.Empty;
-                Changed?.Invoke(this, new DocumentChangeEventArgs(0, old, _text));
+                Changed?.Invoke(this, new DocumentChangeEventArgs());
                 TextChanged?.Invoke(this, EventArgs.Empty);
             }
         }

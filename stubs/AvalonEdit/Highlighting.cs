@@ -24,15 +24,12 @@ namespace ICSharpCode.AvalonEdit.Highlighting
 
     public class HighlightingColor
     {
-        public string Name { get; set; }
         public HighlightingBrush Foreground { get; set; }
         public HighlightingBrush Background { get; set; }
     }
 
     public interface IHighlightingDefinition
     {
-        string Name { get; }
-
         IEnumerable<HighlightingColor> NamedHighlightingColors { get; }
     }
 }

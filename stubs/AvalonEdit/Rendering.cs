@@ -12,15 +12,11 @@ namespace ICSharpCode.AvalonEdit.Rendering
 {
     public enum KnownLayer
     {
-        Background,
-        Selection,
-        Text,
         Caret
     }
 
     public interface ITextRunConstructionContext
     {
-        TextDocument Document { get; }
     }
 
     public interface IVisualLineTransformer

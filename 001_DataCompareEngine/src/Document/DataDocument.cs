@@ -51,8 +51,6 @@ namespace DataCompare.Engine.Document
             }
         }
 
-        public Guid ID => _guidID;
-
         /// <summary>
         /// The file name without its folder, or the display name of a document without a file.
         /// </summary>

@@ -49,11 +49,6 @@ namespace WelmeLio.Core.Text.TabularParser
 			_bDisposed = true;
 		}
 
-		public void Close()
-		{
-			Dispose();
-		}
-
 		#endregion
 
 		#region Public properties
@@ -107,11 +102,6 @@ namespace WelmeLio.Core.Text.TabularParser
 
 			_intLineNumber++;
 			return true;
-		}
-
-		public string GetName(int nColumn)
-		{
-			return Headers[nColumn].Name;
 		}
 
 		public string GetValue(int nColumn)

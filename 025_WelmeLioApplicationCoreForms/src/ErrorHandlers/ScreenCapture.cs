@@ -12,7 +12,7 @@ namespace WelmeLio.ApplicationCore.Forms.ErrorHandlers
     void IErrorHandler.ProcessError(Exception expError)
       {
       String strReportFile = String.Empty;
-      strReportFile = ExecutionContextForm.Current.MakeErrorReportLocation("Screen Capture.jpg");
+      strReportFile = ExecutionContextCommon.Current.MakeErrorReportLocation("Screen Capture.jpg");
       // Only the primary screen is captured; other monitors are left out.
       Bitmap printscreen = new Bitmap(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
       try

@@ -51,12 +51,6 @@ namespace WelmeLio.Core.WEB.Location
 
 		public string Schema => _strSchema ?? ( _bOpen ? _strDefaultSchema : null );
 
-		public string Host => _strHost;
-
-		public string Path => _strPath;
-
-		public bool IsOpen => _bOpen;
-
 		public bool IsAbsolute() {
 			return IsAbsolute( false );
 		}

@@ -1,25 +1,17 @@
-using System.Linq;
 using System.Text;
+using WelmeLio.Core.Text.TextFile;
 
 namespace WelmeLio.Core.WEB.Shared
 {
     /// <summary>
-    /// The encodings that a byte order mark can name, with their preambles read once.
+    /// The encodings that a byte order mark can name, as 010's TextFileEncoding detects them.
     /// </summary>
     public class EncodingCache
     {
         private static readonly EncodingCache s_cache = new EncodingCache();
 
-        private readonly Encoding[] _encodings;
-        private readonly byte[][] _preambles;
-        private readonly int _intPreAmbleMaxLength;
-
         private EncodingCache()
         {
-            // Longest preambles first, so UTF-32 LE (FF FE 00 00) is not taken for UTF-16 LE (FF FE).
-            _encodings = new[] { Encoding.UTF32, new UTF32Encoding(true, true), Encoding.UTF8, Encoding.Unicode, Encoding.BigEndianUnicode };
-            _preambles = _encodings.Select(encoding => encoding.GetPreamble()).ToArray();
-            _intPreAmbleMaxLength = _preambles.Max(preamble => preamble.Length);
         }
 
         public static EncodingCache Cache
@@ -27,9 +19,12 @@ namespace WelmeLio.Core.WEB.Shared
             get { return s_cache; }
         }
 
+        /// <summary>
+        /// The longest preamble TextFileEncoding.DetectBOMEncoding tests (UTF-32).
+        /// </summary>
         public int PreAmbleMaxLength
         {
-            get { return _intPreAmbleMaxLength; }
+            get { return 4; }
         }
 
         /// <summary>
@@ -38,23 +33,9 @@ namespace WelmeLio.Core.WEB.Shared
         /// </summary>
         public Encoding GetBufferEncoding(byte[] buffer, ref int iPreambleLength)
         {
-            for (int i = 0; i < _encodings.Length; i++)
-            {
-                var preamble = _preambles[i];
+            if (TextFileEncoding.DetectBOMEncoding(buffer, buffer.Length, out TextFileEncoding.EncodingSupported encodingHeader, out iPreambleLength))
+                return TextFileEncoding.CreateEncoding(encodingHeader, false);
 
-                if (preamble.Length == 0 || preamble.Length > buffer.Length) continue;
-
-                int j = 0;
-                while (j < preamble.Length && preamble[j] == buffer[j]) j++;
-
-                if (j == preamble.Length)
-                {
-                    iPreambleLength = preamble.Length;
-                    return _encodings[i];
-                }
-            }
-
-            iPreambleLength = 0;
             return null;
         }
     }

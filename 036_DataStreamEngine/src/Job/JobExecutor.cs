@@ -6,7 +6,6 @@ using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.OutputContainer.Shared;
-using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 
 namespace DataStream.Engine.Job
 {
@@ -25,28 +24,9 @@ namespace DataStream.Engine.Job
             _environment = environment;
         }
 
-        public JobRules Rules => _jobRules;
-
-        public IJobEnvironment Environment => _environment;
-
         public List<DescriptorPair> CreateDescriptors()
         {
-            List<DescriptorPair> descriptors = new List<DescriptorPair>();
-            foreach (RuleSource_Base sourceContainer in _jobRules.SourceContainers)
-            {
-                foreach (ISourceDescriptor source in sourceContainer.FindSources(_environment))
-                {
-                    if (_jobRules.OutputContainers.Count == 0)
-                    {
-                        descriptors.Add(new DescriptorPair(source, null));
-                    }
-                    foreach (RuleOutput_Base outputContainer in _jobRules.OutputContainers)
-                    {
-                        descriptors.Add(new DescriptorPair(source, outputContainer.CreateTarget(source)));
-                    }
-                }
-            }
-            return descriptors;
+            return CreateDescriptors(_jobRules.SourceContainers.SelectMany(sourceContainer => sourceContainer.FindSources(_environment)), null);
         }
 
         public IEnumerable<ISourceContainer> SourceContainers => _jobRules.SourceContainers;

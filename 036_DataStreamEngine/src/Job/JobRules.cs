@@ -142,11 +142,6 @@ namespace DataStream.Engine.Job
             }
         }
 
-        public JobRule_Base FindRule(Guid ruleID)
-        {
-            return AllRules().FirstOrDefault(rule => rule.ID == ruleID);
-        }
-
         public JobExecutor CreateExecutor(IJobEnvironment environment)
         {
             return new JobExecutor(this, environment);

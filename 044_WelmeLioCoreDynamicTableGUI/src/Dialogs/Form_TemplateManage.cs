@@ -16,7 +16,6 @@ namespace WelmeLio.Core.DynamicTable.GUI.Dialogs
             TemplatesManage
         }
 
-        private static string _strTemplatePath;
         private readonly ListBox lbTemplates = new ListBox();
         private FormMode _fmMode;
 
@@ -46,16 +45,14 @@ namespace WelmeLio.Core.DynamicTable.GUI.Dialogs
         }
 
         /// <summary>
-        /// Folder holding the templates; by default DynamicTable\Templates under the user's
-        /// application data.
+        /// Folder holding the templates: DynamicTable\Templates under the user's application data.
         /// </summary>
-        public static string TemplatePath
+        private static string TemplatePath
         {
             get
             {
-                return _strTemplatePath ?? (_strTemplatePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DynamicTable", "Templates"));
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DynamicTable", "Templates");
             }
-            set { _strTemplatePath = value; }
         }
 
         public FormMode Mode

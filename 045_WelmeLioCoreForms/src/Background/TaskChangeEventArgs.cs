@@ -19,10 +19,5 @@ namespace WelmeLio.Core.Forms.Background
 		{
 			get { return _taskMonitored; }
 		}
-
-		public IMonitored Monitor
-		{
-			get { return _taskMonitored.Monitor; }
-		}
 	}
 }

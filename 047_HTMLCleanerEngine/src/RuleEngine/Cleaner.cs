@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using System.Xml.Serialization;
 using WelmeLio.Core.Text.RuleEngine.Rules;
 using WelmeLio.Core.Text.Serialisation.JSON;
 using WelmeLio.Core.Text.Serialisation.JSON.Output;
@@ -14,8 +13,6 @@ namespace HTMLCleaner.Engine.RuleEngine
     /// </summary>
     public class Cleaner
     {
-        private string _strFileName = string.Empty;
-
         public string Name { get; set; }
 
         public FormattingOptions FormattingOptions { get; set; } = new FormattingOptions();
@@ -23,12 +20,6 @@ namespace HTMLCleaner.Engine.RuleEngine
         public List<ElementRule> ElementRules { get; set; } = new List<ElementRule>();
 
         public List<Rule_TextReplace> TextRules { get; set; } = new List<Rule_TextReplace>();
-
-        [XmlIgnore]
-        public string FileName
-        {
-            get { return _strFileName; }
-        }
 
         /// <summary>
         /// Builds the processor from the rules as they are now; later rule changes need a new one.
@@ -42,11 +33,7 @@ namespace HTMLCleaner.Engine.RuleEngine
         {
             using (var textReader = new StreamReader(strFileName, Encoding.UTF8, true))
             {
-                var cleaner = JSON.DecodeFrom<Cleaner>(textReader);
-
-                cleaner._strFileName = strFileName;
-
-                return cleaner;
+                return JSON.DecodeFrom<Cleaner>(textReader) ?? throw new InvalidDataException("'" + strFileName + "' is not a cleaner");
             }
         }
 

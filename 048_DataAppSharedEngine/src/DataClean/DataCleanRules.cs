@@ -136,14 +136,6 @@ namespace DataApp.Shared.Engine.DataClean
             _savedChangeCount = _changeCount;
         }
 
-        /// <summary>
-        /// Counts a change made to a rule's settings.
-        /// </summary>
-        public void MarkChanged()
-        {
-            _changeCount++;
-        }
-
         #region Undo
 
         public void EnterUndoBatch()

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using DataApp.Shared.Engine.ExchangeEdit.Configuration;
+using DataApp.Shared.Engine.ExchangeEdit.File;
 using DataApp.Shared.Engine.ExchangeEdit.Interface;
 using WelmeLio.Core.Text.Extensions;
 using WelmeLio.Core.TextTable.Shared;
 using WelmeLio.Core.TextTable.TableReader.TabularParser;
-using WelmeLio.Core.TextTable.TabularFormat;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
@@ -61,24 +60,17 @@ namespace DataApp.Shared.Engine.Helper
         {
             ConfigurationCSV configCSV = configuration as ConfigurationCSV
                 ?? (ConfigurationCSV)ConfigurationExtensions.CreateDefault_CopyCSV();
-            CellFormater cellFormater = new CellFormater(configCSV.Delimeters, configCSV.CellSeperator);
-            string lineBreak = LineBreak.FormatToString(configCSV.LineSeperator);
-            StringBuilder sbResult = new StringBuilder();
+            StringWriter textWriter = new StringWriter();
+            ITarget target = new TargetFileCSV(textWriter, configCSV);
 
-            if (configCSV.HasHeader)
-            {
-                AppendLine(sbResult, cellBlock.Columns.Cast<Column>().Select(column => column.Name), cellFormater, configCSV);
-                sbResult.Append(lineBreak);
-            }
-
+            target.Open(cellBlock.Columns);
             for (int row = 0; row < cellBlock.Rows.Count; row++)
             {
-                AppendLine(sbResult, cellBlock.GetRowData(row), cellFormater, configCSV);
-                if (row < cellBlock.Rows.Count - 1 || configCSV.AppendExtraLine)
-                    sbResult.Append(lineBreak);
+                target.WriteRow(cellBlock.Columns, cellBlock.Rows[row]);
             }
+            target.Close(cellBlock.Columns, true);
 
-            return sbResult.ToString();
+            return textWriter.ToString();
         }
 
         /// <summary>
@@ -92,19 +84,10 @@ namespace DataApp.Shared.Engine.Helper
             DelimeterSet delimeters = new DelimeterSet(configCSV.Delimeters);
 
             if (options.AutoDetectEnabled)
-            {
-                delimeters.FieldSeparate = DetectSeparator(text, delimeters.FieldSeparate);
-                if (!options.UseProfileOpenClose)
-                {
-                    delimeters.FieldOpen = '"';
-                    delimeters.FieldClose = '"';
-                }
-                if (!options.UseProfileEscape)
-                    delimeters.EscapeCharacter = '\0';
-            }
+                DetectDelimeters(delimeters, text, options);
 
             LineParser lineParser = new LineParser(delimeters, options.MaxCellSize * 1024);
-            List<List<string>> lines = lineParser.ParseLines(new StringReader(text ?? string.Empty)).ToList();
+            List<List<string>> lines = lineParser.ParseLines(new StringReader(text ?? string.Empty)).Select(line => new List<string>(line)).ToList();
             if (lines.Count == 0)
                 return null;
 
@@ -138,30 +121,27 @@ namespace DataApp.Shared.Engine.Helper
             return cellBlock;
         }
 
-        private static void AppendLine(StringBuilder sbResult, IEnumerable<string> values, CellFormater cellFormater, ConfigurationCSV configCSV)
+        /// <summary>
+        /// Sets the separator found in the text; the quotes and escape of the profile are kept
+        /// only where the options say so.
+        /// </summary>
+        internal static void DetectDelimeters(DelimeterSet delimeters, string text, ExchangeOptionsCSV options)
         {
-            bool first = true;
-            foreach (string value in values)
+            delimeters.FieldSeparate = DetectSeparator(text, delimeters.FieldSeparate);
+            if (!options.UseProfileOpenClose)
             {
-                if (!first)
-                    sbResult.Append(configCSV.Delimeters.FieldSeparateString);
-                first = false;
-
-                string formatted = cellFormater.ProcessString(value, out bool needSurround);
-                needSurround |= configCSV.AlwaysSurround;
-                if (needSurround)
-                    sbResult.Append(configCSV.Delimeters.FieldOpenString);
-                sbResult.Append(formatted);
-                if (needSurround)
-                    sbResult.Append(configCSV.Delimeters.FieldCloseString.Length > 0 ? configCSV.Delimeters.FieldCloseString : configCSV.Delimeters.FieldOpenString);
+                delimeters.FieldOpen = '"';
+                delimeters.FieldClose = '"';
             }
+            if (!options.UseProfileEscape)
+                delimeters.EscapeCharacter = '\0';
         }
 
         /// <summary>
         /// The candidate found the same number of times, and most often, on the first lines; the
         /// given separator when none is.
         /// </summary>
-        internal static char DetectSeparator(string text, char fallback)
+        private static char DetectSeparator(string text, char fallback)
         {
             string[] lines = (text ?? string.Empty).Lines().Where(line => line.Length > 0).Take(10).ToArray();
             if (lines.Length == 0)

@@ -1,11 +1,7 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Text;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
-using WelmeLio.Core.Text.Serialisation.JSON;
 
 namespace DataApp.Shared.Engine.Helper
 {
@@ -23,14 +19,13 @@ namespace DataApp.Shared.Engine.Helper
             if (!File.Exists(strFile))
                 return DataProfileHelper.CreateDefaults();
 
-            List<DataProfile> profiles = JSON.Decode<List<DataProfile>>(File.ReadAllText(strFile, Encoding.UTF8));
-            return new DataProfileCollection(profiles ?? new List<DataProfile>());
+            return DataProfileCollection.FromFile(strFile);
         }
 
         public static void SaveProfiles(IAppEnvironmentService environment, DataProfileCollection profiles)
         {
             Directory.CreateDirectory(environment.UserDataPath);
-            File.WriteAllText(Path.Combine(environment.UserDataPath, PROFILE_FILE_NAME), JSON.Encode(profiles.ToList()), Encoding.UTF8);
+            DataProfileCollection.ToFile(profiles, Path.Combine(environment.UserDataPath, PROFILE_FILE_NAME), false);
         }
     }
 }

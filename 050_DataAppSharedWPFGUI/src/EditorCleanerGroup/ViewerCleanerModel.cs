@@ -41,8 +41,6 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
 
         public bool HaveCleaner => _cleanerHandle?.DataCleaner != null;
 
-        public DisplayContent Content => HaveCleaner ? DisplayContent.Cleaner : DisplayContent.NoCleaner;
-
         /// <summary>
         /// Shows the cleaner again, after it changed or was replaced.
         /// </summary>
@@ -50,7 +48,6 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
         {
             RaisePropertyChanged(nameof(CleanerHandle));
             RaisePropertyChanged(nameof(HaveCleaner));
-            RaisePropertyChanged(nameof(Content));
         }
     }
 }

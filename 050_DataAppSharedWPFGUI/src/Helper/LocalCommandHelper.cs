@@ -27,22 +27,7 @@ namespace DataApp.Shared.WPFGUI.Helper
         /// </summary>
         public static bool IsValid(Key key, ModifierKeys modifierKeys)
         {
-            switch (key)
-            {
-                case Key.None:
-                case Key.LeftCtrl:
-                case Key.RightCtrl:
-                case Key.LeftAlt:
-                case Key.RightAlt:
-                case Key.LeftShift:
-                case Key.RightShift:
-                case Key.LWin:
-                case Key.RWin:
-                case Key.System:
-                    return false;
-                default:
-                    return true;
-            }
+            return key.IsUsable();
         }
     }
 }

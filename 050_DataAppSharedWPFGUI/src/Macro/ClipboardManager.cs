@@ -29,10 +29,6 @@ namespace DataApp.Shared.WPFGUI.Macro
         }
 
         /// <summary>
-        /// The file of the block on the clipboard; null when the clipboard holds none or the file
-        /// is gone.
-        /// </summary>
-        /// <summary>
         /// Removes the saved cell blocks the clipboard no longer points to.
         /// </summary>
         public static void CheckClipboardData()
@@ -58,6 +54,10 @@ namespace DataApp.Shared.WPFGUI.Macro
             }
         }
 
+        /// <summary>
+        /// The file of the block on the clipboard; null when the clipboard holds none or the file
+        /// is gone.
+        /// </summary>
         public static string GetCellBlockPath()
         {
             try

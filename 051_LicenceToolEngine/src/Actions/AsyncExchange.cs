@@ -24,7 +24,6 @@ public class LocalStoreResult
 
 public class StoredApplyResult
 {
-    public int TokensApplied { get; set; }
 }
 
 /// <summary>
@@ -66,7 +65,11 @@ public static class AsyncExchange
     public static ITracker<StoredApplyResult> StartStoredApply(string storePath, Action<ITracker<StoredApplyResult>> actComplete)
     {
         return Messenger.Start<string, StoredApplyResult>(storePath,
-            monitor => monitor.Result = new StoredApplyResult { TokensApplied = ScanOperation.ApplyStore(monitor.Parameter) },
+            monitor =>
+            {
+                ScanOperation.ApplyStore(monitor.Parameter);
+                monitor.Result = new StoredApplyResult();
+            },
             actComplete);
     }
 }

@@ -146,14 +146,13 @@ public static class ScanOperation
     /// <summary>
     /// Copies the stored tokens of this machine into each product's token folder. Only tokens that
     /// the licensing itself accepts (signed, in date, for this machine) are copied, and an existing
-    /// file is never replaced. Returns the number of tokens copied.
+    /// file is never replaced.
     /// </summary>
-    public static int ApplyStore(string storePath)
+    public static void ApplyStore(string storePath)
     {
-        int applied = 0;
         string machinePath = Path.Combine(storePath, MachineID.Local.ID);
         if (!Directory.Exists(machinePath))
-            return applied;
+            return;
 
         foreach (string productPath in Directory.GetDirectories(machinePath))
         {
@@ -173,10 +172,8 @@ public static class ScanOperation
 
                 Directory.CreateDirectory(tokenPath);
                 File.Copy(tokenFile, target, false);
-                applied++;
             }
         }
-        return applied;
     }
 
     private static MachineRefEntity LoadMachine(string machinePath)

@@ -49,6 +49,7 @@ using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
 using WelmeLio.Core.WPFGUI.FileCollection;
+using WelmeLio.Core.WPFGUI.Messages;
 
 namespace DataCompare.WPFGUI.WindowView.Main
 {
@@ -172,8 +173,6 @@ namespace DataCompare.WPFGUI.WindowView.Main
         public MRUFileCollection DocumentMRULocations => ResourceService.MRUFilesLocation;
 
         public MRUFileCollection DocumentMRUFiles => ResourceService.MRUFilesDocument;
-
-        public MessageBarHostModel MessageBarHost => _messageBarHost;
 
         /// <summary>
         /// True while the application runs without a full licence.
@@ -532,10 +531,10 @@ namespace DataCompare.WPFGUI.WindowView.Main
             page.Document_New(new DataDocument("Clipboard", table, DataApp.Shared.Engine.Helper.ConfigurationExtensions.CreateDefault_LoadCSV()));
         }
 
-        private static string AskOpenFile()
+        private string AskOpenFile()
         {
-            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = FileFilter };
-            return dialog.ShowDialog() == true ? dialog.FileName : null;
+            var message = new MsgShowOpenFile { Filter = FileFilter };
+            return ApplicationInstance.Current.Mediator.SendOne(this, message) && message.Proceed ? message.FileName : null;
         }
 
         #endregion

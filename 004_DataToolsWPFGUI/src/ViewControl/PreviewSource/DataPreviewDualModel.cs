@@ -17,7 +17,6 @@ namespace DataTools.WPFGUI.ViewControl.PreviewSource
         private ISourceDescriptor _source;
         private RecordTable _sourceTable;
         private ITracker<RecordTable> _trackerLoad;
-        private string _loadError;
 
         public event EventHandler TableLoading;
         public event EventHandler TableLoaded;
@@ -37,8 +36,6 @@ namespace DataTools.WPFGUI.ViewControl.PreviewSource
         public RecordTable SourceTable => _sourceTable;
 
         public bool IsLoadingData => _trackerLoad != null;
-
-        public string LoadError => _loadError;
 
         protected override void DisposeObject()
         {
@@ -66,15 +63,12 @@ namespace DataTools.WPFGUI.ViewControl.PreviewSource
             try
             {
                 _sourceTable = tracker.Result;
-                _loadError = null;
             }
-            catch (Exception error)
+            catch (Exception)
             {
                 _sourceTable = null;
-                _loadError = error.Message;
             }
             RaisePropertyChanged(nameof(SourceTable));
-            RaisePropertyChanged(nameof(LoadError));
             RaisePropertyChanged(nameof(IsLoadingData));
             TableLoaded?.Invoke(this, EventArgs.Empty);
         }

@@ -17,7 +17,6 @@ namespace WelmeLio.Windows.COMWrapper.COMObjects.Excel
         Workbooks Workbooks { get; }
         double CentimetersToPoints(double centimeters);
         string International(XlApplicationInternational index);
-        void Quit();
     }
 
     public interface Window : IDisposable

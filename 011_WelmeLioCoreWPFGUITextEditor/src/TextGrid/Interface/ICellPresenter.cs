@@ -11,11 +11,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
         int Column { get; }
         uint ColumnID { get; }
         int Row { get; }
-        ulong RowID { get; }
         CellState CellStatus { get; }
         Color? BackgroundColor { get; }
-        CellDecoration Decoration { get; }
-        Color? DecorationColor { get; }
         string ToolTipText { get; }
         TooltipVisibilityMode ToolTipVisibility { get; }
 
@@ -37,7 +34,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
         CellSegmentType BlockType { get; }
         Color? FontColor { get; }
         bool IsItalic { get; }
-        bool IsBold { get; }
         string TextData { get; }
         object ImageSource { get; }
         float ImageWidth { get; }

@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
-using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme;
 
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
 {
@@ -12,12 +10,10 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
     {
         string EditingCellValue { get; }
 
-        bool SetColumnScroll(double columnPosition);
         bool SetColumnScrollPercent(double scrollPositionPerc);
         int GetTopRowVisible();
         bool SetTopRowVisible(int topRow);
         int GetBottomRowVisible();
-        void UpdateColorScheme(GridScheme createScheme);
 
         void ShowInlineColumnEditor();
         void ShowInlineCellEditor(bool overWrite);
@@ -28,7 +24,6 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
         bool SetRowHeightMode(LineSizeMode lineSizeMode);
         LineSizeMode GetRowHeightMode();
         bool SetColumnWidth(int column, double newColumnWidth);
-        double GetColumnWidth(int column);
         bool SetFontSizePoints(double newFontSize);
         double GetFontSizePoints();
         bool SetFontSize(double newFontSize);
@@ -41,11 +36,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
         void InvalidateAll();
         void NotifyRefresh();
         void NotifyAddedRows();
-        void NotifyColumnArrangeChanged();
-        void NotifyRowArrangeChanged();
 
         void AutoSizeVisibleColumns(bool allColumns);
-        bool ManualSizeAllColumns(Dictionary<uint, double> columnSizes);
         void AutoSizeVisibleRows();
         void ScrollModelIntoView(Cell cell);
     }

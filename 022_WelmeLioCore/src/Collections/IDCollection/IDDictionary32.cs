@@ -43,16 +43,6 @@ namespace WelmeLio.Core.Collections.IDCollection
       return blnNew;
     }
 
-    /// <summary>
-    /// Adds or replaces the value, returning the value replaced; true when the key was new.
-    /// </summary>
-    public bool TrySet(uint key, TValue objValue, out TValue oldValue)
-    {
-      bool blnNew = !_dictStore.TryGetValue(key, out oldValue);
-      _dictStore[key] = objValue;
-      return blnNew;
-    }
-
     public TValue Get(uint key)
     {
       TValue value;
@@ -65,26 +55,9 @@ namespace WelmeLio.Core.Collections.IDCollection
       return _dictStore.TryGetValue(key, out value);
     }
 
-    public bool Remove(uint key)
-    {
-      return _dictStore.Remove(key);
-    }
-
-    public bool TryRemove(uint key, out TValue oldValue)
-    {
-      if (_dictStore.TryGetValue(key, out oldValue))
-        return _dictStore.Remove(key);
-      return false;
-    }
-
     public bool Contains(uint key)
     {
       return _dictStore.ContainsKey(key);
-    }
-
-    public void Clear()
-    {
-      _dictStore.Clear();
     }
   }
 }

@@ -68,17 +68,6 @@ namespace WelmeLio.Core.Collections.TreeKeyed
          }
       }
 
-      public int ChildCount
-      {
-         get
-         {
-            if (_tlcChildren == null)
-               return 0;
-
-            return _tlcChildren.Count;
-         }
-      }
-
       /// <summary>
       /// The ancestor directly below the root that this node descends from; a node directly below
       /// the root (and the root itself) gives itself.

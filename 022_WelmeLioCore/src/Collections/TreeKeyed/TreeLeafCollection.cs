@@ -27,11 +27,6 @@ namespace WelmeLio.Core.Collections.TreeKeyed
          get { return (_tlOwner); }
       }
 
-      public int Count
-      {
-         get { return (_lstItems.Count); }
-      }
-
       /// <summary>
       /// The child with the ID, or null.
       /// </summary>
@@ -70,11 +65,6 @@ namespace WelmeLio.Core.Collections.TreeKeyed
             return _lstItems[intIndex];
 
          return (null);
-      }
-
-      public bool Contains(TID tID)
-      {
-         return (IndexOf(tID) != -1);
       }
 
       public int IndexOf(TID tID)

@@ -40,8 +40,6 @@ namespace WelmeLio.Core.WEB.Common.MIMETypes
 
       public string SubType => _strSubType;
 
-      public double Quality => _dblQuality;
-
       /// <summary>
       /// Reads "main/sub" with optional ";"-separated parameters, of which only q is kept. Text
       /// without a "/" gives the empty type.

@@ -30,8 +30,6 @@ namespace DataStream.Engine.Job.Helper
 
         public event CollectionChangeEventIndexedDelegate<T> CollectionChanged;
 
-        public object Owner => _owner;
-
         public void SetOwner(object owner)
         {
             _owner = owner;

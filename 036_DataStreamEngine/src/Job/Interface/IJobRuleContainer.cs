@@ -5,8 +5,6 @@ namespace DataStream.Engine.Job.Interface
     /// </summary>
     public interface IJobRuleContainer
     {
-        object Owner { get; }
-
         int Count { get; }
 
         int IndexOf(object item);

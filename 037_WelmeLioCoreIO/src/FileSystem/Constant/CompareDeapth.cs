@@ -9,6 +9,8 @@ namespace WelmeLio.Core.IO.FileSystem.Constant
 		Quick,
 		/// <summary>Names, then size and last write time.</summary>
 		Medium,
+		/// <summary>The name Operation.Comparer uses for Medium.</summary>
+		Shallow = Medium,
 		/// <summary>As Medium, then last access and creation times.</summary>
 		Deep
 	}

@@ -7,8 +7,6 @@ namespace WelmeLio.Core.IO.FileSystem.Constant
 	{
 		/// <summary>Local drives and the like, read without delay.</summary>
 		Online,
-		/// <summary>Media that needs time, or a user, before a directory can be read.</summary>
-		NearLine,
 		/// <summary>Media such as the Internet or tape, that may keep the user waiting.</summary>
 		Offline
 	}

@@ -53,7 +53,7 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 		/// </summary>
 		public Comparer()
 		{
-			_compDeapth = CompareDeapth.Medium;
+			_compDeapth = CompareDeapth.Shallow;
 			_srcSide = Comparer.Source.Both;
 			_diffRequired = Comparer.Difference.Same;
 		}

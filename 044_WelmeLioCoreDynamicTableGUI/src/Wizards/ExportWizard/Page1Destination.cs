@@ -25,14 +25,6 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
             Controls.AddRange(new Control[] { rbFile, tbFileName, btnBrowse, rbClipboard });
         }
 
-        /// <summary>
-        /// The file to export to, or null when the export goes to the clipboard.
-        /// </summary>
-        public string DestinationFile
-        {
-            get { return rbClipboard.Checked ? null : tbFileName.Text; }
-        }
-
         #region IWizardPage Members
 
         public int PageID

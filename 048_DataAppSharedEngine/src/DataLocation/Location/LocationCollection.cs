@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using DataApp.Shared.Engine.DataLocation.Location.Interface;
 using WelmeLio.Core.Collections.List.Indexed;
@@ -11,10 +10,6 @@ namespace DataApp.Shared.Engine.DataLocation.Location
     public class LocationCollection : SyncableIndexed<ILocation>
     {
         public LocationCollection()
-        {
-        }
-
-        public LocationCollection(IEnumerable<ILocation> locations) : base(locations)
         {
         }
 

@@ -43,14 +43,7 @@ namespace DataApp.Shared.Engine.ExchangeEdit.File
                 int read;
                 using (StreamReader sampleReader = new StreamReader(fileName, encoding, true))
                     read = sampleReader.Read(sample, 0, sample.Length);
-                delimeters.FieldSeparate = CellBlockExtensions.DetectSeparator(new string(sample, 0, read), delimeters.FieldSeparate);
-                if (!options.UseProfileOpenClose)
-                {
-                    delimeters.FieldOpen = '"';
-                    delimeters.FieldClose = '"';
-                }
-                if (!options.UseProfileEscape)
-                    delimeters.EscapeCharacter = '\0';
+                CellBlockExtensions.DetectDelimeters(delimeters, new string(sample, 0, read), options);
                 configuration.Delimeters = delimeters;
             }
 

@@ -1,7 +1,7 @@
 using System.IO;
 using DataApp.Shared.Engine.ExchangeEdit.Configuration;
 using DataApp.Shared.Engine.ExchangeEdit.Interface;
-using WelmeLio.Core.Text.Extensions;
+using WelmeLio.Core.TextTable.Shared;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
 using WelmeLio.Core.TextTable.TabularFormat;
@@ -13,67 +13,41 @@ namespace DataApp.Shared.Engine.ExchangeEdit.File
     /// </summary>
     public class TargetFileCSV : ITarget
     {
-        private readonly TextWriter _writer;
-        private readonly ConfigurationCSV _configuration;
-        private readonly CellFormater _cellFormater;
-        private readonly string _lineBreak;
-        private bool _firstLine = true;
+        private readonly TextDataWriter _dataWriter;
+        private int _rowIndex;
 
         public TargetFileCSV(TextWriter writer, ConfigurationCSV configuration)
         {
-            _writer = writer;
-            _configuration = configuration;
-            _cellFormater = new CellFormater(configuration.Delimeters, configuration.CellSeperator);
-            _lineBreak = LineBreak.FormatToString(configuration.LineSeperator);
+            _dataWriter = new TextDataWriter(writer, configuration.Delimeters, configuration.LineSeperator, configuration.CellSeperator)
+            {
+                IncludeHeaders = configuration.HasHeader,
+                AlwaysSurround = configuration.AlwaysSurround ? CSVQuoteMode.Always : CSVQuoteMode.AsNeeded,
+                AppendExtraLine = configuration.AppendExtraLine
+            };
         }
 
         public void Open(IColumnCollection columns)
         {
-            if (!_configuration.HasHeader)
-                return;
-
-            string[] names = new string[columns.Count];
+            _dataWriter.OutputOpen();
             int index = 0;
             foreach (Column column in columns)
-                names[index++] = column.Name;
-            WriteLine(names);
+                _dataWriter.ColumnOutput(index++, column.Name);
         }
 
         public void WriteRow(IColumnCollection columns, Row row)
         {
-            string[] values = new string[columns.Count];
+            _dataWriter.RowOpen(_rowIndex);
             int index = 0;
             foreach (Column column in columns)
-                values[index++] = row[column];
-            WriteLine(values);
+                _dataWriter.CellOutput(_rowIndex, index++, row[column]);
+            _rowIndex++;
         }
 
         public void Close(IColumnCollection columns, bool complete)
         {
-            if (complete && _configuration.AppendExtraLine && !_firstLine)
-                _writer.Write(_lineBreak);
-            _writer.Dispose();
-        }
-
-        private void WriteLine(string[] values)
-        {
-            if (!_firstLine)
-                _writer.Write(_lineBreak);
-            _firstLine = false;
-
-            for (int index = 0; index < values.Length; index++)
-            {
-                if (index > 0)
-                    _writer.Write(_configuration.Delimeters.FieldSeparateString);
-
-                string formatted = _cellFormater.ProcessString(values[index], out bool needSurround);
-                needSurround |= _configuration.AlwaysSurround;
-                if (needSurround)
-                    _writer.Write(_configuration.Delimeters.FieldOpenString);
-                _writer.Write(formatted);
-                if (needSurround)
-                    _writer.Write(_configuration.Delimeters.FieldCloseString.Length > 0 ? _configuration.Delimeters.FieldCloseString : _configuration.Delimeters.FieldOpenString);
-            }
+            if (complete)
+                _dataWriter.OutputClose();
+            _dataWriter.Dispose();
         }
     }
 }

@@ -28,16 +28,8 @@ namespace DataApp.Shared.WPFGUI.AppearanceManagement.Model
             return result;
         }
 
-        public Color MultilineTextColor
-        {
-            get => _multilineTextColor;
-            set => _multilineTextColor = value;
-        }
+        public Color MultilineTextColor => _multilineTextColor;
 
-        public Color ViewHeaderColor
-        {
-            get => _viewHeaderColor;
-            set => _viewHeaderColor = value;
-        }
+        public Color ViewHeaderColor => _viewHeaderColor;
     }
 }

@@ -11,7 +11,5 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit
         {
             InitializeComponent();
         }
-
-        public WindowEditDataProfileModel ViewModel => DataContext as WindowEditDataProfileModel;
     }
 }

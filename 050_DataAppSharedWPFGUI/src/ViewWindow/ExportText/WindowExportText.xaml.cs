@@ -11,7 +11,5 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.ExportText
         {
             InitializeComponent();
         }
-
-        public WindowExportTextModel ViewModel => DataContext as WindowExportTextModel;
     }
 }

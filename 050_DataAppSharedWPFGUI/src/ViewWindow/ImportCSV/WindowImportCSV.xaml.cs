@@ -11,7 +11,5 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.ImportCSV
         {
             InitializeComponent();
         }
-
-        public WindowImportCSVModel ViewModel => DataContext as WindowImportCSVModel;
     }
 }

@@ -11,7 +11,5 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.ImportText
         {
             InitializeComponent();
         }
-
-        public WindowImportTextModel ViewModel => DataContext as WindowImportTextModel;
     }
 }

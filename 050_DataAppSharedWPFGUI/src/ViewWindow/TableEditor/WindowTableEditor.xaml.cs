@@ -11,7 +11,5 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.TableEditor
         {
             InitializeComponent();
         }
-
-        public WindowTableEditorModel ViewModel => DataContext as WindowTableEditorModel;
     }
 }

@@ -11,7 +11,5 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.TableViewer
         {
             InitializeComponent();
         }
-
-        public WindowTableViewerModel ViewModel => DataContext as WindowTableViewerModel;
     }
 }

@@ -98,8 +98,8 @@ namespace DataCompare.Engine.AsyncOperations.DocumentAnalyser.Manager
         {
             lock (_trackerExecute.Sync)
             {
-                // Complete, Error and Abandoned all count as completed; only None and Executing do
-                // not.
+                // Complete, Error and Abandoned all count as completed; only Queued and Executing
+                // do not.
                 return _taskState != TaskState.Queued && _taskState != TaskState.Executing;
             }
         }

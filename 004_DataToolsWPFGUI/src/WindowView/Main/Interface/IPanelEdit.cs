@@ -5,6 +5,5 @@ namespace DataTools.WPFGUI.WindowView.Main.Interface
   /// </summary>
   public interface IPanelEdit
   {
-    bool OperationCanExecute { get; }
   }
 }

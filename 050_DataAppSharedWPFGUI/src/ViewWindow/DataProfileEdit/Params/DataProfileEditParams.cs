@@ -13,7 +13,8 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit.Params
 
         public DataProfileEditParams(DataProfileCollection profiles, Action<DataProfileCollection> saveProfiles)
         {
-            Profiles = new DataProfileCollection((profiles ?? new DataProfileCollection()).Select(Copy));
+            Profiles = new DataProfileCollection();
+            Profiles.SetFromCopy(profiles ?? Enumerable.Empty<DataProfile>());
             _saveProfiles = saveProfiles;
         }
 
@@ -22,22 +23,6 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit.Params
         public void Save()
         {
             _saveProfiles?.Invoke(Profiles);
-        }
-
-        private static DataProfile Copy(DataProfile profile)
-        {
-            return new DataProfile
-            {
-                Name = profile.Name,
-                Extensions = profile.Extensions,
-                FieldSeparate = profile.FieldSeparate,
-                FieldOpen = profile.FieldOpen,
-                FieldClose = profile.FieldClose,
-                EscapeCharacter = profile.EscapeCharacter,
-                FirstRowHeader = profile.FirstRowHeader,
-                AlwaysSurround = profile.AlwaysSurround,
-                ClipboardIncludeHeader = profile.ClipboardIncludeHeader
-            };
         }
     }
 }

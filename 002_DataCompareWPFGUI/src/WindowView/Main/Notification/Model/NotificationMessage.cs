@@ -28,8 +28,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Notification.Model
             Created = DateTime.Now;
         }
 
-        public string UniqueTag => _uniqueTag;
-
         /// <summary>
         /// The short name of the source type, or the tag for a tagged message.
         /// </summary>

@@ -68,7 +68,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
         private bool _closePending;
         private bool _activityPanelCollapsed;
         private GridLength _activityPanelHeight = new GridLength(200);
-        private NotificationMessage _lastMessage;
 
         public PageCompareModel(IPageContainer pageContainer)
             : base(pageContainer)
@@ -148,13 +147,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
         public Background Processor => _processor;
 
         public IAnalysisManager AnalysisManager => _analysisManager;
-
-        /// <summary>
-        /// The panel shown on each side: a document, or the start panel while the side is empty.
-        /// </summary>
-        public IDocumentPanel PanelLeft => _panelLeft;
-
-        public IDocumentPanel PanelRight => _panelRight;
 
         public IDocumentPanelData DocumentLeft => _panelLeft as IDocumentPanelData;
 
@@ -381,13 +373,11 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
             if (side == DocumentSide.Left)
             {
                 _panelLeft = panel;
-                RaisePropertyChanged(nameof(PanelLeft));
                 RaisePropertyChanged(nameof(DocumentLeft));
             }
             else
             {
                 _panelRight = panel;
-                RaisePropertyChanged(nameof(PanelRight));
                 RaisePropertyChanged(nameof(DocumentRight));
             }
             old?.Dispose();
@@ -459,14 +449,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
 
         #region Operations
 
-        public Popup_MessageHistoryModel MessageHistoryModel => _messageHistoryModel;
-
-        public NotificationMessage LastMessage
-        {
-            get => _lastMessage;
-            private set => SetAndNotify(ref _lastMessage, value);
-        }
-
         public void ShowMessageHistoryPopup(bool visible)
         {
             _messageHistoryModel.IsOpen = visible && _messageHistory.Count > 0;
@@ -491,7 +473,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
         private void AddMessage(NotificationMessage message)
         {
             _messageHistory.AddMessage(message);
-            LastMessage = message;
         }
 
         #endregion

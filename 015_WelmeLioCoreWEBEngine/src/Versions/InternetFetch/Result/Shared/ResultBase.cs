@@ -29,15 +29,5 @@ namespace WelmeLio.Core.WEBEngine.Versions.InternetFetch.Result.Shared
         public DateTime? Started { get; protected internal set; }
 
         public DateTime? Complete { get; protected internal set; }
-
-        public TimeSpan ProcessTime
-        {
-            get
-            {
-                if (Started.HasValue && Complete.HasValue)
-                    return Complete.Value - Started.Value;
-                return TimeSpan.Zero;
-            }
-        }
     }
 }

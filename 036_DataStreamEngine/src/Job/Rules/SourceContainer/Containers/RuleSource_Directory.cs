@@ -18,13 +18,10 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
     {
         private string _directoryPath = string.Empty;
         private string _fileFilter = "*.*";
-        private bool _includeSubDirectories;
 
         public string DirectoryPath { get => _directoryPath; set { if (SetAndNotify(ref _directoryPath, value)) RaisePropertyChanged(nameof(ResolvedPath)); } }
 
         public string FileFilter { get => _fileFilter; set => SetAndNotify(ref _fileFilter, value); }
-
-        public bool IncludeSubDirectories { get => _includeSubDirectories; set => SetAndNotify(ref _includeSubDirectories, value); }
 
         /// <summary>
         /// DirectoryPath, with a relative path taken from the Job's folder.
@@ -35,9 +32,7 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
         public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment)
         {
             string strDirectory = Path.GetFullPath(DirectoryPath);
-            SearchOption searchOption = IncludeSubDirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-
-            foreach (string strFile in Directory.GetFiles(strDirectory, string.IsNullOrEmpty(FileFilter) ? "*.*" : FileFilter, searchOption).OrderBy(file => file, StringComparer.OrdinalIgnoreCase))
+            foreach (string strFile in Directory.GetFiles(strDirectory, string.IsNullOrEmpty(FileFilter) ? "*.*" : FileFilter).OrderBy(file => file, StringComparer.OrdinalIgnoreCase))
             {
                 DataProfile profile = environment.ResolveProfile(Path.GetExtension(strFile));
                 if (profile != null)

@@ -23,6 +23,7 @@ using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Constant;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView.Shared;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Interface;
+using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
@@ -32,6 +33,7 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised.Shared;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.Sync;
+using WelmeLio.Core.WPFGUI.Messages;
 
 namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
 {
@@ -555,15 +557,16 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             if (!Document_CanSaveAs())
                 return false;
 
-            var dialog = new Microsoft.Win32.SaveFileDialog
+            var message = new MsgShowSaveFile
             {
                 FileName = _dataDocument.Name,
-                Filter = "Delimited text (*.csv;*.tsv;*.txt)|*.csv;*.tsv;*.txt|All files (*.*)|*.*"
+                Filter = "Delimited text (*.csv;*.tsv;*.txt)|*.csv;*.tsv;*.txt|All files (*.*)|*.*",
+                OverwritePrompt = true
             };
-            if (dialog.ShowDialog() != true)
+            if (!ApplicationInstance.Current.Mediator.SendOne(this, message) || !message.Proceed)
                 return false;
 
-            return SaveDocument(dialog.FileName, false);
+            return SaveDocument(message.FileName, false);
         }
 
         /// <summary>

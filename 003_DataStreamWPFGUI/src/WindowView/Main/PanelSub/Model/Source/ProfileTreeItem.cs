@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataStream.Engine.Job;
 using DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Interface;
@@ -40,32 +38,10 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
 
         public bool IsDirectory => this is ProfileTreeDirectory;
 
-        public bool IsProfile => this is ProfileTreeItemProfile;
-
-        public string FullPath => GetPath();
-
         public bool IsSelected
         {
             get => Root?.IsItemSelected(this) == true;
             set => Root?.SetSelectedItem(value ? this : null);
-        }
-
-        public string GetPath()
-        {
-            var sbPath = new StringBuilder();
-            var asStack = new Stack<string>();
-            for (var objWork = Parent; objWork != null; objWork = objWork.Parent)
-            {
-                if (objWork.IsRoot == false)
-                    asStack.Push(objWork.Name);
-            }
-            while (asStack.Count > 0)
-            {
-                if (sbPath.Length > 0)
-                    sbPath.Append(Path.DirectorySeparatorChar);
-                sbPath.Append(asStack.Pop());
-            }
-            return sbPath.ToString();
         }
 
         internal ProfileTreeDirectory _Parent { get => _objParent; set => _objParent = value; }

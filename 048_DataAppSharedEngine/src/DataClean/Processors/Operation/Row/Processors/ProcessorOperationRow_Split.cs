@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DataApp.Shared.Engine.DataClean.Monitor;
 using DataApp.Shared.Engine.DataClean.Processors.Operation.Row.Shared;
+using DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared;
 using DataApp.Shared.Engine.DataCleanContext;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
@@ -10,10 +11,10 @@ namespace DataApp.Shared.Engine.DataClean.Processors.Operation.Row.Processors
 {
     public class ProcessorOperationRow_Split : ProcessorOperationRow_Base
     {
-        private readonly DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared.ProcessorSelectionColumn_Base _columnSelector;
+        private readonly ProcessorSelectionColumn_Base _columnSelector;
         private readonly string _separator;
 
-        public ProcessorOperationRow_Split(Guid ruleID, DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared.ProcessorSelectionColumn_Base columnSelector, string separator) : base(ruleID)
+        public ProcessorOperationRow_Split(Guid ruleID, ProcessorSelectionColumn_Base columnSelector, string separator) : base(ruleID)
         {
             _columnSelector = columnSelector;
             _separator = string.IsNullOrEmpty(separator) ? "," : separator;

@@ -1,6 +1,8 @@
 using System;
 using DataApp.Shared.Engine.DataClean.Processors.Operation.Row.Processors;
 using DataApp.Shared.Engine.DataClean.Rules.Operation.Row.Shared;
+using DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared;
+using DataApp.Shared.Engine.DataClean.Rules.Selection.Column.Shared;
 
 namespace DataApp.Shared.Engine.DataClean.Rules.Operation.Row.Rules
 {
@@ -13,8 +15,8 @@ namespace DataApp.Shared.Engine.DataClean.Rules.Operation.Row.Rules
 
         public string Separator { get; set; } = ",";
 
-        public override DataApp.Shared.Engine.DataClean.Rules.Selection.Column.Shared.RuleSelectionColumn_Base GetColumnSelector() => FindColumnSelector(ColumnSelectorID);
+        public override RuleSelectionColumn_Base GetColumnSelector() => FindColumnSelector(ColumnSelectorID);
 
-        public override object CreateProcessor() => new ProcessorOperationRow_Split(ID, GetColumnSelector()?.CreateProcessor() as DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared.ProcessorSelectionColumn_Base, Separator);
+        public override object CreateProcessor() => new ProcessorOperationRow_Split(ID, GetColumnSelector()?.CreateProcessor() as ProcessorSelectionColumn_Base, Separator);
     }
 }

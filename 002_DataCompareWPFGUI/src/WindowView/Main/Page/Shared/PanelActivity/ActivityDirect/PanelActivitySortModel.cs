@@ -34,8 +34,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
 
         public override int MinuminHeight => 180;
 
-        public ColumnSelectSortControlModel SortColumns => _sortColumns;
-
         /// <summary>
         /// Sorts the document by the chosen columns.
         /// </summary>

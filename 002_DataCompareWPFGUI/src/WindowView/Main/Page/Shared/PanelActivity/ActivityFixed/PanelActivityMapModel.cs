@@ -32,8 +32,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityF
 
         public override ActivityPanelType PanelType => ActivityPanelType.Map;
 
-        public ColumnSelectMapControlModel ColumnMap => _columnMap;
-
         public bool MatchCase
         {
             get => _matchCase;
