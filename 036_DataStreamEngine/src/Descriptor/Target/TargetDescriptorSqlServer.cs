@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -20,11 +21,13 @@ namespace DataStream.Engine.Descriptor.Target
     {
         private readonly string _serverName;
         private readonly string _databaseName;
+        private readonly Func<SqlScopeConnection> _openConnection;
 
-        public TargetDescriptorSqlServer(string serverName, string databaseName, string tableName)
+        public TargetDescriptorSqlServer(string serverName, string databaseName, string tableName, Func<SqlScopeConnection> openConnection)
         {
             _serverName = serverName;
             _databaseName = databaseName;
+            _openConnection = openConnection;
             Name = tableName;
         }
 
@@ -45,7 +48,7 @@ namespace DataStream.Engine.Descriptor.Target
 
         public void WriteTable(RecordTable table)
         {
-            using (SqlScopeConnection connection = SqlScopeConnection.OpenDataBase(_serverName, _databaseName))
+            using (SqlScopeConnection connection = _openConnection())
             using (IScopeInstance scope = connection.EnterUpdate())
             {
                 IDataObjectFactory factory = connection.Factory;

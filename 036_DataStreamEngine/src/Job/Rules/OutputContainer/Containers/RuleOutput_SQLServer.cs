@@ -3,11 +3,14 @@ using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.Engine.Descriptor.Target;
 using DataStream.Engine.Job.Rules.OutputContainer.Shared;
+using WelmeLio.Core.Data.FactorySql;
+using WelmeLio.Core.Encrypt;
 
 namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
 {
     /// <summary>
-    /// Writes each source into a table of a SQL Server database (Windows login); the table is
+    /// Writes each source into a table of a SQL Server database (Windows login, or UserName and
+    /// UserPassword when UseIntegratedSecurity is off); the table is
     /// named TableName, or after the source file when TableName is empty.
     /// </summary>
     public class RuleOutput_SQLServer : RuleOutput_Base
@@ -34,10 +37,17 @@ namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
         /// </summary>
         public string UserPassword { get => _userPassword; set => SetAndNotify(ref _userPassword, value); }
 
+        public SqlScopeConnection OpenConnection()
+        {
+            return UseIntegratedSecurity
+                ? SqlScopeConnection.OpenDataBase(ServerName, DataBaseName)
+                : SqlScopeConnection.OpenDataBase(ServerName, DataBaseName, UserName, PasswordHelper.DecryptString(UserPassword));
+        }
+
         public override ITargetDescriptor CreateTarget(ISourceDescriptor source)
         {
             string strTable = string.IsNullOrEmpty(TableName) ? Path.GetFileNameWithoutExtension(source.Name) : TableName;
-            return new TargetDescriptorSqlServer(ServerName, DataBaseName, strTable);
+            return new TargetDescriptorSqlServer(ServerName, DataBaseName, strTable, OpenConnection);
         }
     }
 }
