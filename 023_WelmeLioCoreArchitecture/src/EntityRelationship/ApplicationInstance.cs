@@ -89,31 +89,13 @@ namespace WelmeLio.Core.Architecture.EntityRelationship
         }
 
         /// <summary>
-        /// Gets the list of application services associated with this instance.
+        /// Gets the application's services: the registry of the application zone, one for the whole program.
         /// </summary>
-        public ApplicationServices Services
-        {
-            get
-            {
-                if (_serviceRegistry == null)
-                    _serviceRegistry = new ApplicationServices();
-
-                return _serviceRegistry;
-            }
-        }
+        public ZoneManager.Resources.ApplicationServices Services => ZoneManager.ZoneApplication.Current.Services;
 
         /// <summary>
-        /// Gets the mediator for the current application instance.
+        /// Gets the mediator of the application zone, so messages sent here reach the zones' handlers.
         /// </summary>
-        public ModelMediator Mediator
-        {
-            get
-            {
-                if (_zoneMediator == null)
-                    _zoneMediator = new ModelMediator();
-
-                return _zoneMediator;
-            }
-        }
+        public ModelMediator Mediator => ZoneManager.ZoneApplication.Current.Mediator;
     }
 }
