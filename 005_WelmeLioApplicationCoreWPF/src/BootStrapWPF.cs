@@ -43,6 +43,7 @@ namespace WelmeLio.ApplicationCore.WPF
 			RegisterScopedService<IAppOnlineInteractiveService, AppOnlineInteractiveService>(onlineService);
 			RegisterScopedService<IAppOnlineService, AppOnlineInteractiveService>(onlineService);
 
+			RegisterScopedService<IAppUpdateService, AppUpdateService>();
 			RegisterScopedService<IAppExternalProductService, AppExternalProductService>();
 			RegisterScopedService<IViewManagerService, ViewManagerDesktopService>();
 			// Created now: it answers the dialog messages from its constructor on.
@@ -56,6 +57,7 @@ namespace WelmeLio.ApplicationCore.WPF
 			ZoneApplication.Current.Services.Remove<IAppCoreGUIService>();
 			ZoneApplication.Current.Services.Remove<IViewManagerService>();
 			ZoneApplication.Current.Services.Remove<IAppExternalProductService>();
+			ZoneApplication.Current.Services.Remove<IAppUpdateService>();
 			ZoneApplication.Current.Services.Remove<IAppOnlineService>();
 			ZoneApplication.Current.Services.Remove<IAppLicenseService>();
 			ZoneApplication.Current.Services.Remove<IAppFacilitiesService>();

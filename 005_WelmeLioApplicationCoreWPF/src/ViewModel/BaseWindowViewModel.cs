@@ -212,6 +212,10 @@ namespace WelmeLio.ApplicationCore.WPF.ViewModel
 
 		protected override void OnPresenterChanged()
 		{
+			// A window model built without a zone gets an area of the application's when its view is shown.
+			if (Presenter != null && Zone == null)
+				Zone = new ZoneArea(ZoneApplication.Current);
+
 			base.OnPresenterChanged();
 		}
 
