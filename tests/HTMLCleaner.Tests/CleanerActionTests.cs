@@ -46,6 +46,15 @@ namespace HTMLCleaner.Tests
         }
 
         [Fact]
+        public void RemoveTagKeepsTheSpaceAfterTheUnwrappedElement()
+        {
+            var output = Clean("<html><body><p>The <span>colour</span> of the sky.</p></body></html>",
+                new ElementRule { Tags = "span", Action = ElementAction.RemoveTag });
+
+            Assert.Contains("<p>The colour of the sky.</p>", output);
+        }
+
+        [Fact]
         public void SingleTagsAreRemovedWithoutSwallowingWhatFollows()
         {
             var output = Clean("<html><body><p>a<img src=\"i.png\">b<br>c</p><p>d</p></body></html>",

@@ -163,8 +163,11 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 		public void OnTextBlock(IHTMLParser htmlParser, HTMLElementText elementText)
 		{
 			int nLength;
-			if(_bFormatText)
+			if(_bFormatText) {
 				nLength = _textCompiler.WriteText(elementText.Content, _lastInline);
+				// Text runs on inline, so a text block that follows keeps its leading space.
+				_lastInline = true;
+			}
 			else {
 				_textWriter.Write(elementText.Content);
 				nLength = elementText.Content.Length;
