@@ -122,18 +122,22 @@ namespace LicenseTool.ViewModel.WindowModel.Main.Panel
                         var requests = ScanOperation.MakeLicenseCheckCommands(machineRef);
 
                         // One online check is started per request. Each gets its own tracker, and
-                        // the panel stays busy until every one has completed.
+                        // the panel stays busy until every one has completed. A check that could
+                        // not be started gives no tracker and is not waited for.
                         foreach (var request in requests)
                         { 
-                            _trackers.Add(onlineService.StartLicenseCheck(
+                            var trackerCheck = onlineService.StartLicenseCheck(
                                 request,
                                 (tracker) =>
                                 {
                                     ThreadSafeHandler(SyncLicenseCheckComplete, tracker);
-                                })
-                            );
+                                });
+
+                            if (trackerCheck != null)
+                                _trackers.Add(trackerCheck);
                         }
 
+                        RaisePropertyChanged(nameof(IsEnabled));
                     }
                 }
                
