@@ -32,23 +32,28 @@ public static class ScanOperation
     /// </summary>
     public static MachineRefEntity ScanLocal(string programFiles, string programData, string userData, string companyPathName)
     {
-        MachineRefEntity machine = new MachineRefEntity { MachineID = MachineID.Local.ID, Name = Environment.MachineName };
-
         ProductInfoCollection products = new ProductInfoCollection();
         products.AddFromContainingAssembly(typeof(ProductInfoLicenseTool));
 
-        foreach (IProductInfo info in products)
+        return ScanLocal(products.Select(info => new ProductRefEntity { Code = info.Code, Name = info.Name }),
+            programFiles, programData, userData, companyPathName);
+    }
+
+    /// <summary>
+    /// The products given by code and name, looked for in the folders of this machine; this part
+    /// runs without the descriptor, whose product types carry WPF icons.
+    /// </summary>
+    public static MachineRefEntity ScanLocal(IEnumerable<ProductRefEntity> products, string programFiles, string programData, string userData, string companyPathName)
+    {
+        MachineRefEntity machine = new MachineRefEntity { MachineID = MachineID.Local.ID, Name = Environment.MachineName };
+
+        foreach (ProductRefEntity product in products)
         {
-            string productFolder = CleanNameForPath(info.Name);
-            ProductRefEntity product = new ProductRefEntity
-            {
-                Code = info.Code,
-                Name = info.Name,
-                InstallPath = Path.Combine(programFiles, companyPathName, productFolder),
-                LicensePath = Path.Combine(programData, companyPathName, productFolder, "License"),
-                TokenPath = Path.Combine(userData, companyPathName, productFolder, "Token"),
-            };
-            product.Version = FindVersion(product.InstallPath, info.Name);
+            string productFolder = CleanNameForPath(product.Name);
+            product.InstallPath = Path.Combine(programFiles, companyPathName, productFolder);
+            product.LicensePath = Path.Combine(programData, companyPathName, productFolder, "License");
+            product.TokenPath = Path.Combine(userData, companyPathName, productFolder, "Token");
+            product.Version = FindVersion(product.InstallPath, product.Name);
             ReadFiles(product, product.LicensePath, product.TokenPath);
 
             // A product with no install, licence or token on this machine is not shown.
