@@ -13,7 +13,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.View
         #region ConstructorAndDestructor
 
         /// <summary>
-        /// Builds the component tree declared in MessagePanel.xaml; the empty markup declares no
+        /// Builds the component tree declared in MessagePanel.xaml; the markup declares no
         /// Loaded handler, so the handler below is not wired from it.
         /// </summary>
         public MessagePanel()

@@ -54,9 +54,9 @@ namespace WelmeLio.ApplicationCore.UpdateDownload.Areas.CheckVersion
 
         private void ActionClose(object sender, ExecutedRoutedEventArgs e)
         {
-            // A user close always reports false; only a MsgCloseView sent by this dialog's own
-            // view model can set another result.
-            DialogResult = false;
+            // "Done" (no check or download running) keeps the prompt's answer for the caller;
+            // "Cancel" while one runs reports false.
+            DialogResult = (ViewModel.TrackerCheck == null) && (ViewModel.TrackerDownload == null);
             Close();
         }
 
