@@ -13,6 +13,7 @@ using WelmeLio.ApplicationCore.WPF.Helper;
 using WelmeLio.ApplicationCore.WPF.Instance;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.Core.Architecture.EntityRelationship;
+using WelmeLio.Core.WPFGUI.Theme;
 
 namespace WelmeLio.ApplicationCore.WPF
 {
@@ -59,6 +60,10 @@ namespace WelmeLio.ApplicationCore.WPF
 		/// <param name="e"></param>
 		protected override void OnStartup( StartupEventArgs e )
 		{
+			// Blank stand-ins for the icon, colour and brush keys that the code names; merged first
+			// so a dictionary the program's App merges itself takes precedence.
+			Resources.MergedDictionaries.Insert(0, new PlaceholderResources());
+
 			EnvironmentHelper.InitialiseWPFEnvironment();
 
 			// Create the Bootstrap for our application

@@ -5,12 +5,12 @@ namespace WelmeLio.Core.WPFGUI.Extensions
 	public static class ResourceHelper
 	{
 		/// <summary>
-		/// FindResource throws when the key is not found. The missing value is returned only when
-		/// the resource exists but has a different type.
+		/// The missing value is returned when the key is not found or the resource has a different
+		/// type.
 		/// </summary>
 		public static T GetTypedResource<T>(this Application application, string name, T missing)
 		{
-			object result = application.FindResource(name);
+			object result = application.TryFindResource(name);
 			if (result is T typedResult)
 			{
 				return typedResult;

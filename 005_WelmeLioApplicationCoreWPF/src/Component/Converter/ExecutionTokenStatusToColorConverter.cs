@@ -85,9 +85,8 @@ namespace WelmeLio.ApplicationCore.WPF.Component.Converter
         {
           lookUpString += ".Border";
         }
-        // FindResource throws when the key is missing; a resource that is not a Color yields a
-        // null brush.
-        var brushColor = Application.Current.FindResource(lookUpString) as Color?;
+        // A missing key or a resource that is not a Color yields a null brush.
+        var brushColor = Application.Current.TryFindResource(lookUpString) as Color?;
         if (brushColor != null)
         {
           returnBrush = new SolidColorBrush(brushColor.Value);

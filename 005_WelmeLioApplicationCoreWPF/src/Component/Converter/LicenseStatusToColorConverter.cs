@@ -85,7 +85,7 @@ namespace WelmeLio.ApplicationCore.WPF.Component.Converter
           lookUpString += ".Border";
         }
         // check for color
-        var brushColor = Application.Current.FindResource(lookUpString) as Color?;
+        var brushColor = Application.Current.TryFindResource(lookUpString) as Color?;
         if (brushColor != null)
         {
           returnBrush = new SolidColorBrush(brushColor.Value);

@@ -28,9 +28,9 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.GridRender
                 // height gets the image rendered at the first size.
                 if (_imageCache.TryGetValue(imageName, out skImage)) return skImage;
 
-                // FindResource throws when the name is not found, so an unknown name fails here
-                // instead of returning null.
-                drawingImage = Application.Current.FindResource(source) as ImageSource;
+                // The name comes from the cell, so an unknown name gives no image (a blank bitmap)
+                // rather than an exception.
+                drawingImage = Application.Current.TryFindResource(source) as ImageSource;
                 skImage = ToBitmapSource(drawingImage, width, height).ToSKImage();
                 _imageCache[imageName] = skImage;
                 return skImage;

@@ -33,16 +33,15 @@ namespace WelmeLio.Core.WPFGUI.Command.Converter
         {
             string strResourceName = CommandHelper.GetImageName(command, false);
 
-            // FindResource throws when the named resource is missing. A resource that is not a
-            // DrawingImage yields null.
-            return string.IsNullOrEmpty(strResourceName) ? null : Application.Current.FindResource(strResourceName) as DrawingImage;
+            // The name is built from the command's image name, so a missing resource or one that is
+            // not a DrawingImage yields null.
+            return string.IsNullOrEmpty(strResourceName) ? null : Application.Current.TryFindResource(strResourceName) as DrawingImage;
         }
 
         public static object FetchIcon(string resourceName)
         {
-            // Empty or null name yields null. A missing resource throws rather than returning
-            // null.
-            return string.IsNullOrEmpty(resourceName) ? null : Application.Current.FindResource(resourceName) as DrawingImage;
+            // Empty or null name, or a missing resource, yields null.
+            return string.IsNullOrEmpty(resourceName) ? null : Application.Current.TryFindResource(resourceName) as DrawingImage;
         }
     }
 }

@@ -33,14 +33,14 @@ namespace WelmeLio.Core.WPFGUI.Command.Converter
         {
             string strResourceName = CommandHelper.GetImageName(command, true);
 
-            // FindResource throws on a missing key. A non-DrawingImage resource becomes null.
-            return string.IsNullOrEmpty(strResourceName) ? null : Application.Current.FindResource(strResourceName) as DrawingImage;
+            // A missing key or a non-DrawingImage resource becomes null.
+            return string.IsNullOrEmpty(strResourceName) ? null : Application.Current.TryFindResource(strResourceName) as DrawingImage;
         }
 
         public static object FetchIcon(string resourceName)
         {
-            // Empty or null name yields null. A missing resource throws.
-            return string.IsNullOrEmpty(resourceName) ? null : Application.Current.FindResource(resourceName) as DrawingImage;
+            // Empty or null name, or a missing resource, yields null.
+            return string.IsNullOrEmpty(resourceName) ? null : Application.Current.TryFindResource(resourceName) as DrawingImage;
         }
     }
 }

@@ -99,9 +99,9 @@ namespace WelmeLio.Core.WPFGUI.Command.Helper
             string imageName = GetImageName(command, smallIcon);
             if (!string.IsNullOrEmpty(imageName))
             {
-                // Application.Current must exist. FindResource throws when the key is not found,
-                // and a resource that is not a DrawingImage gives null.
-                return Application.Current.FindResource(imageName) as DrawingImage;
+                // Application.Current must exist. A key that is not found, or a resource that is
+                // not a DrawingImage, gives null.
+                return Application.Current.TryFindResource(imageName) as DrawingImage;
             }
             return null;
         }

@@ -40,10 +40,9 @@ namespace WelmeLio.Core.WPFGUI.Enhancements.MarkupExtensions
 		}
 
 		/// <summary>
-		/// Returns null for an empty name or for a resource that is not a DrawingImage.
-		/// FindResource throws when the key is missing.
+		/// Returns null for an empty name, a missing key or a resource that is not a DrawingImage.
 		/// </summary>
 		public static object FetchIcon(string resourceName)
-			=> string.IsNullOrEmpty(resourceName) ? null : Application.Current.FindResource(resourceName) as DrawingImage;
+			=> string.IsNullOrEmpty(resourceName) ? null : Application.Current.TryFindResource(resourceName) as DrawingImage;
 	}
 }
