@@ -21,8 +21,9 @@ namespace DataCompare.WPFGUI.Mapper
                 case ActivityPanelType.Sort:
                     return new PanelActivitySortModel(gridView);
 
+                // The search model starts with replace on, so Search turns it off.
                 case ActivityPanelType.Search:
-                    return new PanelActivitySearchModel(gridView);
+                    return new PanelActivitySearchModel(gridView) { EnableReplace = false };
 
                 // Replace shares the search panel model, so both panel types get the same model
                 // built on the same page.

@@ -19,6 +19,7 @@ using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.WPFGUI.Controls;
 using WelmeLio.Core.WPFGUI.Enhancements.AttachedProperties.Interfaces;
+using WelmeLio.Core.WPFGUI.Enhancements.Behavior.DragDrop.Helper;
 using WelmeLio.Core.WPFGUI.Enhancements.MarkupExtensions;
 using WelmeLio.Core.WPFGUI.Extensions;
 using WelmeLio.Core.WPFGUI.FileCollection;
@@ -161,9 +162,9 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 DocumentCommands.CompareOpen.MapTo(ViewModel.CommandCompareOpen),
                 DocumentCommands.CompareClose.MapTo(ViewModel.CommandCompareClose),
                 DocumentCommands.CompareSaveAll.MapTo(ViewModel.CommandCompareSaveAll),
-                DocumentCommands.CompareCloseAll.MapTo(ViewModel.CommandCompareCloseAll),
-                DocumentCommands.CompareCloseAllExclusive.MapTo(ViewModel.CommandCompareCloseAll),
-                DocumentCommands.CompareCloseAllSaved.MapTo(ViewModel.CommandCompareCloseAll),
+                DocumentCommands.CompareCloseAll.MapTo(ViewModel.CommandCompareCloseAll, "A"),
+                DocumentCommands.CompareCloseAllExclusive.MapTo(ViewModel.CommandCompareCloseAll, "E"),
+                DocumentCommands.CompareCloseAllSaved.MapTo(ViewModel.CommandCompareCloseAll, "S"),
 
                 DocumentCommands.DocumentNewClipboard.MapTo(ViewModel.CommandDocumentNewClipboard),
                 DocumentCommands.DocumentNewImport.MapTo(ViewModel.CommandDocumentNewImport),
@@ -382,6 +383,10 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
         private void tabcontrol_Drop(object sender, DragEventArgs e)
         {
+            // Dropped files go to the handlers up the tree from the drop point (the tab control
+            // hands them to the view model, which opens them).
+            FileDropRouter.Deliver(e.OriginalSource as DependencyObject, e.Data);
+
             // -1 means "not found" for both indexes. Each later step runs only while the earlier
             // ones have succeeded.
             var indexSource = -1;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -48,6 +49,7 @@ using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
+using WelmeLio.Core.WPFGUI.Enhancements.Behavior.DragDrop.Interface;
 using WelmeLio.Core.WPFGUI.FileCollection;
 using WelmeLio.Core.WPFGUI.Messages;
 
@@ -58,7 +60,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
     /// below them, the recent files, and the commands the window binds. Editing commands run on the
     /// current compare page.
     /// </summary>
-    public class WindowMainModel : BaseWindowViewModel, IPageContainer
+    public class WindowMainModel : BaseWindowViewModel, IPageContainer, IFileDropHandler
     {
         private const string FileFilter = "Delimited text (*.csv;*.tsv;*.txt)|*.csv;*.tsv;*.txt|All files (*.*)|*.*";
 
@@ -71,6 +73,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
         private ISuperPanel _superPanelCurrent;
         private SubPanelType _subPanelType;
         private ISubPanel _subPanelCurrent;
+        private bool _closeWindowPending;
 
         public WindowMainModel()
         {
@@ -204,6 +207,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
             if (parameters.TotalChangeCount > 0)
             {
                 ResourceService.RefreshSettings();
+                ResourceService.RefreshDefaultValues();
                 foreach (var page in _pages.Iterate<IPageCompare>())
                     page.RefreshSettings();
             }
@@ -235,6 +239,13 @@ namespace DataCompare.WPFGUI.WindowView.Main
         {
             foreach (var page in _pages.Iterate<IPageCompare>().Where(page => page.ClosePending && !page.IsProcessing && !page.Documents_HaveChanged()).ToList())
                 ClosePage(page);
+
+            // The window closes once the saves asked for on closing it have ended.
+            if (_closeWindowPending && !_pages.Any(page => page.ClosePending))
+            {
+                _closeWindowPending = false;
+                ViewManager.CloseView(this, this);
+            }
         }
 
         public void UpdateProgress()
@@ -258,7 +269,8 @@ namespace DataCompare.WPFGUI.WindowView.Main
         public bool IsProcessing => CompareCurrent?.IsProcessing == true;
 
         /// <summary>
-        /// Asks to save changed documents; false keeps the window open.
+        /// Asks to save changed documents; false keeps the window open. After "Yes" the window
+        /// closes when the saves end (CheckPageState), or stays open when one could not start.
         /// </summary>
         public bool ConfirmClose()
         {
@@ -278,11 +290,15 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
             if (message.Proceed)
             {
+                bool saving = true;
                 foreach (var page in changed)
                 {
                     page.UpdateClosePending(true);
-                    page.Documents_Save(false);
+                    saving &= page.Documents_Save(false);
                 }
+                _closeWindowPending = saving;
+                if (!saving)
+                    ResetClosePending();
                 return false;
             }
 
@@ -297,6 +313,37 @@ namespace DataCompare.WPFGUI.WindowView.Main
         }
 
         private IPageCompare CompareCurrentOrNew() => CompareCurrent ?? Compare_New();
+
+        /// <summary>
+        /// Closes the page, or saves its changed documents and closes it when they are saved.
+        /// </summary>
+        private void ClosePageCompare(IPageCompare page)
+        {
+            if (!page.Documents_HaveChanged())
+                ClosePage(page);
+            else
+            {
+                page.UpdateClosePending(true);
+                page.Documents_Save(false);
+            }
+        }
+
+        /// <summary>
+        /// The compare pages a close-all closes: all ("A"), all but the current one ("E"), or
+        /// those with no unsaved changes ("S").
+        /// </summary>
+        private IEnumerable<IPageCompare> PagesToClose(object objParam)
+        {
+            switch (objParam.GetParameter("A"))
+            {
+                case "E":
+                    return _pages.Iterate<IPageCompare>().Where(page => !ReferenceEquals(page, CompareCurrent));
+                case "S":
+                    return _pages.Iterate<IPageCompare>().Where(page => !page.Documents_HaveChanged());
+                default:
+                    return _pages.Iterate<IPageCompare>();
+            }
+        }
 
         private void ClosePage(IPage page)
         {
@@ -422,24 +469,16 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 Compare_Open(fileName);
         });
 
-        public ICommand CommandCompareClose => _cmdCompareClose ??= Command((page, objParam) =>
-        {
-            if (!page.Documents_HaveChanged())
-                ClosePage(page);
-            else
-            {
-                page.UpdateClosePending(true);
-                page.Documents_Save(false);
-            }
-        }, (page, objParam) => !page.IsProcessing);
+        public ICommand CommandCompareClose => _cmdCompareClose ??= Command(
+            (page, objParam) => ClosePageCompare(page), (page, objParam) => !page.IsProcessing);
 
         public ICommand CommandCompareSaveAll => _cmdCompareSaveAll ??= new RelayCommand(
             objParam => { foreach (var page in _pages.Iterate<IPageCompare>().ToList()) page.Documents_Save(false); },
             objParam => _pages.Iterate<IPageCompare>().Any(page => page.Documents_CanSave()));
 
         public ICommand CommandCompareCloseAll => _cmdCompareCloseAll ??= new RelayCommand(
-            objParam => { foreach (var page in _pages.Iterate<IPageCompare>().Where(page => !page.Documents_HaveChanged()).ToList()) ClosePage(page); },
-            objParam => _pages.Iterate<IPageCompare>().Any());
+            objParam => { foreach (var page in PagesToClose(objParam).ToList()) ClosePageCompare(page); },
+            objParam => PagesToClose(objParam).Any(page => !page.IsProcessing));
 
         public ICommand CommandDocumentNewClipboard => _cmdDocumentNewClipboard ??= new RelayCommand(
             objParam => NewClipboardDocument(Compare_New()), objParam => ClipboardHelper.HasText());
@@ -455,19 +494,35 @@ namespace DataCompare.WPFGUI.WindowView.Main
             CompareCurrentOrNew().Document_New(adapter, null);
         });
 
-        public ICommand CommandDocumentImportClipboard => _cmdDocumentImportClipboard ??= Command(
-            (page, objParam) => NewClipboardDocument(page), (page, objParam) => !page.IsProcessing && ClipboardHelper.HasText());
+        /// <summary>
+        /// Pastes the clipboard into the current document, reading text with the clipboard options.
+        /// </summary>
+        public ICommand CommandDocumentImportClipboard => _cmdDocumentImportClipboard ??= Action(objParam => new CmdActionPasteView
+        {
+            AutoDetectOptions = AppFacilities.UserSettings.FetchExchangeOptionsClipboard()
+        }, CmdActionPasteView.CanExecute);
 
         public ICommand CommandDocumentOpen => _cmdDocumentOpen ??= new RelayCommand(objParam => OpenDocument(objParam as string ?? AskOpenFile()));
 
-        public ICommand CommandDocumentClose => _cmdDocumentClose ??= Command(
-            (page, objParam) => page.Document_Close(page.DocumentCurrent), (page, objParam) => page.DocumentCurrent != null && !page.IsProcessing);
+        /// <summary>
+        /// Closes the current document, or the compare page given (a middle click on its tab).
+        /// </summary>
+        public ICommand CommandDocumentClose => _cmdDocumentClose ??= new RelayCommand(objParam =>
+        {
+            if (objParam is IPageCompare page)
+                ClosePageCompare(page);
+            else
+                CompareCurrent?.Document_Close(CompareCurrent.DocumentCurrent);
+        }, objParam => objParam is IPageCompare page ? !page.IsProcessing : CompareCurrent?.DocumentCurrent != null && !CompareCurrent.IsProcessing);
 
+        /// <summary>
+        /// Opens the file given, or one asked for, on the left.
+        /// </summary>
         public ICommand CommandDocumentSendLeft => _cmdDocumentSendLeft ??= new RelayCommand(
-            objParam => SendDocument(CommandSide.Left, objParam as string), objParam => objParam is string);
+            objParam => SendDocument(CommandSide.Left, objParam as string ?? AskOpenFile()), objParam => objParam == null || objParam is string);
 
         public ICommand CommandDocumentSendRight => _cmdDocumentSendRight ??= new RelayCommand(
-            objParam => SendDocument(CommandSide.Right, objParam as string), objParam => objParam is string);
+            objParam => SendDocument(CommandSide.Right, objParam as string ?? AskOpenFile()), objParam => objParam == null || objParam is string);
 
         public ICommand CommandDocumentSave => _cmdDocumentSave ??= Command(
             (page, objParam) => page.DocumentCurrent.Document_Save(false), (page, objParam) => page.DocumentCurrent?.Document_CanSaveAs() == true);
@@ -516,6 +571,16 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
             CompareCurrentOrNew().Document_Open(side, fileName);
             DocumentMRUFiles.AddEntry(fileName);
+        }
+
+        /// <summary>
+        /// Files dropped on the tabs open as documents (IFileDropHandler); the others are handed on.
+        /// </summary>
+        public string[] OfferFiles(string[] paths)
+        {
+            foreach (string fileName in paths.Where(File.Exists))
+                OpenDocument(fileName);
+            return paths.Where(path => !File.Exists(path)).ToArray();
         }
 
         private void NewClipboardDocument(IPageCompare page)

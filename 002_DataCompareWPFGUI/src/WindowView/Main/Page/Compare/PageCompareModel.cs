@@ -148,6 +148,13 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
 
         public IAnalysisManager AnalysisManager => _analysisManager;
 
+        /// <summary>
+        /// The panels shown on each side: a document, or the start panel of an empty side.
+        /// </summary>
+        public IDocumentPanel PanelLeft => _panelLeft;
+
+        public IDocumentPanel PanelRight => _panelRight;
+
         public IDocumentPanelData DocumentLeft => _panelLeft as IDocumentPanelData;
 
         public IDocumentPanelData DocumentRight => _panelRight as IDocumentPanelData;
@@ -190,7 +197,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
         public IActivityPanel PanelCurrent
         {
             get => _panelCurrent;
-            private set
+            set
             {
                 if (!ReferenceEquals(_panelCurrent, value))
                 {
@@ -373,11 +380,13 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
             if (side == DocumentSide.Left)
             {
                 _panelLeft = panel;
+                RaisePropertyChanged(nameof(PanelLeft));
                 RaisePropertyChanged(nameof(DocumentLeft));
             }
             else
             {
                 _panelRight = panel;
+                RaisePropertyChanged(nameof(PanelRight));
                 RaisePropertyChanged(nameof(DocumentRight));
             }
             old?.Dispose();
@@ -449,6 +458,11 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
 
         #region Operations
 
+        /// <summary>
+        /// The message history popup: load, save and compare failures and refusals.
+        /// </summary>
+        public Popup_MessageHistoryModel MessageHistoryModel => _messageHistoryModel;
+
         public void ShowMessageHistoryPopup(bool visible)
         {
             _messageHistoryModel.IsOpen = visible && _messageHistory.Count > 0;
@@ -473,6 +487,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
         private void AddMessage(NotificationMessage message)
         {
             _messageHistory.AddMessage(message);
+            // Warnings and errors open the history, so a failure or refusal is seen when it comes.
+            if (message.MessageLevel >= MessageLevel.Warning)
+                ShowMessageHistoryPopup(true);
         }
 
         #endregion

@@ -1,4 +1,6 @@
+using System.Windows.Input;
 using DataCompare.Engine.Actions.Constant;
+using DataCompare.WPFGUI.Commands;
 using DataCompare.WPFGUI.WindowView.Main.Interface;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Constant;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.GridView.Shared;
@@ -28,5 +30,10 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         public override bool DocumentLocked => false;
 
         public override DocumentPanelType ViewType => DocumentPanelType.Home;
+
+        /// <summary>
+        /// Opens a document on this side (the window's Send Left or Send Right).
+        /// </summary>
+        public ICommand CommandOpen => _commandSide == CommandSide.Left ? DocumentCommands.DocumentSendLeft : DocumentCommands.DocumentSendRight;
     }
 }

@@ -35,6 +35,11 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
         public override int MinuminHeight => 180;
 
         /// <summary>
+        /// The columns to sort by, with their text type and direction.
+        /// </summary>
+        public ColumnSelectSortControlModel SortColumns => _sortColumns;
+
+        /// <summary>
         /// Sorts the document by the chosen columns.
         /// </summary>
         public override ICommand CommandUpdateAll => _cmdUpdateAll ??= new RelayCommand(ActionApply, CanApply);

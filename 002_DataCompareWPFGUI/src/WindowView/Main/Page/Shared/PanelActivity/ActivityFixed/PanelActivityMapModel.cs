@@ -32,6 +32,12 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityF
 
         public override ActivityPanelType PanelType => ActivityPanelType.Map;
 
+        /// <summary>
+        /// The pairs of left and right columns the comparison uses (Auto Map fills it by name or
+        /// position).
+        /// </summary>
+        public ColumnSelectMapControlModel ColumnMap => _columnMap;
+
         public bool MatchCase
         {
             get => _matchCase;
