@@ -49,6 +49,17 @@ namespace DataCompare.WPFGUI
             // Data Compare
             viewManager.Register<DataCompare.WPFGUI.WindowView.Main.WindowMainModel, DataCompare.WPFGUI.WindowView.Main.WindowMain>();
             viewManager.Register<DataCompare.WPFGUI.WindowView.Options.WindowOptionsModel, DataCompare.WPFGUI.WindowView.Options.WindowOptions>();
+            // Data Compare pages and panels, shown inside the main window
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Start.PageStartModel, DataCompare.WPFGUI.WindowView.Main.Page.Start.PageStart>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Compare.PageCompareModel, DataCompare.WPFGUI.WindowView.Main.Page.Compare.PageCompare>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel.PanelStartModel, DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel.PanelStart>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel.PanelDocumentModel, DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel.PanelDocument>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityFixed.PanelActivityMapModel, DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityFixed.PanelActivityMap>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityFixed.PanelActivityNavigateModel, DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityFixed.PanelActivityNavigate>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityDirect.PanelActivitySearchModel, DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityDirect.PanelActivitySearch>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityDirect.PanelActivitySortModel, DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityDirect.PanelActivitySort>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.PanelSuper.PanelNavigationModel, DataCompare.WPFGUI.WindowView.Main.PanelSuper.PanelNavigation>();
+            viewManager.Register<DataCompare.WPFGUI.WindowView.Main.PanelSub.PanelDocumentPropertiesModel, DataCompare.WPFGUI.WindowView.Main.PanelSub.PanelDocumentProperties>();
             // Common
             viewManager.Register<DataApp.Shared.WPFGUI.ViewWindow.ImportCSV.WindowImportCSVModel, DataApp.Shared.WPFGUI.ViewWindow.ImportCSV.WindowImportCSV>();
             viewManager.Register<DataApp.Shared.WPFGUI.ViewWindow.ImportText.WindowImportTextModel, DataApp.Shared.WPFGUI.ViewWindow.ImportText.WindowImportText>();

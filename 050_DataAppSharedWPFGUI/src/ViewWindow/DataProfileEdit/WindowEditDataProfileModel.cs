@@ -1,7 +1,9 @@
+using System.Linq;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit.Params;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.MVVM.Helper;
+using WelmeLio.Core.MVVM.ViewModel;
 
 namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit
 {
@@ -10,6 +12,7 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit
     /// </summary>
     public class WindowEditDataProfileModel : BaseWindowViewModel
     {
+        private readonly BoundCollection<DataProfile> _profilesView = new BoundCollection<DataProfile>();
         private DataProfileEditParams _parameters;
         private RelayCommand _cmdAdd;
         private RelayCommand _cmdRemove;
@@ -21,19 +24,32 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit
             set
             {
                 if (SetAndNotify(ref _parameters, value))
+                {
                     RaisePropertyChanged(nameof(Profiles));
+                    RefreshView();
+                }
             }
         }
 
         public DataProfileCollection Profiles => _parameters?.Profiles;
 
+        /// <summary>
+        /// The profiles as the window lists them, following adds and removes.
+        /// </summary>
+        public BoundCollection<DataProfile> ProfilesView => _profilesView;
+
         public RelayCommand CommandAdd => _cmdAdd ??= new RelayCommand(
-            objParam => Profiles.Add(new DataProfile { Name = "New Profile" }), objParam => Profiles != null);
+            objParam => { Profiles.Add(new DataProfile { Name = "New Profile" }); RefreshView(); }, objParam => Profiles != null);
 
         public RelayCommand CommandRemove => _cmdRemove ??= new RelayCommand(
-            objParam => Profiles.Remove((DataProfile)objParam), objParam => objParam is DataProfile);
+            objParam => { Profiles.Remove((DataProfile)objParam); RefreshView(); }, objParam => objParam is DataProfile);
 
         public RelayCommand CommandSave => _cmdSave ??= new RelayCommand(
             objParam => _parameters.Save(), objParam => _parameters != null);
+
+        private void RefreshView()
+        {
+            _profilesView.Load(Profiles ?? Enumerable.Empty<DataProfile>());
+        }
     }
 }

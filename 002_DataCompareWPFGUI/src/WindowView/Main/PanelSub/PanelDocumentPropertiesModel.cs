@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using DataCompare.Engine.Document;
 using DataCompare.WPFGUI.WindowView.Main.Interface;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
@@ -15,6 +16,25 @@ namespace DataCompare.WPFGUI.WindowView.Main.PanelSub
             : base(pageContainer)
         {
             _pageContainer = pageContainer;
+            if (_pageContainer is INotifyPropertyChanged container)
+                container.PropertyChanged += PageContainer_PropertyChanged;
+        }
+
+        protected override void DisposeObject()
+        {
+            if (_pageContainer is INotifyPropertyChanged container)
+                container.PropertyChanged -= PageContainer_PropertyChanged;
+            base.DisposeObject();
+        }
+
+        /// <summary>
+        /// The window raises CompareCurrent on each status change (page, side, load, save), so every
+        /// value is read again.
+        /// </summary>
+        private void PageContainer_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(IPageContainer.CompareCurrent))
+                RaisePropertyChanged(string.Empty);
         }
 
         public DataDocument Document => _pageContainer?.CompareCurrent?.DocumentCurrent?.DataDocument;
