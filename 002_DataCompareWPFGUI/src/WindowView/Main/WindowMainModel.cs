@@ -66,6 +66,12 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
         private readonly CenterPageCollection _pages;
         private readonly MessageBarHostModel _messageBarHost = new MessageBarHostModel();
+
+        /// <summary>
+        /// The window's message bar: start messages and notices, closed by Close Current Message.
+        /// </summary>
+        public MessageBarHostModel MessageBarHost => _messageBarHost;
+
         private readonly BoundCollection<DataProfile> _clipboardViewProfiles = new BoundCollection<DataProfile>();
         private IDataCompareResourceService _resourceService;
         private IPage _pageCurrent;
