@@ -125,7 +125,7 @@ namespace DataApp.Shared.Engine.Helper
         /// Sets the separator found in the text; the quotes and escape of the profile are kept
         /// only where the options say so.
         /// </summary>
-        internal static void DetectDelimeters(DelimeterSet delimeters, string text, ExchangeOptionsCSV options)
+        public static void DetectDelimeters(DelimeterSet delimeters, string text, ExchangeOptionsCSV options)
         {
             delimeters.FieldSeparate = DetectSeparator(text, delimeters.FieldSeparate);
             if (!options.UseProfileOpenClose)

@@ -9,7 +9,8 @@ using WelmeLio.Core.TextTable.Implementation.TableRecord;
 namespace DataApp.Shared.Engine.Exchange.Source.Descriptor
 {
     /// <summary>
-    /// A file read through its data profile.
+    /// A file read through its data profile, in its encoding (a byte order mark wins), after the
+    /// lines to skip.
     /// </summary>
     public class SourceDescriptorFile : ISourceDescriptorText
     {
@@ -27,16 +28,24 @@ namespace DataApp.Shared.Engine.Exchange.Source.Descriptor
 
         public ISourceInstanceDescriptor Instance => new SourceInstanceProfile(Profile);
 
-        public DataProfile Profile { get; }
+        public DataProfile Profile { get; set; }
+
+        public Encoding Encoding { get; set; } = Encoding.UTF8;
+
+        public int LinesToSkip { get; set; }
 
         public TextReader OpenText()
         {
-            return new StreamReader(FilePath, Encoding.UTF8, true);
+            StreamReader reader = new StreamReader(FilePath, Encoding, true);
+            for (int intLine = 0; intLine < LinesToSkip && reader.ReadLine() != null; intLine++)
+            {
+            }
+            return reader;
         }
 
         public RecordTable ReadTable()
         {
-            return DataProfileHelper.ReadTable(Profile, new StreamReader(FilePath, Encoding.UTF8, true));
+            return DataProfileHelper.ReadTable(Profile, OpenText());
         }
     }
 }

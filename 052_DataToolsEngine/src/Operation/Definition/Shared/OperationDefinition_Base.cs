@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Runtime.CompilerServices;
 using DataApp.Shared.Engine.FormatList;
@@ -10,9 +11,9 @@ namespace DataTools.Engine.Operation.Definition.Shared
 {
     /// <summary>
     /// An operation on one source text table written to an output file; every change to it or to
-    /// its parts is raised as OperationChange.
+    /// its parts is raised as OperationChange, and its own values as PropertyChanged.
     /// </summary>
-    public abstract class OperationDefinition_Base
+    public abstract class OperationDefinition_Base : INotifyPropertyChanged
     {
         private string _fileNameSource = string.Empty;
         private string _fileNameOutput = string.Empty;
@@ -26,6 +27,8 @@ namespace DataTools.Engine.Operation.Definition.Shared
         }
 
         public event OperationChangeEventHandler OperationChange;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public abstract string Name { get; }
 
@@ -66,6 +69,7 @@ namespace DataTools.Engine.Operation.Definition.Shared
 
             RaiseOperationChange(OperationChangeAction.PropertyChanging, this, propertyName);
             field = value;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             RaiseOperationChange(OperationChangeAction.PropertyChanged, this, propertyName);
             return true;
         }

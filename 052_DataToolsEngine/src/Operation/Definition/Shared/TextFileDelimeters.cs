@@ -16,7 +16,7 @@ namespace DataTools.Engine.Operation.Definition.Shared
         private int _maxCellSize;
         private bool _firstRowIsHeader = true;
         private string _encodingSpecific;
-        private TextFileEncoding.EncodingSupported _encoding;
+        private TextFileEncoding.EncodingSupported _encoding = TextFileEncoding.EncodingSupported.UTF8;
         private string _fieldOpen = "\"";
         private string _fieldClose = "\"";
         private string _fieldSeparate = ",";

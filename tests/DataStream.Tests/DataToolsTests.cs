@@ -1,0 +1,112 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+using DataApp.Shared.Engine.AsyncOperations.JobExecution;
+using DataApp.Shared.Engine.AsyncOperations.JobExecution.Interface;
+using DataApp.Shared.Engine.DataClean;
+using DataApp.Shared.Engine.FormatList.Helper;
+using DataTools.Engine.Operation.Definition;
+using DataTools.Engine.Operation.Definition.RowSplit;
+using DataTools.Engine.Operation.Definition.Shared;
+using WelmeLio.Core.Architecture.AsyncWorker;
+using WelmeLio.Core.Text.TextFile;
+using Xunit;
+
+/// <summary>
+/// Data Tools operations run as its main window starts them: queued on the job manager, profiles
+/// found by extension among the default data profiles.
+/// </summary>
+public class DataToolsTests : IDisposable
+{
+    private readonly string _folder = Path.Combine(Path.GetTempPath(), "DataToolsTests-" + Guid.NewGuid().ToString("N"));
+
+    public DataToolsTests()
+    {
+        Directory.CreateDirectory(_folder);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(_folder, true);
+    }
+
+    private string WriteFile(string name, string text, Encoding encoding)
+    {
+        string path = Path.Combine(_folder, name);
+        File.WriteAllText(path, text, encoding);
+        return path;
+    }
+
+    private void Run(OperationDefinition_Base operation)
+    {
+        Assert.True(operation.CanExecute());
+        using (var manager = new JobExecuteManager())
+        {
+            DataCleanTracker tracker = manager.QueueCleanTask((IDataCleanTask)operation.CreateExecutor(ext => DataProfileHelper.FindFromExtension(DataProfileHelper.CreateDefaults(), ext)));
+            manager.StartProcessing();
+            Assert.True(SpinWait.SpinUntil(tracker.IsCompleted, 30000));
+            Assert.Equal(ActionState.Status.Complete, tracker.Status);
+        }
+    }
+
+    [Fact]
+    public void DeduplicateKeepsFirstOfEachKeyAndDropsKeysOfTheCompareFile()
+    {
+        var operation = new OperationDefinition_DeduplicateRow
+        {
+            FileNameSource = WriteFile("source.csv", "Id,Name\r\n1,a\r\n2,b\r\n2,b2\r\n3,c\r\n", new UTF8Encoding(false)),
+            FileNameCompare = WriteFile("compare.csv", "Id,Other\r\n3,x\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "out.csv"),
+        };
+        Assert.False(operation.CanExecute());
+        operation.ColumnsKey.Add(new ColumnRef { Name = "Id" });
+
+        Run(operation);
+
+        Assert.Equal(new[] { "Id,Name", "1,a", "2,b" }, File.ReadAllLines(operation.FileNameOutput));
+    }
+
+    [Fact]
+    public void MergeColumnsPutsTheJoinedValueWhereTheFirstPickedColumnWas()
+    {
+        var operation = new OperationDefinition_MergeColumn
+        {
+            FileNameSource = WriteFile("people.csv", "First,Age,Last\r\nAnn,30,Lee\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "merged.csv"),
+            MergedName = "Name",
+        };
+        operation.ColumnsMerge.Add(new ColumnRef { Name = "Last" });
+        Assert.False(operation.CanExecute());
+        operation.ColumnsMerge.Add(new ColumnRef { Name = "First" });
+
+        Run(operation);
+
+        Assert.Equal(new[] { "Age,Name", "30,Lee Ann" }, File.ReadAllLines(operation.FileNameOutput));
+    }
+
+    /// <summary>
+    /// UTF-16 without a byte order mark, two lines before the header, ';' found by auto detection
+    /// although the CSV profile says ','.
+    /// </summary>
+    [Fact]
+    public void SplitByCountReadsTheSourceWithItsEncodingSkippedLinesAndDetectedSeparator()
+    {
+        var operation = new OperationDefinition_SplitRow
+        {
+            FileNameSource = WriteFile("report.csv", "Report of May\r\nprinted 1.6.\r\nName;City\r\nZoë;Köln\r\nAnn;Paris\r\nBo;Oslo\r\n", new UnicodeEncoding(false, false)),
+            FileNameOutput = Path.Combine(_folder, "part.csv"),
+            SplitShape = new SplitShape_RowCount { RowCount = 2 },
+        };
+        operation.DelimitersSourceSource.Encoding = TextFileEncoding.EncodingSupported.UTF16_LE;
+        operation.DelimitersSourceSource.LinesToSkip = 2;
+        operation.DelimitersSourceSource.AutoDetectEnabled = true;
+        operation.ColumnsOutput.Add(new ColumnRef { Name = "City" });
+        operation.ColumnsOutput.Add(new ColumnRef { Name = "Name" });
+
+        Run(operation);
+
+        Assert.Equal(new[] { "City,Name", "Köln,Zoë", "Paris,Ann" }, File.ReadAllLines(Path.Combine(_folder, "part_1.csv")));
+        Assert.Equal(new[] { "City,Name", "Oslo,Bo" }, File.ReadAllLines(Path.Combine(_folder, "part_2.csv")));
+    }
+}
