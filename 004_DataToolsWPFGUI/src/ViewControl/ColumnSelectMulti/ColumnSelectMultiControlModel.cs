@@ -1,6 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Input;
 using DataTools.WPFGUI.Model;
+using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 
@@ -9,7 +11,8 @@ namespace DataTools.WPFGUI.ViewControl.ColumnSelectMulti
     /// <summary>
     /// Picks several columns of a source table: the available columns and the selected ones, in
     /// the order picked. A new source drops selections whose column it no longer has, unless the
-    /// picker only declares columns.
+    /// picker only declares columns. A column is moved into the selected list, or out of it, by
+    /// the commands, with the column as the parameter.
     /// </summary>
     public class ColumnSelectMultiControlModel : BaseViewModel
     {
@@ -17,6 +20,8 @@ namespace DataTools.WPFGUI.ViewControl.ColumnSelectMulti
         private readonly ColumnItemCollection _viewColumnsSource = new ColumnItemCollection(true);
         private readonly ObservableCollection<ColumnItem> _viewColumnsSelected = new ObservableCollection<ColumnItem>();
         private string _selectedTitle = string.Empty;
+        private RelayCommand _cmdSelectColumn;
+        private RelayCommand _cmdRemoveColumn;
 
         public ColumnSelectMultiControlModel(bool declareOnly)
         {
@@ -32,6 +37,14 @@ namespace DataTools.WPFGUI.ViewControl.ColumnSelectMulti
         public ColumnItemCollection ViewColumnsSource => _viewColumnsSource;
 
         public ObservableCollection<ColumnItem> ViewColumnsSelected => _viewColumnsSelected;
+
+        public ICommand CommandSelectColumn => _cmdSelectColumn ?? (_cmdSelectColumn = new RelayCommand(
+            o => _viewColumnsSelected.Add((ColumnItem)o),
+            o => o is ColumnItem item && !_viewColumnsSelected.Contains(item)));
+
+        public ICommand CommandRemoveColumn => _cmdRemoveColumn ?? (_cmdRemoveColumn = new RelayCommand(
+            o => _viewColumnsSelected.Remove((ColumnItem)o),
+            o => o is ColumnItem item && _viewColumnsSelected.Contains(item)));
 
         public IDataColumnCollection SourceColumns
         {

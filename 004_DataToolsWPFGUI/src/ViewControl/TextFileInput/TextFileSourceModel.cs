@@ -1,5 +1,7 @@
 using DataTools.Engine.Operation.Definition.Shared;
 using WelmeLio.Core.MVVM.ViewModel;
+using WelmeLio.Core.Text.Helper;
+using WelmeLio.Core.Text.TextFile;
 
 namespace DataTools.WPFGUI.ViewControl.TextFileInput
 {
@@ -10,6 +12,7 @@ namespace DataTools.WPFGUI.ViewControl.TextFileInput
     public class TextFileSourceModel : BaseViewModel
     {
         private readonly TextFileDelimeters _delimeters;
+        private readonly ListEntryCollection<TextFileEncoding.EncodingSupported> _encodings = new ListEntryCollection<TextFileEncoding.EncodingSupported>();
 
         public TextFileSourceModel(TextFileDelimeters delimeters)
         {
@@ -17,5 +20,10 @@ namespace DataTools.WPFGUI.ViewControl.TextFileInput
         }
 
         public TextFileDelimeters Delimeters => _delimeters;
+
+        /// <summary>
+        /// The encodings a file can be read with.
+        /// </summary>
+        public ListEntryCollection<TextFileEncoding.EncodingSupported> Encodings => _encodings;
     }
 }

@@ -19,6 +19,7 @@ using DataTools.WPFGUI.WindowView.Main.Notification.MessageBar;
 using DataTools.WPFGUI.WindowView.Main.Notification.Model;
 using DataTools.WPFGUI.WindowView.Main.PanelEdit;
 using DataTools.WPFGUI.WindowView.Main.PanelOperation;
+using DataTools.WPFGUI.WindowView.Options;
 using WelmeLio.ApplicationCore.WPF.Areas.About.Messages;
 using WelmeLio.ApplicationCore.WPF.Areas.CheckNetwork.Messages;
 using WelmeLio.ApplicationCore.WPF.Areas.CheckVersion.Messages;
@@ -123,9 +124,9 @@ namespace DataTools.WPFGUI.WindowView.Main
     public ICommand CommandActionDataProfilesEdit => _cmdDataProfilesEdit ?? (_cmdDataProfilesEdit = new RelayCommand(ActionDataProfilesEdit));
 
     /// <summary>
-    /// Data Tools has no options window of its own, so this stays disabled.
+    /// The options window edits the default values that new operations start from.
     /// </summary>
-    public ICommand CommandActionOptions => _cmdOptions ?? (_cmdOptions = new RelayCommand(o => { }, o => false));
+    public ICommand CommandActionOptions => _cmdOptions ?? (_cmdOptions = new RelayCommand(o => ZoneApplication.Current.Services.Locate<IViewManagerService>().ShowViewInline<WindowOptionsModel>(null)));
 
     public ICommand CommandActionAbout => _cmdAbout ?? (_cmdAbout = new RelayCommand(o => Zone.SendOneBubble(this, new MsgShowAbout())));
     public ICommand CommandCheckNetwork => _cmdCheckNetwork ?? (_cmdCheckNetwork = new RelayCommand(o => Zone.SendOneBubble(this, new MsgShowCheckNetwork(true))));
@@ -200,29 +201,44 @@ namespace DataTools.WPFGUI.WindowView.Main
       {
         case "split_row":
           {
-            var operation = new OperationDefinition_SplitRow();
+            var operation = StartFromDefaults(new OperationDefinition_SplitRow());
             SetPanels(operation, new OperationPanel_SplitRowModel(Zone, operation), new EditPanel_SplitRowModel(Zone, operation));
             break;
           }
         case "merge_row":
           {
-            var operation = new OperationDefinition_MergeRow();
+            var operation = StartFromDefaults(new OperationDefinition_MergeRow());
             SetPanels(operation, new OperationPanel_MergeRowModel(Zone, operation), new EditPanel_MergeRowModel(Zone, operation));
             break;
           }
         case "merge_column":
           {
-            var operation = new OperationDefinition_MergeColumn();
+            var operation = StartFromDefaults(new OperationDefinition_MergeColumn());
             SetPanels(operation, new OperationPanel_MergeColumnModel(Zone, operation), new EditPanel_MergeColumnModel(Zone, operation));
             break;
           }
         case "deduplicate_row":
           {
-            var operation = new OperationDefinition_DeduplicateRow();
+            var operation = StartFromDefaults(new OperationDefinition_DeduplicateRow());
             SetPanels(operation, new OperationPanel_DeduplicateRowModel(Zone, operation), new EditPanel_DeduplicateRowModel(Zone, operation));
             break;
           }
       }
+    }
+
+    /// <summary>
+    /// A new operation reads its files in the default encoding and cell size of the options.
+    /// </summary>
+    private T StartFromDefaults<T>(T operation) where T : OperationDefinition_Base
+    {
+      foreach (TextFileDelimeters delimeters in new[] { operation.DelimitersSourceSource, (operation as OperationDefinition_DeduplicateRow)?.DelimitersCompare })
+      {
+        if (delimeters == null)
+          continue;
+        delimeters.Encoding = SharedResources.DefaultValues.Encoding;
+        delimeters.MaxCellSize = SharedResources.DefaultValues.MaxCellSize;
+      }
+      return operation;
     }
 
     /// <summary>

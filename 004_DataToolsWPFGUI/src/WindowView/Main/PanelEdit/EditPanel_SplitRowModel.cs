@@ -39,31 +39,16 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
     public class EditPanel_SplitRowModel : EditPanel_BaseModel<OperationDefinition_SplitRow>
     {
 
-        private readonly DispatcherTimer _timerUpdate = new DispatcherTimer();
         private PageID _pageIndex;
-        private DataPreviewDualModel _previewSource;
-        private readonly TextFileSourceModel _fileSourceSourceModel;
-        private readonly TextFileOutputModel _fileOutputModel;
         private readonly ColumnSelectMultiControlModel _columnSelectOutput;
 
         private string _currentRuleCode = string.Empty;
         private IEditSubPanel _activitySubPanel;
-        private RelayCommand _relayCmdBrowseFile;
-        /// <summary>
-        /// Set when the source file or its delimiters change and cleared only once a preview load
-        /// has actually started, so a failed attempt is retried on the next timer tick.
-        /// </summary>
-        private readonly DebounceFlag _flagLoadSource = new DebounceFlag(100, true); 
 
 
         public EditPanel_SplitRowModel(ZoneBase zoneParent, OperationDefinition_SplitRow operationDefinition)
             : base(zoneParent, operationDefinition)
         {
-
-            // The source and output file models are bound to the operation's own delimiter
-            // objects, so edits made through them land directly on the operation.
-            _fileSourceSourceModel = new TextFileSourceModel(Operation.DelimitersSourceSource);
-            _fileOutputModel = new TextFileOutputModel(Operation.DelimetersOutput);
 
             _columnSelectOutput = new ColumnSelectMultiControlModel(declareOnly: false);
             _columnSelectOutput.SelectedTitle = "Output Columns";
@@ -71,16 +56,8 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
             // column list.
             _columnSelectOutput.ViewColumnsSelected.CollectionChanged += OutputColumnsSelected_CollectionChanged;
 
-            _previewSource = new DataPreviewDualModel();
-            _previewSource.TableLoading += _previewSource_TableLoading;
-            _previewSource.TableLoaded += _previewSource_TableLoaded;
-
-            //Timer will poll for changes to source file conditions
-            _timerUpdate.Tick += _timerUpdate_Tick;
-            // Polls every 50 ms. The timer switches itself off once no source load is pending and
-            // is switched back on when a change is marked.
-            _timerUpdate.Interval = TimeSpan.FromMilliseconds(50);
-            _timerUpdate.IsEnabled = true;
+            PreviewSource.TableLoading += _previewSource_TableLoading;
+            PreviewSource.TableLoaded += _previewSource_TableLoaded;
 
             //Select the first tool on load
             CurrentRuleCode = "split_count";
@@ -89,21 +66,15 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
 
 
         /// <summary>
-        /// Stops the timer and detaches every handler before disposing the preview, so no tick or
-        /// load event reaches a disposed preview.
+        /// Detaches every handler; the base disposes the preview.
         /// </summary>
         protected override void DisposeObject()
         {
 
-            _timerUpdate.IsEnabled = false;
-            _timerUpdate.Tick -= _timerUpdate_Tick;
-
             _columnSelectOutput.ViewColumnsSelected.CollectionChanged -= OutputColumnsSelected_CollectionChanged;
 
-            _previewSource.TableLoading -= _previewSource_TableLoading;
-            _previewSource.TableLoaded -= _previewSource_TableLoaded;
-            _previewSource?.Dispose();
-            _previewSource = null;
+            PreviewSource.TableLoading -= _previewSource_TableLoading;
+            PreviewSource.TableLoaded -= _previewSource_TableLoaded;
 
             base.DisposeObject();
         }
@@ -147,12 +118,6 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
                 }
             }
         }
-
-        public DataPreviewDualModel PreviewSource => _previewSource;
-
-        public TextFileSourceModel FileSourceSource => _fileSourceSourceModel;
-       
-        public TextFileOutputModel FileOutput => _fileOutputModel;
 
         public ColumnSelectMultiControlModel ColumnSelectOutput => _columnSelectOutput;
 
@@ -204,21 +169,6 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
 
 
         /// <summary>
-        /// True when the source name is empty or names a file that does not exist.
-        /// </summary>
-        public bool ShowWarningSourceTable
-        {
-            get
-            {
-                //Qualify source table
-                if (string.IsNullOrEmpty(Operation.FileNameSource)) { return true; }
-                if (File.Exists(Operation.FileNameSource) == false) { return true; }
-
-                return false;
-            }
-        }
-
-        /// <summary>
         /// True until a sub-panel exists and its rule reports that it can execute.
         /// </summary>
         public bool ShowWarningOptions
@@ -245,125 +195,9 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
             }
         }
 
-        /// <summary>
-        /// True when no output name is set or it equals the source name, ignoring case, so the
-        /// output cannot overwrite the file being read.
-        /// </summary>
-        public bool ShowWarningOutputTable
-        {
-            get
-            {
-                if (string.IsNullOrEmpty(Operation.FileNameOutput)) { return true; }
-
-                if (string.Equals(Operation.FileNameSource, Operation.FileNameOutput, StringComparison.CurrentCultureIgnoreCase) == true) { return true; }
-
-                return false;
-            }
-        }
-
-
         #endregion
 
 
-        public RelayCommand CommandBrowseFile => _relayCmdBrowseFile ?? (_relayCmdBrowseFile = new RelayCommand(ActionBrowseFile, ActionCanBrowseFile));
-
-
-        private void ActionBrowseFile(object objParams)
-        {
-            // The command parameter picks the dialog: "left" opens the source file and "out" saves
-            // the output file.
-            var param = objParams.GetParameter(string.Empty);
-
-            switch (param)
-            {
-                case "left":
-                    {
-                        var request = new MsgShowOpenFile()
-                        {
-                            Title = "Source Source File",
-                            Filter = "Tabular Text Files (*.csv, *.psv, *.tsv, *.tab, *.txt)|*.csv;*.psv;*.tsv;*.tab;*.txt|All Files (*.*)|*.*",
-                            FileName = Operation.FileNameSource,
-                        };
-
-                        // The path is only stored when the dialog was handled and the user
-                        // confirmed it. The new path then reaches OnOperationChange through the
-                        // operation.
-                        if (ZoneApplication.Current.Mediator.SendOne(this, request))
-                        {
-                            if (request.Proceed)
-                            {
-                                Operation.FileNameSource = request.FileName;
-                            }
-                        }
-
-                        break;
-                    }
-
-                case "out":
-                    {
-                        var request = new MsgShowSaveFile()
-                        {
-                            Title = "Output File",
-                            Filter = "Tabular Text Files (*.csv, *.psv, *.tsv, *.tab, *.txt)|*.csv;*.psv;*.tsv;*.tab;*.txt|All Files (*.*)|*.*",
-                            FileName = Operation.FileNameOutput,
-                        };
-
-                        if (ZoneApplication.Current.Mediator.SendOne(this, request))
-                        {
-                            if (request.Proceed)
-                            {
-                                Operation.FileNameOutput = request.FileName;
-                            }
-                        }
-
-                        break;
-                    }
-
-                default: break;
-            }
-        }
-
-        private bool ActionCanBrowseFile(object objParams)
-        {
-            var parameter = objParams.GetParameter(string.Empty);
-
-            switch (parameter)
-            {
-                case "left":
-                case "right":
-                case "out":
-                    return true;
-
-                default:
-                    return false;
-            }
-
-        }
-
-        /// <summary>
-        /// A load that cannot start yet, for example because the file is missing, keeps the change
-        /// pending, so the timer keeps retrying until it starts.
-        /// </summary>
-        private void _timerUpdate_Tick(object sender, EventArgs e)
-        {
-            //loop on changed conditions until the sources are loaded.
-            if (_flagLoadSource.PeekChange() == true)
-            {
-                //attempt to start the change test
-                if (StartLoadColumnsSource() == true)
-                {
-                    //if successful then complete
-                    _flagLoadSource.CompleteChange();
-                }
-            }
-
-            //no change pending
-            if (_flagLoadSource.ChangePending == false)
-            {
-                _timerUpdate.IsEnabled = false;
-            }
-        }
-        
         private void _previewSource_TableLoading(object sender, EventArgs e)
         {
         }
@@ -374,7 +208,7 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
         /// </summary>
         private void _previewSource_TableLoaded(object sender, EventArgs e)
         {
-            _columnSelectOutput.SourceColumns = _previewSource.SourceTable?.Columns;
+            _columnSelectOutput.SourceColumns = PreviewSource.SourceTable?.Columns;
 
             LoadPanelColumns(_activitySubPanel);
         }
@@ -391,33 +225,8 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
 
         protected override void OnOperationChange(OperationChangeEventArgs args)
         {
-            var qualify = false;
-
             switch (args.PropertyName)
             {
-                case nameof(DataTools.Engine.Operation.Definition.OperationDefinition_SplitRow.FileNameSource):
-                    qualify = true;
-                    break;
-
-                case nameof(TextFileDelimeters.ProfilesEnabled):
-                case nameof(TextFileDelimeters.AutoDetectEnabled):
-                case nameof(TextFileDelimeters.AutoDetectUseProfileOpenClose):
-                case nameof(TextFileDelimeters.AutoDetectUseProfileEscape):
-                case nameof(TextFileDelimeters.LinesToSkip):
-                case nameof(TextFileDelimeters.MaxCellSize):
-                case nameof(TextFileDelimeters.FirstRowIsHeader):
-                case nameof(TextFileDelimeters.EncodingSpecific):
-                case nameof(TextFileDelimeters.Encoding):
-                case nameof(TextFileDelimeters.FieldOpen):
-                case nameof(TextFileDelimeters.FieldClose):
-                case nameof(TextFileDelimeters.FieldSeparate):
-                    // Delimiter changes only count when they come from the source delimiters. The
-                    // same property names on the output delimiters must not reload the preview.
-                    if (args.Item != Operation.DelimitersSourceSource) { break; }
-
-                    qualify = true;
-                    break;
-
                 // A new split shape rebuilds the sub-panel that edits it.
                 case nameof(OperationDefinition_SplitRow.SplitShape):
                     ShowToolView();
@@ -426,48 +235,18 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
                 default: break;
             }
 
-            //when the source file or delimeters are changed upate the source preview
-            if (qualify == true)
-            {
-                _flagLoadSource.MarkChange();
-                _timerUpdate.IsEnabled = true;
-            }
-
-
             //when an operation change occures then we may need to turn off portions of the panel
             switch (args.Action)
             {
                 case OperationChangeAction.PropertyChanging:
                 case OperationChangeAction.PropertyChanged:
                 case OperationChangeAction.CollectionChanged:
-                    // Output column warnings are raised from their own collection handler, so they
-                    // are not refreshed here.
-                    RaisePropertyChanged(nameof(ShowWarningSourceTable));
+                    // Output column warnings are raised from their own collection handler, and the
+                    // source and output table warnings by the base, so they are not refreshed here.
                     RaisePropertyChanged(nameof(ShowWarningOptions));
-                    RaisePropertyChanged(nameof(ShowWarningOutputTable));
                     break;
             }
 
-        }
-
-        /// <summary>
-        /// Returns true only if a load actually began. The caller keeps the change pending
-        /// otherwise.
-        /// </summary>
-        private bool StartLoadColumnsSource()
-        {
-            //Don't load anything if we don't have a file
-            if (File.Exists(Operation.FileNameSource) == false) { return false; }
-
-            var dirPath = Path.GetDirectoryName(Operation.FileNameSource);
-
-            var filePath = Path.GetFileName(Operation.FileNameSource);
-
-            //refresh the local source
-            _previewSource.Source = null;
-            _previewSource.Source = DelimeterHelper.CreateSourceDescriptor(FileSourceSource.Delimeters, dirPath, filePath, _ResolveProfile);
-
-            return _previewSource.IsLoadingData;
         }
 
         /// <summary>
@@ -539,7 +318,7 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
             switch (subPanel)
             {
                 case SubSplitRow_ValueModel obj:
-                    obj.SourceColumns = _previewSource.SourceTable?.Columns;
+                    obj.SourceColumns = PreviewSource.SourceTable?.Columns;
                     break;
             }
         }
