@@ -32,9 +32,9 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
 {
 
     /// <summary>
-    /// View model for the split-rows editor panel. It owns the source preview, the delimiter and
-    /// output file models and the output column picker, and keeps the operation definition in step
-    /// with them.
+    /// View model for the split-rows editor panel. It owns the output column picker and the split
+    /// rule's sub-panel (the base owns the source preview and the delimiter and output file
+    /// models), and keeps the operation definition in step with them.
     /// </summary>
     public class EditPanel_SplitRowModel : EditPanel_BaseModel<OperationDefinition_SplitRow>
     {
