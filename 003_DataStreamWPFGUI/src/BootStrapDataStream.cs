@@ -1,6 +1,8 @@
 using System;
+using DataStream.WPFGUI.Commands.Macro;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.ApplicationCore.WPF;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.EntityRelationship.Service;
 
 namespace DataStream.WPFGUI
@@ -44,6 +46,12 @@ namespace DataStream.WPFGUI
             {
                 viewManager.ShowViewExisting<WindowView.Main.WindowMainModel>(objExisting);
                 return;
+            }
+            if (bFirstInstance)
+            {
+                // The saved key gestures (or the defaults) go on the commands before the window
+                // binds them.
+                ZoneApplication.Current.Services.Locate<IAppEnvironmentService>().LoadGestures();
             }
             viewManager.ShowView<WindowView.Main.WindowMainModel>(null);
         }

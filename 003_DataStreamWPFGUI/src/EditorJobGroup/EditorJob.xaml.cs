@@ -63,5 +63,17 @@ namespace DataStream.WPFGUI.EditorJobGroup
         {
             UpdateCommandBindings();
         }
+
+        /// <summary>
+        /// A rule chosen in the Job's tree opens its editor; a step (or nothing) shows the home
+        /// panel.
+        /// </summary>
+        private void TreeJob_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (ViewModel != null)
+            {
+                ViewModel.SelectedRule = e.NewValue as DataStream.Engine.Job.Rules.JobRule_Base;
+            }
+        }
     }
 }

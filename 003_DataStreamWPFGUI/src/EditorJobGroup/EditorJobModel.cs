@@ -1,14 +1,18 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
+using DataApp.Shared.Engine.DataClean;
 using DataStream.Engine.Job;
+using DataStream.Engine.Job.CleanerManagement;
 using DataStream.Engine.Job.Constant;
+using DataStream.Engine.Job.Events;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules;
 using DataStream.WPFGUI.EditorJob.Interface;
 using DataStream.WPFGUI.EditorJob.Shared;
 using DataStream.WPFGUI.EditorJobGroup.Interface;
 using DataStream.WPFGUI.EditorJobGroup.Mapper;
+using DataStream.WPFGUI.EditorJobGroup.Model;
 using DataStream.WPFGUI.Macro;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel;
@@ -28,23 +32,47 @@ namespace DataStream.WPFGUI.EditorJobGroup
         private IEditorPanel _currentPanel;
         private JobClass _classHighlight = JobClass.Null;
         private bool _guideVisible;
+        private readonly JobStepItem[] _steps = new JobStepItem[0];
 
-        private RelayCommand _cmdCut, _cmdCopy, _cmdPaste, _cmdDuplicate, _cmdDelete, _cmdUndo, _cmdRedo, _cmdMoveUp, _cmdMoveDown;
+        private RelayCommand _cmdCut, _cmdCopy, _cmdPaste, _cmdDuplicate, _cmdDelete, _cmdUndo, _cmdRedo, _cmdMoveUp, _cmdMoveDown, _cmdAddRule;
 
         public EditorJobModel(IEditJobParent parent, IJobContainer jobContainer)
         {
             _parent = parent;
             _jobContainer = jobContainer;
             _currentPanel = new JobEditor_HomeModel();
+
+            if (JobRules != null)
+            {
+                // The steps in the order the Job runs them.
+                _steps = new[]
+                {
+                    new JobStepItem("Sources", JobClass.SourceContainer, JobRules.SourceContainers),
+                    new JobStepItem("Source Profiles", JobClass.SourceFormat, JobRules.SourceProfiles),
+                    new JobStepItem("Cleaners", JobClass.CleanerReference, JobRules.CleanerReferences),
+                    new JobStepItem("Outputs", JobClass.OutputContainer, JobRules.OutputContainers),
+                    new JobStepItem("Output Formats", JobClass.OutputFormat, JobRules.OutputFormats),
+                    new JobStepItem("Output Shapers", JobClass.OutputShaper, JobRules.OutputShapers),
+                    new JobStepItem("Output Loggers", JobClass.OutputLogger, JobRules.OutputLoggers)
+                };
+                JobRules.JobChanged += JobRules_JobChanged;
+            }
         }
 
         protected override void DisposeObject()
         {
+            if (JobRules != null)
+                JobRules.JobChanged -= JobRules_JobChanged;
             CurrentPanel = null;
             base.DisposeObject();
         }
 
         public JobRules JobRules => _jobContainer?.JobRules;
+
+        /// <summary>
+        /// The Job's tree: its steps, each with its rules.
+        /// </summary>
+        public JobStepItem[] Steps => _steps;
 
         /// <summary>
         /// The step of the Job shown highlighted (the one under the mouse).
@@ -101,6 +129,12 @@ namespace DataStream.WPFGUI.EditorJobGroup
         public ICommand CommandRedo => _cmdRedo ?? (_cmdRedo = new RelayCommand(obj => Change(() => JobRules.Redo()), obj => JobRules?.CanRedo == true));
         public ICommand CommandMoveUp => _cmdMoveUp ?? (_cmdMoveUp = new RelayCommand(obj => MoveSelected(-1), obj => CanMove(-1)));
         public ICommand CommandMoveDown => _cmdMoveDown ?? (_cmdMoveDown = new RelayCommand(obj => MoveSelected(1), obj => CanMove(1)));
+
+        /// <summary>
+        /// Adds a new rule of the type given as the parameter (a rule type JobViewMapper maps to an
+        /// editor).
+        /// </summary>
+        public ICommand CommandAddRule => _cmdAddRule ?? (_cmdAddRule = new RelayCommand(ActionAddRule, CanAddRule));
 
         public void ShowGuide()
         {
@@ -159,6 +193,33 @@ namespace DataStream.WPFGUI.EditorJobGroup
                 SelectedRule = last;
         }
 
+        /// <summary>
+        /// The new rule goes after the selected rule when that is in the same list, otherwise last,
+        /// named after its kind, and is selected for editing.
+        /// </summary>
+        private void ActionAddRule(object objParam)
+        {
+            JobRule_Base rule = (JobRule_Base)Activator.CreateInstance((Type)objParam);
+            rule.Name = rule.TypeName;
+            if (rule is CleanerReferenceEmbedded embedded)
+            {
+                // An embedded reference holds its own cleaner, which starts like a new one.
+                embedded.Cleaner = DataCleanRules.CreateNew();
+                embedded.Cleaner.InitialiseNew();
+            }
+            IJobRuleContainer container = JobRules.FindContainer(rule);
+            if (container == null)
+                return;
+            int index = _selectedRule?.GetContainer() == container ? container.IndexOf(_selectedRule) + 1 : container.Count;
+            Change(() => container.Insert(index, rule));
+            SelectedRule = rule;
+        }
+
+        private bool CanAddRule(object objParam)
+        {
+            return JobRules != null && objParam is Type ruleType && !ruleType.IsAbstract && typeof(JobRule_Base).IsAssignableFrom(ruleType);
+        }
+
         private void ActionDuplicate(object objParam)
         {
             IJobRuleContainer container = _selectedRule.GetContainer();
@@ -188,6 +249,12 @@ namespace DataStream.WPFGUI.EditorJobGroup
                 return false;
             int index = container.IndexOf(_selectedRule) + offset;
             return index >= 0 && index < container.Count;
+        }
+
+        private void JobRules_JobChanged(JobRules sender, JobChangeEventArgs args)
+        {
+            foreach (JobStepItem step in _steps)
+                step.OnJobChanged(args);
         }
 
         private void Change(Action change)

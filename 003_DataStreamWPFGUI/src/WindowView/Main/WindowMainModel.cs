@@ -1467,14 +1467,13 @@ public class WindowMainModel :
     }
 
     /// <summary>
-    /// On confirm, the preview is toggled with ActionShowPreview. That closes the preview only if
-    /// it was open; if it was closed, it opens it.
+    /// On confirm, the preview window is closed (when it is open).
     /// </summary>
     public bool ConfirmClose()
     {
         if (Document_ConfirmClose())
         {
-            CommandShowPreview.Execute(false);
+            _ShowPreview(false);
 
             return true;
         }
@@ -2083,11 +2082,9 @@ public class WindowMainModel :
         {
             MRUJob_AddFile(streamPage.Name!);
         }
-        // This tests for EditorCleanerModel rather than PageEditorCleanerModel, so it matches only
-        // what derives from that type.
-        if (streamPage is EditorCleanerModel)
+        if (streamPage is PageEditorCleanerModel cleanerPage)
         {
-            MRUCleaner_AddFile(streamPage.Name);
+            MRUCleaner_AddFile(cleanerPage.FileName);
         }
         OnCleanerChanged(streamPage);
     }
