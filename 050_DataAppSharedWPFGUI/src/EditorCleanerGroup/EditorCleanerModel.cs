@@ -5,7 +5,9 @@ using System.Windows;
 using System.Windows.Input;
 using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.DataClean.Rules;
+using DataApp.Shared.WPFGUI.EditorCleaner.Interface;
 using DataApp.Shared.WPFGUI.EditorCleanerGroup.Interface;
+using DataApp.Shared.WPFGUI.EditorCleanerGroup.Mapper;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.Text.Serialisation.JSON;
@@ -23,6 +25,7 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
         private readonly IEditCleanerParent _parent;
         private DataCleanRules _dataCleaner;
         private CleanRule_Base _selectedRule;
+        private IEditorPanel _ruleEditor;
         private bool _guideVisible;
 
         private RelayCommand _cmdCut, _cmdCopy, _cmdPaste, _cmdDuplicate, _cmdDelete, _cmdUndo, _cmdRedo, _cmdMoveUp, _cmdMoveDown, _cmdAutoCleanUp;
@@ -38,15 +41,39 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
             set
             {
                 if (SetAndNotify(ref _dataCleaner, value))
+                {
                     SelectedRule = null;
+                    RaisePropertyChanged(nameof(Rules));
+                }
             }
         }
 
+        /// <summary>
+        /// Every rule of the cleaner: row and column selectors, then column, row and cell
+        /// operations.
+        /// </summary>
+        public CleanRule_Base[] Rules => _dataCleaner == null ? new CleanRule_Base[0] : AllLists().SelectMany(list => list.Cast<CleanRule_Base>()).ToArray();
+
+        /// <summary>
+        /// Selecting a rule opens its editor.
+        /// </summary>
         public CleanRule_Base SelectedRule
         {
             get => _selectedRule;
-            set => SetAndNotify(ref _selectedRule, value);
+            set
+            {
+                if (SetAndNotify(ref _selectedRule, value))
+                {
+                    _ruleEditor = CleanerViewMapper.CreateEditorViewModel<CleanRule_Base, IEditorPanel>(null, value);
+                    RaisePropertyChanged(nameof(RuleEditor));
+                }
+            }
         }
+
+        /// <summary>
+        /// The editor of the selected rule, or null.
+        /// </summary>
+        public IEditorPanel RuleEditor => _ruleEditor;
 
         /// <summary>
         /// The rule being edited (the selected one).
@@ -83,6 +110,7 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
         /// </summary>
         public void ShowRule(CleanRule_Base rule)
         {
+            RefreshRules();
             SelectedRule = rule;
         }
 
@@ -184,21 +212,36 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
             {
                 _dataCleaner.ExitUndoBatch();
             }
+            RefreshRules();
             _parent?.CleanerChanged(this);
+        }
+
+        /// <summary>
+        /// Shows the rules again after a change; the selected rule stays selected while the
+        /// cleaner holds it.
+        /// </summary>
+        private void RefreshRules()
+        {
+            CleanRule_Base selected = _selectedRule;
+            RaisePropertyChanged(nameof(Rules));
+            SelectedRule = FindList(selected) != null ? selected : null;
+        }
+
+        private IList[] AllLists()
+        {
+            return new IList[] { _dataCleaner.RowSelectors, _dataCleaner.ColumnSelectors, _dataCleaner.ColumnOperators, _dataCleaner.RowOperators, _dataCleaner.CellOperators };
         }
 
         private IList FindList(CleanRule_Base rule)
         {
             if (rule == null || _dataCleaner == null)
                 return null;
-            return new IList[] { _dataCleaner.RowSelectors, _dataCleaner.ColumnSelectors, _dataCleaner.ColumnOperators, _dataCleaner.RowOperators, _dataCleaner.CellOperators }
-                .FirstOrDefault(list => list.Contains(rule));
+            return AllLists().FirstOrDefault(list => list.Contains(rule));
         }
 
         private IList ListFor(CleanRule_Base rule)
         {
-            return new IList[] { _dataCleaner.RowSelectors, _dataCleaner.ColumnSelectors, _dataCleaner.ColumnOperators, _dataCleaner.RowOperators, _dataCleaner.CellOperators }
-                .FirstOrDefault(list => list.GetType().GetGenericArguments()[0].IsInstanceOfType(rule));
+            return AllLists().FirstOrDefault(list => list.GetType().GetGenericArguments()[0].IsInstanceOfType(rule));
         }
 
         private class ClipboardRule

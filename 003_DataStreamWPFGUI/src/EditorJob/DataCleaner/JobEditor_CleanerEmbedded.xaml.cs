@@ -1,3 +1,5 @@
+using System;
+using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.WPFGUI;
 using DataApp.Shared.WPFGUI.EditorCleanerGroup;
 using DataApp.Shared.WPFGUI.Model;
@@ -6,7 +8,9 @@ using DataStream.Engine.Job.Rules.OutputContainer.Shared;
 using DataStream.WPFGUI.EditorJob.Interface;
 using Microsoft.Win32;
 using WelmeLio.Core.Architecture;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.Helper;
+using WelmeLio.Core.Text.Serialisation.JSON;
 using WelmeLio.Core.WPFGUI.Messages;
 using System.CodeDom;
 using System.Data;
@@ -110,32 +114,66 @@ namespace DataStream.WPFGUI.EditorJob.DataCleaner
             }
         }
 
+        /// <summary>
+        /// Replaces the embedded cleaner with a copy of a cleaner file; the copy stays embedded (it
+        /// keeps no file name).
+        /// </summary>
         private void ActionCleanerImport(object obj)
         {
+            MsgShowOpenFile msgOpenFile = new MsgShowOpenFile()
+            {
+                Title = "Import Data Cleaner",
+                Filter = "Data Cleaner (*.dataclean)|*.dataclean|All Files (*.*)|*.*",
+                InitialDirectory = AppFacilities.GetLastLocation("Application/LastFileOpened", Environment.SpecialFolder.Personal)
+            };
+            if (ZoneApplication.Current.Mediator.SendOne(this, msgOpenFile) && msgOpenFile.Proceed)
+            {
+                AppFacilities.UpdateLastLocation("Application/LastFileOpened", msgOpenFile.FileName);
+
+                DataCleanRules cleaner = DataCleanRules.FromFile(msgOpenFile.FileName);
+                cleaner.FileName = null;
+                Rule.Cleaner = cleaner;
+            }
         }
 
-        /// <summary>
-        /// Always false, so the import command stays disabled.
-        /// </summary>
         private bool CanCleanerImport(object obj)
         {
-            return false;
-        }
-
-        private void ActionCleanerExport(object obj)
-        {
+            return Rule != null;
         }
 
         /// <summary>
-        /// Always false, so the export command stays disabled.
+        /// Writes a copy of the embedded cleaner to a cleaner file; the embedded one is unchanged.
         /// </summary>
-        private bool CanCleanerExport(object obj)
+        private void ActionCleanerExport(object obj)
         {
-            return false;
+            MsgShowSaveFile msgSaveFile = new MsgShowSaveFile()
+            {
+                Title = "Export Data Cleaner",
+                Filter = "Data Cleaner (*.dataclean)|*.dataclean|All Files (*.*)|*.*",
+                InitialDirectory = AppFacilities.GetLastLocation("Application/LastFileOpened", Environment.SpecialFolder.Personal)
+            };
+            if (ZoneApplication.Current.Mediator.SendOne(this, msgSaveFile) && msgSaveFile.Proceed)
+            {
+                AppFacilities.UpdateLastLocation("Application/LastFileOpened", msgSaveFile.FileName);
+
+                JSON.Decode<DataCleanRules>(JSON.Encode(Rule.Cleaner)).SaveAs(msgSaveFile.FileName);
+            }
         }
 
+        private bool CanCleanerExport(object obj)
+        {
+            return Rule?.Cleaner != null;
+        }
+
+        /// <summary>
+        /// A cleaner replaced in the reference (imported, or the import undone) is shown.
+        /// </summary>
         protected override void OnReferenceChanged(string propertyName)
         {
+            if (propertyName == nameof(CleanerReferenceEmbedded.Cleaner))
+            {
+                CleanerHandle = SharedResources.OpenCleanerCache.Open(Rule);
+            }
         }
     }
 }

@@ -220,7 +220,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
                 // Only the selector is shown; the helper is expected to register it with the
                 // target cleaner.
                 if (rule != null) {
-                    CleanerContainer.Editor.ShowRule(rule);
+                    CleanerContainer?.Editor.ShowRule(rule);
                 }
             } finally {
                 DataCleanerTarget.ExitUndoBatch();
@@ -280,7 +280,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
 
                     rule.SelectorID = ruleSelector.ID;
                     DataCleanerTarget.ColumnOperators.Add(rule);
-                    CleanerContainer.Editor.ShowRule(rule);
+                    CleanerContainer?.Editor.ShowRule(rule);
                 }
             } finally {
                 DataCleanerTarget.ExitUndoBatch();
@@ -324,7 +324,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
                 }
 
                 if (rule != null) {
-                    CleanerContainer.Editor.ShowRule( rule );
+                    CleanerContainer?.Editor.ShowRule( rule );
                 }
             } finally {
                 DataCleanerTarget.ExitUndoBatch();
@@ -367,7 +367,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
                     rule.SelectorID = ruleSelectorRow.ID;
 
                     DataCleanerTarget.RowOperators.Add(rule);
-                    CleanerContainer.Editor.ShowRule( rule );
+                    CleanerContainer?.Editor.ShowRule( rule );
                 }
             } finally {
                 DataCleanerTarget.ExitUndoBatch();
@@ -471,7 +471,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
                     rule.RowSelectorID = ruleSelectorRow.ID;
                     rule.ColumnSelectorID = ruleSelectorCol.ID;
                     DataCleanerTarget.CellOperators.Add( rule );
-                    CleanerContainer.Editor.ShowRule( rule );
+                    CleanerContainer?.Editor.ShowRule( rule );
                 }
             } finally {
                 DataCleanerTarget.ExitUndoBatch();

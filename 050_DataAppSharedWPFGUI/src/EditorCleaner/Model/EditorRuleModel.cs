@@ -20,6 +20,11 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
 
         public CleanRule_Base Rule => _rule;
 
+        /// <summary>
+        /// The rule as a one-row list, so a grid shows each of its properties as a column.
+        /// </summary>
+        public object[] RuleItems => new object[] { _rule };
+
         public bool ShowReplace
         {
             get => _showReplace;

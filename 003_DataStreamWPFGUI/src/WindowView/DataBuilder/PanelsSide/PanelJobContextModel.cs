@@ -102,10 +102,9 @@ public class PanelJobContextModel : BaseComponentViewModel, ISidePanelJobContext
 				this._cleanerRuleCurrent = value;
 				var newValue = this._cleanerRuleCurrent;
 
-				// This line dereferences the new rule, so setting the property to null throws here
-				// before any notifications are raised.
-				this._columnSelectorCurrent = this._cleanerRuleCurrent.GetColumnSelector();
-				this._rowSelectorCurrent = this._cleanerRuleCurrent.GetRowSelector();
+				// No rule (none selected) leaves no selectors.
+				this._columnSelectorCurrent = this._cleanerRuleCurrent?.GetColumnSelector();
+				this._rowSelectorCurrent = this._cleanerRuleCurrent?.GetRowSelector();
 
 				this.RaisePropertyChanged(nameof(this.CurrentCleanerRule));
 				this.RaisePropertyChanged(nameof(this.HaveCurrentCleanerRule));
