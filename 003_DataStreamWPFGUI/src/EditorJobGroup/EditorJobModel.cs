@@ -204,7 +204,7 @@ namespace DataStream.WPFGUI.EditorJobGroup
             if (rule is CleanerReferenceEmbedded embedded)
             {
                 // An embedded reference holds its own cleaner, which starts like a new one.
-                embedded.Cleaner = DataCleanRules.CreateNew();
+                embedded.Cleaner = DataCleanRules.CreateNew(true);
                 embedded.Cleaner.InitialiseNew();
             }
             IJobRuleContainer container = JobRules.FindContainer(rule);
