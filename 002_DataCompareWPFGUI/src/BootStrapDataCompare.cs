@@ -60,6 +60,7 @@ namespace DataCompare.WPFGUI
             viewManager.Register<DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityDirect.PanelActivitySortModel, DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityDirect.PanelActivitySort>();
             viewManager.Register<DataCompare.WPFGUI.WindowView.Main.PanelSuper.PanelNavigationModel, DataCompare.WPFGUI.WindowView.Main.PanelSuper.PanelNavigation>();
             viewManager.Register<DataCompare.WPFGUI.WindowView.Main.PanelSub.PanelDocumentPropertiesModel, DataCompare.WPFGUI.WindowView.Main.PanelSub.PanelDocumentProperties>();
+            viewManager.Register<DataApp.Shared.WPFGUI.EditorCleaner.Model.EditorRuleModel, DataApp.Shared.WPFGUI.EditorCleaner.View.EditorRule>();
             // Common
             viewManager.Register<DataApp.Shared.WPFGUI.ViewWindow.ImportCSV.WindowImportCSVModel, DataApp.Shared.WPFGUI.ViewWindow.ImportCSV.WindowImportCSV>();
             viewManager.Register<DataApp.Shared.WPFGUI.ViewWindow.ImportText.WindowImportTextModel, DataApp.Shared.WPFGUI.ViewWindow.ImportText.WindowImportText>();
