@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
+using DataApp.Shared.Engine.AsyncOperations.JobExecution;
 using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.DataClean.Helper;
 using DataApp.Shared.Engine.DataClean.Rules.Operation.Cell.Rules;
@@ -16,9 +18,13 @@ using DataStream.Engine.Job;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
+using DataStream.Engine.Job.Rules.OutputFormat.Formatters;
+using DataStream.Engine.Job.Rules.OutputShaper.Shapers;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
+using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Scripting.Script;
 using WelmeLio.Core.Text.RuleEngine.Rules;
+using WelmeLio.Core.Data.FactorySqLite;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using Xunit;
 
@@ -50,18 +56,21 @@ public class DataStreamTests : IDisposable
     }
 
     /// <summary>
-    /// Runs the program's Main in its own process (the app services need an entry assembly).
+    /// Runs the program's Main in its own process (the app services need an entry assembly), from
+    /// the given folder or the Job's.
     /// </summary>
-    private string RunMain(params string[] args)
+    private string RunMain(params string[] args) => RunMainIn(_folder, args);
+
+    private string RunMainIn(string workingFolder, params string[] args)
     {
         string exe = new Uri(typeof(DataStream.Command.Services.AppProductDataStreamService).Assembly.CodeBase).LocalPath;
         bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
-        string arguments = string.Join(" ", args.Select(arg => "\"" + arg + "\""));
+        string arguments = string.Join(" ", args.Select(arg => "\"" + arg.Replace("\"", "\\\"") + "\""));
         var start = new ProcessStartInfo(windows ? exe : "mono", windows ? arguments : "\"" + exe + "\" " + arguments)
         {
             UseShellExecute = false,
             RedirectStandardOutput = true,
-            WorkingDirectory = _folder,
+            WorkingDirectory = workingFolder,
         };
         using (Process process = Process.Start(start))
         {
@@ -180,5 +189,162 @@ public class DataStreamTests : IDisposable
 
         Assert.Equal("City Upper Case", cleaner.Name);
         Assert.Equal("PARIS", table[0, 1]);
+    }
+
+    /// <summary>
+    /// Runs a Job's pairs as the program does: a clean task for each on the job manager.
+    /// </summary>
+    private static void RunJob(JobRules jobRules, params DataCleanRules[] cleaners)
+    {
+        DataCleanExecutor executor = cleaners.CreateExecutor();
+        using (JobExecuteManager manager = new JobExecuteManager())
+        {
+            foreach (DescriptorPair pair in jobRules.CreateExecutor(new TestEnvironment()).CreateDescriptors())
+                manager.QueueCleanTask(pair.Source, pair.Target, executor);
+            manager.StartProcessing();
+            while (manager.IsActive())
+                System.Threading.Thread.Sleep(50);
+        }
+    }
+
+    private static string[] Cells(RecordTable table)
+    {
+        return Enumerable.Range(0, table.Columns.Count).Select(column => table.Columns[column].Name)
+            .Concat(Enumerable.Range(0, table.Rows.Count).SelectMany(row => Enumerable.Range(0, table.Columns.Count).Select(column => table[row, column])))
+            .ToArray();
+    }
+
+    private RuleOutput_Directory AddOutput(JobRules jobRules, string folder, params DataStream.Engine.Job.Rules.OutputFormat.Shared.RuleFormat_Base[] formats)
+    {
+        RuleOutput_Directory output = new RuleOutput_Directory { DirectoryPath = Path.Combine(_folder, folder) };
+        jobRules.OutputContainers.Add(output);
+        foreach (var format in formats)
+        {
+            format.ContainerID = output.ID;
+            jobRules.OutputFormats.Add(format);
+        }
+        return output;
+    }
+
+    [Fact]
+    public void MainRunsSplitJobFromAnotherFolderIntoTheJobsFolders()
+    {
+        string elsewhere = Path.Combine(_folder, "elsewhere");
+        Directory.CreateDirectory(elsewhere);
+
+        string output = RunMainIn(elsewhere, "\"" + Path.Combine(_folder, "Split.job") + "\"");
+
+        Assert.Contains(" - maximum 3 files for Lite version", output);
+        Assert.Equal(3, output.Split('\n').Count(line => line.Contains(".json - Complete at 3")));
+        string split = Path.Combine(_folder, "output", "split");
+        Assert.Equal(new[] { "Split.log", "customers1_1.json", "customers1_2.json", "customers2_1.json", "customers2_2.json", "customers3_1.json", "customers3_2.json" },
+            Directory.GetFiles(split).Select(Path.GetFileName).OrderBy(name => name, StringComparer.Ordinal));
+        Assert.Equal(new[] { "Name", "City", "Country", "Ann Smith", "PARIS", "France", "Bob Jones", "OSLO", "Norway" },
+            Cells(new RuleProfile_JSON().ReadTable(new StreamReader(Path.Combine(split, "customers1_1.json")), null)));
+        Assert.Equal(new[] { "customers1.csv -> customers1_1.json (Format-1)", "customers1.csv -> customers1_2.json (Format-1)", "customers2.csv -> customers2_1.json (Format-1)" },
+            File.ReadAllLines(Path.Combine(split, "Split.log")).OrderBy(line => line, StringComparer.Ordinal).Take(3));
+    }
+
+    [Fact]
+    public void EachFormatWritesItsKindOfFile()
+    {
+        JobRules jobRules = new JobRules();
+        jobRules.SourceContainers.Add(new RuleSource_Directory { DirectoryPath = Path.Combine(_folder, "data"), FileFilter = "customers1.csv" });
+        AddOutput(jobRules, "out", new RuleFormat_CSV(), new RuleFormat_Token(), new RuleFormat_HTML(), new RuleFormat_XML(), new RuleFormat_SQLiteDb(), new RuleFormat_SQLTable());
+        AddOutput(jobRules, "template", new RuleFormat_TextTemplate { Template = "{Name} of {City}" });
+
+        RunJob(jobRules);
+
+        string[] expected = { "Name", "City", "Country", "Ann Smith", "paris", "France", "Bob Jones", "oslo", "Norway", "Cid Brown", "new york, ny", "USA" };
+        string Out(string name) => Path.Combine(_folder, "out", name);
+        Assert.Equal(new[] { "customers1.csv", "customers1.db", "customers1.html", "customers1.txt", "customers1.xml" }, Directory.GetFiles(Path.Combine(_folder, "out")).Select(Path.GetFileName).OrderBy(name => name));
+        Assert.Equal(File.ReadAllLines(Path.Combine(_folder, "data", "customers1.csv")), File.ReadAllLines(Out("customers1.csv")));
+        Assert.Equal("Name|City|Country", File.ReadAllLines(Out("customers1.txt"))[0]);
+        Assert.Equal(expected, Cells(new RuleProfile_Token().ReadTable(new StreamReader(Out("customers1.txt")), null)));
+        Assert.Equal(expected, Cells(new RuleProfile_HTMLTable().ReadTable(new StreamReader(Out("customers1.html")), null)));
+        Assert.Equal("paris", XDocument.Load(Out("customers1.xml")).Root.Element("Row").Element("City").Value);
+        Assert.Equal(expected, Cells(new RuleProfile_XML().ReadTable(new StreamReader(Out("customers1.xml")), null)));
+        Assert.Equal(new[] { "Ann Smith of paris", "Bob Jones of oslo", "Cid Brown of new york, ny" }, File.ReadAllLines(Path.Combine(_folder, "template", "customers1.txt")));
+        using (SQLiteScopeConnection connection = SQLiteScopeConnection.OpenDataBase(Out("customers1.db")))
+        using (var scope = connection.EnterUpdate())
+        using (var command = connection.Factory.CreateCommand())
+        {
+            command.Connection = scope.Connection;
+            command.CommandText = "SELECT City FROM customers1 WHERE Name = 'Cid Brown'";
+            Assert.Equal("new york, ny", command.ExecuteScalar());
+        }
+    }
+
+    [Fact]
+    public void ProfileDecidesHowTheSourcesAreRead()
+    {
+        Directory.CreateDirectory(Path.Combine(_folder, "tokens"));
+        File.WriteAllText(Path.Combine(_folder, "tokens", "people.txt"), "Name|City\nAnn|paris\nBob|oslo\n");
+        JobRules jobRules = new JobRules();
+        RuleSource_Directory source = new RuleSource_Directory { DirectoryPath = Path.Combine(_folder, "tokens"), FileFilter = "*.txt" };
+        jobRules.SourceContainers.Add(source);
+        jobRules.SourceProfiles.Add(new RuleProfile_Token { ContainerID = source.ID });
+        AddOutput(jobRules, "out", new RuleFormat_CSV());
+
+        Assert.Single(jobRules.CreateExecutor(new TestEnvironment()).FindProfiles(source));
+        RunJob(jobRules);
+
+        Assert.Equal(new[] { "Name,City", "Ann,paris", "Bob,oslo" }, File.ReadAllLines(Path.Combine(_folder, "out", "people.csv")));
+    }
+
+    [Fact]
+    public void RowFilterShaperSplitsMatchedRowsFromTheRest()
+    {
+        DataCleanRules cleaner = new DataCleanRules();
+        RuleSelectionColumn_ListName country = new RuleSelectionColumn_ListName { ColumnNames = { "Country" } };
+        RuleSelectionRow_Filter france = new RuleSelectionRow_Filter { ColumnSelectorID = country.ID, Value = "France" };
+        cleaner.ColumnSelectors.Add(country);
+        cleaner.RowSelectors.Add(france);
+        JobRules jobRules = new JobRules();
+        jobRules.SourceContainers.Add(new RuleSource_Directory { DirectoryPath = Path.Combine(_folder, "data"), FileFilter = "customers1.csv" });
+        RuleShaper_RowFilter shaper = new RuleShaper_RowFilter { SelectorID = france.ID };
+        jobRules.OutputShapers.Add(shaper);
+        AddOutput(jobRules, "out", new RuleFormat_CSV { ShaperID = shaper.ID });
+
+        RunJob(jobRules, cleaner);
+
+        Assert.Equal(new[] { "Name,City,Country", "Ann Smith,paris,France" }, File.ReadAllLines(Path.Combine(_folder, "out", "customers1.csv")));
+        Assert.Equal(new[] { "Name,City,Country", "Bob Jones,oslo,Norway", "Cid Brown,\"new york, ny\",USA" }, File.ReadAllLines(Path.Combine(_folder, "out", "customers1_other.csv")));
+    }
+
+    [Fact]
+    public void HeaderRuleRenamesTheColumnOnly()
+    {
+        DataCleanRules cleaner = new DataCleanRules();
+        RuleSelectionRow_Header header = new RuleSelectionRow_Header();
+        RuleSelectionColumn_ListName city = new RuleSelectionColumn_ListName { ColumnNames = { "City" } };
+        cleaner.RowSelectors.Add(header);
+        cleaner.ColumnSelectors.Add(city);
+        cleaner.CellOperators.Add(new RuleOperationCell_TextReplace { SearchFor = "City", ReplaceWith = "Town", RowSelectorID = header.ID, ColumnSelectorID = city.ID });
+
+        RecordTable table = Clean(cleaner, "Name,City\nann,City");
+
+        Assert.Equal(new[] { "Name", "Town", "ann", "City" }, Cells(table));
+    }
+
+    [Fact]
+    public void PreviewModeGivesTheTextInsteadOfWritingTheFile()
+    {
+        DataApp.Shared.Engine.Exchange.Source.Interface.ISource source = new DataApp.Shared.Engine.Exchange.Source.Common.TableSource(
+            DataProfileHelper.ReadTable(DataProfileHelper.CreateDefaults()[0], new StringReader("Name,City\nann,paris")), null);
+        source.ValueBag["Preview-Mode"] = true;
+        string file = Path.Combine(_folder, "preview", "people.csv");
+        var target = new DataStream.Engine.Descriptor.Target.TargetDescriptorText(file, new RuleFormat_CSV(), null, null);
+        var broker = new DataApp.Shared.Engine.Exchange.Shaper.DataBroker(new DataCleanRules[0].CreateExecutor());
+        var data = new DataApp.Shared.Engine.Exchange.Source.Model.SourceData();
+
+        broker.Initialise(source.OpenSchema(), target, source.ValueBag, null);
+        while (source.FetchRow(data))
+            broker.ProcessRow(new DataCleanTracker(), data);
+        broker.Finalise(new DataCleanTracker(), true);
+
+        Assert.True(target.SupportPreview);
+        Assert.Equal(new[] { "Name,City", "ann,paris" }, source.ValueBag.GetValue<string>("Preview-Result", string.Empty).Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+        Assert.False(File.Exists(file));
     }
 }

@@ -6,12 +6,17 @@ using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.OutputContainer.Shared;
+using DataStream.Engine.Job.Rules.OutputFormat.Shared;
+using DataStream.Engine.Job.Rules.SourceContainer.Shared;
+using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 
 namespace DataStream.Engine.Job
 {
     /// <summary>
-    /// Runs a Job's rules in an environment: every source found is paired with the target of
-    /// each output (or with no target when the Job has no output).
+    /// Runs a Job's rules in an environment: the sources of each source container, read through
+    /// each of its profiles (or, without one, in the data profile of their extension), are paired
+    /// with the target of each output container in each of its formats (or, without one, in the
+    /// source's data profile); with no output a source has no target.
     /// </summary>
     public class JobExecutor
     {
@@ -26,7 +31,7 @@ namespace DataStream.Engine.Job
 
         public List<DescriptorPair> CreateDescriptors()
         {
-            return CreateDescriptors(_jobRules.SourceContainers.SelectMany(sourceContainer => sourceContainer.FindSources(_environment)), null);
+            return CreateDescriptors(_jobRules.SourceContainers.SelectMany(FindSources), null);
         }
 
         public IEnumerable<ISourceContainer> SourceContainers => _jobRules.SourceContainers;
@@ -44,26 +49,30 @@ namespace DataStream.Engine.Job
         }
 
         /// <summary>
-        /// The sources of the profile's container (none when the container is gone).
+        /// The sources of the profile's container read through the profile (none when the
+        /// container is gone).
         /// </summary>
         public IEnumerable<ISourceDescriptor> FindSources(ISourceProfile sourceProfile)
         {
-            ISourceContainer container = SourceContainers.FirstOrDefault(source => source.ID == sourceProfile.ContainerID);
-            return container?.FindSources(_environment) ?? Enumerable.Empty<ISourceDescriptor>();
+            RuleSource_Base container = _jobRules.SourceContainers.FirstOrDefault(source => source.ID == sourceProfile.ContainerID);
+            return container?.FindSources(_environment, sourceProfile as RuleProfile_Base) ?? Enumerable.Empty<ISourceDescriptor>();
         }
 
         /// <summary>
-        /// The target the format's container makes for a source.
+        /// The target the format's container makes for a source in the format (none when the
+        /// container is gone or can't hold the format).
         /// </summary>
         public IEnumerable<ITargetDescriptor> FindTargets(ISourceDescriptor source, IOutputFormat outputFormat)
         {
-            IOutputContainer container = OutputContainers.FirstOrDefault(output => output.ID == outputFormat.ContainerID);
-            if (container != null)
-                yield return container.CreateTarget(source);
+            RuleOutput_Base container = _jobRules.OutputContainers.FirstOrDefault(output => output.ID == outputFormat.ContainerID);
+            ITargetDescriptor target = container?.CreateTarget(source, (RuleFormat_Base)outputFormat);
+            if (target != null)
+                yield return target;
         }
 
         /// <summary>
-        /// The pairs of the given sources with every output container, at most maximumTasks of them.
+        /// The pairs of the given sources with every target of the output containers, at most
+        /// maximumTasks of them.
         /// </summary>
         public List<DescriptorPair> CreateDescriptors(IEnumerable<ISourceDescriptor> sources, int? maximumTasks)
         {
@@ -73,9 +82,21 @@ namespace DataStream.Engine.Job
                 if (_jobRules.OutputContainers.Count == 0)
                     descriptors.Add(new DescriptorPair(source, null));
                 foreach (RuleOutput_Base outputContainer in _jobRules.OutputContainers)
-                    descriptors.Add(new DescriptorPair(source, outputContainer.CreateTarget(source)));
+                {
+                    List<IOutputFormat> formats = FindFormats(outputContainer).ToList();
+                    if (formats.Count == 0)
+                        descriptors.Add(new DescriptorPair(source, outputContainer.CreateTarget(source)));
+                    foreach (IOutputFormat format in formats)
+                        descriptors.AddRange(FindTargets(source, format).Select(target => new DescriptorPair(source, target)));
+                }
             }
             return maximumTasks.HasValue ? descriptors.Take(maximumTasks.Value).ToList() : descriptors;
+        }
+
+        private IEnumerable<ISourceDescriptor> FindSources(RuleSource_Base sourceContainer)
+        {
+            List<ISourceProfile> profiles = FindProfiles(sourceContainer).ToList();
+            return profiles.Count == 0 ? sourceContainer.FindSources(_environment) : profiles.SelectMany(FindSources);
         }
     }
 }

@@ -172,12 +172,15 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
             switch (_cellFormat)
             {
                 case CellFormat.HtmlEncoded:
-                    // Encoding runs before link processing so that the anchor markup the processor
-                    // adds is not escaped. Null text is encoded too.
-                    strValue = WebUtility.HtmlEncode(strValue);
+                    // Text cells are encoded by the link processor itself (around the anchor
+                    // markup it adds), other cells here. Null text is encoded too.
                     if (colSource.ColumnType == Column.StorageType.Text)
                     {
                         strValue = _linkProcessor.ProcessString(strValue);
+                    }
+                    else
+                    {
+                        strValue = WebUtility.HtmlEncode(strValue);
                     }
                     break;
                 // DirectText writes the value as raw markup, with no encoding and no link

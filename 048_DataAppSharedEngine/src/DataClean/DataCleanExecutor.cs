@@ -6,6 +6,7 @@ using DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Shared;
 using DataApp.Shared.Engine.DataClean.Processors.Operation.Column.Shared;
 using DataApp.Shared.Engine.DataClean.Processors.Operation.Row.Shared;
 using DataApp.Shared.Engine.DataClean.Processors.Selection.Column.Shared;
+using DataApp.Shared.Engine.DataClean.Processors.Selection.Row.Selectors;
 using DataApp.Shared.Engine.DataClean.Processors.Selection.Row.Shared;
 using DataApp.Shared.Engine.DataClean.Rules.Operation.Cell.Shared;
 using DataApp.Shared.Engine.DataClean.Rules.Operation.Column.Shared;
@@ -21,8 +22,8 @@ namespace DataApp.Shared.Engine.DataClean
 {
     /// <summary>
     /// Applies its Cleaners, in order, to a table: each cleaner's column operations, then its row
-    /// operations, then its cell operations on every row. Processors are built for each table, so
-    /// one executor can serve tasks running side by side.
+    /// operations, then its cell operations on every row and on the header (the column names).
+    /// Processors are built for each table, so one executor can serve tasks running side by side.
     /// </summary>
     public class DataCleanExecutor
     {
@@ -109,6 +110,52 @@ namespace DataApp.Shared.Engine.DataClean
 
                 tracker?.SetRowCount(intRow + 1);
                 monitor?.UpdateProgress(intRow + 1);
+            }
+
+            ProcessHeader(table, processorContext, operations, tracker);
+        }
+
+        /// <summary>
+        /// The operations on the header work on a row of the column names; the columns are renamed
+        /// after the data rows, so selectors by name find the same columns for both.
+        /// </summary>
+        private static void ProcessHeader(RecordTable table, ProcessorContextDirect processorContext, List<CellOperation> operations, DataCleanTracker tracker)
+        {
+            List<CellOperation> headerOperations = operations.Where(operation => operation.RowSelector is ProcessorSelectionRow_Header).ToList();
+            if (headerOperations.Count == 0)
+                return;
+
+            RecordRow headerRow = table.CreateRow();
+            for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
+                headerRow[table.Columns[intColumn]] = table.Columns[intColumn].Name;
+
+            processorContext.HeaderRow = headerRow;
+            try
+            {
+                foreach (CellOperation operation in headerOperations)
+                {
+                    if (!operation.RowSelector.IsRowMatch(processorContext, headerRow))
+                        continue;
+
+                    for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
+                    {
+                        DataColumn column = table.Columns[intColumn];
+                        if (operation.ColumnSelector.IsColumnMatch(processorContext, column))
+                            headerRow[column] = operation.CellProcessor.ProcessValue(processorContext, column, headerRow, headerRow[column]);
+                    }
+                }
+
+                for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
+                    table.Columns[intColumn].Name = headerRow[table.Columns[intColumn]];
+            }
+            catch (Exception expError)
+            {
+                AppLog.Output.WriteError("Cleaning the header.", "Data Clean", expError);
+                tracker?.AddError();
+            }
+            finally
+            {
+                processorContext.HeaderRow = null;
             }
         }
 

@@ -2,12 +2,14 @@ using System.Collections.Generic;
 using DataApp.Shared.Engine.DataClean;
 using WelmeLio.Core.Text.RuleEngine.RuleProcessors;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
+using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 
 namespace DataApp.Shared.Engine.DataCleanContext
 {
     /// <summary>
     /// Context handed to the clean processors of one table; Index is the row being processed.
-    /// ViewSource is the table worked on, Store keeps what processors work out once per table.
+    /// ViewSource is the table worked on, Store keeps what processors work out once per table,
+    /// HeaderRow holds the column names while the header is processed.
     /// </summary>
     public class ProcessorContextDirect : ProcessorContext
     {
@@ -28,5 +30,7 @@ namespace DataApp.Shared.Engine.DataCleanContext
         public RecordTable ViewSource { get; set; }
 
         public Dictionary<object, object> Store => _store;
+
+        public ITextRow HeaderRow { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace DataStream.Engine.Descriptor.Source
     /// <summary>
     /// A blob of an Azure storage container, downloaded when read.
     /// </summary>
-    public class SourceDescriptorAzureBlob : ISourceDescriptor
+    public class SourceDescriptorAzureBlob : ISourceDescriptorText
     {
         private readonly BlobContainerClient _container;
 
@@ -31,12 +31,17 @@ namespace DataStream.Engine.Descriptor.Source
 
         public DataProfile Profile { get; }
 
+        /// <summary>
+        /// The reader closes the blob's stream.
+        /// </summary>
+        public TextReader OpenText()
+        {
+            return new StreamReader(_container.GetBlobClient(Name).OpenRead(), Encoding.UTF8, true);
+        }
+
         public RecordTable ReadTable()
         {
-            using (Stream stream = _container.GetBlobClient(Name).OpenRead())
-            {
-                return DataProfileHelper.ReadTable(Profile, new StreamReader(stream, Encoding.UTF8, true));
-            }
+            return DataProfileHelper.ReadTable(Profile, OpenText());
         }
     }
 }

@@ -13,7 +13,7 @@ namespace DataStream.Engine.Descriptor.Source
     /// <summary>
     /// A file fetched with an HTTP GET; Name is the last part of its path.
     /// </summary>
-    public class SourceDescriptorHTTP : ISourceDescriptor
+    public class SourceDescriptorHTTP : ISourceDescriptorText
     {
         private readonly Uri _uri;
 
@@ -31,12 +31,17 @@ namespace DataStream.Engine.Descriptor.Source
 
         public DataProfile Profile { get; }
 
-        public RecordTable ReadTable()
+        public TextReader OpenText()
         {
             using (WebClient webClient = new WebClient { Encoding = Encoding.UTF8 })
             {
-                return DataProfileHelper.ReadTable(Profile, new StringReader(webClient.DownloadString(_uri)));
+                return new StringReader(webClient.DownloadString(_uri));
             }
+        }
+
+        public RecordTable ReadTable()
+        {
+            return DataProfileHelper.ReadTable(Profile, OpenText());
         }
     }
 }

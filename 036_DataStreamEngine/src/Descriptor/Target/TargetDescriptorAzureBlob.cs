@@ -1,11 +1,9 @@
+using System;
 using System.IO;
 using System.Text;
 using Azure.Storage.Blobs;
-using DataApp.Shared.Engine.Exchange.Target.Instance;
-using DataApp.Shared.Engine.Exchange.Target.Interface;
-using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
-using WelmeLio.Core.Architecture.Logging.Interface;
-using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
+using DataApp.Shared.Engine.Exchange.LoggerDescriptor.Interface;
+using DataApp.Shared.Engine.Exchange.Shaper.Interface;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
@@ -13,45 +11,46 @@ using WelmeLio.Core.TextTable.Implementation.TableRecord;
 namespace DataStream.Engine.Descriptor.Target
 {
     /// <summary>
-    /// A blob of an Azure storage container, written (replaced) through a data profile.
+    /// A blob of an Azure storage container, written (replaced) as text: through a data profile,
+    /// or in a text format. Its text can be previewed.
     /// </summary>
-    public class TargetDescriptorAzureBlob : ITargetDescriptor
+    public class TargetDescriptorAzureBlob : TargetDescriptorFormat
     {
         private readonly BlobContainerClient _container;
+        private readonly Action<RecordTable, TextWriter> _writeText;
 
         public TargetDescriptorAzureBlob(BlobContainerClient container, string blobName, DataProfile profile)
+            : this(container, blobName, (table, textWriter) => DataProfileHelper.WriteTable(profile, table, textWriter), null, null)
+        {
+        }
+
+        public TargetDescriptorAzureBlob(BlobContainerClient container, string blobName, Action<RecordTable, TextWriter> writeText, ITargetNamer shaper, ILoggerDescriptor logger)
+            : base(blobName, container.Name, shaper, logger)
         {
             _container = container;
-            Name = blobName;
-            Profile = profile;
+            _writeText = writeText;
         }
 
-        public string Name { get; }
+        public override string Location => $"{LocationName}/{Name}";
 
-        public string Location => $"{_container.Name}/{Name}";
+        public override bool SupportPreview => true;
 
-        public string LocationName => _container.Name;
-
-        public DataProfile Profile { get; }
-
-        ITargetInstanceDescriptor ITargetDescriptor.Profile => new TargetInstanceProfile(Profile);
-
-        public bool SupportPreview => false;
-
-        public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
+        protected override void WriteTable(string targetName, RecordTable table)
         {
-            return new TargetTableBuffer(WriteTable, groupName, valueBag, logTarget);
-        }
-
-        public void WriteTable(RecordTable table)
-        {
+            // The writer may close the stream (a data profile's writer does), so its bytes are
+            // taken after it is closed.
             MemoryStream stream = new MemoryStream();
-            StreamWriter writer = new StreamWriter(stream, new UTF8Encoding(false));
-            DataProfileHelper.WriteTable(Profile, table, writer);
-            writer.Flush();
-            stream.Position = 0;
+            using (StreamWriter writer = new StreamWriter(stream, new UTF8Encoding(false)))
+            {
+                _writeText(table, writer);
+            }
             _container.CreateIfNotExists();
-            _container.GetBlobClient(Name).Upload(stream, true);
+            _container.GetBlobClient(targetName).Upload(new MemoryStream(stream.ToArray()), true);
+        }
+
+        protected override void WriteText(RecordTable table, TextWriter textWriter)
+        {
+            _writeText(table, textWriter);
         }
     }
 }

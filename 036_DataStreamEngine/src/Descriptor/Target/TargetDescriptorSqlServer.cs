@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using DataApp.Shared.Engine.Exchange.Target.Interface;
-using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
-using WelmeLio.Core.Architecture.Logging.Interface;
-using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
+using DataApp.Shared.Engine.Exchange.LoggerDescriptor.Interface;
+using DataApp.Shared.Engine.Exchange.Shaper.Interface;
 using WelmeLio.Core.Data.CRM.Interface;
 using WelmeLio.Core.Data.Dialect.Interface;
 using WelmeLio.Core.Data.FactorySql;
@@ -15,47 +13,38 @@ namespace DataStream.Engine.Descriptor.Target
 {
     /// <summary>
     /// A SQL Server table that the rows are added to, in one transaction. A missing table is
-    /// created with a text column for each column of the rows.
+    /// created with a text column for each column of the rows. A shaper's groups go to tables
+    /// named with the group after the table's name.
     /// </summary>
-    public class TargetDescriptorSqlServer : ITargetDescriptor
+    public class TargetDescriptorSqlServer : TargetDescriptorFormat
     {
-        private readonly string _serverName;
-        private readonly string _databaseName;
         private readonly Func<SqlScopeConnection> _openConnection;
 
         public TargetDescriptorSqlServer(string serverName, string databaseName, string tableName, Func<SqlScopeConnection> openConnection)
+            : this(serverName, databaseName, tableName, openConnection, null, null)
         {
-            _serverName = serverName;
-            _databaseName = databaseName;
+        }
+
+        public TargetDescriptorSqlServer(string serverName, string databaseName, string tableName, Func<SqlScopeConnection> openConnection, ITargetNamer shaper, ILoggerDescriptor logger)
+            : base(tableName, $"{serverName}/{databaseName}", shaper, logger)
+        {
             _openConnection = openConnection;
-            Name = tableName;
         }
 
-        public string Name { get; }
+        public override string Location => $"{LocationName}/{Name}";
 
-        public string Location => $"{_serverName}/{_databaseName}/{Name}";
+        public override bool SupportPreview => false;
 
-        public ITargetInstanceDescriptor Profile => null;
-
-        public bool SupportPreview => false;
-
-        public string LocationName => $"{_serverName}/{_databaseName}";
-
-        public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
-        {
-            return new TargetTableBuffer(WriteTable, groupName, valueBag, logTarget);
-        }
-
-        public void WriteTable(RecordTable table)
+        protected override void WriteTable(string targetName, RecordTable table)
         {
             using (SqlScopeConnection connection = _openConnection())
             using (IScopeInstance scope = connection.EnterUpdate())
             {
                 IDataObjectFactory factory = connection.Factory;
-                string strTable = factory.FormatterField.ToName(Name);
+                string strTable = factory.FormatterField.ToName(targetName);
                 List<string> columns = Enumerable.Range(0, table.Columns.Count).Select(index => factory.FormatterField.ToName(table.Columns[index].Name)).ToList();
 
-                Execute(scope, factory, $"IF OBJECT_ID(@TableName, 'U') IS NULL CREATE TABLE {strTable} ({string.Join(", ", columns.Select(column => column + " NVARCHAR(MAX) NULL"))})", new object[] { Name }, "@TableName");
+                Execute(scope, factory, $"IF OBJECT_ID(@TableName, 'U') IS NULL CREATE TABLE {strTable} ({string.Join(", ", columns.Select(column => column + " NVARCHAR(MAX) NULL"))})", new object[] { targetName }, "@TableName");
 
                 string strInsert = $"INSERT INTO {strTable} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select((column, index) => "@P" + index))})";
                 string[] parameterNames = columns.Select((column, index) => "@P" + index).ToArray();
@@ -68,7 +57,7 @@ namespace DataStream.Engine.Descriptor.Target
             }
         }
 
-        private static void Execute(IScopeInstance scope, IDataObjectFactory factory, string strSql, object[] values, params string[] parameterNames)
+        internal static void Execute(IScopeInstance scope, IDataObjectFactory factory, string strSql, object[] values, params string[] parameterNames)
         {
             using (IDbCommand command = factory.CreateCommand())
             {

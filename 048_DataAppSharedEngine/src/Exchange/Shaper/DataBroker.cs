@@ -11,13 +11,16 @@ namespace DataApp.Shared.Engine.Exchange.Shaper
 {
     /// <summary>
     /// Carries the rows of a source through the cleaners into a target. The rows are gathered
-    /// first, since column and row operations work on the whole table, and written at Finalise.
+    /// first, since column and row operations work on the whole table, and written at Finalise
+    /// through the target's shaper (one target for each group it names).
     /// </summary>
     public class DataBroker
     {
         private readonly DataCleanExecutor _executor;
         private RecordTable _table;
-        private ITarget _target;
+        private ITargetDescriptor _targetDescriptor;
+        private NameValueBagObject _valueBag;
+        private ILogTarget _logTarget;
 
         public DataBroker(DataCleanExecutor executor)
         {
@@ -34,7 +37,9 @@ namespace DataApp.Shared.Engine.Exchange.Shaper
             _table = new RecordTable();
             for (int intColumn = 0; intColumn < sourceSchema.Count; intColumn++)
                 _table.Columns.Add(sourceSchema[intColumn].Name);
-            _target = targetDescriptor?.CreateTarget(targetDescriptor.Name, valueBag, logTarget);
+            _targetDescriptor = targetDescriptor;
+            _valueBag = valueBag;
+            _logTarget = logTarget;
         }
 
         /// <summary>
@@ -52,19 +57,18 @@ namespace DataApp.Shared.Engine.Exchange.Shaper
             if (_table == null)
                 return;
             if (successful)
-                _executor?.ProcessTable(_table, tracker, null, Monitor);
-            if (_target != null)
             {
-                _target.Open(_table.Columns);
-                if (successful)
-                {
-                    foreach (RecordRow row in _table.Rows)
-                        _target.WriteRow(_table.Columns, row);
-                }
-                _target.Close(_table.Columns, successful);
+                _executor?.ProcessTable(_table, tracker, null, Monitor);
+                _targetDescriptor?.WriteTable(_table, _executor?.Cleaners, _valueBag, _logTarget);
+            }
+            else if (_targetDescriptor != null)
+            {
+                ITarget target = _targetDescriptor.CreateTarget(string.Empty, _valueBag, _logTarget);
+                target.Open(_table.Columns);
+                target.Close(_table.Columns, false);
             }
             _table = null;
-            _target = null;
+            _targetDescriptor = null;
         }
     }
 }

@@ -17,8 +17,8 @@ namespace DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared
     }
 
     /// <summary>
-    /// Reads the source, cleans its rows and writes them to the target. A cancelled task writes
-    /// nothing; without a target the rows are cleaned only.
+    /// Reads the source, cleans its rows and writes them to the target (split by its shaper). A
+    /// cancelled task writes nothing; without a target the rows are cleaned only.
     /// </summary>
     public class DataCleanTask : IAsynAction<DataCleanTaskParams, DataCleanTracker>
     {
@@ -44,7 +44,7 @@ namespace DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared
                 if (monitor.Running && !taskParams.Tracker.CancelRequested && taskParams.Target != null)
                 {
                     monitor.SetMessageTemplate("Writing");
-                    taskParams.Target.WriteTable(table);
+                    taskParams.Target.WriteTable(table, taskParams.Executor?.Cleaners);
                 }
                 monitor.SetMessageTemplate(string.Empty);
             }

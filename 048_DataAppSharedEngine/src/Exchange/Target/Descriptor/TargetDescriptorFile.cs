@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using DataApp.Shared.Engine.Exchange.Shaper.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Instance;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataApp.Shared.Engine.Exchange.Target.TableConsumer;
@@ -12,7 +13,8 @@ using WelmeLio.Core.TextTable.Implementation.TableRecord;
 namespace DataApp.Shared.Engine.Exchange.Target.Descriptor
 {
     /// <summary>
-    /// A file written through a data profile; its folder is created when missing.
+    /// A file written through a data profile; its folder is created when missing. Its text can
+    /// be previewed.
     /// </summary>
     public class TargetDescriptorFile : ITargetDescriptor
     {
@@ -32,11 +34,13 @@ namespace DataApp.Shared.Engine.Exchange.Target.Descriptor
 
         ITargetInstanceDescriptor ITargetDescriptor.Profile => new TargetInstanceProfile(Profile);
 
-        public bool SupportPreview => false;
+        public bool SupportPreview => true;
+
+        public ITargetNamer Shaper => null;
 
         public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
         {
-            return new TargetTableBuffer(WriteTable, groupName, valueBag, logTarget);
+            return new TargetTableBuffer(WriteTable, (table, textWriter) => DataProfileHelper.WriteTable(Profile, table, textWriter), groupName, valueBag, logTarget);
         }
 
         public void WriteTable(RecordTable table)

@@ -1,3 +1,4 @@
+using DataApp.Shared.Engine.Exchange.Shaper.Interface;
 using WelmeLio.Core.Architecture.Logging.Interface;
 using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
 
@@ -22,7 +23,14 @@ namespace DataApp.Shared.Engine.Exchange.Target.Interface
         bool SupportPreview { get; }
 
         /// <summary>
-        /// A writer for the target (or for one group of it); valueBag and logTarget may be null.
+        /// Splits the rows into groups, each written as a target of its own; null writes them all
+        /// to the target.
+        /// </summary>
+        ITargetNamer Shaper { get; }
+
+        /// <summary>
+        /// A writer for the target, or for the group of it that groupName names (empty for the
+        /// target itself); valueBag and logTarget may be null.
         /// </summary>
         ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget);
     }

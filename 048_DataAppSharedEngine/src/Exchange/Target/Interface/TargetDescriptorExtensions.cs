@@ -1,3 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
+using DataApp.Shared.Engine.DataClean;
+using DataApp.Shared.Engine.Exchange.Shaper.Interface;
+using WelmeLio.Core.Architecture.Logging.Interface;
+using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
 
 namespace DataApp.Shared.Engine.Exchange.Target.Interface
@@ -5,25 +11,41 @@ namespace DataApp.Shared.Engine.Exchange.Target.Interface
     public static class TargetDescriptorExtensions
     {
         /// <summary>
-        /// Writes a whole table through a target of the descriptor; the target is closed as
-        /// unsuccessful when a row fails.
+        /// Writes a whole table through targets of the descriptor: one for each group its shaper
+        /// names (in the order first named), or one for the target itself. A target is closed as
+        /// unsuccessful when a row fails. The cleaners hold the selectors a shaper names.
         /// </summary>
-        public static void WriteTable(this ITargetDescriptor targetDescriptor, RecordTable table)
+        public static void WriteTable(this ITargetDescriptor targetDescriptor, RecordTable table, IEnumerable<DataCleanRules> cleaners = null, NameValueBagObject valueBag = null, ILogTarget logTarget = null)
         {
-            ITarget target = targetDescriptor.CreateTarget(targetDescriptor.Name, null, null);
-            bool successful = false;
-            target.Open(table.Columns);
-            try
+            ITargetNamer shaper = targetDescriptor.Shaper;
+            shaper?.Initialise(table, cleaners ?? Enumerable.Empty<DataCleanRules>());
+
+            List<KeyValuePair<string, List<RecordRow>>> groups = new List<KeyValuePair<string, List<RecordRow>>>();
+            if (shaper == null)
+                groups.Add(new KeyValuePair<string, List<RecordRow>>(string.Empty, table.Rows.Cast<RecordRow>().ToList()));
+            else
             {
-                for (int intRow = 0; intRow < table.Rows.Count; intRow++)
-                {
-                    target.WriteRow(table.Columns, table.Rows[intRow]);
-                }
-                successful = true;
+                foreach (var group in table.Rows.Cast<RecordRow>().GroupBy(row => shaper.NameRow(row) ?? string.Empty))
+                    groups.Add(new KeyValuePair<string, List<RecordRow>>(group.Key, group.ToList()));
             }
-            finally
+
+            foreach (var group in groups)
             {
-                target.Close(table.Columns, successful);
+                ITarget target = targetDescriptor.CreateTarget(group.Key, valueBag, logTarget);
+                bool successful = false;
+                target.Open(table.Columns);
+                try
+                {
+                    foreach (RecordRow row in group.Value)
+                    {
+                        target.WriteRow(table.Columns, row);
+                    }
+                    successful = true;
+                }
+                finally
+                {
+                    target.Close(table.Columns, successful);
+                }
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using WelmeLio.Core.Architecture.Logging.Interface;
 using WelmeLio.Core.Text.Serialisation.Collections.ValueBag;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
@@ -7,17 +8,26 @@ using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 namespace DataApp.Shared.Engine.Exchange.Target.TableConsumer
 {
     /// <summary>
-    /// Collects the rows in a table and hands it to writeTable when closed successfully.
+    /// Collects the rows in a table and hands it to writeTable when closed successfully. In
+    /// preview mode (the value bag's "Preview-Mode") a target that can show its text (writeText)
+    /// adds it to the bag's "Preview-Result" instead of writing.
     /// </summary>
     public class TargetTableBuffer : TargetBase
     {
         private readonly Action<RecordTable> _writeTable;
+        private readonly Action<RecordTable, TextWriter> _writeText;
         private RecordTable _table;
 
         public TargetTableBuffer(Action<RecordTable> writeTable, string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
+            : this(writeTable, null, groupName, valueBag, logTarget)
+        {
+        }
+
+        public TargetTableBuffer(Action<RecordTable> writeTable, Action<RecordTable, TextWriter> writeText, string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
             : base(groupName, valueBag, logTarget)
         {
             _writeTable = writeTable;
+            _writeText = writeText;
         }
 
         public override void Open(DataColumnCollection<DataColumn> destSchema)
@@ -38,7 +48,18 @@ namespace DataApp.Shared.Engine.Exchange.Target.TableConsumer
         public override void Close(DataColumnCollection<DataColumn> destSchema, bool bSuccessful)
         {
             if (bSuccessful && _table != null)
-                _writeTable(_table);
+            {
+                if (_writeText != null && ValueBag != null && ValueBag.GetValue<bool>("Preview-Mode", false))
+                {
+                    StringWriter textWriter = new StringWriter();
+                    _writeText(_table, textWriter);
+                    ValueBag["Preview-Result"] = ValueBag.GetValue<string>("Preview-Result", string.Empty) + textWriter.ToString();
+                }
+                else
+                {
+                    _writeTable(_table);
+                }
+            }
             _table = null;
         }
     }

@@ -3,7 +3,7 @@ using System;
 namespace DataApp.Shared.Engine.Scripting.Token.Model
 {
     /// <summary>
-    /// Tokens of the source being processed, for example &lt;%Source.Name%&gt;.
+    /// Tokens of the source being processed, for example {Source.Name}.
     /// </summary>
     public class SourcePresenter
     {

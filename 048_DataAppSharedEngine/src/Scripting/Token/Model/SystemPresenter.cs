@@ -3,7 +3,7 @@ using System;
 namespace DataApp.Shared.Engine.Scripting.Token.Model
 {
     /// <summary>
-    /// Tokens of the running system, for example &lt;%System.Now%&gt;.
+    /// Tokens of the running system, for example {System.Now}.
     /// </summary>
     public class SystemPresenter
     {

@@ -1,8 +1,12 @@
 using System.IO;
+using DataApp.Shared.Engine.Exchange.LoggerDescriptor.Interface;
+using DataApp.Shared.Engine.Exchange.Shaper.Interface;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.Exchange.Target.Interface;
 using DataStream.Engine.Descriptor.Target;
 using DataStream.Engine.Job.Rules.OutputContainer.Shared;
+using DataStream.Engine.Job.Rules.OutputFormat.Formatters;
+using DataStream.Engine.Job.Rules.OutputFormat.Shared;
 using WelmeLio.Core.Data.FactorySql;
 using WelmeLio.Core.Encrypt;
 
@@ -11,7 +15,8 @@ namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
     /// <summary>
     /// Writes each source into a table of a SQL Server database (Windows login, or UserName and
     /// UserPassword when UseIntegratedSecurity is off); the table is
-    /// named TableName, or after the source file when TableName is empty.
+    /// named TableName, or after the source file when TableName is empty. Of the formats it
+    /// holds the SQL table.
     /// </summary>
     public class RuleOutput_SQLServer : RuleOutput_Base
     {
@@ -46,8 +51,14 @@ namespace DataStream.Engine.Job.Rules.OutputContainer.Containers
 
         public override ITargetDescriptor CreateTarget(ISourceDescriptor source)
         {
-            string strTable = string.IsNullOrEmpty(TableName) ? Path.GetFileNameWithoutExtension(source.Name) : TableName;
-            return new TargetDescriptorSqlServer(ServerName, DataBaseName, strTable, OpenConnection);
+            return new TargetDescriptorSqlServer(ServerName, DataBaseName, GetTableName(source), OpenConnection);
         }
+
+        protected override ITargetDescriptor CreateTarget(ISourceDescriptor source, RuleFormat_Base format, ITargetNamer shaper, ILoggerDescriptor logger)
+        {
+            return format is RuleFormat_SQLTable ? new TargetDescriptorSqlServer(ServerName, DataBaseName, GetTableName(source), OpenConnection, shaper, logger) : null;
+        }
+
+        private string GetTableName(ISourceDescriptor source) => string.IsNullOrEmpty(TableName) ? Path.GetFileNameWithoutExtension(source.Name) : TableName;
     }
 }

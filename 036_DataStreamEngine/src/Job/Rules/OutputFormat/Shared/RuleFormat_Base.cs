@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 using DataStream.Engine.Job.Constant;
 using DataStream.Engine.Job.Processors.Interface;
 
@@ -21,5 +22,12 @@ namespace DataStream.Engine.Job.Rules.OutputFormat.Shared
         public Guid? ShaperID { get => _shaperID; set => SetAndNotify(ref _shaperID, value); }
 
         public Guid? LoggerID { get => _loggerID; set => SetAndNotify(ref _loggerID, value); }
+
+        /// <summary>
+        /// The extension of the files written in the format, empty for a format that writes no
+        /// file.
+        /// </summary>
+        [XmlIgnore]
+        public abstract string Extension { get; }
     }
 }

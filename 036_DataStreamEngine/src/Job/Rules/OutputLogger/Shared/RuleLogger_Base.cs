@@ -1,5 +1,8 @@
 using System;
+using DataApp.Shared.Engine.Exchange.LoggerDescriptor.Interface;
+using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataStream.Engine.Job.Constant;
+using DataStream.Engine.Job.Processors.Interface;
 
 namespace DataStream.Engine.Job.Rules.OutputLogger.Shared
 {
@@ -13,5 +16,11 @@ namespace DataStream.Engine.Job.Rules.OutputLogger.Shared
         public override JobClass JobClass => JobClass.OutputLogger;
 
         public Guid ContainerID { get => _containerID; set => SetAndNotify(ref _containerID, value); }
+
+        /// <summary>
+        /// The logger of the targets a source is written to in a format of a container; null when
+        /// there is nowhere to log.
+        /// </summary>
+        public abstract ILoggerDescriptor CreateLogger(ISourceDescriptor source, IOutputContainer container, IOutputFormat format);
     }
 }

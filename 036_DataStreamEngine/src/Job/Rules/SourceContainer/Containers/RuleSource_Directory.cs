@@ -5,14 +5,16 @@ using System.Linq;
 using DataApp.Shared.Engine.Exchange.Source.Descriptor;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataApp.Shared.Engine.FormatList;
+using DataStream.Engine.Descriptor.Source;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.SourceContainer.Shared;
+using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 
 namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
 {
     /// <summary>
-    /// The files of a folder that match FileFilter and whose extension has a data profile,
-    /// in name order.
+    /// The files of a folder (ResolvedPath) that match FileFilter, in name order: those whose
+    /// extension has a data profile, or all of them read through a text profile.
     /// </summary>
     public class RuleSource_Directory : RuleSource_Base
     {
@@ -31,8 +33,7 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
 
         public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment)
         {
-            string strDirectory = Path.GetFullPath(DirectoryPath);
-            foreach (string strFile in Directory.GetFiles(strDirectory, string.IsNullOrEmpty(FileFilter) ? "*.*" : FileFilter).OrderBy(file => file, StringComparer.OrdinalIgnoreCase))
+            foreach (string strFile in ListFiles())
             {
                 DataProfile profile = environment.ResolveProfile(Path.GetExtension(strFile));
                 if (profile != null)
@@ -40,6 +41,27 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
                     yield return new SourceDescriptorFile(strFile, profile);
                 }
             }
+        }
+
+        /// <summary>
+        /// A file without a data profile of its extension keeps the CSV one (for writing it
+        /// without a format).
+        /// </summary>
+        public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment, RuleProfile_Base profile)
+        {
+            if (!(profile is RuleProfile_Text profileText))
+                yield break;
+
+            foreach (string strFile in ListFiles())
+            {
+                DataProfile dataProfile = environment.ResolveProfile(Path.GetExtension(strFile)) ?? environment.ResolveProfile(".csv");
+                yield return new SourceDescriptorProfile(new SourceDescriptorFile(strFile, dataProfile), profileText);
+            }
+        }
+
+        private IEnumerable<string> ListFiles()
+        {
+            return Directory.GetFiles(ResolvedPath, string.IsNullOrEmpty(FileFilter) ? "*.*" : FileFilter).OrderBy(file => file, StringComparer.OrdinalIgnoreCase);
         }
     }
 }

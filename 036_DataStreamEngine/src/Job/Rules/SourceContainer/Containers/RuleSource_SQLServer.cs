@@ -7,6 +7,7 @@ using DataStream.Engine.Descriptor.Source;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
+using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 using WelmeLio.Core.Data.CRM.Interface;
 using WelmeLio.Core.Data.FactorySql;
 using WelmeLio.Core.Encrypt;
@@ -51,6 +52,19 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
         public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment)
         {
             List<RuleProfile_SQLTable> profiles = (GetRootElement() as JobRules)?.SourceProfiles.OfType<RuleProfile_SQLTable>().Where(profile => profile.ContainerID == ID).ToList();
+            return FindTables(environment, profiles);
+        }
+
+        /// <summary>
+        /// The tables that a SQL table profile names.
+        /// </summary>
+        public override IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment, RuleProfile_Base profile)
+        {
+            return FindTables(environment, profile is RuleProfile_SQLTable profileTable ? new List<RuleProfile_SQLTable> { profileTable } : null);
+        }
+
+        private IEnumerable<ISourceDescriptor> FindTables(IJobEnvironment environment, List<RuleProfile_SQLTable> profiles)
+        {
             if (profiles == null || profiles.Count == 0)
                 yield break;
 

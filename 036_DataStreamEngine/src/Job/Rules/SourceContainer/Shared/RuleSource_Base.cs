@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataStream.Engine.Descriptor.Source;
 using DataStream.Engine.Job.Constant;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Processors.Interface;
+using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 
 namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
 {
@@ -10,6 +13,18 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
     {
         public override JobClass JobClass => JobClass.SourceContainer;
 
+        /// <summary>
+        /// The sources, each read in the data profile of its extension (a Job without a profile).
+        /// </summary>
         public abstract IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment);
+
+        /// <summary>
+        /// The sources read through a profile of this container: a text profile reads the text of
+        /// each source; other sources are read as they are.
+        /// </summary>
+        public virtual IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment, RuleProfile_Base profile)
+        {
+            return FindSources(environment).Select(source => source is ISourceDescriptorText sourceText && profile is RuleProfile_Text profileText ? new SourceDescriptorProfile(sourceText, profileText) : source);
+        }
     }
 }

@@ -1,4 +1,7 @@
+using System.IO;
+using DataApp.Shared.Engine.FormatList;
 using DataStream.Engine.Job.Rules.Model;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 
 namespace DataStream.Engine.Job.Rules.SourceProfile.Shared
 {
@@ -24,6 +27,12 @@ namespace DataStream.Engine.Job.Rules.SourceProfile.Shared
                     new Helper.JobRuleCollection<TextFileSource>(this).Add(value);
             }
         }
+
+        /// <summary>
+        /// Reads the text of a source as a table of text cells; dataProfile is the data profile of
+        /// the source's extension (or null).
+        /// </summary>
+        public abstract RecordTable ReadTable(TextReader textReader, DataProfile dataProfile);
 
         public override object Clone()
         {

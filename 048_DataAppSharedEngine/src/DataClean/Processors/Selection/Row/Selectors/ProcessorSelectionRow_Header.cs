@@ -5,10 +5,11 @@ using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 namespace DataApp.Shared.Engine.DataClean.Processors.Selection.Row.Selectors
 {
     /// <summary>
-    /// Selects the header: the column names, never a data row.
+    /// Selects the header: the row of column names that the context holds while the header is
+    /// processed, never a data row.
     /// </summary>
     public class ProcessorSelectionRow_Header : ProcessorSelectionRow_Base
     {
-        public override bool IsRowMatch(ProcessorContextDirect processorContext, ITextRow row) => false;
+        public override bool IsRowMatch(ProcessorContextDirect processorContext, ITextRow row) => row != null && ReferenceEquals(row, processorContext?.HeaderRow);
     }
 }
