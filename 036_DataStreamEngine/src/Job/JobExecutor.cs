@@ -8,6 +8,7 @@ using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.OutputContainer.Shared;
 using DataStream.Engine.Job.Rules.OutputFormat.Shared;
 using DataStream.Engine.Job.Rules.SourceContainer.Shared;
+using DataStream.Engine.Job.Rules.SourceProfile.Profiles;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
 
 namespace DataStream.Engine.Job
@@ -38,9 +39,14 @@ namespace DataStream.Engine.Job
 
         public IEnumerable<IOutputContainer> OutputContainers => _jobRules.OutputContainers;
 
+        /// <summary>
+        /// The container's profiles; for a container without one, a CSV profile that the Job
+        /// doesn't hold, whose sources are read in the data profile of their extension.
+        /// </summary>
         public IEnumerable<ISourceProfile> FindProfiles(ISourceContainer sourceContainer)
         {
-            return _jobRules.SourceProfiles.Where(profile => profile.ContainerID == sourceContainer.ID);
+            List<ISourceProfile> profiles = _jobRules.SourceProfiles.Where(profile => profile.ContainerID == sourceContainer.ID).ToList<ISourceProfile>();
+            return profiles.Count > 0 ? profiles : new List<ISourceProfile> { new RuleProfile_CSV { ContainerID = sourceContainer.ID } };
         }
 
         public IEnumerable<IOutputFormat> FindFormats(IOutputContainer outputContainer)
@@ -49,13 +55,16 @@ namespace DataStream.Engine.Job
         }
 
         /// <summary>
-        /// The sources of the profile's container read through the profile (none when the
-        /// container is gone).
+        /// The sources of the profile's container read through the profile, or (a profile the Job
+        /// doesn't hold) in the data profile of their extension; none when the container is gone.
         /// </summary>
         public IEnumerable<ISourceDescriptor> FindSources(ISourceProfile sourceProfile)
         {
             RuleSource_Base container = _jobRules.SourceContainers.FirstOrDefault(source => source.ID == sourceProfile.ContainerID);
-            return container?.FindSources(_environment, sourceProfile as RuleProfile_Base) ?? Enumerable.Empty<ISourceDescriptor>();
+            if (container == null)
+                return Enumerable.Empty<ISourceDescriptor>();
+            RuleProfile_Base profile = _jobRules.SourceProfiles.FindByID(sourceProfile.ID);
+            return profile == null ? container.FindSources(_environment) : container.FindSources(_environment, profile);
         }
 
         /// <summary>
@@ -95,8 +104,7 @@ namespace DataStream.Engine.Job
 
         private IEnumerable<ISourceDescriptor> FindSources(RuleSource_Base sourceContainer)
         {
-            List<ISourceProfile> profiles = FindProfiles(sourceContainer).ToList();
-            return profiles.Count == 0 ? sourceContainer.FindSources(_environment) : profiles.SelectMany(FindSources);
+            return FindProfiles(sourceContainer).SelectMany(FindSources);
         }
     }
 }

@@ -83,24 +83,7 @@ namespace DataApp.Shared.Engine.DataClean
                 processorContext.Increment();
                 try
                 {
-                    foreach (CellOperation operation in operations)
-                    {
-                        if (!operation.RowSelector.IsRowMatch(processorContext, row))
-                            continue;
-
-                        for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
-                        {
-                            DataColumn column = table.Columns[intColumn];
-                            if (operation.ColumnSelector.IsColumnMatch(processorContext, column))
-                            {
-                                string value = row[column];
-                                string result = operation.CellProcessor.ProcessValue(processorContext, column, row, value);
-                                row[column] = result;
-                                if (changes != null && !string.Equals(value, result))
-                                    changes.AddCellChange(column.Name, row.ID, operation.RuleID);
-                            }
-                        }
-                    }
+                    ProcessRow(table, row, processorContext, operations, changes);
                 }
                 catch (Exception expError)
                 {
@@ -113,6 +96,31 @@ namespace DataApp.Shared.Engine.DataClean
             }
 
             ProcessHeader(table, processorContext, operations, tracker);
+        }
+
+        /// <summary>
+        /// Applies the operations whose selectors take the row to the cells of their columns.
+        /// </summary>
+        private static void ProcessRow(RecordTable table, RecordRow row, ProcessorContextDirect processorContext, List<CellOperation> operations, ChangeMonitorTrack changes)
+        {
+            foreach (CellOperation operation in operations)
+            {
+                if (!operation.RowSelector.IsRowMatch(processorContext, row))
+                    continue;
+
+                for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
+                {
+                    DataColumn column = table.Columns[intColumn];
+                    if (operation.ColumnSelector.IsColumnMatch(processorContext, column))
+                    {
+                        string value = row[column];
+                        string result = operation.CellProcessor.ProcessValue(processorContext, column, row, value);
+                        row[column] = result;
+                        if (changes != null && !string.Equals(value, result))
+                            changes.AddCellChange(column.Name, row.ID, operation.RuleID);
+                    }
+                }
+            }
         }
 
         /// <summary>
@@ -132,18 +140,7 @@ namespace DataApp.Shared.Engine.DataClean
             processorContext.HeaderRow = headerRow;
             try
             {
-                foreach (CellOperation operation in headerOperations)
-                {
-                    if (!operation.RowSelector.IsRowMatch(processorContext, headerRow))
-                        continue;
-
-                    for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
-                    {
-                        DataColumn column = table.Columns[intColumn];
-                        if (operation.ColumnSelector.IsColumnMatch(processorContext, column))
-                            headerRow[column] = operation.CellProcessor.ProcessValue(processorContext, column, headerRow, headerRow[column]);
-                    }
-                }
+                ProcessRow(table, headerRow, processorContext, headerOperations, null);
 
                 for (int intColumn = 0; intColumn < table.Columns.Count; intColumn++)
                     table.Columns[intColumn].Name = headerRow[table.Columns[intColumn]];

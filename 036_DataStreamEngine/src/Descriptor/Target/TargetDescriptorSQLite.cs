@@ -37,12 +37,7 @@ namespace DataStream.Engine.Descriptor.Target
 
                 TargetDescriptorSqlServer.Execute(scope, factory, $"CREATE TABLE {strTable} ({string.Join(", ", columns.Select(column => column + " TEXT NULL"))})", new object[0]);
 
-                string strInsert = $"INSERT INTO {strTable} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select((column, index) => "@P" + index))})";
-                string[] parameterNames = columns.Select((column, index) => "@P" + index).ToArray();
-                foreach (RecordRow row in table.Rows)
-                {
-                    TargetDescriptorSqlServer.Execute(scope, factory, strInsert, Enumerable.Range(0, table.Columns.Count).Select(index => (object)row[table.Columns[index]]).ToArray(), parameterNames);
-                }
+                TargetDescriptorSqlServer.InsertRows(scope, factory, strTable, columns, table);
                 scope.Exit(false);
             }
         }

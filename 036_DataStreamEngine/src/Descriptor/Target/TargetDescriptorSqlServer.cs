@@ -46,14 +46,22 @@ namespace DataStream.Engine.Descriptor.Target
 
                 Execute(scope, factory, $"IF OBJECT_ID(@TableName, 'U') IS NULL CREATE TABLE {strTable} ({string.Join(", ", columns.Select(column => column + " NVARCHAR(MAX) NULL"))})", new object[] { targetName }, "@TableName");
 
-                string strInsert = $"INSERT INTO {strTable} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select((column, index) => "@P" + index))})";
-                string[] parameterNames = columns.Select((column, index) => "@P" + index).ToArray();
-                for (int intRow = 0; intRow < table.Rows.Count; intRow++)
-                {
-                    RecordRow row = table.Rows[intRow];
-                    Execute(scope, factory, strInsert, Enumerable.Range(0, table.Columns.Count).Select(index => (object)row[table.Columns[index]]).ToArray(), parameterNames);
-                }
+                InsertRows(scope, factory, strTable, columns, table);
                 scope.Exit(false);
+            }
+        }
+
+        /// <summary>
+        /// Adds the rows to the table (its name and columns as the factory writes them).
+        /// </summary>
+        internal static void InsertRows(IScopeInstance scope, IDataObjectFactory factory, string strTable, List<string> columns, RecordTable table)
+        {
+            string strInsert = $"INSERT INTO {strTable} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select((column, index) => "@P" + index))})";
+            string[] parameterNames = columns.Select((column, index) => "@P" + index).ToArray();
+            for (int intRow = 0; intRow < table.Rows.Count; intRow++)
+            {
+                RecordRow row = table.Rows[intRow];
+                Execute(scope, factory, strInsert, Enumerable.Range(0, table.Columns.Count).Select(index => (object)row[table.Columns[index]]).ToArray(), parameterNames);
             }
         }
 
