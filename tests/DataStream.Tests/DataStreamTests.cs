@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Linq;
 using System.Xml.Linq;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution;
@@ -27,6 +28,7 @@ using WelmeLio.Core.Text.RuleEngine.Rules;
 using WelmeLio.Core.Data.FactorySqLite;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using Xunit;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -279,17 +281,23 @@ public class DataStreamTests : IDisposable
     public void ProfileDecidesHowTheSourcesAreRead()
     {
         Directory.CreateDirectory(Path.Combine(_folder, "tokens"));
-        File.WriteAllText(Path.Combine(_folder, "tokens", "people.txt"), "Name|City\nAnn|paris\nBob|oslo\n");
+        // UTF-16 without a byte order mark: only the profile's encoding reads it.
+        File.WriteAllText(Path.Combine(_folder, "tokens", "people.txt"), "Name|City\nZo\u00eb|paris\nBob|oslo\n", new UnicodeEncoding(false, false));
         JobRules jobRules = new JobRules();
         RuleSource_Directory source = new RuleSource_Directory { DirectoryPath = Path.Combine(_folder, "tokens"), FileFilter = "*.txt" };
         jobRules.SourceContainers.Add(source);
-        jobRules.SourceProfiles.Add(new RuleProfile_Token { ContainerID = source.ID });
+        RuleProfile_Token profile = new RuleProfile_Token { ContainerID = source.ID };
+        profile.TextFile.Encoding = EncodingSupported.UTF16_LE;
+        jobRules.SourceProfiles.Add(profile);
         AddOutput(jobRules, "out", new RuleFormat_CSV());
+        string jobFile = Path.Combine(_folder, "tokens.job");
+        jobRules.SaveAs(jobFile);
+        jobRules = JobRules.FromFile(jobFile);
 
-        Assert.Single(jobRules.CreateExecutor(new TestEnvironment()).FindProfiles(source));
+        Assert.Single(jobRules.CreateExecutor(new TestEnvironment()).FindProfiles(jobRules.SourceContainers[0]));
         RunJob(jobRules);
 
-        Assert.Equal(new[] { "Name,City", "Ann,paris", "Bob,oslo" }, File.ReadAllLines(Path.Combine(_folder, "out", "people.csv")));
+        Assert.Equal(new[] { "Name,City", "Zo\u00eb,paris", "Bob,oslo" }, File.ReadAllLines(Path.Combine(_folder, "out", "people.csv")));
     }
 
     [Fact]

@@ -9,6 +9,7 @@ using DataStream.Engine.Descriptor.Source;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 
 namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
 {
@@ -55,7 +56,9 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
             foreach (string strFile in ListFiles())
             {
                 DataProfile dataProfile = environment.ResolveProfile(Path.GetExtension(strFile)) ?? environment.ResolveProfile(".csv");
-                yield return new SourceDescriptorProfile(new SourceDescriptorFile(strFile, dataProfile), profileText);
+                EncodingSupported encoding = profileText.TextFile.Encoding ?? DetectFileEncoding(strFile, EncodingSupported.UTF8);
+                SourceDescriptorFile source = new SourceDescriptorFile(strFile, dataProfile) { Encoding = CreateEncoding(encoding, true) ?? System.Text.Encoding.UTF8 };
+                yield return new SourceDescriptorProfile(source, profileText);
             }
         }
 
