@@ -190,6 +190,14 @@ namespace DataApp.Shared.Engine.DataClean
             }
         }
 
+        /// <summary>
+        /// A rule's own settings were edited: counted as a change, not kept for undo.
+        /// </summary>
+        public void OnRuleEdited()
+        {
+            _changeCount++;
+        }
+
         internal void OnRulesChanged(Action undo, Action redo)
         {
             _changeCount++;

@@ -25,6 +25,14 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
         /// </summary>
         public object[] RuleItems => new object[] { _rule };
 
+        /// <summary>
+        /// A setting of the rule was edited: the cleaner holding it counts a change, so closing asks to save.
+        /// </summary>
+        public void RuleEdited()
+        {
+            _rule.Owner?.OnRuleEdited();
+        }
+
         public bool ShowReplace
         {
             get => _showReplace;

@@ -14,5 +14,18 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.View
         }
 
         public EditorRuleModel ViewModel => DataContext as EditorRuleModel;
+
+        private void Rule_SourceUpdated(object sender, System.Windows.Data.DataTransferEventArgs e)
+        {
+            ViewModel?.RuleEdited();
+        }
+
+        private void DataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
+        {
+            if (e.EditAction == DataGridEditAction.Commit)
+            {
+                ViewModel?.RuleEdited();
+            }
+        }
     }
 }
