@@ -1,7 +1,8 @@
 // Stand-in for the Fluent.Ribbon package (Fluent.dll, xmlns "urn:fluent-ribbon"), which is not served here.
-// Only the members the suite's XAML and code-behind use: RibbonWindow, Ribbon (with Menu and Tabs), ApplicationMenu,
-// RibbonTabItem, RibbonGroupBox, Button.
-using System.Collections.ObjectModel;
+// Only the members the suite's XAML and code-behind use: RibbonWindow, Ribbon (with Menu and its tabs),
+// ApplicationMenu, RibbonTabItem, RibbonGroupBox, Button. It draws them with plain WPF controls inside the window's
+// logical tree: the application menu as a menu bar's "File" item, the tabs in a tab control, each tab's groups side
+// by side as group boxes, each group's buttons one above the other with their Header as content.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -16,19 +17,26 @@ namespace Fluent
     {
     }
 
-    /// <summary>Stands in for Fluent.Ribbon: a plain control holding the application menu and the tabs.</summary>
+    /// <summary>Stands in for Fluent.Ribbon: a panel with a menu bar holding the application menu above a tab control holding the tabs.</summary>
     [ContentProperty(nameof(Tabs))]
-    public class Ribbon : Control
+    public class Ribbon : DockPanel
     {
-        public ObservableCollection<RibbonTabItem> Tabs { get; } = new ObservableCollection<RibbonTabItem>();
+        readonly System.Windows.Controls.Menu menu = new System.Windows.Controls.Menu();
+        readonly TabControl tabs = new TabControl();
 
-        public static readonly DependencyProperty MenuProperty =
-            DependencyProperty.Register(nameof(Menu), typeof(UIElement), typeof(Ribbon));
+        public Ribbon()
+        {
+            SetDock(menu, Dock.Top);
+            Children.Add(menu);
+            Children.Add(tabs);
+        }
+
+        public ItemCollection Tabs => tabs.Items;
 
         public UIElement Menu
         {
-            get => (UIElement)GetValue(MenuProperty);
-            set => SetValue(MenuProperty, value);
+            get => menu.Items.Count > 0 ? (UIElement)menu.Items[0] : null;
+            set { menu.Items.Clear(); menu.Items.Add(value); }
         }
     }
 
@@ -37,37 +45,35 @@ namespace Fluent
     {
     }
 
-    /// <summary>Stands in for Fluent.RibbonTabItem: a plain control holding a header and its groups.</summary>
+    /// <summary>Stands in for Fluent.RibbonTabItem: a tab item showing its groups side by side.</summary>
     [ContentProperty(nameof(Groups))]
-    public class RibbonTabItem : Control
+    public class RibbonTabItem : TabItem
     {
-        public static readonly DependencyProperty HeaderProperty =
-            DependencyProperty.Register(nameof(Header), typeof(object), typeof(RibbonTabItem));
+        readonly StackPanel groups = new StackPanel { Orientation = Orientation.Horizontal };
 
-        public object Header
-        {
-            get => GetValue(HeaderProperty);
-            set => SetValue(HeaderProperty, value);
-        }
+        public RibbonTabItem() => Content = groups;
 
-        public ObservableCollection<RibbonGroupBox> Groups { get; } = new ObservableCollection<RibbonGroupBox>();
+        public UIElementCollection Groups => groups.Children;
     }
 
-    /// <summary>Stands in for Fluent.RibbonGroupBox: a headed items control.</summary>
-    public class RibbonGroupBox : HeaderedItemsControl
+    /// <summary>Stands in for Fluent.RibbonGroupBox: a group box showing its items one above the other.</summary>
+    [ContentProperty(nameof(Items))]
+    public class RibbonGroupBox : GroupBox
     {
+        readonly StackPanel items = new StackPanel();
+
+        public RibbonGroupBox() => Content = items;
+
+        public UIElementCollection Items => items.Children;
     }
 
-    /// <summary>Stands in for Fluent.Button: a plain button with a header.</summary>
+    /// <summary>Stands in for Fluent.Button: a plain button whose Header is its content.</summary>
     public class Button : System.Windows.Controls.Button
     {
-        public static readonly DependencyProperty HeaderProperty =
-            DependencyProperty.Register(nameof(Header), typeof(object), typeof(Button));
-
         public object Header
         {
-            get => GetValue(HeaderProperty);
-            set => SetValue(HeaderProperty, value);
+            get => Content;
+            set => Content = value;
         }
     }
 }
