@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Mime;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.WEB.ProxyManager.Model;
@@ -8,7 +9,8 @@ using WelmeLio.Core.WEB.ProxyManager.Model;
 namespace WelmeLio.Core.WEB.Action
 {
     /// <summary>
-    /// Downloads SourceURL into TargetFolder under DefaultFileName; the file's full path is the
+    /// Downloads SourceURL into TargetFolder under the file name that the reply's Content-Disposition
+    /// gives (DefaultFileName when it gives none); the file's full path is the
     /// result. The file is kept as sent (an end marker, if any, is checked by the caller).
     /// </summary>
     public class AsyncOnlineDownload : IAsynAction<AsyncOnlineDownloadParams, AsyncOnlineDownloadResult>
@@ -26,7 +28,7 @@ namespace WelmeLio.Core.WEB.Action
         public void Execute(Monitor<AsyncOnlineDownloadParams, AsyncOnlineDownloadResult> monitor)
         {
             AsyncOnlineDownloadParams download = monitor.Parameter;
-            string strFileName = Path.Combine(download.TargetFolder, download.DefaultFileName);
+            string strFileName;
 
             try
             {
@@ -45,7 +47,7 @@ namespace WelmeLio.Core.WEB.Action
                 Directory.CreateDirectory(download.TargetFolder);
                 using (var response = (HttpWebResponse)_request.GetResponse())
                 using (Stream stmSource = response.GetResponseStream())
-                using (var stmTarget = new FileStream(strFileName, FileMode.Create, FileAccess.Write, FileShare.None))
+                using (var stmTarget = new FileStream(strFileName = Path.Combine(download.TargetFolder, ReplyFileName(response) ?? download.DefaultFileName), FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     long lngLength = response.ContentLength;
                     byte[] buffer = new byte[65536];
@@ -66,6 +68,12 @@ namespace WelmeLio.Core.WEB.Action
             }
 
             monitor.Result = new AsyncOnlineDownloadResult { FileName = strFileName };
+        }
+
+        private static string ReplyFileName(WebResponse response)
+        {
+            string strDisposition = response.Headers["Content-Disposition"];
+            return string.IsNullOrEmpty(strDisposition) ? null : Path.GetFileName(new ContentDisposition(strDisposition).FileName);
         }
 
         public void Abandon()

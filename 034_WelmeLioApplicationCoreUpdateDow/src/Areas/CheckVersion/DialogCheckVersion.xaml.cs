@@ -54,9 +54,9 @@ namespace WelmeLio.ApplicationCore.UpdateDownload.Areas.CheckVersion
 
         private void ActionClose(object sender, ExecutedRoutedEventArgs e)
         {
-            // "Done" (no check or download running) keeps the prompt's answer for the caller;
-            // "Cancel" while one runs reports false.
-            DialogResult = (ViewModel.TrackerCheck == null) && (ViewModel.TrackerDownload == null);
+            // "Done" once the check has answered (the model holds its version) keeps the prompt's
+            // answer for the caller; "Done" after a failed or refused check, or "Cancel", reports false.
+            DialogResult = (ViewModel.NewVersion != null) && (ViewModel.TrackerDownload == null);
             Close();
         }
 
