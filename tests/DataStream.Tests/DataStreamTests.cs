@@ -193,6 +193,17 @@ public class DataStreamTests : IDisposable
         Assert.Equal("PARIS", table[0, 1]);
     }
 
+    [Fact]
+    public void RenamingAnOpenedCleanerIsAChange()
+    {
+        DataCleanRules cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.cleaner"));
+        Assert.False(cleaner.HasChanged());
+
+        cleaner.Name = "City Capitals";
+
+        Assert.True(cleaner.HasChanged());
+    }
+
     /// <summary>
     /// Runs a Job's pairs as the program does: a clean task for each on the job manager.
     /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -10,6 +11,7 @@ using DataTools.Engine.Operation.Definition;
 using DataTools.Engine.Operation.Definition.RowSplit;
 using DataTools.Engine.Operation.Definition.Shared;
 using WelmeLio.Core.Architecture.AsyncWorker;
+using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Text.TextFile;
 using Xunit;
 
@@ -48,6 +50,40 @@ public class DataToolsTests : IDisposable
             Assert.True(SpinWait.SpinUntil(tracker.IsCompleted, 30000));
             Assert.Equal(ActionState.Status.Complete, tracker.Status);
         }
+    }
+
+    /// <summary>
+    /// Notes the tracker's row count at each progress report.
+    /// </summary>
+    private class ProgressProbe : IMonitor
+    {
+        public DataCleanTracker Tracker;
+        public readonly List<int> RowCounts = new List<int>();
+        public bool Running => true;
+        public int TaskPosition => 0;
+        public int TaskSize => 0;
+        public void Initialise(string strName, int intTaskSize) { }
+        public void Initialise(string strName) { }
+        public void Initialise(int intTaskSize) { }
+        public void SetMessageTemplate(string strMessage) { }
+        public void UpdateProgress(int intTaskPosition) => RowCounts.Add(Tracker.RowCount);
+        public void UpdateError(Exception expError) { }
+    }
+
+    [Fact]
+    public void TrackerCountsRowsWhileTheOperationRuns()
+    {
+        var operation = new OperationDefinition_DeduplicateRow
+        {
+            FileNameSource = WriteFile("rows.csv", "Id\r\n1\r\n1\r\n2\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "out.csv"),
+        };
+        operation.ColumnsKey.Add(new ColumnRef { Name = "Id" });
+        var probe = new ProgressProbe { Tracker = new DataCleanTracker() };
+
+        ((IDataCleanTask)operation.CreateExecutor(ext => DataProfileHelper.FindFromExtension(DataProfileHelper.CreateDefaults(), ext))).Execute(probe.Tracker, probe);
+
+        Assert.Equal(new[] { 1, 2, 3 }, probe.RowCounts);
     }
 
     [Fact]

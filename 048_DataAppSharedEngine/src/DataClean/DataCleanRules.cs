@@ -34,6 +34,7 @@ namespace DataApp.Shared.Engine.DataClean
         private bool _applyingUndo;
         private int _changeCount;
         private int _savedChangeCount;
+        private string _name = string.Empty;
 
         public DataCleanRules()
         {
@@ -46,7 +47,10 @@ namespace DataApp.Shared.Engine.DataClean
 
         public Guid ID { get; set; } = Guid.NewGuid();
 
-        public string Name { get; set; } = string.Empty;
+        /// <summary>
+        /// A rename counts as a change, not kept for undo.
+        /// </summary>
+        public string Name { get => _name; set { if (_name != value) { _name = value; _changeCount++; } } }
 
         public CleanRuleCollection<RuleSelectionRow_Base> RowSelectors { get => _rowSelectors; set { _rowSelectors = value; value?.SetOwner(this); } }
 

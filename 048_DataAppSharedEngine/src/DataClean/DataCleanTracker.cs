@@ -83,7 +83,7 @@ namespace DataApp.Shared.Engine.DataClean
             _tracker = tracker;
         }
 
-        internal void SetRowCount(int rowCount)
+        public void SetRowCount(int rowCount)
         {
             Interlocked.Exchange(ref _rowCount, rowCount);
             MarkChange();

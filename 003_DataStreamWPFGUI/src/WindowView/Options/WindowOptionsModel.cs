@@ -14,6 +14,12 @@ namespace DataStream.WPFGUI.WindowView.Options
     public class WindowOptionsModel : BaseWindowViewModel
     {
         private OptionsParams _parameters;
+        private int _maxRecentFiles;
+        private int _maxCellSize;
+        private EncodingSupported _defaultEncoding;
+        private Format _defaultCellSeparator;
+        private Format _defaultLineSeparator;
+        private bool _appendExtraLine;
         private readonly ListEntryCollection<EncodingSupported> _listEncodings = new ListEntryCollection<EncodingSupported>(() => DropDownLists.GetTextFileEncoding(false));
 
         public OptionsParams Parameters
@@ -36,17 +42,17 @@ namespace DataStream.WPFGUI.WindowView.Options
 
         public ListEntryCollection<EncodingSupported> Encodings => _listEncodings;
 
-        public int MaxRecentFiles { get; set; }
+        public int MaxRecentFiles { get => _maxRecentFiles; set => SetAndNotify(ref _maxRecentFiles, value); }
 
-        public int MaxCellSize { get; set; }
+        public int MaxCellSize { get => _maxCellSize; set => SetAndNotify(ref _maxCellSize, value); }
 
-        public EncodingSupported DefaultEncoding { get; set; }
+        public EncodingSupported DefaultEncoding { get => _defaultEncoding; set => SetAndNotify(ref _defaultEncoding, value); }
 
-        public Format DefaultCellSeparator { get; set; }
+        public Format DefaultCellSeparator { get => _defaultCellSeparator; set => SetAndNotify(ref _defaultCellSeparator, value); }
 
-        public Format DefaultLineSeparator { get; set; }
+        public Format DefaultLineSeparator { get => _defaultLineSeparator; set => SetAndNotify(ref _defaultLineSeparator, value); }
 
-        public bool AppendExtraLine { get; set; }
+        public bool AppendExtraLine { get => _appendExtraLine; set => SetAndNotify(ref _appendExtraLine, value); }
 
         public void SaveSettings()
         {

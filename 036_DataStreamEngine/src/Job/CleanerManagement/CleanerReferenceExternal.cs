@@ -9,7 +9,7 @@ namespace DataStream.Engine.Job.CleanerManagement
     {
         private string _fileName = string.Empty;
 
-        public string FileName { get => _fileName; set { if (SetAndNotify(ref _fileName, value)) RaisePropertyChanged(nameof(ResolvedPath)); } }
+        public string FileName { get => _fileName; set { if (SetAndNotify(ref _fileName, value)) RaisePropertyChanged(nameof(ResolvedFileName)); } }
 
         /// <summary>
         /// The folder of the Cleaner file, a relative name taken from the Job's folder.

@@ -44,6 +44,7 @@ namespace DataTools.Engine.Operation.Execution
                 RecordRow row = source.Rows[intRow];
                 if (seen.Add(MakeKey(source, keyNames, row)))
                     AddRow(table, row.GetValues());
+                tracker.SetRowCount(intRow + 1);
                 monitor.UpdateProgress(intRow + 1);
             }
             return new List<KeyValuePair<string, RecordTable>> { new KeyValuePair<string, RecordTable>(string.Empty, table) };

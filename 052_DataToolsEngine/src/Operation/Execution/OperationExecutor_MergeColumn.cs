@@ -39,6 +39,7 @@ namespace DataTools.Engine.Operation.Execution
                 AddRow(table, kept.Select(c => c == merged.FirstOrDefault()
                     ? string.Join(_operation.Separator, merged.Select(m => row[m]))
                     : row[c]).ToList());
+                tracker.SetRowCount(intRow + 1);
                 monitor.UpdateProgress(intRow + 1);
             }
             return new List<KeyValuePair<string, RecordTable>> { new KeyValuePair<string, RecordTable>(string.Empty, table) };

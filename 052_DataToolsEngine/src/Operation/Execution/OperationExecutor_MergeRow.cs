@@ -27,6 +27,7 @@ namespace DataTools.Engine.Operation.Execution
                 var rows = Enumerable.Range(intRow, Math.Min(_operation.RowCount, source.Rows.Count - intRow)).Select(i => source.Rows[i]).ToList();
                 AddRow(table, Enumerable.Range(0, source.Columns.Count)
                     .Select(c => string.Join(_operation.Separator, rows.Select(r => r[source.Columns[c]]))).ToList());
+                tracker.SetRowCount(intRow + rows.Count);
                 monitor.UpdateProgress(intRow + rows.Count);
             }
             return new List<KeyValuePair<string, RecordTable>> { new KeyValuePair<string, RecordTable>(string.Empty, table) };

@@ -39,7 +39,8 @@ namespace DataTools.Engine.Operation.Execution
                     if (tracker.CancelRequested)
                         return outputs;
                     AddRow(table, columns.Select(c => row[c]).ToList());
-                    monitor.UpdateProgress(++intDone);
+                    tracker.SetRowCount(++intDone);
+                    monitor.UpdateProgress(intDone);
                 }
                 outputs.Add(new KeyValuePair<string, RecordTable>(part.Key, table));
             }

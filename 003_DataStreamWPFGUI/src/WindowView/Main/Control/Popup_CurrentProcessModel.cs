@@ -52,7 +52,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Control
             {
                 _processGroups.Insert(_processGroups.FindNewPosition(), processGroup);
                 _jobProcessor.StartProcessing();
-                RaisePropertyChanged(nameof(IsProcessing));
+                CheckStatus();
             }
             return queued;
         }
