@@ -34,7 +34,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.Helper
           RemoveBanner(windowTarget);
 
           // The banner goes right after the last bottom-docked child so it sits above existing
-          // bottom bars; with none it is appended at the end.
+          // bottom bars; with none it goes first, at the window's bottom edge, so the last child still fills.
           for (; idx < logicical.Children.Count; idx++)
           {
             if (DockPanel.GetDock(logicical.Children[idx]) == Dock.Bottom)
@@ -42,7 +42,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.Helper
           }
 
           if (last == -1)
-            last = logicical.Children.Count;
+            last = 0;
 
           child = new T
           {
