@@ -70,6 +70,8 @@ namespace WelmeLio.ApplicationCore.WPF
 			// Unhandled errors are shown to the user after the base's environment capture.
 			base.InitialiseApplication();
 			ErrorHandlers.Add(new ErrorDialog());
+			// The product's saved theme is applied once its services are up, before its first window.
+			ZoneApplication.Current.Services.TryLocate<IAppVisualService>()?.ApplyCurrentTheme();
 		}
 
 		/// <summary>

@@ -8,6 +8,7 @@ using DataCompare.WPFGUI.WindowView.Options.Pages;
 using DataCompare.WPFGUI.WindowView.Options.Params;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation.Messages;
+using WelmeLio.ApplicationCore.WPF.Interfaces;
 
 namespace DataCompare.WPFGUI.WindowView.Options
 {
@@ -224,6 +225,8 @@ namespace DataCompare.WPFGUI.WindowView.Options
 		private void Options_Save()
 		{
 			_optionsParams.Save();
+			// The Appearance page's colour theme and mode take effect at once.
+			ApplicationInstance.Current.Services.Locate<IAppVisualService>().ApplyCurrentTheme();
 		}
 
 		private void Options_Clear()

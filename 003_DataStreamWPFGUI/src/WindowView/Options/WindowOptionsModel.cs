@@ -1,6 +1,8 @@
 using DataApp.Shared.WPFGUI.Helper;
 using DataStream.WPFGUI.WindowView.Options.Params;
+using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
+using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.Text.Helper;
 using static WelmeLio.Core.Text.Extensions.LineBreak;
 using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
@@ -56,6 +58,8 @@ namespace DataStream.WPFGUI.WindowView.Options
             _parameters.AppSettings.SetValue("Defaults/CellSeperator", DefaultCellSeparator);
             _parameters.AppSettings.SetValue("Defaults/LineSeperator", DefaultLineSeparator);
             _parameters.AppSettings.SetValue("Defaults/AppendExtraLine", AppendExtraLine);
+            // The saved theme is applied again, as after every Options save.
+            ZoneApplication.Current.Services.Locate<IAppVisualService>().ApplyCurrentTheme();
         }
     }
 }

@@ -9,6 +9,7 @@ using WelmeLio.ApplicationCore.WPF.SettingsSpecialised;
 using WelmeLio.ApplicationCore.WPF.ViewModel;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.MVVM.EntityRelationship.Implimentation;
+using WelmeLio.Core.MVVM.EntityRelationship.Interface;
 using WelmeLio.Core.WPFGUI.Enhancements.AttachedProperties.Interfaces;
 
 using Fluent;
@@ -20,7 +21,7 @@ namespace LicenseTool.WPFGUI.WindowView.Main
   /// <summary>
   ///   Interaction logic for WindowMain.xaml
   /// </summary>
-  public partial class WindowMain : RibbonWindow, IViewModelContainer
+  public partial class WindowMain : RibbonWindow, IViewModelContainer, IPresenter
   {
     #region Constructors
 
@@ -67,6 +68,7 @@ namespace LicenseTool.WPFGUI.WindowView.Main
     {
       // Closing is cancelled when the view model's ConfirmClose returns false.
       e.Cancel = !this.ViewModel.ConfirmClose();
+      this.IsClosing = !e.Cancel;
     }
 
     private void WindowView_Closed(object sender, EventArgs e)
@@ -90,6 +92,34 @@ namespace LicenseTool.WPFGUI.WindowView.Main
     /// Unlike ViewModel, returns null instead of throwing when DataContext is another type.
     /// </summary>
     public BaseViewModel LocalViewModel => this.DataContext as WindowMainModel;
+
+    #region Presenter
+
+    /// <summary>
+    /// The window presents its WindowMainModel: the owner window when it presents a model too,
+    /// true once a close has passed ConfirmClose.
+    /// </summary>
+    public IPresenter ParentPresenter => this.Owner as IPresenter;
+
+    public bool IsClosing { get; private set; }
+
+    /// <summary>
+    /// A result is given to a modal window as its DialogResult (which closes it); null closes it.
+    /// The window holds nothing more to free on Dispose.
+    /// </summary>
+    public void Close(bool? result)
+    {
+      if (result.HasValue)
+        this.DialogResult = result;
+      else
+        this.Close();
+    }
+
+    public void Dispose()
+    {
+    }
+
+    #endregion Presenter
 
     #region Command Handling
 

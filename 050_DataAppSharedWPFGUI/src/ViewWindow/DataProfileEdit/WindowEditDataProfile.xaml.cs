@@ -1,11 +1,11 @@
-using System.Windows;
+using WelmeLio.Core.WPFGUI.Theme.WindowStyle;
 
 namespace DataApp.Shared.WPFGUI.ViewWindow.DataProfileEdit
 {
     /// <summary>
     /// The window of WindowEditDataProfileModel.
     /// </summary>
-    public partial class WindowEditDataProfile : Window
+    public partial class WindowEditDataProfile : ThemeWindow
     {
         public WindowEditDataProfile()
         {
