@@ -137,6 +137,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 NavigationExCommands.ActivityShowSearch.MapTo(ViewModel.CommandShowActivityPanel, ActivityPanelType.Search),
                 NavigationExCommands.ActivityShowReplace.MapTo(ViewModel.CommandShowActivityPanel, ActivityPanelType.Replace),
                 NavigationExCommands.ActivityShowSort.MapTo(ViewModel.CommandShowActivityPanel, ActivityPanelType.Sort),
+                NavigationExCommands.ActivityCloseCurrent.MapTo(ViewModel.CommandActivityCloseCurrent),
 
                 PanelCommands.PanelMoveFirst.MapTo(
                     (sender, args) => CommandMap.Exceute(sender, args, ViewModel.CompareCurrent?.PanelCurrentNavigable?.CommandMoveFirst),

@@ -354,9 +354,13 @@ namespace DataCompare.WPFGUI.WindowView.Main
         private void ClosePage(IPage page)
         {
             int index = _pages.IndexOf(page);
+            bool current = ReferenceEquals(page, _pageCurrent);
             _pages.Remove(page);
             page.Dispose();
-            PageIndex = Math.Min(index, _pages.Count - 1);
+            if (current)
+                PageIndex = Math.Min(index, _pages.Count - 1);
+            else
+                RaisePropertyChanged(nameof(PageIndex));
         }
 
         private void RefreshClipboardProfiles()
@@ -402,7 +406,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
         }
 
         private RelayCommand _cmdOpenRecentLocation, _cmdOpenRecentFile, _cmdMessageBarClose, _cmdShowNavigationPanel,
-            _cmdShowDocumentProperties, _cmdDetailCloseCurrent, _cmdLocationOpen, _cmdShowActivityPanel,
+            _cmdShowDocumentProperties, _cmdDetailCloseCurrent, _cmdLocationOpen, _cmdShowActivityPanel, _cmdActivityCloseCurrent,
             _cmdCompareNew, _cmdCompareOpen, _cmdCompareClose, _cmdCompareSaveAll, _cmdCompareCloseAll,
             _cmdDocumentNewClipboard, _cmdDocumentNewImport, _cmdDocumentImportClipboard, _cmdDocumentOpen, _cmdDocumentClose,
             _cmdDocumentSendLeft, _cmdDocumentSendRight, _cmdDocumentSave, _cmdDocumentSaveAs, _cmdDocumentReload,
@@ -442,6 +446,9 @@ namespace DataCompare.WPFGUI.WindowView.Main
         public ICommand CommandShowActivityPanel => _cmdShowActivityPanel ??= Command(
             (page, objParam) => page.ShowActivityPanel(objParam.GetParameter(ActivityPanelType.None)),
             (page, objParam) => page.CanShowActivityPanel(objParam.GetParameter(ActivityPanelType.None)));
+
+        public ICommand CommandActivityCloseCurrent => _cmdActivityCloseCurrent ??= Command(
+            (page, objParam) => page.CloseActivityPanel(), (page, objParam) => page.CanCloseActivityPanel());
 
         /// <summary>
         /// Shows the navigation panel with the folder given, or one picked through a file in it.

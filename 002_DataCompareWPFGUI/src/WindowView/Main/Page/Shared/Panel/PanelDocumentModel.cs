@@ -152,7 +152,20 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         public BlockPanelType BlockPanel
         {
             get => _blockPanel;
-            set => SetAndNotify(ref _blockPanel, value);
+            set
+            {
+                if (SetAndNotify(ref _blockPanel, value))
+                    RaisePropertyChanged(nameof(IsBlockPanelOpen));
+            }
+        }
+
+        /// <summary>
+        /// The goto popup is open while BlockPanel names a panel; closing it sets None.
+        /// </summary>
+        public bool IsBlockPanelOpen
+        {
+            get => _blockPanel != BlockPanelType.None;
+            set { if (!value) BlockPanel = BlockPanelType.None; }
         }
 
         public int RowNumberOffset
@@ -252,7 +265,16 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
 
         public void SelectCells(CellRect cellRect) => Selection = CellSelection.CellRange(cellRect);
 
-        public void SelectAll(bool select) => Selection = CellSelection.AllRange(select);
+        /// <summary>
+        /// AllRange's open bounds (-1 .. int.MaxValue) are clipped to the rows and columns shown,
+        /// as the grid's own Select All does.
+        /// </summary>
+        public void SelectAll(bool select)
+        {
+            var all = CellSelection.AllRange(select);
+            var bounds = all.Bounds.ClipToShape(all.Shape, ColumnCount, RowCount);
+            Selection = new CellSelection(all.Shape | (bounds.Size > 1 ? CellBlock.Shape.Block : bounds.Size == 1 ? CellBlock.Shape.Single : CellBlock.Shape.None), bounds);
+        }
 
         /// <summary>
         /// Fits the selection to the document after rows or columns went.
@@ -599,7 +621,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             var profile = DataProfileHelper.FindFromExtension(SharedResource.DataProfiles, Path.GetExtension(fileName));
             var userSettings = AppFacilities.UserSettings;
             IConfiguration configuration = profile?.ToConfiguration(false) ?? _dataDocument?.Configuration;
-            configuration = configuration?.FileNameToCompressed(fileName)?.ApplySettings(userSettings, false);
+            configuration = configuration?.FileNameToCompressed(fileName)?.ApplySettings(AppFacilities.AppSettings, false);
 
             return AdapterMacros.CreateCSVFileAdaptor(fileName, configuration,
                 userSettings.FetchExchangeOptionsFile(userSettings.ShouldAutoDetectFile(fileName)));
@@ -636,6 +658,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             Table table = columnMappings == null ? tracker.Result.Result : MapColumns(tracker.Result.Result, columnMappings);
             document.Configuration = tracker.Result.Configuration;
             document.ReplaceTable(table);
+            document.DocumentTable?.ResetDirty();
             document.SourceSync();
             document.StorageStatus = StorageState.Loaded;
 
