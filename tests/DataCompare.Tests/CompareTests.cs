@@ -65,3 +65,22 @@ public class CompareTests
         Assert.Equal(1, summary.CellCount);
     }
 }
+
+public class OptionCacheTests
+{
+    /// <summary>
+    /// An Options page's change is recorded and saved: unchecking a box whose value was never
+    /// stored (the page showed its own default, true) counts; setting back what is stored doesn't.
+    /// </summary>
+    [Fact]
+    public void UnstoredValueChangedFromThePagesDefaultIsSaved()
+    {
+        var store = new WelmeLio.Core.Architecture.Settings.SettingStore(System.IO.Path.GetTempFileName());
+        var cache = new DataCompare.WPFGUI.WindowView.Options.Common.OptionCacheSetting(store);
+        Assert.True(cache.SetValue("Application/Updates/Enabled", false));
+        cache.Save();
+        Assert.False(store.GetValue("Application/Updates/Enabled", true));
+        Assert.False(cache.SetValue("Application/Updates/Enabled", false));
+        Assert.Equal(0, cache.ChangeCount);
+    }
+}

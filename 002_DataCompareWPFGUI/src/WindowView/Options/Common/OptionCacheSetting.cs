@@ -39,11 +39,13 @@ namespace DataCompare.WPFGUI.WindowView.Options.Common
         }
 
         /// <summary>
-        /// True when the value differs from the one read before.
+        /// True when the value differs from the one read before, or when nothing is stored yet (the
+        /// page's own default was shown).
         /// </summary>
         public bool SetValue<T>(string strPath, T tValue)
         {
-            if (Equals(GetValue(strPath, default(T)), tValue))
+            Setting found = _setting.GotoPath(strPath);
+            if ((_pending.ContainsKey(strPath) || (found != null && found.HasValue())) && Equals(GetValue(strPath, default(T)), tValue))
                 return false;
 
             _pending[strPath] = tValue;

@@ -113,6 +113,11 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         }
 
         /// <summary>
+        /// The opened popup takes the keyboard focus, so its keys reach popBlock_PreviewKeyDown.
+        /// </summary>
+        private void popBlock_Opened(object sender, EventArgs e) => popBlock.Child.MoveFocus(new TraversalRequest(FocusNavigationDirection.First));
+
+        /// <summary>
         /// Preview keydown on the popup block
         /// </summary>
         private void popBlock_PreviewKeyDown(object sender,
