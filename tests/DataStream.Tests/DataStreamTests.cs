@@ -16,6 +16,7 @@ using DataApp.Shared.Engine.Exchange.Model;
 using DataApp.Shared.Engine.FormatList;
 using DataApp.Shared.Engine.FormatList.Helper;
 using DataStream.Engine.Job;
+using DataStream.Engine.Job.CleanerManagement;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
@@ -193,10 +194,16 @@ public class DataStreamTests : IDisposable
         Assert.Equal("PARIS", table[0, 1]);
     }
 
+    /// <summary>
+    /// A Cleaner embedded in an opened Job is unchanged (so is the Job's page); a rename is a change.
+    /// </summary>
     [Fact]
     public void RenamingAnOpenedCleanerIsAChange()
     {
-        DataCleanRules cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.cleaner"));
+        JobRules job = JobRules.CreateNew();
+        job.CleanerReferences.Add(new CleanerReferenceEmbedded { Cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.cleaner")) });
+        job.SaveAs(Path.Combine(_folder, "Embedded.job"));
+        DataCleanRules cleaner = JobRules.FromFile(Path.Combine(_folder, "Embedded.job")).CleanerReferences.OfType<CleanerReferenceEmbedded>().Single().Cleaner;
         Assert.False(cleaner.HasChanged());
 
         cleaner.Name = "City Capitals";

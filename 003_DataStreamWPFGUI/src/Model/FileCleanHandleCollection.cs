@@ -238,6 +238,8 @@ namespace DataStream.WPFGUI.Model
             // running stays collapsed until its status moves again.
             if (original != Status)
             {
+                // The status can move with the active count unchanged (one pending item starts).
+                RaisePropertyChanged(nameof(Status));
                 switch (Status)
                 {
                     case ActionState.Status.Running:

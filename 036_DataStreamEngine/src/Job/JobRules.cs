@@ -92,6 +92,9 @@ namespace DataStream.Engine.Job
             JobRules jobRules = JSON.Decode<JobRules>(File.ReadAllText(fileName, Encoding.UTF8));
             jobRules.FileName = fileName;
             jobRules.ResetChanged();
+            // Embedded Cleaners are read into their references rule by rule: as read, they are unchanged.
+            foreach (CleanerReferenceEmbedded reference in jobRules.CleanerReferences.OfType<CleanerReferenceEmbedded>())
+                reference.Cleaner?.ResetChanged();
             return jobRules;
         }
 

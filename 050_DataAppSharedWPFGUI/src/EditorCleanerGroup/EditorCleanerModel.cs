@@ -6,6 +6,7 @@ using System.Windows.Input;
 using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.DataClean.Rules;
 using DataApp.Shared.WPFGUI.EditorCleaner.Interface;
+using DataApp.Shared.WPFGUI.EditorCleaner.Model;
 using DataApp.Shared.WPFGUI.EditorCleanerGroup.Interface;
 using DataApp.Shared.WPFGUI.EditorCleanerGroup.Mapper;
 using WelmeLio.Core.MVVM.Helper;
@@ -44,7 +45,21 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
                 {
                     SelectedRule = null;
                     RaisePropertyChanged(nameof(Rules));
+                    RaisePropertyChanged(nameof(CleanerName));
                 }
+            }
+        }
+
+        /// <summary>
+        /// The cleaner's name; a rename is a change the parent hears of.
+        /// </summary>
+        public string CleanerName
+        {
+            get => _dataCleaner?.Name;
+            set
+            {
+                _dataCleaner.Name = value;
+                _parent?.CleanerChanged(this);
             }
         }
 
@@ -65,6 +80,8 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
                 if (SetAndNotify(ref _selectedRule, value))
                 {
                     _ruleEditor = CleanerViewMapper.CreateEditorViewModel<CleanRule_Base, IEditorPanel>(null, value);
+                    if (_ruleEditor is EditorRuleModel ruleEditor)
+                        ruleEditor.Edited += (sender, args) => _parent?.CleanerChanged(this);
                     RaisePropertyChanged(nameof(RuleEditor));
                 }
             }

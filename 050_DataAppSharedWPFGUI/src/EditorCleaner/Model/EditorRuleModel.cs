@@ -1,3 +1,4 @@
+using System;
 using DataApp.Shared.Engine.DataClean.Rules;
 using DataApp.Shared.WPFGUI.EditorCleaner.Interface;
 using WelmeLio.Core.Common;
@@ -31,7 +32,13 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
         public void RuleEdited()
         {
             _rule.Owner?.OnRuleEdited();
+            Edited?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// Raised after a setting of the rule was edited, for the cleaner's editor to pass on.
+        /// </summary>
+        public event EventHandler Edited;
 
         public bool ShowReplace
         {

@@ -48,7 +48,7 @@ namespace DataTools.Engine.Operation.Execution
             monitor.SetMessageTemplate("Processing row <%TaskPosition%> of <%TaskSize%>");
             IList<KeyValuePair<string, RecordTable>> outputs = Process(source, tracker, monitor);
             if (tracker.CancelRequested || !monitor.Running)
-                return 0;
+                return tracker.RowCount;
 
             monitor.SetMessageTemplate("Writing");
             foreach (var output in outputs)

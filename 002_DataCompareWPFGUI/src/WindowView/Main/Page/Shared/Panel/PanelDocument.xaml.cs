@@ -133,8 +133,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
                     (e.Key != Key.Left) && (e.Key != Key.Up) &&
                     (e.Key != Key.Right) && (e.Key != Key.Down))
                 {
-                    // Hide the block
+                    // Hide the block and give the grid back the focus the popup took
                     popBlock.IsOpen = false;
+                    gridView.Focus();
 
                     // Stop the event from going further
                     e.Handled = true;

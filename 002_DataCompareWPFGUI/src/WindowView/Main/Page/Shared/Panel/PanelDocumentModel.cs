@@ -259,21 +259,22 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         /// </summary>
         private ITextGridView GridView => _gridCurrent.Views.FirstOrDefault();
 
-        public void SelectColumns(int column, int count) => Selection = CellSelection.ColumnRange(column, count);
+        public void SelectColumns(int column, int count) => Selection = Clipped(CellSelection.ColumnRange(column, count));
 
-        public void SelectRows(int row, int count) => Selection = CellSelection.RowRange(row, count);
+        public void SelectRows(int row, int count) => Selection = Clipped(CellSelection.RowRange(row, count));
 
         public void SelectCells(CellRect cellRect) => Selection = CellSelection.CellRange(cellRect);
 
+        public void SelectAll(bool select) => Selection = Clipped(CellSelection.AllRange(select));
+
         /// <summary>
-        /// AllRange's open bounds (-1 .. int.MaxValue) are clipped to the rows and columns shown,
-        /// as the grid's own Select All does.
+        /// A row, column or all range's open bounds (-1 .. int.MaxValue) are clipped to the rows and
+        /// columns shown, as the grid's own selection does, so the compare steps start from it.
         /// </summary>
-        public void SelectAll(bool select)
+        private CellSelection Clipped(CellSelection range)
         {
-            var all = CellSelection.AllRange(select);
-            var bounds = all.Bounds.ClipToShape(all.Shape, ColumnCount, RowCount);
-            Selection = new CellSelection(all.Shape | (bounds.Size > 1 ? CellBlock.Shape.Block : bounds.Size == 1 ? CellBlock.Shape.Single : CellBlock.Shape.None), bounds);
+            var bounds = range.Bounds.ClipToShape(range.Shape, ColumnCount, RowCount);
+            return new CellSelection(range.Shape | (bounds.Size > 1 ? CellBlock.Shape.Block : bounds.Size == 1 ? CellBlock.Shape.Single : CellBlock.Shape.None), bounds);
         }
 
         /// <summary>
@@ -658,7 +659,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             Table table = columnMappings == null ? tracker.Result.Result : MapColumns(tracker.Result.Result, columnMappings);
             document.Configuration = tracker.Result.Configuration;
             document.ReplaceTable(table);
-            document.DocumentTable?.ResetDirty();
+            if (!string.IsNullOrEmpty(document.FileName))
+                document.DocumentTable?.ResetDirty();
             document.SourceSync();
             document.StorageStatus = StorageState.Loaded;
 
@@ -735,7 +737,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             }
 
             document.FileName = fileName;
-            document.DocumentTable?.ResetDirty();
+            if (!string.IsNullOrEmpty(document.FileName))
+                document.DocumentTable?.ResetDirty();
             document.UndoBroker.UndoStack.SetStorageMarker();
             document.SourceSync();
             document.StorageStatus = StorageState.Session;
