@@ -86,9 +86,9 @@ public class DataStreamTests : IDisposable
     [Fact]
     public void MainRunsExampleJobAsLite()
     {
-        string output = RunMain("Example.job");
+        string output = RunMain("Example.datajob");
 
-        string jobPath = Path.Combine(_folder, "Example.job");
+        string jobPath = Path.Combine(_folder, "Example.datajob");
         Assert.Contains($"Opening Job '{jobPath}'", output);
         Assert.Contains("Opening Cleaner '", output);
         Assert.Contains(" - maximum 3 files for Lite version", output);
@@ -104,7 +104,7 @@ public class DataStreamTests : IDisposable
     [Fact]
     public void VariablesChangeTheJob()
     {
-        JobRules jobRules = JobRules.FromFile(Path.Combine(_folder, "Example.job"));
+        JobRules jobRules = JobRules.FromFile(Path.Combine(_folder, "Example.datajob"));
         var variables = new Dictionary<string, string> { ["SOURCE-1.SOURCELOCATION"] = "in", ["Output-1.OutputLocation"] = "out", ["Output-1.Unknown"] = "x", ["Other.SourceLocation"] = "y" };
 
         Assert.Equal(2, ScriptJob.ApplyVariables(jobRules, variables));
@@ -187,7 +187,7 @@ public class DataStreamTests : IDisposable
     [Fact]
     public void CleanerFileIsReadFromJson()
     {
-        DataCleanRules cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.cleaner"));
+        DataCleanRules cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.dataclean"));
         RecordTable table = Clean(cleaner, "Name,City\nann,paris");
 
         Assert.Equal("City Upper Case", cleaner.Name);
@@ -201,7 +201,7 @@ public class DataStreamTests : IDisposable
     public void RenamingAnOpenedCleanerIsAChange()
     {
         JobRules job = JobRules.CreateNew();
-        job.CleanerReferences.Add(new CleanerReferenceEmbedded { Cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.cleaner")) });
+        job.CleanerReferences.Add(new CleanerReferenceEmbedded { Cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.dataclean")) });
         job.SaveAs(Path.Combine(_folder, "Embedded.job"));
         DataCleanRules cleaner = JobRules.FromFile(Path.Combine(_folder, "Embedded.job")).CleanerReferences.OfType<CleanerReferenceEmbedded>().Single().Cleaner;
         Assert.False(cleaner.HasChanged());
@@ -224,6 +224,27 @@ public class DataStreamTests : IDisposable
             manager.StartProcessing();
             while (manager.IsActive())
                 System.Threading.Thread.Sleep(50);
+        }
+    }
+
+    /// <summary>
+    /// A clean task's LastChange moves once the worker has set its end status (after the action's
+    /// TaskComplete), so the progress popup's item takes up its final status.
+    /// </summary>
+    [Fact]
+    public void TrackerLastChangeMovesWhenTheTasksEndStatusIsSet()
+    {
+        DescriptorPair pair = JobRules.FromFile(Path.Combine(_folder, "Example.datajob")).CreateExecutor(new TestEnvironment()).CreateDescriptors().First();
+        using (JobExecuteManager manager = new JobExecuteManager())
+        {
+            bool ended = false;
+            DateTime? atActionEnd = null;
+            manager.TaskComplete += (sender, args) => { atActionEnd = args.Tracker.LastChange; ended = true; };
+            DataCleanTracker tracker = manager.QueueCleanTask(pair.Source, null, null);
+            manager.StartProcessing();
+
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => ended && tracker.LastChange != atActionEnd, 5000));
+            Assert.Equal(WelmeLio.Core.Architecture.AsyncWorker.ActionState.Status.Complete, tracker.Status);
         }
     }
 
@@ -252,7 +273,7 @@ public class DataStreamTests : IDisposable
         string elsewhere = Path.Combine(_folder, "elsewhere");
         Directory.CreateDirectory(elsewhere);
 
-        string output = RunMainIn(elsewhere, "\"" + Path.Combine(_folder, "Split.job") + "\"");
+        string output = RunMainIn(elsewhere, "\"" + Path.Combine(_folder, "Split.datajob") + "\"");
 
         Assert.Contains(" - maximum 3 files for Lite version", output);
         Assert.Equal(3, output.Split('\n').Count(line => line.Contains(".json - Complete at 3")));

@@ -86,6 +86,32 @@ public class DataToolsTests : IDisposable
         Assert.Equal(new[] { 1, 2, 3 }, probe.RowCounts);
     }
 
+    /// <summary>
+    /// An operation's LastChange moves once the worker has set its end status (after the action's
+    /// TaskComplete), so DataTools' status takes up the final one.
+    /// </summary>
+    [Fact]
+    public void TrackerLastChangeMovesWhenTheOperationsEndStatusIsSet()
+    {
+        var operation = new OperationDefinition_DeduplicateRow
+        {
+            FileNameSource = WriteFile("rows.csv", "Id\r\n1\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "out.csv"),
+        };
+        operation.ColumnsKey.Add(new ColumnRef { Name = "Id" });
+        using (var manager = new JobExecuteManager())
+        {
+            bool ended = false;
+            DateTime? atActionEnd = null;
+            manager.TaskComplete += (sender, args) => { atActionEnd = args.Tracker.LastChange; ended = true; };
+            DataCleanTracker tracker = manager.QueueCleanTask((IDataCleanTask)operation.CreateExecutor(ext => DataProfileHelper.FindFromExtension(DataProfileHelper.CreateDefaults(), ext)));
+            manager.StartProcessing();
+
+            Assert.True(SpinWait.SpinUntil(() => ended && tracker.LastChange != atActionEnd, 5000));
+            Assert.Equal(ActionState.Status.Complete, tracker.Status);
+        }
+    }
+
     [Fact]
     public void DeduplicateKeepsFirstOfEachKeyAndDropsKeysOfTheCompareFile()
     {

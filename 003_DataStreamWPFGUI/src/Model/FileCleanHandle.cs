@@ -36,7 +36,6 @@ namespace DataStream.WPFGUI.Model
         private bool _outputFile;
         private DateTime? _trackerFirstChange;
         private DateTime? _trackerLastChange;
-        private ActionState.Status? _trackerLastStatus;
         private DataCleanTracker _trackerTask;
 
         private RelayCommand _cmdOpenLocation;
@@ -275,9 +274,9 @@ namespace DataStream.WPFGUI.Model
 
         /// <summary>
         /// Polled by the caller. It raises change notifications only when the tracker's LastChange
-        /// or status has moved, or when forced.
+        /// has moved, or when forced.
         /// </summary>
-        public bool CheckChanged(bool forceUpdate = false)
+        public bool CheckChanged(bool forceUpdate)
         {
             if (_trackerTask == null)
             {
@@ -286,10 +285,8 @@ namespace DataStream.WPFGUI.Model
 
             // Note: Using refresh to identify any additional action added that should be tracked against this handle 
             //   - May be able to resolve this in another class using the job/action hooks into actions, but a manual refresh provides same results
-            // A task's last change is marked before it completes, so its status is compared too.
-            if ((forceUpdate) || (_trackerLastChange != _trackerTask.LastChange) || (_trackerLastStatus != _trackerTask.Status))
+            if ((forceUpdate) || (_trackerLastChange != _trackerTask.LastChange))
             {
-                _trackerLastStatus = _trackerTask.Status;
                 if (_trackerFirstChange == null)
                 {
                     // The first observed change marks the start of Duration.

@@ -173,7 +173,7 @@ namespace DataStream.WPFGUI.Model
 
                 // Called for every item, not only the moved ones, so each item's change flag is
                 // consumed on every pass.
-                bool hasChanged = item.CheckChanged();
+                bool hasChanged = item.CheckChanged(false);
 
                 bool allowUpdate = false;
                 switch (item.Status)

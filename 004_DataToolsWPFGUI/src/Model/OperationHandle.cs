@@ -32,7 +32,6 @@ namespace DataTools.WPFGUI.Model
     private          Boolean            _outputFile;
     private          DateTime?          _trackerFirstChange;
     private          DateTime?          _trackerLastChange;
-    private          ActionState.Status? _trackerLastStatus;
     private          DataCleanTracker   _trackerTask;
     private          RelayCommand       _cmdOpenLocation;
 
@@ -136,18 +135,16 @@ namespace DataTools.WPFGUI.Model
     }
 
     /// <summary>
-    /// Raises Duration, Status and Message only when the tracker's LastChange or status moved or
-    /// forceUpdate is set; returns whether it did.
+    /// Raises Duration, Status and Message only when the tracker's LastChange moved or forceUpdate
+    /// is set; returns whether it did.
     /// </summary>
     public Boolean CheckChanged(Boolean forceUpdate)
     {
       if (_trackerTask == null)
         return false;
 
-      // A task's last change is marked before it completes, so its status is compared too.
-      if (forceUpdate || _trackerLastChange != _trackerTask.LastChange || _trackerLastStatus != _trackerTask.Status)
+      if (forceUpdate || _trackerLastChange != _trackerTask.LastChange)
       {
-        _trackerLastStatus = _trackerTask.Status;
         // The first observed change starts the Duration clock, so Duration measures from the first
         // poll that sees a change, not from queuing.
         if (_trackerFirstChange == null)

@@ -75,7 +75,9 @@ namespace DataApp.Shared.Engine.DataClean
 
         internal void MarkChange()
         {
-            _lastChange = DateTime.Now;
+            // Each mark moves LastChange, even within one tick of the clock (the end follows the last row).
+            DateTime now = DateTime.Now;
+            _lastChange = (_lastChange >= now) ? _lastChange.Value.AddTicks(1) : now;
         }
 
         internal void Attach(ITracker tracker)

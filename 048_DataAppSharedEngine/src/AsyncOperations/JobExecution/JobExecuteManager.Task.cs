@@ -26,10 +26,9 @@ namespace DataApp.Shared.Engine.AsyncOperations.JobExecution
                 }
                 finally
                 {
-                    tracker.MarkChange();
                     OnTaskComplete(tracker);
                 }
-            }, null));
+            }, completed => tracker.MarkChange()));
             lock (_syncLock)
             {
                 _trackers.Add(tracker);

@@ -51,7 +51,7 @@ namespace DataApp.Shared.Engine.AsyncOperations.JobExecution
                 Manager = this
             };
 
-            tracker.Attach(_background.Start<DataCleanTaskParams, DataCleanTracker>(taskParams, () => new DataCleanTask(), null));
+            tracker.Attach(_background.Start<DataCleanTaskParams, DataCleanTracker>(taskParams, () => new DataCleanTask(), completed => tracker.MarkChange()));
             lock (_syncLock)
             {
                 _trackers.Add(tracker);

@@ -50,7 +50,6 @@ namespace DataApp.Shared.Engine.AsyncOperations.JobExecution.Shared
             }
             finally
             {
-                taskParams.Tracker.MarkChange();
                 taskParams.Manager?.OnTaskComplete(taskParams.Tracker);
             }
         }

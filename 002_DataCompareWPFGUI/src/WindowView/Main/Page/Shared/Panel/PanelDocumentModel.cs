@@ -737,8 +737,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             }
 
             document.FileName = fileName;
-            if (!string.IsNullOrEmpty(document.FileName))
-                document.DocumentTable?.ResetDirty();
+            document.DocumentTable?.ResetDirty();
             document.UndoBroker.UndoStack.SetStorageMarker();
             document.SourceSync();
             document.StorageStatus = StorageState.Session;
