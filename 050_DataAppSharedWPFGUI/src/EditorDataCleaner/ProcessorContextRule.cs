@@ -1,3 +1,4 @@
+using System;
 using DataApp.Shared.Engine.DataClean.Processors.Operation.Cell.Shared;
 using DataApp.Shared.Engine.DataCleanContext;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
@@ -11,14 +12,23 @@ namespace DataApp.Shared.WPFGUI.EditorDataCleaner
     /// </summary>
     public class ProcessorContextRule : ProcessorContextDirect
     {
-        private readonly View _view;
+        private readonly Func<View> _view;
 
         public ProcessorContextRule(View view)
+            : this(() => view)
+        {
+        }
+
+        /// <summary>
+        /// Reads the view at each use, for a search that goes on while its document is reloaded or
+        /// replaced.
+        /// </summary>
+        public ProcessorContextRule(Func<View> view)
         {
             _view = view;
         }
 
-        public View View => _view;
+        public View View => _view();
 
         public ProcessorOperationCell_Base CellProcessor { get; set; }
 
@@ -40,15 +50,16 @@ namespace DataApp.Shared.WPFGUI.EditorDataCleaner
         /// </summary>
         public bool IsMatch(int column, int row, string text)
         {
-            if (CellProcessor == null || _view == null || column < 0 || column >= _view.Columns.Count)
+            var view = View;
+            if (CellProcessor == null || view == null || column < 0 || column >= view.Columns.Count)
                 return false;
 
             bool? match = CellProcessor.IsMatch(text);
             if (match.HasValue)
                 return match.Value;
 
-            var rowValue = row >= 0 && row < _view.Rows.Count ? _view.Rows[row] : null;
-            return !string.Equals(ProcessValue(_view.Columns[column], rowValue, row, text), text);
+            var rowValue = row >= 0 && row < view.Rows.Count ? view.Rows[row] : null;
+            return !string.Equals(ProcessValue(view.Columns[column], rowValue, row, text), text);
         }
     }
 }

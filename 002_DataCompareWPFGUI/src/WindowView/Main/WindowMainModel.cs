@@ -654,9 +654,11 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
         public ICommand CommandDelete => _cmdDelete ??= Action(objParam => new CmdActionDeleteView(), CmdActionDeleteView.CanExecute);
 
-        public ICommand CommandAutoSizeColumnWidth => _cmdAutoSizeColumnWidth ??= Action(objParam => new CmdActionAutoSizeColumnWidth(), CmdActionAutoSizeColumnWidth.CanExecute);
+        public ICommand CommandAutoSizeColumnWidth => _cmdAutoSizeColumnWidth ??= Action(objParam => new CmdActionAutoSizeColumnWidth(),
+            (context, objParam) => context.ResolveSide().Presenter != null && CmdActionAutoSizeColumnWidth.CanExecute(context, objParam));
 
-        public ICommand CommandSetLineHeightMode => _cmdSetLineHeightMode ??= Action(objParam => new CmdActionSetLineHeightMode(), CmdActionSetLineHeightMode.CanExecute);
+        public ICommand CommandSetLineHeightMode => _cmdSetLineHeightMode ??= Action(objParam => new CmdActionSetLineHeightMode(),
+            (context, objParam) => context.ResolveSide().Presenter != null && CmdActionSetLineHeightMode.CanExecute(context, objParam));
 
         public ICommand CommandZoom => _cmdZoom ??= Action(objParam => new CmdActionZoom(), CmdActionZoom.CanExecute);
 

@@ -178,9 +178,14 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
             }
         }
 
+        /// <summary>
+        /// A side showing its start panel has no document; it takes the current side's grid (none
+        /// when it is the current side), so zoom and column sizing, which work on both sides, size
+        /// the one document.
+        /// </summary>
         public ActionContext ActionContext => new ActionContext(
-            new DocumentContext(DocumentLeft?.DataDocument, DocumentLeft),
-            new DocumentContext(DocumentRight?.DataDocument, DocumentRight),
+            new DocumentContext(DocumentLeft?.DataDocument, DocumentLeft ?? DocumentCurrent),
+            new DocumentContext(DocumentRight?.DataDocument, DocumentRight ?? DocumentCurrent),
             _compareDocument)
         {
             Orientation = _documentSide

@@ -81,7 +81,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
             _ruleHost = new DataCleanCellRuleHost();
             _ruleHost.CleanerChanged += _ruleHost_CleanerChanged;
 
-            _processorContext = new ProcessorContextRule(DataView);
+            _processorContext = new ProcessorContextRule(() => DataView);
             _searchHighlight = new SearchHighlightEffect(_processorContext);
 
             // Starts in Selection scope only when a block is selected, so a single cursor cell
