@@ -1,11 +1,21 @@
+using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using DataCompare.Engine.Actions.AsyncView;
+using DataCompare.Engine.Actions.Constant;
+using DataCompare.Engine.Actions.Shared.Model;
 using DataCompare.Engine.AsyncOperations.DocumentAnalyser.Actions;
 using DataCompare.Engine.Document;
+using DataCompare.Engine.Document.Compare;
+using DataCompare.WPFGUI.ActionView.CompareNavigate;
 using DataCompare.WPFGUI.ViewControl.ColumnSelectMap;
+using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Interface;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
 using Xunit;
 
 public class CompareTests
@@ -63,6 +73,84 @@ public class CompareTests
         Assert.Equal(1, summary.ColumnCount);
         Assert.Equal(1, summary.RowCount);
         Assert.Equal(1, summary.CellCount);
+    }
+
+    /// <summary>
+    /// Stands in for PanelDocumentModel, whose WPF grid can't load here: it keeps the selection,
+    /// shows the document's view and makes the cell iterator as the panel does; every other member
+    /// answers its default.
+    /// </summary>
+    private class PanelStandIn : RealProxy
+    {
+        private readonly DataDocument _document;
+        private CellSelection _selection = new CellSelection();
+
+        public PanelStandIn(DataDocument document) : base(typeof(IDocumentPanelData)) { _document = document; }
+
+        public override IMessage Invoke(IMessage message)
+        {
+            var call = (IMethodCallMessage)message;
+            var type = ((MethodInfo)call.MethodBase).ReturnType;
+            object result = type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            switch (call.MethodName)
+            {
+                case "get_DocumentView": result = _document.MainView; break;
+                case "get_Selection": result = _selection; break;
+                case "set_Selection": _selection = (CellSelection)call.Args[0]; break;
+                case "CreateCellIterator" when call.ArgCount == 3:
+                    result = new CellIterator((CellRect)call.Args[0]) { Wrap = (bool)call.Args[2], Position = (Cell)call.Args[1] };
+                    break;
+            }
+            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+        }
+    }
+
+    /// <summary>
+    /// The Differences panel's First/Previous/Next/Last: CmdActionCellNavigate on the context the
+    /// page joins (both sides' documents and panels, the comparison, the left side current) stops
+    /// on each differing cell in turn, and a step past the last one leaves the selection and says
+    /// so. Before any selection, Previous starts from the last cell.
+    /// </summary>
+    [Fact]
+    public void CellStepsVisitEachDifferenceBothWays()
+    {
+        var left = Document("Id,Name,Note\n1,Ann,x\n2,Bob,y\n3,Cid,z");
+        var right = Document("Id,Name,Note\n1,Ann,q\n2,Bea,y\n3,Cid,w");
+        var columnMap = new ColumnSelectMapControlModel
+        {
+            SourceColumnsLeft = left.MainView.DataView.Columns,
+            SourceColumnsRight = right.MainView.DataView.Columns
+        };
+        columnMap.CommandAutoMap.Execute("N");
+        var parameters = new CompareDocumentsParams
+        {
+            LeftView = left.MainView.DataView,
+            RightView = right.MainView.DataView,
+            ColumnMap = columnMap.CreateMap().ToArray(),
+            Region = CultureInfo.InvariantCulture
+        };
+        var tracker = Background.CreatePrivate().Start<CompareDocumentsAction, CompareDocumentsParams, CompareDocumentsResult>(parameters, null);
+        Assert.True(tracker.WaitComplete(10000));
+        DocumentCompare compare = tracker.Result.Result;
+
+        var panelLeft = (IDocumentPanelData)new PanelStandIn(left).GetTransparentProxy();
+        var panelRight = (IDocumentPanelData)new PanelStandIn(right).GetTransparentProxy();
+        var context = new ActionContext(new DocumentContext(left, panelLeft), new DocumentContext(right, panelRight), compare)
+        {
+            Orientation = DocumentSide.Left
+        };
+        string Step(NavigationType navigationType)
+        {
+            var action = new CmdActionCellNavigate();
+            Assert.True(CmdActionCellNavigate.CanExecute(context, navigationType));
+            action.Execute(context, navigationType);
+            return panelLeft.Selection.Bounds.TopLeftCell() + (action.ResultMessage == null ? "" : " none");
+        }
+
+        var steps = new[] { NavigationType.Previous, NavigationType.First, NavigationType.Next, NavigationType.Next, NavigationType.Next,
+            NavigationType.Previous, NavigationType.Previous, NavigationType.Previous, NavigationType.Last };
+        Assert.Equal(new[] { "[2,2]", "[2,0]", "[1,1]", "[2,2]", "[2,2] none", "[1,1]", "[2,0]", "[2,0] none", "[2,2]" },
+            steps.Select(Step).ToArray());
     }
 }
 

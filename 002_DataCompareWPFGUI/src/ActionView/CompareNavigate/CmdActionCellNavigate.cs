@@ -52,11 +52,11 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
             Cell gotoCell = Cell.Empty;
             bool includeCurrent = false;
             Cell topLeft = new Cell(0, 0);
-            // The far corner is the column count by the row count, one step past the last index on
-            // each axis. With 5 columns and 10 rows it is (5, 10).
+            // The far corner is the last column by the last row, as CellRect is inclusive. With 5
+            // columns and 10 rows it is (4, 9).
             Cell bottomRight = new Cell(
-                context.CompareDocument.ResolveColumns(context.LeftActive).Count,
-                context.CompareDocument.RowsCompare.Count);
+                context.CompareDocument.ResolveColumns(context.LeftActive).Count - 1,
+                context.CompareDocument.RowsCompare.Count - 1);
             if (navType.HasValue)
             {
                 switch (navType.Value)
@@ -78,6 +78,7 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                         else
                         {
                             gotoCell = bottomRight;
+                            includeCurrent = true;
                         }
                         break;
                     case NavigationType.Next:
@@ -106,6 +107,8 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                         break;
                     case NavigationType.Previous:
                         gotoCell = selection.HasBounds() ? selection.Bounds.BottomRightCell() : bottomRight;
+                        // Without a selection the last cell is the first one tested.
+                        includeCurrent = !selection.HasBounds();
                         break;
                 }
             }

@@ -658,6 +658,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             document.StorageStatus = StorageState.CheckingLicense;
             Table table = columnMappings == null ? tracker.Result.Result : MapColumns(tracker.Result.Result, columnMappings);
             document.Configuration = tracker.Result.Configuration;
+            // A comparison reads the view that ReplaceTable disposes, so it ends first.
+            DocumentPage?.ClearDocumentCompare();
             document.ReplaceTable(table);
             if (!string.IsNullOrEmpty(document.FileName))
                 document.DocumentTable?.ResetDirty();
