@@ -109,13 +109,13 @@ public class CompareTests
     /// The Differences panel's First/Previous/Next/Last: CmdActionCellNavigate on the context the
     /// page joins (both sides' documents and panels, the comparison, the left side current) stops
     /// on each differing cell in turn, and a step past the last one leaves the selection and says
-    /// so. Before any selection, Previous starts from the last cell.
+    /// so. Before any selection, Next starts from the first cell and Previous from the last.
     /// </summary>
     [Fact]
     public void CellStepsVisitEachDifferenceBothWays()
     {
         var left = Document("Id,Name,Note\n1,Ann,x\n2,Bob,y\n3,Cid,z");
-        var right = Document("Id,Name,Note\n1,Ann,q\n2,Bea,y\n3,Cid,w");
+        var right = Document("Id,Name,Note\n9,Ann,q\n2,Bea,y\n3,Cid,w");
         var columnMap = new ColumnSelectMapControlModel
         {
             SourceColumnsLeft = left.MainView.DataView.Columns,
@@ -147,10 +147,12 @@ public class CompareTests
             return panelLeft.Selection.Bounds.TopLeftCell() + (action.ResultMessage == null ? "" : " none");
         }
 
-        var steps = new[] { NavigationType.Previous, NavigationType.First, NavigationType.Next, NavigationType.Next, NavigationType.Next,
-            NavigationType.Previous, NavigationType.Previous, NavigationType.Previous, NavigationType.Last };
-        Assert.Equal(new[] { "[2,2]", "[2,0]", "[1,1]", "[2,2]", "[2,2] none", "[1,1]", "[2,0]", "[2,0] none", "[2,2]" },
+        var steps = new[] { NavigationType.Next, NavigationType.Next, NavigationType.Next, NavigationType.Next, NavigationType.Next,
+            NavigationType.Previous, NavigationType.Previous, NavigationType.Previous, NavigationType.Previous, NavigationType.Last, NavigationType.First };
+        Assert.Equal(new[] { "[0,0]", "[2,0]", "[1,1]", "[2,2]", "[2,2] none", "[1,1]", "[2,0]", "[0,0]", "[0,0] none", "[2,2]", "[0,0]" },
             steps.Select(Step).ToArray());
+        panelLeft.Selection = new CellSelection();
+        Assert.Equal("[2,2]", Step(NavigationType.Previous));
     }
 }
 

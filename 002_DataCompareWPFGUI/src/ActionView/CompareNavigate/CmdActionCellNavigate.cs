@@ -57,6 +57,12 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
             Cell bottomRight = new Cell(
                 context.CompareDocument.ResolveColumns(context.LeftActive).Count - 1,
                 context.CompareDocument.RowsCompare.Count - 1);
+            // A comparison left with no rows or columns has no cell to find.
+            if (bottomRight.Row < 0 || bottomRight.Column < 0)
+            {
+                ResultMessage = "No cell found.";
+                return null;
+            }
             if (navType.HasValue)
             {
                 switch (navType.Value)
@@ -83,9 +89,9 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                         break;
                     case NavigationType.Next:
                         // Next starts at the selection's top-left without including it, so the
-                        // current cell itself is skipped.
+                        // current cell itself is skipped; with no selection the first cell is tested.
                         gotoCell = selection.HasBounds() ? selection.Bounds.TopLeftCell() : topLeft;
-
+                        includeCurrent = !selection.HasBounds();
                         break;
                     case NavigationType.Last:
                         gotoCell = bottomRight;
@@ -102,7 +108,8 @@ namespace DataCompare.WPFGUI.ActionView.CompareNavigate
                         }
                         else
                         {
-                            gotoCell = bottomRight;
+                            gotoCell = topLeft;
+                            includeCurrent = true;
                         }
                         break;
                     case NavigationType.Previous:

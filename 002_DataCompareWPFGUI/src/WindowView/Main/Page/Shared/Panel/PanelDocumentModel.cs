@@ -28,6 +28,7 @@ using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
@@ -372,17 +373,30 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
 
         public ICellIterator CreateCellIterator(CellRect bounds, bool wrap)
         {
-            return new CellIterator(bounds) { Wrap = wrap };
+            return AtCurrentCell(new CellIterator(bounds) { Wrap = wrap });
         }
 
         public ICellIterator CreateCellColumnIterator(CellRect bounds, bool wrap)
         {
-            return new CellColumnIterator(bounds) { Wrap = wrap };
+            return AtCurrentCell(new CellColumnIterator(bounds) { Wrap = wrap });
         }
 
         public ICellIterator CreateColumnIterator(CellRect bounds, bool wrap)
         {
-            return new ColumnIterator(bounds) { Wrap = wrap };
+            return AtCurrentCell(new ColumnIterator(bounds) { Wrap = wrap });
+        }
+
+        /// <summary>
+        /// Searches step from the selection's top-left cell, or from the first cell when nothing is
+        /// selected.
+        /// </summary>
+        private ICellIterator AtCurrentCell(ICellIterator iterator)
+        {
+            if (Selection.HasBounds())
+                iterator.Position = Selection.Bounds.TopLeftCell();
+            else
+                iterator.MoveFirst();
+            return iterator;
         }
 
         public ICellIterator CreateCellIterator(CellRect bounds, Cell position, bool wrap)

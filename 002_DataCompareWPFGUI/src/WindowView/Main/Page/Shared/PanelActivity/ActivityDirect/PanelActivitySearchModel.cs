@@ -725,6 +725,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
 
         protected override void OnDocumentChanged()
         {
+            // Another document's selection replaces the frozen one.
+            CaptureSelection();
             UpdateViewBounds();
             if (DocumentPanel != null)
                 CheckHighlight();
