@@ -387,12 +387,14 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         }
 
         /// <summary>
-        /// Searches step from the selection's top-left cell, or from the first cell when nothing is
-        /// selected.
+        /// Searches step from the selection's top-left cell (a column's heading when columns are
+        /// selected), or from the first cell when nothing is selected.
         /// </summary>
         private ICellIterator AtCurrentCell(ICellIterator iterator)
         {
-            if (Selection.HasBounds())
+            if (Selection.IsColumns() && !Selection.Bounds.IsEmpty())
+                iterator.Position = new Cell(Selection.Bounds.LeftColumn, -1);
+            else if (Selection.HasBounds())
                 iterator.Position = Selection.Bounds.TopLeftCell();
             else
                 iterator.MoveFirst();

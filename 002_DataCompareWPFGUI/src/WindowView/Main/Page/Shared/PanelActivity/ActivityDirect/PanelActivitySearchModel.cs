@@ -725,8 +725,10 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
 
         protected override void OnDocumentChanged()
         {
-            // Another document's selection replaces the frozen one.
+            // Another document's selection replaces the frozen one, and its cell is tested first.
+            _findCurrent = true;
             CaptureSelection();
+            UpdatePreview();
             UpdateViewBounds();
             if (DocumentPanel != null)
                 CheckHighlight();
