@@ -330,7 +330,8 @@ namespace DataCompare.WPFGUI.WindowView.Main
             else
             {
                 page.UpdateClosePending(true);
-                page.Documents_Save(false);
+                if (!page.Documents_Save(false))
+                    page.UpdateClosePending(false);
             }
         }
 

@@ -8,6 +8,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
     /// </summary>
     public interface ITextGridView
     {
+        bool IsEditing { get; }
         string EditingCellValue { get; }
 
         bool SetColumnScrollPercent(double scrollPositionPerc);

@@ -53,7 +53,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         private CellSelection _selection = new CellSelection();
         private BlockPanelType _blockPanel;
         private bool _readOnly;
-        private bool _editorVisible;
         private int? _frozenColumn;
         private int _holdNotify;
         private bool _notifyPending;
@@ -253,12 +252,13 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
 
         public int? FrozenRow => _gridCurrent.GetFrozenRows();
 
-        public bool IsEditorVisible => _editorVisible;
+        public bool IsEditorVisible => GridView?.IsEditing == true;
 
         /// <summary>
-        /// The grid control showing this panel; null before it is laid out.
+        /// The grid control showing this panel now, the one attached last (a tab's content is built
+        /// again on each switch); null before it is laid out.
         /// </summary>
-        private ITextGridView GridView => _gridCurrent.Views.FirstOrDefault();
+        private ITextGridView GridView => _gridCurrent.Views.LastOrDefault();
 
         public void SelectColumns(int column, int count) => Selection = Clipped(CellSelection.ColumnRange(column, count));
 
@@ -297,19 +297,16 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
 
         public void ShowColumnEditor()
         {
-            _editorVisible = true;
             GridView?.ShowInlineColumnEditor();
         }
 
         public void ShowCellEditor(bool overWrite)
         {
-            _editorVisible = true;
             GridView?.ShowInlineCellEditor(overWrite);
         }
 
         public void HideCellEditor(bool saveValue)
         {
-            _editorVisible = false;
             GridView?.HideInlineEditor(saveValue);
         }
 
@@ -419,7 +416,6 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
 
         public void OnViewDetaching()
         {
-            _editorVisible = false;
         }
 
         public void RefreshGridLayout()
@@ -463,7 +459,15 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
                 || !(otherPanel._gridCurrent is GridViewModelCompare compareOther))
                 return false;
 
-            var sync = new GridViewSync(compareThis, compareOther);
+            // Width sync maps each column of this side to the other side's column the comparison pairs it with.
+            var compare = compareThis.DataSource;
+            bool left = ReferenceEquals(compare.ViewLeft, DocumentView?.DataView);
+            var columnsOther = compare.ResolveColumns(!left).ToList();
+            var columnMap = compare.ResolveColumns(left)
+                .Select((column, index) => (Left: index,
+                    Right: columnsOther.FindIndex(other => other.ColumnViewID == column.ColumnMappedID)))
+                .Where(map => map.Right >= 0).ToArray();
+            var sync = new GridViewSync(compareThis, compareOther, columnMap);
             compareThis.GridViewWidthSync = sync;
             compareOther.GridViewWidthSync = sync;
             return true;
@@ -638,7 +642,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             var profile = DataProfileHelper.FindFromExtension(SharedResource.DataProfiles, Path.GetExtension(fileName));
             var userSettings = AppFacilities.UserSettings;
             IConfiguration configuration = profile?.ToConfiguration(false) ?? _dataDocument?.Configuration;
-            configuration = configuration?.FileNameToCompressed(fileName)?.ApplySettings(AppFacilities.AppSettings, false);
+            configuration = configuration?.FileNameToCompressed(fileName)?.ApplySettings(AppFacilities.AppSettings, false)
+                ?.ApplyDefaults(AppFacilities.AppSettings, false);
 
             return AdapterMacros.CreateCSVFileAdaptor(fileName, configuration,
                 userSettings.FetchExchangeOptionsFile(userSettings.ShouldAutoDetectFile(fileName)));
@@ -674,8 +679,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             document.StorageStatus = StorageState.CheckingLicense;
             Table table = columnMappings == null ? tracker.Result.Result : MapColumns(tracker.Result.Result, columnMappings);
             document.Configuration = tracker.Result.Configuration;
-            // A comparison reads the view that ReplaceTable disposes, so it ends first.
+            // A comparison and the grid read the view that ReplaceTable disposes, so they let go first.
             DocumentPage?.ClearDocumentCompare();
+            _gridModel.DataSource = null;
             document.ReplaceTable(table);
             if (!string.IsNullOrEmpty(document.FileName))
                 document.DocumentTable?.ResetDirty();
@@ -761,8 +767,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             document.StorageStatus = StorageState.Session;
 
             UpdateTitle();
-            UpdateStatus();
+            // Recent Files takes the name before UpdateStatus can close a page whose close is pending.
             PageContainer?.Document_AfterSave(this);
+            UpdateStatus();
 
             if (closeOnComplete)
                 Document_Close();

@@ -89,6 +89,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
             _editScopeApply = (DocumentPanel != null && DocumentPanel.Selection.IsBlock()) ? EditScope.Selection : EditScope.Document;
 
             CaptureSelection();
+            UpdateViewBounds();
 
             // Set last, once the rule host, the processor context and the snapshot are ready,
             // because the setter loads the rule and starts a count.
@@ -739,6 +740,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
 
         protected override void OnDocumentLoaded()
         {
+            // A reload keeps the frozen block, clipped to the rows and columns the file has now.
+            _selectionSnapShot = _selectionSnapShot?.CheckSelection(DataView);
             UpdateViewBounds();
             if (DocumentPanel != null)
                 CheckHighlight();
