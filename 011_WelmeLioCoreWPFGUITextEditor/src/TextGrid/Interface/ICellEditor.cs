@@ -1,15 +1,16 @@
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface
 {
     /// <summary>
-    /// How the inline editor takes the cell's text: replacing it, appending to it, inserting at the start,
-    /// or starting from typed text.
+    /// How the inline editor takes the cell's text: replacing it (Overwrite, which the editor names
+    /// Insert: all selected, so typing replaces it) or appending to it (Append, which the editor names
+    /// TextType: the caret after the text).
     /// </summary>
     public enum EditStartMode
     {
         Overwrite,
         Append,
-        Insert,
-        TextType
+        Insert = Overwrite,
+        TextType = Append
     }
 
     /// <summary>
