@@ -27,17 +27,17 @@ public partial class ColumnSelectMapControl : UserControl, IViewModelContainer
     private void ListColumnsSource_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         if(sender is ListBox listbox)
-        if(listbox.ItemsSource is ColumnItemCollection cic)
+        if(listbox.ItemsSource is ColumnSelectCollection cic)
         {
             // Forward only the items of the list's own item type. Other objects in the change sets
             // are dropped by OfType.
-            cic.UpdateVirtualisedViewItems(e.AddedItems.OfType<ColumnItem>(), e.RemovedItems.OfType<ColumnItem>());
+            cic.UpdateVirtualisedViewItems(e.AddedItems.OfType<ColumnSelect>(), e.RemovedItems.OfType<ColumnSelect>());
 
             // Only when the change removes several items and adds none (as a clear-all or collapse
             // of the selection can) does this run. Every item not still selected is then pushed to
             // false. Single deselections skip it, being covered by the update above.
             if (e.AddedItems.Count ==0 && e.RemovedItems.Count > 1){
-                cic.UpdateViewItemsNotIn(listbox.SelectedItems.OfType<ColumnItem>(), false);
+                cic.UpdateViewItemsNotIn(listbox.SelectedItems.OfType<ColumnSelect>(), false);
             }
         }
     }
