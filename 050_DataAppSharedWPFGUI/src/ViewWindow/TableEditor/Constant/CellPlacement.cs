@@ -26,8 +26,8 @@ namespace DataApp.Shared.WPFGUI.ViewWindow.TableEditor.Constant
         Transparent,
 
         /// <summary>
-        /// Replace, with the replace-all flag set.
+        /// The same placement as Transparent: Replace, with the replace-all flag set.
         /// </summary>
-        ReplaceAll
+        ReplaceAll = Transparent
     }
 }
