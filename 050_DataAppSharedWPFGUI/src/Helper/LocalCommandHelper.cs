@@ -18,8 +18,10 @@ namespace DataApp.Shared.WPFGUI.Helper
             yield return ApplicationCommands.Undo;
             yield return ApplicationCommands.Redo;
             yield return ApplicationCommands.SelectAll;
+            // Each product offers its own "Close Current Message" (NavigationExCommands.MessageBarClose).
             foreach (RoutedCommand command in CommandHelper.GetCommands(typeof(CoreCommands)))
-                yield return command;
+                if (command != CoreCommands.MessageBarClose)
+                    yield return command;
         }
 
         /// <summary>
