@@ -123,12 +123,14 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
         }
 
         /// <summary>
-        /// Selects a rule, usually one just added.
+        /// Selects a rule, usually one just added (elsewhere, as the Data Designer does), which the
+        /// parent hears of.
         /// </summary>
         public void ShowRule(CleanRule_Base rule)
         {
             RefreshRules();
             SelectedRule = rule;
+            _parent?.CleanerChanged(this);
         }
 
         private bool CanSelected(object objParam) => _dataCleaner != null && FindList(_selectedRule) != null;
