@@ -174,7 +174,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
             // this slot is still checked.
             while (nItem < _treeRoot.Children.Count)
             {
-                if (_treeRoot.Children[nItem] is ProfileTreeItemProfile ff && ff.Rule.ID == ruleID)
+                if (_treeRoot.Children[nItem] is ProfileTreeItemProfile ff && ff.Rule?.ID == ruleID)
                 {
                     _treeRoot.Children.RemoveAt(nItem);
                     result++;
