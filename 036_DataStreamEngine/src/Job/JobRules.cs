@@ -92,6 +92,8 @@ namespace DataStream.Engine.Job
             JobRules jobRules = JSON.Decode<JobRules>(File.ReadAllText(fileName, Encoding.UTF8));
             jobRules.FileName = fileName;
             jobRules.ResetChanged();
+            // Reading the rules recorded their inserts: a Job opens with nothing to undo.
+            jobRules._undoSteps.Clear();
             // Embedded Cleaners are read into their references rule by rule: as read, they are unchanged.
             foreach (CleanerReferenceEmbedded reference in jobRules.CleanerReferences.OfType<CleanerReferenceEmbedded>())
                 reference.Cleaner?.ResetChanged();

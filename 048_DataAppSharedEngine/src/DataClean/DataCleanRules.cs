@@ -89,7 +89,8 @@ namespace DataApp.Shared.Engine.DataClean
         }
 
         /// <summary>
-        /// A Cleaner saved without a name is named after its file.
+        /// A Cleaner saved without a name is named after its file. Once read, its edits are kept
+        /// for undo, as a new Cleaner's are.
         /// </summary>
         public static DataCleanRules FromFile(string fileName)
         {
@@ -98,6 +99,7 @@ namespace DataApp.Shared.Engine.DataClean
             if (string.IsNullOrEmpty(cleanRules.Name))
                 cleanRules.Name = Path.GetFileNameWithoutExtension(fileName);
             cleanRules._savedChangeCount = cleanRules._changeCount;
+            cleanRules.UndoEnabled = true;
             return cleanRules;
         }
 
