@@ -3,6 +3,7 @@ using DataStream.WPFGUI.EditorJobGroup.Interface;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.MVVM.Helper;
 using WelmeLio.Core.WPFGUI.Areas.Confirmation;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -61,7 +62,24 @@ namespace DataStream.WPFGUI.EditorJobGroup
 
         private void Panel_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is EditorJobModel oldModel)
+                oldModel.PropertyChanged -= ViewModel_PropertyChanged;
+            if (ViewModel != null)
+                ViewModel.PropertyChanged += ViewModel_PropertyChanged;
             UpdateCommandBindings();
+        }
+
+        /// <summary>
+        /// The tree shows the rule the model selects (one just added, pasted or duplicated).
+        /// </summary>
+        private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(EditorJobModel.SelectedRule) || ViewModel?.SelectedRule == null)
+                return;
+            treeJob.UpdateLayout();
+            foreach (object step in treeJob.Items)
+                if ((treeJob.ItemContainerGenerator.ContainerFromItem(step) as TreeViewItem)?.ItemContainerGenerator.ContainerFromItem(ViewModel.SelectedRule) is TreeViewItem item)
+                    item.IsSelected = true;
         }
 
         /// <summary>
