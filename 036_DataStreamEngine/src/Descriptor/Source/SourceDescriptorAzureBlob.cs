@@ -31,12 +31,14 @@ namespace DataStream.Engine.Descriptor.Source
 
         public DataProfile Profile { get; }
 
+        public Encoding Encoding { get; set; } = Encoding.UTF8;
+
         /// <summary>
         /// The reader closes the blob's stream.
         /// </summary>
         public TextReader OpenText()
         {
-            return new StreamReader(_container.GetBlobClient(Name).OpenRead(), Encoding.UTF8, true);
+            return new StreamReader(_container.GetBlobClient(Name).OpenRead(), Encoding, true);
         }
 
         public RecordTable ReadTable()

@@ -31,9 +31,11 @@ namespace DataStream.Engine.Descriptor.Source
 
         public DataProfile Profile { get; }
 
+        public Encoding Encoding { get; set; } = Encoding.UTF8;
+
         public TextReader OpenText()
         {
-            using (WebClient webClient = new WebClient { Encoding = Encoding.UTF8 })
+            using (WebClient webClient = new WebClient { Encoding = Encoding })
             {
                 return new StringReader(webClient.DownloadString(_uri));
             }

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
 using DataStream.Engine.Descriptor.Source;
 using DataStream.Engine.Job.Constant;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Processors.Interface;
 using DataStream.Engine.Job.Rules.SourceProfile.Shared;
+using static WelmeLio.Core.Text.TextFile.TextFileEncoding;
 
 namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
 {
@@ -20,11 +22,21 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
 
         /// <summary>
         /// The sources read through a profile of this container: a text profile reads the text of
-        /// each source; other sources are read as they are.
+        /// each source, in its encoding (UTF-8 when it names none); other sources are read as they are.
         /// </summary>
         public virtual IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment, RuleProfile_Base profile)
         {
-            return FindSources(environment).Select(source => source is ISourceDescriptorText sourceText && profile is RuleProfile_Text profileText ? new SourceDescriptorProfile(sourceText, profileText) : source);
+            return FindSources(environment).Select(source => source is ISourceDescriptorText sourceText && profile is RuleProfile_Text profileText ? new SourceDescriptorProfile(InEncoding(sourceText, profileText), profileText) : source);
+        }
+
+        private static ISourceDescriptorText InEncoding(ISourceDescriptorText source, RuleProfile_Text profile)
+        {
+            Encoding encoding = CreateEncoding(profile.TextFile.Encoding ?? EncodingSupported.UTF8, true) ?? Encoding.UTF8;
+            if (source is SourceDescriptorHTTP sourceHTTP)
+                sourceHTTP.Encoding = encoding;
+            if (source is SourceDescriptorAzureBlob sourceBlob)
+                sourceBlob.Encoding = encoding;
+            return source;
         }
     }
 }
