@@ -1,4 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Serialization;
 using DataApp.Shared.Engine.DataClean.Rules;
 using DataApp.Shared.WPFGUI.EditorCleaner.Interface;
 using WelmeLio.Core.Common;
@@ -12,11 +17,13 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
     public class EditorRuleModel : NotificationObject, IEditorPanelReplace
     {
         private readonly CleanRule_Base _rule;
+        private readonly List<EditorRuleSection> _sections = new List<EditorRuleSection>();
         private bool _showReplace = true;
 
         public EditorRuleModel(CleanRule_Base rule)
         {
             _rule = rule;
+            AddSections(rule);
         }
 
         public CleanRule_Base Rule => _rule;
@@ -27,10 +34,19 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
         public object[] RuleItems => new object[] { _rule };
 
         /// <summary>
-        /// A setting of the rule was edited: the cleaner holding it counts a change, so closing asks to save.
+        /// The settings that are objects of their own (a text rule's settings, where its text
+        /// goes) or lists, each shown as a grid of its own.
+        /// </summary>
+        public IEnumerable<EditorRuleSection> Sections => _sections;
+
+        /// <summary>
+        /// A setting of the rule was edited: the lists take the rows as they are now, the cleaner
+        /// holding it counts a change, so closing asks to save.
         /// </summary>
         public void RuleEdited()
         {
+            foreach (EditorRuleSection section in _sections)
+                section.WriteBack();
             _rule.Owner?.OnRuleEdited();
             Edited?.Invoke(this, EventArgs.Empty);
         }
@@ -44,6 +60,31 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
         {
             get => _showReplace;
             set => SetAndNotify(ref _showReplace, value);
+        }
+
+        /// <summary>
+        /// A value a grid cell can take as typed text (text, number, date, choice, tick).
+        /// </summary>
+        public static bool IsPlain(Type type) => type == typeof(string) || !(type.IsClass || type.IsInterface);
+
+        /// <summary>
+        /// The saved settings of an object that are objects or lists, with the objects' own.
+        /// </summary>
+        private void AddSections(object settings)
+        {
+            foreach (PropertyInfo property in settings.GetType().GetProperties().Where(property => !IsPlain(property.PropertyType) && property.GetSetMethod() != null && !property.IsDefined(typeof(XmlIgnoreAttribute), true)))
+            {
+                object value = property.GetValue(settings);
+                if (value is IList list)
+                {
+                    _sections.Add(new EditorRuleSection(property.Name, list, RuleEdited));
+                }
+                else if (value != null)
+                {
+                    _sections.Add(new EditorRuleSection(property.Name, value));
+                    AddSections(value);
+                }
+            }
         }
     }
 }

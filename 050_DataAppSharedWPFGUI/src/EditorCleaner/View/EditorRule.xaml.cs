@@ -20,12 +20,16 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.View
             ViewModel?.RuleEdited();
         }
 
-        private void DataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
+        /// <summary>
+        /// An object or list setting has a grid of its own, so it has no column; each cell tells
+        /// of a value it has put in the rule.
+        /// </summary>
+        private void DataGrid_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
         {
-            if (e.EditAction == DataGridEditAction.Commit)
-            {
-                ViewModel?.RuleEdited();
-            }
+            e.Cancel = !EditorRuleModel.IsPlain(e.PropertyType);
+            System.Windows.Data.Binding binding = ((e.Column as DataGridBoundColumn)?.Binding ?? (e.Column as DataGridComboBoxColumn)?.SelectedItemBinding) as System.Windows.Data.Binding;
+            if (binding != null)
+                binding.NotifyOnSourceUpdated = true;
         }
     }
 }
