@@ -80,8 +80,9 @@ namespace DataApp.Shared.WPFGUI.EditorCleanerGroup
                 if (SetAndNotify(ref _selectedRule, value))
                 {
                     _ruleEditor = CleanerViewMapper.CreateEditorViewModel<CleanRule_Base, IEditorPanel>(null, value);
+                    // An edit may rename the rule, so the list shows the rules again.
                     if (_ruleEditor is EditorRuleModel ruleEditor)
-                        ruleEditor.Edited += (sender, args) => _parent?.CleanerChanged(this);
+                        ruleEditor.Edited += (sender, args) => { RefreshRules(); _parent?.CleanerChanged(this); };
                     RaisePropertyChanged(nameof(RuleEditor));
                 }
             }
