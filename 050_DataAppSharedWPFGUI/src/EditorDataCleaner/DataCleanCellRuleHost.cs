@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using DataApp.Shared.Engine.DataClean.Events;
 using DataApp.Shared.Engine.DataClean.Rules;
 
@@ -9,6 +10,8 @@ namespace DataApp.Shared.WPFGUI.EditorDataCleaner
     /// </summary>
     public class DataCleanCellRuleHost
     {
+        private static readonly ConditionalWeakTable<CleanRule_Base, DataCleanCellRuleHost> _hosts = new ConditionalWeakTable<CleanRule_Base, DataCleanCellRuleHost>();
+
         private CleanRule_Base _hostedCleanerRule;
 
         public CleanRule_Base HostedCleanerRule
@@ -18,13 +21,29 @@ namespace DataApp.Shared.WPFGUI.EditorDataCleaner
             {
                 if (!ReferenceEquals(_hostedCleanerRule, value))
                 {
+                    if (_hostedCleanerRule != null)
+                        _hosts.Remove(_hostedCleanerRule);
                     _hostedCleanerRule = value;
+                    if (value != null)
+                    {
+                        _hosts.Remove(value);
+                        _hosts.Add(value, this);
+                    }
                     NotifyChanged();
                 }
             }
         }
 
         public event EventHandler<CleanerChangeEventArgs> CleanerChanged;
+
+        /// <summary>
+        /// The host holding a rule, for the rule's editor to tell of its edits; null for a rule
+        /// no host holds.
+        /// </summary>
+        public static DataCleanCellRuleHost HostOf(CleanRule_Base rule)
+        {
+            return rule != null && _hosts.TryGetValue(rule, out DataCleanCellRuleHost host) ? host : null;
+        }
 
         /// <summary>
         /// Called by the rule's editor after it changed the rule.

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using DataApp.Shared.Engine.DataClean.Rules;
 using DataApp.Shared.WPFGUI.EditorCleaner.Interface;
+using DataApp.Shared.WPFGUI.EditorDataCleaner;
 using WelmeLio.Core.Common;
 
 namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
@@ -41,13 +42,14 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
 
         /// <summary>
         /// A setting of the rule was edited: the lists take the rows as they are now, the cleaner
-        /// holding it counts a change, so closing asks to save.
+        /// holding it counts a change, so closing asks to save, and a rule host hears of it.
         /// </summary>
         public void RuleEdited()
         {
             foreach (EditorRuleSection section in _sections)
                 section.WriteBack();
             _rule.Owner?.OnRuleEdited();
+            DataCleanCellRuleHost.HostOf(_rule)?.NotifyChanged();
             Edited?.Invoke(this, EventArgs.Empty);
         }
 
