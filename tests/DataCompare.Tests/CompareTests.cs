@@ -2,10 +2,15 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using DataApp.Shared.Engine.Helper;
+using DataApp.Shared.WPFGUI.Macro;
+using DataApp.Shared.WPFGUI.ViewWindow.TableEditor.Constant;
 using DataCompare.Engine.Actions.AsyncView;
 using DataCompare.Engine.Actions.Constant;
+using DataCompare.Engine.Actions.Direct.Edit;
 using DataCompare.Engine.Actions.Shared.Model;
 using DataCompare.Engine.AsyncOperations.DocumentAnalyser.Actions;
 using DataCompare.Engine.Document;
@@ -154,6 +159,56 @@ public class CompareTests
         panelLeft.Selection = new CellSelection();
         Assert.Equal("[2,2]", Step(NavigationType.Previous));
     }
+    private static string _clipboard;
+    public static string ClipboardData(string format) => _clipboard;
+
+    /// <summary>
+    /// WPF's PresentationCore can't load under Mono: the three Clipboard members that the paste
+    /// names are built here, the clipboard holding the block that Copy put there.
+    /// </summary>
+    static CompareTests()
+    {
+        var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationCore"), AssemblyBuilderAccess.Run);
+        var module = assembly.DefineDynamicModule("PresentationCore");
+        var dataObject = module.DefineType("System.Windows.IDataObject", TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract).CreateType();
+        var clipboard = module.DefineType("System.Windows.Clipboard", TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed);
+        ILGenerator Method(string name, Type returns, params Type[] parameters)
+            => clipboard.DefineMethod(name, MethodAttributes.Public | MethodAttributes.Static, returns, parameters).GetILGenerator();
+        var il = Method("ContainsData", typeof(bool), typeof(string));
+        il.Emit(OpCodes.Ldc_I4_1);
+        il.Emit(OpCodes.Ret);
+        il = Method("GetData", typeof(object), typeof(string));
+        il.Emit(OpCodes.Ldarg_0);
+        il.Emit(OpCodes.Call, typeof(CompareTests).GetMethod(nameof(ClipboardData)));
+        il.Emit(OpCodes.Ret);
+        il = Method("GetDataObject", dataObject);
+        il.Emit(OpCodes.Ldnull);
+        il.Emit(OpCodes.Ret);
+        clipboard.CreateType();
+        AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => args.Name.StartsWith("PresentationCore,") ? assembly : null;
+    }
+
+    /// <summary>
+    /// Paste Transparent (WindowMain's PasteTransparent sends CellPlacement.Transparent) writes a
+    /// copied row over the selected one and keeps the cell where the copied value is empty.
+    /// </summary>
+    [Fact]
+    public void PasteTransparentKeepsCellsUnderEmptyValues()
+    {
+        var block = new CellBlock();
+        block.Capture(Document("A,B\nX,").MainView.DataView, new CellIterator(new CellRect(0, 0, 0, 1)));
+        block.UpdateShape(CellBlock.Shape.Block);
+        _clipboard = ClipboardManager.SaveCellBlock(block);
+
+        var target = Document("A,B\n1,2");
+        var panel = (IDocumentPanelData)new PanelStandIn(target).GetTransparentProxy();
+        panel.Selection = CellSelection.FromCell(0, 0);
+        var context = new ActionContext(new DocumentContext(target, panel), null, null) { Orientation = DocumentSide.Left };
+        new CmdActionPasteView().Execute(context, CellPlacement.Transparent);
+
+        var view = target.MainView.DataView;
+        Assert.Equal(new[] { "X", "2" }, Enumerable.Range(0, view.Rows.Count * 2).Select(cell => view[cell / 2, cell % 2]).ToArray());
+    }
 }
 
 public class OptionCacheTests
@@ -173,4 +228,5 @@ public class OptionCacheTests
         Assert.False(cache.SetValue("Application/Updates/Enabled", false));
         Assert.Equal(0, cache.ChangeCount);
     }
+
 }

@@ -6,9 +6,9 @@ namespace DataApp.Shared.Engine.DataClean.Helper
 {
     /// <summary>
     /// A list of a cleaner's rules; adds, removes and moves are reported to the cleaner (change
-    /// count, undo).
+    /// count, undo) and to the lists that show them.
     /// </summary>
-    public class CleanRuleCollection<T> : Collection<T> where T : class
+    public class CleanRuleCollection<T> : ObservableCollection<T> where T : class
     {
         private DataCleanRules _owner;
 
@@ -33,7 +33,7 @@ namespace DataApp.Shared.Engine.DataClean.Helper
                 Add(item);
         }
 
-        public void Move(int oldIndex, int newIndex)
+        public new void Move(int oldIndex, int newIndex)
         {
             if (oldIndex == newIndex)
                 return;
