@@ -604,6 +604,13 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
             }
         }
 
+        internal void _Update(ulong ulngRowID)
+        {
+            int nIndex = _riIndex.GetIndexByID(ulngRowID);
+            if(nIndex >= 0)
+                OnRowChange(RowChangeType.Updated, _lstEntries[nIndex], nIndex);
+        }
+
         internal bool _Contains(Row value)
         {
             return _riIndex.Contains(value);

@@ -475,6 +475,9 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
 
         private void Table_CellChanged(ICellCollection sender, CellChangedEventArgs e)
         {
+            // A changed value is an update of its row, for listeners that show it.
+            CellCollection._SplitCellID(e.CellID, out uint uintColID, out ulong ulngRowID);
+            _rpRows._Update(ulngRowID);
         }
 
         #endregion
