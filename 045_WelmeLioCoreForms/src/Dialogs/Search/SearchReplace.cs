@@ -41,9 +41,8 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
         }
 
         /// <summary>
-        /// Only one form exists at a time. A repeated call just activates the open form.
-        /// ReplaceEnabled must be set before the first call, because the form constructor reads it
-        /// only once.
+        /// Only one form exists at a time. A repeated call activates the open form, and shows its
+        /// replace fields when ReplaceEnabled is set (the form constructor hides them otherwise).
         /// </summary>
         public void Show(Form frmParent) {
             if (srfCurrent == null) {
@@ -57,6 +56,8 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
                 srfCurrent.Closing += new CancelEventHandler(this.srfCurrent_Closing);
                 srfCurrent.Closed += new EventHandler(this.srfCurrent_Closed);
                 srfCurrent.Show();
+            } else if (bReplaceEnabled) {
+                srfCurrent.ShowReplace();
             }
 
             // Runs both for a new form and for one already open.

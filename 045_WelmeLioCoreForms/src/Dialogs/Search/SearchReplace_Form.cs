@@ -546,6 +546,30 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
             Height -= nDiff;
         }
 
+        /// <summary>
+        /// Undoes HideReplace, for Replace asked while the find-only form is open: the replace
+        /// fields show and every control but the find line moves back down. Does nothing while the
+        /// fields show.
+        /// </summary>
+        internal void ShowReplace() {
+            if (cbReplaceWith.Visible)
+                return;
+            int nDiff = rbWholeDocument.Top - cbReplaceWith.Top;
+
+            lblReplaceWith.Visible = true;
+            cbReplaceWith.Visible = true;
+            btnReplace.Visible = true;
+            btnReplaceAll.Visible = true;
+
+            foreach (Control ctlControl in Controls) {
+                if (ctlControl != label1 && ctlControl != cbFindWhat && ctlControl != btnFindNext) {
+                    ctlControl.Top += nDiff;
+                }
+            }
+
+            Height += nDiff;
+        }
+
         private void CheckControls() {
             // The Find Next, Replace and Replace All buttons are disabled while the find text is
             // empty.
