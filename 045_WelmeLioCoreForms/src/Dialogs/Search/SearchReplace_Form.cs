@@ -393,14 +393,14 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
                 mrulFindWhat.StoreCurrent();
                 mrulReplaceWith.StoreCurrent();
                 srdOwner.FireFindNext();
-            } catch (FindExpressionException f) {
+            } catch (TextSearch.FindExpressionException f) {
                 MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         private void btnReplace_Click(object sender, EventArgs e) {
             try {
                 srdOwner.FireReplace();
-            } catch (FindExpressionException f) {
+            } catch (TextSearch.FindExpressionException f) {
                 MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -409,7 +409,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
                 mrulFindWhat.StoreCurrent();
                 mrulReplaceWith.StoreCurrent();
                 srdOwner.FireReplaceAll();
-            } catch (FindExpressionException f) {
+            } catch (TextSearch.FindExpressionException f) {
                 MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
