@@ -42,9 +42,10 @@ namespace WinFormsGrid
             _broker.Loading = false;
 
             ToolStripMenuItem tsmiEdit = new ToolStripMenuItem("&Edit");
-            tsmiEdit.DropDownItems.Add(new ToolStripMenuItem("&Find...", null, (s, e) => Search().ShowFind(), Keys.Control | Keys.F));
-            tsmiEdit.DropDownItems.Add(new ToolStripMenuItem("Find &Next", null, (s, e) => FindNext(), Keys.F3));
-            tsmiEdit.DropDownItems.Add(new ToolStripMenuItem("&Replace...", null, (s, e) => Search().ShowReplace(), Keys.Control | Keys.H));
+            // ShortcutKeys set as a property: Mono's WinForms ignores the keys given to the constructor.
+            tsmiEdit.DropDownItems.Add(new ToolStripMenuItem("&Find...", null, (s, e) => Search().ShowFind()) { ShortcutKeys = Keys.Control | Keys.F });
+            tsmiEdit.DropDownItems.Add(new ToolStripMenuItem("Find &Next", null, (s, e) => FindNext()) { ShortcutKeys = Keys.F3 });
+            tsmiEdit.DropDownItems.Add(new ToolStripMenuItem("&Replace...", null, (s, e) => Search().ShowReplace()) { ShortcutKeys = Keys.Control | Keys.H });
             MenuStrip msMain = new MenuStrip();
             msMain.Items.Add(tsmiEdit);
 
