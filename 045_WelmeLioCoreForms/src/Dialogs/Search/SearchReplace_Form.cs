@@ -393,14 +393,14 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
                 mrulFindWhat.StoreCurrent();
                 mrulReplaceWith.StoreCurrent();
                 srdOwner.FireFindNext();
-            } catch (FindExpressionException f) {
+            } catch (TextSearch.FindExpressionException f) {
                 MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         private void btnReplace_Click(object sender, EventArgs e) {
             try {
                 srdOwner.FireReplace();
-            } catch (FindExpressionException f) {
+            } catch (TextSearch.FindExpressionException f) {
                 MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -409,7 +409,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
                 mrulFindWhat.StoreCurrent();
                 mrulReplaceWith.StoreCurrent();
                 srdOwner.FireReplaceAll();
-            } catch (FindExpressionException f) {
+            } catch (TextSearch.FindExpressionException f) {
                 MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
@@ -544,6 +544,30 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
 
             // The form shrinks by the same 24 pixels, so no gap is left at the bottom.
             Height -= nDiff;
+        }
+
+        /// <summary>
+        /// Undoes HideReplace, for Replace asked while the find-only form is open: the replace
+        /// fields show and every control but the find line moves back down. Does nothing while the
+        /// fields show.
+        /// </summary>
+        internal void ShowReplace() {
+            if (cbReplaceWith.Visible)
+                return;
+            int nDiff = rbWholeDocument.Top - cbReplaceWith.Top;
+
+            lblReplaceWith.Visible = true;
+            cbReplaceWith.Visible = true;
+            btnReplace.Visible = true;
+            btnReplaceAll.Visible = true;
+
+            foreach (Control ctlControl in Controls) {
+                if (ctlControl != label1 && ctlControl != cbFindWhat && ctlControl != btnFindNext) {
+                    ctlControl.Top += nDiff;
+                }
+            }
+
+            Height += nDiff;
         }
 
         private void CheckControls() {
