@@ -51,6 +51,8 @@ namespace DataApp.Shared.WPFGUI.Model
                 DataCleanRules embedded = cleanerReference.OpenCleaner();
                 if (embedded == null)
                     return new OpenCleanerHandle(this, null);
+                // An embedded cleaner is read with its Job; opened, it records its edits as a file's does.
+                embedded.UndoEnabled = true;
                 return Acquire(entry => entry.DataCleaner == embedded, () => new CacheEntry(cleanerReference.CleanerFileName, true, embedded));
             }
 
