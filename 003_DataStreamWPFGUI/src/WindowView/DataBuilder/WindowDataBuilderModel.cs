@@ -1170,10 +1170,12 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
             }
 
             // Rule edits inside any cleaner queue a debounced reprocess and repaint the selector
-            // highlights in the source grid.
+            // highlights in the source grid; the main window's tabs hear of them too, as a rule
+            // added here while no Cleaner page is current reaches no editor.
             if (_cleanerItems != null && _cleanerItems.HasAnyCleanerChanged()) {
                 _flagDataProcess.MarkChange();
                 _sourceGridModel.RefreshSelectors();
+                Document.OnCleanerChanged(cleaner);
             }
 
             // Refesh Cleaners
