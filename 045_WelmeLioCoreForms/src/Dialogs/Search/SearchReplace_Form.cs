@@ -230,6 +230,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
             cbSearchMeathod.Name = "cbSearchMeathod";
             cbSearchMeathod.Size = new System.Drawing.Size(156, 21);
             cbSearchMeathod.TabIndex = 3;
+            cbSearchMeathod.SelectedIndexChanged += new System.EventHandler(cbSearchMeathod_SelectedIndexChanged);
             // 
             // cbUse
             // 
@@ -376,6 +377,10 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
             // method list.
             cbWholeWord.Enabled = !cbUse.Checked;
             cbSearchMeathod.Enabled = cbUse.Checked;
+        }
+
+        private void cbSearchMeathod_SelectedIndexChanged(object sender, EventArgs e) {
+            nChangeVersion++;
         }
 
         private void rbDirectionUp_CheckedChanged(object sender, EventArgs e) {
