@@ -7,6 +7,7 @@ using WelmeLio.Core.DynamicTable.ReportSource;
 using WelmeLio.Core.Forms.CommandStructure;
 using WelmeLio.Core.Forms.CommandStructure.Commands;
 using WelmeLio.Core.Forms.Dialogs.Search;
+using WelmeLio.Core.Text.Helper;
 
 namespace WinFormsGrid
 {
@@ -72,8 +73,10 @@ namespace WinFormsGrid
 
         private void FindNext()
         {
+            // A bad expression shows its message, as the dialog's Find Next does.
             if (_gsiSearch != null && IsSearchOpen())
-                _gsiSearch.FindNext();
+                try { _gsiSearch.FindNext(); }
+                catch (TextSearch.FindExpressionException f) { MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
             else
                 Search().ShowFind();
         }
