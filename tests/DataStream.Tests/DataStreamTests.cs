@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution;
 using DataApp.Shared.Engine.DataClean;
@@ -192,6 +195,30 @@ public class DataStreamTests : IDisposable
 
         Assert.Equal("City Upper Case", cleaner.Name);
         Assert.Equal("PARIS", table[0, 1]);
+    }
+
+    /// <summary>
+    /// A Cleaner opened from its file records its edits for undo, and reading it recorded none.
+    /// </summary>
+    [Fact]
+    public void OpenedCleanerUndoesAnEdit()
+    {
+        DataCleanRules cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.dataclean"));
+        Assert.False(cleaner.CanUndo);
+
+        cleaner.RowSelectors.Add(new RuleSelectionRow_All());
+        cleaner.Undo();
+
+        Assert.Single(cleaner.RowSelectors);
+    }
+
+    /// <summary>
+    /// A Job opened from its file has nothing to undo: reading it is no edit.
+    /// </summary>
+    [Fact]
+    public void OpenedJobHasNothingToUndo()
+    {
+        Assert.False(JobRules.FromFile(Path.Combine(_folder, "Example.datajob")).CanUndo);
     }
 
     /// <summary>
@@ -393,5 +420,42 @@ public class DataStreamTests : IDisposable
         Assert.True(target.SupportPreview);
         Assert.Equal(new[] { "Name,City", "ann,paris" }, source.ValueBag.GetValue<string>("Preview-Result", string.Empty).Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         Assert.False(File.Exists(file));
+    }
+
+    /// <summary>
+    /// A URL source is read in its profile's encoding, as a folder's files are.
+    /// </summary>
+    [Fact]
+    public void HTTPSourceIsReadInTheProfilesEncoding()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        using (HttpListener listener = new HttpListener())
+        {
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            Task serve = Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                // UTF-16 without a byte order mark or charset: only the profile's encoding reads it.
+                byte[] body = new UnicodeEncoding(false, false).GetBytes("Name,City\r\nZo\u00eb,K\u00f6ln\r\n");
+                context.Response.ContentType = "text/csv";
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            JobRules jobRules = new JobRules();
+            RuleSource_HTTPRequest source = new RuleSource_HTTPRequest { Url = $"http://127.0.0.1:{port}/people.csv" };
+            jobRules.SourceContainers.Add(source);
+            RuleProfile_CSV profile = new RuleProfile_CSV { ContainerID = source.ID };
+            profile.TextFile.Encoding = EncodingSupported.UTF16_LE;
+            jobRules.SourceProfiles.Add(profile);
+
+            var table = jobRules.CreateExecutor(new TestEnvironment()).FindSources(profile).Single().ReadTable();
+
+            Assert.True(serve.Wait(10000));
+            Assert.Equal("K\u00f6ln", table[0, 1]);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -6,9 +7,11 @@ using System.Threading;
 using System.Windows.Forms;
 using WelmeLio.Core.DynamicTable.CellOperation;
 using WelmeLio.Core.DynamicTable.DataOperation.Macro;
+using WelmeLio.Core.DynamicTable.Events;
 using WelmeLio.Core.DynamicTable.Extensions;
 using WelmeLio.Core.DynamicTable.Grid.Editors;
 using WelmeLio.Core.DynamicTable.ReportSource;
+using WelmeLio.Core.DynamicTable.ReportSource.Views;
 using WelmeLio.Core.Forms.Dialogs.Search;
 using WelmeLio.Core.Text.Gui.Dialogs;
 using WelmeLio.Core.Text.Gui.TabularParser;
@@ -160,6 +163,25 @@ namespace WinForms.Tests
                     }
                 }
             });
+        }
+
+        /// <summary>
+        /// The example's table and grid view (as GridProgram and GridForm make them; no display needed): a value
+        /// written as Replace All writes it tells the grid, which listens to the view's rows, that its row changed.
+        /// </summary>
+        [Fact]
+        public void ReplacedValueTellsTheGridItsRowChanged()
+        {
+            string strFile = Path.GetTempFileName();
+            File.WriteAllText(strFile, CSV);
+            ViewTable view = TableExtensions.LoadCSVFile(strFile).CreateSimpleView();
+            File.Delete(strFile);
+            List<Row> lstUpdated = new List<Row>();
+            view.Rows.RowChange += (s, e) => { if (e.Change == RowChangeType.Updated) lstUpdated.Add(e.Row); };
+
+            new CellIterator(view, new CellRect(view)) { Position = new Cell(1, 1) }.FormatedValue = "Cambridge";
+
+            Assert.Equal(new[] { view.Rows[1] }, lstUpdated);
         }
     }
 }
