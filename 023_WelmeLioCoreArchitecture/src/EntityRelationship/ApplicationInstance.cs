@@ -79,8 +79,7 @@ namespace WelmeLio.Core.Architecture.EntityRelationship
         {
             get
             {
-                // After Dispose, Current still returns the same disposed instance, and Services
-                // then builds a new registry.
+                // After Dispose, Current still returns the same disposed instance.
                 if (_zoneApplication == null)
                     _zoneApplication = new ApplicationInstance();
 
