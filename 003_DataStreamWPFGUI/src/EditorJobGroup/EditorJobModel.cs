@@ -47,13 +47,13 @@ namespace DataStream.WPFGUI.EditorJobGroup
                 // The steps in the order the Job runs them.
                 _steps = new[]
                 {
-                    new JobStepItem("Sources", JobClass.SourceContainer, JobRules.SourceContainers),
-                    new JobStepItem("Source Profiles", JobClass.SourceFormat, JobRules.SourceProfiles),
-                    new JobStepItem("Cleaners", JobClass.CleanerReference, JobRules.CleanerReferences),
-                    new JobStepItem("Outputs", JobClass.OutputContainer, JobRules.OutputContainers),
-                    new JobStepItem("Output Formats", JobClass.OutputFormat, JobRules.OutputFormats),
-                    new JobStepItem("Output Shapers", JobClass.OutputShaper, JobRules.OutputShapers),
-                    new JobStepItem("Output Loggers", JobClass.OutputLogger, JobRules.OutputLoggers)
+                    new JobStepItem("Sources", JobRules.SourceContainers),
+                    new JobStepItem("Source Profiles", JobRules.SourceProfiles),
+                    new JobStepItem("Cleaners", JobRules.CleanerReferences),
+                    new JobStepItem("Outputs", JobRules.OutputContainers),
+                    new JobStepItem("Output Formats", JobRules.OutputFormats),
+                    new JobStepItem("Output Shapers", JobRules.OutputShapers),
+                    new JobStepItem("Output Loggers", JobRules.OutputLoggers)
                 };
                 JobRules.JobChanged += JobRules_JobChanged;
             }

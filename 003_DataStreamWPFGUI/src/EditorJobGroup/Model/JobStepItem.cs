@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using DataStream.Engine.Job.Constant;
 using DataStream.Engine.Job.Events;
 using DataStream.Engine.Job.Interface;
 using DataStream.Engine.Job.Rules;
@@ -16,17 +15,14 @@ namespace DataStream.WPFGUI.EditorJobGroup.Model
         private readonly IJobRuleContainer _container;
         private readonly ObservableCollection<JobRule_Base> _rules;
 
-        public JobStepItem(string title, JobClass jobClass, IJobRuleContainer container)
+        public JobStepItem(string title, IJobRuleContainer container)
         {
             Title = title;
-            Class = jobClass;
             _container = container;
             _rules = new ObservableCollection<JobRule_Base>(((IEnumerable<JobRule_Base>)container).ToList());
         }
 
         public string Title { get; }
-
-        public JobClass Class { get; }
 
         public ObservableCollection<JobRule_Base> Rules => _rules;
 
