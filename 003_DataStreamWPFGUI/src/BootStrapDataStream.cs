@@ -53,20 +53,17 @@ namespace DataStream.WPFGUI
             viewManager.Register<EditorJob.SourceContainer.JobEditor_SourceAzureBlobModel, EditorJob.SourceContainer.JobEditor_SourceAzureBlob>();
             viewManager.Register<EditorJob.SourceContainer.JobEditor_SourceSQLServerModel, EditorJob.SourceContainer.JobEditor_SourceSQLServer>();
             viewManager.Register<EditorJob.SourceContainer.JobEditor_SourceHTTPRequestModel, EditorJob.SourceContainer.JobEditor_SourceHTTPRequest>();
-            viewManager.Register<EditorJob.SourceContainer.JobEditor_Source_MultiModel, EditorJob.SourceContainer.JobEditor_Source_Multi>();
             viewManager.Register<EditorJob.SourceProfile.JobEditor_ProfileCSVModel, EditorJob.SourceProfile.JobEditor_ProfileCSV>();
             viewManager.Register<EditorJob.SourceProfile.JobEditor_ProfileTokenModel, EditorJob.SourceProfile.JobEditor_ProfileToken>();
             viewManager.Register<EditorJob.SourceProfile.JobEditor_ProfileXMLModel, EditorJob.SourceProfile.JobEditor_ProfileXML>();
             viewManager.Register<EditorJob.SourceProfile.JobEditor_ProfileJSONModel, EditorJob.SourceProfile.JobEditor_ProfileJSON>();
             viewManager.Register<EditorJob.SourceProfile.JobEditor_ProfileSQLTableModel, EditorJob.SourceProfile.JobEditor_ProfileSQLTable>();
             viewManager.Register<EditorJob.SourceProfile.JobEditor_ProfileHTMLTableModel, EditorJob.SourceProfile.JobEditor_ProfileHTMLTable>();
-            viewManager.Register<EditorJob.SourceProfile.JobEditor_Profile_MultiModel, EditorJob.SourceProfile.JobEditor_Profile_Multi>();
             viewManager.Register<EditorJob.DataCleaner.JobEditor_CleanerExternalModel, EditorJob.DataCleaner.JobEditor_CleanerFile>();
             viewManager.Register<EditorJob.DataCleaner.JobEditor_CleanerEmbeddedModel, EditorJob.DataCleaner.JobEditor_CleanerEmbedded>();
             viewManager.Register<EditorJob.OutputContainer.JobEditor_OutputDirectoryModel, EditorJob.OutputContainer.JobEditor_OutputDirectory>();
             viewManager.Register<EditorJob.OutputContainer.JobEditor_OutputAzureBlobModel, EditorJob.OutputContainer.JobEditor_OutputAzureBlob>();
             viewManager.Register<EditorJob.OutputContainer.JobEditor_OutputSQLServerModel, EditorJob.OutputContainer.JobEditor_OutputSQLServer>();
-            viewManager.Register<EditorJob.OutputContainer.JobEditor_Output_MultiModel, EditorJob.OutputContainer.JobEditor_Output_Multi>();
             viewManager.Register<EditorJob.OutputFormat.JobEditor_FormatCSVModel, EditorJob.OutputFormat.JobEditor_FormatCSV>();
             viewManager.Register<EditorJob.OutputFormat.JobEditor_FormatTokenModel, EditorJob.OutputFormat.JobEditor_FormatToken>();
             viewManager.Register<EditorJob.OutputFormat.JobEditor_FormatHTMLModel, EditorJob.OutputFormat.JobEditor_FormatHTML>();
@@ -75,14 +72,11 @@ namespace DataStream.WPFGUI
             viewManager.Register<EditorJob.OutputFormat.JobEditor_FormatTextTemplateModel, EditorJob.OutputFormat.JobEditor_FormatTextTemplate>();
             viewManager.Register<EditorJob.OutputFormat.JobEditor_FormatSQLTableModel, EditorJob.OutputFormat.JobEditor_FormatSQLTable>();
             viewManager.Register<EditorJob.OutputFormat.JobEditor_FormatSQLiteDbModel, EditorJob.OutputFormat.JobEditor_FormatSQLiteDb>();
-            viewManager.Register<EditorJob.OutputFormat.JobEditor_Format_MultiModel, EditorJob.OutputFormat.JobEditor_Format_Multi>();
             viewManager.Register<EditorJob.OutputShaper.JobEditor_Shaper_RowCountModel, EditorJob.OutputShaper.JobEditor_Shaper_RowCount>();
             viewManager.Register<EditorJob.OutputShaper.JobEditor_Shaper_RowRatioModel, EditorJob.OutputShaper.JobEditor_Shaper_RowRatio>();
             viewManager.Register<EditorJob.OutputShaper.JobEditor_Shaper_RowFilterModel, EditorJob.OutputShaper.JobEditor_Shaper_RowFilter>();
             viewManager.Register<EditorJob.OutputShaper.JobEditor_Shaper_ColumnValueModel, EditorJob.OutputShaper.JobEditor_Shaper_ColumnValue>();
-            viewManager.Register<EditorJob.OutputShaper.JobEditor_Shaper_MultiModel, EditorJob.OutputShaper.JobEditor_Shaper_Multi>();
             viewManager.Register<EditorJob.OutputLogger.JobEditor_LoggerFileModel, EditorJob.OutputLogger.JobEditor_LoggerFile>();
-            viewManager.Register<EditorJob.OutputLogger.JobEditor_Logger_MultiModel, EditorJob.OutputLogger.JobEditor_Logger_Multi>();
 
             // 050's cleaner editor, its rule editor and the cleaner viewer
             viewManager.Register<DataApp.Shared.WPFGUI.EditorCleanerGroup.EditorCleanerModel, DataApp.Shared.WPFGUI.EditorCleanerGroup.EditorCleaner>();
