@@ -333,7 +333,16 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit
 
       //refresh the local source
       _previewSource.Source = null;
-      _previewSource.Source = DelimeterHelper.CreateSourceDescriptor(FileSourceSource.Delimeters, dirPath, filePath, _ResolveProfile);
+      try
+      {
+        _previewSource.Source = DelimeterHelper.CreateSourceDescriptor(FileSourceSource.Delimeters, dirPath, filePath, _ResolveProfile);
+      }
+      catch (Exception)
+      {
+        // Making the source reads its encoding name and, when detecting, its first lines: a bad
+        // name or a file that can't be opened yet is a load that cannot start yet.
+        return false;
+      }
 
       return _previewSource.IsLoadingData;
     }
