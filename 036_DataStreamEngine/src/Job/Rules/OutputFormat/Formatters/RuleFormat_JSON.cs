@@ -23,7 +23,8 @@ namespace DataStream.Engine.Job.Rules.OutputFormat.Formatters
             {
                 StringWriter nameWriter = new StringWriter();
                 FormatterHelper.WriteString(nameWriter, table.Columns[intColumn].Name, options);
-                names[intColumn] = nameWriter.ToString().Trim('"');
+                string strName = nameWriter.ToString();
+                names[intColumn] = strName.Substring(1, strName.Length - 2);
             }
 
             WriterFormated<object> writer = new WriterFormated<object>(textWriter, options);
