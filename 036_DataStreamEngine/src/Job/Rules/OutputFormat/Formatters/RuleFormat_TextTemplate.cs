@@ -25,7 +25,7 @@ namespace DataStream.Engine.Job.Rules.OutputFormat.Formatters
             using (Table report = TableExport.CreateReport(table))
             {
                 RowNavigator navigator = new RowNavigator(report);
-                TokenProcessor tokenProcessor = new TokenProcessor(new TokenParserDirect(), new ReportSourceTokenResolver(navigator));
+                TokenProcessor tokenProcessor = new TokenProcessor(new TokenParserDirect { CleanWhiteSpace = false }, new ReportSourceTokenResolver(navigator));
                 for (bool bRow = navigator.MoveFirst(); bRow; bRow = navigator.MoveNext())
                     textWriter.WriteLine(tokenProcessor.ResolveStringTokens(Template, string.Empty));
             }
