@@ -18,11 +18,6 @@ namespace DataApp.Shared.Engine.Exchange.Target.TableConsumer
         private readonly Action<RecordTable, TextWriter> _writeText;
         private RecordTable _table;
 
-        public TargetTableBuffer(Action<RecordTable> writeTable, string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
-            : this(writeTable, null, groupName, valueBag, logTarget)
-        {
-        }
-
         public TargetTableBuffer(Action<RecordTable> writeTable, Action<RecordTable, TextWriter> writeText, string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
             : base(groupName, valueBag, logTarget)
         {
