@@ -343,6 +343,26 @@ public class DataStreamTests : IDisposable
         }
     }
 
+    /// <summary>
+    /// Column names holding a space or a double quote: JSON keeps the name (and stays readable), a
+    /// template's token names the column with its space.
+    /// </summary>
+    [Fact]
+    public void FormatsKeepColumnNamesWithSpacesAndQuotes()
+    {
+        Directory.CreateDirectory(Path.Combine(_folder, "odd"));
+        File.WriteAllText(Path.Combine(_folder, "odd", "sizes.csv"), "First Name,\"Size\"\"\"\nAnn,5\n");
+        JobRules jobRules = new JobRules();
+        jobRules.SourceContainers.Add(new RuleSource_Directory { DirectoryPath = Path.Combine(_folder, "odd"), FileFilter = "*.csv" });
+        AddOutput(jobRules, "json", new RuleFormat_JSON());
+        AddOutput(jobRules, "template", new RuleFormat_TextTemplate { Template = "{First Name} is in" });
+
+        RunJob(jobRules);
+
+        Assert.Equal(new[] { "First Name", "Size\"", "Ann", "5" }, Cells(new RuleProfile_JSON().ReadTable(new StreamReader(Path.Combine(_folder, "json", "sizes.json")), null)));
+        Assert.Equal("Ann is in", File.ReadAllText(Path.Combine(_folder, "template", "sizes.txt")).Trim());
+    }
+
     [Fact]
     public void ProfileDecidesHowTheSourcesAreRead()
     {
