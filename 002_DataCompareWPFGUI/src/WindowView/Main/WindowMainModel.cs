@@ -220,11 +220,12 @@ namespace DataCompare.WPFGUI.WindowView.Main
         }
 
         /// <summary>
-        /// Clears the close marks of the pages; true when any was set.
+        /// Clears the close marks of the pages and the window's; true when any page's was set.
         /// </summary>
         public bool ResetClosePending()
         {
             bool result = false;
+            _closeWindowPending = false;
             foreach (var page in _pages.Where(page => page.ClosePending).ToList())
             {
                 page.UpdateClosePending(false);
@@ -276,7 +277,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
         /// <summary>
         /// Asks to save changed documents; false keeps the window open. After "Yes" the window
-        /// closes when the saves end (CheckPageState), or stays open when one could not start.
+        /// closes when the saves end (CheckPageState), or stays open when one could not start or fails.
         /// </summary>
         public bool ConfirmClose()
         {
@@ -504,7 +505,9 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 return;
 
             var userSettings = AppFacilities.UserSettings;
-            var adapter = AdapterMacros.CreateCSVFileAdaptor(fileName, null, userSettings.FetchExchangeOptionsFile(true));
+            var configuration = DataApp.Shared.Engine.Helper.ConfigurationExtensions.CreateDefault_LoadCSV()
+                .ApplySettings(AppFacilities.AppSettings, false).ApplyDefaults(AppFacilities.AppSettings, false);
+            var adapter = AdapterMacros.CreateCSVFileAdaptor(fileName, configuration, userSettings.FetchExchangeOptionsFile(true));
             CompareCurrentOrNew().Document_New(adapter, null);
         });
 
@@ -519,12 +522,15 @@ namespace DataCompare.WPFGUI.WindowView.Main
         public ICommand CommandDocumentOpen => _cmdDocumentOpen ??= new RelayCommand(objParam => OpenDocument(objParam as string ?? AskOpenFile()));
 
         /// <summary>
-        /// Closes the current document, or the compare page given (a middle click on its tab).
+        /// Closes the current document, saving it first when it changed, or the compare page given
+        /// (a middle click on its tab).
         /// </summary>
         public ICommand CommandDocumentClose => _cmdDocumentClose ??= new RelayCommand(objParam =>
         {
             if (objParam is IPageCompare page)
                 ClosePageCompare(page);
+            else if (CompareCurrent?.DocumentCurrent?.Document_HasChanged() == true)
+                CompareCurrent.DocumentCurrent.Document_Save(true);
             else
                 CompareCurrent?.Document_Close(CompareCurrent.DocumentCurrent);
         }, objParam => objParam is IPageCompare page ? !page.IsProcessing : CompareCurrent?.DocumentCurrent != null && !CompareCurrent.IsProcessing);
@@ -542,7 +548,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
             (page, objParam) => page.DocumentCurrent.Document_Save(false), (page, objParam) => page.DocumentCurrent?.Document_CanSaveAs() == true);
 
         public ICommand CommandDocumentSaveAs => _cmdDocumentSaveAs ??= Command(
-            (page, objParam) => page.DocumentCurrent.Document_SaveAs(), (page, objParam) => page.DocumentCurrent?.Document_CanSaveAs() == true);
+            (page, objParam) => page.DocumentCurrent.Document_SaveAs(false), (page, objParam) => page.DocumentCurrent?.Document_CanSaveAs() == true);
 
         public ICommand CommandDocumentReload => _cmdDocumentReload ??= Command(
             (page, objParam) => page.DocumentCurrent.Document_Reload(), (page, objParam) => !string.IsNullOrEmpty(page.DocumentCurrent?.FileName) && !page.IsProcessing);
@@ -607,7 +613,8 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
             var table = new Table();
             table.TransferDataFrom(cellBlock);
-            page.Document_New(new DataDocument("Clipboard", table, DataApp.Shared.Engine.Helper.ConfigurationExtensions.CreateDefault_LoadCSV()));
+            page.Document_New(new DataDocument("Clipboard", table, DataApp.Shared.Engine.Helper.ConfigurationExtensions.CreateDefault_LoadCSV()
+                .ApplySettings(AppFacilities.AppSettings, false).ApplyDefaults(AppFacilities.AppSettings, false)));
         }
 
         private string AskOpenFile()

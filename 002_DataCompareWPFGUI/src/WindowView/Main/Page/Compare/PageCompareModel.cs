@@ -679,7 +679,11 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
             }
 
             if (commandAction.CompareChange)
+            {
+                // The columns the comparison pairs may have moved, so the width sync takes its map again.
+                DocumentLeft?.SyncCompare(DocumentRight);
                 StartDifferenceSummary();
+            }
 
             if (commandAction.RefreshConfiguration)
                 SendPageMessage(new MsgConfigurationChange(ChangeType.Changed));

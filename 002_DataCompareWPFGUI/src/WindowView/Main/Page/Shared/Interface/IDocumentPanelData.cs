@@ -82,7 +82,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Interface
         /// </summary>
         bool Document_Save(bool closeOnComplete);
         bool Document_SaveNow();
-        bool Document_SaveAs();
+        bool Document_SaveAs(bool closeOnComplete);
         void Document_Reload();
         void Document_Refresh();
         void Document_Close();

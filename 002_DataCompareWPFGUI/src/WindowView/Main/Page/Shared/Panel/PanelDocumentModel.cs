@@ -72,7 +72,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         protected override void DisposeObject()
         {
             _taskExchange?.Cancel();
-            _taskExchange = null;
+            SetExchange(null);
             _gridModel.ResetView();
             DataDocument = null;
             base.DisposeObject();
@@ -581,11 +581,11 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         /// </summary>
         public bool Document_Save(bool closeOnComplete)
         {
-            if (_dataDocument == null)
+            if (_dataDocument == null || IsProcessing)
                 return false;
 
             if (!_dataDocument.SourceCanAutoSave() || _dataDocument.ReadOnly)
-                return Document_SaveAs();
+                return Document_SaveAs(closeOnComplete);
 
             return SaveDocument(_dataDocument.FileName, closeOnComplete);
         }
@@ -595,7 +595,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             return Document_CanSave() && SaveDocument(_dataDocument.FileName, false);
         }
 
-        public bool Document_SaveAs()
+        public bool Document_SaveAs(bool closeOnComplete)
         {
             if (!Document_CanSaveAs())
                 return false;
@@ -609,7 +609,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             if (!ApplicationInstance.Current.Mediator.SendOne(this, message) || !message.Proceed)
                 return false;
 
-            return SaveDocument(message.FileName, false);
+            return SaveDocument(message.FileName, closeOnComplete);
         }
 
         /// <summary>
@@ -641,7 +641,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         {
             var profile = DataProfileHelper.FindFromExtension(SharedResource.DataProfiles, Path.GetExtension(fileName));
             var userSettings = AppFacilities.UserSettings;
-            IConfiguration configuration = profile?.ToConfiguration(false) ?? _dataDocument?.Configuration;
+            IConfiguration configuration = profile?.ToConfiguration(false) ?? _dataDocument?.Configuration
+                ?? DataApp.Shared.Engine.Helper.ConfigurationExtensions.CreateDefault_LoadCSV();
             configuration = configuration?.FileNameToCompressed(fileName)?.ApplySettings(AppFacilities.AppSettings, false)
                 ?.ApplyDefaults(AppFacilities.AppSettings, false);
 
@@ -654,16 +655,29 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             document.StorageStatus = StorageState.Loading;
             UpdateStatus();
 
-            _taskExchange = DocumentPage.Processor.Start<LoadFileTableAction, LoadFileTableParams, LoadFileTableResult>(
+            SetExchange(DocumentPage.Processor.Start<LoadFileTableAction, LoadFileTableParams, LoadFileTableResult>(
                 new LoadFileTableParams { Source = adapter },
-                tracker => Application.Current.Dispatcher.BeginInvoke(new Action(() => LoadComplete(document, tracker, columnMappings))));
+                tracker => Application.Current.Dispatcher.BeginInvoke(new Action(() => LoadComplete(document, tracker, columnMappings)))));
+        }
+
+        /// <summary>
+        /// The page is busy from the start of an exchange until it ends, is replaced or the panel
+        /// goes, so its start and complete calls come in pairs.
+        /// </summary>
+        private void SetExchange(ITracker tracker)
+        {
+            if (_taskExchange != null)
+                DocumentPage?.Document_ExchangeComplete();
+            _taskExchange = tracker;
+            if (_taskExchange != null)
+                DocumentPage?.Document_ExchangeStart();
         }
 
         private void LoadComplete(DataDocument document, ITracker<LoadFileTableResult> tracker, int?[] columnMappings)
         {
             if (!ReferenceEquals(_taskExchange, tracker))
                 return;
-            _taskExchange = null;
+            SetExchange(null);
 
             if (!ReferenceEquals(document, _dataDocument))
                 return;
@@ -741,21 +755,24 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             document.StorageStatus = StorageState.Saving;
             UpdateStatus();
 
-            _taskExchange = DocumentPage.Processor.Start<SaveFileTableAction, SaveFileTableParams, SaveFileTableResult>(
+            SetExchange(DocumentPage.Processor.Start<SaveFileTableAction, SaveFileTableParams, SaveFileTableResult>(
                 new SaveFileTableParams { Target = adapter, Source = view, IsView = false },
-                tracker => Application.Current.Dispatcher.BeginInvoke(new Action(() => SaveComplete(document, fileName, tracker, closeOnComplete))));
+                tracker => Application.Current.Dispatcher.BeginInvoke(new Action(() => SaveComplete(document, fileName, tracker, closeOnComplete)))));
             return true;
         }
 
         private void SaveComplete(DataDocument document, string fileName, ITracker<SaveFileTableResult> tracker, bool closeOnComplete)
         {
             if (ReferenceEquals(_taskExchange, tracker))
-                _taskExchange = null;
+                SetExchange(null);
 
             if (!tracker.IsSucessful())
             {
                 document.StorageStatus = StorageState.SavedError;
                 DocumentPage?.ShowNotification(GetType(), $"Could not save {fileName}.", MessageLevel.Error);
+                // A failed save ends the close waiting for it, as a cancelled Save As does.
+                if (DocumentPage?.ClosePending == true)
+                    PageContainer?.ResetClosePending();
                 UpdateStatus();
                 return;
             }
