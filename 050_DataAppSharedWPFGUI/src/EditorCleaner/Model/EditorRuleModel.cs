@@ -70,11 +70,17 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.Model
         public static bool IsPlain(Type type) => type == typeof(string) || !(type.IsClass || type.IsInterface);
 
         /// <summary>
+        /// A setting the rule saves (the saving skips XmlIgnore) and the user sets: not read-only,
+        /// and not an ID that links rules.
+        /// </summary>
+        public static bool IsSetting(PropertyInfo property) => property.PropertyType != typeof(Guid) && property.GetSetMethod() != null && !property.IsDefined(typeof(XmlIgnoreAttribute), true);
+
+        /// <summary>
         /// The saved settings of an object that are objects or lists, with the objects' own.
         /// </summary>
         private void AddSections(object settings)
         {
-            foreach (PropertyInfo property in settings.GetType().GetProperties().Where(property => !IsPlain(property.PropertyType) && property.GetSetMethod() != null && !property.IsDefined(typeof(XmlIgnoreAttribute), true)))
+            foreach (PropertyInfo property in settings.GetType().GetProperties().Where(property => !IsPlain(property.PropertyType) && IsSetting(property)))
             {
                 object value = property.GetValue(settings);
                 if (value is IList list)

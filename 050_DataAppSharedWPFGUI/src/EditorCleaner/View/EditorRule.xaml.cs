@@ -21,15 +21,20 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.View
         }
 
         /// <summary>
-        /// An object or list setting has a grid of its own, so it has no column; each cell tells
-        /// of a value it has put in the rule.
+        /// An object or list setting has a grid of its own, so it has no column, nor has a value
+        /// the user doesn't set or the rule doesn't save. Each cell puts its value in the rule as
+        /// the user types (a trigger of its own keeps the binding writing inside the row's binding
+        /// group, which would hold it until the row commits) and tells of it.
         /// </summary>
         private void DataGrid_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
         {
-            e.Cancel = !EditorRuleModel.IsPlain(e.PropertyType);
+            e.Cancel = !EditorRuleModel.IsPlain(e.PropertyType) || !EditorRuleModel.IsSetting(((System.ComponentModel.PropertyDescriptor)e.PropertyDescriptor).ComponentType.GetProperty(e.PropertyName));
             System.Windows.Data.Binding binding = ((e.Column as DataGridBoundColumn)?.Binding ?? (e.Column as DataGridComboBoxColumn)?.SelectedItemBinding) as System.Windows.Data.Binding;
             if (binding != null)
+            {
                 binding.NotifyOnSourceUpdated = true;
+                binding.UpdateSourceTrigger = System.Windows.Data.UpdateSourceTrigger.PropertyChanged;
+            }
         }
     }
 }
