@@ -11,7 +11,8 @@ using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
 {
     /// <summary>
-    /// The blobs of an Azure storage container whose extension has a data profile.
+    /// The blobs of an Azure storage container whose extension has a data profile (under a profile,
+    /// every blob).
     /// </summary>
     public class RuleSource_AzureBlob : RuleSource_Base
     {

@@ -10,7 +10,8 @@ using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 namespace DataStream.Engine.Job.Rules.SourceContainer.Containers
 {
     /// <summary>
-    /// One file fetched from a URL, read through the data profile of the URL's extension.
+    /// One file fetched from a URL, read through the data profile of the URL's extension (under a
+    /// profile, else the CSV one).
     /// </summary>
     public class RuleSource_HTTPRequest : RuleSource_Base
     {

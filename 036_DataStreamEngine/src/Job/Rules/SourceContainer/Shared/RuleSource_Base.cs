@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using DataApp.Shared.Engine.Exchange.Source.Interface;
+using DataApp.Shared.Engine.FormatList;
 using DataStream.Engine.Descriptor.Source;
 using DataStream.Engine.Job.Constant;
 using DataStream.Engine.Job.Interface;
@@ -21,12 +23,13 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
         public abstract IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment);
 
         /// <summary>
-        /// The sources read through a profile of this container: a text profile reads the text of
-        /// each source, in its encoding (UTF-8 when it names none); other sources are read as they are.
+        /// The sources read through a profile of this container, each in the data profile of its
+        /// extension, else the CSV one (as a folder's files): a text profile reads the text of each
+        /// source, in its encoding (UTF-8 when it names none); other sources are read as they are.
         /// </summary>
         public virtual IEnumerable<ISourceDescriptor> FindSources(IJobEnvironment environment, RuleProfile_Base profile)
         {
-            return FindSources(environment).Select(source => source is ISourceDescriptorText sourceText && profile is RuleProfile_Text profileText ? new SourceDescriptorProfile(InEncoding(sourceText, profileText), profileText) : source);
+            return FindSources(new JobEnvironmentOrCSV(environment)).Select(source => source is ISourceDescriptorText sourceText && profile is RuleProfile_Text profileText ? new SourceDescriptorProfile(InEncoding(sourceText, profileText), profileText) : source);
         }
 
         private static ISourceDescriptorText InEncoding(ISourceDescriptorText source, RuleProfile_Text profile)
@@ -37,6 +40,21 @@ namespace DataStream.Engine.Job.Rules.SourceContainer.Shared
             if (source is SourceDescriptorAzureBlob sourceBlob)
                 sourceBlob.Encoding = encoding;
             return source;
+        }
+
+        /// <summary>
+        /// The environment's data profile of an extension, else its CSV one.
+        /// </summary>
+        private class JobEnvironmentOrCSV : IJobEnvironment
+        {
+            private readonly IJobEnvironment _environment;
+
+            public JobEnvironmentOrCSV(IJobEnvironment environment)
+            {
+                _environment = environment;
+            }
+
+            public Func<string, DataProfile> ResolveProfile => extension => _environment.ResolveProfile(extension) ?? _environment.ResolveProfile(".csv");
         }
     }
 }
