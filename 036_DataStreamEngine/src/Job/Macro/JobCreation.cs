@@ -1,10 +1,13 @@
 using System.IO;
+using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Rules.SourceContainer.Containers;
+using DataStream.Engine.Job.Rules.SourceContainer.Shared;
 
 namespace DataStream.Engine.Job.Macro
 {
     /// <summary>
-    /// Starts new Jobs from what the user already has open.
+    /// Starts new Jobs from what the user already has open. Each starts with nothing to undo: its
+    /// source goes into a list before the Job owns it, which records no undo step.
     /// </summary>
     public static class JobCreation
     {
@@ -14,12 +17,15 @@ namespace DataStream.Engine.Job.Macro
         public static JobRules FromFile(string fileName)
         {
             JobRules jobRules = JobRules.CreateNew();
-            jobRules.SourceContainers.Add(new RuleSource_Directory
+            jobRules.SourceContainers = new JobRuleCollection<RuleSource_Base>
             {
-                Name = Path.GetFileName(fileName),
-                DirectoryPath = Path.GetDirectoryName(Path.GetFullPath(fileName)),
-                FileFilter = Path.GetFileName(fileName)
-            });
+                new RuleSource_Directory
+                {
+                    Name = Path.GetFileName(fileName),
+                    DirectoryPath = Path.GetDirectoryName(Path.GetFullPath(fileName)),
+                    FileFilter = Path.GetFileName(fileName)
+                }
+            };
             jobRules.ResetChanged();
             return jobRules;
         }
@@ -30,12 +36,15 @@ namespace DataStream.Engine.Job.Macro
         public static JobRules FromDirectory(string folderName)
         {
             JobRules jobRules = JobRules.CreateNew();
-            jobRules.SourceContainers.Add(new RuleSource_Directory
+            jobRules.SourceContainers = new JobRuleCollection<RuleSource_Base>
             {
-                Name = Path.GetFileName(Path.GetFullPath(folderName).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)),
-                DirectoryPath = Path.GetFullPath(folderName),
-                FileFilter = "*.*"
-            });
+                new RuleSource_Directory
+                {
+                    Name = Path.GetFileName(Path.GetFullPath(folderName).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)),
+                    DirectoryPath = Path.GetFullPath(folderName),
+                    FileFilter = "*.*"
+                }
+            };
             jobRules.ResetChanged();
             return jobRules;
         }
