@@ -1,4 +1,6 @@
+using System;
 using DataApp.Shared.Engine.DataClean;
+using WelmeLio.Core.Text.Serialisation.JSON;
 
 namespace DataStream.Engine.Job.CleanerManagement
 {
@@ -20,6 +22,21 @@ namespace DataStream.Engine.Job.CleanerManagement
         public DataCleanRules Open()
         {
             return Cleaner;
+        }
+
+        /// <summary>
+        /// A copy holding its own Cleaner, with its own ID (as read, unchanged).
+        /// </summary>
+        public override object Clone()
+        {
+            CleanerReferenceEmbedded clone = (CleanerReferenceEmbedded)base.Clone();
+            if (Cleaner != null)
+            {
+                clone._cleaner = JSON.Decode<DataCleanRules>(JSON.Encode(Cleaner));
+                clone._cleaner.ID = Guid.NewGuid();
+                clone._cleaner.ResetChanged();
+            }
+            return clone;
         }
     }
 }
