@@ -57,7 +57,8 @@ namespace DataStream.WPFGUI.EditorJobGroup
 
         private void Panel_Loaded(object sender, RoutedEventArgs e)
         {
-
+            // A tree rebuilt (its tab shown again) shows the model's selection too.
+            ShowSelectedRule();
         }
 
         private void Panel_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -69,17 +70,29 @@ namespace DataStream.WPFGUI.EditorJobGroup
             UpdateCommandBindings();
         }
 
-        /// <summary>
-        /// The tree shows the rule the model selects (one just added, pasted or duplicated).
-        /// </summary>
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(EditorJobModel.SelectedRule) || ViewModel?.SelectedRule == null)
+            if (e.PropertyName == nameof(EditorJobModel.SelectedRule))
+                ShowSelectedRule();
+        }
+
+        /// <summary>
+        /// The tree shows the rule the model selects (one just added, pasted or duplicated), its
+        /// step expanded: a collapsed step has made no items for its rules.
+        /// </summary>
+        private void ShowSelectedRule()
+        {
+            if (ViewModel?.SelectedRule == null)
                 return;
             treeJob.UpdateLayout();
             foreach (object step in treeJob.Items)
-                if ((treeJob.ItemContainerGenerator.ContainerFromItem(step) as TreeViewItem)?.ItemContainerGenerator.ContainerFromItem(ViewModel.SelectedRule) is TreeViewItem item)
-                    item.IsSelected = true;
+                if (treeJob.ItemContainerGenerator.ContainerFromItem(step) is TreeViewItem stepItem && stepItem.Items.Contains(ViewModel.SelectedRule))
+                {
+                    stepItem.IsExpanded = true;
+                    stepItem.UpdateLayout();
+                    if (stepItem.ItemContainerGenerator.ContainerFromItem(ViewModel.SelectedRule) is TreeViewItem item)
+                        item.IsSelected = true;
+                }
         }
 
         /// <summary>
