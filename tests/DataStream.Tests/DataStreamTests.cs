@@ -22,6 +22,7 @@ using DataStream.Engine.Job;
 using DataStream.Engine.Job.CleanerManagement;
 using DataStream.Engine.Job.Helper;
 using DataStream.Engine.Job.Interface;
+using DataStream.Engine.Job.Macro;
 using DataStream.Engine.Job.Rules.OutputContainer.Containers;
 using DataStream.Engine.Job.Rules.OutputFormat.Formatters;
 using DataStream.Engine.Job.Rules.OutputShaper.Shapers;
@@ -222,6 +223,15 @@ public class DataStreamTests : IDisposable
     }
 
     /// <summary>
+    /// A Job made by Create Job From File starts with nothing to undo, as an opened one does.
+    /// </summary>
+    [Fact]
+    public void JobFromFileHasNothingToUndo()
+    {
+        Assert.False(JobCreation.FromFile(Path.Combine(_folder, "data", "customers1.csv")).CanUndo);
+    }
+
+    /// <summary>
     /// A Cleaner embedded in an opened Job is unchanged (so is the Job's page); a rename is a change.
     /// </summary>
     [Fact]
@@ -236,6 +246,22 @@ public class DataStreamTests : IDisposable
         cleaner.Name = "City Capitals";
 
         Assert.True(cleaner.HasChanged());
+    }
+
+    /// <summary>
+    /// A duplicated embedded Cleaner is its own: its own ID, and a rule added to it stays out of
+    /// the original.
+    /// </summary>
+    [Fact]
+    public void DuplicatedEmbeddedCleanerIsItsOwn()
+    {
+        CleanerReferenceEmbedded original = new CleanerReferenceEmbedded { Cleaner = DataCleanRules.FromFile(Path.Combine(_folder, "CityUpperCase.dataclean")) };
+        CleanerReferenceEmbedded copy = (CleanerReferenceEmbedded)original.Clone();
+
+        copy.Cleaner.RowSelectors.Add(new RuleSelectionRow_All());
+
+        Assert.NotEqual(original.Cleaner.ID, copy.Cleaner.ID);
+        Assert.Equal(original.Cleaner.RowSelectors.Count + 1, copy.Cleaner.RowSelectors.Count);
     }
 
     /// <summary>
@@ -448,25 +474,11 @@ public class DataStreamTests : IDisposable
     [Fact]
     public void HTTPSourceIsReadInTheProfilesEncoding()
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        using (HttpListener listener = new HttpListener())
+        // UTF-16 without a byte order mark or charset: only the profile's encoding reads it.
+        using (HttpListener listener = ServeOnce(new UnicodeEncoding(false, false).GetBytes("Name,City\r\nZo\u00eb,K\u00f6ln\r\n"), out string address, out Task serve))
         {
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            Task serve = Task.Run(() =>
-            {
-                HttpListenerContext context = listener.GetContext();
-                // UTF-16 without a byte order mark or charset: only the profile's encoding reads it.
-                byte[] body = new UnicodeEncoding(false, false).GetBytes("Name,City\r\nZo\u00eb,K\u00f6ln\r\n");
-                context.Response.ContentType = "text/csv";
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            });
             JobRules jobRules = new JobRules();
-            RuleSource_HTTPRequest source = new RuleSource_HTTPRequest { Url = $"http://127.0.0.1:{port}/people.csv" };
+            RuleSource_HTTPRequest source = new RuleSource_HTTPRequest { Url = address + "people.csv" };
             jobRules.SourceContainers.Add(source);
             RuleProfile_CSV profile = new RuleProfile_CSV { ContainerID = source.ID };
             profile.TextFile.Encoding = EncodingSupported.UTF16_LE;
@@ -477,5 +489,48 @@ public class DataStreamTests : IDisposable
             Assert.True(serve.Wait(10000));
             Assert.Equal("K\u00f6ln", table[0, 1]);
         }
+    }
+
+    /// <summary>
+    /// A URL whose extension has no data profile is read through the Job's JSON profile.
+    /// </summary>
+    [Fact]
+    public void HTTPSourceIsReadThroughAJSONProfile()
+    {
+        using (HttpListener listener = ServeOnce(Encoding.UTF8.GetBytes("[{\"Name\":\"Ann\",\"City\":\"Oslo\"},{\"Name\":\"Tom\",\"City\":\"Rome\"}]"), out string address, out Task serve))
+        {
+            JobRules jobRules = new JobRules();
+            RuleSource_HTTPRequest source = new RuleSource_HTTPRequest { Url = address + "people.json" };
+            jobRules.SourceContainers.Add(source);
+            RuleProfile_JSON profile = new RuleProfile_JSON { ContainerID = source.ID };
+            jobRules.SourceProfiles.Add(profile);
+
+            var table = jobRules.CreateExecutor(new TestEnvironment()).FindSources(profile).Single().ReadTable();
+
+            Assert.True(serve.Wait(10000));
+            Assert.Equal(new[] { "Ann", "Oslo", "Tom", "Rome" }, new[] { table[0, 0], table[0, 1], table[1, 0], table[1, 1] });
+        }
+    }
+
+    /// <summary>
+    /// Answers one request on a free loopback port with the body.
+    /// </summary>
+    private static HttpListener ServeOnce(byte[] body, out string address, out Task serve)
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        HttpListener listener = new HttpListener();
+        address = $"http://127.0.0.1:{port}/";
+        listener.Prefixes.Add(address);
+        listener.Start();
+        serve = Task.Run(() =>
+        {
+            HttpListenerContext context = listener.GetContext();
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+        });
+        return listener;
     }
 }
