@@ -268,13 +268,18 @@ namespace DataTools.WPFGUI.WindowView.Main
     }
 
     /// <summary>
-    /// Stops itself once no operation is active and no notification is left to show.
+    /// Stops itself once no operation is active and no notification is left to show; the commands
+    /// are looked at again when processing starts or stops.
     /// </summary>
     private void _timerUpdate_Tick(object sender, EventArgs e)
     {
+      bool wasProcessing = _operationHandles.IsProcessing;
       _operationHandles.CheckStatus(_statusReport);
       _notifications.PurgeOldMessages(NotificationTiming.TIME_KEEP_MESSAGES, NotificationTiming.TIME_KEEP_WARNINGS);
       _notifications.PurgeOldTasks(NotificationTiming.TIME_KEEP_TASKS);
+
+      if (wasProcessing != _operationHandles.IsProcessing)
+        CommandManager.InvalidateRequerySuggested();
 
       if (!_operationHandles.IsProcessing && !_notifications.ShowNotifications)
       {
