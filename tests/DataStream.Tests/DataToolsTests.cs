@@ -9,6 +9,7 @@ using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.FormatList.Helper;
 using DataTools.Engine.Operation.Definition;
 using DataTools.Engine.Operation.Definition.RowSplit;
+using DataTools.Engine.Operation.Definition.RowSplit.Model;
 using DataTools.Engine.Operation.Definition.Shared;
 using WelmeLio.Core.Architecture.AsyncWorker;
 using WelmeLio.Core.Architecture.Interface;
@@ -43,12 +44,25 @@ public class DataToolsTests : IDisposable
     private void Run(OperationDefinition_Base operation)
     {
         Assert.True(operation.CanExecute());
+        Assert.Equal(ActionState.Status.Complete, Finish(Start(operation)));
+    }
+
+    /// <summary>
+    /// The executor that Start makes of the operation.
+    /// </summary>
+    private static IDataCleanTask Start(OperationDefinition_Base operation)
+    {
+        return (IDataCleanTask)operation.CreateExecutor(ext => DataProfileHelper.FindFromExtension(DataProfileHelper.CreateDefaults(), ext));
+    }
+
+    private static ActionState.Status Finish(IDataCleanTask executor)
+    {
         using (var manager = new JobExecuteManager())
         {
-            DataCleanTracker tracker = manager.QueueCleanTask((IDataCleanTask)operation.CreateExecutor(ext => DataProfileHelper.FindFromExtension(DataProfileHelper.CreateDefaults(), ext)));
+            DataCleanTracker tracker = manager.QueueCleanTask(executor);
             manager.StartProcessing();
             Assert.True(SpinWait.SpinUntil(tracker.IsCompleted, 30000));
-            Assert.Equal(ActionState.Status.Complete, tracker.Status);
+            return tracker.Status;
         }
     }
 
@@ -170,5 +184,68 @@ public class DataToolsTests : IDisposable
 
         Assert.Equal(new[] { "City,Name", "Köln,Zoë", "Paris,Ann" }, File.ReadAllLines(Path.Combine(_folder, "part_1.csv")));
         Assert.Equal(new[] { "City,Name", "Oslo,Bo" }, File.ReadAllLines(Path.Combine(_folder, "part_2.csv")));
+    }
+
+    /// <summary>
+    /// Two unnamed buckets both name the output file itself.
+    /// </summary>
+    [Fact]
+    public void SplitPartsThatShareANameAreWrittenTogether()
+    {
+        var shape = new SplitShape_RowRatio { Allocation = SplitShape_RowRatio.AllocationType.Interleaved };
+        shape.Buckets.Add(new RatioBucket());
+        shape.Buckets.Add(new RatioBucket());
+        var operation = new OperationDefinition_SplitRow
+        {
+            FileNameSource = WriteFile("names.csv", "Name\r\na\r\nb\r\nc\r\nd\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "out.csv"),
+            SplitShape = shape,
+        };
+        operation.ColumnsOutput.Add(new ColumnRef { Name = "Name" });
+
+        Run(operation);
+
+        Assert.Equal(new[] { "Name", "a", "c", "b", "d" }, File.ReadAllLines(operation.FileNameOutput));
+    }
+
+    [Fact]
+    public void ARunStartedAndThenEditedWritesWhatItWasStartedWith()
+    {
+        var shape = new SplitShape_ColumnValue();
+        shape.ColumnValues.Add(new ColumnValue { Column = "Country", Value = "UK" });
+        var operation = new OperationDefinition_SplitRow
+        {
+            FileNameSource = WriteFile("places.csv", "Country,City\r\nUK,Leeds\r\nFR,Paris\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "out.csv"),
+            SplitShape = shape,
+        };
+        operation.ColumnsOutput.Add(new ColumnRef { Name = "City" });
+        IDataCleanTask executor = Start(operation);
+
+        shape.ColumnValues[0].Value = "FR";
+        operation.ColumnsOutput.Add(new ColumnRef { Name = "Country" });
+        operation.DelimetersOutput.ProfilesEnabled = false;
+        operation.DelimetersOutput.FieldSeparate = ";";
+        Assert.Equal(ActionState.Status.Complete, Finish(executor));
+
+        Assert.Equal(new[] { "City", "Leeds" }, File.ReadAllLines(Path.Combine(_folder, "out_UK.csv")));
+        Assert.False(File.Exists(Path.Combine(_folder, "out_FR.csv")));
+    }
+
+    /// <summary>
+    /// Largest cell 1 KB, a cell of 2000 characters.
+    /// </summary>
+    [Fact]
+    public void ACellLongerThanTheLimitEndsTheRunInAnError()
+    {
+        var operation = new OperationDefinition_MergeRow
+        {
+            FileNameSource = WriteFile("long.csv", "Text\r\n" + new string('a', 2000) + "\r\nb\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "out.csv"),
+        };
+        operation.DelimitersSourceSource.MaxCellSize = 1;
+
+        Assert.Equal(ActionState.Status.Error, Finish(Start(operation)));
+        Assert.False(File.Exists(operation.FileNameOutput));
     }
 }

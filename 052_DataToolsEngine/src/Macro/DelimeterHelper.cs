@@ -43,8 +43,8 @@ namespace DataTools.Engine.Macro
         }
 
         /// <summary>
-        /// The file is read in the encoding given, after the lines to skip; with auto detection the
-        /// separator is taken from the first lines read.
+        /// The file is read in the encoding given, after the lines to skip, with the largest cell
+        /// given; with auto detection the separator is taken from the first lines read.
         /// </summary>
         public static ISourceDescriptor CreateSourceDescriptor(TextFileDelimeters delimeters, string directoryPath, string fileName, Func<string, DataProfile> resolveProfile)
         {
@@ -52,6 +52,7 @@ namespace DataTools.Engine.Macro
             {
                 Encoding = CreateEncoding(delimeters),
                 LinesToSkip = delimeters.LinesToSkip,
+                MaxCellSize = delimeters.MaxCellSize,
             };
             if (delimeters.AutoDetectEnabled)
                 source.Profile = DetectProfile(source, delimeters);

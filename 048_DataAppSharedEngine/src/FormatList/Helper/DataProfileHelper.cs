@@ -62,9 +62,12 @@ namespace DataApp.Shared.Engine.FormatList.Helper
             });
         }
 
-        public static RecordTable ReadTable(DataProfile profile, TextReader textReader)
+        /// <summary>
+        /// The largest cell is given in characters.
+        /// </summary>
+        public static RecordTable ReadTable(DataProfile profile, TextReader textReader, int maxCellSize = 131072)
         {
-            using (TextDataReader dataReader = new TextDataReader(textReader, CellParserFactory.FromTokenSet(profile.CreateDelimeters()), profile.FirstRowHeader))
+            using (TextDataReader dataReader = new TextDataReader(textReader, CellParserFactory.FromTokenSet(profile.CreateDelimeters(), maxCellSize), profile.FirstRowHeader))
             {
                 return dataReader.FromReader();
             }

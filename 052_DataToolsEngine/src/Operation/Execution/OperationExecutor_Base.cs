@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DataApp.Shared.Engine.AsyncOperations.JobExecution.Interface;
 using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.FormatList;
@@ -14,7 +15,8 @@ namespace DataTools.Engine.Operation.Execution
 {
     /// <summary>
     /// Runs an operation on its source table: reads it, lets the operation build its output
-    /// table(s) and writes them. The file names are taken when the executor is made.
+    /// table(s) and writes them. The file names and settings are taken when the executor is made,
+    /// so a run works from those it was started with.
     /// </summary>
     public abstract class OperationExecutor_Base : IOperationExecutor, IDataCleanTask
     {
@@ -22,6 +24,8 @@ namespace DataTools.Engine.Operation.Execution
         private readonly Func<string, DataProfile> _resolveProfile;
         private readonly string _fileNameSource;
         private readonly string _fileNameOutput;
+        private readonly TextFileDelimeters _delimitersSource;
+        private readonly TextFileDelimeters _delimitersOutput;
 
         protected OperationExecutor_Base(OperationDefinition_Base operation, Func<string, DataProfile> resolveProfile)
         {
@@ -29,6 +33,8 @@ namespace DataTools.Engine.Operation.Execution
             _resolveProfile = resolveProfile;
             _fileNameSource = operation.FileNameSource;
             _fileNameOutput = operation.FileNameOutput;
+            _delimitersSource = (TextFileDelimeters)operation.DelimitersSourceSource.Clone();
+            _delimitersOutput = (TextFileDelimeters)operation.DelimetersOutput.Clone();
         }
 
         public string Name => _operation.Name + ": " + Path.GetFileName(_fileNameSource);
@@ -41,7 +47,7 @@ namespace DataTools.Engine.Operation.Execution
         public int Execute(DataCleanTracker tracker, IMonitor monitor)
         {
             monitor.SetMessageTemplate("Reading");
-            RecordTable source = DelimeterHelper.CreateSourceDescriptor(_operation.DelimitersSourceSource,
+            RecordTable source = DelimeterHelper.CreateSourceDescriptor(_delimitersSource,
                 Path.GetDirectoryName(_fileNameSource), Path.GetFileName(_fileNameSource), _resolveProfile).ReadTable();
 
             monitor.Initialise(source.Rows.Count);
@@ -50,10 +56,14 @@ namespace DataTools.Engine.Operation.Execution
             if (tracker.CancelRequested || !monitor.Running)
                 return tracker.RowCount;
 
+            // Output tables whose names give one file are written to it together, one after another.
             monitor.SetMessageTemplate("Writing");
-            foreach (var output in outputs)
+            foreach (var output in outputs.GroupBy(o => MakeOutputName(o.Key), StringComparer.CurrentCultureIgnoreCase))
             {
-                DelimeterHelper.CreateTargetDescriptor(_operation.DelimetersOutput, MakeOutputName(output.Key), _resolveProfile).WriteTable(output.Value);
+                RecordTable table = output.First().Value;
+                foreach (RecordRow row in output.Skip(1).SelectMany(o => o.Value.Rows))
+                    AddRow(table, row.GetValues());
+                DelimeterHelper.CreateTargetDescriptor(_delimitersOutput, output.Key, _resolveProfile).WriteTable(table);
             }
             monitor.SetMessageTemplate(string.Empty);
             return source.Rows.Count;

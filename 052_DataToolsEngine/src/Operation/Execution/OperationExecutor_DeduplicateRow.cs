@@ -6,6 +6,7 @@ using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.FormatList;
 using DataTools.Engine.Macro;
 using DataTools.Engine.Operation.Definition;
+using DataTools.Engine.Operation.Definition.Shared;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
@@ -14,35 +15,36 @@ namespace DataTools.Engine.Operation.Execution
 {
     public class OperationExecutor_DeduplicateRow : OperationExecutor_Base
     {
-        private readonly OperationDefinition_DeduplicateRow _operation;
         private readonly string _fileNameCompare;
+        private readonly TextFileDelimeters _delimitersCompare;
+        private readonly List<string> _keyNames;
 
         public OperationExecutor_DeduplicateRow(OperationDefinition_DeduplicateRow operation, Func<string, DataProfile> resolveProfile)
             : base(operation, resolveProfile)
         {
-            _operation = operation;
             _fileNameCompare = operation.FileNameCompare;
+            _delimitersCompare = (TextFileDelimeters)operation.DelimitersCompare.Clone();
+            _keyNames = operation.ColumnsKey.Select(c => c.Name).ToList();
         }
 
         protected override IList<KeyValuePair<string, RecordTable>> Process(RecordTable source, DataCleanTracker tracker, IMonitor monitor)
         {
-            var keyNames = _operation.ColumnsKey.Select(c => c.Name).ToList();
             var seen = new HashSet<string>(StringComparer.CurrentCulture);
 
             // Keys of the compare file count as already seen, so its rows are removed from the source.
             if (!string.IsNullOrEmpty(_fileNameCompare) && File.Exists(_fileNameCompare))
             {
-                RecordTable compare = DelimeterHelper.CreateSourceDescriptor(_operation.DelimitersCompare,
+                RecordTable compare = DelimeterHelper.CreateSourceDescriptor(_delimitersCompare,
                     Path.GetDirectoryName(_fileNameCompare), Path.GetFileName(_fileNameCompare), ResolveProfile).ReadTable();
                 foreach (RecordRow row in compare.Rows)
-                    seen.Add(MakeKey(compare, keyNames, row));
+                    seen.Add(MakeKey(compare, _keyNames, row));
             }
 
             RecordTable table = new RecordTable(source.Columns);
             for (int intRow = 0; intRow < source.Rows.Count && !tracker.CancelRequested; intRow++)
             {
                 RecordRow row = source.Rows[intRow];
-                if (seen.Add(MakeKey(source, keyNames, row)))
+                if (seen.Add(MakeKey(source, _keyNames, row)))
                     AddRow(table, row.GetValues());
                 tracker.SetRowCount(intRow + 1);
                 monitor.UpdateProgress(intRow + 1);

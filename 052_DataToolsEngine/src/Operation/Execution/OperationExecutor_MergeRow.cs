@@ -11,22 +11,24 @@ namespace DataTools.Engine.Operation.Execution
 {
     public class OperationExecutor_MergeRow : OperationExecutor_Base
     {
-        private readonly OperationDefinition_MergeRow _operation;
+        private readonly int _rowCount;
+        private readonly string _separator;
 
         public OperationExecutor_MergeRow(OperationDefinition_MergeRow operation, Func<string, DataProfile> resolveProfile)
             : base(operation, resolveProfile)
         {
-            _operation = operation;
+            _rowCount = operation.RowCount;
+            _separator = operation.Separator;
         }
 
         protected override IList<KeyValuePair<string, RecordTable>> Process(RecordTable source, DataCleanTracker tracker, IMonitor monitor)
         {
             RecordTable table = new RecordTable(source.Columns);
-            for (int intRow = 0; intRow < source.Rows.Count && !tracker.CancelRequested; intRow += _operation.RowCount)
+            for (int intRow = 0; intRow < source.Rows.Count && !tracker.CancelRequested; intRow += _rowCount)
             {
-                var rows = Enumerable.Range(intRow, Math.Min(_operation.RowCount, source.Rows.Count - intRow)).Select(i => source.Rows[i]).ToList();
+                var rows = Enumerable.Range(intRow, Math.Min(_rowCount, source.Rows.Count - intRow)).Select(i => source.Rows[i]).ToList();
                 AddRow(table, Enumerable.Range(0, source.Columns.Count)
-                    .Select(c => string.Join(_operation.Separator, rows.Select(r => r[source.Columns[c]]))).ToList());
+                    .Select(c => string.Join(_separator, rows.Select(r => r[source.Columns[c]]))).ToList());
                 tracker.SetRowCount(intRow + rows.Count);
                 monitor.UpdateProgress(intRow + rows.Count);
             }

@@ -4,6 +4,7 @@ using System.Linq;
 using DataApp.Shared.Engine.DataClean;
 using DataApp.Shared.Engine.FormatList;
 using DataTools.Engine.Operation.Definition;
+using DataTools.Engine.Operation.Definition.RowSplit;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.TextTable.Implementation.TableRecord;
 
@@ -14,21 +15,23 @@ namespace DataTools.Engine.Operation.Execution
     /// </summary>
     public class OperationExecutor_SplitRow : OperationExecutor_Base
     {
-        private readonly OperationDefinition_SplitRow _operation;
+        private readonly List<string> _outputNames;
+        private readonly SplitShape_Base _splitShape;
 
         public OperationExecutor_SplitRow(OperationDefinition_SplitRow operation, Func<string, DataProfile> resolveProfile)
             : base(operation, resolveProfile)
         {
-            _operation = operation;
+            _outputNames = operation.ColumnsOutput.Select(c => c.Name).ToList();
+            _splitShape = (SplitShape_Base)operation.SplitShape.Clone();
         }
 
         protected override IList<KeyValuePair<string, RecordTable>> Process(RecordTable source, DataCleanTracker tracker, IMonitor monitor)
         {
-            var columns = _operation.ColumnsOutput.Select(c => source.Columns[c.Name]).Where(c => c != null).ToList();
+            var columns = _outputNames.Select(name => source.Columns[name]).Where(c => c != null).ToList();
             var outputs = new List<KeyValuePair<string, RecordTable>>();
             int intDone = 0;
 
-            foreach (var part in _operation.SplitShape.Split(source))
+            foreach (var part in _splitShape.Split(source))
             {
                 RecordTable table = new RecordTable();
                 foreach (var column in columns)

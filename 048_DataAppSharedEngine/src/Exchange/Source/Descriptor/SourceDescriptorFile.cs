@@ -34,6 +34,11 @@ namespace DataApp.Shared.Engine.Exchange.Source.Descriptor
 
         public int LinesToSkip { get; set; }
 
+        /// <summary>
+        /// Largest cell, in kilobytes; a longer cell stops the reading.
+        /// </summary>
+        public int MaxCellSize { get; set; } = 128;
+
         public TextReader OpenText()
         {
             StreamReader reader = new StreamReader(FilePath, Encoding, true);
@@ -45,7 +50,7 @@ namespace DataApp.Shared.Engine.Exchange.Source.Descriptor
 
         public RecordTable ReadTable()
         {
-            return DataProfileHelper.ReadTable(Profile, OpenText());
+            return DataProfileHelper.ReadTable(Profile, OpenText(), MaxCellSize * 1024);
         }
     }
 }

@@ -20,6 +20,13 @@ namespace DataTools.Engine.Operation.Definition.RowSplit
 
         public OperationElementCollection<ColumnValue> ColumnValues { get; }
 
+        public override object Clone()
+        {
+            var copy = new SplitShape_ColumnValue();
+            copy.ColumnValues.Load(ColumnValues.Select(v => (ColumnValue)v.Clone()));
+            return copy;
+        }
+
         public override bool CanExecute() => ColumnValues.Any(v => !string.IsNullOrEmpty(v.Column));
 
         public override IList<KeyValuePair<string, List<RecordRow>>> Split(RecordTable table)

@@ -31,6 +31,13 @@ namespace DataTools.Engine.Operation.Definition.RowSplit
 
         public AllocationType Allocation { get => _allocation; set => SetAndNotify(ref _allocation, value); }
 
+        public override object Clone()
+        {
+            var copy = new SplitShape_RowRatio { Allocation = _allocation };
+            copy.Buckets.Load(Buckets.Select(b => (RatioBucket)b.Clone()));
+            return copy;
+        }
+
         public override bool CanExecute() => Buckets.Count > 0 && Buckets.All(b => b.BucketSize >= 0) && Buckets.Sum(b => b.BucketSize) > 0;
 
         public override IList<KeyValuePair<string, List<RecordRow>>> Split(RecordTable table)

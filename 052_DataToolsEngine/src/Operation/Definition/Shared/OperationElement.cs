@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -9,7 +10,7 @@ namespace DataTools.Engine.Operation.Definition.Shared
     /// A part of an operation (delimiters, bucket, column value ...): raises PropertyChanged and
     /// tells the operation holding it, through its container or owner, that a value changed.
     /// </summary>
-    public abstract class OperationElement : INotifyPropertyChanged
+    public abstract class OperationElement : INotifyPropertyChanged, ICloneable
     {
         private IOperationContainer _container;
         private OperationDefinition_Base _owner;
@@ -23,6 +24,12 @@ namespace DataTools.Engine.Operation.Definition.Shared
         internal void SetContainer(IOperationContainer container) => _container = container;
 
         internal void SetOwner(OperationDefinition_Base owner) => _owner = owner;
+
+        /// <summary>
+        /// A copy of the element's values, so a run keeps the settings it was started with; an
+        /// element holding a list copies the list's elements too.
+        /// </summary>
+        public virtual object Clone() => MemberwiseClone();
 
         protected bool SetAndNotify<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
