@@ -141,6 +141,30 @@ namespace WinForms.Tests
         }
 
         [Fact]
+        public void WholeWordGreyedByUseDoesNotStopAWildCardMatch()
+        {
+            RunSta(() =>
+            {
+                using (GridForm frmGrid = new GridForm(TableExtensions.LoadCSVFile(WriteTemp("Fruit\napple\npineapple\napples\n"))))
+                {
+                    frmGrid.Show();
+                    frmGrid.Search().ShowFind();
+                    Application.DoEvents();
+                    SearchReplace_Form frmSearch = Application.OpenForms.OfType<SearchReplace_Form>().Single();
+                    Find<CheckBox>(frmSearch, "cbWholeWord").Checked = true;
+                    Find<CheckBox>(frmSearch, "cbUse").Checked = true;
+                    Find<ComboBox>(frmSearch, "cbFindWhat").Text = "app?e";
+
+                    Find<Button>(frmSearch, "btnFindNext").PerformClick();
+                    var cellFound = frmGrid.Grid.CurrentCell;
+                    // Closed before asserting, so a failure leaves no dialog open for the next test.
+                    frmSearch.Close();
+                    Assert.Equal(new Cell(0, 1), cellFound);
+                }
+            });
+        }
+
+        [Fact]
         public void TextImportDialogReadsWithTheChosenSeparator()
         {
             RunSta(() =>

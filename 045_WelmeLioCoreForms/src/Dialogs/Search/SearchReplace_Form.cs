@@ -481,7 +481,8 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
         }
 
         internal bool WholeWordOnly {
-            get { return cbWholeWord.Checked; }
+            // Greyed by Use, the box keeps its tick but takes no part in the search.
+            get { return cbWholeWord.Enabled && cbWholeWord.Checked; }
             set { cbWholeWord.Checked = value; }
         }
 
