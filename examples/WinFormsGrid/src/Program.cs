@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using WelmeLio.ApplicationCore.Boot.Interfaces;
 using WelmeLio.ApplicationCore.Boot.Services;
 using WelmeLio.ApplicationCore.Forms;
+using WelmeLio.ApplicationCore.Forms.ErrorHandlers;
 using WelmeLio.Core.Architecture.ZoneManager;
 using WelmeLio.Core.DynamicTable.DataOperation.Macro;
 
@@ -43,6 +44,7 @@ namespace WinFormsGrid
             services.RegisterService<IAppFacilitiesService, AppFacilitiesService>(false);
             services.RegisterService<IAppEnvironmentService, AppEnvironmentLocalService>(false);
             services.RegisterService<IAppLicenseService, AppLicenseService>(false);
+            ErrorHandlers.Add(new ErrorDialog());
         }
 
         protected override Form CreateMainForm(string[] astrArguments)
