@@ -31,8 +31,14 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
                     // All replacements fall inside one capture, so one Undo reverts them all.
                     vt.Source.BeginCapture();
                     // A bad search expression throws to the dialog; the capture still ends, so the next replace can begin one.
-                    try { gsi.OnReplaceAll(); }
-                    finally { _ecUndo = vt.Source.EndCapture(); }
+                    try
+                    {
+                        gsi.OnReplaceAll();
+                    }
+                    finally
+                    {
+                        _ecUndo = vt.Source.EndCapture();
+                    }
                     // Zero replacements report false.
                     return _ecUndo.ChangeCount > 0;
                 }

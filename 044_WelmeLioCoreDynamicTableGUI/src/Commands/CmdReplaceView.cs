@@ -31,8 +31,14 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
                     // Captures only the edits OnReplace makes between Begin and End.
                     vt.Source.BeginCapture();
                     // A bad search expression throws to the dialog; the capture still ends, so the next replace can begin one.
-                    try { gsi.OnReplace(); }
-                    finally { _ecUndo = vt.Source.EndCapture(); }
+                    try
+                    {
+                        gsi.OnReplace();
+                    }
+                    finally
+                    {
+                        _ecUndo = vt.Source.EndCapture();
+                    }
                     // Returns false when nothing changed, for example when no match was found.
                     return _ecUndo.ChangeCount > 0;
                 }

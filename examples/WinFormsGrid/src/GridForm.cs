@@ -75,10 +75,20 @@ namespace WinFormsGrid
         {
             // A bad expression shows its message, as the dialog's Find Next does.
             if (_gsiSearch != null && IsSearchOpen())
-                try { _gsiSearch.FindNext(); }
-                catch (TextSearch.FindExpressionException f) { MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
+            {
+                try
+                {
+                    _gsiSearch.FindNext();
+                }
+                catch (TextSearch.FindExpressionException f)
+                {
+                    MessageBox.Show(this, f.InnerException.Message, "Search/Replace Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
             else
+            {
                 Search().ShowFind();
+            }
         }
 
         private bool IsSearchOpen() => Application.OpenForms.OfType<SearchReplace_Form>().Any(frm => frm.Owner == this);
