@@ -327,6 +327,10 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
         /// </summary>
         public bool Documents_Save(bool closeOnComplete)
         {
+            // The first save makes the page busy, so the page is asked once, before any starts.
+            if (IsProcessing)
+                return false;
+
             bool result = true;
             foreach (var document in AllDocuments().Where(document => document.Document_HasChanged()).ToList())
                 result &= document.Document_Save(closeOnComplete);

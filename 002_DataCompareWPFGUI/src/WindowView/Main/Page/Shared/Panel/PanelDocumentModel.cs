@@ -581,7 +581,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         /// </summary>
         public bool Document_Save(bool closeOnComplete)
         {
-            if (_dataDocument == null || IsProcessing)
+            if (_dataDocument == null || _taskExchange != null)
                 return false;
 
             if (!_dataDocument.SourceCanAutoSave() || _dataDocument.ReadOnly)
@@ -597,7 +597,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
 
         public bool Document_SaveAs(bool closeOnComplete)
         {
-            if (!Document_CanSaveAs())
+            // Only this panel's own exchange stops it: the page is busy while the other side saves
+            // (Documents_Save), and the commands ask Document_CanSaveAs.
+            if (_dataDocument == null || _taskExchange != null || !_dataDocument.CanSave(true))
                 return false;
 
             var message = new MsgShowSaveFile
