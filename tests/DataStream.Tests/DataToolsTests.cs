@@ -220,15 +220,16 @@ public class DataToolsTests : IDisposable
             SplitShape = shape,
         };
         operation.ColumnsOutput.Add(new ColumnRef { Name = "City" });
+        operation.ColumnsOutput.Add(new ColumnRef { Name = "Country" });
         IDataCleanTask executor = Start(operation);
 
         shape.ColumnValues[0].Value = "FR";
-        operation.ColumnsOutput.Add(new ColumnRef { Name = "Country" });
+        operation.ColumnsOutput.RemoveAt(1);
         operation.DelimetersOutput.ProfilesEnabled = false;
         operation.DelimetersOutput.FieldSeparate = ";";
         Assert.Equal(ActionState.Status.Complete, Finish(executor));
 
-        Assert.Equal(new[] { "City", "Leeds" }, File.ReadAllLines(Path.Combine(_folder, "out_UK.csv")));
+        Assert.Equal(new[] { "City,Country", "Leeds,UK" }, File.ReadAllLines(Path.Combine(_folder, "out_UK.csv")));
         Assert.False(File.Exists(Path.Combine(_folder, "out_FR.csv")));
     }
 
