@@ -6,6 +6,7 @@ using WelmeLio.Core.Forms.CommandStructure.Commands;
 using WelmeLio.Core.Forms.CommandStructure.Extension;
 
 using WelmeLio.Core.DynamicTable.GUI.Dialogs;
+using WelmeLio.Core.DynamicTable.Grid.EditorGrid;
 using WelmeLio.Core.DynamicTable.ReportSource.Views;
 using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.ReportSource.Capture;
@@ -28,6 +29,9 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands
                 ViewTable vt = gsi.Target.DataSource as ViewTable;
                 if (vt != null)
                 {
+                    // An open editor is closed first, outside the capture: else it writes its old text back over
+                    // the replacement, and its own edit would be undone with it.
+                    (gsi.Target as EditorGridView)?.StopEditing();
                     // All replacements fall inside one capture, so one Undo reverts them all.
                     vt.Source.BeginCapture();
                     // A bad search expression throws to the dialog; the capture still ends, so the next replace can begin one.

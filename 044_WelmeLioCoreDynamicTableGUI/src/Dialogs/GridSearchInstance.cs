@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using WelmeLio.Core.DynamicTable.CellOperation;
 using WelmeLio.Core.DynamicTable.Extensions;
-using WelmeLio.Core.DynamicTable.Grid.EditorGrid;
 using WelmeLio.Core.DynamicTable.Grid.Interfaces;
 using WelmeLio.Core.DynamicTable.Interfaces;
 using WelmeLio.Core.Forms.CommandStructure;
@@ -51,8 +50,6 @@ namespace WelmeLio.Core.DynamicTable.GUI.Dialogs
         public override void OnReplace()
         {
             // Only a current cell that matches is replaced; the search then moves to the next match.
-            // An open editor is closed first, else it writes its old text back over the replacement.
-            (_cscTarget as EditorGridView)?.StopEditing();
             ICell cellCurrent = _cscTarget.CurrentCell;
             Regex reSearch = SearchReplace.GetSearchRegex();
             if (GetScope().Contains(cellCurrent))
@@ -66,7 +63,6 @@ namespace WelmeLio.Core.DynamicTable.GUI.Dialogs
 
         public override void OnReplaceAll()
         {
-            (_cscTarget as EditorGridView)?.StopEditing();
             Regex reSearch = SearchReplace.GetSearchRegex();
             CellIterator ciCells = new CellIterator(_cscTarget.DataSource, GetScope());
             for (ciCells.MoveFirst(); ciCells.IsValid(); ciCells.MoveNext())
