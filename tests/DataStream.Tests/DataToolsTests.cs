@@ -131,7 +131,8 @@ public class DataToolsTests : IDisposable
     {
         var operation = new OperationDefinition_DeduplicateRow
         {
-            FileNameSource = WriteFile("source.csv", "Id,Name\r\n1,a\r\n2,b\r\n2,b2\r\n3,c\r\n", new UTF8Encoding(false)),
+            // Keys are told apart as text: culture rules make "strasse" and "stra\u00dfe" one.
+            FileNameSource = WriteFile("source.csv", "Id,Name\r\n1,a\r\n2,b\r\n2,b2\r\n3,c\r\nstrasse,d\r\nstra\u00dfe,e\r\n", new UTF8Encoding(false)),
             FileNameCompare = WriteFile("compare.csv", "Id,Other\r\n3,x\r\n", new UTF8Encoding(false)),
             FileNameOutput = Path.Combine(_folder, "out.csv"),
         };
@@ -140,7 +141,7 @@ public class DataToolsTests : IDisposable
 
         Run(operation);
 
-        Assert.Equal(new[] { "Id,Name", "1,a", "2,b" }, File.ReadAllLines(operation.FileNameOutput));
+        Assert.Equal(new[] { "Id,Name", "1,a", "2,b", "strasse,d", "stra\u00dfe,e" }, File.ReadAllLines(operation.FileNameOutput));
     }
 
     [Fact]

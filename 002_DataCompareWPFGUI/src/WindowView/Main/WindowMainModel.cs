@@ -509,7 +509,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
                 .ApplySettings(AppFacilities.AppSettings, false).ApplyDefaults(AppFacilities.AppSettings, false);
             var adapter = AdapterMacros.CreateCSVFileAdaptor(fileName, configuration, userSettings.FetchExchangeOptionsFile(true));
             CompareCurrentOrNew().Document_New(adapter, null);
-        });
+        }, objParam => CompareCurrent?.IsProcessing != true);
 
         /// <summary>
         /// Pastes the clipboard into the current document, reading text with the clipboard options.
@@ -580,8 +580,8 @@ namespace DataCompare.WPFGUI.WindowView.Main
             if (string.IsNullOrEmpty(fileName))
                 return;
 
-            CompareCurrentOrNew().Document_Open(fileName);
-            DocumentMRUFiles.AddEntry(fileName);
+            if (CompareCurrentOrNew().Document_Open(fileName))
+                DocumentMRUFiles.AddEntry(fileName);
         }
 
         private void SendDocument(CommandSide side, string fileName)
@@ -589,8 +589,8 @@ namespace DataCompare.WPFGUI.WindowView.Main
             if (string.IsNullOrEmpty(fileName))
                 return;
 
-            CompareCurrentOrNew().Document_Open(side, fileName);
-            DocumentMRUFiles.AddEntry(fileName);
+            if (CompareCurrentOrNew().Document_Open(side, fileName))
+                DocumentMRUFiles.AddEntry(fileName);
         }
 
         /// <summary>

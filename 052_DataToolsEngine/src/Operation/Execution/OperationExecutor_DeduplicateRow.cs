@@ -29,7 +29,7 @@ namespace DataTools.Engine.Operation.Execution
 
         protected override IList<KeyValuePair<string, RecordTable>> Process(RecordTable source, DataCleanTracker tracker, IMonitor monitor)
         {
-            var seen = new HashSet<string>(StringComparer.CurrentCulture);
+            var seen = new HashSet<string>(StringComparer.Ordinal);
 
             // Keys of the compare file count as already seen, so its rows are removed from the source.
             if (!string.IsNullOrEmpty(_fileNameCompare) && File.Exists(_fileNameCompare))

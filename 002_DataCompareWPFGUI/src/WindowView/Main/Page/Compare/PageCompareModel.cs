@@ -277,6 +277,9 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
 
         public void Document_New(IAdapter adapter, int?[] columnMappings)
         {
+            if (IsProcessing || !CanReplace(SideForNew()))
+                return;
+
             var panel = CreateDocumentPanel(null);
             SetPanel(SideForNew(), panel);
             panel.Document_New(adapter, columnMappings);
@@ -297,6 +300,8 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
 
             DocumentSide side = commandSide == CommandSide.Selected ? _documentSide
                 : (commandSide == CommandSide.Left ? DocumentSide.Left : DocumentSide.Right);
+            if (!CanReplace(side))
+                return false;
 
             var panel = CreateDocumentPanel(null);
             SetPanel(side, panel);
@@ -370,6 +375,19 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Compare
             if (DocumentRight == null)
                 return DocumentSide.Right;
             return _documentSide;
+        }
+
+        /// <summary>
+        /// A side whose document has changed is not replaced; the page says why.
+        /// </summary>
+        private bool CanReplace(DocumentSide side)
+        {
+            var document = side == DocumentSide.Left ? DocumentLeft : DocumentRight;
+            if (document?.Document_HasChanged() != true)
+                return true;
+
+            ShowNotification(GetType(), $"{document.Name} has changed: save or close it first.", MessageLevel.Warning);
+            return false;
         }
 
         private PanelDocumentModel CreateDocumentPanel(DataDocument dataDocument)
