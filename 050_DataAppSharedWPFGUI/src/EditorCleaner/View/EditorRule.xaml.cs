@@ -23,9 +23,10 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.View
         /// <summary>
         /// An object or list setting has a grid of its own, so it has no column, nor has a value
         /// the user doesn't set or the rule doesn't save. Each cell puts its value in the rule as
-        /// the user types, a date or time once its cell is committed, as its converted value would
-        /// otherwise replace the text being typed (a trigger of its own keeps the binding writing
-        /// inside the row's binding group, which would hold it until the row commits) and tells of it.
+        /// the user types, a date, time or number with a fraction once its cell is committed, as its
+        /// converted value would otherwise replace the text being typed (a trigger of its own keeps
+        /// the binding writing inside the row's binding group, which would hold it until the row
+        /// commits) and tells of it.
         /// </summary>
         private void DataGrid_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
         {
@@ -36,6 +37,7 @@ namespace DataApp.Shared.WPFGUI.EditorCleaner.View
                 binding.NotifyOnSourceUpdated = true;
                 System.Type type = System.Nullable.GetUnderlyingType(e.PropertyType) ?? e.PropertyType;
                 binding.UpdateSourceTrigger = type == typeof(System.DateTime) || type == typeof(System.TimeSpan)
+                    || type == typeof(decimal) || type == typeof(double) || type == typeof(float)
                     ? System.Windows.Data.UpdateSourceTrigger.LostFocus : System.Windows.Data.UpdateSourceTrigger.PropertyChanged;
             }
         }

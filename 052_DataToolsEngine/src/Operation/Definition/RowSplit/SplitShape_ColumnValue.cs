@@ -39,7 +39,7 @@ namespace DataTools.Engine.Operation.Definition.RowSplit
                 for (int intEntry = 0; intEntry < entries.Count; intEntry++)
                 {
                     var column = table.Columns[entries[intEntry].Column];
-                    if (column != null && string.Equals(row[column] ?? string.Empty, entries[intEntry].Value ?? string.Empty, StringComparison.CurrentCulture))
+                    if (column != null && string.Equals(row[column] ?? string.Empty, entries[intEntry].Value ?? string.Empty, StringComparison.Ordinal))
                     {
                         parts[intEntry].Value.Add(row);
                         break;
