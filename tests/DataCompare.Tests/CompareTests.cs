@@ -159,6 +159,7 @@ public class CompareTests
         panelLeft.Selection = new CellSelection();
         Assert.Equal("[2,2]", Step(NavigationType.Previous));
     }
+
     private static string _clipboard;
     public static string ClipboardData(string format) => _clipboard;
 
@@ -228,5 +229,4 @@ public class OptionCacheTests
         Assert.False(cache.SetValue("Application/Updates/Enabled", false));
         Assert.Equal(0, cache.ChangeCount);
     }
-
 }

@@ -27,8 +27,8 @@ using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation;
-using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Interfaces;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Constant;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Interface;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Source.Specialised;
@@ -465,7 +465,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
             var columnsOther = compare.ResolveColumns(!left).ToList();
             var columnMap = compare.ResolveColumns(left)
                 .Select((column, index) => (Left: index,
-                    Right: columnsOther.FindIndex(other => other.ColumnViewID == column.ColumnMappedID)))
+                    Right: columnsOther.FindIndex(columnOther => columnOther.ColumnViewID == column.ColumnMappedID)))
                 .Where(map => map.Right >= 0).ToArray();
             var sync = new GridViewSync(compareThis, compareOther, columnMap);
             compareThis.GridViewWidthSync = sync;
