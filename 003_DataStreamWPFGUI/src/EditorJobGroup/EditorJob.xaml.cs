@@ -63,10 +63,11 @@ namespace DataStream.WPFGUI.EditorJobGroup
 
         private void Panel_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // Weakly: the model outlives its views, one made each time its tab is shown.
             if (e.OldValue is EditorJobModel oldModel)
-                oldModel.PropertyChanged -= ViewModel_PropertyChanged;
+                PropertyChangedEventManager.RemoveHandler(oldModel, ViewModel_PropertyChanged, nameof(EditorJobModel.SelectedRule));
             if (ViewModel != null)
-                ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+                PropertyChangedEventManager.AddHandler(ViewModel, ViewModel_PropertyChanged, nameof(EditorJobModel.SelectedRule));
             UpdateCommandBindings();
         }
 
