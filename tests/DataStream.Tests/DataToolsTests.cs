@@ -118,7 +118,7 @@ public class DataToolsTests : IDisposable
             bool ended = false;
             DateTime? atActionEnd = null;
             manager.TaskComplete += (sender, args) => { atActionEnd = args.Tracker.LastChange; ended = true; };
-            DataCleanTracker tracker = manager.QueueCleanTask((IDataCleanTask)operation.CreateExecutor(ext => DataProfileHelper.FindFromExtension(DataProfileHelper.CreateDefaults(), ext)));
+            DataCleanTracker tracker = manager.QueueCleanTask(Start(operation));
             manager.StartProcessing();
 
             Assert.True(SpinWait.SpinUntil(() => ended && tracker.LastChange != atActionEnd, 5000));
@@ -207,6 +207,29 @@ public class DataToolsTests : IDisposable
         Run(operation);
 
         Assert.Equal(new[] { "Name", "a", "c", "b", "d" }, File.ReadAllLines(operation.FileNameOutput));
+    }
+
+    /// <summary>
+    /// Culture rules make "strasse" and "stra\u00dfe" one; as file names they are two.
+    /// </summary>
+    [Fact]
+    public void SplitPartsOfDifferentNamesAreWrittenToTheirOwnFiles()
+    {
+        var shape = new SplitShape_ColumnValue();
+        shape.ColumnValues.Add(new ColumnValue { Column = "Street", Value = "strasse" });
+        shape.ColumnValues.Add(new ColumnValue { Column = "Street", Value = "stra\u00dfe" });
+        var operation = new OperationDefinition_SplitRow
+        {
+            FileNameSource = WriteFile("streets.csv", "Street\r\nstrasse\r\nstra\u00dfe\r\n", new UTF8Encoding(false)),
+            FileNameOutput = Path.Combine(_folder, "out.csv"),
+            SplitShape = shape,
+        };
+        operation.ColumnsOutput.Add(new ColumnRef { Name = "Street" });
+
+        Run(operation);
+
+        Assert.Equal(new[] { "Street", "strasse" }, File.ReadAllLines(Path.Combine(_folder, "out_strasse.csv")));
+        Assert.Equal(new[] { "Street", "stra\u00dfe" }, File.ReadAllLines(Path.Combine(_folder, "out_stra\u00dfe.csv")));
     }
 
     [Fact]

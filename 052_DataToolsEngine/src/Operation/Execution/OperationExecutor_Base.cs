@@ -58,7 +58,7 @@ namespace DataTools.Engine.Operation.Execution
 
             // Output tables whose names give one file are written to it together, one after another.
             monitor.SetMessageTemplate("Writing");
-            foreach (var output in outputs.GroupBy(o => MakeOutputName(o.Key), StringComparer.CurrentCultureIgnoreCase))
+            foreach (var output in outputs.GroupBy(o => MakeOutputName(o.Key), StringComparer.OrdinalIgnoreCase))
             {
                 RecordTable table = output.First().Value;
                 foreach (RecordRow row in output.Skip(1).SelectMany(o => o.Value.Rows))
