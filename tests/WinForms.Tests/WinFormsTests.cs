@@ -196,10 +196,7 @@ namespace WinForms.Tests
         [Fact]
         public void ReplacedValueTellsTheGridItsRowChanged()
         {
-            string strFile = Path.GetTempFileName();
-            File.WriteAllText(strFile, CSV);
-            ViewTable view = TableExtensions.LoadCSVFile(strFile).CreateSimpleView();
-            File.Delete(strFile);
+            ViewTable view = TableExtensions.LoadCSVFile(WriteTemp(CSV)).CreateSimpleView();
             List<Row> lstUpdated = new List<Row>();
             view.Rows.RowChange += (s, e) => { if (e.Change == RowChangeType.Updated) lstUpdated.Add(e.Row); };
 
