@@ -142,7 +142,7 @@ namespace DataCompare.Engine.Actions.AsyncExchange
 
                             // The percentage uses the source byte position against its size, e.g.
                             // 250 of 1000 gives 25.
-                            if (source.Position > 0)
+                            if (source.Position > 0 && source.Size > 0)
                             {
                                 // Let the window update
                                 int progress = (int)((decimal)source.Position / (decimal)source.Size * 100);
