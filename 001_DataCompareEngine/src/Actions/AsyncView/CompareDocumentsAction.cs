@@ -407,7 +407,7 @@ namespace DataCompare.Engine.Actions.AsyncView
         private IEnumerable<ColumnCompare> MakeLeftColumns(View viewLeft, ColumnMap[] columnMaps)
         {
             // ToDictionary throws if two mappings share the same left column.
-            var columnJoin = columnMaps.Where(map => map.LeftColumn != null && map.RightColumn != null).ToDictionary(map => map.LeftColumn, map => map);
+            var columnJoin = (columnMaps ?? []).Where(map => map.LeftColumn != null && map.RightColumn != null).ToDictionary(map => map.LeftColumn, map => map);
             foreach (Column columnLeft in viewLeft.Columns)
             {
                 if (columnJoin.TryGetValue(columnLeft, out var map))
@@ -424,7 +424,7 @@ namespace DataCompare.Engine.Actions.AsyncView
         private IEnumerable<ColumnCompare> MakeRightColumns(View viewRight, ColumnMap[] columnMaps)
         {
             // ToDictionary throws if two mappings share the same right column.
-            var columnJoin = columnMaps.Where(map => map.LeftColumn != null && map.RightColumn != null).ToDictionary(map => map.RightColumn, map => map);
+            var columnJoin = (columnMaps ?? []).Where(map => map.LeftColumn != null && map.RightColumn != null).ToDictionary(map => map.RightColumn, map => map);
             foreach (Column columnRight in viewRight.Columns)
             {
                 if (columnJoin.TryGetValue(columnRight, out var map))
