@@ -335,9 +335,8 @@ namespace DataCompare.Engine.Actions.Direct.Edit
             if (!string.IsNullOrEmpty(szData))
             {
                 objClipboardData.SetData(DataFormats.UnicodeText, szData, true);
-                // The Markdown text is also placed in the HTML slot of the data object, just as
-                // the HTML action does.
-                Functions.CopyHtmlToDataObject(objClipboardData, szData);
+                // The Markdown text is also placed in the plain text slot of the data object.
+                objClipboardData.SetData(DataFormats.Text, szData, true);
             }
 
             try
