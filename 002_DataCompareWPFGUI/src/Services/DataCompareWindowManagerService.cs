@@ -117,6 +117,9 @@ namespace DataCompare.WPFGUI.Services {
             // Windows showing only the start page are copied to a list first, because closing them
             // changes the view manager's window list.
             var closingWindows = OpenWindows.Where(dc => (dc.Pages.Count == 1) && (dc.Pages[0] is PageStartModel)).ToList();
+            if (closingWindows.Count > 0 && closingWindows.Count == OpenWindows.Count) {
+                closingWindows.RemoveAt(0);
+            }
             foreach(var window_search in closingWindows) {
                 _viewManager.CloseView(null, window_search);
             }
