@@ -35,6 +35,12 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectMap.Model
                 return -1;
             }
 
+            if (y.LeftColumn != null)
+            {
+                // Only y has a left column, so y sorts ahead.
+                return 1;
+            }
+
             if (x.RightColumn != null)
             {
                 if (y.RightColumn != null)
