@@ -183,6 +183,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.PanelActivity.ActivityD
                     // Reloads the last rule, because ShowRule maps the lookup rule to plain text
                     // replace when replace is off.
                     CurrentRuleCode = ViewSettings.GetValue("LastRule", "text_replace");
+                    ShowRule(_currentRuleCode);
                 }
             }
         }
