@@ -177,7 +177,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.PanelSuper.Model
         {
             if (_itemEditing != null)
             {
-                _itemEditing = null;
+                ItemEditing = null;
             }
         }
 
