@@ -48,7 +48,7 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
         /// <summary>
         /// Set while a tab drag is in progress so that further MouseMove events cannot start a
-        /// second DoDragDrop. It is cleared on drop, on cancel (button released) and when
+        /// second DoDragDrop. It is cleared on drop, when the button is released and when
         /// DoDragDrop throws.
         /// </summary>
         private bool _draggingTab;
@@ -447,11 +447,11 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
         private void tabitem_QueryContinueDrag(object sender, QueryContinueDragEventArgs e)
         {
-            // Releasing the left button ends the drag without a drop. This clears the flag and
+            // Releasing the left button ends the drag with a drop. This clears the flag and
             // releases the capture taken in tabitem_MouseMove.
             if (Mouse.LeftButton != MouseButtonState.Pressed)
             {
-                e.Action = DragAction.Cancel;
+                e.Action = DragAction.Drop;
                 this._draggingTab = false;
                 this.tabMain.ReleaseMouseCapture();
             }
