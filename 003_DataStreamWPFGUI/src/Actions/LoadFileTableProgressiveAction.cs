@@ -125,7 +125,7 @@ public class LoadFileTableProgressiveAction
 						if(iSpare >= 5000)
 							break;
 						//
-						if(lexer.Position > 0) {
+						if((lexer.Position > 0) && (lexer.Size > 0)) {
 							// Example: position 250 of size 1000 gives 25. Decimal arithmetic
 							// avoids integer division truncating to zero.
 							var progressFraction = (Int32)(System.Convert.ToDecimal(lexer.Position) / System.Convert.ToDecimal(lexer.Size) * 100.0M);
