@@ -111,6 +111,9 @@ namespace DataStream.WPFGUI.EditorJob.DataCleaner
 
                     CleanerHandle = SharedResources.OpenCleanerCache.Open(Rule);
                 }
+            } else {
+                Rule.FileName = objParams.GetParameter<string>(string.Empty);
+                CleanerHandle = SharedResources.OpenCleanerCache.Open(Rule);
             }
         }
 
