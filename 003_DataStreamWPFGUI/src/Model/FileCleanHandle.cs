@@ -381,7 +381,7 @@ namespace DataStream.WPFGUI.Model
                 return GetInt64HashCode(string.Format("{0}/{1}/{2}", _sourceDescriptor?.Instance?.ProfileID, _sourceDescriptor?.Location, _sourceDescriptor?.Name));
             }
 
-            return GetInt64HashCode(string.Format("{0}/{1}/{2}:{3}/{4}", _sourceDescriptor?.Instance?.ProfileID, _sourceDescriptor?.Location, _sourceDescriptor?.Name, _targetDescriptor?.Profile?.ProfileID, _targetDescriptor?.Name));
+            return GetInt64HashCode(string.Format("{0}/{1}/{2}:{3}/{4}/{5}", _sourceDescriptor?.Instance?.ProfileID, _sourceDescriptor?.Location, _sourceDescriptor?.Name, _targetDescriptor?.Profile?.ProfileID, _targetDescriptor?.Location, _targetDescriptor?.Name));
         }
         /// <summary>
         /// Null or empty text gives 0. Otherwise this is the first 8 bytes of the 64-bit FNV-1a
