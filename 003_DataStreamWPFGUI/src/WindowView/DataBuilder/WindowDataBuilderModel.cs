@@ -1154,7 +1154,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
                 JobContainer = schema.JobContainer ?? Document?.PageCurrent as PageEditorJobModel;
                 // The descriptor is cloned so that later edits to the panel's descriptor show up
                 // as a mismatch on the next tick rather than mutating this window's copy.
-                BuilderDescriptor = schema.CurrentDescriptor.Clone();
+                BuilderDescriptor = schema.CurrentDescriptor?.Clone();
 
                 _loadDataPending = true;
                 // MarkChangeImmediate skips the debounce delay because a new source must be
