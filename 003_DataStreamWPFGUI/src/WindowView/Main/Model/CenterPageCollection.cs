@@ -77,9 +77,12 @@ public class CenterPageCollection : NotificationObject, INotifyCollectionChanged
     /// <inheritdoc />
     public int Insert(int index, IStreamPage documentPage)
     {
-        // The start page is removed first, so an index counted while it was still shown lands one
-        // place later than intended.
+        // The start page is removed first, so an index counted while it was still shown, past the
+        // end of what is left, is taken as the end.
+        int intCountBefore = _lstItems.Count;
         _RemoveStart();
+        if (index <= intCountBefore && index > _lstItems.Count)
+            index = _lstItems.Count;
         _Insert(index, documentPage);
         RaisePropertyChanged(nameof(Count));
         return index;
