@@ -214,7 +214,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
         {
             // Cleared first so IsLoadingItems turns false even when the load failed.
             this.TaskLoadItems = null;
-            if (sourceResult != null)
+            if (sourceResult != null && _treeRoot != null && _parent != null)
             {
                 // Replaces the previous profiles rather than appending, so a repeated load does
                 // not duplicate them.
