@@ -55,7 +55,14 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Target
             // Selection lives on the root, not the item, so at most one item per tree is selected
             // and a detached item always reads false.
             get => Root?.IsItemSelected(this) == true;
-            set => Root?.SetSelectedItem(value ? this : null);
+            set
+            {
+                var objRoot = Root;
+                if (value)
+                    objRoot?.SetSelectedItem(this);
+                else if (objRoot?.IsItemSelected(this) == true)
+                    objRoot.SetSelectedItem(null);
+            }
         }
 
         public string GetPath()
