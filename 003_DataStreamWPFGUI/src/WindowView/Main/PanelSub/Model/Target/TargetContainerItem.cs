@@ -76,6 +76,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Target
                     {
                         _treeRoot.SelectedFileChanged -= _treeRoot_SelectedFileChanged;
                         _treeRoot = null;
+                        StopLoadSource();
                     }
 
                     _parent = value;
@@ -164,7 +165,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Target
         {
             TaskLoadItems = null;
 
-            if(sourceResult != null)
+            if(sourceResult != null && _treeRoot != null && _parent != null)
             {
                 _treeRoot.Children.Clear();
                 foreach(var item in sourceResult.Result)
