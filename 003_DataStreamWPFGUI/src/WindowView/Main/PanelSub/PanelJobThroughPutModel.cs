@@ -386,6 +386,11 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub
         /// </summary>
         public void Refresh(bool forceRefresh)
         {
+            if (forceRefresh)
+            {
+                this.HighlightRefresh = false;
+            }
+
             if (_sourceContainerItemCollection.Count == 0 ||
                 forceRefresh)
             {
@@ -584,8 +589,6 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub
         private void _timerUpdate_Tick(object sender,
                                        EventArgs e)
         {
-            this.HighlightRefresh = false;
-
             if (((bool)IsLoadingSourceContainer) == false)
             {
                 // A job change marks the debounce flag. When it fires, queued source refreshes are
