@@ -125,7 +125,8 @@ namespace DataStream.WPFGUI.WindowView.Main {
             // The saved position is reapplied each time the DataContext changes, because the
             // settings path comes from the view model. The 1600 by 1000 size is passed for use
             // when there is no stored position.
-            new WindowPosition(this.ViewModel.ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
+            if(this.ViewModel != null)
+                new WindowPosition(this.ViewModel.ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
 
             // This runs after the position is restored so the command targets match the new view
             // model.
