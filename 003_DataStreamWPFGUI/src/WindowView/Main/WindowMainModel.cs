@@ -1173,6 +1173,7 @@ public class WindowMainModel :
                 _currentSidePanel = Zone!.Registery.Set(value);
                 if (_currentSidePanel is null)
                 {
+                    _sidePanelType = SidePanelType.None;
                     _ShowPreview(false);
                 }
 
