@@ -139,8 +139,11 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.CheckNetwork
         /// </summary>
         private void WindowView_Closed(object sender, EventArgs e)
         {
-            WindowPosition win = new WindowPosition(ViewModel.ViewSettings.AddPath("Position"));
-            win.WindowToSettings(this);
+            if (ViewModel != null)
+            {
+                WindowPosition win = new WindowPosition(ViewModel.ViewSettings.AddPath("Position"));
+                win.WindowToSettings(this);
+            }
             Loaded -= WindowView_Loaded;
             Closing -= WindowView_Closing;
             Closed -= WindowView_Closed;
