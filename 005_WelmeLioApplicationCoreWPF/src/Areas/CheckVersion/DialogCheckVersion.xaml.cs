@@ -118,8 +118,11 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.CheckVersion
         /// </summary>
         private void WindowView_Closed(object sender, EventArgs e)
         {
-            WindowPosition win = new WindowPosition(ViewModel.ViewSettings.AddPath("Position"));
-            win.WindowToSettings(this);
+            if (ViewModel != null)
+            {
+                WindowPosition win = new WindowPosition(ViewModel.ViewSettings.AddPath("Position"));
+                win.WindowToSettings(this);
+            }
             Loaded -= WindowView_Loaded;
             Closing -= WindowView_Closing;
             Closed -= WindowView_Closed;
