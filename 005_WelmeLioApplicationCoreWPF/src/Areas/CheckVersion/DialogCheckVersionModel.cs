@@ -44,7 +44,7 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.CheckVersion
             // A check starts only when the service is not already busy, so opening the dialog
             // during a check or download attaches to that work instead of restarting it.
             _updateService = ApplicationInstance.Current.Services.TryLocate<IAppUpdateService>();
-            if (!_updateService.IsActive)
+            if (_updateService != null && !_updateService.IsActive)
                 TrackerCheck = _updateService.StartCheck();
             UpdateUpdateStatus();
 
@@ -228,7 +228,7 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.CheckVersion
             bool bHaveUpdate = false;
             bool bHaveInstall = false;
 
-            _updateState = _updateService.CurrentState;
+            _updateState = _updateService != null ? _updateService.CurrentState : null;
             if (_updateState != null)
             {
                 switch (_updateState.UpdateState)
