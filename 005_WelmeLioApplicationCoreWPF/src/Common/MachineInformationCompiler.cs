@@ -128,7 +128,7 @@ namespace WelmeLio.ApplicationCore.WPF.Common
             WriteEntry(sbBody, "Machine Name", _machineInformation.MachineName);
             WriteEntry(sbBody, "IP Address(s)", CompileNameList(_machineInformation.IPAddress));
             WriteEntry(sbBody, "OS Version", _machineInformation.OSVersion);
-            WriteEntry(sbBody, ".NET Version", _machineInformation.Version);
+            WriteEntry(sbBody, ".NET Version", _machineInformation.DotNetVersion);
         }
 
         private void CloseReport(StringBuilder sbBody, bool bWithTable) {
