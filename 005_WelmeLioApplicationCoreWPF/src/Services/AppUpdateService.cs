@@ -384,7 +384,10 @@ namespace WelmeLio.ApplicationCore.WPF.Services
 
 						if (newVersion)
 						{
-							StartOnlineProductDownload();
+							if (StartOnlineProductDownload() != null)
+							{
+								updateState = UpdateState.InstallDownloading;
+							}
 						}
 					}
 
