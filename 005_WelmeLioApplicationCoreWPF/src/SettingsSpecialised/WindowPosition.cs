@@ -293,8 +293,8 @@ namespace WelmeLio.ApplicationCore.WPF.SettingsSpecialised {
             ScreenName = monitor.Name;
 
             if( windowPosition.WindowState == WindowState.Normal ) {
-                Top = windowPositionRect.Top - monitor.Bounds.Top;
-                Left = windowPositionRect.Left - monitor.Bounds.Left;
+                Top = windowPositionRect.Top - monitor.WorkingArea.Top;
+                Left = windowPositionRect.Left - monitor.WorkingArea.Left;
                 Width = windowPositionRect.Width;
                 Height = windowPositionRect.Height;
             }
