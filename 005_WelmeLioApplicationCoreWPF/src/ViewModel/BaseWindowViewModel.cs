@@ -96,6 +96,7 @@ namespace WelmeLio.ApplicationCore.WPF.ViewModel
 		protected override void DisposeObject()
 		{
 			ParentMediator?.UnRegister(this);
+			ApplicationInstance.Current.Mediator.UnRegister(this);
 			_appEnvironmentService = null;
 			_facilitiesService = null;
 			_appProductService = null;
