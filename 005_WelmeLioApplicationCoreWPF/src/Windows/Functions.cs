@@ -97,7 +97,7 @@ namespace WelmeLio.ApplicationCore.WPF.Windows
 				int		intEnd = strSource.LastIndexOf(strFragmentEnd, StringComparison.OrdinalIgnoreCase);
 				// Content is stored under #Content# only when the last end marker lies after the
 				// first start marker. Otherwise the key is absent.
-				if (intEnd > intStart)
+				if (intStart >= 0 && intEnd > intStart)
 				{
 					int	intStartPos = intStart + strFragmentStart.Length;
 					int intLength = intEnd - intStartPos;
