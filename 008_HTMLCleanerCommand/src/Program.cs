@@ -402,7 +402,8 @@ namespace HTMLCleaner.Command
 
             // The length removed is prefix + name + extension. For c:\SOURCE\sub\a.htm that is 9 +
             // 1 + 4, which leaves "\sub\" (5 characters).
-            string directory = filePath.Substring(paramSourceDirectory.Length, filePath.Length - paramSourceDirectory.Length - filenameWithoutExtension.Length - extensionWithDot.Length);
+            int sourceLength = paramSourceDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length;
+            string directory = filePath.Substring(sourceLength, filePath.Length - sourceLength - filenameWithoutExtension.Length - extensionWithDot.Length);
 
             strBuffer.Append(paramDestDirectory);
             strBuffer.Append(directory);
@@ -425,7 +426,8 @@ namespace HTMLCleaner.Command
 
             // This is the same prefix arithmetic as in MakeDestDirClean, so the file lands in the
             // folder that MakeDestDirClean created.
-            string directory = filePath.Substring(paramSourceDirectory.Length, filePath.Length - paramSourceDirectory.Length - filenameWithoutExtension.Length - extensionWithDot.Length);
+            int sourceLength = paramSourceDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length;
+            string directory = filePath.Substring(sourceLength, filePath.Length - sourceLength - filenameWithoutExtension.Length - extensionWithDot.Length);
 
             strBuffer.Append(paramDestDirectory);
             strBuffer.Append(directory);
