@@ -161,7 +161,7 @@ namespace WelmeLio.Core.Text.Collections {
             public override int
             GetHashCode()
             {
-                return _strName.GetHashCode() ^ _nOrdinal;
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(_strName) ^ _nOrdinal;
             }
             #endregion
 
