@@ -459,7 +459,9 @@ namespace WelmeLio.Core.Text.Collections.ValueBag {
 
             if (_dictValues.TryGetValue(tID, out tValue))
             {
-                return ChangeType<TConv>(tValue, tDefault);
+                TConv tConv = ChangeType<TConv>(tValue, tDefault);
+                if (predValidate.Invoke(tConv))
+                    return tConv;
             }
 
             return tDefault;
