@@ -137,7 +137,7 @@ namespace WelmeLio.Core.Text.Collections.ValueBag
             {
                 try
                 {
-                    return (TConv)Convert.ChangeType(value, typeof(TConv), _formatProvider);
+                    return (TConv)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(TConv)) ?? typeof(TConv), _formatProvider);
                 }
                 catch (Exception)
                 {
