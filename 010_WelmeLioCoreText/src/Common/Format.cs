@@ -43,7 +43,7 @@ namespace WelmeLio.Core.Text.Common
                         break;
                     case '\t':
                     case ' ':
-                        if (bRemoveSpace)
+                        if (bRemoveSpace && intPos == 0)
                         {
                             break;
                         }
