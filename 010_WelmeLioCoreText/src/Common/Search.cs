@@ -96,8 +96,11 @@ namespace WelmeLio.Core.Text.Common
                     case '[':
                     case ']':
                     case '^':
-                        // Only these metacharacters are escaped; a literal '+', '{' or '|' in the
-                        // wildcard keeps its regex meaning.
+                    case '+':
+                    case '{':
+                    case '}':
+                    case '|':
+                        // These metacharacters are escaped so they match literally.
                         sbTransformed.Append('\\');
                         sbTransformed.Append(cCurrent);
                         break;
@@ -259,10 +262,10 @@ namespace WelmeLio.Core.Text.Common
                         break;
                     case '[':
                     case ']':
-                        // Brackets are backslash-escaped here, while '*' and '%' are
-                        // bracket-wrapped.
-                        sbEscape.Append('\\');
+                        // Brackets are bracket-wrapped, as are '*' and '%'.
+                        sbEscape.Append('[');
                         sbEscape.Append(cCurrent);
+                        sbEscape.Append(']');
                         break;
                     default:
                         sbEscape.Append(cCurrent);
