@@ -109,14 +109,14 @@ namespace WelmeLio.Core.Text.Extensions
 
         public static string ExtractWord(this string strInput, int nStartPos, char[] acPreExtras, char[] acPostExtras)
         {
-            if (string.IsNullOrEmpty(strInput))
+            if (string.IsNullOrEmpty(strInput) || nStartPos < 0)
             {
                 return string.Empty;
             }
 
             char charTest;
             int nWordStart = nStartPos;
-            int nWordEnd = nStartPos;
+            int nWordEnd = System.Math.Min(strInput.Length, nStartPos);
 
             // A start position past the end is clamped to the last character. A negative start is
             // not clamped and yields an empty string.
