@@ -157,9 +157,8 @@ namespace WelmeLio.Core.Text.Extensions
          if (String.IsNullOrEmpty(strSource))
             return;
 
-         // Inside [^(&|$)] the characters ( & | $ ) are all literal, so a value stops at the first
-         // '&' and also at '$', '(', ')' or '|'.
-         System.Text.RegularExpressions.Regex letRegex = new System.Text.RegularExpressions.Regex(@"(?<name>[^=]*)=(?<value>[^(&|$)]*)(&|$)",
+         // A value runs up to the next '&' or the end of the text.
+         System.Text.RegularExpressions.Regex letRegex = new System.Text.RegularExpressions.Regex(@"(?<name>[^=]*)=(?<value>[^&]*)(&|$)",
             System.Text.RegularExpressions.RegexOptions.Compiled);
 
          string nameKey = null;
@@ -193,7 +192,7 @@ namespace WelmeLio.Core.Text.Extensions
 
       /// <summary>
       /// Writes name=value pairs joined by '&amp;', with both passed through funcEncode. A null or
-      /// empty value writes only the name, so re-reading it gives an empty value, not null.
+      /// empty value writes the name and '=' only, so re-reading it gives an empty value, not null.
       /// </summary>
       public static void CompileToHTMLQuery(this IValueBag<string, string> parameterBag, Func<string, string> funcEncode, StringBuilder sbTarget)
       {
@@ -205,9 +204,9 @@ namespace WelmeLio.Core.Text.Extensions
                sbTarget.Append("&");
             }
             sbTarget.Append(funcEncode(kv.Key));
+            sbTarget.Append("=");
             if (!String.IsNullOrEmpty(kv.Value))
             {
-               sbTarget.Append("=");
                sbTarget.Append(funcEncode(kv.Value));
             }
             i++;
