@@ -25,8 +25,11 @@ namespace WelmeLio.Core.Text.Format.HTML.Common
 
 		public ElementIdentifier(ElementIdentifier elementCopy)
 			{
-			// Copies only the tag; index and attribute criteria start unset.
+			// Copies the tag together with the index and attribute criteria.
 			_tagID = elementCopy._tagID;
+			_elementIndex = elementCopy._elementIndex;
+			_attributeName = elementCopy._attributeName;
+			_attributeValue = elementCopy._attributeValue;
 			}
 
 		public TagID NameID
