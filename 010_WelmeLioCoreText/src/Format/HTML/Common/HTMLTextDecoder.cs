@@ -241,23 +241,38 @@ public class HTMLTextDecoder
             case ';':
                 // Try to Decode the symbol
                 Char cDecoded    = '\0';
+                String strPair   = null;
 
-                // Values above 0xFFFF are cut down to 16 bits by the cast, and uint overflow wraps
-                // in the default unchecked context. An empty or zero value gives '\0', which is
-                // treated as invalid.
+                // Values from 0x10000 to 0x10FFFF become a surrogate pair. Values above 0x10FFFF
+                // are cut down to 16 bits by the cast, and uint overflow wraps in the default
+                // unchecked context. An empty or zero value gives '\0', which is treated as invalid.
                 if (_sbSymbol.StartsWith('X'))
                 {
                     if (TryParseUnsignedHex(_sbSymbol.ToString(), out var parseHexUint))
-                        cDecoded = (Char)parseHexUint;
+                    {
+                        if (parseHexUint >= 0x10000 && parseHexUint <= 0x10FFFF)
+                            strPair = Char.ConvertFromUtf32((Int32)parseHexUint);
+                        else
+                            cDecoded = (Char)parseHexUint;
+                    }
                 }
                 else
                 {
                     // Decimal parsing rejects hex letters, so "&#1a;" is written back as text.
                     if (TryParseUnsignedInteger(_sbSymbol.ToString(), out var parseUint))
-                        cDecoded = (Char)parseUint;
+                    {
+                        if (parseUint >= 0x10000 && parseUint <= 0x10FFFF)
+                            strPair = Char.ConvertFromUtf32((Int32)parseUint);
+                        else
+                            cDecoded = (Char)parseUint;
+                    }
                 }
                 // Valid Symbol
-                if (cDecoded != '\0')
+                if (strPair != null)
+                {
+                    _sbBuffer.Append(strPair);
+                }
+                else if (cDecoded != '\0')
                 {
                     _sbBuffer.Append(cDecoded);
                 }
