@@ -117,9 +117,9 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Document
 				IHTMLNode	nodeMatch;
 
 				// Searches from the current node upward for the nearest open tag with the same
-				// name; a stray close tag with no match is ignored.
+				// name; a stray close tag with no match below the target is ignored.
 				nodeMatch=_nodeCurrent.PathFind(nd => nd.Element.NameID==elementClose.NameID,true);
-				if(nodeMatch != null)
+				if(nodeMatch != null && IsBelowTarget(nodeMatch))
 				{
 					nodeMatch.CloseElement=elementClose;
 					OnBranchExiting(_nodeCurrent);
@@ -130,6 +130,15 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Document
 				}
 			}
 			if(_htmlProcessor != null) _htmlProcessor.OnCloseTag(htmlParser,elementClose);
+		}
+
+		private	bool	IsBelowTarget(IHTMLNode htmlNode)
+		{
+			for(IHTMLNode nd=_nodeCurrent; nd != null && (object)nd != (object)_nodeTarget; nd=nd.Parent)
+			{
+				if((object)nd == (object)htmlNode) return true;
+			}
+			return false;
 		}
 
 		public	void	OnDirective(IHTMLParser htmlParser,HTMLElementText elementText)
