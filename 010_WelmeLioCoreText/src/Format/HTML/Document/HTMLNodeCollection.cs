@@ -178,8 +178,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Document
 
 		public void Remove(HTMLElement htmlElement)
 			{
-			// Every node holding this element is removed. The index only advances on a mismatch,
-			// so a cancelled removal of a match would keep testing the same slot.
+			// Every node holding this element is removed. The index advances on a mismatch or a
+			// cancelled removal, so after a removal the next node is tested in the same slot.
 			for (int intIndex = 0; intIndex < _listNodes.Count; )
 				{
 				if (_listNodes[intIndex].Element == htmlElement)
@@ -196,6 +196,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Document
 
 						this._NodeRemoved(node.Element);
 						}
+					else
+						intIndex++;
 					}
 				else
 					intIndex++;
