@@ -286,9 +286,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Elements
                 }
 
                 // The extra 3 counts "</" and ">". For example, for "div" that gives 3 + 3 = 6,
-                // the length of "</div>". It uses Name, which the public TagID constructors leave
-                // empty.
-                return Name.Length + 3;
+                // the length of "</div>". It uses NameID, which is what the close markup writes.
+                return NameID.ToString().Length + 3;
             }
         }
 
