@@ -114,14 +114,14 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction
            _blockStack.Clear();
 
            // The downstream OnBegin is reached only when a processor is set, so OnEnd, which
-           // forwards only when facts were found, pairs with it.
+           // forwards whenever a processor is set, pairs with it.
            _htmlProcessor.OnBegin(htmlParser);
         }
         public void OnEnd(IHTMLParser htmlParser)
         {
-            // When the facts were missing, OnBegin still began the downstream processor but OnEnd
-            // neither forwards nor resets state here.
-            if (!_bHaveFacts)
+            // When the facts were missing, OnBegin still began the downstream processor, so OnEnd
+            // forwards and resets state whenever a processor is set.
+            if (_htmlProcessor == null)
             {
                 return;
             }
