@@ -64,6 +64,12 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 					case TagID.head:
 					case TagID.body:
 					case TagID.style: {
+						// A source head without an html tag gets the html open tag before it.
+						if(elementOpen.NameID == TagID.head && !_hsTagsDetected.Contains(TagID.html) && !_hsTagsDetected.Contains(TagID.head)) {
+							_bAddingStructure = true;
+							WriteOpen(htmlParser, TagID.html);
+							_bAddingStructure = false;
+						}
 						_hsTagsDetected.Add(elementOpen.NameID);
 						break;
 					}
@@ -125,7 +131,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
 		private void CheckOpenStructure(IHTMLParser htmlParser)
 		{
 			_bAddingStructure = true;
-			if(!_hsTagsDetected.Contains(TagID.html))
+			if(!_hsTagsDetected.Contains(TagID.html) && !_hsTagsDetected.Contains(TagID.head))
 				WriteOpen(htmlParser, TagID.html);
 			if(!_hsTagsDetected.Contains(TagID.head)) {
 				WriteOpen(htmlParser, TagID.head);
