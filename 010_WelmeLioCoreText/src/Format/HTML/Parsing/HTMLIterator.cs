@@ -31,10 +31,8 @@ namespace WelmeLio.Core.Text.Format.HTML.Parsing
 			{
 				_ProcessInitialise();
 
-				using (StringReader textReader = new StringReader(strHTML))
-				{
-					return _ProcessSource(textReader);
-				}
+				StringReader textReader = new StringReader(strHTML);
+				return _ProcessSource(textReader);
 			}
 			finally
 			{
