@@ -98,12 +98,12 @@ namespace WelmeLio.Core.Text.Format.HTML.Parsing
           }
         case HTMLElementClose elementClose:
           {
-            // Only a close tag of a tag without formatted inner text restores compaction; closing
-            // the formatted tag itself leaves it off.
+            // Only a close tag of a tag with formatted inner text restores compaction; closing
+            // any other tag leaves it off.
             if( CompactWhiteSpace == false )
             {
               // When inline..
-              if( TagFormat.FormatedInnerText( elementProcess.NameID ) == false )
+              if( TagFormat.FormatedInnerText( elementProcess.NameID ) == true )
               {
                 CompactWhiteSpace = true;
               }
