@@ -194,6 +194,8 @@ namespace WelmeLio.Core.Text.Format.HTML.PipeLine
 			{
 				_lstTags.RemoveRange(intIndex, (_lstTags.Count - intIndex));
 			}
+
+			_strPath = null;
 		}
 
 		public void Clear()
