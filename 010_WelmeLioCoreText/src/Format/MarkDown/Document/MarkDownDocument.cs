@@ -34,6 +34,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Document
 
 			MarkDownNode current;
 			MarkDownNode boundary = null;
+			MarkDownNode nearest = null;
 
 			// Scans back from the last node starting at or before position; nested nodes come
 			// after their parents, so the first hit is the deepest one.
@@ -47,14 +48,14 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Document
 				if(current.Position == position)
 					boundary = current;
 
-				if(current.Position < position)
-					break;
+				if(nearest == null && current.Position < position)
+					nearest = current;
 			}
 
 			if(boundary != null)
 				return(boundary);
 
-			return(_ordered[(index < 0) ? 0 : index]);
+			return(nearest ?? _ordered[0]);
 		}
 
 		public void Collect(int start, int end, IList<MarkDownNode> nodes)
