@@ -31,6 +31,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Document
 
 			MarkDownLayoutNode current;
 			MarkDownLayoutNode boundary = null;
+			int nearest = -1;
 
 			for(; index >= 0; index--)
 			{
@@ -42,13 +43,13 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Document
 				if(current.Position == position)
 					boundary = current;
 
-				if(current.Position < position)
-					break;
+				if(current.Position < position && nearest < 0)
+					nearest = index;
 			}
 
 			if(boundary != null)
 				return(boundary);
-			return(_ordered[(index < 0) ? 0 : index]);
+			return(_ordered[(nearest < 0) ? 0 : nearest]);
 		}
 
 		public void Collect(int start, int end, IList<MarkDownLayoutNode> nodes)
