@@ -679,6 +679,10 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Editing
             {
                 hi = content.Length;
             }
+            if (hi < 0)
+            {
+                hi = 0;
+            }
             // Keeps lo no greater than hi when the range lies wholly after the content, so no
             // substring gets a negative length.
             if (lo > hi)
