@@ -42,6 +42,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Editing
                 // An empty or inverted span means no usable section, even if an outer ancestor
                 // carries the same tag.
                 if (end <= node.Position) return false;
+                if (node.Position > position || end <= position) continue;
                 start = node.Position;
                 length = end - node.Position;
                 return true;
