@@ -640,12 +640,14 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
         // ---- block spacing ----
         private void BeginBlock(bool tight)
         {
-            // A new block ends the line a pending list marker introduced.
+            // A new block ends the line a pending list marker introduced. The block then follows
+            // that marker line directly, so the item keeps it as its content.
+            bool afterMarker = _markerPending;
             FlushPending(true);
 
             // The flag skips only one gap. It is set when a quote opens, so the quote's first
             // child follows the quote's opening directly, and it is cleared right after use.
-            if (!_suppressGap)
+            if (!_suppressGap && !afterMarker)
             {
                 EnsureBlockGap(tight);
             }
