@@ -337,7 +337,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Parsing
 				return true;
 			}
 
-			if ( TryBareEmail() )
+			if ( cProcess != '*' && cProcess != '_' && cProcess != '~' && cProcess != '`' && TryBareEmail() )
 			{
 				return true;
 			}
@@ -1252,6 +1252,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Parsing
 			}
 
 			// Shortcut reference: the bracket text alone is used as the key into the link map.
+			after = _index + 1;
 			return _links != null && _links.TryGet( PlainLabel( raw ), out destination, out title );
 		}
 
