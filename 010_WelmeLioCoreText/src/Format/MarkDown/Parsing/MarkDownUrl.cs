@@ -12,7 +12,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Parsing
     {
         #region Members
         /// <summary>Characters kept verbatim when rendering.</summary>
-        private const string _safe = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;= \\";
+        private const string _safe = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789-._~:/?#[]@!$&'()*+,;=";
         #endregion
 
         #region Methods
