@@ -533,6 +533,13 @@ public abstract class MarkUpParser<T> where T : Elements.MarkUpElement
                 // Check if line comment
                 if (BufferEndsWith('/'))
                     _charProcDelegate = ProcessEmbeddedCommentLine;
+                // "</" starts the exit token, so matching of the token name begins
+                else if (BufferEndsWith('<'))
+                {
+                    _intExitTokenMatches = 0;
+                    _intDelayEndPositon = _intSourcePos - 2;
+                    _charProcDelegate = ProcessEmbedded;
+                }
                 // Not comment and not escaped, must be end of directive
                 else if (BufferEndsWith('\\') == false || BufferEndsWith("\\\\"))
                     _charProcDelegate = ProcessEmbedded;
