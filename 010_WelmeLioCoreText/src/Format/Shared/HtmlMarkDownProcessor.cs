@@ -790,6 +790,10 @@ namespace WelmeLio.Core.Text.Format.Shared
 			if( cell == null )
 				return false;
 
+			// A spanning cell has no Markdown form, so the whole table stays HTML
+			if( cell.ParsedParameters.Contains( "colspan" ) || cell.ParsedParameters.Contains( "rowspan" ) )
+				return false;
+
 			string align;
 
 			if( HtmlMarkDownMap.TryAlign( Attribute( cell, "align" ), out align ) == false )
