@@ -36,11 +36,9 @@ namespace WelmeLio.Core.Text.Format.XML.Parsing {
                 #region Prepare
                     this._ProcessInitialise();
                 #endregion
-                // Disposing the reader here happens before the caller enumerates the returned
+                // The reader is disposed once the caller has finished enumerating the returned
                 // sequence.
-                using (StringReader textReader = new StringReader(strXML)) {
-                    return this._ProcessSource(textReader);
-                }
+                return this._ProcessString(strXML);
             }
             finally {
                 #region Cleanup
@@ -105,6 +103,13 @@ namespace WelmeLio.Core.Text.Format.XML.Parsing {
             }
         }
         #endregion
+        private IEnumerable<XMLElement> _ProcessString(string strXML) {
+            using (StringReader textReader = new StringReader(strXML)) {
+                foreach (XMLElement element in this._ProcessSource(textReader)) {
+                    yield return element;
+                }
+            }
+        }
         private void _ProcessInitialise() {
             this._tagStack.Clear();
         }
