@@ -101,11 +101,10 @@ namespace WelmeLio.Core.Text.Format.XML.PipeLine {
         }
         #endregion
         /// <summary>
-        /// Dereferences LastElement, so on an empty stack this throws a NullReferenceException
-        /// instead of returning null.
+        /// Returns the element of LastElement, or null when the stack is empty.
         /// </summary>
         XMLElement IElementStack.LastElement {
-            get { return this.LastElement.Element; }
+            get { return this._lstTags.Count > 0 ? this.LastElement.Element : null; }
         }
         XMLElement IElementStack.this[int intIndex] {
             get { return this[intIndex].Element; }
@@ -162,11 +161,12 @@ namespace WelmeLio.Core.Text.Format.XML.PipeLine {
         }
         /// <summary>
         /// Truncates the stack so only indices below intIndex remain; an index at or past Count
-        /// does nothing. Does not reset the cached path.
+        /// does nothing. Resets the cached path.
         /// </summary>
         public void RemoveFrom(int intIndex) {
             if (intIndex < this._lstTags.Count) {
                 this._lstTags.RemoveRange(intIndex, this._lstTags.Count - intIndex);
+                this._strPath = null;
             }
         }
         public void     Clear() {
