@@ -464,8 +464,8 @@ namespace WelmeLio.Core.Text.Helper
                 _diacriticsMappings[charTemp] = mappedTo;
                 // Make the upper character
                 charTemp = char.ToUpper(charTemp);
-                // Add the upper character, only when different to the lower
-                if (charTemp != mappedFrom[intClc])
+                // Add the upper character, only when different to the lower and to the plain upper
+                if (charTemp != mappedFrom[intClc] && charTemp != charMapToUpper)
                 {
                     _diacriticsMappings[charTemp] = charMapToUpper;
                 }
