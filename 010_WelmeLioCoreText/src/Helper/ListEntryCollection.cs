@@ -64,9 +64,12 @@ namespace WelmeLio.Core.Text.Helper
 
         public ListEntry<TValue> FindValue(TValue value)
         {
-            // Compares by value only; for an enum, default(TValue) can match the "not selected"
-            // entry first, since it comes first in the list.
-            return this.FirstOrDefault(item => Equals(item.Value, value));
+            // Compares by value only; real entries are preferred over the leading "not selected"
+            // entry, which is returned only when no real entry carries the value.
+            int placeholderCount = string.IsNullOrEmpty(_strNoEntryName) ? 0 : 1;
+            return this.Skip(placeholderCount).Where(item => Equals(item.Value, value))
+                .Concat(this.Take(placeholderCount).Where(item => Equals(item.Value, value)))
+                .FirstOrDefault();
         }
 
         /// <summary>
