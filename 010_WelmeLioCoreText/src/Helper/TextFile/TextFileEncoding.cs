@@ -115,7 +115,7 @@ namespace WelmeLio.Core.Text.TextFile
 
             // IsUtf8 reports the longest sequence it met; with an empty buffer it returns true
             // with 0, which falls through to encodingDefault.
-            if (IsUtf8(abTest, abTest.Length, out intMaxCharLen))
+            if (IsUtf8(abTest, TrimIncompleteTail(abTest, abTest.Length), out intMaxCharLen))
             {
                 // Any multi-byte sequence means real UTF-8 without a BOM. A buffer of bytes below
                 // 0x80 only is pure ASCII, and the caller's default is kept.
@@ -372,6 +372,21 @@ namespace WelmeLio.Core.Text.TextFile
             return strHeader;
         }
 
+        private static int TrimIncompleteTail(byte[] buffer, int length)
+        {
+            int lead = length - 1;
+            while (lead >= 0 && lead > length - 4 && buffer[lead] >= 0x80 && buffer[lead] <= 0xbf)
+            {
+                lead--;
+            }
+            if (lead < 0 || buffer[lead] < 0xc2 || buffer[lead] > 0xf4)
+            {
+                return length;
+            }
+            int needed = buffer[lead] >= 0xf0 ? 4 : (buffer[lead] >= 0xe0 ? 3 : 2);
+            return (lead + needed > length) ? lead : length;
+        }
+
         private static bool IsUtf8(byte[] buffer, int length, out int intMaxCharLen)
         {
             int intPosition = 0;
@@ -420,7 +435,7 @@ namespace WelmeLio.Core.Text.TextFile
             {
                 // A sequence that comes this close to the end fails before its continuation bytes
                 // are read, which keeps the indexing below length.
-                if (position >= length - 2)
+                if (position > length - 2)
                 {
                     bytes = 0;
                     return false;
@@ -436,7 +451,7 @@ namespace WelmeLio.Core.Text.TextFile
             }
             else if (ch == 0xe0)
             {
-                if (position >= length - 3)
+                if (position > length - 3)
                 {
                     bytes = 0;
                     return false;
@@ -455,7 +470,7 @@ namespace WelmeLio.Core.Text.TextFile
             }
             else if (ch >= 0xe1 && ch <= 0xef)
             {
-                if (position >= length - 3)
+                if (position > length - 3)
                 {
                     bytes = 0;
                     return false;
@@ -472,7 +487,7 @@ namespace WelmeLio.Core.Text.TextFile
             }
             else if (ch == 0xf0)
             {
-                if (position >= length - 4)
+                if (position > length - 4)
                 {
                     bytes = 0;
                     return false;
@@ -492,7 +507,7 @@ namespace WelmeLio.Core.Text.TextFile
             }
             else if (ch == 0xf4)
             {
-                if (position >= length - 4)
+                if (position > length - 4)
                 {
                     bytes = 0;
                     return false;
@@ -512,7 +527,7 @@ namespace WelmeLio.Core.Text.TextFile
             }
             else if (ch >= 0xf1 && ch <= 0xf3)
             {
-                if (position >= length - 4)
+                if (position > length - 4)
                 {
                     bytes = 0;
                     return false;
