@@ -243,6 +243,8 @@ namespace WelmeLio.Core.Text.TextFile
         /// </summary>
         public void Dispose()
         {
+            // The monitor thread takes the lock while ending, so it is stopped before locking.
+            StopThread();
             lock (_syncLock)
             {
                 Dispose(true);
@@ -381,7 +383,12 @@ namespace WelmeLio.Core.Text.TextFile
                 blkNew.Shift(nIndex - _nMaxLinesLoaded / 2);
                 blkNew.FitTo(_blkLinesTotal);
 
-                if (blkNew.Overlaps(_blkLinesLoaded))
+                if (blkNew.Top <= _blkLinesLoaded.Top && blkNew.Bottom >= _blkLinesLoaded.Bottom)
+                {
+                    // The new window covers everything loaded, so only its missing lines are read.
+                    blkLoad = blkNew;
+                }
+                else if (blkNew.Overlaps(_blkLinesLoaded))
                 {
                     // There it overlap, so we compute the load block.
                     blkUnload = blkNew.Overhang(_blkLinesLoaded);
@@ -427,18 +434,35 @@ namespace WelmeLio.Core.Text.TextFile
                 // The file is reopened for every load and shared for writing so the writer
                 // appending to it is not blocked.
                 FileStream fsInput = new FileStream(strFileName_, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                BinaryReader brTextFile = new BinaryReader(fsInput);
+                StreamReader srTextFile = new StreamReader(fsInput);
+                long lnCharPos = 0L;
 
                 for (int i = blkLoad.Top; i < blkLoad.Bottom; i++)
                 {
                     _Line lin = _lstLines[i];
                     if (lin._strData == null)
                     {
-                        fsInput.Seek(lin._lnOffset, SeekOrigin.Begin);
-                        lin._strData = new string(brTextFile.ReadChars(lin._nLength));
+                        // Line offsets count decoded characters, so the text is read in order.
+                        SkipChars(srTextFile, lin._lnOffset - lnCharPos);
+                        char[] acLine = new char[lin._nLength];
+                        int nRead = srTextFile.ReadBlock(acLine, 0, lin._nLength);
+                        lin._strData = new string(acLine, 0, nRead);
+                        lnCharPos = lin._lnOffset + nRead;
                     }
                 }
                 fsInput.Close();
+            }
+        }
+
+        static void SkipChars(StreamReader srText, long lnCount)
+        {
+            char[] acSkip = new char[_nBufferSize];
+            while (lnCount > 0)
+            {
+                int nRead = srText.Read(acSkip, 0, (int)Math.Min(lnCount, (long)acSkip.Length));
+                if (nRead == 0)
+                    break;
+                lnCount -= nRead;
             }
         }
 
@@ -516,6 +540,7 @@ namespace WelmeLio.Core.Text.TextFile
                         if (fRebuild)
                         {
                             ResetLines();
+                            fssLine.Close();
                             nLastSize = -1;
                             fRebuild = false;
                         }
