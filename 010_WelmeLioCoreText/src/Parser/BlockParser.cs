@@ -214,14 +214,14 @@ namespace WelmeLio.Core.Text.Parser
         else if (_ReachedSize())
         {
           // The size limit was reached without a match. The buffer stays full, and each later pass
-          // gets no room, until ResetBuffer is called.
-          bContinue = OnBreakMatch(null, objState);
+          // gets no room, until ResetBuffer is called. Parsing stops if the buffer is still full.
+          bContinue = OnBreakMatch(null, objState) && !_ReachedSize();
         }
 
         // Increment our byte index.
         nPos += nCanBeProcessed;
       }
-      // Equals nStartPos + nCharCount unless OnBreakMatch returned false.
+      // Equals nStartPos + nCharCount unless OnBreakMatch returned false or left the buffer full.
       return nPos;
     }
 
