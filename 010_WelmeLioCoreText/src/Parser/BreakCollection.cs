@@ -33,6 +33,13 @@ namespace WelmeLio.Core.Text.Parser
             get { return _dictContainer[key]; }
             set
             {
+                if (key != value.ID)
+                    throw new ArgumentException("The key must match the break's ID.", "key");
+
+                Break bOldVal;
+                if (_dictContainer.TryGetValue(key, out bOldVal) && !ReferenceEquals(bOldVal, value))
+                    OnRemove(bOldVal);
+
                 // OnSet runs before the store, so a break taken from another collection is
                 // detached from it first.
                 OnSet(value);
