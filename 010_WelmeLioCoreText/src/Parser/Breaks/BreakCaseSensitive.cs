@@ -54,13 +54,14 @@ namespace WelmeLio.Core.Text.Parser.Breaks
 			}
 			else
 			{
-				// On a mismatch only a restart at the first token character is tried, so an
-				// overlap longer than one character is missed; token "aab" is not found in "aaab".
+				// On a mismatch the longest token prefix ending at this character is kept, so
+				// overlapping partial matches are not lost; token "aab" is found in "aaab".
 				if (_nPos > 0)
 				{
-					if (_acToken[0] == cProcess)
+					int nFallback = Fallback(cProcess);
+					if (nFallback > 0)
 					{
-						_nPos = 1;
+						_nPos = nFallback;
 						if (_nPos >= (_acToken.Length))
 						{// We've found our break.
 							_nPos = 0;
@@ -74,6 +75,32 @@ namespace WelmeLio.Core.Text.Parser.Breaks
 				}
 			}
 			return false;
+		}
+		/// <summary>
+		/// Gets the length of the longest token prefix that ends the matched text followed by the character.
+		/// </summary>
+		/// <param name="cProcess">The character that did not continue the match.</param>
+		/// <returns>The new match length, or 0.</returns>
+		private int Fallback (char cProcess)
+		{
+			for (int nLen = _nPos; nLen > 0; nLen--)
+			{
+				if (_acToken[nLen - 1] != cProcess)
+					continue;
+				int nStart = _nPos - nLen + 1;
+				bool bMatch = true;
+				for (int i = 0; i < nLen - 1; i++)
+				{
+					if (_acToken[nStart + i] != _acToken[i])
+					{
+						bMatch = false;
+						break;
+					}
+				}
+				if (bMatch)
+					return nLen;
+			}
+			return 0;
 		}
 		/// <summary>
 		/// Resets this instance.
