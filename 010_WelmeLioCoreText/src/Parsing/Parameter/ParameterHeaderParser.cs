@@ -221,6 +221,11 @@ namespace WelmeLio.Core.Text.Parsing.Parameter
 
                 case '"':
                 case '\'':
+                    if (_sbBuffer.Length > 0)
+                    {
+                        _sbBuffer.Append(cProcess);
+                        break;
+                    }
                     _cValueOpen = cProcess;
                     _bValueQuoted = true;
                     _processState = ProcessQuotedValue;
@@ -241,11 +246,37 @@ namespace WelmeLio.Core.Text.Parsing.Parameter
             if (cProcess == _cValueOpen)
             {
                 _expressionCurrent.Value = BufferClose();
-                _processState = ProcessName;
+                _processState = ProcessQuotedValueEnd;
                 return true;
             }
             _sbBuffer.Append(cProcess);
             return false;
+        }
+
+        /// <summary>
+        /// Skips whitespace and the line break that follow a closing quote; the entry has already
+        /// been returned.
+        /// </summary>
+        private bool ProcessQuotedValueEnd(char cProcess)
+        {
+            if (ProcessCR(cProcess))
+            {
+                return false;
+            }
+
+            switch (cProcess)
+            {
+                case '\t':
+                case ' ':
+                    return false;
+                case '\n':
+                case '\r':
+                    _processState = ProcessName;
+                    return false;
+                default:
+                    _processState = ProcessName;
+                    return ProcessName(cProcess);
+            }
         }
 
         /// <summary>
