@@ -93,6 +93,13 @@ namespace WelmeLio.Core.Text.Parsing.Parameter
                         _processState = ProcessAssignment;
                     }
                     break;
+                case ';':
+                    if (_sbBuffer.Length > 0)
+                    {
+                        _expressionCurrent.Name = BufferClose();
+                        return true;
+                    }
+                    break;
                 // Both '/' and '=' begin a value.
                 case '/':
                 case '=':
@@ -119,6 +126,9 @@ namespace WelmeLio.Core.Text.Parsing.Parameter
                 case '\r':
                 case ' ':
                     return false;
+                case ';':
+                    _processState = ProcessName;
+                    return true;
                 // A word after a name with no assignment becomes the next name, and the name-only
                 // entry is yielded first.
                 default:
