@@ -127,10 +127,12 @@ namespace WelmeLio.Core.Text.Parsing.TokenParser.Specialised
                         break;
                     case TokenID.Email:
                         string strLink = GetEmailName(m.TextValue);
-                        // With no local part before '@', the '@' stays buffered and joins the next
-                        // segment as plain text.
+                        // With no local part before '@', the preceding text and the '@' go out as
+                        // plain text.
                         if (string.IsNullOrWhiteSpace(strLink))
                         {
+                            _sbResult.Append(m.TextValue);
+                            _sbResult.Append(m.TokenValue);
                             break;
                         }
                         // Text before the local part goes out as plain text; the local part and
