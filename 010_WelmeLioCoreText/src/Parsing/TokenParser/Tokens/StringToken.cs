@@ -40,14 +40,26 @@ namespace WelmeLio.Core.Text.Parsing.TokenParser.Tokens
                 _intPos++;
                 return (_intPos == _acMatch.Length);
             }
-            // A repeat of the last matched character keeps progress; for "ab", input "aab" still
-            // matches, though patterns like "aab" can miss.
-            if (0 < _intPos && _acMatch[_intPos - 1] == cProcess)
+            // A repeat keeps progress only while the matched text is a run of that character;
+            // otherwise matching restarts, counting this character if it begins the pattern.
+            if (0 < _intPos && _acMatch[_intPos - 1] == cProcess && IsRunOf(cProcess))
             {
                 return false;
             }
-            _intPos = 0;
+            _intPos = (_acMatch[0] == cProcess) ? 1 : 0;
             return false;
+        }
+
+        private bool IsRunOf(char cProcess)
+        {
+            for (int i = 0; i < _intPos; i++)
+            {
+                if (_acMatch[i] != cProcess)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         public override void PostMatch(StringBuilder buffer, StringBuilder token)
