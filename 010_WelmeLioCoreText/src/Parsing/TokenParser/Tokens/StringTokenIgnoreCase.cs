@@ -46,9 +46,13 @@ namespace WelmeLio.Core.Text.Parsing.TokenParser.Tokens
                 _intPos++;
                 return (_intPos == _acMatch.Length);
             }
-            if (0 < _intPos && _acMatch[_intPos - 1] == cProcess)
+            for (int intLen = _intPos; 0 < intLen; intLen--)
             {
-                return false;
+                if (_acMatch[intLen - 1] == cProcess && new string(_acMatch, _intPos - intLen + 1, intLen - 1) == new string(_acMatch, 0, intLen - 1))
+                {
+                    _intPos = intLen;
+                    return false;
+                }
             }
             _intPos = 0;
             return false;
