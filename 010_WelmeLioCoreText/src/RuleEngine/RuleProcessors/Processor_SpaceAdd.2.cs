@@ -80,7 +80,7 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
 				break;
 			case Rule_SpaceAdd.CharacterClass.Punctuation:
 				strCharacters = @"[^A-Za-z0-9\s]";
-				strReverse = @"[A-Za-z0-9\s]";
+				strReverse = @"[A-Za-z0-9]";
 				break;
 			case Rule_SpaceAdd.CharacterClass.Specific_Characters:
 				strCharacters = @"["+_strSpecificChars.EscapeRegex()+"]";
