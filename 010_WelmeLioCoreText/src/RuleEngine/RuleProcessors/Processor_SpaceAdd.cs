@@ -87,16 +87,25 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                             }
                             break;
                         case Rule.Placement.After:
-                            // After swaps cVal for a space once the matched character is appended,
-                            // so the shared Append below writes the space.
+                            // After writes the space once the next character is seen,
+                            // so the shared Append below writes this char after it.
                             if (cVal != ' ')
                             {
-                                // If the next char is not a space, then add one between this char and the next char
-                                if (ShouldAdd(lstSpecific, cVal))
+                                // If the last char matched and this char is not a space, then add one between them
+                                if (sbTemp.Length > 0 && ShouldAdd(lstSpecific, sbTemp[sbTemp.Length - 1]))
                                 {
-                                    sbTemp.Append(cVal);
-                                    cVal = ' ';
+                                    sbTemp.Append(' ');
                                 }
+                            }
+                            break;
+                        case Rule.Placement.Around:
+                            if (cVal != ' ' && sbTemp.Length > 0 && ShouldAdd(lstSpecific, sbTemp[sbTemp.Length - 1]))
+                            {
+                                sbTemp.Append(' ');
+                            }
+                            if (sbTemp.Length > 0 && sbTemp[sbTemp.Length - 1] != ' ' && ShouldAdd(lstSpecific, cVal))
+                            {
+                                sbTemp.Append(' ');
                             }
                             break;
                     }
