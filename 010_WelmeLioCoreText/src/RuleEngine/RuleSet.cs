@@ -340,7 +340,7 @@ namespace WelmeLio.Core.Text.RuleEngine
         public static string CheckFileName(string strFileName)
         {
             // Example: "C:\sets\mine.txt" becomes "C:\sets\mine.ruleset".
-            return Path.GetDirectoryName(strFileName) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(strFileName) + ".ruleset";
+            return Path.ChangeExtension(strFileName, ".ruleset");
         }
 
         ///<summary>Processes the specified file with the Ruleset</summary>
