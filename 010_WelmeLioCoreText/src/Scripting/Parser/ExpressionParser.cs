@@ -160,6 +160,13 @@ namespace WelmeLio.Core.Text.Scripting.Parser
                         BufferAddParameter(false);
                         break;
 
+                    case '(':
+                    case '[':
+                        _intParamDepth++;
+                        _openParams.Push(InvertBrace(cProcess));
+                        _sbBuffer.Append(cProcess);
+                        break;
+
                     // Quoted text is collected separately, so commas, brackets and spaces inside
                     // it are kept.
                     case '\'':
@@ -193,13 +200,21 @@ namespace WelmeLio.Core.Text.Scripting.Parser
             {
                 switch (cProcess)
                 {
+                    case '(':
+                    case '[':
+                        _intParamDepth++;
+                        _openParams.Push(InvertBrace(cProcess));
+                        _sbBuffer.Append(cProcess);
+                        break;
+
                     case ')':
                     case ']':
                         // Parenthesis are being closed within.
                         if (_openParams.Peek() == cProcess)
                         {
                             _intParamDepth--;
-                            _sbBuffer.Append(')');
+                            _openParams.Pop();
+                            _sbBuffer.Append(cProcess);
                         }
                         break;
 
