@@ -23,28 +23,32 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor
 
 		public IEnumerator<Type> GetEnumerator()
 		{
+			List<Type> lsTypes;
 			lock (_syncLock)
 			{
 				if (_lsTypes == null)
 				{
 					_lsTypes = _hsAttributes.ToList();
 				}
+				lsTypes = _lsTypes;
 			}
 			// The snapshot list is replaced, never changed in place, so enumerating it stays valid
 			// while others edit the set.
-			return _lsTypes.GetEnumerator();
+			return lsTypes.GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
+			List<Type> lsTypes;
 			lock (_syncLock)
 			{
 				if (_lsTypes == null)
 				{
 					_lsTypes = _hsAttributes.ToList();
 				}
+				lsTypes = _lsTypes;
 			}
-			return _lsTypes.GetEnumerator();
+			return lsTypes.GetEnumerator();
 		}
 
 		public bool AddAttribute(Type typObject)
