@@ -107,10 +107,14 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor.Common
             {
                 setGenerator.Emit(OpCodes.Ldarg_0);
                 setGenerator.Emit(OpCodes.Ldarg_1);
-                // Reference-type values need no cast here; stfld is left to check the type.
+                // Reference-type values are cast to the field type; value types are unboxed.
                 if (fieldInfo.FieldType.IsValueType)
                 {
                     setGenerator.Emit(OpCodes.Unbox_Any, fieldInfo.FieldType);
+                }
+                else
+                {
+                    setGenerator.Emit(OpCodes.Castclass, fieldInfo.FieldType);
                 }
 
                 setGenerator.Emit(OpCodes.Stfld, fieldInfo);
@@ -306,8 +310,13 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor.Common
 
             if (!method.IsStatic)
             {
-                // The target is passed uncast, so it must already be of the declaring type.
+                // The target is passed uncast, so it must already be of the declaring type; a
+                // struct target is unboxed to a pointer into its box.
                 il.Emit(OpCodes.Ldarg_0); // [target]
+                if (method.DeclaringType.IsValueType)
+                {
+                    il.Emit(OpCodes.Unbox, method.DeclaringType);
+                }
             }
 
             for (int i = 0; i < paramCount; i++)
@@ -322,11 +331,15 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor.Common
                     // Value-type arguments are unboxed; a null or wrongly typed value throws.
                     il.Emit(OpCodes.Unbox_Any, parameterType);
                 }
+                else if (!parameterType.IsByRef)
+                {
+                    il.Emit(OpCodes.Castclass, parameterType);
+                }
             }
 
             // Sealed and non-virtual methods use call; virtual ones use callvirt so overrides are
             // dispatched.
-            if (method.IsFinal || !method.IsVirtual)
+            if (method.IsFinal || !method.IsVirtual || method.DeclaringType.IsValueType)
             {
                 il.Emit(OpCodes.Call, method);
             }
