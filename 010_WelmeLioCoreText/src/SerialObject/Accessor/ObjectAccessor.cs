@@ -133,7 +133,7 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor
         infoProperty = infoMember as PropertyInfo;
         if (infoProperty != null)
         {
-          if (! ShouldIgnore(infoProperty))
+          if (infoProperty.GetIndexParameters().Length == 0 && ! ShouldIgnore(infoProperty))
           {
             accessor = new MemberAcessors.PropertyAccessor(this, infoProperty);
             // Add throws on a duplicate key, so two members whose names differ only by case fail
@@ -410,7 +410,7 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor
       string strPart;
       int intIndex;
       //  typeString must be in AssemblyQualifiedName format
-      string[] astrTypeName = strTypeName.Split(new char[]{','});
+      string[] astrTypeName = SplitOutsideBrackets(strTypeName);
 
       for (intIndex = 0; intIndex < astrTypeName.Length && intIndex < maxParts; intIndex++)
       {
@@ -424,6 +424,30 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor
       }
 
       return builder.ToString();
+    }
+
+    private static string[] SplitOutsideBrackets(string strText)
+    {
+      List<string> listParts = new List<string>();
+      int intDepth = 0;
+      int intStart = 0;
+
+      for (int intPos = 0; intPos < strText.Length; intPos++)
+      {
+        char ch = strText[intPos];
+        if (ch == '[')
+          intDepth++;
+        else if (ch == ']')
+          intDepth--;
+        else if (ch == ',' && intDepth == 0)
+        {
+          listParts.Add(strText.Substring(intStart, intPos - intStart));
+          intStart = intPos + 1;
+        }
+      }
+      listParts.Add(strText.Substring(intStart));
+
+      return listParts.ToArray();
     }
 
     #endregion
@@ -714,9 +738,9 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor
       }
       else
       {
-        // The interfaces are read from the open definition, and the first matching interface in
+        // The open definition itself is tested first, then its interfaces, and the first match in
         // the order the runtime lists them wins.
-        foreach (Type interfaceTest in typeOpenGeneric.GetInterfaces().Where(x => x.IsGenericType).Select(x => x.GetGenericTypeDefinition()))
+        foreach (Type interfaceTest in new[] { typeOpenGeneric }.Concat(typeOpenGeneric.GetInterfaces().Where(x => x.IsGenericType).Select(x => x.GetGenericTypeDefinition())))
         {
           if (interfaceTest == typeof(System.Collections.Generic.IDictionary<,>))
           {
