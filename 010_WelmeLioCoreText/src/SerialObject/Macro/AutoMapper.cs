@@ -88,8 +88,8 @@ namespace WelmeLio.Core.Text.SerialObject.Macro
 						var objT = objValAccessFrom.GetValue(objFrom);
 						if (objT != null)
 						{
-							// Collections get a new container, and each item is created fresh and
-							// copied, not shared with the source.
+							// Collections get a new container, and each non-primitive item is created
+							// fresh and copied, not shared with the source.
 							var objU = AcessorHelper.CreateContainer(objTo, objValAccessTo);
 							object objItem;
 							var objFromContAccess = AccessorCache.GetContainerAccessorFromObject(objT);
@@ -98,8 +98,15 @@ namespace WelmeLio.Core.Text.SerialObject.Macro
 							var objToItemAccess = AccessorCache.GetAccessor(objToContAccess.ItemType);
 							foreach (var objTmpFrom in objFromContAccess.FetchItems(objT))
 							{
-								objItem = objToItemAccess.CreateInstance();
-								CopyProperties(objFromItemAccess, objTmpFrom, objToItemAccess, objItem);
+								if (objTmpFrom is string || (objTmpFrom != null && objTmpFrom.GetType().IsPrimitive))
+								{
+									objItem = objTmpFrom;
+								}
+								else
+								{
+									objItem = objToItemAccess.CreateInstance();
+									CopyProperties(objFromItemAccess, objTmpFrom, objToItemAccess, objItem);
+								}
 								objToContAccess.Add(objU, objItem);
 							}
 						}
