@@ -126,11 +126,11 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 
         public static void WriteGuid(TextWriter textWriter, Guid g, OutputOptions options)
         {
-            // The fast path writes Base64 of the 16 Guid bytes with no surrounding quotes.
+            // The fast path writes Base64 of the 16 Guid bytes as a quoted string.
             if (options.UseFastGuid)
                 WriteBytes(textWriter, g.ToByteArray());
             else
-                textWriter.Write((g).ToString());
+                textWriter.Write("\"" + (g).ToString() + "\"");
         }
 
 
@@ -141,28 +141,35 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
             if (options.UseValuesOfEnums || typeMeta.IsEnumFlags)
                 textWriter.Write(Convert.ToInt32(e));
             else
-                textWriter.Write(e.ToString());
+                WriteString(textWriter, e.ToString(), options);
         }
 
 
         /// <summary>
-        /// Only hours are written, so Days are lost: 1.02:03:04 becomes "02:03:04".
+        /// Written as [-][d.]hh:mm:ss, with days only when nonzero: 1.02:03:04 stays "1.02:03:04".
         /// </summary>
         public static void WriteTimeSpan(TextWriter textWriter, TimeSpan timeSpan, OutputOptions options)
         {
             textWriter.Write('"');
-            textWriter.Write(timeSpan.Hours.ToString("00", NumberFormatInfo.InvariantInfo));
+            if (timeSpan < TimeSpan.Zero)
+                textWriter.Write('-');
+            if (timeSpan.Days != 0)
+            {
+                textWriter.Write(Math.Abs(timeSpan.Days).ToString(NumberFormatInfo.InvariantInfo));
+                textWriter.Write('.');
+            }
+            textWriter.Write(Math.Abs(timeSpan.Hours).ToString("00", NumberFormatInfo.InvariantInfo));
             textWriter.Write(':');
-            textWriter.Write(timeSpan.Minutes.ToString("00", NumberFormatInfo.InvariantInfo));
+            textWriter.Write(Math.Abs(timeSpan.Minutes).ToString("00", NumberFormatInfo.InvariantInfo));
             textWriter.Write(':');
-            textWriter.Write(timeSpan.Seconds.ToString("00", NumberFormatInfo.InvariantInfo));
+            textWriter.Write(Math.Abs(timeSpan.Seconds).ToString("00", NumberFormatInfo.InvariantInfo));
 
             // Milliseconds appear only when the option is on and they are nonzero, so width varies
             // between values.
             if (options.DateTimeMilliseconds && timeSpan.Milliseconds != 0)
             {
                 textWriter.Write('.');
-                textWriter.Write(timeSpan.Milliseconds.ToString("000", NumberFormatInfo.InvariantInfo));
+                textWriter.Write(Math.Abs(timeSpan.Milliseconds).ToString("000", NumberFormatInfo.InvariantInfo));
             }
             textWriter.Write('"');
         }
@@ -228,14 +235,13 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
                 textWriter.Write(dtWriteOut.Millisecond.ToString("000", NumberFormatInfo.InvariantInfo));
             }
 
-            // Offset is written only when its hour part is nonzero, so +00:30 is dropped; for
-            // -03:30, Minutes is -30 and prints as "-30".
-            if (dtWriteOut.Offset.Hours != 0)
+            // Offset is written whenever it is nonzero, with a single leading sign.
+            if (dtWriteOut.Offset != TimeSpan.Zero)
             {
-                textWriter.Write(dtWriteOut.Offset.Hours > 0 ? '+' : '-');
+                textWriter.Write(dtWriteOut.Offset < TimeSpan.Zero ? '-' : '+');
                 textWriter.Write(Math.Abs(dtWriteOut.Offset.Hours).ToString("00", NumberFormatInfo.InvariantInfo));
                 textWriter.Write(':');
-                textWriter.Write(dtWriteOut.Offset.Minutes.ToString("00", NumberFormatInfo.InvariantInfo));
+                textWriter.Write(Math.Abs(dtWriteOut.Offset.Minutes).ToString("00", NumberFormatInfo.InvariantInfo));
 
             }
 
@@ -322,7 +328,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
                         continue;
                 }
 
-                if (options.UseEscapedUnicode)
+                if (cVal < ' ' || options.UseEscapedUnicode)
                 {
                     if (cVal < ' ' || cVal > 128)
                     {
@@ -343,7 +349,11 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
         {
             // Writes nothing for null, leaving no token in the output.
             if (abOutput != null)
+            {
+                textWriter.Write('"');
                 textWriter.Write(Convert.ToBase64String(abOutput, 0, abOutput.Length));
+                textWriter.Write('"');
+            }
         }
 
 
@@ -383,6 +393,13 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
                         sbWriteOut.Append('\\');
                         sbWriteOut.Append(cVal);
                         continue;
+                }
+
+                if (cVal < ' ')
+                {
+                    sbWriteOut.Append("\\u");
+                    sbWriteOut.Append(((int)cVal).ToString("X4", NumberFormatInfo.InvariantInfo));
+                    continue;
                 }
 
                 sbWriteOut.Append(cVal);
