@@ -167,17 +167,28 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 		}
 
 		/// <summary>
-		/// Reads H:m:s with optional .fff; each separator is skipped as exactly one character of
-		/// any kind.
+		/// Reads [-][d.]H:m:s with optional .fff; each separator is skipped as exactly one
+		/// character of any kind.
 		/// </summary>
 		public static TimeSpan ParseTimeSpan(String strSource)
 		{
 			//Tracker
 			int intIndex = 0;
 			//HH
+			int intDays = 0;
 			int intHours, intMinutes, intSeconds;
 			int intMilliSeconds = 0;
+			bool blnNegative = (strSource.Length > 0) && (strSource[0] == '-');
+			if (blnNegative)
+				intIndex++;
 			intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intHours);
+			// A '.' after the first number marks it as days, as in "1.02:03:04".
+			if ((intIndex < strSource.Length) && (strSource[intIndex] == '.'))
+			{
+				intDays = intHours;
+				intIndex++;
+				intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intHours);
+			}
 			intIndex++;
 			intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intMinutes);
 			intIndex++;
@@ -185,10 +196,13 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 			if ((intIndex < strSource.Length) && (strSource[intIndex] == '.'))
 			{
 				intIndex++;
-				intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intMilliSeconds);
+				int intFractionDigits = ParseNextIntegerNoSign(strSource, intIndex, out intMilliSeconds);
+				intIndex += intFractionDigits;
+				intMilliSeconds = ScaleFraction(intMilliSeconds, intFractionDigits);
 			}
-			// The fraction digits are used as-is, so "1:02:03.5" gives 5 ms, not 500 ms.
-			return new TimeSpan(0, intHours, intMinutes, intSeconds, intMilliSeconds);
+			// The fraction digits are scaled to milliseconds, so "1:02:03.5" gives 500 ms.
+			TimeSpan tsResult = new TimeSpan(intDays, intHours, intMinutes, intSeconds, intMilliSeconds);
+			return blnNegative ? tsResult.Negate() : tsResult;
 		}
 
 		/// <summary>
@@ -225,10 +239,11 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 			if ((intIndex < strSource.Length) && (strSource[intIndex] == '.'))
 			{
 				intIndex++;
-				intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intMilliSeconds);
-				// Keeps the first three digits, e.g. 1234567 becomes 123; shorter values like "5"
-				// stay 5 ms.
-				intMilliSeconds = TruncateInteger(intMilliSeconds, 3);
+				int intFractionDigits = ParseNextIntegerNoSign(strSource, intIndex, out intMilliSeconds);
+				intIndex += intFractionDigits;
+				// Scales the digits to three places, e.g. 1234567 becomes 123 and "5" becomes
+				// 500 ms.
+				intMilliSeconds = ScaleFraction(intMilliSeconds, intFractionDigits);
 			}
 			// A trailing 'Z' marks UTC and the result is converted to local time; otherwise the
 			// kind stays Unspecified.
@@ -272,21 +287,25 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 				intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intMilliSeconds);
 				intMilliSeconds = TruncateInteger(intMilliSeconds, 3);
 			}
-			// Whatever follows the time is read as an offset: one separator is skipped, then
-			// signed hours, one separator, minutes.
+			// Whatever follows the time is read as an offset: one separator is skipped unless it
+			// is a sign, then signed hours, one separator, minutes.
 			if (intIndex < strSource.Length)
 			{
-				intIndex++;
+				if ((strSource[intIndex] != '+') && (strSource[intIndex] != '-'))
+					intIndex++;
+				bool blnOffsetNegative = (intIndex < strSource.Length) && (strSource[intIndex] == '-');
+				bool blnOffsetSign = blnOffsetNegative || ((intIndex < strSource.Length) && (strSource[intIndex] == '+'));
 				int intOffsetHours;
 				// The sign is read here by ParseNextInteger, so the separator skipped before it
 				// must not be the '+' or '-' itself.
 				intIndex += ParseNextInteger(strSource, intIndex, out intOffsetHours);
+				if (blnOffsetSign)
+					intIndex++;
 				intIndex++;
 				int intOffsetMinutes;
 				intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intOffsetMinutes);
-				// The minutes stay positive even when the hours are negative, e.g. "-05:30" gives
-				// -4:30.
-				tsOffset = new TimeSpan(intOffsetHours, intOffsetMinutes, 0);
+				// The minutes take the sign of the offset, e.g. "-05:30" gives -5:30.
+				tsOffset = new TimeSpan(intOffsetHours, blnOffsetNegative ? -intOffsetMinutes : intOffsetMinutes, 0);
 			}
 			return new DateTimeOffset(intYear, intMonth, intDay, intHours, intMinutes, intSeconds, intMilliSeconds, tsOffset);
 		}
@@ -304,6 +323,21 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 			else
 				intRet = source;
 			return intRet;
+		}
+
+		private static int ScaleFraction(int value, int digits)
+		{
+			while (digits < 3)
+			{
+				value *= 10;
+				digits++;
+			}
+			while (digits > 3)
+			{
+				value /= 10;
+				digits--;
+			}
+			return value;
 		}
 
 		/// <summary>
