@@ -174,8 +174,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Input
 
 
         /// <summary>
-        /// Outside any structure. Whitespace is not skipped here, so it lands in the payload as
-        /// Text; Buffer_GetPayload trims only the end.
+        /// Outside any structure. Whitespace is skipped here, as it is inside arrays and values.
         /// </summary>
         private NodeType State_Root(char cProcess)
         {
@@ -228,6 +227,13 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Input
                 case '.':
                     _typeHint |= TypeHint.Decimal;
                     _sbBuffer.Append(cProcess);
+
+                    break;
+
+                case '\t':
+                case '\n':
+                case '\r':
+                case ' ':
 
                     break;
 
