@@ -184,13 +184,37 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON
         /// </summary>
         public static object DecodeTo(string strSource, object objTarget)
         {
-            object objReturn = null;
+            object objReturn = objTarget;
 
             using (StringReader stringReader = new StringReader(strSource))
             {
                 using (Iterator<InputState> iter = new Iterator<InputState>(stringReader, new InputState()))
                 {
-                    ReadObject(iter, objTarget, null);
+                    if (objReturn != null && iter.Read() == true && iter.Node.Type == NodeType.EnterObject)
+                    {
+                        IObjectAccessor objectAccessor = AccessorCache.GetAccessorFromObject(objReturn);
+                        IValueAccessor valueAccessor = null;
+                        iter.State.AddObject(objReturn, iter);
+
+                        while (iter.Read() == true && iter.Node.Type != NodeType.ExitObject)
+                        {
+                            if (iter.Node.Type == NodeType.Name)
+                            {
+                                valueAccessor = objectAccessor.GetAccessor(iter.Node.Value);
+                            }
+                            else if (iter.Node.Type == NodeType.Value || iter.Node.Type == NodeType.EnterObject || iter.Node.Type == NodeType.EnterArray)
+                            {
+                                object valueItem = ReadValue(iter, objReturn, valueAccessor);
+
+                                if (valueItem != null && valueAccessor != null)
+                                {
+                                    objReturn = valueAccessor.SetValue(objReturn, valueItem) ?? objReturn;
+                                }
+
+                                valueAccessor = null;
+                            }
+                        }
+                    }
                 }
             }
 
