@@ -30,9 +30,8 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Output
         /// </summary>
         public override void EnterObject()
         {
-            // The plain overload uses the value separator, whereas the typed overload below uses
-            // the array separator.
-            CheckValueSeparator();
+            // Both overloads use the array separator.
+            CheckArraySeparator();
             this.Output.Write("{");
             EnterScope(LevelScope.Object);
         }
@@ -50,11 +49,12 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Output
         /// </summary>
         public override void ExitObject()
         {
-            // ExitObject does not set the value separator here, unlike ExitCollection, so a member
-            // written after an object depends on CheckValueSeparator being already flagged.
+            // ExitObject sets the value separator here, like ExitCollection, so a member
+            // written after an object is preceded by a separator.
             this.Output.Write("}");
 
             ExitScope();
+            FlagValueSeparator();
             // The entry count of the enclosing scope goes up after the scope is popped, so the
             // closed object counts as one entry of its parent.
             IncEntry();
