@@ -62,8 +62,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Output
             this.Output.Write("}");
 
             ExitScope();
-            // This writer raises the parent's entry count for objects but not for collections, so
-            // the comma after an array comes only from FlagValueSeparator.
+            // This writer raises the parent's entry count for objects and for collections.
             IncEntry();
             MarkNewLine();
         }
@@ -73,8 +72,9 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Output
         /// </summary>
         public override void EnterCollection()
         {
-            // Unlike EnterObject there is no CheckArraySeparator here, so arrays nested directly
-            // in arrays get no comma from this call.
+            // As in EnterObject, CheckArraySeparator writes the comma for arrays nested directly
+            // in arrays.
+            CheckArraySeparator();
             WriteIndent(false, 0);
             Output.Write("[");
 
@@ -91,6 +91,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Output
             this.Output.Write("]");
 
             ExitScope();
+            IncEntry();
             FlagValueSeparator();
             MarkNewLine();
         }
@@ -142,9 +143,9 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Output
                 this.Output.WriteLine();
             }
 
-            // WriteOptions is read without a null check, so this writer needs an OutputOptions.
+            // Without an OutputOptions the base indent is 0.
             // With Indent 0 at depth 2 two tabs are written; negative totals write nothing.
-            int intDepth = WriteOptions.Indent + Depth + intIndetOffset;
+            int intDepth = (WriteOptions != null ? WriteOptions.Indent : 0) + Depth + intIndetOffset;
             if (intDepth > 0)
                 FormatterHelper.WriteMultiple(this.Output, _strTab, intDepth);
         }
