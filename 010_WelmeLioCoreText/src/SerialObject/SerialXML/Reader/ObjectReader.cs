@@ -782,7 +782,17 @@ namespace WelmeLio.Core.Text.SerialObject.SerialXML.Reader
             if (frame.Declared != null && frame.Declared.ValueType == ValueCode.Array)
             {
                 if (frame.Value is System.Collections.ArrayList list && frame.Container != null)
+                {
                     frame.Value = list.ToArray(frame.Container.ItemType.Type);
+
+                    int id;
+                    if (_order.TryGetValue(list, out id))
+                    {
+                        _order.Remove(list);
+                        _order[frame.Value] = id;
+                        _byId[id] = frame.Value;
+                    }
+                }
             }
         }
 
