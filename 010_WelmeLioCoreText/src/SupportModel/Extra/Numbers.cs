@@ -74,6 +74,11 @@ namespace WelmeLio.Core.Text.SupportModel.Extra
 
             #region ugly switch logic...
 
+            if (c1 >= TypeCode.SByte && c1 <= TypeCode.UInt64 && c2 >= TypeCode.Single && c2 <= TypeCode.Decimal)
+            {
+                return Max(b, a, cultureInfo);
+            }
+
             switch (c1)
             {
                 case TypeCode.Byte:
@@ -149,6 +154,11 @@ namespace WelmeLio.Core.Text.SupportModel.Extra
             TypeCode c2 = System.Type.GetTypeCode(b.GetType());
 
             #region ugly switch logic...
+
+            if (c1 >= TypeCode.SByte && c1 <= TypeCode.UInt64 && c2 >= TypeCode.Single && c2 <= TypeCode.Decimal)
+            {
+                return Min(b, a, cultureInfo);
+            }
 
             switch (c1)
             {
