@@ -95,7 +95,7 @@ namespace WelmeLio.Core.Text.TabularParser.Details
 
 		public bool IsSimple()
 		{
-			return !IsWrapped() && !string.IsNullOrEmpty(_fieldOpen) && !string.IsNullOrEmpty(_fieldOpen);
+			return !IsFull() && !IsWrapped();
 		}
 
 		public bool IsWrapped()
