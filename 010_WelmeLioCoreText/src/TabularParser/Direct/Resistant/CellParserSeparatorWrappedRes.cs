@@ -23,6 +23,12 @@ namespace WelmeLio.Core.Text.TabularParser.Direct.Resistant
 			// Resetting the buffer and state lets an instance be reused for a new reader.
 			_intBufPos = 0;
 			_intBufFilled = 0;
+			_sbCell.Length = 0;
+			_sbPending.Length = 0;
+			_intOpenCount = 0;
+			_intCloseCount = 0;
+			_intCellCount = 0;
+			_bCloseRecord = false;
 			_charProcDelegate = StateOpen;
 			
 			// The loop ends when a read fills nothing. ReadChar then returns '\0', which is
