@@ -116,7 +116,7 @@ namespace WelmeLio.Core.Text.TabularParser.Token
                 {
                     // Text after a trailing separator is returned only when non-empty, so "a,b,"
                     // at end of text yields "a" and "b" but no third empty cell.
-                    if (lastToken == DelimitedTokenID.FieldSeparate) // Priors separator with no value
+                    if (lastToken == DelimitedTokenID.FieldSeparate || (inRecord && lastToken != DelimitedTokenID.FieldClose)) // Trailing text not yet returned
                     {
                         if (!string.IsNullOrEmpty(match.TextValue))
                         {
@@ -133,10 +133,10 @@ namespace WelmeLio.Core.Text.TabularParser.Token
                         case DelimitedTokenID.NewLine:
                             // Line breaks end a row only for unwrapped records; inside a wrapped
                             // record, or when the break is an alternative form, it is ignored.
-                            if (!inRecord && !recordWrapped && !_newLineToken.Alternative)
+                            if (!recordWrapped && !_newLineToken.Alternative)
                             {
                                 // Record Completed
-                                if (lastToken == DelimitedTokenID.FieldSeparate)
+                                if (lastToken != DelimitedTokenID.FieldClose)
                                 {
                                     // A separator just before the line break leaves an empty last
                                     // field that still counts as a cell.
@@ -161,7 +161,7 @@ namespace WelmeLio.Core.Text.TabularParser.Token
                             break;
 
                         case DelimitedTokenID.RecordSeparate:
-                            if (lastToken == DelimitedTokenID.FieldSeparate)
+                            if (lastToken == DelimitedTokenID.FieldSeparate || (inRecord && lastToken != DelimitedTokenID.FieldClose))
                             {
                                 yield return match.TextValue;
                             }
@@ -175,7 +175,7 @@ namespace WelmeLio.Core.Text.TabularParser.Token
                             inRecord = false;
                             // A separator just before the close means the last field was empty, so
                             // "[a,]" yields "a", "" and then null.
-                            if (lastToken == DelimitedTokenID.FieldSeparate)
+                            if (lastToken != DelimitedTokenID.FieldClose)
                             {
                                 yield return match.TextValue;
                             }
