@@ -91,7 +91,7 @@ namespace WelmeLio.Core.Text.TabularParser.Token
                 // End of Parsing is always a Token
                 if (match.IsEOS())
                 {
-                    if (lastToken == DelimitedTokenID.FieldSeparate) // Priors separator with no value
+                    if (lastToken != DelimitedTokenID.FieldClose && lastToken != DelimitedTokenID.FieldOpen) // Pending unwrapped value
                     {
                         if (!string.IsNullOrEmpty(match.TextValue))
                         {
