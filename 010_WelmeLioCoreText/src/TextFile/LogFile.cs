@@ -346,12 +346,13 @@ namespace WelmeLio.Core.Text.TextFile
         string strTestPath = ffCurrent.CurrentFullPath;
 
         // An existing file whose creation time falls in another period is a leftover from an
-        // earlier cycle with the same name, so it is deleted rather than appended to.
+        // earlier cycle with the same name, so it is deleted rather than appended to when
+        // Overwrite is set.
         if(File.Exists(strTestPath))
         {
           DateTime dtCreated = File.GetCreationTime(strTestPath);
 
-          if(ffCurrent.IsSamePeriod(dtCreated))
+          if(ffCurrent.IsSamePeriod(dtCreated) || !ffCurrent.Overwrite)
           {
             fsLogFile = new FileStream(strTestPath, FileMode.Append, FileAccess.Write, FileShare.Read);
           }
