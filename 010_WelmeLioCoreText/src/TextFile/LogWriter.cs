@@ -104,7 +104,7 @@ namespace WelmeLio.Core.Text.TextFile
     /// <summary>
     /// Each of CRLF, a lone CR or a lone LF counts as one line break.
     /// </summary>
-    private Regex m_reLineBreak = new Regex("\r\n|(\r(?!\n))|((?<!\r)\n)|(^)\n|\r($)", RegexOptions.Compiled);
+    private Regex m_reLineBreak = new Regex("\r\n|(\r(?!\n))|((?<!\r)\n)|(^)\n|\r($)", RegexOptions.Compiled | RegexOptions.ExplicitCapture);
 
     public void Write(string strOutput)
     {
