@@ -43,9 +43,9 @@ namespace WelmeLio.Core.Text.Validation.GenericValidators
         {
           return (bAllowEmpty);
         }
-        // With bNot set, an empty value passes only when empties are not allowed. This mirrors the
+        // With bNot set, an empty value still passes only when empties are allowed. This mirrors the
         // ordinary case.
-        return (!bAllowEmpty);
+        return (bAllowEmpty);
       }
       bool bResult = lkcSource.Contains(tTest);
 
