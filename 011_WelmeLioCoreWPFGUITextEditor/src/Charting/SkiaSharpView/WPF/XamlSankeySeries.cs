@@ -778,6 +778,9 @@ public class XamlSankeySeries<TModel, TVisual, TLabel>
             case nameof(EasingFunction):
                 _baseType.EasingFunction = (Func<float,float>)GetValue(EasingFunctionProperty);
                 break;
+            case nameof(DataFactory):
+                _baseType.DataFactory = (DataFactory<TModel>)GetValue(DataFactoryProperty);
+                break;
             case nameof(MiniatureShapeSize):
                 _baseType.MiniatureShapeSize = (double)GetValue(MiniatureShapeSizeProperty);
                 break;
