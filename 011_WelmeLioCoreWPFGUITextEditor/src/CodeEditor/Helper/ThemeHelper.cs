@@ -1,5 +1,6 @@
 using ICSharpCode.AvalonEdit;
 using ICSharpCode.AvalonEdit.Highlighting;
+using System.Runtime.CompilerServices;
 using WelmeLio.ApplicationCore.WPF.Interfaces;
 using WelmeLio.Core.Architecture.EntityRelationship;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme;
@@ -16,6 +17,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor.Helper
     /// </summary>
     public static class ThemeHelper
     {
+        private static readonly ConditionalWeakTable<IHighlightingDefinition, object> InvertedDefinitions =
+            new ConditionalWeakTable<IHighlightingDefinition, object>();
         public static ICSharpCode.AvalonEdit.TextEditor ApplyCurrentTheme(this ICSharpCode.AvalonEdit.TextEditor textEditor)
         {
             IThemeColorSupplier? supplier = CurrentSupplier();
@@ -55,10 +58,14 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor.Helper
             textEditor.TextArea.TextView.NonPrintableCharacterBrush = new SolidColorBrush(colorForegroundDim);
 
             // The colours of the shared highlighting definition are changed in place, so every
-            // editor using that definition sees the change, and each call inverts them again. With
-            // no definition set, the call returns null and does nothing.
-            if (darkMode)
-                textEditor.SyntaxHighlighting.InvertHighlightColors();
+            // editor using that definition sees the change; each definition is inverted only once.
+            // With no definition set, nothing is done.
+            var highlighting = textEditor.SyntaxHighlighting;
+            if (darkMode && highlighting != null && !InvertedDefinitions.TryGetValue(highlighting, out _))
+            {
+                InvertedDefinitions.Add(highlighting, new object());
+                highlighting.InvertHighlightColors();
+            }
             return textEditor;
         }
 
