@@ -34,8 +34,10 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor
             TextArea.TextView.VisualLinesChanged += TextView_Changed;
             TextArea.TextView.ScrollOffsetChanged += TextView_Changed;
             // Handlers are detached at dispatcher shutdown rather than on unload, so the editor
-            // keeps its subscriptions while it is moved between visual trees.
-            Dispatcher.ShutdownStarted += Dispatcher_ShutdownStarted;
+            // keeps its subscriptions while it is moved between visual trees. The shutdown
+            // subscription itself is only held while the editor is loaded.
+            Loaded += MVVMTextEditor_Loaded;
+            Unloaded += MVVMTextEditor_Unloaded;
 
             // Seeds the bound properties from the editor's initial state so that bindings start
             // from real values rather than the metadata defaults.
@@ -45,6 +47,17 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor
             AttachDocument(Document);
 
             this.ApplyCurrentTheme();
+        }
+
+        private void MVVMTextEditor_Loaded(object sender, RoutedEventArgs e)
+        {
+            Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
+            Dispatcher.ShutdownStarted += Dispatcher_ShutdownStarted;
+        }
+
+        private void MVVMTextEditor_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
         }
 
         private void Dispatcher_ShutdownStarted(object sender, EventArgs e)
@@ -150,7 +163,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor
             var tev = (MVVMTextEditor)d;
             // This sets the inherited Text of the base editor, not the dependency property,
             // because the new static TextProperty hides the base one.
-            tev.Text = (string)e.NewValue;
+            if (tev.Text != (string)e.NewValue)
+                tev.Text = (string)e.NewValue;
         }
 
         private static void OnTextLocationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -182,7 +196,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor
         {
             var tev = (MVVMTextEditor)d;
             if (tev.CaretOffset != (int)e.NewValue)
-                tev.CaretOffset = (int)e.NewValue;
+                tev.TextArea.Caret.Offset = (int)e.NewValue;
         }
 
         private static void OnSelectionStartChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -356,6 +370,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor
 
         private void Document_Changed(object sender, DocumentChangeEventArgs e)
         {
+            SetCurrentValue(TextProperty, Text);
             RefreshView();
         }
 
