@@ -1,4 +1,5 @@
 using ICSharpCode.AvalonEdit.Highlighting;
+using System.Runtime.CompilerServices;
 using WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro;
 using System.Windows.Media;
 
@@ -6,6 +7,8 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls.Helper
 {
     public static class ThemeHelper
     {
+        private static readonly ConditionalWeakTable<IHighlightingDefinition, object> invertedDefinitions =
+            new ConditionalWeakTable<IHighlightingDefinition, object>();
         /// <summary>
         /// Extension method that returns the same editor so calls can be chained. All brushes are
         /// new instances, nothing is shared.
@@ -23,8 +26,14 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls.Helper
             if (darkMode)
             {
                 // The definition's colors are changed in place. Any other editor using the same
-                // definition is affected, and calling this twice restores the original lightness.
-                textEditor.SyntaxHighlighting.InvertHighlightColors();
+                // definition is affected; a definition already inverted here is not inverted again.
+                IHighlightingDefinition definition = textEditor.SyntaxHighlighting;
+                object existing;
+                if (definition != null && !invertedDefinitions.TryGetValue(definition, out existing))
+                {
+                    invertedDefinitions.Add(definition, new object());
+                    definition.InvertHighlightColors();
+                }
             }
             return textEditor;
         }
