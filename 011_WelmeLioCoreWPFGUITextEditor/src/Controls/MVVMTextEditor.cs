@@ -71,6 +71,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls
             // These handlers push editor-side changes into the bindable properties.
             TextArea.Caret.PositionChanged += new EventHandler(TextArea_CaretPositionChanged);
             TextArea.SelectionChanged += new EventHandler(TextArea_SelectionChanged);
+            TextChanged += new EventHandler(MVVMTextEditor_TextChanged);
             // Handlers are detached when the dispatcher shuts down, not on unload. Each removal
             // uses a new delegate for the same instance method, which matches and removes the one
             // added here.
@@ -84,14 +85,23 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls
         {
             TextArea.Caret.PositionChanged -= new EventHandler(TextArea_CaretPositionChanged);
             TextArea.SelectionChanged -= new EventHandler(TextArea_SelectionChanged);
+            TextChanged -= new EventHandler(MVVMTextEditor_TextChanged);
             Dispatcher.ShutdownStarted -= new EventHandler(Dispatcher_ShutdownStarted);
+        }
+
+        private void MVVMTextEditor_TextChanged(object sender, EventArgs e)
+        {
+            SetCurrentValue(TextProperty, Text);
         }
 
         private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             MVVMTextEditor instance = (MVVMTextEditor)d;
             // Assigns the inherited Text, which replaces the document contents.
-            instance.Text = (string)e.NewValue;
+            if (instance.Text != (string)e.NewValue)
+            {
+                instance.Text = (string)e.NewValue;
+            }
         }
 
         private static void OnTextLocationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -133,7 +143,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls
             // compares against the live caret.
             if (instance.CaretOffset != (int)e.NewValue)
             {
-                instance.CaretOffset = (int)e.NewValue;
+                instance.TextArea.Caret.Offset = (int)e.NewValue;
             }
         }
 
@@ -164,10 +174,9 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls
             MVVMTextEditor instance = (MVVMTextEditor)d;
             if (instance.SelectionLength != (int)e.NewValue)
             {
-                // The clamp applies only to the stored length. The Select call below uses the
-                // unclamped value.
+                // The clamp applies to the stored length and to the Select call below.
                 instance.SelectionLength = Math.Min(instance.Document.TextLength - instance.SelectionStart, (int)e.NewValue);
-                instance.Select(instance.SelectionStart, (int)e.NewValue);
+                instance.Select(instance.SelectionStart, Math.Min(instance.Document.TextLength - instance.SelectionStart, (int)e.NewValue));
             }
         }
 
