@@ -338,6 +338,10 @@ public class GridRendererSkia : IGridRenderer
         {
             if (!_textWidthThin.HasValue)
             {
+                var savedMaxWidth = _textBlock.MaxWidth;
+                var savedEllipsis = _textBlock.EllipsisEnabled;
+                var savedMaxLines = _textBlock.MaxLines;
+                var savedMaxHeight = _textBlock.MaxHeight;
                 _textBlock.MaxWidth = null;
                 _textBlock.EllipsisEnabled = false;
                 _textBlock.MaxLines = 1;
@@ -347,6 +351,11 @@ public class GridRendererSkia : IGridRenderer
                 // errs on the generous side.
                 _textBlock.AddText("i", DefaultStyle);
                 _textWidthThin = _textBlock.MeasuredWidth;
+                _textBlock.Clear();
+                _textBlock.MaxWidth = savedMaxWidth;
+                _textBlock.EllipsisEnabled = savedEllipsis;
+                _textBlock.MaxLines = savedMaxLines;
+                _textBlock.MaxHeight = savedMaxHeight;
             }
             return _textWidthThin.Value;
         }
@@ -995,7 +1004,7 @@ public class GridRendererSkia : IGridRenderer
                         {
                             // Painting stops once the next line would start at or past the bottom
                             // of the content area.
-                            if (_textHeightRendered + _textHeightMeasured >= rectContent.Height)
+                            if (_textHeightRendered >= rectContent.Height)
                                 break;
                             // Blank lines are not painted but still advance by one line height, so
                             // they keep their place.
