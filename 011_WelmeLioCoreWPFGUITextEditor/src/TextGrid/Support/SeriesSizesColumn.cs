@@ -201,6 +201,7 @@ public class SeriesSizesColumn
                 sizeItem = new SizeItemColumn(this) { ModelIndex = i, Position = -1 };
                 _columnSizes.Add(key, sizeItem);
             }
+            sizeItem.ModelIndex = i;
             // Placeholder entries so UpdateSizes can write by index; real values arrive on the
             // next update.
             _positionLookup.Add(0);
@@ -415,8 +416,10 @@ public class SeriesSizesColumn
             double positionLeft = columnSize.Position - FrozenSize - scrollPosition;
             double positionRight = columnSize.EndPosition - FrozenSize - scrollPosition;
 
-            // Counts as visible when either edge falls inside the scrollable area.
-            if (positionLeft.IsWithin(0, viewportWidth) || positionRight.IsWithin(0, viewportWidth))
+            // Counts as visible when either edge falls inside the scrollable area, or the column
+            // spans it.
+            if (positionLeft.IsWithin(0, viewportWidth) || positionRight.IsWithin(0, viewportWidth)
+                || (positionLeft < 0 && positionRight > viewportWidth))
             {
                 return true;
             }
