@@ -274,7 +274,12 @@ public class SeriesSizesRow
         }
         else
         {
-            return _calculateRowHeight((int)(_mutableItems[index].EndPosition + (mutableIndex - _mutableItems[index].MutableIndex - 1)));
+            double position = _mutableItems[index].EndPosition;
+            for (int i = _mutableItems[index].MutableIndex + 1; i < mutableIndex; i++)
+            {
+                position += GetSizeByIndex(i);
+            }
+            return position;
         }
     }
 
