@@ -1190,7 +1190,7 @@ partial class TextGridControl
         // Only columns in the measure window are autosized; requested columns outside it are
         // skipped.
         colStart = Math.Max(colStart, _columnMeasureStart);
-        colEnd = Math.Min(colEnd, _columnMeasureEnd);
+        colEnd = Math.Min(colEnd, _columnMeasureEnd - 1);
         for (var col = colStart; col <= colEnd; col++)
         {
             var measure = MeasureColumnWidth(col, rowFirst, rowCount, maxWidth);
