@@ -87,7 +87,7 @@ namespace WelmeLio.Core.TextTable.Helper
 
         // Each item starts its own block, e.g. destRow 0, blockSize 2: item 0 writes rows 0-1,
         // item 1 rows 2-3, item 2 rows 4-5.
-        rowCount = (destRow + i) * blockSize;
+        rowCount = destRow + i * blockSize;
 
         int currentRow = ExpandChildren(leafCollection, destTable, rowCount - blockSize, rowCount, blockSize);
         // A nested array that grew the rows shifts the following items down by the same amount.
