@@ -29,7 +29,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 
       /// <summary>
       /// Shared counter for every instance, so IDs are unique only within one process run; IDs read
-      /// from a stream are not reserved against it.
+      /// from a stream move it past themselves.
       /// </summary>
       private static UInt32 s_uintColumnID = 0;
 
@@ -66,6 +66,11 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
       public DataColumn(BinaryReader binaryReader)
       {
          _uintID = binaryReader.ReadUInt32();
+         lock (typeof(DataColumn))
+         {
+            if (s_uintColumnID <= _uintID)
+               s_uintColumnID = _uintID + 1;
+         }
 
          _strName = binaryReader.ReadString();
          _dataType = (StorageType)binaryReader.ReadInt32();
