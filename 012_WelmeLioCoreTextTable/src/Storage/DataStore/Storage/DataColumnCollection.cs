@@ -43,10 +43,11 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
         }
 
         /// <summary>
-        /// Columns are added before _dataStore is set, so these generated columns get a null owner.
+        /// _dataStore is set before columns are added, so these generated columns are owned by this store.
         /// </summary>
         internal DataColumnCollection(IDataStoreInt dataStore, int intColumnCount)
         {
+            _dataStore = dataStore;
             _riIndex  = new IDIndex32<TColumn>(_lstColumns);
 
             for (int colIndex = 0 ; colIndex < intColumnCount ; colIndex++)
@@ -57,8 +58,6 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
                 
                 Add(strColumnName);
             }
-
-            _dataStore = dataStore;
         }
 
         /// <summary>
@@ -384,9 +383,8 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 
                     _lstColumns.Insert(intOrdinal, newColumn);
                     
-                    // Earlier index entries are not shifted here, so the index may hold stale
-                    // positions after mid-list inserts.
-                    _riIndex.Add(newColumn, intOrdinal);
+                    // The index is rebuilt so shifted columns keep their current positions.
+                    _riIndex.Rebuild();
                     
                     intCount++;
                 }
@@ -602,7 +600,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
             value._Owner = _dataStore;
 
             _lstColumns.Insert(index, value);
-            _riIndex.Add(value, index);
+            _riIndex.Rebuild();
 
             _UpdateOrdinals(index);
         }
