@@ -45,10 +45,9 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 
 			for (int intIndex = 0; intIndex < rcCopy._lstRows.Count; intIndex++)
 			{
-				// The clone points at the source store, so the owner is cleared first to avoid the
-				// "already in a table" exception when reassigning it.
-				var rowTemp = (TRow)rcCopy._lstRows[intIndex].Clone();
-				rowTemp._Owner = _dataStore;
+				// The store's factory makes the copy, so it has the row type of this store, keeps
+				// the source row's ID and is owned by this store.
+				var rowTemp = (TRow)_dataStore.FactoryData.CreateRow(_dataStore as IDataStore, rcCopy._lstRows[intIndex]);
 				_lstRows.Add(rowTemp);
 				_riIndex.Add(rowTemp, intIndex);
 			}
