@@ -336,7 +336,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataTree
             {
                 // Going through Children turns empty nodes along the route into branches, even
                 // when the lookup fails.
-                flCurrent = flCurrent.Children.Find(strLeafFind);
+                flCurrent = flCurrent.IsBranch() || flCurrent.IsEmpty() ? flCurrent.Children.Find(strLeafFind) : null;
 
                 if (flCurrent == null)
                 {
