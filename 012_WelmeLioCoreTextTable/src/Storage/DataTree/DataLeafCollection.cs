@@ -270,9 +270,9 @@ namespace WelmeLio.Core.TextTable.Storage.DataTree
                 _lstItems.RemoveAt(intFrom);
                 flChanged._SetName(strName);
 
-                // From here on intFind is only ever negative, since a found name has already
-                // thrown; this is where the reinsert position is worked out.
-                intFind = ~intFind;
+                // A found name has already thrown; the renamed item is reinserted at its
+                // original position so insertion order is kept.
+                intFind = intFrom;
 
                 if (intFind > intFrom)
                 {
