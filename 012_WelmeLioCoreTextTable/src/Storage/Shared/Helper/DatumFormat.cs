@@ -79,12 +79,12 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
             return ((char)objSource).ToString();
         }
         /// <summary>
-        /// Integer ToString() uses the current culture, which can add a negative sign different
-        /// from the invariant one.
+        /// Integers are written with the invariant culture, so the negative sign is always the
+        /// invariant one.
         /// </summary>
         private static string FormatInteger(IDatum colSource, object objSource)
         {
-            return objSource.ToString();
+            return Convert.ToString(objSource, CultureInfo.InvariantCulture);
         }
         private static string FormatSingle(IDatum colSource, object objSource)
         {
