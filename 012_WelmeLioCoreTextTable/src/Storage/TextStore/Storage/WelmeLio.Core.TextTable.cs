@@ -325,8 +325,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStore.Storage
 
             for(; intIndex < rcCopy._lstRows.Count; intIndex++)
             {
-                var rNew = rcCopy._lstRows[intIndex].Clone() as TRow;
-                rNew._Owner = _textStore;
+                // The store's factory makes the copy, so it has the row type of this store, keeps
+                // the source row's ID and is owned by this store.
+                var rNew = _textStore.FactoryText.CreateRow(_textStore as ITextStore, rcCopy._lstRows[intIndex]) as TRow;
                 _lstRows.Add(rNew);
                 _riIndex.Add(rNew, intIndex);
             }
