@@ -94,10 +94,10 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
 
                 if (_lstRowsDeleted != null)
                 {
-                    // Rows are reinserted in the order they were recorded, at the index each held
-                    // when its removal was captured.
-                    foreach (rowCapture rc in _lstRowsDeleted)
-                        _tblMonitor.Rows.Insert(rc.Index, rc.Row);
+                    // Rows are reinserted in the reverse of the order they were recorded, at the
+                    // index each held when its removal was captured.
+                    for (int intRow = _lstRowsDeleted.Count - 1; intRow >= 0; intRow--)
+                        _tblMonitor.Rows.Insert(_lstRowsDeleted[intRow].Index, _lstRowsDeleted[intRow].Row);
                 }
                 return _tblMonitor.EndCapture();
             }
@@ -188,8 +188,10 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
 
                 case RowChangeType.Clearing:
                     // Every row is pushed before the clear, each with its index at that moment.
+                    List<rowCapture> lstCleared = new List<rowCapture>();
                     foreach (Row rowActive in sender)
-                        PushRowDeleted(sender.GetIndex(rowActive), rowActive);
+                        lstCleared.Add(new rowCapture(sender.GetIndex(rowActive), rowActive));
+                    PushRowsDeleted(lstCleared);
                     break;
 
                 // Removing already recorded the row, so Removed is ignored to avoid a double
@@ -203,8 +205,10 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
         {
             if (e.Change == RowBlockChangeType.Removing)
             {
+                List<rowCapture> lstBlock = new List<rowCapture>();
                 foreach (Row rowActive in e.Rows)
-                    PushRowDeleted(sender.GetIndex(rowActive), rowActive);
+                    lstBlock.Add(new rowCapture(sender.GetIndex(rowActive), rowActive));
+                PushRowsDeleted(lstBlock);
             }
         }
 
@@ -245,6 +249,14 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
 
             _lstRowsDeleted.Add(new rowCapture(intIndex, rowDelete));
             _intChangeCount++;
+        }
+
+        private void PushRowsDeleted(List<rowCapture> lstBatch)
+        {
+            // Highest index first, so the backwards replay reinserts the lowest index first.
+            lstBatch.Sort((a, b) => b.Index.CompareTo(a.Index));
+            foreach (rowCapture rc in lstBatch)
+                PushRowDeleted(rc.Index, rc.Row);
         }
 
 
