@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Interface;
@@ -22,7 +23,13 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
         private int                                     _intChangeCount;
 
         [NonSerialized]
-        private readonly CellChangedEventArgs           _cceaCached = new CellChangedEventArgs();
+        private CellChangedEventArgs                    _cceaCached = new CellChangedEventArgs();
+
+        [OnDeserialized]
+        private void _OnDeserialized(StreamingContext context)
+        {
+            _cceaCached = new CellChangedEventArgs();
+        }
 
         public CellCollection()
         { }
