@@ -511,10 +511,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
         /// <param name="cellBlock">The cell block.</param>
         public static void ToFile(string strFileName, CellBlock cellBlock)
         {
-            // OpenOrCreate does not truncate, so writing a shorter block over a longer file leaves
-            // the old trailing bytes in place.
+            // Create truncates an existing file, so no bytes from an earlier, longer save remain.
             using (FileStream fileStream = new FileStream(
-                strFileName, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read,
+                strFileName, FileMode.Create, FileAccess.Write, FileShare.Read,
                 32 * 1024, FileOptions.SequentialScan))
             {
                 BinaryWriter binaryWriter = new BinaryWriter(fileStream);
