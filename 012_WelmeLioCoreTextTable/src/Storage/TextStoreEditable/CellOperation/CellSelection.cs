@@ -529,12 +529,16 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
         public IEnumerable<Interfaces.ICell> Cells()
         {
             // If Wrap is true, MoveNext never reaches Empty and IsValid stays true, so this
-            // sequence never ends.
+            // sequence stops once the position wraps back to the left column.
             MoveFirst();
             while (IsValid())
             {
                 yield return _cellCurrent;
                 MoveNext();
+                if (_bWrap && _cellCurrent.Column == _crBounds.LeftColumn)
+                {
+                    break;
+                }
             }
         }
 
