@@ -440,11 +440,11 @@ public sealed class Column : IColumnEx, IIdenifiable<uint>, IDatum, IComparable,
     internal void UpdateColumn(IColumnEx colSource) {
         _strName = colSource.Name;
         // The DataType setter below leaves _textType unchanged for a StorageType it has no case
-        // for, so Text is set first as the fallback. _typeSystem is not refreshed here and keeps
-        // its previous value.
+        // for, so Text is set first as the fallback. _typeSystem is then computed from the result.
         _textType = TextType.Text;
         _nOrdinal = colSource.Ordinal;
         DataType = colSource.DataType;
+        _typeSystem = ColumnTypeToSystemType(_textType);
         _intChangeCount++;
     }
 
