@@ -87,7 +87,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
                 // Names are one-based and padded to two digits, e.g. index 0 gives "Column 01" and
                 // index 11 gives "Column 12".
                 string strName = string.Format("Column {0:00}", intColumn + 1);
-                this.Add(strName);
+                _Add(new Column(this, strName, TextType.Text));
             }
         }
 
@@ -777,9 +777,11 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
         internal void UpdateOwner(ICellStore csOwner)
         {
             _csOwner = csOwner;
+            _idFactory = _csOwner?.IDFactory ?? _idFactory ?? new IDFactory();
             // Rebinds the index to the list, for use when the owner changes, e.g. after
             // deserialization.
             _riIndex.UpdateSource(_lstColumns, false);
+            _UpdateOrdinals(0);
         }
 
         internal void Detatch()
