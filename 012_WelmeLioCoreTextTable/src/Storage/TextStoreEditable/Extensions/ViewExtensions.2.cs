@@ -157,12 +157,12 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
             {
                 var row = rsTarget.Source.CreateRow();
                 rsTarget.Rows.Add(row);
+                var intRowNew = rsTarget.Rows.Count - 1;
                 for (var intColumn = 0; intColumn < rsTarget.Columns.Count; intColumn++)
                 {
                     var column = rsTarget.Columns[intColumn];
-                    // Writes by loop index, which matches the added row only when the view was
-                    // empty beforehand.
-                    rsTarget.SetValue(intRowCur, column, column.RandomValue(oRNG));
+                    // Writes into the row that was just appended at the end of the view.
+                    rsTarget.SetValue(intRowNew, column, column.RandomValue(oRNG));
                 }
             }
         }
