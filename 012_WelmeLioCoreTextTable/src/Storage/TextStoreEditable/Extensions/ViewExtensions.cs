@@ -617,7 +617,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 
                 for (var intRowCur = intAmount - 1; intRowCur >= 0; intRowCur--)
                 {
-                    rsTarget[crRange.TopRow + (intAmount - intRowCur - 1), intColumnCur] = arrVar == null ? null : arrVar[intRowCur];
+                    rsTarget[crRange.TopRow + intRowCur, intColumnCur] = arrVar == null ? null : arrVar[intRowCur];
                 }
             }
 
@@ -644,7 +644,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
                 {
                     for (var intRowCur = 0; intRowCur < intAmount; intRowCur++)
                     {
-                        arrVar[intRowCur] = rsTarget[crRange.TopRow + intRowCur - 1, intColumnCur];
+                        arrVar[intRowCur] = rsTarget[crRange.TopRow - intAmount + intRowCur, intColumnCur];
                     }
                 }
 
@@ -682,7 +682,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
                 {
                     for (var intColumnCur = 0; intColumnCur < intAmount; intColumnCur++)
                     {
-                        arrVar[intColumnCur] = rsTarget[intRowCur, crRange.RightColumn - intColumnCur + 1];
+                        arrVar[intColumnCur] = rsTarget[intRowCur, crRange.RightColumn + intAmount - intColumnCur];
                     }
                 }
 
@@ -721,7 +721,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
                 {
                     for (var intColumnCur = 0; intColumnCur < intAmount; intColumnCur++)
                     {
-                        arrVar[intColumnCur] = rsTarget[intRowCur, crRange.LeftColumn + intColumnCur - 1];
+                        arrVar[intColumnCur] = rsTarget[intRowCur, crRange.LeftColumn - intAmount + intColumnCur];
                     }
                 }
 
