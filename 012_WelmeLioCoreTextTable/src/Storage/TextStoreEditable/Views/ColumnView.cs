@@ -171,9 +171,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
                     _bVisible = value;
 
                     // When a column is shown again its cached width is pushed back to the
-                    // container, 0 if none was ever cached.
-                    if (_bVisible)
-                        _cvcParent._SetGridWidth(this, _intWidth ?? 0);
+                    // container, if a width was ever cached.
+                    if (_bVisible && _intWidth.HasValue)
+                        _cvcParent._SetGridWidth(this, _intWidth.Value);
 
                     _NotifyChange();
                     RaisePropertyChanged("Visible");
