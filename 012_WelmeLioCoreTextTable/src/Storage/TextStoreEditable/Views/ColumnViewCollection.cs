@@ -397,9 +397,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
                     if (cvView.HasSourceChanged(cColumn))
                     {
                         cvView.UpdateColumn(cColumn);
-                        // Reports the source position i, which can differ from the view's position
+                        // Reports the view's position, which can differ from the source position
                         // when the orders diverge.
-                        OnColumnViewChanged(ColumnViewChangeType.Changed, i);
+                        OnColumnViewChanged(ColumnViewChangeType.Changed, nIndex);
                     }
 
                     // Keep our new column location at the end of this column.
