@@ -272,7 +272,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
                 {
                     rowAdd = _viewOwner.Source.CreateRow(_lstEntries[intSourceIndex]);
                     _intPositionTarget = intTargetIndex;
-                    _viewOwner.Source.Rows.Insert(nTargetIndex, rowAdd);
+                    _viewOwner.Source.Rows.Insert(intTargetIndex, rowAdd);
                 }
                 if (bUpdateSource)
                     nSourceIndex++;
@@ -421,6 +421,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
         {
             IDIndexComparer64<Row> comparer = new IDIndexComparer64<Row>(_viewOwner.Source.Rows);
             _lstEntries.Sort(comparer);
+            _riIndex.Rebuild();
         }
 
         internal void AlignOrder(IIdenifiableCollection<ulong, Row> idrcSource)
