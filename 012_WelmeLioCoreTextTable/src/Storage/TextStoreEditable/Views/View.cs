@@ -160,12 +160,12 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views {
         public string this[int nRow, int nColumn] {
             get {
                 _CheckDisposed();
-                return _rowPresentation[nRow][_columnPresentation[nColumn]];
+                return Rows[nRow][_columnPresentation[nColumn]];
             }
 
             set {
                 _CheckDisposed();
-                _rowPresentation[nRow][_columnPresentation[nColumn]] = value;
+                Rows[nRow][_columnPresentation[nColumn]] = value;
             }
         }
 
@@ -235,7 +235,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views {
             // The row presentation is told of a removal while the column is still reachable at
             // e.Index, because the event fires before it is gone.
             case ColumnChangeType.Removing:
-                _bResyncColumns = ViewColumnsSync.Update;
+                if (_bResyncColumns != ViewColumnsSync.Full) {
+                    _bResyncColumns = ViewColumnsSync.Update;
+                }
                 if (e.Change == ColumnChangeType.Removing) {
                     _rowPresentation.ColumnDeleted(sender[e.Index]);
                 }
