@@ -326,10 +326,12 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
         Int32 nRowSpan;
         String strCell;
         Int32 nColumn = 0;
+        Boolean bCellRead = false;
 
         while(MoveNextCell())
           {
           strCell = ReadCellContent();
+          bCellRead = true;
 
           nColSpan = GetColumnSpan(_lastCellOpenElement);
           nRowSpan = GetRowSpan(_lastCellOpenElement);
@@ -358,12 +360,24 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
             nColumn += 1;
             }
           }
-        // Columns the row did not fill are blanked, so a short row never shows values left over
-        // from the row before.
+        // No cell before the table closed or the source ended means there are no more rows.
+        if(!bCellRead && (_bSourceEnded || (_lastElement is HTMLElementClose && _lastElement.NameID == TagID.table)))
+          {
+          _rootElement = null;
+          return false;
+          }
+
+        // Columns the row did not fill and no rowspan covers are blanked, so a short row never
+        // shows values left over from the row before.
         while(nColumn < _astrCurrentLine.Count)
           {
-          _astrCurrentLine[nColumn].Value = String.Empty;
-          _astrCurrentLine[nColumn].RepeatCount = 1;
+          if(_astrCurrentLine[nColumn].RepeatCount > 1)
+            _astrCurrentLine[nColumn].RepeatCount -= 1;
+          else
+            {
+            _astrCurrentLine[nColumn].Value = String.Empty;
+            _astrCurrentLine[nColumn].RepeatCount = 1;
+            }
 
           nColumn += 1;
           }
@@ -461,6 +475,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
           }
         }
 
+      _bSourceEnded = true;
       return false;
       }
 
@@ -582,6 +597,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
     private readonly StringBuilder _cellBuffer = new StringBuilder();
     private HeaderCollection _hcHeaders;
     private Boolean _bSkipNextRead;
+    private Boolean _bSourceEnded;
 
     private List<CellRef> _astrCurrentLine;
 
