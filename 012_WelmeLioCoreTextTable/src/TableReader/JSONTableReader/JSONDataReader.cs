@@ -332,7 +332,7 @@ namespace WelmeLio.Core.TextTable.TableReader.JSONTableReader
                     case NodeType.EnterArray:
                         // Arrays are contained in arrays
                         // {"n":[[1,2,3],["a","b"]]}
-                        dlaParent = dlcParent.Add( strName ).Items;
+                        dlaParent = ( dlaParent != null ? dlaParent.Add() : dlcParent ).Add( strName ).Items;
                         dlcParent = null;
                         break;
 
