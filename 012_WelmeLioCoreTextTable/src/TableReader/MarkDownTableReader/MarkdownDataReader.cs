@@ -253,7 +253,7 @@ namespace WelmeLio.Core.TextTable.TableReader.MarkDownTableReader
 
         /// <summary>
         /// Header detection runs once. The first line with any non-empty cell becomes the header,
-        /// and reading then skips past the first all-dash line.
+        /// and reading then skips past the first separator line.
         /// </summary>
         private void EnsureHeader()
         {
@@ -323,8 +323,8 @@ namespace WelmeLio.Core.TextTable.TableReader.MarkDownTableReader
         }
 
         /// <summary>
-        /// Null, empty, and strings made only of whitespace and dashes count as separator cells.
-        /// Colons for alignment are not accepted.
+        /// Null, empty, and strings made only of whitespace, dashes and alignment colons count as
+        /// separator cells.
         /// </summary>
         private bool IsBreak( string value )
         {
@@ -336,7 +336,7 @@ namespace WelmeLio.Core.TextTable.TableReader.MarkDownTableReader
             for ( int i = 0; i < value.Length; i++ )
             {
                 char c = value[i];
-                if ( !char.IsWhiteSpace( c ) && c != '-' )
+                if ( !char.IsWhiteSpace( c ) && c != '-' && c != ':' )
                 {
                     return false;
                 }
