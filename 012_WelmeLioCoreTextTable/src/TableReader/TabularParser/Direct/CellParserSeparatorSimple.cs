@@ -63,7 +63,7 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser.Direct
           }
         c = (Char)textReader.Read();
         }
-      if (sbCell.Length > 0)
+      if (sbCell.Length > 0 || intCellCount > 0)
         {
         yield return sbCell.ToString();
         sbCell.Length = 0;
