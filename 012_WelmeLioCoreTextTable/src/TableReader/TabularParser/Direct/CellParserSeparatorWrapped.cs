@@ -92,7 +92,7 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser.Direct
             }
           }
         }
-      if (sbCell.Length > 0)
+      if (sbCell.Length > 0 || intCellCount > 0 || bClosePending)
         {
         yield return sbCell.ToString();
         sbCell.Length = 0;
