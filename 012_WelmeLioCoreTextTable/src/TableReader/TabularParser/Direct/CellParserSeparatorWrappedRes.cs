@@ -92,7 +92,7 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser.Direct
                 }
             }
 
-            if (_sbCell.Length > 0)
+            if (_sbCell.Length > 0 || _intCellCount > 0 || _charProcDelegate != new ProcessCharDelegate(StateOpen))
             {
                 yield return _sbCell.ToString();
                 _sbCell.Length = 0;
