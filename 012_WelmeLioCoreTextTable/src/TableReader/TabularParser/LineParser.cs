@@ -70,10 +70,10 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser
 
             foreach(var strCell in _cellParser.ProcessCells(textReader)) {
                 if(strCell == null) {
-                    // The same list instance is yielded and then cleared, so callers must copy it
-                    // before moving to the next line. Cells after the last null are never yielded.
+                    // Each line is yielded as its own list instance, so callers may keep it.
+                    // Cells after the last null are never yielded.
                     yield return lstLine;
-                    lstLine.Clear();
+                    lstLine = new List<string>();
                     intLine++;
                 }
                 else

@@ -130,7 +130,7 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser
         }
 
         /// <summary>
-        /// Gets the values of the current line; the list is reused by the next Read.
+        /// Gets the values of the current line; each line is its own list.
         /// </summary>
         public List<string> GetValues()
         {
