@@ -132,9 +132,11 @@ namespace WelmeLio.Core.DynamicTable.Extensions
          StringBuilder sbValue = new StringBuilder();
          DateTime dateValue = (DateTime)objSource;
 
-         // Columns typed Date or DateTime write "yyyy-MM-dd"; any other column type leaves out the
+         // Every column type except Time writes "yyyy-MM-dd"; a Time column leaves out the
          // date part.
-         if (colSource.DataType == StorageType.Date || colSource.DataType == StorageType.DateTime)
+         bool writeDate = colSource.DataType != StorageType.Time;
+         bool writeTime = colSource.DataType != StorageType.Date;
+         if (writeDate)
          {
             sbValue.Append(dateValue.Year.ToString("0000", NumberFormatInfo.InvariantInfo));
             sbValue.Append('-');
@@ -143,12 +145,12 @@ namespace WelmeLio.Core.DynamicTable.Extensions
             sbValue.Append(dateValue.Day.ToString("00", NumberFormatInfo.InvariantInfo));
          }
 
-         // Only DateTime columns get both parts joined by a space, as in "2020-01-31 14:05:09". A
-         // column of any other type, Text included, gets an empty string.
-         if (colSource.DataType == StorageType.DateTime)
+         // Columns other than Date and Time get both parts joined by a space, as in
+         // "2020-01-31 14:05:09".
+         if (writeDate && writeTime)
             sbValue.Append(' ');
 
-         if (colSource.DataType == StorageType.Time || colSource.DataType == StorageType.DateTime)
+         if (writeTime)
          {
             sbValue.Append(dateValue.Hour.ToString("00", NumberFormatInfo.InvariantInfo));
             sbValue.Append(':');
@@ -191,12 +193,10 @@ namespace WelmeLio.Core.DynamicTable.Extensions
             sbValue.Append(dateValue.Millisecond.ToString("000", NumberFormatInfo.InvariantInfo));
          }
 
-         // The offset is written only when its hour part is non-zero, so an offset of +00:30 is
-         // dropped and a value with -00:30 reads as local time.
-         if (dateValue.Offset.Hours != 0)
+         // The offset is always written, including a zero or half-hour offset.
          {
             sbValue.Append(' ');
-            sbValue.Append(dateValue.Offset.Hours > 0 ? '+' : '-');
+            sbValue.Append(dateValue.Offset < TimeSpan.Zero ? '-' : '+');
 
             sbValue.Append(Math.Abs(dateValue.Offset.Hours).ToString("00", NumberFormatInfo.InvariantInfo));
             sbValue.Append(':');
