@@ -142,7 +142,7 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                     switch (_rmMatch)
                     {
                         case ReplaceMatch.DateTime:
-                            if (_bActionIncludeTime)
+                            if (_bMatchIncludeTime)
                             {
                                 bMatch = (dtValue == _dtMatchDateTime);
                             }
