@@ -74,10 +74,11 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                 strNumberRegex = @"\d+";
             }
 
-            // When the front is kept, this lookbehind rejects a number that has only digits before
-            // it back to the start of the string. That keeps the leading number out of the centre
+            // When the front is kept, this lookbehind rejects a number that has only digits (and,
+            // when non-word characters are included, leading non-word characters) before it back to
+            // the start of the string. That keeps the leading number out of the centre
             // pass.
-            if (!_bRemoveFront) strCentreRegex += @"(?<!^\d*)";
+            if (!_bRemoveFront) strCentreRegex += _bIncludeNonChars ? @"(?<!^\W*\d*)" : @"(?<!^\d*)";
 
             strCentreRegex += strNumberRegex;
 
