@@ -83,10 +83,10 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                 case Rule_SpaceAdd.CharacterClass.Punctuation:
                     {
                         // Punctuation is anything that is not a letter, digit or whitespace, and
-                        // its opposite includes whitespace, so a space is only added next to
-                        // letters, digits or existing whitespace.
+                        // its opposite excludes whitespace, so a space is only added next to
+                        // letters or digits.
                         strClass = @"[^A-Za-z0-9\s]";
-                        strOpposite = @"[A-Za-z0-9\s]";
+                        strOpposite = @"[A-Za-z0-9]";
                     }
                     break;
                 case Rule_SpaceAdd.CharacterClass.Specific_Characters:
