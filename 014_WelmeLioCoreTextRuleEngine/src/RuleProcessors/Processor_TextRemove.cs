@@ -49,7 +49,7 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                     // length 3 the start is 3, keeping "def".
                     intStart = Math.Min(strSource.Length - _nOffset - _nLength, strSource.Length);
                     intStart = Math.Max(intStart, 0);
-                    intLength = Math.Min(_nLength, strSource.Length - intStart);
+                    intLength = Math.Min(_nLength, strSource.Length - Math.Max(_nOffset, 0) - intStart);
                     intLength = Math.Max(intLength, 0);
                     strReturn = strSource.Substring(intStart, intLength);
                     break;
