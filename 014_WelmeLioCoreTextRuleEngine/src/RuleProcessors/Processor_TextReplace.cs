@@ -107,7 +107,7 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                     }
                     else if (!zeroLast)
                     {
-                        zeroLast = true;
+                        zeroLast = false;
                         return m.Result(_strReplaceWith);
                     }
                     else
