@@ -433,9 +433,13 @@ namespace WelmeLio.Core.Text.RuleEngine
 
             char chDirecotrySeparator = Path.DirectorySeparatorChar;
             // Always rebuilds the path with a .ruleset extension. For example, "C:\\a\\b.xml"
-            // gives "C:\\a\\b.ruleset". A bare name such as "b.txt" gives an empty directory part
-            // and a leading separator: "\\b.ruleset".
-            return Path.GetDirectoryName(strFileName) + chDirecotrySeparator + Path.GetFileNameWithoutExtension(strFileName) + "." + strRuleExt;
+            // gives "C:\\a\\b.ruleset". A bare name such as "b.txt" has an empty directory part
+            // and gives just the new name: "b.ruleset".
+            string strDirectory = Path.GetDirectoryName(strFileName);
+            string strName = Path.GetFileNameWithoutExtension(strFileName) + "." + strRuleExt;
+            if (string.IsNullOrEmpty(strDirectory))
+                return strName;
+            return strDirectory + chDirecotrySeparator + strName;
         }
         #endregion
 
