@@ -280,6 +280,8 @@ namespace WelmeLio.Core.Text.RuleEngine.Rules
                 }
 
                 _strFormatRegion = _ciFormatRegion.Name;
+                decimal.TryParse(_strNumberFind, NumberStyles.Number, this.FormatRegion, out _decFind);
+                _decReplace = this.UpdateReplaceNumber();
                 if (!object.Equals(oldValue, _strFormatRegion)) this.NotifyRuleChanged();
             }
         }
