@@ -86,9 +86,10 @@ namespace WelmeLio.Core.Data.CRM.Helper
                     if (field.FieldType != FieldType.Unknown)
                     {
                         // Applied after the attributes, so a Required or Key on a Nullable<T>
-                        // property is overwritten by the nullable check here.
+                        // property is kept non-nullable here.
                         if (type.IsValueType)
-                            field.AllowNull = booNull;
+                            field.AllowNull = booNull && !field.Key &&
+                                !propertyInfo.IsDefined(typeof(RequiredAttribute), true);
 
                         field.ConfigureDefaults();
 
