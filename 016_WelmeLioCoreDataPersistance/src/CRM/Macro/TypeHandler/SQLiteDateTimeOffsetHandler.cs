@@ -25,7 +25,9 @@ namespace WelmeLio.Core.Data.Persistance.CRM.Macro.TypeHandler
 			return
 					currentUniversalTime <= DateTimeOffset.MinValue.UtcDateTime
 					? DateTimeOffset.MinValue
-					: new DateTimeOffset(dateTimeValue, databaseTimeZone.BaseUtcOffset)
+					: dateTimeValue.Kind == DateTimeKind.Unspecified
+						? new DateTimeOffset(dateTimeValue, databaseTimeZone.BaseUtcOffset)
+						: new DateTimeOffset(currentUniversalTime).ToOffset(databaseTimeZone.BaseUtcOffset)
 				;
 		}
 
