@@ -28,6 +28,9 @@ namespace WelmeLio.Core.Data.FactorySqLite.TypeHandler
             if (dateTimeValue.ToUniversalTime() <= DateTimeOffset.MinValue.UtcDateTime)
                 return DateTimeOffset.MinValue;
 
+            if (dateTimeValue.Kind != DateTimeKind.Unspecified)
+                return new DateTimeOffset(dateTimeValue.ToUniversalTime()).ToOffset(databaseTimeZone.BaseUtcOffset);
+
             // BaseUtcOffset ignores daylight saving, so a summer local time is tagged with the
             // standard offset.
             return new DateTimeOffset(dateTimeValue, databaseTimeZone.BaseUtcOffset);
