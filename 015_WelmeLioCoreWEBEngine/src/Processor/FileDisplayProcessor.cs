@@ -41,6 +41,7 @@ namespace WelmeLio.Core.WEBEngine.Processor
 
         public void OnEnd(IHTMLParser htmlParser)
         {
+            CloseHeadCache(htmlParser, false);
             _htmlProcessor.OnEnd(htmlParser);
         }
 
