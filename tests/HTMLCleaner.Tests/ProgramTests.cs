@@ -35,8 +35,13 @@ namespace HTMLCleaner.Tests
         /// </summary>
         private string Run(params string[] args)
         {
+            return RunFrom(_source, args);
+        }
+
+        private string RunFrom(string source, params string[] args)
+        {
             var exe = Path.Combine(Path.GetDirectoryName(typeof(ProgramTests).Assembly.Location), "HTMLCleaner.Command.exe");
-            var arguments = string.Join(" ", new[] { Quote(_source), Quote(_dest) }.Concat(args));
+            var arguments = string.Join(" ", new[] { Quote(source), Quote(_dest) }.Concat(args));
             var mono = Type.GetType("Mono.Runtime") != null;
             var startInfo = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + arguments : arguments)
             {
@@ -94,6 +99,15 @@ namespace HTMLCleaner.Tests
         public void SourceNamingKeepsTheName()
         {
             Run("/S:Yes", "/O:T", "/F:Source", "/N:ignored");
+
+            Assert.True(File.Exists(Path.Combine(_dest, "index-text.txt")));
+            Assert.True(File.Exists(Path.Combine(_dest, "sub", "page-text.txt")));
+        }
+
+        [Fact]
+        public void SourceWithTrailingSeparatorMirrorsIntoTheDestFolder()
+        {
+            Assert.Contains("Complete - 2 of 2 files processed", RunFrom(_source + Path.DirectorySeparatorChar, "/S:Yes", "/O:T", "/F:Source"));
 
             Assert.True(File.Exists(Path.Combine(_dest, "index-text.txt")));
             Assert.True(File.Exists(Path.Combine(_dest, "sub", "page-text.txt")));
