@@ -41,7 +41,14 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
         public bool IsSelected
         {
             get => Root?.IsItemSelected(this) == true;
-            set => Root?.SetSelectedItem(value ? this : null);
+            set
+            {
+                var objRoot = Root;
+                if (value)
+                    objRoot?.SetSelectedItem(this);
+                else if (objRoot?.IsItemSelected(this) == true)
+                    objRoot.SetSelectedItem(null);
+            }
         }
 
         internal ProfileTreeDirectory _Parent { get => _objParent; set => _objParent = value; }
