@@ -112,6 +112,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
                     {
                         _treeRoot.SelectedFileChanged -= _treeRoot_SelectedFileChanged;
                         _treeRoot = null;
+                        StopLoadSource();
                     }
 
                     _parent = value;
