@@ -107,7 +107,8 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder
             // The settings path comes from the view model, so restoring has to wait for a
             // DataContext. The numbers 1600 and 1000 are passed to SettingsToWindow along with the
             // window.
-            new WindowPosition(ViewModel.ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
+            if (ViewModel != null)
+                new WindowPosition(ViewModel.ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
             UpdateCommandBindings();
         }
     }
