@@ -150,14 +150,16 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.CheckLicense
 		{
 		}
 		/// <summary>
-		/// Saves the position before unhooking handlers. Unlike the load path, this assumes a view
-		/// model is bound.
+		/// Saves the position when a view model is bound, then unhooks the handlers.
 		/// </summary>
 		private void WindowView_Closed(object sender, EventArgs e)
 		{
-			//Save Window&Pane Settings
-            WindowPosition settings = new WindowPosition(this.ViewModel.ViewSettings.AddPath("Position"));
-			settings.WindowToSettings(this);
+			if (this.ViewModel != null)
+			{
+				//Save Window&Pane Settings
+				WindowPosition settings = new WindowPosition(this.ViewModel.ViewSettings.AddPath("Position"));
+				settings.WindowToSettings(this);
+			}
 
             // Clean up
             this.Loaded -= new RoutedEventHandler(WindowView_Loaded);
