@@ -115,8 +115,11 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.LicenseIssue
         {
             // Saves the final position so the next opening restores it; handlers are then removed
             // so the window can be collected.
-            WindowPosition windowPosition = new WindowPosition(ViewModel.ViewSettings.AddPath(@"Position"));
-            windowPosition.WindowToSettings(this);
+            if (ViewModel != null)
+            {
+                WindowPosition windowPosition = new WindowPosition(ViewModel.ViewSettings.AddPath(@"Position"));
+                windowPosition.WindowToSettings(this);
+            }
 
             this.Loaded -= WindowView_Loaded;
             this.Closing -= WindowView_Closing;
