@@ -87,7 +87,7 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
       // run; "12ab34" with only centre removal stays "12ab34".
       if(!_bRemoveFront)
       {
-        strCentreExpr += @"(?<!^\d*)";
+        strCentreExpr += _bIncludeNonChars ? @"(?<!^\W*\d*)" : @"(?<!^\d*)";
       }
       strCentreExpr += strDigits;
       // The lookahead likewise keeps a trailing digit run; in "ab12cd34", 12 is removed and 34
