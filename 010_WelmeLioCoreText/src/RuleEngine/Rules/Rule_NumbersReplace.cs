@@ -221,6 +221,8 @@ namespace WelmeLio.Core.Text.RuleEngine.Rules
 					catch (Exception) { _ciFormatRegion = CultureInfo.CurrentCulture; }
 
 					_strFormatRegion = _ciFormatRegion.Name;
+					Decimal.TryParse(_strNumberFind, NumberStyles.Number, FormatRegion, out _decFind);
+					Decimal.TryParse(_strNumberReplace, NumberStyles.Number, FormatRegion, out _decReplace);
 
 					NotifyRuleChanged();
 				}
