@@ -161,6 +161,12 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                     case '\'':
                         _processState = ProcessQuotedParameter;
                         break;
+                    case '(':
+                    case '[':
+                        _intParamDepth++;
+                        _openParams.Push(InvertBrace(cProcess));
+                        _sbBuffer.Append(cProcess);
+                        break;
                     case ']':
                     case ')':
                         // A closing bracket of the wrong kind is ignored, so "(1]" keeps reading
@@ -184,13 +190,20 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                 }
             } else {
                 switch (cProcess) {
+                    case '(':
+                    case '[':
+                        _intParamDepth++;
+                        _openParams.Push(InvertBrace(cProcess));
+                        _sbBuffer.Append(cProcess);
+                        break;
                     case ']':
                     case ')':
                         // Brackets nested inside a parameter are copied into its text, so they are
                         // resolved later as a sub-token.
                         if (_openParams.Peek() == cProcess) {
                             _intParamDepth--;
-                            _sbBuffer.Append(')');
+                            _openParams.Pop();
+                            _sbBuffer.Append(cProcess);
                         }
                         break;
                     case '\t':
