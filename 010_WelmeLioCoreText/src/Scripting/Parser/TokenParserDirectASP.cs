@@ -230,7 +230,7 @@ namespace WelmeLio.Core.Text.Scripting.Parser
 
         private void AppendQuotedChar(char cProcess)
         {
-            if (cProcess == '\'')
+            if (cProcess == '\'' || cProcess == '\\')
                 _sbBuffer.Append('\\');
             _sbBuffer.Append(cProcess);
         }

@@ -200,7 +200,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
         private void AppendQuotedChar(char cProcess) {
             // A single quote inside a double-quoted string is escaped, so the single-quote form
             // stays balanced once normalised.
-            if (cProcess == '\'') {
+            if (cProcess == '\'' || cProcess == '\\') {
                 _sbBuffer.Append('\\');
             }
             _sbBuffer.Append(cProcess);

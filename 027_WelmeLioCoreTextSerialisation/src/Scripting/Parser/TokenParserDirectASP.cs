@@ -206,7 +206,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
         }
 
         private void AppendQuotedChar(char cProcess) {
-            if (cProcess == '\'') {
+            if (cProcess == '\'' || cProcess == '\\') {
                 _sbBuffer.Append('\\');
             }
             _sbBuffer.Append(cProcess);
