@@ -74,11 +74,23 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls
             TextChanged += new EventHandler(MVVMTextEditor_TextChanged);
             // Handlers are detached when the dispatcher shuts down, not on unload. Each removal
             // uses a new delegate for the same instance method, which matches and removes the one
-            // added here.
-            Dispatcher.ShutdownStarted += new EventHandler(Dispatcher_ShutdownStarted);
+            // added here. The shutdown subscription itself is only held while the editor is loaded.
+            Loaded += new RoutedEventHandler(MVVMTextEditor_Loaded);
+            Unloaded += new RoutedEventHandler(MVVMTextEditor_Unloaded);
 
             // Seeds the bindable properties from the editor's starting caret and selection.
             UpdateProperties(true, true);
+        }
+
+        private void MVVMTextEditor_Loaded(object sender, RoutedEventArgs e)
+        {
+            Dispatcher.ShutdownStarted -= new EventHandler(Dispatcher_ShutdownStarted);
+            Dispatcher.ShutdownStarted += new EventHandler(Dispatcher_ShutdownStarted);
+        }
+
+        private void MVVMTextEditor_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Dispatcher.ShutdownStarted -= new EventHandler(Dispatcher_ShutdownStarted);
         }
 
         private void Dispatcher_ShutdownStarted(object sender, EventArgs e)
