@@ -61,5 +61,13 @@ namespace Text.Tests
 			rule.Enabled = false;
 			Assert.Null(rule.GetProcessor());
 		}
+
+		[Fact]
+		public void KeepSectionEndOnShortTextKeepsNothingOfTheOffsetPart()
+		{
+			var rule = new Rule_TextRemove { ApplyTo = Rule_TextRemove.TextAnchor.KeepSectionEnd, Offset = 2, Length = 3 };
+
+			Assert.Equal("ab", Apply(rule, "abcd"));
+		}
 	}
 }
