@@ -69,5 +69,24 @@ namespace Text.Tests
 
 			Assert.Equal("ab", Apply(rule, "abcd"));
 		}
+
+		[Fact]
+		public void DateTimeReplaceMatchesTheDateWhenOnlyTheActionIncludesTime()
+		{
+			var rule = new Rule_DateTimeReplace
+			{
+				Match = Rule_DateTimeReplace.ReplaceMatch.DateTime,
+				MatchDateTime = new System.DateTime(2021, 3, 4, 10, 30, 0),
+				MatchRegionName = "en-US",
+				Action = Rule_DateTimeReplace.ReplaceOperation.Replace,
+				ActionDateTime = new System.DateTime(2022, 5, 6, 8, 0, 0),
+				ActionIncludeTime = true,
+				OutputFormat = Rule_DateTimeReplace.Format.Custom,
+				FormatCustom = "yyyy-MM-dd",
+				FormatRegionName = "en-US"
+			};
+
+			Assert.Equal("due 2022-05-06 ok", Apply(rule, "due 03/04/2021 ok"));
+		}
 	}
 }
