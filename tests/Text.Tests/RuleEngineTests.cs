@@ -88,5 +88,13 @@ namespace Text.Tests
 
 			Assert.Equal("due 2022-05-06 ok", Apply(rule, "due 03/04/2021 ok"));
 		}
+
+		[Fact]
+		public void NumbersRemoveKeepsTheFrontNumberWithItsNonWordCharacters()
+		{
+			var rule = new Rule_NumbersRemove { RemoveFront = false, RemoveEnd = false, CentreAction = Rule_NumbersRemove.RemoveCentre.Remove, IncludeNonChars = true };
+
+			Assert.Equal("(12) abcd", Apply(rule, "(12) ab 34 cd"));
+		}
 	}
 }
