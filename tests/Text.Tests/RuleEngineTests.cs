@@ -96,5 +96,11 @@ namespace Text.Tests
 
 			Assert.Equal("(12) abcd", Apply(rule, "(12) ab 34 cd"));
 		}
+
+		[Fact]
+		public void RuleSetFileNameWithoutFolderStaysInTheCurrentFolder()
+		{
+			Assert.Equal("mine.ruleset", RuleSet.CheckFileName("mine.txt"));
+		}
 	}
 }
