@@ -151,7 +151,7 @@ namespace WelmeLio.Core.Text.Collections.ValueBag
             {
                 try
                 {
-                    TConv tConv = (TConv)Convert.ChangeType(value, typeof(TConv), _formatProvider);
+                    TConv tConv = (TConv)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(TConv)) ?? typeof(TConv), _formatProvider);
                     if (predValidate.Invoke(tConv))
                     {
                         return tConv;
