@@ -195,8 +195,8 @@ namespace WelmeLio.Core.Text.Serialisation.Collections.ValueBag
         }
 
         /// <summary>
-        /// Unlike ValueBagBase, this has no Nullable unwrapping and no default-value shortcut, so
-        /// nullable targets always return the default.
+        /// Unlike ValueBagBase, this has no default-value shortcut; nullable targets convert
+        /// through their underlying type.
         /// </summary>
         protected TConv _GetAs<TConv>(TID tID, TConv tDefault)
         {
@@ -206,7 +206,7 @@ namespace WelmeLio.Core.Text.Serialisation.Collections.ValueBag
                 {
                     // A null stored value converts to null for reference types and throws for
                     // value types, which returns the default.
-                    return (TConv)Convert.ChangeType(tValue, typeof(TConv), _formatProvider);
+                    return (TConv)Convert.ChangeType(tValue, Nullable.GetUnderlyingType(typeof(TConv)) ?? typeof(TConv), _formatProvider);
                 }
                 catch (Exception) { }
 
@@ -219,7 +219,7 @@ namespace WelmeLio.Core.Text.Serialisation.Collections.ValueBag
             if (_slstValues.TryGetValue(tID, out tValue))
                 try
                 {
-                    TConv convItem = (TConv)Convert.ChangeType(tValue, typeof(TConv), _formatProvider);
+                    TConv convItem = (TConv)Convert.ChangeType(tValue, Nullable.GetUnderlyingType(typeof(TConv)) ?? typeof(TConv), _formatProvider);
                     // The converted value must pass the predicate; otherwise the default is
                     // returned.
                     if (predValidate(convItem))
