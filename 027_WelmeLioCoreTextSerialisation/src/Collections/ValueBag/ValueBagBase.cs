@@ -251,14 +251,15 @@ namespace WelmeLio.Core.Text.Serialisation.Collections.ValueBag
             return tDefault;
         }
 
-        /// <summary>
-        /// predValidate is not applied here.
-        /// </summary>
         protected TConv _GetAs<TConv>(TID tID, TConv tDefault, Predicate<TConv> predValidate)
         {
             TValue tValue;
             if (_dictValues.TryGetValue(tID, out tValue))
-                return ChangeType(tValue, tDefault);
+            {
+                TConv tConv = ChangeType(tValue, tDefault);
+                if (predValidate(tConv))
+                    return tConv;
+            }
 
             return tDefault;
         }
