@@ -176,8 +176,8 @@ namespace WelmeLio.Core.Text.Extensions
 
         /// <summary>
         /// Existing line breaks are dropped and a break goes in after every intLineWidth kept
-        /// characters, even mid-word. With bRemoveSpace set, spaces and tabs are dropped rather
-        /// than counted.
+        /// characters, even mid-word. With bRemoveSpace set, spaces and tabs that would start a
+        /// line are dropped rather than counted.
         /// </summary>
         public static string ReformatBlock(this string source, int intLineWidth, bool bRemoveSpace)
         {
@@ -195,7 +195,7 @@ namespace WelmeLio.Core.Text.Extensions
                 {
                     case ' ':
                     case '\t':
-                        if (bRemoveSpace)
+                        if (bRemoveSpace && intCurLineLen == 0)
                         {
                             break;
                         }
