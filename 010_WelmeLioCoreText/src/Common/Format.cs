@@ -276,12 +276,12 @@ namespace WelmeLio.Core.Text.Common
         /// absense post- and pre-extra characters</summary>
         public static string ExtractWord(this string strInput, int nStartPos, char[] acPreExtras, char[] acPostExtras)
         {
-            if (string.IsNullOrEmpty(strInput))
+            if (string.IsNullOrEmpty(strInput) || nStartPos < 0)
                 return string.Empty;
 
             char cTemp;
             int nLeftPos = nStartPos;
-            int nRightPos = nStartPos;
+            int nRightPos = Math.Min(strInput.Length, nStartPos);
 
             // Clamp the left read position to the end of the string
             nLeftPos = Math.Min(strInput.Length - 1, nLeftPos);
