@@ -321,6 +321,9 @@ namespace WelmeLio.Core.Text.Extensions
                case '[':
                case ']':
                case '^':
+               case '{':
+               case '}':
+               case '|':
                   sb.Append('\\');
                   sb.Append(ch);
                   break;
@@ -328,8 +331,6 @@ namespace WelmeLio.Core.Text.Extensions
                case '\\':
                   sb.Append(@"[/\\]"); // Slash and backslash are interchangeable, escaped as c#
                   break;
-               // Other regex metacharacters such as '{', '|' and '#' pass through as is and keep
-               // their regex meaning.
                default:
                   sb.Append(ch);
                   break;
@@ -410,6 +411,9 @@ namespace WelmeLio.Core.Text.Extensions
                case '[':
                case ']':
                case '^':
+               case '{':
+               case '}':
+               case '|':
                   sb.Append('\\');
                   sb.Append(ch);
                   break;
