@@ -166,10 +166,8 @@ public static class ParameterBagExtensions
                                       Func<string,string> funcDecode)
     {
     if(string.IsNullOrEmpty(strSource)) return;
-    // Values stop at the first '(', '&', '|', '$' or ')' because the bracket is a character class,
-    // not a group; names run to the first '='. A segment with no '=' yields no match and is
-    // dropped.
-    Regex regQuery = new Regex(@"(?<name>[^=]*)=(?<value>[^(&|$)]*)(&|$)",RegexOptions.Compiled);
+    // A value runs up to the next '&' or the end of the text; names run to the first '='.
+    Regex regQuery = new Regex(@"(?<name>[^=]*)=(?<value>[^&]*)(&|$)",RegexOptions.Compiled);
 
     MatchCollection mcolMatches;
 
@@ -210,11 +208,10 @@ public static class ParameterBagExtensions
       {
       if (iParamNo > 0) sbTarget.Append("&");
       sbTarget.Append(funcEncode(kpParam.Key)); 
-      // Both null and empty values drop the '=', so "a=" reads back through AddFromHTMLQuery as no
-      // entry at all.
+      // Null and empty values still write the '=', so the name reads back with an empty value.
+      sbTarget.Append("=");
       if (!string.IsNullOrEmpty(kpParam.Value))
         {
-        sbTarget.Append("=");
         sbTarget.Append(funcEncode(kpParam.Value));
         }
       iParamNo++;

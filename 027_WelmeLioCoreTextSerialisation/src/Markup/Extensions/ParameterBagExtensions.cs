@@ -184,11 +184,11 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.Extensions
                 if (i > 0) sbTarget.Append("&");
 
                 sbTarget.Append(funcEncode(kvp.Key));
-                // Both null and empty values write the name alone with no "=", so reparsing drops
-                // that pair.
+                // Null and empty values still write the "=", so the name reads back with an empty
+                // value.
+                sbTarget.Append("=");
                 if (!string.IsNullOrEmpty(kvp.Value))
                 {
-                    sbTarget.Append("=");
                     sbTarget.Append(funcEncode(kvp.Value));
                 }
                 i++;
