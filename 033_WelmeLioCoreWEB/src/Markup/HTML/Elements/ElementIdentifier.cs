@@ -50,6 +50,9 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Elements
         public ElementIdentifier(ElementIdentifier elementCopy)
         {
             _tagID = elementCopy._tagID;
+            _elementIndex = elementCopy._elementIndex;
+            _attributeName = elementCopy._attributeName;
+            _attributeValue = elementCopy._attributeValue;
         }
 
         /// <summary>
