@@ -152,9 +152,12 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
                     // Only decimal digits parse; "&#x41;" fails TryParse and is dropped.
                     if (int.TryParse(_sbSymbol.ToString(), out intCode))
                     {
-                        // The cast keeps only the low 16 bits, so codes above 65535 wrap and
-                        // produce an unrelated character, not a surrogate pair.
-                        _sbBuffer.Append((char)intCode);
+                        // Codes from 0x10000 to 0x10FFFF become a surrogate pair; the cast keeps
+                        // only the low 16 bits of any other code.
+                        if (intCode >= 0x10000 && intCode <= 0x10FFFF)
+                            _sbBuffer.Append(char.ConvertFromUtf32(intCode));
+                        else
+                            _sbBuffer.Append((char)intCode);
                     }
                     _sbSymbol.Length = 0;
                     _charProcDelegate = ProcessText;

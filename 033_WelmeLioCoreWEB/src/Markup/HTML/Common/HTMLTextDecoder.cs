@@ -112,9 +112,12 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
                     int intCharCode;
                     if (Int32.TryParse(_sbSymbol.ToString(), out intCharCode))
                     {
-                        // The cast keeps only the low 16 bits, so codes above 65535 wrap instead
-                        // of producing a surrogate pair.
-                        _sbBuffer.Append((char)intCharCode);
+                        // Codes from 0x10000 to 0x10FFFF become a surrogate pair; the cast keeps
+                        // only the low 16 bits of any other code.
+                        if (intCharCode >= 0x10000 && intCharCode <= 0x10FFFF)
+                            _sbBuffer.Append(char.ConvertFromUtf32(intCharCode));
+                        else
+                            _sbBuffer.Append((char)intCharCode);
                     }
 
                     _sbSymbol.Length = 0;
