@@ -39,12 +39,11 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Parsing
 				// Setup for processing...
 				_ProcessInitialise();
 
-				// Create a string reader...
-				using (System.IO.StringReader strReader = new System.IO.StringReader(strHTML))
-				{
-					// Parse the source...
-					return _ProcessSource(strReader);
-				}
+				// Create a string reader; it is not disposed, as the returned sequence reads it later...
+				System.IO.StringReader strReader = new System.IO.StringReader(strHTML);
+
+				// Parse the source...
+				return _ProcessSource(strReader);
 			}
 			finally
 			{

@@ -31,8 +31,8 @@ namespace WelmeLio.Core.WEB.Markup.XML.Parsing
 			try
 			{
 				this._ProcessInitialise();
-				using (StringReader stringReader = new StringReader(strXML))
-					return this._ProcessSource(stringReader);
+				// The reader is not disposed, as the returned sequence reads it later.
+				return this._ProcessSource(new StringReader(strXML));
 			}
 			finally
 			{
