@@ -75,7 +75,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Parsing {
 				}
 			} else if ( elementProcess is HTMLElementClose ) {
 				if ( !this.CompactWhiteSpace )
-					this.CompactWhiteSpace = !TagFormat.FormatedInnerText( elementProcess.NameID );
+					this.CompactWhiteSpace = TagFormat.FormatedInnerText( elementProcess.NameID );
 			}
 		}
 
