@@ -169,7 +169,10 @@ namespace WelmeLio.Core.WEB.Markup.XML.PipeLine
         public void RemoveFrom(int intIndex)
         {
             if (intIndex < this._lstTags.Count)
+            {
                 this._lstTags.RemoveRange(intIndex, this._lstTags.Count - intIndex);
+                this._strPath = null;
+            }
         }
 
         public void Clear()
