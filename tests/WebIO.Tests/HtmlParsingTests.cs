@@ -1,4 +1,5 @@
 using System.IO;
+using WelmeLio.Core.Text.Format.Shared;
 using WelmeLio.Core.WEB.Markup.HTML.Document;
 using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
 using WelmeLio.Core.WEB.Markup.HTML.Formatting;
@@ -34,6 +35,22 @@ namespace WebIO.Tests
         public void MalformedPagesAreMendedIntoAWellFormedTree(string page, string expected)
         {
             Assert.Equal(expected, RoundTrip(page).Replace("\r", "").Replace("\n", "").Replace("\t", ""));
+        }
+
+        [Fact]
+        public void ScriptWithADivisionEndsAtItsCloseTag()
+        {
+            const string page = "<body><script>var x = 1/2;</script><p>a</p></body>";
+
+            Assert.Equal(page, RoundTrip(page).Replace("\r", "").Replace("\n", "").Replace("\t", ""));
+        }
+
+        [Fact]
+        public void LooseListItemsKeepTheirTextWhenMarkDownIsNormalised()
+        {
+            string markDown = MarkDownMarkup.Convert("- a\n\n- b\n");
+
+            Assert.Equal("<ul><li>a</li><li>b</li></ul>", MarkDownMarkup.ToHtml(markDown));
         }
     }
 }
