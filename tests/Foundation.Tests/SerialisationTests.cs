@@ -57,5 +57,11 @@ namespace Foundation.Tests
         {
             Assert.Equal("a & b <c> A\u00A0", HTMLText.HtmlDecode("a &amp; b &lt;c&gt; &#65;&nbsp;"));
         }
+
+        [Fact]
+        public void HtmlDecodeTurnsANumericEntityAboveFFFFIntoASurrogatePair()
+        {
+            Assert.Equal("smile \U0001F600", HTMLText.HtmlDecode("smile &#128512;"));
+        }
     }
 }
