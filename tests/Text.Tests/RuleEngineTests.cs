@@ -102,5 +102,13 @@ namespace Text.Tests
 		{
 			Assert.Equal("mine.ruleset", RuleSet.CheckFileName("mine.txt"));
 		}
+
+		[Fact]
+		public void WildcardSearchMatchesBarAndBracesLiterally()
+		{
+			var rule = new Rule_TextReplace { SearchFor = "a|b{2}", ReplaceWith = "x", SearchType = Rule_TextReplace.SearchOptions.Wildcard };
+
+			Assert.Equal("x abb", Apply(rule, "a|b{2} abb"));
+		}
 	}
 }
