@@ -94,7 +94,7 @@ namespace WelmeLio.Core.TextTable.Shared
 
         public bool IsSimple()
         {
-            return !IsWrapped() && !string.IsNullOrEmpty(_fieldOpen) && !string.IsNullOrEmpty(_fieldOpen);
+            return !IsFull() && !IsWrapped();
         }
 
         public bool IsWrapped()
