@@ -55,13 +55,14 @@ namespace WelmeLio.Core.Text.Parser.Breaks
 			}
 			else
 			{
-				// As in the case-sensitive matcher, a mismatch only retries the first character,
-				// so longer overlaps are missed.
+				// As in the case-sensitive matcher, the longest token prefix ending at this
+				// character is kept, so overlapping partial matches are not lost.
 				if (_nPos > 0)
 				{
-					if (_acTokenUpper[0] == cProcess || _acTokenLower[0] == cProcess)
+					int nFallback = Fallback(cProcess);
+					if (nFallback > 0)
 					{
-						_nPos = 1;
+						_nPos = nFallback;
 						if (_nPos >= (_acTokenLower.Length))
 						{// We've found our break.
 							_nPos = 0;
@@ -75,6 +76,32 @@ namespace WelmeLio.Core.Text.Parser.Breaks
 				}
 			}
 			return false;
+		}
+		/// <summary>
+		/// Gets the length of the longest token prefix that ends the matched text followed by the character.
+		/// </summary>
+		/// <param name="cProcess">The character that did not continue the match.</param>
+		/// <returns>The new match length, or 0.</returns>
+		private int Fallback (char cProcess)
+		{
+			for (int nLen = _nPos; nLen > 0; nLen--)
+			{
+				if (_acTokenUpper[nLen - 1] != cProcess && _acTokenLower[nLen - 1] != cProcess)
+					continue;
+				int nStart = _nPos - nLen + 1;
+				bool bMatch = true;
+				for (int i = 0; i < nLen - 1; i++)
+				{
+					if (_acTokenLower[nStart + i] != _acTokenLower[i])
+					{
+						bMatch = false;
+						break;
+					}
+				}
+				if (bMatch)
+					return nLen;
+			}
+			return 0;
 		}
 		/// <summary>
 		/// Resets this instance.
