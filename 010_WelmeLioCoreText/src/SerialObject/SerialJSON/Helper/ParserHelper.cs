@@ -284,8 +284,9 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 			if ((intIndex < strSource.Length) && (strSource[intIndex] == '.'))
 			{
 				intIndex++;
-				intIndex += ParseNextIntegerNoSign(strSource, intIndex, out intMilliSeconds);
-				intMilliSeconds = TruncateInteger(intMilliSeconds, 3);
+				int intFractionDigits = ParseNextIntegerNoSign(strSource, intIndex, out intMilliSeconds);
+				intIndex += intFractionDigits;
+				intMilliSeconds = ScaleFraction(intMilliSeconds, intFractionDigits);
 			}
 			// Whatever follows the time is read as an offset: one separator is skipped unless it
 			// is a sign, then signed hours, one separator, minutes.
