@@ -275,7 +275,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
                     break;
 
                 default:
-                    if (options.UseEscapedUnicode)
+                    if (cEncode < ' ' || options.UseEscapedUnicode)
                     {
                         if (cEncode < ' ' || cEncode > 128)
                         {
