@@ -64,6 +64,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Output
             ExitScope();
             // This writer raises the parent's entry count for objects and for collections.
             IncEntry();
+            FlagValueSeparator();
             MarkNewLine();
         }
 
