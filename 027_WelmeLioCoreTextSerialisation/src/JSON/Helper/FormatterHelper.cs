@@ -95,15 +95,15 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
 
         public static void WriteGuid(TextWriter textWriter, Guid g, OutputOptions options)
         {
-            // The fast form writes the 16 raw bytes as base64, 24 characters; ParseGuid tells it
-            // from the text form by length alone.
+            // The fast form writes the 16 raw bytes as quoted base64, 24 characters; ParseGuid
+            // tells it from the text form by length alone.
             if (options.UseFastGuid)
             {
                 WriteBytes(textWriter, g.ToByteArray());
             }
             else
             {
-                textWriter.Write(g.ToString());
+                textWriter.Write("\"" + g.ToString() + "\"");
             }
         }
 
@@ -117,25 +117,32 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
             }
             else
             {
-                textWriter.Write(e.ToString());
+                WriteString(textWriter, e.ToString(), options);
             }
         }
 
         /// <summary>
-        /// Only Hours, Minutes and Seconds are written, so the days part is lost: 1.02:03:04 is
-        /// written as "02:03:04".
+        /// Written as [-][d.]hh:mm:ss, with days only when nonzero: 1.02:03:04 stays "1.02:03:04".
         /// </summary>
         public static void WriteTimeSpan(TextWriter textWriter, TimeSpan timeSpan, OutputOptions options)
         {
             textWriter.Write('"');
 
-            textWriter.Write(timeSpan.Hours.ToString("00", NumberFormatInfo.InvariantInfo));
+            if (timeSpan < TimeSpan.Zero)
+                textWriter.Write('-');
+            if (timeSpan.Days != 0)
+            {
+                textWriter.Write(Math.Abs(timeSpan.Days).ToString(NumberFormatInfo.InvariantInfo));
+                textWriter.Write('.');
+            }
+
+            textWriter.Write(Math.Abs(timeSpan.Hours).ToString("00", NumberFormatInfo.InvariantInfo));
             textWriter.Write(':');
 
-            textWriter.Write(timeSpan.Minutes.ToString("00", NumberFormatInfo.InvariantInfo));
+            textWriter.Write(Math.Abs(timeSpan.Minutes).ToString("00", NumberFormatInfo.InvariantInfo));
             textWriter.Write(':');
 
-            textWriter.Write(timeSpan.Seconds.ToString("00", NumberFormatInfo.InvariantInfo));
+            textWriter.Write(Math.Abs(timeSpan.Seconds).ToString("00", NumberFormatInfo.InvariantInfo));
 
             if (options.DateTimeMilliseconds)
             {
@@ -144,7 +151,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
                 if (timeSpan.Milliseconds != 0)
                 {
                     textWriter.Write('.');
-                    textWriter.Write(timeSpan.Milliseconds.ToString("000", NumberFormatInfo.InvariantInfo));
+                    textWriter.Write(Math.Abs(timeSpan.Milliseconds).ToString("000", NumberFormatInfo.InvariantInfo));
                 }
             }
 
@@ -238,10 +245,10 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
                 }
             }
 
-            // if Offset.Hours == 0 skip it
-            if (dt.Offset.Hours != 0)
+            // Offset is written whenever it is nonzero, with a single leading sign.
+            if (dt.Offset != TimeSpan.Zero)
             {
-                textWriter.Write(dt.Offset.Hours > 0 ? '+' : '-');
+                textWriter.Write(dt.Offset < TimeSpan.Zero ? '-' : '+');
                 textWriter.Write(Math.Abs(dt.Offset.Hours).ToString("00", NumberFormatInfo.InvariantInfo));
                 textWriter.Write(':');
                 textWriter.Write(Math.Abs(dt.Offset.Minutes).ToString("00", NumberFormatInfo.InvariantInfo));
@@ -268,7 +275,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
                     {
                         // Default, turn into a \uXXXX sequence
 
-                        if (options.UseEscapedUnicode)
+                        if (cEncode < 32 || options.UseEscapedUnicode)
                         {
                             if (cEncode >= 32 && cEncode <= 128)
                             {
@@ -316,7 +323,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
                         {
                             // Default, turn into a \uXXXX sequence
 
-                            if (options.UseEscapedUnicode)
+                            if (c < 32 || options.UseEscapedUnicode)
                             {
                                 if (c >= 32 && c <= 128)
                                 {
@@ -345,7 +352,11 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
         {
             // A null array writes nothing, not the token null.
             if (abOutput != null)
+            {
+                textWriter.Write('"');
                 textWriter.Write(Convert.ToBase64String(abOutput, 0, abOutput.Length, Base64FormattingOptions.None));
+                textWriter.Write('"');
+            }
         }
 
         public static void WriteMultiple(TextWriter textWriter, string source, int multiplier)
@@ -373,6 +384,12 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
                     case '\\': results.Append('\\'); results.Append(c); break;
 
                     default:
+                        if (c < 32)
+                        {
+                            results.Append("\\u");
+                            results.Append(((int)c).ToString("X4", NumberFormatInfo.InvariantInfo));
+                            break;
+                        }
                         results.Append(c);
                         break;
                 }

@@ -221,11 +221,21 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
 		public static TimeSpan ParseTimeSpan(string strSource)
 		{
             int index = 0;
-			int hour; int minute; int second; int millisecond = 0;
+			int day = 0; int hour; int minute; int second; int millisecond = 0;
+            bool negative = strSource.Length > 0 && strSource[0] == '-';
+            if (negative)
+                index++;
 
             // Each single index++ skips one separator, ':' here, without checking which character
             // it is.
             index += ParseNextIntegerNoSign(strSource, index, out hour);
+            // A '.' after the first number marks it as days, as in "1.02:03:04".
+            if (index < strSource.Length && strSource[index] == '.')
+            {
+                day = hour;
+                index++;
+                index += ParseNextIntegerNoSign(strSource, index, out hour);
+            }
             index ++;
 
             index += ParseNextIntegerNoSign(strSource, index, out minute);
@@ -239,7 +249,8 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
                 index += ParseNextIntegerNoSign(strSource, index, out millisecond);
             }
 
-            return new TimeSpan(0, hour, minute, second, millisecond);
+            TimeSpan result = new TimeSpan(day, hour, minute, second, millisecond);
+            return negative ? result.Negate() : result;
         }
 
 		public static DateTime ParseDateTime(string strSource)
