@@ -246,7 +246,9 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
             if (index < strSource.Length && strSource[index] == '.')
             {
                 index++;
-                index += ParseNextIntegerNoSign(strSource, index, out millisecond);
+                int digits = ParseNextIntegerNoSign(strSource, index, out millisecond);
+                index += digits;
+                millisecond = ScaleFraction(millisecond, digits);
             }
 
             TimeSpan result = new TimeSpan(day, hour, minute, second, millisecond);
@@ -284,7 +286,9 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
             if (index < strSource.Length && strSource[index] == '.')
             {
                 index++;
-                index += ParseNextIntegerNoSign(strSource, index, out millisecond);
+                int digits = ParseNextIntegerNoSign(strSource, index, out millisecond);
+                index += digits;
+                millisecond = ScaleFraction(millisecond, digits);
             }
 
             // Throws IndexOutOfRange on an empty string; a UTC value is returned in local time.
@@ -334,11 +338,11 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
             {
                 // there are 7 digits of ticks in our DateTime, need to consume the excess
                 index++;
-                index += ParseNextIntegerNoSign(strSource, index, out millisecond);
+                int digits = ParseNextIntegerNoSign(strSource, index, out millisecond);
+                index += digits;
 
-                // Keeps the first three fraction digits: ".1234567" gives 1234567, truncated to
-                // 123.
-                millisecond = TruncateInteger(millisecond, 3);
+                // Scales the fraction digits to three places: ".1234567" gives 123 and ".5" 500.
+                millisecond = ScaleFraction(millisecond, digits);
             }
 
             if (index < strSource.Length)
@@ -362,6 +366,16 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
 
             return new DateTimeOffset(year, month, day, hour, minute, second, millisecond, offset);
 		}
+
+        // scale a fraction of 'digits' digits to milliseconds
+        private static int ScaleFraction(int value, int digits)
+        {
+            for (; digits < 3; digits++)
+                value *= 10;
+            for (; digits > 3; digits--)
+                value /= 10;
+            return value;
+        }
 
         // keep only the first 'length' digits of 'source'
         public static int TruncateInteger(int source, int length)
