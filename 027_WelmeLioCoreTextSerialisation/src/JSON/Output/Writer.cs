@@ -27,9 +27,8 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Output {
 
     public override void EnterObject()
     {
-      // Uses the value separator here, while the typed overload uses the array separator, so the
-      // two overloads place commas differently.
-      CheckValueSeparator();
+      // Both overloads use the array separator.
+      CheckArraySeparator();
 
       Output.Write("{");
 
@@ -57,8 +56,9 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Output {
       Output.Write("}");
 
       // The scope is popped before IncEntry so that the closed object counts as an entry of its
-      // parent, not of itself.
+      // parent, not of itself; the value separator is set as after any value.
       ExitScope();
+      FlagValueSeparator();
       IncEntry();
     }
 
@@ -78,7 +78,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Output {
 
       ExitScope();
 
-      // Unlike ExitObject, this sets the value separator, so a following name or value is preceded
+      // Like ExitObject, this sets the value separator, so a following name or value is preceded
       // by a comma.
       FlagValueSeparator();
       IncEntry();

@@ -91,6 +91,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Output {
       Output.Write("}");
 
       ExitScope();
+      FlagValueSeparator();
       IncEntry();
       MarkNewLine();
     }
