@@ -169,9 +169,9 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Output {
         Output.WriteLine();
       }
 
-      // Needs WriteOptions to be non-null; for example, Indent 1 at Depth 2 writes the Tab string
-      // three times.
-      int intIndetLevel = WriteOptions.Indent + Depth + intIndetOffset;
+      // Without WriteOptions the base indent is 0; for example, Indent 1 at Depth 2 writes the Tab
+      // string three times.
+      int intIndetLevel = (WriteOptions != null ? WriteOptions.Indent : 0) + Depth + intIndetOffset;
       if (intIndetLevel > 0)
          FormatterHelper.WriteMultiple(Output, _strTab, intIndetLevel);
     }
