@@ -197,6 +197,11 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Input
           _typeHint |= TypeHint.Decimal;
           _sbBuffer.Append(cProcess);
           break;
+        case '\t':
+        case '\n':
+        case '\r':
+        case ' ':
+          break;
         default:
           _typeHint |= TypeHint.Text;
           _sbBuffer.Append(cProcess);
