@@ -242,13 +242,37 @@ namespace WelmeLio.Core.Text.Serialisation.JSON
     /// <returns>target object input</returns>
     public static object DecodeTo(string strSource, object objTarget)
     {
-      object objResult = null;
+      object objResult = objTarget;
 
       using (StringReader reader = new StringReader(strSource))
       {
         using (Iterator<InputState> iterRead = new Iterator<InputState>(reader, new InputState()))
         {
-          ReadObject(iterRead, objTarget, null);
+          if (objResult != null && iterRead.Read() && iterRead.Node.Type == NodeType.EnterObject)
+          {
+            IObjectAccessor objAccessor = AccessorCache.GetAccessorFromObject(objResult);
+            IValueAccessor valueAccessor = null;
+            iterRead.State.AddObject(objResult, iterRead);
+
+            while (iterRead.Read() && iterRead.Node.Type != NodeType.ExitObject)
+            {
+              if (iterRead.Node.Type == NodeType.Name)
+              {
+                valueAccessor = objAccessor.GetAccessor(iterRead.Node.Value);
+              }
+              else if (iterRead.Node.Type == NodeType.Value || iterRead.Node.Type == NodeType.EnterObject || iterRead.Node.Type == NodeType.EnterArray)
+              {
+                object objValue = ReadValue(iterRead, objResult, valueAccessor);
+
+                if (objValue != null && valueAccessor != null)
+                {
+                  objResult = valueAccessor.SetValue(objResult, objValue) ?? objResult;
+                }
+
+                valueAccessor = null;
+              }
+            }
+          }
         }
       }
 
