@@ -99,8 +99,9 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor.Common
             {
                 generator.Emit(OpCodes.Ldarg_0);
                 generator.Emit(OpCodes.Ldarg_1);
-                // A class target needs no cast because Stfld is given the field directly.
+                // Reference-typed values are cast to the field type and value-typed values unboxed.
                 if (fieldInfo.FieldType.IsValueType) generator.Emit(OpCodes.Unbox_Any, fieldInfo.FieldType);
+                else generator.Emit(OpCodes.Castclass, fieldInfo.FieldType);
                 generator.Emit(OpCodes.Stfld, fieldInfo);
                 generator.Emit(OpCodes.Ldarg_0);
             }
@@ -309,6 +310,11 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor.Common
             if (!method.IsStatic)
             {
                 gen.Emit(OpCodes.Ldarg_0);
+                // A struct target is unboxed to a pointer into its box.
+                if (method.DeclaringType.IsValueType)
+                {
+                    gen.Emit(OpCodes.Unbox, method.DeclaringType);
+                }
             }
 
             for (int index = 0; index < intCount; index++)
@@ -323,11 +329,15 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor.Common
                 {
                     gen.Emit(OpCodes.Unbox_Any, type);
                 }
+                else if (!type.IsByRef)
+                {
+                    gen.Emit(OpCodes.Castclass, type);
+                }
             }
 
-            // Final or non-virtual methods are called directly; others go through Callvirt so that
-            // overrides run.
-            if (method.IsFinal || !method.IsVirtual)
+            // Final or non-virtual methods, and methods of structs, are called directly; others go
+            // through Callvirt so that overrides run.
+            if (method.IsFinal || !method.IsVirtual || method.DeclaringType.IsValueType)
             {
                 gen.Emit(OpCodes.Call, method);
             }
