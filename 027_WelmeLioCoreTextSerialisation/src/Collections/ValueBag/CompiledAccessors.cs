@@ -484,6 +484,7 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor
 
         public IEnumerator<Type> GetEnumerator()
         {
+            List<Type> lsTypes;
             lock (_syncLock)
             {
                 // The snapshot list is rebuilt lazily after each change. Enumeration runs outside
@@ -493,22 +494,25 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor
                 {
                     _lsTypes = _hsAttributes.ToList();
                 }
+                lsTypes = _lsTypes;
             }
 
-            return _lsTypes.GetEnumerator();
+            return lsTypes.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
+            List<Type> lsTypes;
             lock (_syncLock)
             {
                 if (_lsTypes == null)
                 {
                     _lsTypes = _hsAttributes.ToList();
                 }
+                lsTypes = _lsTypes;
             }
 
-            return _lsTypes.GetEnumerator();
+            return lsTypes.GetEnumerator();
         }
 
 
