@@ -279,10 +279,9 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor
                 }
             else
                 {
-                // Reads the interfaces of the open generic definition, not of the closed type. The
-                // first match in the order returned decides the code, and that order is not
-                // guaranteed.
-                IEnumerable<Type> genericInterfaces = from x in typeDefinition.GetInterfaces() where x.IsGenericType select x.GetGenericTypeDefinition();
+                // Tests the open generic definition itself, then its interfaces. The first match in
+                // the order returned decides the code, and that order is not guaranteed.
+                IEnumerable<Type> genericInterfaces = new[] { typeDefinition }.Concat(from x in typeDefinition.GetInterfaces() where x.IsGenericType select x.GetGenericTypeDefinition());
 
                 foreach (Type type in genericInterfaces)
                     {

@@ -683,7 +683,7 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor
                 PropertyInfo propertyInfo = memberItem as PropertyInfo;
                 if (propertyInfo != null)
                 {
-                    if (ShouldIgnore(propertyInfo))
+                    if (propertyInfo.GetIndexParameters().Length > 0 || ShouldIgnore(propertyInfo))
                     {
                         continue;
                     }
@@ -969,7 +969,7 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor
         private string MakeShortName(string strTypeName, int maxParts)
         {
             StringBuilder sbShort = new StringBuilder();
-            string[] arrParts = strTypeName.Split(',');
+            string[] arrParts = SplitOutsideBrackets(strTypeName);
             for (int iPartIndex = 0; iPartIndex < arrParts.Length && iPartIndex < maxParts; iPartIndex++)
             {
                 string strPart = arrParts[iPartIndex].Trim();
@@ -985,6 +985,35 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor
                 sbShort.Append(strPart);
             }
             return sbShort.ToString();
+        }
+
+        /// <summary>
+        /// Splits at commas that are not inside the bracketed generic arguments.
+        /// </summary>
+        private static string[] SplitOutsideBrackets(string strText)
+        {
+            List<string> lstParts = new List<string>();
+            int iDepth = 0;
+            int iStart = 0;
+            for (int iPos = 0; iPos < strText.Length; iPos++)
+            {
+                char c = strText[iPos];
+                if (c == '[')
+                {
+                    iDepth++;
+                }
+                else if (c == ']')
+                {
+                    iDepth--;
+                }
+                else if (c == ',' && iDepth == 0)
+                {
+                    lstParts.Add(strText.Substring(iStart, iPos - iStart));
+                    iStart = iPos + 1;
+                }
+            }
+            lstParts.Add(strText.Substring(iStart));
+            return lstParts.ToArray();
         }
 
 
