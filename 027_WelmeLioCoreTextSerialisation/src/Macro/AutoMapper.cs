@@ -89,9 +89,9 @@ namespace WelmeLio.Core.Text.Serialisation.Macro
 						object objSourceValue = acceFrom.GetValue(objFrom);
 						if (objSourceValue != null)
 						{
-							// Each collection item gets a fresh instance of the destination item
-							// type and its properties are copied across, so the two collections
-							// share no item objects.
+							// Each non-primitive collection item gets a fresh instance of the
+							// destination item type and its properties are copied across, so the two
+							// collections share no item objects.
 							object objDestValue = AcessorHelper.CreateContainer(objTo, acceTo);
 							IContainerAccessor conSourceAccessor = AccessorCache.GetContainerAccessorFromObject(objSourceValue);
 							IContainerAccessor conDestAccessor = AccessorCache.GetContainerAccessorFromObject(objDestValue);
@@ -99,8 +99,12 @@ namespace WelmeLio.Core.Text.Serialisation.Macro
 							IObjectAccessor objDestAccessor = AccessorCache.GetAccessor(conDestAccessor.ItemType);
 							foreach (object objItem in conSourceAccessor.FetchItems(objSourceValue))
 							{
-								object objItemData = objDestAccessor.CreateInstance();
-								CopyProperties(objSourceAccessor, objItem, objDestAccessor, objItemData);
+								object objItemData = objItem;
+								if (!(objItem is string || (objItem != null && objItem.GetType().IsPrimitive)))
+								{
+									objItemData = objDestAccessor.CreateInstance();
+									CopyProperties(objSourceAccessor, objItem, objDestAccessor, objItemData);
+								}
 								conDestAccessor.Add(objDestValue, objItemData);
 							}
 						}
