@@ -71,5 +71,14 @@ namespace Text.Tests
 			Assert.Equal("6", reader[2]);
 			Assert.False(reader.Read());
 		}
+
+		[Fact]
+		public void FullProcessorEndsARecordAtEachUnwrappedLineBreak()
+		{
+			var parser = new WelmeLio.Core.Text.TabularParser.Token.DelimitedFullProcessor(WelmeLio.Core.Text.TabularParser.Details.TokenSet.CreateCSV());
+			var rows = ReadAll("a,b\nc,\"d\"\ne,f", parser, out _);
+
+			Assert.Equal(new[] { "a|b", "c|d", "e|f" }, rows.Select(r => string.Join("|", r)));
+		}
 	}
 }
