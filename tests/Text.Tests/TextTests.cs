@@ -49,5 +49,14 @@ namespace Text.Tests
 				Assert.True(reader.HadTrailingLine);
 			}
 		}
+
+		[Fact]
+		public void TextFileEncoding_SampleEndingOnAMultiByteCharacterIsUtf8()
+		{
+			byte[] sample = System.Text.Encoding.UTF8.GetBytes("caf\u00e9");
+
+			Assert.Equal(WelmeLio.Core.Text.TextFile.TextFileEncoding.EncodingSupported.UTF8_NOBOM,
+				WelmeLio.Core.Text.TextFile.TextFileEncoding.DetectBufferEncoding(sample, WelmeLio.Core.Text.TextFile.TextFileEncoding.EncodingSupported.ASCII));
+		}
 	}
 }
