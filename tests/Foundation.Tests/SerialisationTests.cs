@@ -63,5 +63,20 @@ namespace Foundation.Tests
         {
             Assert.Equal("smile \U0001F600", HTMLText.HtmlDecode("smile &#128512;"));
         }
+
+        public class Timing
+        {
+            public System.TimeSpan Span { get; set; }
+        }
+
+        [Fact]
+        public void JsonRoundTripKeepsTheDaysOfATimeSpan()
+        {
+            var timing = new Timing { Span = new System.TimeSpan(1, 2, 3, 4) };
+
+            Timing back = JSON.Decode<Timing>(JSON.Encode(timing));
+
+            Assert.Equal(timing.Span, back.Span);
+        }
     }
 }
