@@ -58,5 +58,26 @@ namespace Text.Tests
 			Assert.Equal(WelmeLio.Core.Text.TextFile.TextFileEncoding.EncodingSupported.UTF8_NOBOM,
 				WelmeLio.Core.Text.TextFile.TextFileEncoding.DetectBufferEncoding(sample, WelmeLio.Core.Text.TextFile.TextFileEncoding.EncodingSupported.ASCII));
 		}
+
+		[Fact]
+		public void TextFileMonitor_DisposeWhileWatchingAFileReturns()
+		{
+			string path = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllText(path, "one\r\ntwo\r\n");
+				var monitor = new WelmeLio.Core.Text.TextFile.TextFileMonitor();
+				Assert.True(monitor.Start(path));
+				for (int i = 0; i < 100 && monitor.Count < 2; i++)
+					System.Threading.Thread.Sleep(50);
+				Assert.Equal(2, monitor.Count);
+
+				Assert.True(System.Threading.Tasks.Task.Run(() => monitor.Dispose()).Wait(10000));
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
 	}
 }
