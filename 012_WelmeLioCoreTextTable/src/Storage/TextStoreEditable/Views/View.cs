@@ -172,24 +172,24 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views {
         public string this[ICell cell] {
             get {
                 _CheckDisposed();
-                return _rowPresentation[cell.Row][_columnPresentation[cell.Column]];
+                return Rows[cell.Row][_columnPresentation[cell.Column]];
             }
 
             set {
                 _CheckDisposed();
-                _rowPresentation[cell.Row][_columnPresentation[cell.Column]] = value;
+                Rows[cell.Row][_columnPresentation[cell.Column]] = value;
             }
         }
 
         public string this[int nRow, Column column] {
             get {
                 _CheckDisposed();
-                return _rowPresentation[nRow][column];
+                return Rows[nRow][column];
             }
 
             set {
                 _CheckDisposed();
-                _rowPresentation[nRow][column] = value;
+                Rows[nRow][column] = value;
             }
         }
 
