@@ -67,10 +67,9 @@ namespace WelmeLio.Core.TextTable.TableReader.MarkDownTableReader
                 // The cell parser yields null to mark the end of a row.
                 if ( strValue == null )
                 {
-                    // The same list instance is yielded and then cleared, so a caller that keeps a
-                    // row must copy it before moving on.
+                    // Each row is yielded as its own list instance, so a caller may keep it.
                     yield return lstLine;
-                    lstLine.Clear();
+                    lstLine = new List<string>();
                     intLine++;
                     continue;
                 }

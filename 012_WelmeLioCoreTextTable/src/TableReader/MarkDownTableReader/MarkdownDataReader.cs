@@ -237,7 +237,7 @@ namespace WelmeLio.Core.TextTable.TableReader.MarkDownTableReader
         /// </summary>
         public List<string> GetValues()
         {
-            // The list returned is the parser's reused buffer and is overwritten by the next Read.
+            // Each line is its own list, so the one returned is not changed by the next Read.
             return _astrCurrentLine;
         }
 
