@@ -126,9 +126,9 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
             StringBuilder theBuilder = new StringBuilder();
             DateTime theDate = (DateTime)objSource;
             // The column's DataType decides which parts are written. Date gives "2020-01-31",
-            // DateTime adds " 13:05:09", and Time gives only the clock part. Any other type yields
-            // an empty string.
-            if (colSource.DataType == StorageType.Date || colSource.DataType == StorageType.DateTime)
+            // Time gives only the clock part, and any other type, Text included, gives both, as in
+            // "2020-01-31 13:05:09".
+            if (colSource.DataType != StorageType.Time)
             {
                 theBuilder.Append(theDate.Year.ToString("0000", System.Globalization.NumberFormatInfo.InvariantInfo));
                 theBuilder.Append('-');
@@ -136,9 +136,9 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
                 theBuilder.Append('-');
                 theBuilder.Append(theDate.Day.ToString("00", System.Globalization.NumberFormatInfo.InvariantInfo));
             }
-            if (colSource.DataType == StorageType.DateTime)
+            if (colSource.DataType != StorageType.Date && colSource.DataType != StorageType.Time)
                 theBuilder.Append(' ');
-            if (colSource.DataType == StorageType.Time || colSource.DataType == StorageType.DateTime)
+            if (colSource.DataType != StorageType.Date)
             {
                 theBuilder.Append(theDate.Hour.ToString("00", System.Globalization.NumberFormatInfo.InvariantInfo));
                 theBuilder.Append(':');
@@ -173,12 +173,11 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
                 theBuilder.Append('.');
                 theBuilder.Append(theTime.Millisecond.ToString("000", System.Globalization.NumberFormatInfo.InvariantInfo));
             }
-            // The offset suffix is written only when the offset has a non-zero hour part. A +05:30
-            // offset is written " +05:30", but a +00:30 or -00:30 offset is omitted entirely.
-            if (theTime.Offset.Hours != 0)
+            // The offset suffix is always written, a zero or half-hour offset included, e.g.
+            // " +05:30", " -00:30" or " +00:00".
             {
                 theBuilder.Append(' ');
-                theBuilder.Append((theTime.Offset.Hours > 0) ? '+' : '-');
+                theBuilder.Append((theTime.Offset < TimeSpan.Zero) ? '-' : '+');
                 theBuilder.Append(Math.Abs(theTime.Offset.Hours).ToString("00", System.Globalization.NumberFormatInfo.InvariantInfo));
                 theBuilder.Append(':');
                 theBuilder.Append(Math.Abs(theTime.Offset.Minutes).ToString("00", System.Globalization.NumberFormatInfo.InvariantInfo));
