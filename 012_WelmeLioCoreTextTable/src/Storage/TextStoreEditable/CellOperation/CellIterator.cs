@@ -78,6 +78,12 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
                 yield return _cellCurrent;
 
                 MoveNext();
+                // With Wrap set, MoveNext never leaves the bounds, so the sequence stops once the
+                // position wraps back to the first cell.
+                if (_bWrap && _cellCurrent == new Cell(_crBounds.LeftColumn, _crBounds.TopRow))
+                {
+                    break;
+                }
             }
         }
 

@@ -59,6 +59,10 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
                 yield return this.Value;
 
                 MoveNext();
+                if (Wrap && Position == new Cell(Bounds.LeftColumn, Bounds.TopRow))
+                {
+                    break;
+                }
             }
         }
 

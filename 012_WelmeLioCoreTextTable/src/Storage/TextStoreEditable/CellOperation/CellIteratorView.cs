@@ -124,6 +124,10 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
                 yield return Value;
 
                 MoveNext();
+                if (_bWrap && _cellCurrent == new Cell(0, _topRow))
+                {
+                    break;
+                }
             }
         }
 
@@ -161,6 +165,12 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
                 yield return _cellCurrent;
 
                 MoveNext();
+                // With Wrap set, MoveNext never leaves the bounds, so the sequence stops once the
+                // position wraps back to the first cell.
+                if (_bWrap && _cellCurrent == new Cell(0, _topRow))
+                {
+                    break;
+                }
             }
         }
 
