@@ -88,7 +88,7 @@ namespace WelmeLio.Core.DynamicTable.CellOperation
 
     /// <summary>
     /// Restarts from the first cell and moves the shared cursor. Without Wrap the cursor is Empty
-    /// afterwards; with Wrap on a non-empty range the loop never ends.
+    /// afterwards; with Wrap the loop stops once the cursor wraps back to the first cell.
     /// </summary>
     public IEnumerable<ICell> Cells()
     {
@@ -97,6 +97,8 @@ namespace WelmeLio.Core.DynamicTable.CellOperation
       {
         yield return Position;
         MoveNext();
+        if(_bWrap && _cellCurrent.Column == _crBounds.LeftColumn && _cellCurrent.Row == _crBounds.TopRow)
+          break;
       }
     }
 
@@ -113,6 +115,8 @@ namespace WelmeLio.Core.DynamicTable.CellOperation
         if(objValue is TValue)
           yield return (TValue) objValue;
         MoveNext();
+        if(_bWrap && _cellCurrent.Column == _crBounds.LeftColumn && _cellCurrent.Row == _crBounds.TopRow)
+          break;
       }
     }
 
