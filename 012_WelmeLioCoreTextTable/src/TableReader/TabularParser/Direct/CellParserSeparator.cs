@@ -78,9 +78,9 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser.Direct
                 }
             }
 
-            // A trailing empty field at end of input with no line break is dropped: "a," ends with
-            // "a", "" from the separator only.
-            if (sbCell.Length > 0)
+            // A trailing empty field at end of input with no line break is kept, so "a," gives
+            // "a" and "" as "a,\n" does.
+            if (sbCell.Length > 0 || intCellCount > 0)
             {
                 yield return sbCell.ToString();
                 sbCell.Length = 0;

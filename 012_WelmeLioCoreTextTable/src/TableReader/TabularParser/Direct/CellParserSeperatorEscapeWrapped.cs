@@ -75,7 +75,7 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser.Direct
                 }
             }
 
-            if (_sbCell.Length > 0)
+            if (_sbCell.Length > 0 || _intCellCount > 0)
             {
                 yield return _sbCell.ToString();
                 _sbCell.Length = 0;

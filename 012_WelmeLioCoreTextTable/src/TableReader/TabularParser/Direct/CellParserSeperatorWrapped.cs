@@ -76,7 +76,7 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser.Direct
                 }
             }
 
-            if (_sbCell.Length > 0)
+            if (_sbCell.Length > 0 || _intCellCount > 0)
             {
                 // At end of input the state may still hold a final close char that
                 // StateClosingCell would have removed, so it is dropped here.
