@@ -276,9 +276,8 @@ namespace WelmeLio.Core.DynamicTable.CellOperation
     // Instance methods - file access methods
     public static void ToFile( string strFileName, CellBlock cellBlock )
     {
-      // OpenOrCreate does not truncate, so writing over a longer existing file leaves its old tail
-      // after the new data.
-      using( FileStream streamOut = new FileStream( strFileName, FileMode.OpenOrCreate, FileSystemRights.WriteData, FileShare.Read, 32768, FileOptions.SequentialScan ) )
+      // Create truncates an existing file, so no bytes from an earlier, longer save remain.
+      using( FileStream streamOut = new FileStream( strFileName, FileMode.Create, FileSystemRights.WriteData, FileShare.Read, 32768, FileOptions.SequentialScan ) )
       {
         BinaryWriter binaryOut = new BinaryWriter( streamOut );
         binaryOut.Write( (int) cellBlock._cbsBlockShape );
