@@ -282,10 +282,9 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
                 {
                     rowNew = _viewOwner.Source.CreateRow(_lstEntries[nSource]);
                     _intPositionTarget = nTarget;
-                    // The copy is inserted at nTargetIndex, while the view's target is nTarget.
-                    // The source insert therefore uses the block start while this view places each
-                    // copy at successive positions.
-                    _viewOwner.Source.Rows.Insert(nTargetIndex, rowNew);
+                    // The copy is inserted at nTarget in the source too, so the block keeps the
+                    // same order there as in this view.
+                    _viewOwner.Source.Rows.Insert(nTarget, rowNew);
                 }
 
                 if(bIncSource)
@@ -449,9 +448,10 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
         public void ApplyOrigionalRowOrder()
         {
             IDIndexComparer64<Row> rcComparer = new IDIndexComparer64<Row>(_viewOwner.Source.Rows);
-            // This sorts by position in the source without rebuilding the index or clearing the
-            // pending-sort flag. _CheckSort rebuilds the index after calling it.
+            // This sorts by position in the source and rebuilds the index, but does not clear the
+            // pending-sort flag.
             _lstEntries.Sort(rcComparer);
+            _riIndex.Rebuild();
         }
 
         // Internal Methods (4) 
