@@ -209,14 +209,13 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
             {
                 _CheckDisposed();
 
-                // Uses _rpRows directly, so a pending resync is not applied here, unlike Rows.
-                return (_rpRows[nRow][_cpColumnsInterface[nColumn]]);
+                return (Rows[nRow][_cpColumnsInterface[nColumn]]);
             }
             set
             {
                 _CheckDisposed();
 
-                _rpRows[nRow][(_cpColumnsInterface[nColumn])] = value;
+                Rows[nRow][(_cpColumnsInterface[nColumn])] = value;
             }
         }
 
@@ -226,13 +225,13 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
             {
                 _CheckDisposed();
 
-                return (_rpRows[nRow][column]);
+                return (Rows[nRow][column]);
             }
             set
             {
                 _CheckDisposed();
 
-                _rpRows[nRow][column] = value;
+                Rows[nRow][column] = value;
             }
         }
 
