@@ -240,9 +240,9 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
                     if (cvCurr.HasSourceChanged(colCurr))
                     {
                         cvCurr.UpdateColumn(colCurr);
-                        // The event reports nSync, the source index, while the changed entry sits
-                        // at nFind; the two differ whenever the view has been reordered.
-                        OnColumnViewChanged(ColumnViewChangeType.Changed, nSync);
+                        // The event reports nFind, where the changed entry sits in this view,
+                        // which differs from the source index nSync once the view is reordered.
+                        OnColumnViewChanged(ColumnViewChangeType.Changed, nFind);
                     }
                     nViewIter = nFind + 1;
                 }
