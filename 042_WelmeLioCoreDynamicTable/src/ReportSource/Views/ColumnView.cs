@@ -108,8 +108,8 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
                 {
                     _bVisible = value;
                     // Becoming visible writes the cached width back to the parent, so the column
-                    // reappears at its previous size.
-                    if (_bVisible)
+                    // reappears at its previous size; -1 means no width was ever read.
+                    if (_bVisible && _intWidth != -1)
                         _cvcParent._SetWidth(_colWrap, _intWidth);
                     _NotifyChange();
                 }
