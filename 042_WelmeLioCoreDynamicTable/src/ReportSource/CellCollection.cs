@@ -388,7 +388,13 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 		private IDDictionary64Hybrid<object> _dictCells = new IDDictionary64Hybrid<object>();
 
 		[NonSerialized]
-		private readonly CellChangedEventArgs _cceaCached = new CellChangedEventArgs();
+		private CellChangedEventArgs _cceaCached = new CellChangedEventArgs();
+
+		[System.Runtime.Serialization.OnDeserialized]
+		private void _OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+		{
+			_cceaCached = new CellChangedEventArgs();
+		}
 
 		private bool _bLoading;
 		private int _intChangeCount;
