@@ -179,6 +179,14 @@ public class TextTableRuleTests
         Assert.Equal(expected, output.ToString());
     }
 
+    [Fact]
+    public void CollectedLinesKeepTheirOwnCells()
+    {
+        var parser = new LineParser(CellParserFactory.FromTokenSet(DelimeterSet.CreateCSV()));
+        var lines = parser.ParseLines(new StringReader("a,b\nc,d\n")).ToList();
+        Assert.Equal("a~b|c~d", Lines(lines));
+    }
+
     private static (Table, Column, Column) MakeTable(params (string, string)[] rows)
     {
         var table = new Table();
