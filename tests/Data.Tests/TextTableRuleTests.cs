@@ -9,6 +9,7 @@ using WelmeLio.Core.TextTable.Shared;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation;
+using WelmeLio.Core.TextTable.TableReader.JSONTableReader;
 using WelmeLio.Core.TextTable.TableReader.TabularParser;
 using WelmeLio.Core.TextTable.TableReader.TabularParser.Direct;
 using WelmeLio.Core.TextTable.TableReader.TabularParser.Helper;
@@ -185,6 +186,15 @@ public class TextTableRuleTests
         var parser = new LineParser(CellParserFactory.FromTokenSet(DelimeterSet.CreateCSV()));
         var lines = parser.ParseLines(new StringReader("a,b\nc,d\n")).ToList();
         Assert.Equal("a~b|c~d", Lines(lines));
+    }
+
+    [Fact]
+    public void JsonArrayOfArraysGivesARowPerValue()
+    {
+        using var reader = new JSONDataReader(new StringReader("[{\"n\":[[1,2],[3]]}]"), "", null);
+        Assert.True(reader.Read());
+        var record = reader.Record;
+        Assert.Equal(new[] { "1", "2", "3" }, Enumerable.Range(0, record.Rows.Count).Select(i => record.Rows[i][record.Columns[0]]).ToArray());
     }
 
     private static (Table, Column, Column) MakeTable(params (string, string)[] rows)
