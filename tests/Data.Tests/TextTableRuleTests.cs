@@ -9,11 +9,14 @@ using WelmeLio.Core.TextTable.Shared;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation;
+using WelmeLio.Core.TextTable.TableReader.HTMLTableReader;
 using WelmeLio.Core.TextTable.TableReader.JSONTableReader;
 using WelmeLio.Core.TextTable.TableReader.TabularParser;
 using WelmeLio.Core.TextTable.TableReader.TabularParser.Direct;
 using WelmeLio.Core.TextTable.TableReader.TabularParser.Helper;
 using WelmeLio.Core.TextTable.TabularFormat;
+using WelmeLio.Core.WEB.Markup.HTML.Constant;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using Xunit;
 
 public class TextTableRuleTests
@@ -195,6 +198,28 @@ public class TextTableRuleTests
         Assert.True(reader.Read());
         var record = reader.Record;
         Assert.Equal(new[] { "1", "2", "3" }, Enumerable.Range(0, record.Rows.Count).Select(i => record.Rows[i][record.Columns[0]]).ToArray());
+    }
+
+    private static List<string> ReadHtml(string html)
+    {
+        var rows = new List<string>();
+        using var reader = new HTMLDataReader(new StringReader(html), new ElementIdentifier(TagID.table), true);
+        // Bounded, so a reader that never reports the end fails instead of hanging.
+        while (rows.Count < 10 && reader.Read())
+            rows.Add(string.Join("~", reader.GetValues()));
+        return rows;
+    }
+
+    [Fact]
+    public void HtmlTableLeftOpenEndsWithTheInput()
+    {
+        Assert.Equal(new[] { "1~2" }, ReadHtml("<table><tr><td>A</td><td>B</td></tr><tr><td>1</td><td>2"));
+    }
+
+    [Fact]
+    public void HtmlRowspanInTheLastColumnCarriesItsValue()
+    {
+        Assert.Equal(new[] { "1~x", "2~x" }, ReadHtml("<table><tr><th>A</th><th>B</th></tr><tr><td>1</td><td rowspan=\"2\">x</td></tr><tr><td>2</td></tr></table>"));
     }
 
     private static (Table, Column, Column) MakeTable(params (string, string)[] rows)
