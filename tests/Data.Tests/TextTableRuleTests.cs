@@ -18,6 +18,7 @@ using WelmeLio.Core.TextTable.TabularFormat;
 using WelmeLio.Core.WEB.Markup.HTML.Constant;
 using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using Xunit;
+using MarkdownDataReader = WelmeLio.Core.TextTable.TableReader.MarkDownTableReader.MarkdownDataReader;
 
 public class TextTableRuleTests
 {
@@ -220,6 +221,15 @@ public class TextTableRuleTests
     public void HtmlRowspanInTheLastColumnCarriesItsValue()
     {
         Assert.Equal(new[] { "1~x", "2~x" }, ReadHtml("<table><tr><th>A</th><th>B</th></tr><tr><td>1</td><td rowspan=\"2\">x</td></tr><tr><td>2</td></tr></table>"));
+    }
+
+    [Fact]
+    public void MarkdownSeparatorWithAlignmentColons()
+    {
+        using var reader = new MarkdownDataReader(new StringReader("| A | B |\n|:--|--:|\n| 1 | 2 |\n"));
+        Assert.True(reader.Read());
+        Assert.Equal(new[] { "1", "2" }, reader.GetValues());
+        Assert.False(reader.Read());
     }
 
     private static (Table, Column, Column) MakeTable(params (string, string)[] rows)
