@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -5,7 +6,9 @@ using WelmeLio.Core.Text.Extensions;
 using WelmeLio.Core.TextTable.Implementation.TableRecord.Extensions;
 using WelmeLio.Core.TextTable.Exceptions;
 using WelmeLio.Core.TextTable.Helper;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using WelmeLio.Core.TextTable.Shared;
+using WelmeLio.Core.TextTable.Storage.Shared.Helper;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation;
@@ -230,6 +233,16 @@ public class TextTableRuleTests
         Assert.True(reader.Read());
         Assert.Equal(new[] { "1", "2" }, reader.GetValues());
         Assert.False(reader.Read());
+    }
+
+    [Fact]
+    public void DatesForATextColumnKeepTheirText()
+    {
+        var column = new RecordTable().Columns.Add("When");
+        column.TryConvertType(new DateTime(2020, 1, 31, 13, 5, 9), out var value);
+        Assert.Equal("2020-01-31 13:05:09", value);
+        column.TryConvertType(new DateTimeOffset(2020, 1, 31, 13, 5, 9, TimeSpan.FromMinutes(30)), out value);
+        Assert.Equal("2020-01-31 13:05:09 +00:30", value);
     }
 
     private static (Table, Column, Column) MakeTable(params (string, string)[] rows)
