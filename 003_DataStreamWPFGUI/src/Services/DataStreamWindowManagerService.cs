@@ -97,7 +97,12 @@ namespace DataStream.WPFGUI.Services
 
             // ToList takes a snapshot first, because closing views changes the change count and
             // would rebuild the list during the loop.
-            foreach (IDocumentContainer dcCurrent in OpenWindows.Where(dc => dc.PageCurrent is PageStartModel).ToList())
+            var closingWindows = OpenWindows.Where(dc => dc.PageCurrent is PageStartModel).ToList();
+            if (closingWindows.Count > 0 && closingWindows.Count == OpenWindows.Count)
+            {
+                closingWindows.RemoveAt(0);
+            }
+            foreach (IDocumentContainer dcCurrent in closingWindows)
             {
                 _viewManager.CloseView<IDocumentContainer>(null, dcCurrent);
             }
