@@ -109,7 +109,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.PanelSuper.Model
             set
             {
                 var rootCheck = Root;
-                if (rootCheck != null)
+                if (rootCheck != null && (value || rootCheck.IsItemSelected(this)))
                     rootCheck.SetSelectedItem(value ? this : null);
             }
         }
