@@ -162,7 +162,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
             {
                 var treeItemRoot = _GetRootItem();
                 // we cannot do anything if this has no root to control this.
-                if (treeItemRoot != null)
+                if (treeItemRoot != null && (value || treeItemRoot.IsItemSelected(this)))
                     treeItemRoot.SetSelectedItem(value ? this : null);
             }
         }
