@@ -356,7 +356,8 @@ namespace DataCompare.WPFGUI.WindowView.Main
         private void Window_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Get any previous saved window positions.
-            new WindowPosition(ViewModel.ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
+            if (ViewModel != null)
+                new WindowPosition(ViewModel.ViewSettings.AddPath("Position")).SettingsToWindow(this, 1600, 1000);
 
             // Rebuilt here because the bindings hold the commands of the previous view model. The
             // position restore above falls back to 1600 x 1000 when nothing has been saved.
