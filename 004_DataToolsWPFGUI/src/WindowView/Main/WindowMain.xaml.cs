@@ -133,15 +133,16 @@ namespace DataTools.WPFGUI.WindowView.Main
     }
 
     /// <summary>
-    /// Runs on every DataContext change, reapplying the saved position each time; it needs a
-    /// non-null ViewModel for ViewSettings.
+    /// Runs on every DataContext change, reapplying the saved position each time there is a
+    /// ViewModel to read ViewSettings from.
     /// </summary>
     void Window_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
       // Position
       // First run will be smaller window
-      new WindowPosition(this.ViewModel.ViewSettings.AddPath("Position"))
-        .SettingsToWindow(this, 1600, 1000);
+      if (this.ViewModel != null)
+        new WindowPosition(this.ViewModel.ViewSettings.AddPath("Position"))
+          .SettingsToWindow(this, 1600, 1000);
 
       // Must follow the position restore only by convention; it depends solely on the new
       // ViewModel.
