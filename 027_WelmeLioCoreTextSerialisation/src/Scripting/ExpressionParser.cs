@@ -173,6 +173,11 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
                         _processState = ProcessQuotedParameter;
                         break;
 
+                    case '(':
+                        _intBraceDepth++;
+                        _sbBuffer.Append(cProcess);
+                        break;
+
                     case ')':
                         _intBraceDepth--;
                         if (_intBraceDepth <= 0)
@@ -197,6 +202,11 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
                     case '\t':
                     case ' ':
                         //Just drop these
+                        break;
+
+                    case '(':
+                        _intBraceDepth++;
+                        _sbBuffer.Append(cProcess);
                         break;
 
                     case ')':
