@@ -40,26 +40,18 @@ namespace WelmeLio.Core.Text.Parsing.TokenParser.Tokens
                 _intPos++;
                 return (_intPos == _acMatch.Length);
             }
-            // A repeat keeps progress only while the matched text is a run of that character;
-            // otherwise matching restarts, counting this character if it begins the pattern.
-            if (0 < _intPos && _acMatch[_intPos - 1] == cProcess && IsRunOf(cProcess))
+            // Matching resumes at the longest pattern prefix that ends the matched text followed by
+            // this character, so "ababac" still finds "abac".
+            for (int intLen = _intPos; 0 < intLen; intLen--)
             {
-                return false;
-            }
-            _intPos = (_acMatch[0] == cProcess) ? 1 : 0;
-            return false;
-        }
-
-        private bool IsRunOf(char cProcess)
-        {
-            for (int i = 0; i < _intPos; i++)
-            {
-                if (_acMatch[i] != cProcess)
+                if (_acMatch[intLen - 1] == cProcess && new string(_acMatch, _intPos - intLen + 1, intLen - 1) == new string(_acMatch, 0, intLen - 1))
                 {
+                    _intPos = intLen;
                     return false;
                 }
             }
-            return true;
+            _intPos = 0;
+            return false;
         }
 
         public override void PostMatch(StringBuilder buffer, StringBuilder token)
