@@ -190,9 +190,8 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 			stringBuilder.Append(dtoSource.Day.ToString("00", NumberFormatInfo.InvariantInfo));
 			// A space is always written after the date, and another one before the time.
 			stringBuilder.Append(' ');
-			// The time is written when nonzero or when the whole-hour offset is nonzero. An offset
-			// of only minutes, such as +00:30, is not written at all.
-			if ((tsValue != TimeSpan.Zero) || (dtoSource.Offset.Hours != 0)) {
+			// The time is written when nonzero or when a nonzero offset, +00:30 included, follows it.
+			if ((tsValue != TimeSpan.Zero) || (dtoSource.Offset != TimeSpan.Zero)) {
 				stringBuilder.Append(' ');
 				stringBuilder.Append(tsValue.Hours.ToString("00", NumberFormatInfo.InvariantInfo));
 				stringBuilder.Append(':');
@@ -204,9 +203,9 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 					stringBuilder.Append(tsValue.Milliseconds.ToString("000", NumberFormatInfo.InvariantInfo));
 				}
 			}
-			if (dtoSource.Offset.Hours != 0) {
+			if (dtoSource.Offset != TimeSpan.Zero) {
 				stringBuilder.Append(' ');
-				stringBuilder.Append(dtoSource.Offset.Hours > 0 ? '+' : '-');
+				stringBuilder.Append(dtoSource.Offset < TimeSpan.Zero ? '-' : '+');
 				stringBuilder.Append(
 					Math.Abs(dtoSource.Offset.Hours).ToString("00", NumberFormatInfo.InvariantInfo));
 				stringBuilder.Append(':');
