@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.IO;
 using System.Linq;
 using WelmeLio.Core.Data.CRM.Helper;
+using WelmeLio.Core.Data.Dialect.Common;
 using WelmeLio.Core.Data.FactorySqLite;
 using WelmeLio.Core.Data.Helper;
 using WelmeLio.Core.Data.Macro;
@@ -60,6 +61,15 @@ namespace SQLite.Tests
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void DateTimeOffsetLiteralKeepsASubHourOffset()
+        {
+            var formatter = new FormatterValue(null);
+            Assert.Equal("'2020-01-02  03:04:05 +00:30'", formatter.ToValue(new DateTimeOffset(2020, 1, 2, 3, 4, 5, TimeSpan.FromMinutes(30))));
+            Assert.Equal("'2020-01-02  03:04:05 -00:30'", formatter.ToValue(new DateTimeOffset(2020, 1, 2, 3, 4, 5, TimeSpan.FromMinutes(-30))));
+            Assert.Equal("'2020-01-02  03:04:05 -05:30'", formatter.ToValue(new DateTimeOffset(2020, 1, 2, 3, 4, 5, new TimeSpan(-5, -30, 0))));
         }
     }
 }
