@@ -69,13 +69,11 @@ namespace DataCompare.WPFGUI.WindowView.Main.Model
 
         /// <summary>
         /// The start page is removed first, so the given index applies to the list without it; an
-        /// index counted while it was still shown, past the end of what is left, is taken as the end.
+        /// index that was valid before can then be out of range.
         /// </summary>
         public int Insert(int index, IPage documentPage)
         {
-            var intCountBefore = _lstItems.Count;
             _RemoveStart();
-            if (index <= intCountBefore && index > _lstItems.Count) index = _lstItems.Count;
             _Insert(index, documentPage);
             RaisePropertyChanged("Count");
             return index;
