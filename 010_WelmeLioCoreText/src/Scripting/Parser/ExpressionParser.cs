@@ -142,6 +142,15 @@ namespace WelmeLio.Core.Text.Scripting.Parser
         /// <returns>True if an expression was encountered, false otherwise.</returns>
         private bool ProcessParameters(char cProcess)
         {
+            // An inner opener is counted at any depth and kept in the parameter text.
+            if (cProcess == '(' || cProcess == '[')
+            {
+                _intParamDepth++;
+                _openParams.Push(InvertBrace(cProcess));
+                _sbBuffer.Append(cProcess);
+                return false;
+            }
+
             // Depth 1 is directly inside the outer bracket; commas split parameters only at this
             // level.
             if (_intParamDepth == 1)
@@ -158,13 +167,6 @@ namespace WelmeLio.Core.Text.Scripting.Parser
 
                     case ',':
                         BufferAddParameter(false);
-                        break;
-
-                    case '(':
-                    case '[':
-                        _intParamDepth++;
-                        _openParams.Push(InvertBrace(cProcess));
-                        _sbBuffer.Append(cProcess);
                         break;
 
                     // Quoted text is collected separately, so commas, brackets and spaces inside
@@ -200,13 +202,6 @@ namespace WelmeLio.Core.Text.Scripting.Parser
             {
                 switch (cProcess)
                 {
-                    case '(':
-                    case '[':
-                        _intParamDepth++;
-                        _openParams.Push(InvertBrace(cProcess));
-                        _sbBuffer.Append(cProcess);
-                        break;
-
                     case ')':
                     case ']':
                         // Parenthesis are being closed within.
