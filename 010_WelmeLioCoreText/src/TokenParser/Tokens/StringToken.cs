@@ -39,11 +39,6 @@ namespace WelmeLio.Core.Text.TokenParser.Tokens
         _intPos++;
         return _intPos == _acMatch.Length;
       }
-      else if (_intPos > 0 && _acMatch[_intPos-1] == cProcess)
-      {
-        _intPos = Fallback(cProcess);
-        return false;
-      }
       else
       {
         _intPos = Fallback(cProcess);
