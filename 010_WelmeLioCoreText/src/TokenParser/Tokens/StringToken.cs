@@ -41,24 +41,24 @@ namespace WelmeLio.Core.Text.TokenParser.Tokens
       }
       else
       {
-        _intPos = Fallback(cProcess);
+        _intPos = Fallback(_acMatch, _intPos, cProcess);
         return false;
       }
     }
 
     // Longest pattern prefix that ends the matched characters followed by cProcess.
-    private int Fallback(char cProcess)
+    internal static int Fallback(char[] acMatch, int intPos, char cProcess)
     {
-      for (int k = _intPos; k > 0; k--)
+      for (int k = intPos; k > 0; k--)
       {
-        if (_acMatch[k-1] != cProcess)
+        if (acMatch[k-1] != cProcess)
         {
           continue;
         }
         bool blnOk = true;
         for (int i = 0; i < k-1; i++)
         {
-          if (_acMatch[i] != _acMatch[_intPos-k+1+i])
+          if (acMatch[i] != acMatch[intPos-k+1+i])
           {
             blnOk = false;
             break;

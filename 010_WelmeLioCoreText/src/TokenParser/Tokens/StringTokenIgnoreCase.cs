@@ -47,35 +47,9 @@ namespace WelmeLio.Core.Text.TokenParser.Tokens
       }
       else
       {
-        _intPos = Restart(cProcess);
+        _intPos = StringToken<TID>.Fallback(_acMatch, _intPos, cProcess);
         return false;
       }
-    }
-
-    private int Restart(char cProcess)
-    {
-      // Longest pattern prefix that ends the matched characters followed by cProcess.
-      for (int k = _intPos; k > 0; k--)
-      {
-        if (_acMatch[k-1] != cProcess)
-        {
-          continue;
-        }
-        bool blnOk = true;
-        for (int i = 0; i < k-1; i++)
-        {
-          if (_acMatch[i] != _acMatch[_intPos - k + 1 + i])
-          {
-            blnOk = false;
-            break;
-          }
-        }
-        if (blnOk)
-        {
-          return k;
-        }
-      }
-      return 0;
     }
 
     // Note that when processing an input string, we may have discarded 
