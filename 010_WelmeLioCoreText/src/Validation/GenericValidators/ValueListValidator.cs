@@ -37,14 +37,9 @@ namespace WelmeLio.Core.Text.Validation.GenericValidators
     /// </summary>
     public static bool Validate(T tTest, IValueListContainer<T> lkcSource, bool bAllowEmpty, bool bNot)
     {
+      // With or without bNot, an empty value passes only when empties are allowed.
       if (GenericValidators.NotEmptyValidator.IsEmpty(tTest))
       {
-        if (!bNot)
-        {
-          return (bAllowEmpty);
-        }
-        // With bNot set, an empty value still passes only when empties are allowed. This mirrors the
-        // ordinary case.
         return (bAllowEmpty);
       }
       bool bResult = lkcSource.Contains(tTest);
