@@ -431,15 +431,9 @@ namespace WelmeLio.Core.Text.RuleEngine
         {
             const string strRuleExt = "ruleset";
 
-            char chDirecotrySeparator = Path.DirectorySeparatorChar;
-            // Always rebuilds the path with a .ruleset extension. For example, "C:\\a\\b.xml"
-            // gives "C:\\a\\b.ruleset". A bare name such as "b.txt" has an empty directory part
-            // and gives just the new name: "b.ruleset".
-            string strDirectory = Path.GetDirectoryName(strFileName);
-            string strName = Path.GetFileNameWithoutExtension(strFileName) + "." + strRuleExt;
-            if (string.IsNullOrEmpty(strDirectory))
-                return strName;
-            return strDirectory + chDirecotrySeparator + strName;
+            // Always gives the path with a .ruleset extension. For example, "C:\\a\\b.xml"
+            // gives "C:\\a\\b.ruleset", and a bare name such as "b.txt" gives "b.ruleset".
+            return Path.ChangeExtension(strFileName, strRuleExt);
         }
         #endregion
 
