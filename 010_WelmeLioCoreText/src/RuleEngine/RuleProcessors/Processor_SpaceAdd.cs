@@ -98,16 +98,6 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                                 }
                             }
                             break;
-                        case Rule.Placement.Around:
-                            if (cVal != ' ' && sbTemp.Length > 0 && ShouldAdd(lstSpecific, sbTemp[sbTemp.Length - 1]))
-                            {
-                                sbTemp.Append(' ');
-                            }
-                            if (sbTemp.Length > 0 && sbTemp[sbTemp.Length - 1] != ' ' && ShouldAdd(lstSpecific, cVal))
-                            {
-                                sbTemp.Append(' ');
-                            }
-                            break;
                     }
                     sbTemp.Append(cVal);
                 }
