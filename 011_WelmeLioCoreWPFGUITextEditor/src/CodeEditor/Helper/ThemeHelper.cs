@@ -17,7 +17,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor.Helper
     /// </summary>
     public static class ThemeHelper
     {
-        private static readonly ConditionalWeakTable<IHighlightingDefinition, object> InvertedDefinitions =
+        private static readonly ConditionalWeakTable<IHighlightingDefinition, object> _invertedDefinitions =
             new ConditionalWeakTable<IHighlightingDefinition, object>();
         public static ICSharpCode.AvalonEdit.TextEditor ApplyCurrentTheme(this ICSharpCode.AvalonEdit.TextEditor textEditor)
         {
@@ -61,9 +61,9 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.CodeEditor.Helper
             // editor using that definition sees the change; each definition is inverted only once.
             // With no definition set, nothing is done.
             var highlighting = textEditor.SyntaxHighlighting;
-            if (darkMode && highlighting != null && !InvertedDefinitions.TryGetValue(highlighting, out _))
+            if (darkMode && highlighting != null && !_invertedDefinitions.TryGetValue(highlighting, out _))
             {
-                InvertedDefinitions.Add(highlighting, new object());
+                _invertedDefinitions.Add(highlighting, new object());
                 highlighting.InvertHighlightColors();
             }
             return textEditor;

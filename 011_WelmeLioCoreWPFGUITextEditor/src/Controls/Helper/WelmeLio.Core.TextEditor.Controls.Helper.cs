@@ -7,7 +7,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls.Helper
 {
     public static class ThemeHelper
     {
-        private static readonly ConditionalWeakTable<IHighlightingDefinition, object> invertedDefinitions =
+        private static readonly ConditionalWeakTable<IHighlightingDefinition, object> _invertedDefinitions =
             new ConditionalWeakTable<IHighlightingDefinition, object>();
         /// <summary>
         /// Extension method that returns the same editor so calls can be chained. All brushes are
@@ -29,9 +29,9 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.Controls.Helper
                 // definition is affected; a definition already inverted here is not inverted again.
                 IHighlightingDefinition definition = textEditor.SyntaxHighlighting;
                 object existing;
-                if (definition != null && !invertedDefinitions.TryGetValue(definition, out existing))
+                if (definition != null && !_invertedDefinitions.TryGetValue(definition, out existing))
                 {
-                    invertedDefinitions.Add(definition, new object());
+                    _invertedDefinitions.Add(definition, new object());
                     definition.InvertHighlightColors();
                 }
             }
