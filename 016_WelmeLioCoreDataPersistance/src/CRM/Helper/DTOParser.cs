@@ -88,8 +88,7 @@ namespace WelmeLio.Core.Data.CRM.Helper
                         // Applied after the attributes, so a Required or Key on a Nullable<T>
                         // property is kept non-nullable here.
                         if (type.IsValueType)
-                            field.AllowNull = booNull && !field.Key &&
-                                !propertyInfo.IsDefined(typeof(RequiredAttribute), true);
+                            field.AllowNull = booNull && field.AllowNull;
 
                         field.ConfigureDefaults();
 
