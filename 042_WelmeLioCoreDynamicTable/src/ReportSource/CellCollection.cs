@@ -380,6 +380,12 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 				}
 			}
 		}
+
+		[System.Runtime.Serialization.OnDeserialized]
+		private void _OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+		{
+			_cceaCached = new CellChangedEventArgs();
+		}
 		#endregion Private Methods
 
 		#region Data Definition
@@ -389,12 +395,6 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 
 		[NonSerialized]
 		private CellChangedEventArgs _cceaCached = new CellChangedEventArgs();
-
-		[System.Runtime.Serialization.OnDeserialized]
-		private void _OnDeserialized(System.Runtime.Serialization.StreamingContext context)
-		{
-			_cceaCached = new CellChangedEventArgs();
-		}
 
 		private bool _bLoading;
 		private int _intChangeCount;
