@@ -148,7 +148,13 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
         }
 
         private bool ProcessParameters(char cProcess) {
-            if (_intParamDepth == 1) {
+            // An inner opener is counted and copied at any depth, so its closer does not end the
+            // parameter list.
+            if (cProcess == '(' || cProcess == '[') {
+                _intParamDepth++;
+                _openParams.Push(InvertBrace(cProcess));
+                _sbBuffer.Append(cProcess);
+            } else if (_intParamDepth == 1) {
                 switch (cProcess) {
                     case '\t':
                     case '\n':
@@ -160,12 +166,6 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                         break;
                     case '\'':
                         _processState = ProcessQuotedParameter;
-                        break;
-                    case '(':
-                    case '[':
-                        _intParamDepth++;
-                        _openParams.Push(InvertBrace(cProcess));
-                        _sbBuffer.Append(cProcess);
                         break;
                     case ']':
                     case ')':
@@ -190,12 +190,6 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                 }
             } else {
                 switch (cProcess) {
-                    case '(':
-                    case '[':
-                        _intParamDepth++;
-                        _openParams.Push(InvertBrace(cProcess));
-                        _sbBuffer.Append(cProcess);
-                        break;
                     case ']':
                     case ')':
                         // Brackets nested inside a parameter are copied into its text, so they are
