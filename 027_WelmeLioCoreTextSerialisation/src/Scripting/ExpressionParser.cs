@@ -149,8 +149,13 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
         private bool ProcessParameters(char cProcess)
         {
             // At depth 1 a ',' or ')' ends an argument; deeper text, such as a nested call, is
-            // kept whole as one argument.
-            if (_intBraceDepth == 1)
+            // kept whole as one argument. An inner '(' is counted and copied at any depth.
+            if (cProcess == '(')
+            {
+                _intBraceDepth++;
+                _sbBuffer.Append(cProcess);
+            }
+            else if (_intBraceDepth == 1)
             {
                 switch (cProcess)
                 {
@@ -171,11 +176,6 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
                         // Quoted text is kept as written, including spaces and commas, until the
                         // next quote. There is no escape for a quote inside it.
                         _processState = ProcessQuotedParameter;
-                        break;
-
-                    case '(':
-                        _intBraceDepth++;
-                        _sbBuffer.Append(cProcess);
                         break;
 
                     case ')':
@@ -202,11 +202,6 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
                     case '\t':
                     case ' ':
                         //Just drop these
-                        break;
-
-                    case '(':
-                        _intBraceDepth++;
-                        _sbBuffer.Append(cProcess);
                         break;
 
                     case ')':
