@@ -250,28 +250,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON
         {
           if (objResult != null && iterRead.Read() && iterRead.Node.Type == NodeType.EnterObject)
           {
-            IObjectAccessor objAccessor = AccessorCache.GetAccessorFromObject(objResult);
-            IValueAccessor valueAccessor = null;
-            iterRead.State.AddObject(objResult, iterRead);
-
-            while (iterRead.Read() && iterRead.Node.Type != NodeType.ExitObject)
-            {
-              if (iterRead.Node.Type == NodeType.Name)
-              {
-                valueAccessor = objAccessor.GetAccessor(iterRead.Node.Value);
-              }
-              else if (iterRead.Node.Type == NodeType.Value || iterRead.Node.Type == NodeType.EnterObject || iterRead.Node.Type == NodeType.EnterArray)
-              {
-                object objValue = ReadValue(iterRead, objResult, valueAccessor);
-
-                if (objValue != null && valueAccessor != null)
-                {
-                  objResult = valueAccessor.SetValue(objResult, objValue) ?? objResult;
-                }
-
-                valueAccessor = null;
-              }
-            }
+            objResult = ReadObject(iterRead, null, null, objResult);
           }
         }
       }
@@ -518,10 +497,11 @@ namespace WelmeLio.Core.Text.Serialisation.JSON
     /// <param name="iterRead">iterator to read text from</param>
     /// <param name="objParent">object to be updated - optional</param>
     /// <param name="valueParent">value accessor for the object to be updated - optional</param>
+    /// <param name="objTarget">object to read the members into - optional</param>
     /// <returns>decoded object representation</returns>
-    private static object ReadObject(Iterator<InputState> iterRead, object objParent, IValueAccessor valueParent)
+    private static object ReadObject(Iterator<InputState> iterRead, object objParent, IValueAccessor valueParent, object objTarget = null)
     {
-      object objResult = null;
+      object objResult = objTarget;
       Type typeResult = null;
       IObjectAccessor objAccessor = null;
 
@@ -533,6 +513,11 @@ namespace WelmeLio.Core.Text.Serialisation.JSON
       {
         typeResult = valueParent.ReturnType.Type;
         objResult = valueParent.GetValue(objParent);
+        iterRead.State.AddObject(objResult, iterRead);
+        objAccessor = AccessorCache.GetAccessorFromObject(objResult);
+      }
+      else if (objResult != null)
+      {
         iterRead.State.AddObject(objResult, iterRead);
         objAccessor = AccessorCache.GetAccessorFromObject(objResult);
       }
