@@ -30,19 +30,12 @@ namespace WebIO.Tests
         [InlineData("<body><ul><li>a</ul><br><div>c", "<body><ul><li>a</li></ul><br/><div>c</div></body>")]
         [InlineData("<body><!-- note <b> --><p>a</p></body>", "<body><!-- note <b> --><p>a</p></body>")]
         [InlineData("<body><script>if (a < b) { x = '</p>'; }</script></body>", "<body><script>if (a < b) { x = '</p>'; }</script></body>")]
+        [InlineData("<body><script>var x = 1/2;</script><p>a</p></body>", "<body><script>var x = 1/2;</script><p>a</p></body>")]
         [InlineData("<body><p title=\"a &amp; b\">x &lt; y &copy; &#65;</p></body>", "<body><p title=\"a &amp; b\">x &lt; y &copy; &#65;</p></body>")]
         [InlineData("<BODY><P CLASS=x>A</P></BODY>", "<body><p CLASS=\"x\">A</p></body>")]
         public void MalformedPagesAreMendedIntoAWellFormedTree(string page, string expected)
         {
             Assert.Equal(expected, RoundTrip(page).Replace("\r", "").Replace("\n", "").Replace("\t", ""));
-        }
-
-        [Fact]
-        public void ScriptWithADivisionEndsAtItsCloseTag()
-        {
-            const string page = "<body><script>var x = 1/2;</script><p>a</p></body>";
-
-            Assert.Equal(page, RoundTrip(page).Replace("\r", "").Replace("\n", "").Replace("\t", ""));
         }
 
         [Fact]
