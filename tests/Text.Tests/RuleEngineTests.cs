@@ -18,6 +18,7 @@ namespace Text.Tests
 		[InlineData("cat", true, false, Rule_TextReplace.SearchOptions.Normal, "Cat concat cat.", "Cat condog dog.")]
 		[InlineData("cat", true, true, Rule_TextReplace.SearchOptions.Normal, "Cat concat cat.", "Cat concat dog.")]
 		[InlineData("c?t", false, true, Rule_TextReplace.SearchOptions.Wildcard, "cot cut scat", "dog dog scat")]
+		[InlineData("a|b{2}", false, false, Rule_TextReplace.SearchOptions.Wildcard, "a|b{2} abb", "dog abb")]
 		[InlineData("(\\w+)@(\\w+)", false, false, Rule_TextReplace.SearchOptions.Regular_Expression, "me@home", "home-me")]
 		[InlineData("a.b", false, false, Rule_TextReplace.SearchOptions.Normal, "axb a.b", "axb $1")]
 		public void ReplaceHonoursCaseWholeWordAndSearchType(string search, bool matchCase, bool wholeWord, Rule_TextReplace.SearchOptions type, string text, string expected)
@@ -101,14 +102,6 @@ namespace Text.Tests
 		public void RuleSetFileNameWithoutFolderStaysInTheCurrentFolder()
 		{
 			Assert.Equal("mine.ruleset", RuleSet.CheckFileName("mine.txt"));
-		}
-
-		[Fact]
-		public void WildcardSearchMatchesBarAndBracesLiterally()
-		{
-			var rule = new Rule_TextReplace { SearchFor = "a|b{2}", ReplaceWith = "x", SearchType = Rule_TextReplace.SearchOptions.Wildcard };
-
-			Assert.Equal("x abb", Apply(rule, "a|b{2} abb"));
 		}
 	}
 }
