@@ -204,26 +204,17 @@ public class TextTableRuleTests
         Assert.Equal(new[] { "1", "2", "3" }, Enumerable.Range(0, record.Rows.Count).Select(i => record.Rows[i][record.Columns[0]]).ToArray());
     }
 
-    private static List<string> ReadHtml(string html)
+    [Theory]
+    [InlineData("<table><tr><td>A</td><td>B</td></tr><tr><td>1</td><td>2", new[] { "1~2" })]
+    [InlineData("<table><tr><th>A</th><th>B</th></tr><tr><td>1</td><td rowspan=\"2\">x</td></tr><tr><td>2</td></tr></table>", new[] { "1~x", "2~x" })]
+    public void HtmlTableLeftOpenOrSpanningTheLastColumnKeepsItsRows(string html, string[] expected)
     {
         var rows = new List<string>();
         using var reader = new HTMLDataReader(new StringReader(html), new ElementIdentifier(TagID.table), true);
         // Bounded, so a reader that never reports the end fails instead of hanging.
         while (rows.Count < 10 && reader.Read())
             rows.Add(string.Join("~", reader.GetValues()));
-        return rows;
-    }
-
-    [Fact]
-    public void HtmlTableLeftOpenEndsWithTheInput()
-    {
-        Assert.Equal(new[] { "1~2" }, ReadHtml("<table><tr><td>A</td><td>B</td></tr><tr><td>1</td><td>2"));
-    }
-
-    [Fact]
-    public void HtmlRowspanInTheLastColumnCarriesItsValue()
-    {
-        Assert.Equal(new[] { "1~x", "2~x" }, ReadHtml("<table><tr><th>A</th><th>B</th></tr><tr><td>1</td><td rowspan=\"2\">x</td></tr><tr><td>2</td></tr></table>"));
+        Assert.Equal(expected, rows);
     }
 
     [Fact]
