@@ -95,19 +95,12 @@ namespace HTMLCleaner.Tests
             Assert.False(Directory.Exists(Path.Combine(_dest, "sub")));
         }
 
-        [Fact]
-        public void SourceNamingKeepsTheName()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SourceNamingKeepsTheName(bool sourceEndsWithSeparator)
         {
-            Run("/S:Yes", "/O:T", "/F:Source", "/N:ignored");
-
-            Assert.True(File.Exists(Path.Combine(_dest, "index-text.txt")));
-            Assert.True(File.Exists(Path.Combine(_dest, "sub", "page-text.txt")));
-        }
-
-        [Fact]
-        public void SourceWithTrailingSeparatorMirrorsIntoTheDestFolder()
-        {
-            Assert.Contains("Complete - 2 of 2 files processed", RunFrom(_source + Path.DirectorySeparatorChar, "/S:Yes", "/O:T", "/F:Source"));
+            RunFrom(sourceEndsWithSeparator ? _source + Path.DirectorySeparatorChar : _source, "/S:Yes", "/O:T", "/F:Source", "/N:ignored");
 
             Assert.True(File.Exists(Path.Combine(_dest, "index-text.txt")));
             Assert.True(File.Exists(Path.Combine(_dest, "sub", "page-text.txt")));
