@@ -109,7 +109,10 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 
 		private void FormatChar(StringBuilder stringBuilder, object objSource) {
 			stringBuilder.Append('\'');
-			// A char is quoted but a quote inside it is not doubled.
+			// A char is quoted and a quote inside it is doubled.
+			if ((char)objSource == '\'') {
+				stringBuilder.Append('\'');
+			}
 			stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0}", objSource);
 			stringBuilder.Append('\'');
 		}
