@@ -66,7 +66,7 @@ namespace WelmeLio.Core.Data.Persistance.Direct.Access
 			object objReturn = GetValue(intColumn);
 			if (objReturn != null)
 			{
-				try { return Convert.ChangeType(objReturn, typeReturn, CultureInfo.InvariantCulture); }
+				try { return Convert.ChangeType(objReturn, Nullable.GetUnderlyingType(typeReturn) ?? typeReturn, CultureInfo.InvariantCulture); }
 				catch (Exception) { }
 			}
 
