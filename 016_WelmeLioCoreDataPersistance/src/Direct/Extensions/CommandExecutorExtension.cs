@@ -11,11 +11,10 @@ namespace WelmeLio.Core.Data.Persistance.Direct.Extensions
     public static class CommandExecutorExtension
     {
         /// <summary>
-        /// The verbatim literal is the four characters \r\n, not a line break, and it is passed as
-        /// the row separator.
+        /// A carriage return and line feed is passed as the row separator.
         /// </summary>
         public static string ToString(this CommandExecutor ceSource) =>
-            ToString(ceSource, ",", @"\r\n", string.Empty, true);
+            ToString(ceSource, ",", "\r\n", string.Empty, true);
         /// <summary>
         /// Here the null text comes before the row separator. The call swaps them into the full
         /// overload's order.
@@ -90,12 +89,17 @@ namespace WelmeLio.Core.Data.Persistance.Direct.Extensions
                     if (intIndex > 0)
                         sbCSV.Append(strSeparator);
                     sbCSV.Append(strWrapper);
-                    sbCSV.Append(rcContext.GetValueString(intIndex, strNullText));
+                    sbCSV.Append(EscapeCSV(rcContext.GetValueString(intIndex, strNullText), strWrapper));
                     sbCSV.Append(strWrapper);
                 }
             }
             return sbCSV.ToString();
         }
+
+        private static string EscapeCSV(string strValue, string strWrapper) =>
+            string.IsNullOrEmpty(strValue) || string.IsNullOrEmpty(strWrapper)
+                ? strValue
+                : strValue.Replace(strWrapper, strWrapper + strWrapper);
 
         public static string ToHTMLString(this CommandExecutor ceSource, string strNullText)
         {
