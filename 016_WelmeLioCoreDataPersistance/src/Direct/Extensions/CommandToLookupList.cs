@@ -15,8 +15,11 @@ namespace WelmeLio.Core.Data.Persistance.Direct.Extensions
 			CommandType ctQueryType) => FromQuery<T>(dsData, strSourceQuery, ctQueryType, "Code", "Name");
 
 		public static LookupItemCollection<T> FromQuery<T>(DataSource dsData, string strSourceQuery,
-			CommandType ctQueryType, string strCodeColumn, string strNameColumn) =>
-			FromCommand<T>(new CommandExecutor(dsData, strSourceQuery, ctQueryType), strCodeColumn, strNameColumn);
+			CommandType ctQueryType, string strCodeColumn, string strNameColumn)
+		{
+			using (CommandExecutor ceSource = new CommandExecutor(dsData, strSourceQuery, ctQueryType))
+				return FromCommand<T>(ceSource, strCodeColumn, strNameColumn);
+		}
 
 
 		public static LookupItemCollection<T> FromCommand<T>(CommandExecutor ceSource) => FromCommand<T>(ceSource, "Code", "Name");
