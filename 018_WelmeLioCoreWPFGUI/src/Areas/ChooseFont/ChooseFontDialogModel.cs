@@ -282,7 +282,7 @@ namespace WelmeLio.Core.WPFGUI.Areas.ChooseFont
         {
             // Styles are distinct over all typefaces of the family. Weights are limited to
             // typefaces with the current style.
-            _viewFontStyles.Load(_fontInfoCurrent.Family
+            _viewFontStyles.Load(_fontInfoCurrent.Family?
                     .FamilyTypefaces
                     .Select(face => face.Style)
                     .Distinct());
