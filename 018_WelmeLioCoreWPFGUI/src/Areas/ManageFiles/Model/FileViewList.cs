@@ -87,7 +87,7 @@ namespace WelmeLio.Core.WPFGUI.Areas.ManageFiles.Model
             {
                 // Items are added by name only; Add triggers OnCollectionChanged, which sets the
                 // owner.
-                Add(new FileView(objIt.Name));
+                Add(new FileView(Path.GetFileNameWithoutExtension(objIt.Name)));
             }
         }
 
