@@ -91,7 +91,7 @@ namespace WelmeLio.Core.WPFGUI.Common
 
         public override int GetHashCode()
         {
-            return this._strFileName != null ? this._strFileName.GetHashCode() : 0;
+            return this._strFileName != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(this._strFileName) : 0;
         }
 
         public override bool Equals(object obj)
