@@ -644,6 +644,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
                     && DateTimeFormatHelper.IsAllowedText(BuildProposedText(space), CultureInfo.CurrentCulture))
                 {
                     _textBox.SelectedText = space;
+                    _textBox.Select(_textBox.SelectionStart + _textBox.SelectionLength, 0);
                 }
 
                 e.Handled = true;
