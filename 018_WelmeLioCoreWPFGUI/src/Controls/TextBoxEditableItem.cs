@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Threading;
 
 namespace WelmeLio.Core.WPFGUI.Controls
 {
@@ -16,7 +17,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
     {
         #region Data Definitions
         /// <summary>
-        /// Text captured at initialization and restored when Esc is pressed.
+        /// Text captured after initialization, once bindings have resolved, and restored when Esc is pressed.
         /// </summary>
         private string _strOriginalValue = string.Empty;
         #endregion
@@ -43,7 +44,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
         protected override void OnInitialized(EventArgs e)
         {
             // Save the original value in case they cancel it
-            _strOriginalValue = this.Text;
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => _strOriginalValue = this.Text));
 
             // Take focus and select the whole text
             Focus();
