@@ -108,7 +108,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
                 editableTextItem.SelectionStart = (int)e.NewValue;
                 // The length is clipped to the text after the new start. For example, with 10
                 // characters, start 7 and length 5, this gives Select(7, 3).
-                editableTextItem.Select((int)e.NewValue, Math.Min(editableTextItem.Text.Length - (int)e.NewValue, editableTextItem.SelectionLength));
+                editableTextItem.Select((int)e.NewValue, Math.Max(0, Math.Min(editableTextItem.Text.Length - (int)e.NewValue, editableTextItem.SelectionLength)));
             }
         }
 
