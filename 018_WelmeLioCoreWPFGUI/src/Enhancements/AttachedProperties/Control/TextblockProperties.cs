@@ -117,7 +117,8 @@ namespace WelmeLio.Core.WPFGUI.Enhancements.AttachedProperties.Control
             if (textBlock.Inlines.Count > 1)
             {
                 inline = new Span();
-                (inline as Span).Inlines.AddRange(textBlock.Inlines);
+                foreach (Inline child in textBlock.Inlines)
+                    (inline as Span).Inlines.Add((Inline) XamlReader.Parse(XamlWriter.Save(child)));
             }
 
             return inline != null ? XamlWriter.Save(inline) : null;
