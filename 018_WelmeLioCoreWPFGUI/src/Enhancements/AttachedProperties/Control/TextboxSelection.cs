@@ -85,6 +85,7 @@ namespace WelmeLio.Core.WPFGUI.Enhancements.AttachedProperties.Control
             try
             {
                 textBox.CaretIndex = value;
+                textBox.SetCurrentValue(SelectionLengthProperty, textBox.SelectionLength);
             }
             finally
             {
