@@ -55,14 +55,14 @@ namespace WelmeLio.Core.WPFGUI.Enhancements.Behavior.DragDrop.Behaviors
         /// </summary>
         internal void Update()
         {
-            _adornerLayer.Update(AdornedElement);
+            _adornerLayer?.Update(AdornedElement);
             Visibility = Visibility.Visible;
         }
 
         public void Remove()
         {
             Visibility = Visibility.Collapsed;
-            _adornerLayer.Remove(this);
+            _adornerLayer?.Remove(this);
         }
 
         /// <summary>
