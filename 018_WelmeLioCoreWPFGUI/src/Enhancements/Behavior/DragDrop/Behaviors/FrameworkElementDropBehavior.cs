@@ -189,7 +189,7 @@ namespace WelmeLio.Core.WPFGUI.Enhancements.Behavior.DragDrop.Behaviors
         {
             if (canDrop)
             {
-                if (GeneralHelper.IsShiftPressed() && dropObject.DropSupportsMove())
+                if (!GeneralHelper.IsShiftPressed() && dropObject.DropSupportsMove())
                     args.Effects |= DragDropEffects.Move;
                 else
                     args.Effects |= DragDropEffects.Copy;
