@@ -255,6 +255,7 @@ public class FileListCompiler
         int intCount = 0;
         for (int intIndex = 0; intIndex < _lstCategory.Count; intIndex++)
         {
+            if (_lstCategory[intIndex].ApplicationAll) continue;
             for (int intExt = 0; intExt < _lstCategory[intIndex].Count; intExt++)
             {
                 if (_lstCategory[intIndex][intExt] == strExt)
