@@ -80,19 +80,25 @@ namespace WelmeLio.Core.WPFGUI.Services
 			where TViewModel : BaseViewModel, IDocumentContainer
 		{
 			IDocumentContainer viewModel = null;
-			// Every container is visited, and each one that can open the file is asked to open it.
-			// viewModel ends as the last container that matched.
+			IDocumentContainer containerOpen = null;
+			// A container that already holds the file is taken; failing that, the first container
+			// that can open it is asked to open it.
 			foreach (IDocumentContainer documentContainer in ViewManager.IterateViewModels<IDocumentContainer>())
 			{
 				if (documentContainer.HasDocument(strFileName))
 				{
 					viewModel = documentContainer;
+					break;
 				}
-				else if (documentContainer.CanOpenDocument(strFileName))
+				else if (containerOpen == null && documentContainer.CanOpenDocument(strFileName))
 				{
-					documentContainer.OpenDocument(strFileName);
-					viewModel = documentContainer;
+					containerOpen = documentContainer;
 				}
+			}
+			if (viewModel == null && containerOpen != null)
+			{
+				containerOpen.OpenDocument(strFileName);
+				viewModel = containerOpen;
 			}
 			if (viewModel != null)
 			{
