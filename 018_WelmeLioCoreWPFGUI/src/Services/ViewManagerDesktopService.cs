@@ -73,7 +73,7 @@ namespace WelmeLio.Core.WPFGUI.Services
                         // a super class so a class that extends the super class is fine too.
                         // Walk the full type hierarchy checking if the child can be assigned
                         // to the parent class/interface.
-                        if (!typeFound.IsAssignableFrom(_typeViewModel))
+                        if (!_typeViewModel.IsAssignableFrom(typeFound))
                         {
                             string strFound = typeFound.Name;
                             // The message names the requested type, while the check itself uses
@@ -119,7 +119,7 @@ namespace WelmeLio.Core.WPFGUI.Services
                             Type typeFound = frameworkElement.DataContext.GetType();
 
                             // See above for why we check against the ViewModel type
-                            if (!typeFound.IsAssignableFrom(_typeViewModel))
+                            if (!_typeViewModel.IsAssignableFrom(typeFound))
                             {
                                 string strFound = typeFound.Name;
                                 string strChild = _typeViewModel.Name;
@@ -836,9 +836,9 @@ namespace WelmeLio.Core.WPFGUI.Services
         {
             // Matched by window, so every key that points at this window is removed.
             List<object> lstRemove = _dictInstanceMap.Where(kvp => Equals(kvp.Value.Element, viewElement)).Select(kvp => kvp.Key).ToList();
-            // The view model is disposed before the completion actions run, so those actions
-            // receive a disposed instance.
-            CheckDispose(viewElement.DataContext);
+            // The view model is disposed after the completion actions run, so those actions
+            // can still read its results.
+            object dataContext = viewElement.DataContext;
             viewElement.DataContext = null;
 
             foreach (object obj in lstRemove)
@@ -851,6 +851,8 @@ namespace WelmeLio.Core.WPFGUI.Services
                     _changeCount++;
                 }
             }
+
+            CheckDispose(dataContext);
         }
 
         // Disposable support
