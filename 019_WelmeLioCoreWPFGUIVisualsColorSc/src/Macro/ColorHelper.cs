@@ -137,7 +137,7 @@ namespace WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro
             Model.HSL cInput = inColor.ColorToHSL();
 
             //15% contrast
-            double contrastStep = cBackGround.Saturation < 0.5 ? GAUSSIAN_SPREAD : -0.15;
+            double contrastStep = cBackGround.Luminance < 0.5 ? GAUSSIAN_SPREAD : -0.15;
 
             double rationBefore, rationNow;
             int nGuard = 0;
