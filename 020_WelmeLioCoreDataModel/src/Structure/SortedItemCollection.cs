@@ -273,10 +273,11 @@ namespace WelmeLio.Core.Data.Model.Structure
         /// Load a set of items into the collection
         /// </summary>
         /// <param name="enumItems">An IEnumerable to iterate through adding the items</param>
-        /// <returns>If new items added</returns>
+        /// <returns>If items were added or a filled collection was emptied</returns>
         public bool Load(IEnumerable<TItem> enumItems)
         {
             int intCount = 0;
+            int intOldCount = _lstItems.Count;
             try
             {
                 _bLoading = true;
@@ -306,11 +307,11 @@ namespace WelmeLio.Core.Data.Model.Structure
             {
                 _bLoading = false;
             }
-            if (intCount > 0)
+            if (intCount > 0 || intOldCount > 0)
             {
                 _intChangeCount++;
-                // Count is reported only when the load changed something. Only the loaded items
-                // are counted, so emptying a filled collection with an empty source returns false.
+                // Count is reported only when the load changed something, either by loading items
+                // or by emptying a filled collection.
                 RaisePropertyChanged(nameof(Count));
                 return true;
             }
@@ -480,9 +481,9 @@ namespace WelmeLio.Core.Data.Model.Structure
 
             int intIndex = -1;
             int intNewIndex = -1;
-            // With zero or one item no move can happen and intNewIndex stays -1, so no Change
-            // notification is sent either.
-            if (_lstItems.Count > 1)
+            // With zero items intNewIndex stays -1, so no Change notification is sent; with one
+            // item no move can happen and the edit is reported in place.
+            if (_lstItems.Count > 0)
             {
                 intIndex = _riIndex.GetIndex(tItem);
                 // Check if new position is higher
