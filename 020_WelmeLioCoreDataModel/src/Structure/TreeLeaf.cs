@@ -191,12 +191,12 @@ namespace WelmeLio.Core.Data.Model.Structure {
 		}
 
 		/// <summary>
-		/// The pattern is unanchored at the end and allows zero characters, so any non-empty name
-		/// matches.
+		/// The pattern is anchored at both ends, so only a non-empty name made wholly of letters
+		/// and digits matches.
 		/// </summary>
 		public static bool IsValidName(String strName) {
 			if (strName.Length > 0) {
-				Regex regEx = new Regex("^[0-9a-z]*", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+				Regex regEx = new Regex(@"^[0-9a-z]+\z", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 				return (regEx.IsMatch(strName));
 			}
 
