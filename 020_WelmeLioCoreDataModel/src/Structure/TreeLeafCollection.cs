@@ -72,7 +72,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 		}
 
 		/// <summary>
-		/// Unlike Add, this does not set Depth on the new items.
+		/// Like Add, this sets Depth on the new items.
 		/// </summary>
 		public void AddRange(IEnumerable<TItem> enumFill, Action<TItem, TItem> actionUpdate) {
 			TreeLeaf<TID, TItem> flNew;
@@ -82,6 +82,7 @@ namespace WelmeLio.Core.Data.Model.Structure {
 			foreach (TItem tItem in enumFill) {
 				intIndex = _FindLocation(tItem.Name);
 				if (intIndex < 0) {
+					tItem.Depth = _tlOwner.GetDepth(false);
 					flNew = new TreeLeaf<TID, TItem>(this, tItem);
 					_lstItems.Insert(~intIndex, flNew);
 
@@ -128,10 +129,10 @@ namespace WelmeLio.Core.Data.Model.Structure {
 		}
 
 		/// <summary>
-		/// Removes by the item's name, so whichever child holds that name is removed.
+		/// Removes by the node's name, which is the key the list is sorted on.
 		/// </summary>
 		public void Remove(TreeLeaf<TID, TItem> flDelete) {
-			Remove(flDelete.Item.Name);
+			Remove(flDelete.Name);
 		}
 
 
