@@ -437,9 +437,12 @@ namespace WelmeLio.Core.Text.Gui.Dialogs {
                     int intCurrentDef   = (int)rowDown["MappedSource"];
                     string strRequired  = (string)rowDown["LocalName"];
 
+                    if (intCurrentDef >= ccHeaderCols.Count)
+                        intCurrentDef = -1;
+
                     // A file column whose name matches the local name, ignoring case, overrides
-                    // the current choice. Otherwise the earlier value is kept, even when that
-                    // ordinal no longer exists in the new file.
+                    // the current choice. Otherwise the earlier value is kept, unless that
+                    // ordinal no longer exists in the new file, in which case it becomes -1.
                     rowDown["MappedSource"] = FindMappedColumn(strRequired, intCurrentDef);
                 }
             }
