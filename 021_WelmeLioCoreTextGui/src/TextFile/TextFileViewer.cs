@@ -81,7 +81,7 @@ namespace WelmeLio.Core.Text.Gui.TextFile
 			// See if the contents we have dragged in are text strings. if so, 
 			// see if it is a fully qualified file path that exists.
 			if ((drgevent.Data.GetDataPresent(DataFormats.Text) &&
-				new FileInfo((string)drgevent.Data.GetData(DataFormats.Text)).Exists))
+				File.Exists((string)drgevent.Data.GetData(DataFormats.Text))))
 			{
 				dsc = DragDropEffects.Copy;
 			}
