@@ -233,6 +233,8 @@ public class ActionUndoList : IActionContainer
         if (intLength > 0)
         {
             _lstActions.RemoveRange(intFrom, intLength);
+            // A saved state among the removed entries can no longer be reached.
+            if (_intStorageMarker >= intFrom) _intStorageMarker = int.MinValue;
             // Trimming releases the unused capacity after a large cut of redo history.
             _lstActions.TrimExcess();
         }
