@@ -479,7 +479,7 @@ namespace WelmeLio.Core.Architecture.AsyncWorker
 
       public override void Abandon()
       {
-         Monitor.Cancel();
+         Monitor.TaskAbandoned();
       }
       #endregion ---- ITask Members ---
    }
