@@ -60,7 +60,7 @@ namespace WelmeLio.Core.Collections.IDCollection
 		//--------------------------------------------------------------------
 		public int Count
 		{
-			get{ return this._dictIndex.Count; }
+			get{ this._CheckRebuild(); return this._dictIndex.Count; }
 		}
 
 		//--------------------------------------------------------------------
@@ -166,6 +166,9 @@ namespace WelmeLio.Core.Collections.IDCollection
 				for(int i = this._intRebuildIndex; i < this._lstSource.Count; i++)
 				{
 					T tAdd = this._funcGetItem(this._lstSource, i);
+
+					if (tAdd == null)
+					{ continue; }
 
 					this._dictIndex[tAdd] = i;
 				}
