@@ -105,7 +105,7 @@ namespace WelmeLio.Core.Collections.List.Indexed {
 				return true;
 			}
 
-			return true;
+			return false;
 		}
 
 		/// <summary>
