@@ -78,13 +78,13 @@ namespace WelmeLio.Core.Collections.List.Indexed {
 
 		public IEnumerator<T> GetEnumerator() {
 			lock (_syncLock) {
-				return _listItems.GetEnumerator();
+				return _listItems.ToList().GetEnumerator();
 			}
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
 			lock (_syncLock) {
-				return _listItems.GetEnumerator();
+				return _listItems.ToList().GetEnumerator();
 			}
 		}
 
@@ -94,11 +94,11 @@ namespace WelmeLio.Core.Collections.List.Indexed {
 
 		public int Add(T tItem) {
 			lock (_syncLock) {
-				try {
-					// This also throws when a CollectionChanged handler edits the collection on
-					// the same thread.
-					if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
+				// This also throws when a CollectionChanged handler edits the collection on
+				// the same thread.
+				if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
 
+				try {
 					_bInEdit = true;
 
 					int intIndex = _listItems.Count;
@@ -115,9 +115,9 @@ namespace WelmeLio.Core.Collections.List.Indexed {
 
 		public void Insert(int intIndex, T tItem) {
 			lock (_syncLock) {
-				try {
-					if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
+				if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
 
+				try {
 					_bInEdit = true;
 
 					_listItems.Insert(intIndex, tItem);
@@ -130,9 +130,9 @@ namespace WelmeLio.Core.Collections.List.Indexed {
 
 		public bool Remove(T tItem) {
 			lock (_syncLock) {
-				try {
-					if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
+				if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
 
+				try {
 					_bInEdit = true;
 
 					int intIndex = _listItems.IndexOf(tItem);
@@ -158,9 +158,9 @@ namespace WelmeLio.Core.Collections.List.Indexed {
 
 		public void RemoveAt(int intIndex) {
 			lock (_syncLock) {
-				try {
-					if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
+				if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
 
+				try {
 					_bInEdit = true;
 					// Reading the slot first makes an out-of-range index throw before the Removing
 					// event is raised.
@@ -184,9 +184,9 @@ namespace WelmeLio.Core.Collections.List.Indexed {
 				// false even while another edit is in progress.
 				if (_listItems.Count == 0) { return false; }
 
-				try {
-					if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
+				if (_bInEdit) { throw new SynchronizationLockException("Collection being modified"); }
 
+				try {
 					_bInEdit = true;
 					// Signal that it is being removed
 					OnCollectionChanged(CollectionChangeAction.Reseting, intIndex: -1);
