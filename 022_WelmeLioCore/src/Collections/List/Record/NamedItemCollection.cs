@@ -91,9 +91,10 @@ namespace WelmeLio.Core.Collections.List.Record
 		/// <returns></returns>
 		public IEnumerable<TItem> AddNames(string strNames)
 		{
-			// This is an iterator: nothing is split, created or added until the result is
-			// enumerated, and each item is added as it is yielded.
+			// Every name is split, created and added before this returns; the result lists each
+			// item in order.
 			string[] astrCategories = strNames.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+			List<TItem> lstItems = new List<TItem>();
 
 			int intCount = 0;
 			foreach (string strName in astrCategories)
@@ -115,8 +116,9 @@ namespace WelmeLio.Core.Collections.List.Record
 						intCount++;
 					}
 				}
-				yield return item;
+				lstItems.Add(item);
 			}
+			return lstItems;
 		}
 
 		/// <summary>
