@@ -111,12 +111,10 @@ namespace WelmeLio.Core.Collections.List.Sorted
         {
             CheckRefresh();
 
-            // BinarySearch locates an item by comparer order, not by identity. With equal keys it
-            // can return the index of a different item that compares equal, and it depends on the
-            // list staying sorted.
-            int intResult = _FindLocation(tItem);
-            // A negative result is the complement of the insertion point, so it is collapsed to -1
-            // for callers.
+            // Finds the item with the default equality rather than the comparer, so another item
+            // that shares its sort key is never reported in its place.
+            int intResult = _listItems.IndexOf(tItem);
+            // Any negative result is collapsed to -1 for callers.
             if (intResult < 0)
                 return -1;
 
