@@ -213,13 +213,21 @@ namespace WelmeLio.Core.Collections.List.Sorted
         /// <returns>-1 or the index of the item</returns>
         public int IndexOf(T tItem)
         {
-            // The binary search uses the comparer, so among equal keys it may return another
-            // item's index.
+            // The binary search uses the comparer, so the run of equal keys is then scanned
+            // for the item itself.
             int intResult = _FindLocation(tItem);
             if (intResult < 0)
                 return -1;
 
-            return intResult;
+            while (intResult > 0 && _comparerIndex.Compare(_listItems[intResult - 1], tItem) == 0)
+                intResult--;
+            for (; intResult < _listItems.Count && _comparerIndex.Compare(_listItems[intResult], tItem) == 0; intResult++)
+            {
+                if (EqualityComparer<T>.Default.Equals(_listItems[intResult], tItem))
+                    return intResult;
+            }
+
+            return -1;
         }
 
         /// <summary>
