@@ -261,7 +261,7 @@ namespace WelmeLio.Core.Collections.Tree.Record
             // An empty name is rejected, and a null name throws here.
             if (strName.Length > 0)
             {
-                Regex rx = new Regex("^[0-9a-z]*", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                Regex rx = new Regex("^[0-9a-z]+\\z", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
                 return rx.IsMatch(strName);
             }
