@@ -251,9 +251,8 @@ namespace WelmeLio.Core.Collections.TreeNamed
 
          if (strName.Length > 0)
          {
-            // The pattern is unanchored at the end and may match zero characters, so any non-empty
-            // name passes; a null name throws.
-            reFix = new Regex("^[0-9a-z]*", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+            // The pattern must match the whole name, letters and digits only; a null name throws.
+            reFix = new Regex("^[0-9a-z]+\\z", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
             return (reFix.IsMatch(strName));
          }
