@@ -239,7 +239,7 @@ namespace WelmeLio.Core.Collections.TreeNamed
                // Search to see if another exists in the folder that is just renamed
 
                intIndex = _FindLocation(strName);
-               if (intIndex >= 0)
+               if (intIndex >= 0 && _lstItems[intIndex] != flChanged)
                   throw new ArgumentOutOfRangeException("The name '" + strName + "' already exists in this folder.");
 
                intIndexOld = _FindLocation(flChanged.Name);
@@ -249,7 +249,8 @@ namespace WelmeLio.Core.Collections.TreeNamed
 
                // The insertion point was found with the old entry still present; removing it
                // shifts later slots down by one. E.g. old 1, found 4, insert at 3.
-               intIndex = ~intIndex;
+               if (intIndex < 0)
+                  intIndex = ~intIndex;
                if (intIndex > intIndexOld)
                   intIndex--;
 
