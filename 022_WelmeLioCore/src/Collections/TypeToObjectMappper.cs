@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using WelmeLio.Core.Common;
 
 namespace WelmeLio.Core.Collections
@@ -110,11 +111,13 @@ namespace WelmeLio.Core.Collections
             {
                 if (_dictMap.TryGetValue(typeService, out var typeInstance))
                 {
-                    // The constructor is chosen by the exact runtime types of the arguments; a
-                    // null argument yields a null type entry in arrTypes.
+                    // The constructor is chosen by the runtime types of the arguments; a null
+                    // argument matches any parameter that accepts null.
                     var arrTypes = objParams.Select(obj => obj?.GetType()).ToArray();
 
-                    var constructor = typeInstance.GetConstructor(arrTypes);
+                    var constructor = arrTypes.Contains(null)
+                        ? FindConstructor(typeInstance, objParams)
+                        : typeInstance.GetConstructor(arrTypes);
 
                     if (constructor != null)
                     {
@@ -125,6 +128,18 @@ namespace WelmeLio.Core.Collections
             }
 
             return null;
+        }
+
+        private static ConstructorInfo FindConstructor(Type typeInstance, object[] objParams)
+        {
+            return typeInstance.GetConstructors().FirstOrDefault(c =>
+            {
+                var arrParams = c.GetParameters();
+
+                return arrParams.Length == objParams.Length && arrParams.Select((p, i) => objParams[i] == null
+                    ? !p.ParameterType.IsValueType || Nullable.GetUnderlyingType(p.ParameterType) != null
+                    : p.ParameterType.IsInstanceOfType(objParams[i])).All(b => b);
+            });
         }
     }
 
