@@ -33,6 +33,8 @@ namespace WelmeLio.Core.Encrypt.Hash.Core.Utility.IntegerManipulation
                     uacResult[j + i] = (uint)result;
                     carry = (uint)(result >> 32);
                 }
+
+                if (i + operand1.Count < uacResult.Length) uacResult[i + operand1.Count] = carry;
             }
 
             return uacResult;
