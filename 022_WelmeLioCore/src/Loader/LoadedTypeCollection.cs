@@ -120,7 +120,7 @@ namespace WelmeLio.Core.Loader
             int iIndex = _lstNames.FindIndex(
                 (str) =>
                     {
-                    return str.EndsWith(strName);
+                    return str.EndsWith(strName) && (str.Length == strName.Length || str[str.Length - strName.Length - 1] == '.' || str[str.Length - strName.Length - 1] == '+');
                     });
 
             if (iIndex != -1)
