@@ -19,15 +19,14 @@ namespace WelmeLio.Core.Logging.Components
         None        = 0,
         All         = 0x7f,
         /// <summary>
-        /// Diverse and Debug share the value 0x07, which is Critical, Error and Warning; a flag
-        /// test cannot tell the two apart.
+        /// Diverse is 0x07, which is Critical, Error and Warning.
         /// </summary>
         Diverse     = 0x07,
         /// <summary>
         /// Action is 0x18, which is Information plus Activity.
         /// </summary>
         Action      = 0x18,
-        Debug       = 0x07,
+        Debug       = 0x60,
     }
 
     /// <summary>
