@@ -230,8 +230,8 @@ namespace WelmeLio.Core.Logging.Components
          // on the same day.
          DateTime dt = DateTime.Now;
          int year = 0;
-         int month = 0;
-         int day = 0;
+         int month = 1;
+         int day = 1;
          int hour = 0;
 
          year = dt.Year;
@@ -251,7 +251,7 @@ namespace WelmeLio.Core.Logging.Components
                break;
          }
 
-         // Fields the period does not use keep their initial zero.
+         // Fields the period does not use keep their initial values.
          dt = new DateTime(year, month, day, hour, 0, 0);
 
          return dt.Ticks;
@@ -325,9 +325,9 @@ namespace WelmeLio.Core.Logging.Components
          if (mtch.Success) {
             //	this is our file ...
             year = GetGroupValue(mtch, "year");
-            // A part absent from the name reads as 0 through GetGroupValue.
-            month = GetGroupValue(mtch, "month");
-            day = GetGroupValue(mtch, "day");
+            // An absent hour reads as 0 through GetGroupValue; an absent month or day is taken as 1.
+            month = mtch.Groups["month"].Success ? GetGroupValue(mtch, "month") : 1;
+            day = mtch.Groups["day"].Success ? GetGroupValue(mtch, "day") : 1;
             hour = GetGroupValue(mtch, "hour");
 
             try {
