@@ -58,8 +58,11 @@ namespace WelmeLio.Core.Logging
         /// </returns>
         public IEnumerator<LogMessage> GetEnumerator()
         {
-            // This enumerates the list directly, without taking _objLock.
-            return _lstMessages.GetEnumerator();
+            // This enumerates a copy of the list taken under _objLock.
+            lock (_objLock)
+            {
+                return new List<LogMessage>(_lstMessages).GetEnumerator();
+            }
         }
 
         #endregion
@@ -75,7 +78,7 @@ namespace WelmeLio.Core.Logging
         System.Collections.IEnumerator
             System.Collections.IEnumerable.GetEnumerator()
         {
-            return _lstMessages.GetEnumerator();
+            return GetEnumerator();
         }
 
         #endregion
