@@ -73,7 +73,7 @@ public class Length<T> : ILength, ICloneable
 	public override bool Equals(object obj)
 	{
 		// A null obj reaches Compare, which ranks null below any length, so Equals(null) is false.
-		return (this == (ILength)obj);
+		return (this == (obj as ILength));
 	}
 
 	public override int GetHashCode()
