@@ -231,9 +231,9 @@ public static class LengthHelper
 			return false;
 		}
 
-		// Unit == on interface types compares references, and no value is converted. The two
-		// lengths must therefore share one unit instance to match.
-		return (x.Unit == y.Unit) && (Math.Abs(x.Value - y.Value) < TOLERANCE);
+		// Units are compared by their type, and no value is converted. The two lengths must
+		// therefore have units of the same type to match.
+		return (x.Unit?.GetType() == y.Unit?.GetType()) && (Math.Abs(x.Value - y.Value) < TOLERANCE);
 	}
 
 	/// <summary>
