@@ -65,7 +65,13 @@ public class Temperature<T> : ITemperature
 
 		// Goes through operator ==, so equality converts into this unit and then applies
 		// TOLERANCE.
-		return (this == (Temperature<T>)obj);
+		ITemperature other = obj as ITemperature;
+		if ((object)other == null)
+		{
+			return false;
+		}
+
+		return (this == other);
 	}
 
 	public override int GetHashCode()
@@ -215,6 +221,11 @@ public class Temperature<T> : ITemperature
 	/// <returns><c>true</c> if the two temperature objects are the same.</returns>
 	public static bool operator ==(Temperature<T> x, ITemperature y)
 	{
+		if ((object)x == null || (object)y == null)
+		{
+			return (object)x == null && (object)y == null;
+		}
+
 		// y is converted into x's unit before the two are compared.
 		double dblConverted = TemperatureHelper.Convert(y.Value, y.Unit, x.Unit);
 
@@ -231,6 +242,11 @@ public class Temperature<T> : ITemperature
 	/// <returns><c>true</c> if the two temperature objects are not the same.</returns>
 	public static bool operator !=(Temperature<T> x, ITemperature y)
 	{
+		if ((object)x == null || (object)y == null)
+		{
+			return !((object)x == null && (object)y == null);
+		}
+
 		double dblConverted = TemperatureHelper.Convert(y.Value, y.Unit, x.Unit);
 		return Math.Abs(x._dblValue - dblConverted) > TOLERANCE;
 	}
