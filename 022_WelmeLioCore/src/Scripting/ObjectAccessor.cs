@@ -40,11 +40,11 @@ namespace WelmeLio.Core.Scripting
 			{
 				// Aref: http://msdn2.microsoft.com/en-us/library/system.reflection.bindingflags.declaredonly.aspx
 				MethodInfo[] methodInfos = _tSource.GetMethods (bfFlags);
-				// Dictionary.Add throws ArgumentException on a repeated name. With methods
-				// included, a type with two declared methods of one name fails here.
+				// Overloaded methods share one name; only the first one found is kept.
 				for (int intEach = 0; intEach < methodInfos.Length; intEach++)
 				{
-					_dictKeyWords.Add (methodInfos [intEach].Name, (MemberInfo)methodInfos[intEach]);
+					if (!_dictKeyWords.ContainsKey (methodInfos [intEach].Name))
+						_dictKeyWords.Add (methodInfos [intEach].Name, (MemberInfo)methodInfos[intEach]);
 				}
 			}
 		}
