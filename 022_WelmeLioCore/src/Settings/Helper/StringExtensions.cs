@@ -18,7 +18,7 @@ namespace WelmeLio.Core.Settings.Helper
             abKey = hasher.ComputeHash(Encoding.ASCII.GetBytes("-1x@" + strKey + "'p9#"));
             abIV = hasher.ComputeHash(Encoding.ASCII.GetBytes(strKey));
             provTDES = new TripleDESCryptoServiceProvider();
-            aInput = Encoding.ASCII.GetBytes(strEncrypt);
+            aInput = Encoding.UTF8.GetBytes(strEncrypt);
 
             try
                 {
@@ -51,7 +51,7 @@ namespace WelmeLio.Core.Settings.Helper
             try
                 {
                 aDecrypt = provTDES.CreateDecryptor(abKey, abIV).TransformFinalBlock(aInput, 0, aInput.Length);
-                return Encoding.ASCII.GetString(aDecrypt);
+                return Encoding.UTF8.GetString(aDecrypt);
                 }
             catch (Exception) { }
 
