@@ -22,7 +22,8 @@ namespace WelmeLio.Core.SettingsSpecialised
 
         public static string[] StringArrayRead(this Setting ssSettings, string strName, char cSeparator)
             {
-            return ssSettings.GetValue(strName, string.Empty).Split(cSeparator);
+            string strValue = ssSettings.GetValue(strName, string.Empty);
+            return strValue.Length == 0 ? new string[0] : strValue.Split(cSeparator);
             }
         }
     }
