@@ -50,9 +50,9 @@ namespace WelmeLio.Core.Shared
             {
                 var aVal = arrVals[intDex];
                 var strName = aVal.ToString();
-                // Enum members sharing one value print the same name, so Add would throw on the
-                // duplicate key.
-                _dictLookup.Add(strName, aVal);
+                // Enum members sharing one value print the same name, so the entry is set rather
+                // than added.
+                _dictLookup[strName] = aVal;
             }
             return;
         }
