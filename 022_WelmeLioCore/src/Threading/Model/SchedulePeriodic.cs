@@ -47,7 +47,8 @@ namespace WelmeLio.Core.Threading.Model
 			{
 			// Measured from DateTime.Now, not dtAnchor, so a past due time gives a negative
 			// result.
-			return (Int32)(GetStartTime(dtAnchor, true) - DateTime.Now).TotalMilliseconds;
+			Double dblMilliSeconds = (GetStartTime(dtAnchor, true) - DateTime.Now).TotalMilliseconds;
+			return (Int32)Math.Max(Int32.MinValue, Math.Min(Int32.MaxValue, dblMilliSeconds));
 			}
 
 		public Boolean IsRunable()
