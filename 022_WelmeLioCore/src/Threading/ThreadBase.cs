@@ -552,6 +552,8 @@ namespace WelmeLio.Core.Threading
 			catch ( Exception expError )
 			{
 				LastError = expError;
+				if ( expError is ThreadAbortException )
+					System.Threading.Thread.ResetAbort ();
 			}
 
 			_atLastAction.Mark ();
