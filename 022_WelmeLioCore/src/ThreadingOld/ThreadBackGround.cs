@@ -694,12 +694,15 @@ public class ThreadBackGround: IDisposable
         // returns only after the handlers have run.
         OnStopped();
 
-        m_tcState.ThreadState = Status.Stopped;
         lock (this.m_objLock)
         {
             // A stopper already timed out or a restarted worker may change state at the same time,
-            // so the reset runs under the lock.
-            _ResetState();
+            // so the reset runs under the lock and only while this thread is still the worker.
+            if (m_thrWorker == Thread.CurrentThread)
+            {
+                m_tcState.ThreadState = Status.Stopped;
+                _ResetState();
+            }
         }
     }
     /// <summary>
