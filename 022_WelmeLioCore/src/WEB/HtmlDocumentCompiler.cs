@@ -207,9 +207,8 @@ namespace WelmeLio.Core.WEB
 		public void WriteLink(string strURL, string strName)
 		{
 			Output.Write("<a href=\"");
-			// The URL is written as given and is not encoded, so a quote inside it ends the
-			// attribute early. Only the link text is HTML-encoded.
-			Output.Write(strURL);
+			// The URL is HTML-encoded for the attribute, and the link text is HTML-encoded too.
+			Output.Write(System.Net.WebUtility.HtmlEncode(strURL));
 			Output.Write("\">");
 			Output.Write(HTMLText.HtmlEncode(strName));
             Output.WriteLine("</a>");
