@@ -60,9 +60,9 @@ namespace WelmeLio.Core.WEB.Parser.HTML
 		protected override void PreProcessElement(Element elementProcess)
 		{
 			var elementOpen = elementProcess as ElementOpen;
-			// Only elements whose ID expects a close tag are pushed, so void elements never wait
-			// for one.
-			if ((elementOpen != null) && (HTMLTags.HasCloseTag (elementOpen.ID)))
+			// Only elements whose ID expects a close tag are pushed, so void elements and
+			// self-closed tags never wait for one.
+			if ((elementOpen != null) && (elementOpen.Structure != StructureType.TagSingle) && (HTMLTags.HasCloseTag (elementOpen.ID)))
 			{
 				_tagStack.Push (elementOpen);
 			}
