@@ -621,7 +621,7 @@ namespace WelmeLio.Core.WEB.Parser
 					++intHTMLPos;
 					//----------------------------------
 					//----------------------------------
-					if (strPageHTML[intHTMLPos] == '/')
+					if (intHTMLPos < intHTMLSize && strPageHTML[intHTMLPos] == '/')
 					{
 						++intHTMLPos;
 						bEndTag = true;
@@ -702,6 +702,13 @@ namespace WelmeLio.Core.WEB.Parser
 				{
 					++intHTMLPos;
 				}
+			}
+			if (intHTMLSize > intLastEndPos)
+			{
+				awpPositions[0].Offset = intLastEndPos;
+				awpPositions[0].Length = (intHTMLSize - intLastEndPos);
+				thText.UpdateTag (String.Empty, TagID.None, awpPositions);
+				yield return thText;
 			}
 			this._chtTagStack.AfterParse();
 		}
