@@ -13,6 +13,7 @@ namespace WelmeLio.Core.WEB.Resource
 	{
 		private Encoding			_encDecode			= null;
 		private StringBuilder		_sbBuffer			= null;
+		private Decoder				_decDecode			= null;
 
 		/// <summary>
 		/// Constructor
@@ -112,10 +113,13 @@ namespace WelmeLio.Core.WEB.Resource
 				// only in that block; for example, a UTF-8 BOM gives a start of 3, so 3 of the
 				// 1024 bytes are skipped.
 				_encDecode = GetBufferEncoding ( abReadBuffer, out intStartPoint );
+				_decDecode = _encDecode.GetDecoder ();
 			}
 
 			//Append data
-			_sbBuffer.Append ( _encDecode.GetChars ( abReadBuffer, intStartPoint, nRead - intStartPoint ) );
+			char[]	acChars		= new char[_encDecode.GetMaxCharCount ( nRead - intStartPoint )];
+			int		intChars	= _decDecode.GetChars ( abReadBuffer, intStartPoint, nRead - intStartPoint, acChars, 0 );
+			_sbBuffer.Append ( acChars, 0, intChars );
 		}
 
 		/// <summary>
