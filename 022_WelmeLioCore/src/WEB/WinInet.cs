@@ -32,10 +32,18 @@ namespace WelmeLio.Core.WEB
         /// With FLAG_ICC_FORCE_CONNECTION set, the call tries to reach the given URL instead of
         /// relying on cached state.
         /// </summary>
-        [DllImport("wininet.dll", SetLastError = true, CharSet = CharSet.Auto)]
-        public static extern bool InternetCheckConnection(
+        public static bool InternetCheckConnection(
             string strURL,
             ref InetCheckConnFlags connected,
+            uint reserved)
+        {
+            return InternetCheckConnectionNative(strURL, connected, reserved);
+        }
+
+        [DllImport("wininet.dll", SetLastError = true, CharSet = CharSet.Auto, EntryPoint = "InternetCheckConnection")]
+        private static extern bool InternetCheckConnectionNative(
+            string strURL,
+            InetCheckConnFlags flags,
             uint reserved);
     }
 }
