@@ -237,14 +237,14 @@ namespace WelmeLio.Core.Architecture.Loader
 		/// </summary>
 		private Assembly currentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
 		{
-			// Only the simple name before the first comma is compared. The match is a substring
-			// test, so "Core" can return an assembly named "WelmeLio.Core" of any version.
+			// Only the simple name before the first comma is compared. The match is an exact
+			// name comparison, so an assembly of any version with that simple name is returned.
 			int intComma = args.Name.IndexOf(",");
 			string strName = intComma < 0 ? args.Name : args.Name.Substring(0, intComma);
 
 			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				if (asm.FullName.Contains(strName))
+				if (string.Equals(asm.GetName().Name, strName, StringComparison.OrdinalIgnoreCase))
 					return asm;
 			}
 
