@@ -256,10 +256,9 @@ namespace WelmeLio.Core.Architecture.Logging.Components
 		/// </summary>
 		public void Write(TimeSpan tsValue) 
 		{
-			// Only the hours component is written, so whole days are dropped: 1 day 2 h 3 min
-			// 4.005 s prints "02:03:04.05". Milliseconds use at least two digits, so 5 ms prints
-			// "05" and 123 ms prints "123".
-			_sbBuffer.AppendFormat("{0:00}:{1:00}:{2:00}.{3:00}", tsValue.Hours, tsValue.Minutes, tsValue.Seconds, tsValue.Milliseconds);
+			// Whole days are folded into the hours: 1 day 2 h 3 min 4.005 s prints "26:03:04.005".
+			// Milliseconds always use three digits, so 5 ms prints "005" and 123 ms prints "123".
+			_sbBuffer.AppendFormat("{0:00}:{1:00}:{2:00}.{3:000}", (long)tsValue.Days * 24 + tsValue.Hours, tsValue.Minutes, tsValue.Seconds, tsValue.Milliseconds);
 		}
 		
 		/// <summary>
