@@ -193,6 +193,11 @@ namespace WelmeLio.Core.Architecture.Logging.Formater
                }
             }
          }
+
+         if (bCloseLine)
+         {
+            _LineClose();
+         }
       }
 
       private void _WriteCallstack(String[] astrLines, string strStamp)
