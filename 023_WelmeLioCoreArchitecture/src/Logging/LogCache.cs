@@ -32,16 +32,17 @@ namespace WelmeLio.Core.Architecture.Logging
 		public MessageType MasterFilter => _mtMaster;
 
 		/// <summary>
-		/// Enumerates the list directly.
+		/// Enumerates a copy of the list taken under the lock.
 		/// </summary>
 		public IEnumerator<LogMessage> GetEnumerator()
 		{
-	  return _lstMessages.GetEnumerator();
+	  lock (_objLock)
+		return new List<LogMessage>(_lstMessages).GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-	  return _lstMessages.GetEnumerator();
+	  return GetEnumerator();
 		}
 
 		/// <summary>
