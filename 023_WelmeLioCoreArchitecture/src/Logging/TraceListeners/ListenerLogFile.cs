@@ -45,7 +45,10 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
         /// <param name="message">Data to be written.</param>
         public override void Write(string message)
         {
-            _tfsFormater.Write(message);
+            lock (_oLock)
+            {
+                _tfsFormater.Write(message);
+            }
         }
 
         /// <summary>
@@ -55,7 +58,10 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
         /// <param name="category">category line.</param>
         public override void Write(string message, string category)
         {
-            _tfsFormater.Write(message, category);
+            lock (_oLock)
+            {
+                _tfsFormater.Write(message, category);
+            }
         }
 
         /// <summary>
@@ -67,9 +73,12 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
             // WriteLine closes the current line before the buffer is handed to the LogFile.
             // Without that, the last line would stay open and the next write would continue it
             // without a timestamp.
-            _tfsFormater.WriteLine(message);
+            lock (_oLock)
+            {
+                _tfsFormater.WriteLine(message);
 
-            _lfOutput.Write(_tfsFormater);
+                _lfOutput.Write(_tfsFormater);
+            }
         }
 
         /// <summary>
@@ -77,7 +86,10 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
         /// </summary>
         protected override void WriteIndent()
         {
-            _tfsFormater.IndentLevel = this.IndentLevel;
+            lock (_oLock)
+            {
+                _tfsFormater.IndentLevel = this.IndentLevel;
+            }
         }
         #endregion
 
@@ -112,6 +124,7 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
 
         private readonly LogFile _lfOutput;
         private OutputFormater _tfsFormater = new OutputFormater();
+        private readonly object _oLock = new object();
         #endregion
     }
 }
