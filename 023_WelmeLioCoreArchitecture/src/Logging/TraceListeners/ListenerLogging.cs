@@ -29,7 +29,7 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
         {
             get
             {
-                return true;
+                return false;
             }
         }
         #endregion
@@ -92,7 +92,7 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
             if (_sbBuffer.Length > 0)
             {
 
-                Logging.Write(_sbBuffer.ToString(), _strLastCategory, MessageType.DebugTrace);
+                Logging.Write(_sbBuffer.ToString(), category, MessageType.DebugTrace);
 
                 // Flush Cache
                 _sbBuffer.Length = 0;
