@@ -131,6 +131,10 @@ namespace WelmeLio.Core.Architecture.Logging.TraceListeners
 
                     _LineClose();
                 }
+                else if (i < astrWorking.Length - 1)
+                {
+                    _LineClose();
+                }
             }
         }
 
