@@ -286,6 +286,7 @@ namespace WelmeLio.Core.Architecture
 			{
 				// Every matching receiver is called even after one returns true; the count only
 				// tallies the true results.
+				listTargets = new List<Receiver>(listTargets);
 				for (var i = 0; i < listTargets.Count; i++)
 				{
 					Func<object, TMessage, bool> action = listTargets[i].GetAction<TMessage>(sender);
