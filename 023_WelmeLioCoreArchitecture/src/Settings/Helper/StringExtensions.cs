@@ -15,7 +15,7 @@ namespace WelmeLio.Core.Architecture.Settings.Helper
 
 			k1 = md5.ComputeHash(Encoding.ASCII.GetBytes("SALT_PREFIX_PLACEHOLDER" + strKey + "SALT_SUFFIX_PLACEHOLDER"));
 			k2 = md5.ComputeHash(Encoding.ASCII.GetBytes(strKey));
-			res = Encoding.ASCII.GetBytes(strEncrypt);
+			res = Encoding.UTF8.GetBytes(strEncrypt);
 
 			try
 				{
@@ -44,7 +44,7 @@ namespace WelmeLio.Core.Architecture.Settings.Helper
 					{
 					byte[] result = Des.CreateDecryptor(k1, k2).TransformFinalBlock(res, 0, res.Length);
 
-					return Encoding.ASCII.GetString(result);
+					return Encoding.UTF8.GetString(result);
 					}
 				catch(Exception)
 					{
