@@ -62,7 +62,15 @@ namespace WelmeLio.Core.Architecture.Settings
 					// Branch or value issue?
 					// Note part-3 a branch always replaces a value or vise-versa (with overwrite) 
 					if (bOverwrite == true && setThis.IsBranch() == false)
-                        setThis.Load(kvpSource.Value);
+					{
+						if (kvpSource.Value.IsBranch() == false)
+							setThis.Load(kvpSource.Value);
+						else
+						{
+							setThis = new Setting(this);
+							_dictValues[kvpSource.Key] = setThis;
+						}
+					}
 				}
 				else
 				{
