@@ -160,7 +160,7 @@ namespace WelmeLio.Core.Architecture.Settings
 		public static bool CheckEntryName(string strName, bool bThrow) 
 		{
 			if (_sReValidName == null)
-				_sReValidName = new Regex(@"[A-Z_]([A-Z0-9_]+)?", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+				_sReValidName = new Regex(@"^[A-Z_]([A-Z0-9_]+)?\z", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
 			if (_sReValidName.IsMatch(strName) == false)
 			{
@@ -223,6 +223,13 @@ namespace WelmeLio.Core.Architecture.Settings
 									case XmlNodeType.Element:
 											setCurrent = setCurrent.Children.Add(XmlConvert.DecodeName(xmlInput.Name));
 											strType = xmlInput.GetAttribute("Type");
+											if (xmlInput.IsEmptyElement == true)
+											{
+												setCurrent = setCurrent.Parent;
+												if (setCurrent == null)
+													setCurrent = this;
+												strType = null;
+											}
 											break;
 
 									case XmlNodeType.EndElement:
@@ -251,6 +258,7 @@ namespace WelmeLio.Core.Architecture.Settings
 		private void _Save(string strFileName)
 		{
 			string	strTempName = _GetUnusedFileName(strFileName, EXT_TEMP);
+			bool	bOriginalDeleted = false;
 
 			try
 			{
@@ -280,12 +288,14 @@ namespace WelmeLio.Core.Architecture.Settings
 				if (File.Exists(strTempName) == true)
 				{
 					File.Delete(strFileName);
+					bOriginalDeleted = true;
 					File.Move(strTempName, strFileName);
 				}
 			}
 			catch (Exception)
 			{
-				File.Delete(strTempName);
+				if (bOriginalDeleted == false)
+					File.Delete(strTempName);
 				throw;
 			}
 		}
