@@ -78,7 +78,10 @@ namespace WelmeLio.Core.Architecture.Threading.Model
 				for (int x = 0; x < _lstSchedules.Count; x++)
 				{
 					ISchedule jfOption = _lstSchedules[x];
-					intMinTime = Math.Min(intMinTime, jfOption.TimeUntilNextRun(dtAnchor));
+					if (jfOption.IsRunable())
+					{
+						intMinTime = Math.Min(intMinTime, jfOption.TimeUntilNextRun(dtAnchor));
+					}
 				}
 
 				return intMinTime;
