@@ -41,7 +41,7 @@ namespace WelmeLio.Core.Architecture.Threading.Model
 		{
 			// The result is measured from now rather than from the anchor, so it is negative once
 			// the next slot after the anchor has passed.
-			return (int)(GetStartTime(dtAnchor, bNext: true) - DateTime.Now).TotalMilliseconds;
+			return (int)Math.Min(int.MaxValue, (GetStartTime(dtAnchor, bNext: true) - DateTime.Now).TotalMilliseconds);
 		}
 
 		public bool IsRunable()
