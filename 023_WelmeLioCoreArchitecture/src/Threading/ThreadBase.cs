@@ -686,7 +686,11 @@ namespace WelmeLio.Core.Architecture.Threading
                     throw new DelayedThreadException( "Stopping thread", _expThreadError );
             }
             else
-                _tsState.State = ThreadState.Status.Stopped;
+            {
+                _tsState.State = ThreadState.Status.Stopping;
+                _bWakePending = true;
+                Monitor.PulseAll( _syncLock );
+            }
         }
 
         private void _ResetState()
