@@ -194,9 +194,9 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
             if (_objectStore == null)
                 return;
             
-            // Matches are copied into a set first, because removing from _objectStore while Find
+            // Matches are copied into a list first, because removing from _objectStore while Find
             // enumerates it would throw.
-            foreach (TViewModel viewModel in new HashSet<TViewModel>(Find<TViewModel>()))
+            foreach (TViewModel viewModel in new List<TViewModel>(Find<TViewModel>()))
             {
                 if (_objectStore.Remove(viewModel))
                 {
@@ -215,8 +215,11 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
             if (_objectStore == null)
                 return;
 
-            foreach (object viewModel in _objectStore)
+            foreach (object viewModel in new List<object>(_objectStore))
             {
+                if (!_objectStore.Contains(viewModel))
+                    continue;
+
                 CheckDispose(viewModel);
                 OnRegistryChangedChanged(viewModel, StateChange.Removed);
             }
