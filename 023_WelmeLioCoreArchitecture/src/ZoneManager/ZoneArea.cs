@@ -184,7 +184,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager
             yield return this as TZone;
 
             //  Children
-            foreach (ZoneArea zone in _listChildren)
+            foreach (ZoneArea zone in _listChildren.ToArray())
             {
                 yield return zone as TZone;
             }
