@@ -152,9 +152,16 @@ namespace WelmeLio.ApplicationCore.Boot.Action
                 return null;
             }
 
-            // DisplayIcon may carry an icon index suffix such as ",0"; it is returned unchanged as
-            // the executable path.
-            return productKey.GetValue("DisplayIcon", string.Empty) as string;
+            // DisplayIcon may carry an icon index suffix such as ",0" and surrounding quotes; both
+            // are removed to give the executable path.
+            string icon = productKey.GetValue("DisplayIcon", string.Empty) as string;
+            if (string.IsNullOrEmpty(icon))
+                return icon;
+            int comma = icon.LastIndexOf(',');
+            int iconIndex;
+            if (comma > 0 && int.TryParse(icon.Substring(comma + 1).Trim(), out iconIndex))
+                icon = icon.Substring(0, comma);
+            return icon.Trim().Trim('"');
         }
         #endregion Helper Methods
     }
