@@ -242,8 +242,8 @@ namespace WelmeLio.ApplicationCore.Boot.ErrorHandlers
         {
             Report_WriteTableLine(documentCompiler, "Error", expError.Message, false);
             Report_WriteTableLine(documentCompiler, "Source", expError.Source, false);
-            // The stack trace goes out raw because it is wrapped in list markup; its text is not
-            // escaped.
+            // The stack trace goes out raw because it is wrapped in list markup; its text is
+            // escaped line by line.
             Report_WriteTableLine(documentCompiler, "Stack Trace", this.CompileStackTrace(expError.StackTrace), true);
         }
 
@@ -262,7 +262,7 @@ namespace WelmeLio.ApplicationCore.Boot.ErrorHandlers
             for (int intLine = 0; intLine < astrLines.Length; intLine++)
             {
                 sbStackTrace.Append("<li>");
-                sbStackTrace.Append(astrLines[intLine]);
+                sbStackTrace.Append(System.Net.WebUtility.HtmlEncode(astrLines[intLine]));
                 sbStackTrace.Append("</li>");
             }
             sbStackTrace.Append("</ul>");
