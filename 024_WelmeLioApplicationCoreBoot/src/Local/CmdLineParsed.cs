@@ -76,7 +76,8 @@ namespace WelmeLio.ApplicationCore.Boot.Local
 			try
 			{
 				string strValue = string.Empty;
-				_dictOptions.TryGetValue(strOptionName, out strValue);
+				if (!_dictOptions.TryGetValue(strOptionName, out strValue))
+					return tDefault;
 				// A missing option or a value that cannot convert to T returns tDefault.
 				return (T) Convert.ChangeType(strValue, typeof (T));
 			}
@@ -94,7 +95,7 @@ namespace WelmeLio.ApplicationCore.Boot.Local
 			if (astrArgs.Length == 0)
 				return;
 			// The value group is optional: "/x" gives an empty value, and "/x:a:b" gives "a:b".
-			Regex rexOpt = new Regex(@"/(?<opt>\w+)(:(?<value>.*))?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+			Regex rexOpt = new Regex(@"^/(?<opt>\w+)(:(?<value>.*))?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 			int ii = 0;
 			// Skips the first argument when it is a substring of the running executable's path, so
 			// a passed program name is not treated as an entry.
