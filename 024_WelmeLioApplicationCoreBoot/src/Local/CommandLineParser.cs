@@ -118,6 +118,12 @@ namespace WelmeLio.ApplicationCore.Boot.Local
 					_charProcDelegate = ProcessDoubleQuoteValue;
 					break;
 				case '/':
+					// A '/' inside a plain entry such as a path is kept as part of the entry.
+					if ( HaveBuffer() == true )
+						{
+						_sbBuffer.Append( cProcess );
+						break;
+						}
 					_charProcDelegate = ProcessOption;
 					// A new '/' while a name is pending closes the previous option with no value.
 					if ( String.IsNullOrEmpty( _optionName ) == false )
