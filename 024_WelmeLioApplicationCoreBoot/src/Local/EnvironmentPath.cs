@@ -18,6 +18,11 @@ namespace WelmeLio.ApplicationCore.Boot.Local
         readonly HashSet<string> _hsPaths = new HashSet<string>(StringComparer.CurrentCultureIgnoreCase);
 
         /// <summary>
+        /// The directories in their search order, holding the same entries as the set.
+        /// </summary>
+        readonly List<string> _lstPaths = new List<string>();
+
+        /// <summary>
         /// 	<para>Initializes a new instance of the <see cref="EnvironmentPath" /> class.</para>
         /// </summary>
         public EnvironmentPath()
@@ -30,12 +35,12 @@ namespace WelmeLio.ApplicationCore.Boot.Local
                 string strTest;
                 // The split keeps empty segments and directories that do not exist, so the
                 // validity check below filters them out; duplicates collapse in the set and the
-                // original order is not kept.
+                // original order is kept in the list.
                 foreach (string path in strPaths.Split(';'))
                 {
                     strTest = path.Trim();
-                    if (IsValidPath(strTest))
-                        _hsPaths.Add(strTest);
+                    if (IsValidPath(strTest) && _hsPaths.Add(strTest))
+                        _lstPaths.Add(strTest);
                 }
             }
         }
@@ -50,7 +55,7 @@ namespace WelmeLio.ApplicationCore.Boot.Local
         /// <seealso cref="IEnumerable{String}.GetEnumerator()" />
         public IEnumerator<string> GetEnumerator()
         {
-            return _hsPaths.GetEnumerator();
+            return _lstPaths.GetEnumerator();
         }
 
         /// <summary>
@@ -63,7 +68,7 @@ namespace WelmeLio.ApplicationCore.Boot.Local
         /// <seealso cref="IEnumerable.GetEnumerator()" />
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return _hsPaths.GetEnumerator();
+            return _lstPaths.GetEnumerator();
         }
 
         /// <summary>
@@ -81,7 +86,8 @@ namespace WelmeLio.ApplicationCore.Boot.Local
 
             if (IsValidPath(strTmp))
             {
-                _hsPaths.Add(strTmp);
+                if (_hsPaths.Add(strTmp))
+                    _lstPaths.Add(strTmp);
             }
             else
                 throw new ArgumentException("The path '" + strNewPath + "' does not exist.");
@@ -120,7 +126,8 @@ namespace WelmeLio.ApplicationCore.Boot.Local
         {
             // No trimming happens here, so the argument must match a stored entry apart from
             // letter case.
-            _hsPaths.Remove(strPath);
+            if (_hsPaths.Remove(strPath))
+                _lstPaths.RemoveAll(p => string.Equals(p, strPath, StringComparison.CurrentCultureIgnoreCase));
         }
 
         /// <summary>
@@ -134,9 +141,9 @@ namespace WelmeLio.ApplicationCore.Boot.Local
         {
             StringBuilder sbBuild = new StringBuilder();
 
-            // The set does not keep the original order, so the rewritten path may list its
-            // directories in a different order than before.
-            foreach (string path in _hsPaths)
+            // The list keeps the original order, so the rewritten path lists its
+            // directories in the same order as before.
+            foreach (string path in _lstPaths)
             {
                 if (sbBuild.Length > 0)
                     sbBuild.Append(';');
