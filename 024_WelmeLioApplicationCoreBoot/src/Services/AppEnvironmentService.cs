@@ -560,13 +560,13 @@ namespace WelmeLio.ApplicationCore.Boot.Services
 					string	strInstallFile = strExeDirectory + Path.DirectorySeparatorChar + "InstallMode.txt";
 
 					// User is the default. A missing file, an empty file or any text other than
-					// the three names leaves it as User. The text is compared whole after
-					// upper-casing, so surrounding spaces or a trailing newline will not match.
+					// the three names leaves it as User. The text is trimmed and upper-cased
+					// before it is compared whole.
 					_installMode = InstallType.User;
 					if (File.Exists(strInstallFile) == true)
 					{
 						// User defined an explicit install mode
-						string strMode = File.ReadAllText(strInstallFile);
+						string strMode = File.ReadAllText(strInstallFile).Trim();
 
 						if (String.IsNullOrEmpty(strMode) == false)
 						{
