@@ -77,12 +77,12 @@ namespace WelmeLio.Core.WPFGUI.Rendering.Helper
                 if (dy < 0)
                 {
                     // Paints the bottom rows that were scrolled out of.
-                    bmp.FillRectangle(left, bottom + dy + 1, right, bottom, bgColor, false);
+                    bmp.FillRectangle(left, System.Math.Max(top, bottom + dy + 1), right, bottom, bgColor, false);
                 }
                 if (dy > 0)
                 {
                     // Paints the top dy rows, which now hold stale copies.
-                    bmp.FillRectangle(left, top, right, top + dy - 1, bgColor, false);
+                    bmp.FillRectangle(left, top, right, System.Math.Min(bottom, top + dy - 1), bgColor, false);
                 }
             }
         }
@@ -132,10 +132,11 @@ namespace WelmeLio.Core.WPFGUI.Rendering.Helper
                 int* pointer = pixels + width * top;
                 for (int i = top; i <= bottom; i++, pointer += width)
                 {
-                    NativeMethods.memcpy(
-                        pointer + dstX,
+                    System.Buffer.MemoryCopy(
                         pointer + srcX,
-                        w * 4);
+                        pointer + dstX,
+                        (long)w * 4,
+                        (long)w * 4);
                 }
                 if (dx < 0)
                 {
