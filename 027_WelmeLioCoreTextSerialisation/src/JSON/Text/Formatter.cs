@@ -32,9 +32,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Text
                     textWriter.Write(((bool)objSource) ? "true" : "false");
                     break;
                 case ValueCode.Char:
-                    textWriter.Write('\"');
-                    textWriter.Write((char)objSource);
-                    textWriter.Write('\"');
+                    WriteString(textWriter, ((char)objSource).ToString(), options);
                     break;
 
                 case ValueCode.Int8:
@@ -45,9 +43,9 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Text
                 case ValueCode.UInt32:
                 case ValueCode.Int64:
                 case ValueCode.UInt64:
-                    // Integers use plain ToString, which carries no culture-specific separators,
-                    // so the invariant culture is not needed here.
-                    textWriter.Write(objSource.ToString());
+                    // Integers are formatted with the invariant culture so the negative sign is
+                    // always the ASCII hyphen.
+                    textWriter.Write(((IFormattable)objSource).ToString(null, CultureInfo.InvariantCulture));
                     break;
                 case ValueCode.Single:
                     // The "R" round-trip format keeps every significant digit, so Single.TryParse
@@ -81,15 +79,17 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Text
 
         public static void WriteGuid(TextWriter textWriter, Guid g, OutputOptions options)
         {
-            // Fast GUIDs are written as Base64 of the 16 raw bytes (24 characters) with no
-            // surrounding quotes; ParseGuid tells the two forms apart by length.
+            // Fast GUIDs are written as Base64 of the 16 raw bytes (24 characters) inside
+            // quotes; ParseGuid tells the two forms apart by length.
             if (options.UseFastGuid)
             {
                 WriteBytes(textWriter, g.ToByteArray());
                 return;
             }
 
+            textWriter.Write('\"');
             textWriter.Write(g.ToString());
+            textWriter.Write('\"');
         }
 
         public static void WriteEnum(TextWriter textWriter, TypeMeta typeMeta, Enum e, OutputOptions options)
@@ -105,7 +105,9 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Text
                 return;
             }
             
+            textWriter.Write('\"');
             textWriter.Write(e.ToString());
+            textWriter.Write('\"');
         }
 
         public static void WriteDateTime(TextWriter textWriter, DateTime dateTime, OutputOptions options)
@@ -208,7 +210,9 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Text
             {
                 // A null array writes nothing, not even quotes, so the caller's output has no
                 // value in that slot.
+                textWriter.Write('\"');
                 textWriter.Write(Convert.ToBase64String(abOutput, 0, abOutput.Length, Base64FormattingOptions.None));
+                textWriter.Write('\"');
             }
         }
 
