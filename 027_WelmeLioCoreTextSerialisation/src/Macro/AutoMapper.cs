@@ -33,8 +33,8 @@ namespace WelmeLio.Core.Text.Serialisation.Macro
 			T objTo;
 			IObjectAccessor objAccessFrom = AccessorCache.GetAccessorFromObject(objFrom);
 			IObjectAccessor objAccessTo = AccessorCache.GetAccessor(typeof(T));
-			objTo = (T) objAccessTo.CreateInstance();
-			CopyProperties(objAccessFrom, objFrom, objAccessTo, objTo);
+			object objBoxed = objAccessTo.CreateInstance();
+			objTo = (T) CopyProperties(objAccessFrom, objFrom, objAccessTo, objBoxed);
 			return objTo;
 		}
 
@@ -50,7 +50,7 @@ namespace WelmeLio.Core.Text.Serialisation.Macro
 		/// first, then nested copy, then collection copy, and a property matching none of them is
 		/// skipped.
 		/// </summary>
-		private static void CopyProperties(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
+		private static object CopyProperties(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
 		{
 			IValueAccessor acceTo;
 			foreach (IValueAccessor acceFrom in objAccessFrom)
@@ -111,6 +111,8 @@ namespace WelmeLio.Core.Text.Serialisation.Macro
 					}
 				}
 			}
+
+			return objTo;
 		}
 	}
 }
