@@ -40,8 +40,7 @@ namespace WelmeLio.Core.Text.Serialisation.Mapper
             // copying.
             T objTo = (T) objAccessTo.CreateInstance();
 
-            CopyProperties(objAccessFrom, objFrom, objAccessTo, objTo);
-            return objTo;
+            return (T) CopyPropertiesToTarget(objAccessFrom, objFrom, objAccessTo, objTo);
         }
 
         public static void CopyProperties(object objFrom, object objTo)
@@ -53,6 +52,11 @@ namespace WelmeLio.Core.Text.Serialisation.Mapper
         }
 
         private static void CopyProperties(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
+        {
+            CopyPropertiesToTarget(objAccessFrom, objFrom, objAccessTo, objTo);
+        }
+
+        private static object CopyPropertiesToTarget(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
         {
             foreach (var accessFrom in objAccessFrom)
             {
@@ -106,6 +110,8 @@ namespace WelmeLio.Core.Text.Serialisation.Mapper
                     }
                 }
             }
+
+            return objTo;
         }
     }
 }
