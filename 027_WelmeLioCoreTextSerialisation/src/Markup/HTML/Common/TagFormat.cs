@@ -16,6 +16,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
             switch(tagID)
             {
                 case TagID.area:
+                case TagID.@base:
                 case TagID.br:
                 case TagID.col:
                 case TagID.hr:
