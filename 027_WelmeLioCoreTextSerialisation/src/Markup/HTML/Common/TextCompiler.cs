@@ -147,7 +147,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
 				string strWord;
 				// A leading space in the input keeps a space before the first word, even one
 				// joined to earlier output.
-				_bAddSpace = string.IsNullOrEmpty(asWords[0]);
+				_bAddSpace = _bAddSpace || string.IsNullOrEmpty(asWords[0]);
 				for (n = 0; n < asWords.Length; n++)
 				{
 					strWord = asWords[n];
