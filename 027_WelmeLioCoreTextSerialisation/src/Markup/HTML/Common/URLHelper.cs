@@ -57,11 +57,8 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
                 if (strURL.StartsWith( "?" ))
                 {
                     Uri hostUri = new Uri( strHostPageURL );
-                    // Strips the host's existing query before appending the new one; with no
-                    // query, one character is dropped instead, which assumes the host address ends
-                    // in a character such as "/" or "?".
-                    int iRemove = hostUri.Query.Length > 0 ? hostUri.Query.Length : 1;
-                    bParsed = Uri.TryCreate( strHostPageURL.Remove( strHostPageURL.Length - iRemove ) +  strURL, UriKind.Absolute, out uriItemURL );
+                    // Strips the host's existing query, if any, before appending the new one.
+                    bParsed = Uri.TryCreate( strHostPageURL.Remove( strHostPageURL.Length - hostUri.Query.Length ) +  strURL, UriKind.Absolute, out uriItemURL );
                 }
                 else
                 {
