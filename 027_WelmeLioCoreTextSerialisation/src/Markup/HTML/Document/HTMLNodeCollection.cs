@@ -302,7 +302,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Document
             IHTMLNode_Int htmlNodeInt = htmlNode as IHTMLNode_Int;
 
             if (htmlNodeInt != null)
-                htmlNodeInt.OwnerAttatch(this);
+                htmlNodeInt.OwnerDetatch(this);
         }
 
         // ----------------------------------------------------------------------------------------------------
