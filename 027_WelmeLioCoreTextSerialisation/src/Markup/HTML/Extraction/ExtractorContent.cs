@@ -116,7 +116,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Extraction
             if (bDoBlock && _elementBlock == null)
             {
                 _elementBlock = CreateOpenBlock();
-                _htmlProcessor.OnOpenTag( htmlParser, _elementBlock, true );
+                _htmlProcessor.OnOpenTag( htmlParser, _elementBlock, false );
             }
 
             if (bFound)
