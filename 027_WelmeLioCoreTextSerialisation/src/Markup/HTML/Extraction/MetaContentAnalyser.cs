@@ -83,6 +83,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Extraction
       _factTextCount = _htmlDocument.MetaData.Facts.Find<int>("ContentTextCount");
       _factContentNode = _htmlDocument.MetaData.Facts.Register<bool>("ContentNode"); ;
       _intTotalTextSize = 0;
+      _lstContentNodes.Clear();
       }
 
     private void DocumentBuilder_BranchEntered(object sender, WelmeLio.Core.Text.Serialisation.Markup.HTML.Document.Events.NodeActionEventEventArgs<IHTMLNode> args)
