@@ -36,6 +36,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Extraction.Resource
             switch (elementOpen.NameID)
             {
                 case TagID.a:
+                    _sbLinkText.Length = 0;
                     string strURL = elementOpen.ParsedParamters["href"];
 
                     if (!string.IsNullOrEmpty(strURL))
