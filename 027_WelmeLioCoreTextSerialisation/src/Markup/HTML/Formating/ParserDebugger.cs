@@ -139,8 +139,8 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Formating
 			_sbBuffer.Append(elementOpen.NameID);
 			_sbBuffer.Append(": ");
 			_sbBuffer.Append(htmlParser.TagStack.Path);
-			// The buffer is cleared right after being filled, so the built message is discarded
-			// and each call starts empty.
+			// The buffer is written out and then cleared, so each call starts empty.
+			System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
 			_sbBuffer.Length = 0;
 		}
 
@@ -151,6 +151,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Formating
 			_sbBuffer.Append(elementText.Structure);
 			_sbBuffer.Append(": ");
 			_sbBuffer.Append(htmlParser.TagStack.Path);
+			System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
 			_sbBuffer.Length = 0;
 		}
 
@@ -161,6 +162,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Formating
 			_sbBuffer.Append(elementClose.NameID);
 			_sbBuffer.Append(": ");
 			_sbBuffer.Append(htmlParser.TagStack.Path);
+			System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
 			_sbBuffer.Length = 0;
 		}
 
