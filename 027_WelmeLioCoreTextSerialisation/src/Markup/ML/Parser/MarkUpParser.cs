@@ -108,6 +108,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.ML.Parser
 			// -2 means no match is under way, -1 means '<' was seen, and 0 or more counts matched
 			// token characters after "</".
 			_intExitTokenMatches = -2;
+			_intParamDepth = 0;
 			_structCurrent = StructureType.Text;
 			_charProcDelegate = ProcessEmbedded;
 		}
@@ -165,7 +166,10 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.ML.Parser
 							_charProcDelegate = ProcessXml;
 						}
 						else
+						{
 							_sbBuffer.Append(cProcess);
+							_charProcDelegate = ProcessText;
+						}
 						return false;
 					case '!': // Directive / comment
 						DelayCloseText(2);
@@ -377,7 +381,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.ML.Parser
 		{
 			if (cProcess == '\'')
 				if (!BufferEndsWith('\\') || BufferEndsWith(@"\\"))
-					_charProcDelegate = ProcessEmbedded;
+					_charProcDelegate = _intParamDepth > 0 ? (ProcessCharDelegate)ProcessEmbeddedParameters : ProcessEmbedded;
 
 			_sbBuffer.Append(cProcess);
 			return false;
@@ -386,7 +390,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.ML.Parser
 		{
 			if (cProcess == '"')
 				if (!BufferEndsWith('\\') || BufferEndsWith(@"\\"))
-					_charProcDelegate = ProcessEmbedded;
+					_charProcDelegate = _intParamDepth > 0 ? (ProcessCharDelegate)ProcessEmbeddedParameters : ProcessEmbedded;
 
 			_sbBuffer.Append(cProcess);
 			return false;
@@ -397,6 +401,12 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.ML.Parser
 			{
 				case '(':
 					_intParamDepth++;
+					break;
+				case '\'':
+					_charProcDelegate = ProcessEmbeddedTextSingle;
+					break;
+				case '"':
+					_charProcDelegate = ProcessEmbeddedTextDouble;
 					break;
 				case ')':
 					// Nesting is counted so that quotes and '<' inside parentheses do not end the
@@ -428,6 +438,11 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.ML.Parser
 						// Check for escaped ending slash, \/
 						if (!BufferEndsWith('\\') || BufferEndsWith(@"\\"))
 							_charProcDelegate = ProcessEmbedded;
+						if (BufferEndsWith('<'))
+						{
+							_intExitTokenMatches = 0;
+							_intDelayEndPositon = _intSourcePos - 2;
+						}
 					}
 					break;
 			}
