@@ -86,7 +86,11 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
             // name here.
             if (_sbBuffer.Length > 0)
             {
-                _expressionCurrent.MemberName = BufferClose();
+                var strName = BufferClose();
+                if (string.IsNullOrEmpty(_expressionCurrent.MemberName))
+                {
+                    _expressionCurrent.MemberName = strName;
+                }
             }
             // Empty or all-whitespace-dropped input yields nothing.
             if (string.IsNullOrEmpty(_expressionCurrent.MemberName) == false)
