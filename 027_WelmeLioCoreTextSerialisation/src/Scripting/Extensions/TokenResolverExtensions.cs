@@ -72,6 +72,11 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Extensions
 					return false;
 				}
 			}
+			else if (right == null)
+			{
+				// With no left value to give a type, the right side is kept as a string literal.
+				right = strRightProperty;
+			}
 
 			int intResult;
 			try
