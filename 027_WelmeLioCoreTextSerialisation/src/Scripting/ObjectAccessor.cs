@@ -27,7 +27,11 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
             object objResolved = null;
 
             // For methods, the search callback also converts the expression's parameters in place
-            // to the matched method's types, so they are ready for Invoke below.
+            // to the matched method's types; below they are converted again from their original
+            // values for the method that is invoked.
+            var original = expressionResolve != null && expressionResolve.Parameters != null
+                               ? expressionResolve.Parameters.ToArray()
+                               : null;
             var finder = _tSource.FindMembers(MemberTypes.Property | MemberTypes.Field | MemberTypes.Method
                                               , BindingFlags.Public | BindingFlags.Instance
                                               , DelegateToSearchCriteria
@@ -54,6 +58,12 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting
                 var method = finder[0] as MethodInfo;
                 if (method != null)
                 {
+                    var methodParms = method.GetParameters();
+                    for (var intLp = 0; intLp < methodParms.Length; intLp++)
+                    {
+                        expressionResolve.Parameters[intLp] = Convert.ChangeType(original[intLp], methodParms[intLp].ParameterType);
+                    }
+
                     objResolved = method.Invoke(objSource, expressionResolve.Parameters.ToArray());
                 }
             }
