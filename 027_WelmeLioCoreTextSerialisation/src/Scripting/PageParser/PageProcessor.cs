@@ -57,7 +57,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.PageParser
 
 		private BlockContainer BuildPageTree(string strSource)
 		{
-			var blockRoot = new BlockContainer();
+			var blockRoot = new BlockDocument();
 
 			IBlockContainer blockCurrent = blockRoot;
 			BlockText blockText = null;
