@@ -11,6 +11,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
         private ProcessCharDelegate _processState;
         private char _quoteChar;
         private bool _escapeString;
+        private bool _reprocessChar;
 
         private readonly StringBuilder _sbBuffer = new StringBuilder();
         private readonly ParsedPart _parsedPart = new ParsedPart();
@@ -55,6 +56,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
             _sbBuffer.Length = 0;
             _quoteChar = '\0';
             _escapeString = false;
+            _reprocessChar = false;
 
             _processState = ProcessText;
             while (intPos < intLength) {
@@ -63,6 +65,10 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                     // A fresh ParsedPart is yielded because the shared _parsedPart is overwritten
                     // by the next token.
                     yield return new ParsedPart { PartType = _parsedPart.PartType, Content = _parsedPart.Content };
+                    if (_reprocessChar) {
+                        _reprocessChar = false;
+                        continue;
+                    }
                 }
                 intPos++;
             }
@@ -107,10 +113,13 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                 _parsedPart.PartType = ParsedPart.Type.Text;
                 _parsedPart.Content = BufferClose();
                 _processState = ProcessToken;
-                _sbBuffer.Append(cProcess);
                 // Text before a token is emitted only when it is not empty, so "{a}" gives a
                 // single Token part.
-                return _parsedPart.Content.Length > 0;
+                if (_parsedPart.Content.Length > 0) {
+                    _reprocessChar = true;
+                    return true;
+                }
+                return ProcessToken(cProcess);
             }
             return false;
         }
