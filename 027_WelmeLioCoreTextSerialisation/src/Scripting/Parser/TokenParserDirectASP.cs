@@ -96,11 +96,10 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                 return _parsedPart.Content.Length > 0;
             }
             _processState = ProcessText;
-            // A '<' that is not followed by '%' is restored together with the character that came
-            // after it.
+            // A '<' that is not followed by '%' is restored, and the character that came after it
+            // is processed as text.
             _sbBuffer.Append('<');
-            _sbBuffer.Append(cProcess);
-            return false;
+            return ProcessText(cProcess);
         }
 
         private bool ProcessToken(char cProcess) {
@@ -161,8 +160,11 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
                         return true;
                     } else {
                         // A '%' that is not followed by '>' is restored with that character, as
-                        // "a%b" stays in the token.
+                        // "a%b" stays in the token; a further '%' may still start "%>".
                         _sbBuffer.Append('%');
+                        if (cProcess == '%') {
+                            break;
+                        }
                         _sbBuffer.Append(cProcess);
                         _processState = ProcessToken;
                     }
