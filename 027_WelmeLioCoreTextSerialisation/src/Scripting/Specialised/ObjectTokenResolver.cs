@@ -112,8 +112,8 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Specialised
                     if (loopProp.Name != "Item")
                     {
                         // Consider, if we have a filter, we need the entire property tree, but are only interested in each leaf node...
-                        //  As such, we only pass if there is no filter, or the filter requests this specific item...
-                        if (predicateFilter == null || predicateFilter(strPropPath))
+                        //  As such, object properties are always expanded, and a leaf only passes if there is no filter, or the filter requests this specific item...
+                        if (predicateFilter == null || Type.GetTypeCode(typePropType) == TypeCode.Object || predicateFilter(strPropPath))
                         {
                             switch (Type.GetTypeCode(typePropType))
                             {
