@@ -50,12 +50,12 @@ namespace WelmeLio.Core.Text.Serialisation.Shared
         // Support functions
         private void BuildLookup()
         {
-            // Enum members sharing a numeric value give the same ToString name, so Add would throw
-            // on the duplicate key.
+            // Enum members sharing a numeric value give the same ToString name, so the indexer is
+            // used to keep one entry per key.
             foreach (T eValue in (T[]) Enum.GetValues(typeof (T)))
             {
                 string strName = eValue.ToString();
-                _dictLookup.Add(strName, eValue);
+                _dictLookup[strName] = eValue;
             }
         }
     }
