@@ -24,8 +24,8 @@ namespace WelmeLio.ApplicationCore.Common.Local
         private static MachineID _machineIDLocal;
 
         /// <summary>
-        /// On failure the code is empty yet still reported valid, so callers cannot rely on IsValid
-        /// alone to mean a usable ID.
+        /// On failure the code is empty and reported invalid, so callers can rely on IsValid
+        /// to mean a usable ID.
         /// </summary>
         private MachineID()
         {
@@ -38,7 +38,7 @@ namespace WelmeLio.ApplicationCore.Common.Local
             catch(Exception)
             {
                 _machineCode = string.Empty;
-                _bValid = true;
+                _bValid = false;
             }
         }
 
