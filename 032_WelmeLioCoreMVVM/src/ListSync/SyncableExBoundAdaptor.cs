@@ -44,6 +44,7 @@ namespace WelmeLio.Core.MVVM.ListSync {
             if (!this._bDisposed) {
                 if (bDisposing) {
                     _observableSource.CollectionChanged -= Source_CollectionChanged;
+                    _collectionTarget.CollectionChanged -= Target_CollectionChanged;
                 }
             }
             this._bDisposed = true;
@@ -145,7 +146,8 @@ namespace WelmeLio.Core.MVVM.ListSync {
                             }
                             break;
                         case NotifyCollectionChangedAction.Reset:
-                            // Each view-model's Model is appended to the source in target order.
+                            // The source is cleared, then each view-model's Model is appended in target order.
+                            _observableSource.Clear();
                             if (target.Count > 0) {
                                 foreach (var viewModel in target) {
                                     _observableSource.Add(viewModel.Model);
