@@ -82,9 +82,11 @@ namespace WelmeLio.Core.MVVM.ViewModel
                     throw new NotSupportedException("Cannot insert into a sorted list.");
                 }
 
-                // Only the list slot changes here: the index lookup is not updated and no change
-                // event is raised.
+                // The list slot changes, the index lookup is rebuilt and a Replace event is raised.
+                var tModelOld = _lstItems[index];
                 _lstItems[index] = value;
+                _indexObject.Rebuild();
+                OnCollectionChanged(NotifyCollectionChangedAction.Replace, value, tModelOld, index);
             }
         }
 
@@ -264,7 +266,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
         }
 
         /// <summary>
-        /// Reorders in place without updating the index lookup or raising a change event.
+        /// Reorders in place, rebuilds the index lookup and raises a Reset event.
         /// </summary>
         public void Sort()
         {
@@ -274,6 +276,8 @@ namespace WelmeLio.Core.MVVM.ViewModel
             }
 
             _lstItems.Sort(_comparerModel);
+            _indexObject.Rebuild();
+            OnCollectionChanged(NotifyCollectionChangedAction.Reset);
         }
 
         void IBoundItemCollection.Load(IEnumerable sender)
@@ -460,6 +464,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
                     }
 
                     _lstItems.Insert(intAddPosition, tModel);
+                    _indexObject.Move(tModel, intAddPosition);
                     OnCollectionChanged(NotifyCollectionChangedAction.Move, tModel, intAddPosition, intIndex);
                 }
 
