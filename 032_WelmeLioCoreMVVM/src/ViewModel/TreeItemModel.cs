@@ -122,10 +122,11 @@ namespace WelmeLio.Core.MVVM.ViewModel
                 }
             set
                 {
-                // Setting false clears the tree's selection even when this node was not the
+                // Setting false clears the tree's selection only when this node is the
                 // selected one.
                 var tTreeRoot = FindRoot();
-                tTreeRoot?.SetSelectedItem(value ? this : null);
+                if (tTreeRoot != null && (value || tTreeRoot.IsItemSelected(this)))
+                    tTreeRoot.SetSelectedItem(value ? this : null);
                 }
             }
 
