@@ -499,8 +499,9 @@ namespace WelmeLio.Core.MVVM.ViewModelList {
                     intNewIndex = intIndex;
                 } else {
                     // A non-negative result can be any item with an equal sort key, not
-                    // necessarily this one, so an equal-keyed item may still be moved.
-                    intNewIndex = _FindLocation(tModel);
+                    // necessarily this one, so an equal-keyed item may still be moved. A view
+                    // without a settable model keeps its old one, so it is placed by that.
+                    intNewIndex = _FindLocation(actionUpdate == null && !(modelView is IViewModelItem_Int<TModel>) ? modelView.Model : tModel);
                     //Note: only need an updated search when indexobject references change
                     if (intIndex != intNewIndex) {
                         _lstItems.RemoveAt(intIndex);
