@@ -62,10 +62,14 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher {
         }
 
         protected override void OnItemRemoving(TViewModel tModelView) {
+            if (_itemEditing != null && ReferenceEquals(_itemEditing, tModelView)) {
+                CloseEdit();
+            }
             base.OnItemRemoving(tModelView);
         }
 
         protected override void OnListClearing() {
+            CloseEdit();
             base.OnListClearing();
         }
 
