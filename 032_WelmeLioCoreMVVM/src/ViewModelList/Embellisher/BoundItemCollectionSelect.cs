@@ -540,6 +540,12 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
             {
                 model.Owner = this;
             }
+
+            // If selected, Need to mark _intSelectedCount invalid.
+            if (tModelView.IsSelected)
+            {
+                _intSelectedCount = -1;
+            }
         }
 
         protected override void OnItemRemoving(TViewModel tModelView)
