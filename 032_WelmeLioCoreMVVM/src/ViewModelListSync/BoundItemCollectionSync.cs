@@ -91,7 +91,10 @@ INotifyCollectionChanged, IReadOnlyList<TViewModel>, IListCollectionSync<TID, TM
     if (_comparerModel != null)
      throw new NotSupportedException("Cannot insert into a sorted list.");
 
+    TViewModel oldValue = _lstItems[index];
     _lstItems[index] = value;
+    _riIndex.Rebuild();
+    OnCollectionChanged(NotifyCollectionChangedAction.Replace, value, oldValue, index);
    }
   }
 
@@ -109,7 +112,10 @@ INotifyCollectionChanged, IReadOnlyList<TViewModel>, IListCollectionSync<TID, TM
      throw new NotSupportedException("Cannot insert into a sorted list.");
 
     int intIndex = _riIndex.GetIndexByID(id);
+    TViewModel oldValue = _lstItems[intIndex];
     _lstItems[intIndex] = value;
+    _riIndex.Rebuild();
+    OnCollectionChanged(NotifyCollectionChangedAction.Replace, value, oldValue, intIndex);
    }
   }
 
@@ -650,26 +656,19 @@ INotifyCollectionChanged, IReadOnlyList<TViewModel>, IListCollectionSync<TID, TM
     }
     else
     {
-     // Searched while the item is still in the list. A negative result is the bitwise complement
+     // Searched after the item is taken out of the list. A negative result is the bitwise complement
      // of the insert point.
+     _lstItems.RemoveAt(intIndex);
+     _riIndex.Remove(vm);
      intNewLocation = _FindLocation(tModel);
+
+     if (intNewLocation < 0)
+      intNewLocation = ~intNewLocation;
+
+     _lstItems.Insert(intNewLocation, vm);
+     _riIndex.Add(vm, intNewLocation);
      if (intIndex != intNewLocation)
-     {
-      _lstItems.RemoveAt(intIndex);
-      _riIndex.Remove(vm);
-
-      if (intNewLocation < 0)
-       intNewLocation = ~intNewLocation;
-
-      // Removing the item first shifts later slots down by one. For example, moving from 2 to a
-      // found slot of 5 ends at 4.
-      if (intNewLocation > intIndex)
-       intNewLocation--;
-
-      _lstItems.Insert(intNewLocation, vm);
-      _riIndex.Add(vm, intNewLocation);
       OnCollectionChanged(NotifyCollectionChangedAction.Move, vm, intNewLocation, intIndex);
-     }
     }
 
     OnItemModelChanged(vm, intNewLocation);
