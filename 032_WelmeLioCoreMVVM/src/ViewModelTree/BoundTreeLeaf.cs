@@ -337,7 +337,7 @@ namespace WelmeLio.Core.MVVM.ViewModelTree
         {
             if (strName.Length > 0)
             {
-                var regex = new Regex("^[0-9a-z]*", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                var regex = new Regex("^[0-9a-z]+\\z", RegexOptions.Compiled | RegexOptions.IgnoreCase);
                 return regex.IsMatch(strName);
             }
             return false;
