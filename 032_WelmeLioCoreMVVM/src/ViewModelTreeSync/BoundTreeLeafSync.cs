@@ -348,11 +348,10 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 
 		public static Boolean IsValidName(String strName)
 		{
-			// Throws on null. The pattern is anchored only at the start and allows zero
-			// characters, so any non-empty string passes.
+			// Throws on null. Only non-empty names made entirely of letters and digits pass.
 			if (strName.Length > 0)
 			{
-				Regex regexTest = new Regex("^[0-9a-z]*", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+				Regex regexTest = new Regex("^[0-9a-z]+\\z", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 				return regexTest.IsMatch(strName);
 			}
 			return false;
