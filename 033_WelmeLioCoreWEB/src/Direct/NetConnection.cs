@@ -64,7 +64,7 @@ namespace WelmeLio.Core.WEB.Direct
         {
             // Only the first resolved address is traced, which may be IPv4 or IPv6. An
             // unresolvable name throws to the caller.
-            var ipAddress = Dns.GetHostEntry(ipAddressOrHostName).AddressList[0];
+            var ipAddress = Dns.GetHostAddresses(ipAddressOrHostName)[0];
             var builder = new StringBuilder();
 
             using (var pingSender = new Ping())
