@@ -75,7 +75,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
                 return System.IO.Path.GetDirectoryName(strHostPageURL);
             }
 
-            if (Uri.TryCreate(strHostPageURL, UriKind.RelativeOrAbsolute, out uri))
+            if (Uri.TryCreate(strHostPageURL, UriKind.RelativeOrAbsolute, out uri) && uri.IsAbsoluteUri)
             {
                 // For web URLs, keeps scheme, authority and path and drops the query and fragment.
                 return uri.GetLeftPart(UriPartial.Path);
