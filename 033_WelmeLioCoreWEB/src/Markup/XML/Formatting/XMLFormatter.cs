@@ -133,7 +133,7 @@ namespace WelmeLio.Core.WEB.Markup.XML.Formatting
 			Output_PurgeText();
 			// The open tag is written before the tag is pushed, so it is indented at its parent's
 			// depth.
-			OutputValue(elementOpen.ToMarkUp(), false, true);
+			OutputValue(elementOpen.ToMarkUp(), true, true);
 			
 			if (!bSingle)
 			{
