@@ -88,5 +88,13 @@ namespace WelmeLio.ApplicationCore.UpdateDownload.Areas.CheckVersion
             base.OnSourceInitialized(e);
             
         }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            // Disposing the model cancels a version check or download still running.
+            ViewModel?.Dispose();
+
+            base.OnClosed(e);
+        }
     }
 }

@@ -51,6 +51,8 @@ namespace WelmeLio.ApplicationCore.UpdateDownload.Areas.CheckVersion
         {
             _timerUpdate.Tick -= _timerUpdate_Tick;
             _timerUpdate.IsEnabled = false;
+            TrackerCheck = null;
+            TrackerDownload = null;
 
             base.DisposeObject();
         }
