@@ -268,7 +268,7 @@ namespace WelmeLio.Core.IO.FileSystem
 					else if (string.Compare(fileL.Name, fileRight.Name, true) == 0)
 					{
 						// Add items between iBegL and iEndL
-						for (int i = iEndL + 1; i <= iBegL; ++i)
+						for (int i = iEndL + 1; i < iBegL; ++i)
 						{
 							// If not a directory add to the destination
 							if (dirLeft.Files[i].IsDirectory() == false)
@@ -302,7 +302,7 @@ namespace WelmeLio.Core.IO.FileSystem
 					else if (string.Compare(fileR.Name, fileLeft.Name, true) == 0)
 					{
 						// Copy items between iBegR and iEndR
-						for (int i = iBegR + 1; i <= iEndR; ++i)
+						for (int i = iBegR + 1; i < iEndR; ++i)
 						{
 							// If not a directory add to the destination
 							if (dirRight.Files[i].IsDirectory() == false)
@@ -358,9 +358,37 @@ namespace WelmeLio.Core.IO.FileSystem
 
 					// Step both sides
 					++iBegL;
-					// Both cursors step together; the loop ends at the shorter list, so trailing
-					// items of the longer one are never visited.
+					// Both cursors step together; the loop ends at the shorter list, and trailing
+					// items of the longer one are handled after it.
 					++iEndR;
+				}
+
+				// Trailing left items have nothing to match
+				for (int i = iBegL; i < dLeft; ++i)
+				{
+					if (dirLeft.Files[i].IsDirectory() == false)
+					{
+						dFound += ProcessFile(dirDest, dirLeft.Files[i], null);
+						continue;
+					}
+
+					Directory	dirNew		= (Directory)dirLeft.Files[i].Clone();
+					dirDest.Files.Add(dirNew);
+					dFound += IterateDirectory(dirNew, (Directory)dirLeft.Files[i], null);
+				}
+
+				// Trailing right items have nothing to match
+				for (int i = iEndR; i < dRight; ++i)
+				{
+					if (dirRight.Files[i].IsDirectory() == false)
+					{
+						dFound += ProcessFile(dirDest, null, dirRight.Files[i]);
+						continue;
+					}
+
+					Directory	dirNew		= (Directory)dirRight.Files[i].Clone();
+					dirDest.Files.Add(dirNew);
+					dFound += IterateDirectory(dirNew, null, (Directory)dirRight.Files[i]);
 				}
 			}
 
