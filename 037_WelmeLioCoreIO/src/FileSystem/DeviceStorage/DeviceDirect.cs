@@ -87,10 +87,11 @@ namespace WelmeLio.Core.IO.FileSystem.DeviceStorage
 			else
 			{
 				FileInfo fileInfo = new FileInfo(fileUpdate.FullName);
-				fileInfo.Attributes = fileUpdate.Attributes;
+				fileInfo.Attributes = fileUpdate.Attributes & ~FileAttributes.ReadOnly;
 				fileInfo.LastAccessTime = fileUpdate.LastAccessTime;
 				fileInfo.CreationTime = fileUpdate.CreationTime;
 				fileInfo.LastWriteTime = fileUpdate.LastWriteTime;
+				fileInfo.Attributes = fileUpdate.Attributes;
 			}
 		}
 		public override void OnPhysicalDelete(FileRecord fileDelete)
