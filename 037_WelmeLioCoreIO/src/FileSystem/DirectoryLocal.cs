@@ -131,10 +131,11 @@ namespace WelmeLio.Core.IO.FileSystem
                 // The record's values overwrite the file's metadata as they stand; the record is
                 // the source here, not the disk.
                 System.IO.FileInfo fiUpdate = new System.IO.FileInfo(fileUpdate.FullName);
-                fiUpdate.Attributes = fileUpdate.Attributes;
+                fiUpdate.Attributes = fileUpdate.Attributes & ~System.IO.FileAttributes.ReadOnly;
                 fiUpdate.LastAccessTime = fileUpdate.LastAccessTime;
                 fiUpdate.CreationTime = fileUpdate.CreationTime;
                 fiUpdate.LastWriteTime = fileUpdate.LastWriteTime;
+                fiUpdate.Attributes = fileUpdate.Attributes;
             }
         }
 
@@ -275,17 +276,17 @@ namespace WelmeLio.Core.IO.FileSystem
             }
 
             // If the destination directory doesn't exist, create it.
-            if (!Directory.Exists(destDirName))
+            if (!System.IO.Directory.Exists(destDirName))
             {
                 // An existing destination is reused, so this call merges into it rather than
                 // replacing it.
-                Directory.CreateDirectory(destDirName);
+                System.IO.Directory.CreateDirectory(destDirName);
             }
 
             // Get the files in the directory and copy them to the new location.
             foreach (FileInfo fileNext in dir.GetFiles())
             {
-                string strTemp = Path.Combine(destDirName, fileNext.Name);
+                string strTemp = System.IO.Path.Combine(destDirName, fileNext.Name);
                 // The false flag makes an existing file at the target throw; a merge stops at the
                 // first name clash, and files copied before it stay in place.
                 fileNext.CopyTo(strTemp, false);
@@ -296,7 +297,7 @@ namespace WelmeLio.Core.IO.FileSystem
             {
                 foreach (DirectoryInfo subdir in dir.GetDirectories())
                 {
-                    string temppath = Path.Combine(destDirName, subdir.Name);
+                    string temppath = System.IO.Path.Combine(destDirName, subdir.Name);
                     // Each level passes copySubDirs on, so one true copies the full tree.
                     DirectoryCopy(subdir.FullName, temppath, copySubDirs);
                 }
