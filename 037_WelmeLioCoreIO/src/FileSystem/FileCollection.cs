@@ -102,7 +102,12 @@ namespace WelmeLio.Core.IO.FileSystem
                 {
                     // Removal first clears _Parent, so _Add in the destination can set it to the
                     // new directory.
-                    _Remove(fileMove);
+                    if (fileMove.IsDirectory())
+                        nDirCount--;
+                    else
+                        nFileCount--;
+                    fileMove._Parent = null;
+                    ArrRemove(fileMove);
                     dirDest._Children._Add(fileMove);
                 }
             }
@@ -366,9 +371,9 @@ namespace WelmeLio.Core.IO.FileSystem
                     fileOld = afValues[nLocPos];
                     // A file replaced by a directory of the same name, or the reverse, is removed
                     // and inserted fresh so the entry has the right type and counts.
-                    if (fileOld.IsDirectory() != fileNew.IsDirectory())
+                    if (fileOld.IsDirectory() != fileCast.IsDirectory())
                     {
-                        ArrRemoveAt(nLocPos);
+                        _Remove(nLocPos);
                         fileOld = null;
                     }
                 }
@@ -433,7 +438,7 @@ namespace WelmeLio.Core.IO.FileSystem
                 // A plain file of the same name is replaced by a new directory entry.
                 if (!fileOld.IsDirectory())
                 {
-                    ArrRemoveAt(nLocPos);
+                    _Remove(nLocPos);
                     fileOld = null;
                 }
             }
@@ -472,6 +477,9 @@ namespace WelmeLio.Core.IO.FileSystem
                 // The entry must come out before its name changes, since the binary search looks
                 // it up by the old name to find its slot.
                 ArrRemove(fileRename);
+                int nOtherPos = ArrLocatePosition(strTo);
+                if (nOtherPos >= 0)
+                    _Remove(nOtherPos);
                 fileRename._Name = strTo;
                 ArrInsert(fileRename);
 
