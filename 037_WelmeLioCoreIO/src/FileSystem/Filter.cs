@@ -96,9 +96,9 @@ namespace WelmeLio.Core.IO.FileSystem
 
                 // Dots are escaped first, so the dots added for ? and * are not escaped
                 // afterwards.
-                strConvert = strConvert.Replace(".", "[.]");
-                strConvert = strConvert.Replace("?", ".");
-                strConvert = strConvert.Replace("*", ".*");
+                strConvert = Regex.Escape(strConvert).Replace(@"\.", "[.]");
+                strConvert = strConvert.Replace(@"\?", ".");
+                strConvert = strConvert.Replace(@"\*", ".*");
 
                 // Anchoring makes the whole name match; "*.txt" becomes ^.*[.]txt$ and rejects
                 // "a.txt.bak".
