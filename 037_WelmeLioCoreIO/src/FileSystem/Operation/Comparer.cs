@@ -180,7 +180,7 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 				FileRecord fileLeftRunner = dirLeft.Files[0];
 				FileRecord fileRightRunner = dirRight.Files[0];
 				// Both indexes advance together, and the loop stops when either side runs out, so
-				// entries past the shorter side are not visited.
+				// entries past the shorter side are handled after the loop.
 				for (; x < nLeftCount && y < nRightCount; x++, y++)
 				{
 					FileRecord fileLeft = dirLeft.Files[x];
@@ -197,10 +197,10 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 					}
 					else if (String.Compare(fileLeft.Name, fileRightRunner.Name, true) == 0)//No match, test, left matches right runner
 					{
-						// Left entries after the last match up to x are treated as missing on the
+						// Left entries after the last match and before x are treated as missing on the
 						// right; y is then reset to the right runner so that pair is compared
 						// again.
-						for (int jcntr = (nLyRuner + 1); jcntr <= x; jcntr++)
+						for (int jcntr = (nLyRuner + 1); jcntr < x; jcntr++)
 						{
 							if (dirLeft.Files[jcntr].IsDirectory() == true)
 							{
@@ -216,11 +216,13 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 						}
 						y = nRyRuner;
 						fileRight = dirRight.Files[y];
+						nLyRuner = x;
+						fileLeftRunner = fileLeft;
 						bBeenProcessed = true;
 					}
 					else if (String.Compare(fileRight.Name, fileLeftRunner.Name, StringComparison.OrdinalIgnoreCase) == 0) //Left is out of order, test right matches left runner
 					{
-						for(int kcntr = (nRyRuner + 1); kcntr <= y; kcntr++)
+						for(int kcntr = (nRyRuner + 1); kcntr < y; kcntr++)
 						{
 							if (dirRight.Files[kcntr].IsDirectory() == true)
 							{
@@ -233,6 +235,8 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 						}
 						x = nLyRuner;
 						fileLeft = dirLeft.Files[x];
+						nRyRuner = y;
+						fileRightRunner = fileRight;
 						bBeenProcessed = true;
 					}
 					// A mismatch with neither runner name matching is skipped, so neither entry
@@ -250,6 +254,28 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 						} else {
 							nModifications += ProcessFile(dirDest, fileLeft, fileRight);
 						}
+					}
+				}
+				for (; x < nLeftCount; x++)
+				{
+					if (dirLeft.Files[x].IsDirectory() == true)
+					{
+						DirectoryRecord _dirClone = (DirectoryRecord)dirLeft.Files[x].Clone();
+						dirDest.Files.Add(_dirClone);
+						nModifications += IterateDirectory(_dirClone, (DirectoryRecord)dirLeft.Files[x], null);
+					} else {
+						nModifications += ProcessFile(dirDest, dirLeft.Files[x], null);
+					}
+				}
+				for (; y < nRightCount; y++)
+				{
+					if (dirRight.Files[y].IsDirectory() == true)
+					{
+						DirectoryRecord _dirClone = (DirectoryRecord)dirRight.Files[y].Clone();
+						dirDest.Files.Add(_dirClone);
+						nModifications += IterateDirectory(_dirClone, null, (DirectoryRecord)dirRight.Files[y]);
+					} else {
+						nModifications += ProcessFile(dirDest, null, dirRight.Files[y]);
 					}
 				}
 			}
