@@ -33,12 +33,6 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
         readonly DirectoryRecord _directoryRoot;///Old Wordy style name - FILE_DIRECTORY_REFERENCE_THAT_ALL_OPERATIONS_FILTER_WILL_BE_APPLIED_TO
         bool _bIncludeSubDirs = true;
         FileType _fileType;
-        /// <summary>
-        /// Stacks are fields, so two enumerations of results from the same query at once share them
-        /// and interfere.
-        /// </summary>
-        readonly Stack<DirectoryRecord> _stackDirectory = new Stack<DirectoryRecord>();
-        readonly Stack<int> _stackPosition = new Stack<int>();
 
         /// <summary>
         /// So I can hold many filters if I wish an deal with the recursion just once, I load it into the constructor. create it, move on.
@@ -167,12 +161,13 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
         private IEnumerable<FileRecord> IterateFiles()
         {
             DirectoryRecord dirCurrent = _directoryRoot;
+            // Each enumeration walks with its own stacks, so enumerations of results from the same
+            // query at once do not interfere.
+            Stack<DirectoryRecord> _stackDirectory = new Stack<DirectoryRecord>();
+            Stack<int> _stackPosition = new Stack<int>();
             int intPosCurrent = 0;
             bool bWantFiles = (_fileType & FileType.File) != 0;
             bool bWantDirectories = (_fileType & FileType.Directory) != 0;
-            // Clears state left by an earlier enumeration that stopped early, such as
-            // FirstOrDefault.
-            ResetStacks();
             // An empty root yields nothing; an empty subdirectory is entered and left at once by
             // the pop loop below.
             while (intPosCurrent < dirCurrent.Files.Count)
@@ -207,12 +202,6 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
                     intPosCurrent = _stackPosition.Pop() + 1;
                 }
             }
-        }
-
-        private void ResetStacks()
-        {
-            _stackDirectory.Clear();
-            _stackPosition.Clear();
         }
     }
 }
