@@ -111,7 +111,12 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
             {
                 // Trailing separators are trimmed so that child paths built as root, separator and
                 // name get just one separator; for example "C:\data\" becomes "C:\data".
-                strRootPath = strRootPath.TrimEnd(DirectoryRecord.PathSeparators);
+                // A bare separator or a drive root such as "C:\" keeps its separator.
+                String strTrimmed = strRootPath.TrimEnd(DirectoryRecord.PathSeparators);
+                if (strTrimmed.Length > 0 && !strTrimmed.EndsWith(":"))
+                {
+                    strRootPath = strTrimmed;
+                }
                 // A named root is marked as needing a refresh, so its children are loaded the
                 // first time they are needed.
                 _dirRoot.NeedsRefresh(true);
