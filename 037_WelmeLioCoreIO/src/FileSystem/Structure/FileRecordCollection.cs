@@ -241,7 +241,7 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 					} else {//just in mem (logic) manipulations.
 						// Removal clears _Parent, and the destination's _Add sets it again, so
 						// IsMine holds for the destination afterwards.
-						_Remove(fileMove);
+						_Unlink(fileMove);
 						if (string.IsNullOrEmpty(strNewName) == false)
 						{
 							// The name is changed while the record is in neither list, so no
@@ -415,7 +415,7 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 					_exists = _lstFiles.Values[nIndex];
 					// A file and a directory with the same name cannot be merged, so the old entry
 					// is dropped without events and the new one is inserted.
-					if (_exists.IsDirectory() != fileNew.IsDirectory())
+					if (_exists.IsDirectory() != _filePreferred.IsDirectory())
 					{ //need to reverse removal. 
 						_lstFiles.RemoveAt(nIndex);
 						if (_exists.IsDirectory() == true)
@@ -515,6 +515,10 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 			if (fileRename.Name != strTo)
 			{
 				string strFrom = fileRename.Name;///need to store for post event
+				if (_lstFiles.ContainsKey(strTo))
+				{
+					throw new ArgumentException("A record with this name already exists.", "strTo");
+				}
 				// The Changeing event gets the new name and the Changed event gets the old one, so
 				// listeners see both names.
 				FireFileChangeEvent(FileChangeArgs.Action.Changeing, strTo, fileRename);
@@ -567,6 +571,21 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 			_exists._Parent = null; //no longer has a parent
 			_lstFiles.RemoveAt(nIndex);
 			FireFileChangeEvent(FileChangeArgs.Action.Deleted, _exists);
+		}
+		
+		private void _Unlink(FileRecord fileRemove)
+		{
+			int nIndex = _lstFiles.IndexOfKey(fileRemove.Name);
+			if (fileRemove.IsDirectory() == true)
+			{
+				_nDirCount--;
+			}
+			else
+			{
+				_nFileCount--;
+			}
+			fileRemove._Parent = null;
+			_lstFiles.RemoveAt(nIndex);
 		}
 		
 		private void _Clear(bool bRecurse)
