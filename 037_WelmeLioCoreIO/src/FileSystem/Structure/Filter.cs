@@ -115,6 +115,7 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
                     _nWeighting = 0;    // Ensures reworking weighting is performed.
                 }
                 _fcOwner = value;
+                UpdateWeighting();
             }
         }
         #endregion Internal Interface
