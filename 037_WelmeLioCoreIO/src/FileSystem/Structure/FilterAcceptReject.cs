@@ -92,9 +92,9 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
                     return(_lstTestFilters[nScan].Accept);
                 }
             }
-            // A name that matches no filter is rejected once any filter exists, even when only
-            // reject filters are set.
-            return (false);
+            // A name that matches no filter is rejected when accept filters exist, and accepted
+            // when only reject filters are set.
+            return (_scFilterAccept.Count == 0);
         }
 
         // Private helpers.
