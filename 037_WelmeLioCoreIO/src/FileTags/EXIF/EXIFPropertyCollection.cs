@@ -175,7 +175,7 @@ namespace WelmeLio.Core.IO.FileTags.EXIF
         public string PrimaryChromaticities { get { return this.FormatSafeString(EXIFTagID.PrimaryChromaticities); } }
         public string ReferenceBlackWhite { get { return this.FormatSafeString(EXIFTagID.ReferenceBlackWhite); } }
         public string RelatedImageFileFormat { get { return this.FormatSafeString(EXIFTagID.RelatedImageFileFormat); } }
-        public string RelatedImageLength { get { return this.FormatSafeString(EXIFTagID.RelatedImageWidth); } }
+        public string RelatedImageLength { get { return this.FormatSafeString(EXIFTagID.RelatedImageLength); } }
         public string RelatedImageWidth { get { return this.FormatSafeString(EXIFTagID.RelatedImageWidth); } }
         public string RelatedSoundFile { get { return this.FormatSafeString(EXIFTagID.RelatedSoundFile); } }
         public string ResolutionUnit { get { return this.FormatSafeString(EXIFTagID.ResolutionUnit); } }

@@ -36,6 +36,7 @@ namespace WelmeLio.Core.IO.FileTags.EXIF
         ReferenceBlackWhite = 0x0214,
         RelatedImageFileFormat = 0x1000,
         RelatedImageWidth = 0x1001,
+        RelatedImageLength = 0x1002,
         Copyright = 0x8298,
         ExposureTime = 0x829A,
         FNumber = 0x829D,
