@@ -83,6 +83,7 @@ namespace WelmeLio.Core.IO.MIMETypes
             if (!_lstFileEditors.TryGetValue(strExePath, out fileEditor))
             {
                 fileEditor = new FileEditor(strExePath);
+                fileEditor.Parent = this;
                 _lstFileEditors.Add(strExePath, fileEditor);
             }
             return fileEditor;
