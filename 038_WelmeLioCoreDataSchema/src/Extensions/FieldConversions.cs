@@ -133,7 +133,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
                     break;
                 case FieldType.Float:
                     double dblreturn;
-                    if (Double.TryParse(strInput, NumberStyles.Number, CultureInfo.CurrentCulture, out dblreturn))
+                    if (Double.TryParse(strInput, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.CurrentCulture, out dblreturn))
                     {
                         objRet = dblreturn;
                         return ConversionResult.Success;
