@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 using WelmeLio.Core.Data.Direct.Access;
 
@@ -80,8 +81,8 @@ public static class CommandExecutorExtension
     }
 
     /// <summary>
-    /// Values and headers are wrapped but not escaped, so a value containing the wrapper or
-    /// separator breaks the field layout.
+    /// Values are wrapped with the wrapper doubled inside them; headers are wrapped but not
+    /// escaped, so a header containing the wrapper or separator breaks the field layout.
     /// </summary>
     public static string ToCSVString(this CommandExecutor ceSource, string strSeparator, string strWrapper, string strNullText)
     {
@@ -121,7 +122,8 @@ public static class CommandExecutorExtension
                 }
 
                 sbResults.Append(strWrapper);
-                sbResults.Append(ourReader.GetValueString(intNullLength, strNullText));
+                string strCsvValue = ourReader.GetValueString(intNullLength, strNullText);
+                sbResults.Append(string.IsNullOrEmpty(strWrapper) ? strCsvValue : strCsvValue?.Replace(strWrapper, strWrapper + strWrapper));
                 sbResults.Append(strWrapper);
 
                 intNullLength++;
@@ -132,8 +134,8 @@ public static class CommandExecutorExtension
     }
 
     /// <summary>
-    /// Names and values are written without HTML encoding. An empty result still yields an empty
-    /// table element.
+    /// Names and values are written with HTML encoding, the null text as given. An empty result
+    /// still yields an empty table element.
     /// </summary>
     public static string ToHTMLString(this CommandExecutor ceSource, string strNullText)
     {
@@ -151,7 +153,7 @@ public static class CommandExecutorExtension
                 {
                     sbResults.Append("<th>");
 
-                    sbResults.Append(ourReader.GetName(intNullLength));
+                    sbResults.Append(WebUtility.HtmlEncode(ourReader.GetName(intNullLength)));
 
                     sbResults.Append("</th>");
                     intNullLength++;
@@ -165,7 +167,9 @@ public static class CommandExecutorExtension
             {
                 sbResults.Append("<td>");
 
-                sbResults.Append(ourReader.GetValueString(intNullLength, strNullText));
+                // Null is asked for so the caller's null text goes out as given, unencoded.
+                string strValue = ourReader.GetValueString(intNullLength, null);
+                sbResults.Append(strValue == null ? strNullText : WebUtility.HtmlEncode(strValue));
 
                 sbResults.Append("</td>");
                 intNullLength++;
