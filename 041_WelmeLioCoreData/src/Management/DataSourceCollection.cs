@@ -88,7 +88,7 @@ namespace WelmeLio.Core.Data.Management
 		{
 			lock (_syncLock)
 			{
-				return ((from dataSource in _dictSources select dataSource.Value).GetEnumerator());
+				return ((from dataSource in _dictSources select dataSource.Value).ToList().GetEnumerator());
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace WelmeLio.Core.Data.Management
 		{
 			lock (_syncLock)
 			{
-				return ((from dataSource in _dictSources select dataSource.Value).GetEnumerator());
+				return ((from dataSource in _dictSources select dataSource.Value).ToList().GetEnumerator());
 			}
 		}
 		#endregion
@@ -107,7 +107,7 @@ namespace WelmeLio.Core.Data.Management
 		{
 			lock (_syncLock)
 			{
-				return ((from dataSource in _dictSources select dataSource.Key));
+				return ((from dataSource in _dictSources select dataSource.Key).ToList());
 			}
 		}
 
