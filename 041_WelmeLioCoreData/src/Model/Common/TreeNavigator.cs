@@ -189,14 +189,14 @@ namespace WelmeLio.Core.Data.Model.Common
             else
             {
                 // When anchored, the target is kept only if its stored path passes through the
-                // root item. Otherwise the navigator stays where it was.
-                int anchor = lstLocationPath.IndexOf(_tRootItem);
+                // last anchored entry. Otherwise the navigator stays where it was.
+                int anchor = lstLocationPath.IndexOf(_lstPath[_intRootMarker - 1]);
                 if (anchor != -1)
                 {
                     _lstPath.RemoveRange(_intRootMarker, (_lstPath.Count - _intRootMarker));
-                    // Entries before the root are dropped; the root item itself stays in the added
-                    // path.
-                    lstLocationPath.RemoveRange(0, anchor);
+                    // Entries up to and including the anchored entry are dropped, since it is
+                    // already in the path.
+                    lstLocationPath.RemoveRange(0, anchor + 1);
                     _lstPath.AddRange(lstLocationPath);
                 }
             }
