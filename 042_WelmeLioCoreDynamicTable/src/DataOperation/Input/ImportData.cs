@@ -92,7 +92,10 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Input
             if (tblTarget == null || nTargetColumns == 0)
             {
                 _tblLoad = new Table(ccSource);
-                CreateDefaultMappings(_tblLoad);
+                if (_lstMappings == null)
+                {
+                    CreateDefaultMappings(_tblLoad);
+                }
             }
             else
             {
@@ -233,6 +236,14 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Input
                         // columns inserts at 3.
                         nMap = Math.Min(nIndex, tblDest.Columns.Count);
                         tblDest.Columns.InsertNextName(nMap, colVar.Name, _colNewColumnTemplate);
+
+                        for (int nPrev = 0; nPrev < _lstMappings.Count; nPrev++)
+                        {
+                            if (_lstMappings[nPrev] >= nMap)
+                            {
+                                _lstMappings[nPrev]++;
+                            }
+                        }
                     }
 
                     _lstMappings.Add(nMap);
