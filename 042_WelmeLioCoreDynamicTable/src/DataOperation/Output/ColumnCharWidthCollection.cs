@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using WelmeLio.Core.DynamicTable.ReportSource;
 
@@ -133,10 +134,8 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Output
 			foreach (ulong ulID in lstColumnIDs)
 			{
 				// The keys are copied first because changing a dictionary value while enumerating
-				// its keys throws. The result is not clamped, so a negative amount can leave a
-				// zero or negative width stored.
-				_dictCharWidths[ulID] = _dictCharWidths[ulID] + intAmount;
-				_intTotalWidth += intAmount;
+				// its keys throws. A resulting width of zero or less removes the entry.
+				UpdateColumn(ulID, Math.Max(0, _dictCharWidths[ulID] + intAmount));
 			}
 		}
 
