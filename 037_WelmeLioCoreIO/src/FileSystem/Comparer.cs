@@ -296,6 +296,8 @@ namespace WelmeLio.Core.IO.FileSystem
 						// Resets the right cursor to the last right match, so the right side is
 						// rewalked from there.
 						fileR = dirRight.Files[iEndR];
+						iEndL = iBegL;
+						fileLeft = fileL;
 						bMatch = true;
 					}
 					// Backward match
@@ -328,6 +330,8 @@ namespace WelmeLio.Core.IO.FileSystem
 						// Resets the left cursor to the last left match so the left side is
 						// rewalked from there.
 						fileL			= dirLeft.Files[iBegL];
+						iBegR			= iEndR;
+						fileRight		= fileR;
 						bMatch			= true;
 					}
 					
