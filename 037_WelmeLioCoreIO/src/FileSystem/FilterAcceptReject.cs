@@ -68,12 +68,12 @@ namespace WelmeLio.Core.IO.FileSystem
                 for (int n = 0; n < afTest.Length; n++)
                 {
                     // afTest is sorted by weighting, lowest first, so the first match decides;
-                    // names matching no filter are rejected once any filter exists.
+                    // names matching no filter are rejected when accept filters exist.
                     if (afTest[n].IsMatch(fileTest))
                         return afTest[n].Accept;
                 }
 
-                return false;
+                return scFilterAccept.Count == 0;
             }
 
             // No filters, accept all!
@@ -91,7 +91,7 @@ namespace WelmeLio.Core.IO.FileSystem
                         return afTest[n].Accept;
                 }
 
-                return false;
+                return scFilterAccept.Count == 0;
             }
 
             // No filters, accept all!

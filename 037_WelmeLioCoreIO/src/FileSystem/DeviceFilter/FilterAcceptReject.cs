@@ -59,7 +59,7 @@ namespace WelmeLio.Core.IO.FileSystem.DeviceFilter
 
 		/// <summary>
 		/// The first filter in sorted order that matches decides; a name that no filter matches is
-		/// rejected.
+		/// rejected when accept filters exist, and accepted when only reject filters are set.
 		/// </summary>
 		bool TestValue(string strFileName)
 		{
@@ -67,7 +67,7 @@ namespace WelmeLio.Core.IO.FileSystem.DeviceFilter
 			{
 				if (_lstTestFilters[loop].IsMatch(strFileName)) { return _lstTestFilters[loop].Accept; }
 			}
-			return false;
+			return _scFilterAccept.Count == 0;
 		}
 		/// <summary>
 		/// The merged list is rebuilt only when either collection's version has changed since the
