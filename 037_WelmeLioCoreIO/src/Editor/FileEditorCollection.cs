@@ -72,12 +72,13 @@ namespace WelmeLio.Core.IO.Editor {
 
 		/// <summary>
 		/// Returns the existing editor when the path is already present, so repeated registrations
-		/// of one executable merge into a single entry; a new editor here has no parent set.
+		/// of one executable merge into a single entry.
 		/// </summary>
 		public FileEditor Add(string strExePath) {
 			FileEditor fw;
 			if (!_lstFileEditors.TryGetValue(strExePath, out fw)) {
 				fw = new FileEditor(strExePath);
+				fw.Parent = this;
 				_lstFileEditors.Add(strExePath, fw);
 			}
 			return fw;
