@@ -239,6 +239,9 @@ namespace WelmeLio.Core.IO.FileSystem
 				// Trim any directory separators - it makes an unqualified filename
 				// match easier
 				string		strOut = value.TrimEnd(Directory.PathSeparators); 
+				// A bare separator or a drive root such as "C:\" keeps its separator.
+				if (strOut.Length == 0 || strOut.EndsWith(":"))
+					strOut = value;
 				
 				// Refresh the root directory if the name is different
 				if (dirRoot._Name != strOut)

@@ -26,7 +26,7 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 
         public DirectoryRoot(string strRootPath,
             IDeviceStorage deviceStorage) :
-            base(null, strRootPath?.TrimEnd(PathSeparators))
+            base(null, TrimRootPath(strRootPath))
         {
             _deviceStorage = deviceStorage;
             _farFilter = new FilterAcceptReject();
@@ -34,6 +34,13 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
             // A root with no path is never marked for refresh, so it stays purely in memory.
             if (!String.IsNullOrEmpty(strRootPath))
                 base.NeedsRefresh(true);
+        }
+
+        // A bare separator or a drive root such as "C:\" keeps its separator.
+        private static string TrimRootPath(string strRootPath)
+        {
+            string strTrimmed = strRootPath?.TrimEnd(PathSeparators);
+            return String.IsNullOrEmpty(strTrimmed) || strTrimmed.EndsWith(":") ? strRootPath : strTrimmed;
         }
         #endregion
 
