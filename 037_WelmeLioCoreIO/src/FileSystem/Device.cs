@@ -508,7 +508,7 @@ namespace WelmeLio.Core.IO.FileSystem
 				if (dirParent != null)
 				{
 					// Remove before add, so the file is never in two collections at once.
-					dirParent.Files._Remove(fileMove);
+					dirParent.Files._Unlink(fileMove);
 					// Not reached for a detached file, so it is never added to dirDest here.
 					dirDest.Files._Add(fileMove);
 				}

@@ -102,12 +102,7 @@ namespace WelmeLio.Core.IO.FileSystem
                 {
                     // Removal first clears _Parent, so _Add in the destination can set it to the
                     // new directory.
-                    if (fileMove.IsDirectory())
-                        nDirCount--;
-                    else
-                        nFileCount--;
-                    fileMove._Parent = null;
-                    ArrRemove(fileMove);
+                    _Unlink(fileMove);
                     dirDest._Children._Add(fileMove);
                 }
             }
@@ -493,7 +488,13 @@ namespace WelmeLio.Core.IO.FileSystem
             _Remove(ArrLocatePosition(fileRemove.Name));
         }
 
-        private void _Remove(int nIndex)
+        // Takes the entry out without clearing its children, as a move needs.
+        internal void _Unlink(File fileRemove)
+        {
+            _Remove(ArrLocatePosition(fileRemove.Name), false);
+        }
+
+        private void _Remove(int nIndex, bool bClearChildren = true)
         {
             File fileRemove = afValues[nIndex];
             FileCollection scChildren = RecursionCast(fileRemove);
@@ -505,7 +506,8 @@ namespace WelmeLio.Core.IO.FileSystem
             if (scChildren != null)
             {
                 // Nested entries are removed first, each with its own Deleted notice.
-                scChildren._Clear(true);
+                if (bClearChildren)
+                    scChildren._Clear(true);
                 nDirCount--;
             }
             else

@@ -400,7 +400,7 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
                 {
                     // The record is taken out of the old parent before it is renamed, so the old
                     // collection still finds it under the old name.
-                    dirPrevParent.Files._Remove(fileMove);
+                    dirPrevParent.Files._Unlink(fileMove);
                 }
                 if (!String.IsNullOrEmpty(strNewName))
                 {

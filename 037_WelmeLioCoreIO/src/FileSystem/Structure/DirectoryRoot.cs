@@ -219,7 +219,7 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
                 // The record is removed from its old parent before renaming so the old collection
                 // never holds the new name.
                 if (dirParent != null)
-                    dirParent.Files._Remove(fileMove);
+                    dirParent.Files._Unlink(fileMove);
                 if (!String.IsNullOrEmpty(strNewName))
                     fileMove.Name = strNewName;
                 dirDest.Files._Add(fileMove);

@@ -536,6 +536,12 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 			_Remove(_lstFiles.IndexOfKey(fileRemove.Name));
 		}
 
+		// Takes the record out without clearing its children, as a move needs.
+		internal void _Unlink(FileRecord fileRemove)
+		{
+			_Remove(_lstFiles.IndexOfKey(fileRemove.Name), false);
+		}
+
 		#endregion
 
 		private DirectoryRoot Root
@@ -551,7 +557,7 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 			}
 		}
 		
-		private void _Remove(int nIndex)
+		private void _Remove(int nIndex, bool bClearChildren = true)
 		{
 			FileRecord _exists = _lstFiles.Values[nIndex];
 			FileRecordCollection _recurse = RecursionCast(_exists);
@@ -560,7 +566,10 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 			FireFileChangeEvent(FileChangeArgs.Action.Deleting, _exists);
 			if (_recurse != null)
 			{//recursive delete, as needed (we are still in memory, right tho...) let helper classes know we are unregistering this directory's contents from the root.
-				_recurse._Clear(true);
+				if (bClearChildren)
+				{
+					_recurse._Clear(true);
+				}
 				_nDirCount--;
 			}
 			else
@@ -571,21 +580,6 @@ namespace WelmeLio.Core.IO.FileSystem.Structure
 			_exists._Parent = null; //no longer has a parent
 			_lstFiles.RemoveAt(nIndex);
 			FireFileChangeEvent(FileChangeArgs.Action.Deleted, _exists);
-		}
-		
-		private void _Unlink(FileRecord fileRemove)
-		{
-			int nIndex = _lstFiles.IndexOfKey(fileRemove.Name);
-			if (fileRemove.IsDirectory() == true)
-			{
-				_nDirCount--;
-			}
-			else
-			{
-				_nFileCount--;
-			}
-			fileRemove._Parent = null;
-			_lstFiles.RemoveAt(nIndex);
 		}
 		
 		private void _Clear(bool bRecurse)
