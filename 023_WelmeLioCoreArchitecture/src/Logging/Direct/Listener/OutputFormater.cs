@@ -142,6 +142,9 @@ namespace WelmeLio.Core.Architecture.Logging.Direct.Listener
 						_LineClose();
 					}
 				}
+				else if (intI < aastrParts.Length - 1) {
+					_LineClose();
+				}
 			}
 		}
 
