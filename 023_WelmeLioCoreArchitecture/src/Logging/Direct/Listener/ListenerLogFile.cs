@@ -25,7 +25,7 @@ namespace WelmeLio.Core.Architecture.Logging.Direct.Listener
 		public override bool IsThreadSafe
 		{
 			get {
-				return true;
+				return false;
 			}
 		}
 
