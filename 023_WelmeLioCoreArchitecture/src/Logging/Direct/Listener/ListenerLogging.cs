@@ -36,12 +36,12 @@ namespace WelmeLio.Core.Architecture.Logging.Direct.Listener
 		}
 
 		/// <summary>
-		///   TRUE to indicate that we can write from multiple threads.
+		///   FALSE, so Trace takes its global lock around each call into the shared buffer.
 		/// </summary>
 		public override bool IsThreadSafe
 		{
 			get {
-				return true;
+				return false;
 			}
 		}
 
