@@ -83,15 +83,13 @@ namespace WelmeLio.Core.Architecture.Logging.Direct.Listener
 		}
 
 		/// <summary>
-		///   Output the text plus a newline at the end with the last recorded category.
+		///   Output the text plus a newline at the end with the given category.
 		/// </summary>
 		public override void WriteLine(string message, string category)
 		{
 			_sbBuffer.Append(message);
 			if (_sbBuffer.Length > 0) {
-				// The category argument passed to this method is not used; _strLastCategory is
-				// used instead.
-				AppLog.Output.Write(_sbBuffer.ToString(), _strLastCategory, MessageType.DebugTrace);
+				AppLog.Output.Write(_sbBuffer.ToString(), category, MessageType.DebugTrace);
 				_sbBuffer.Length = 0;
 				_strLastCategory = String.Empty;
 			}
