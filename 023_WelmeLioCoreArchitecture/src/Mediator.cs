@@ -205,6 +205,7 @@ namespace WelmeLio.Core.Architecture
 				Func<object, TMessage, bool> action = null;
 
 				// Allow a listener to handle a message and return true.
+				listTargets = new List<Receiver>(listTargets);
 				for (var i = 0; i < listTargets.Count; i++)
 				{
 					action = listTargets[i].GetAction<TMessage>(sender);
@@ -239,6 +240,7 @@ namespace WelmeLio.Core.Architecture
 				TMessage message = default(TMessage);
 
 				// Allow a listener to handle a message and return true.
+				listTargets = new List<Receiver>(listTargets);
 				for (var i = 0; i < listTargets.Count; i++)
 				{
 					// A receiver whose filter rejects this sender gets null and is skipped without
@@ -322,6 +324,7 @@ namespace WelmeLio.Core.Architecture
 				Func<object, TMessage, bool> action = null;
 				TMessage message = default(TMessage);
 
+				listTargets = new List<Receiver>(listTargets);
 				for (var i = 0; i < listTargets.Count; i++)
 				{
 					action = listTargets[i].GetAction<TMessage>(sender);

@@ -142,8 +142,9 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
                 //  Process Recipients
                 Func<object, TMessage, bool> async = null;
 
-                // Indexed loop without a copy; a handler that registers or unregisters during the
-                // send shifts the indices.
+                // A copy is walked, so a handler that registers or unregisters during the send
+                // does not shift the indices.
+                messageTargets = new List<Receiver>(messageTargets);
                 for (int i = 0; i < messageTargets.Count; ++i)
                 {
                     async = messageTargets[i].GetAction<TMessage>(sender);
@@ -182,6 +183,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
                 TMessage objMessage = (TMessage)null;
 
                 //  Process Recipients
+                colTargets = new List<Receiver>(colTargets);
                 for (int i = 0; i < colTargets.Count; ++i)
                 {
                     Func<object, TMessage, bool> async = colTargets[i].GetAction<TMessage>(sender);
@@ -220,6 +222,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
             if (_dictListeners.TryGetValue(messageType, out colTargets))
             {
                 //  Process Recipients
+                colTargets = new List<Receiver>(colTargets);
                 for (int i = 0; i < colTargets.Count; ++i)
                 {
                     Func<object, TMessage, bool> async = colTargets[i].GetAction<TMessage>(sender);
@@ -255,6 +258,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
                 TMessage objMessage = (TMessage)null;
 
                 //  Process Recipients
+                colTargets = new List<Receiver>(colTargets);
                 for (int i = 0; i < colTargets.Count; ++i)
                 {
                     Func<object, TMessage, bool> async = colTargets[i].GetAction<TMessage>(sender);
