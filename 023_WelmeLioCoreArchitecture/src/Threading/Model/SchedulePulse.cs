@@ -23,7 +23,7 @@ namespace WelmeLio.Core.Architecture.Threading.Model
 
 		public int TimeUntilNextRun(DateTime dtAnchor)
 		{
-			return (int)(GetStartTime(dtAnchor) - DateTime.Now).TotalMilliseconds;
+			return (int)Math.Min(int.MaxValue, (GetStartTime(dtAnchor) - DateTime.Now).TotalMilliseconds);
 		}
 
 		public bool IsRunable()
