@@ -228,6 +228,7 @@ namespace WelmeLio.Core.WPFGUI.Services.Messenging
       if (_dictListeners.TryGetValue(_recieverType, out targetsList))
       {
         Func<object, TMessage, bool> recipientAction = null;
+        targetsList = new List<Receiver>(targetsList);
         for (var i = 0; i < targetsList.Count; i++)
         {
           recipientAction = targetsList[i].GetAction<TMessage>();
@@ -251,6 +252,7 @@ namespace WelmeLio.Core.WPFGUI.Services.Messenging
       {
         Func<object, TMessage, bool> recipientAction = null;
         TMessage message = default(TMessage);
+        targetsList = new List<Receiver>(targetsList);
         for (var i = 0; i < targetsList.Count; i++)
         {
           recipientAction = targetsList[i].GetAction<TMessage>();
@@ -276,6 +278,7 @@ namespace WelmeLio.Core.WPFGUI.Services.Messenging
 
       if (_dictListeners.TryGetValue(_recieverType, out targetsList))
       {
+        targetsList = new List<Receiver>(targetsList);
         for (var i = 0; i < targetsList.Count; i++)
         {
           var recipientAction = targetsList[i].GetAction<TMessage>();
@@ -299,6 +302,7 @@ namespace WelmeLio.Core.WPFGUI.Services.Messenging
       {
         Func<object, TMessage, bool> recipientAction = null;
         TMessage message = default(TMessage);
+        targetsList = new List<Receiver>(targetsList);
         for (var i = 0; i < targetsList.Count; i++)
         {
           recipientAction = targetsList[i].GetAction<TMessage>();
