@@ -40,15 +40,17 @@ namespace WelmeLio.ApplicationCore.Common.Local
         }
 
         /// <summary>
-        /// A missing option or a failed conversion returns tDefault; a missing option gives null to
-        /// ChangeType, which yields default(T) for reference types instead.
+        /// A missing option or a failed conversion returns tDefault.
         /// </summary>
         public T GetOptionValue<T>(string strOptionName, T tDefault)
         {
             try
             {
                 string strValue = string.Empty;
-                _dictOptions.TryGetValue(strOptionName, out strValue);
+                if(!_dictOptions.TryGetValue(strOptionName, out strValue))
+                {
+                    return tDefault;
+                }
 
                 return (T) Convert.ChangeType(strValue, typeof(T));
             } catch
