@@ -66,8 +66,8 @@ namespace WelmeLio.ApplicationCore.Common.Local
                 return;
             }
 
-            // The match is not anchored, so an argument such as "a/b" also counts as option b.
-            Regex rOptions = new Regex(@"/(?<opt>\w+)(:(?<value>.*))?",
+            // The match is anchored, so only an argument that starts with '/' is an option.
+            Regex rOptions = new Regex(@"^/(?<opt>\w+)(:(?<value>.*))?",
                                        RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
             Match mtLook;
