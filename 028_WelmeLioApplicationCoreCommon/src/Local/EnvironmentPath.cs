@@ -8,11 +8,12 @@ namespace WelmeLio.ApplicationCore.Common.Local
 {
     /// <summary>
     /// The PATH entries as a case-insensitive set, so entries differing only in case collapse into
-    /// one and order is not kept.
+    /// one; a list keeps their order.
     /// </summary>
     public class EnvironmentPath : IEnumerable<string>
     {
         private readonly HashSet<string> _hsPaths = new HashSet<string>(StringComparer.CurrentCultureIgnoreCase);
+        private readonly List<string> _lstPaths = new List<string>();
 
         public EnvironmentPath()
         {
@@ -24,9 +25,9 @@ namespace WelmeLio.ApplicationCore.Common.Local
             foreach(string strTest in astrPath)
             {
                 strPath = strTest.Trim();
-                if(IsValidPath(strPath) == true)
+                if(IsValidPath(strPath) == true && _hsPaths.Add(strPath) == true)
                 {
-                    _hsPaths.Add(strPath);
+                    _lstPaths.Add(strPath);
                 }
             }
         }
@@ -40,7 +41,10 @@ namespace WelmeLio.ApplicationCore.Common.Local
             string strPath = strNewPath.Trim();
             if(IsValidPath(strPath) == true)
             {
-                _hsPaths.Add(strPath);
+                if(_hsPaths.Add(strPath) == true)
+                {
+                    _lstPaths.Add(strPath);
+                }
             }
             else
             {
@@ -58,7 +62,10 @@ namespace WelmeLio.ApplicationCore.Common.Local
         /// </summary>
         public void Remove(string strPath)
         {
-            _hsPaths.Remove(strPath);
+            if(_hsPaths.Remove(strPath) == true)
+            {
+                _lstPaths.RemoveAll(p => string.Equals(p, strPath, StringComparison.CurrentCultureIgnoreCase));
+            }
         }
 
         /// <summary>
@@ -69,7 +76,7 @@ namespace WelmeLio.ApplicationCore.Common.Local
         {
             StringBuilder sbPath = new StringBuilder();
 
-            foreach(string strPath in _hsPaths)
+            foreach(string strPath in _lstPaths)
             {
                 if(sbPath.Length > 0)
                 {
@@ -83,12 +90,12 @@ namespace WelmeLio.ApplicationCore.Common.Local
 
         public IEnumerator<string> GetEnumerator()
         {
-            return _hsPaths.GetEnumerator();
+            return _lstPaths.GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            return _hsPaths.GetEnumerator();
+            return _lstPaths.GetEnumerator();
         }
 
         private bool IsValidPath(string strPath)
