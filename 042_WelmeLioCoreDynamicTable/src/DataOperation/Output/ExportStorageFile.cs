@@ -70,9 +70,9 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Output
       }
       catch( Exception )
       {
-        // Any failure in the swap marks the export as failed so the finally block removes the
-        // temporary file, then the exception is rethrown.
-        bSucessful = false;
+        // A failure in the swap is rethrown. The finally block removes the temporary file only
+        // while the old file is still there; once that is gone the temporary file is the only copy.
+        bSucessful = !File.Exists( _strFileName );
         throw;
       }
       finally
