@@ -255,12 +255,12 @@ namespace WelmeLio.Core.Logging.Components
 		}
 
 		/// <summary>
-		/// Only Hours are written, so whole days are dropped; for example, 1 day and 2 hours prints
-		/// as "02:...".
+		/// Whole days are folded into the hours, so 1 day and 2 hours prints as "26:..."; the
+		/// milliseconds always take three digits.
 		/// </summary>
 		public void Write( TimeSpan tsValue )
 		{
-			_sbBuffer.AppendFormat( "{0:00}:{1:00}:{2:00}.{3:00}", tsValue.Hours, tsValue.Minutes, tsValue.Seconds, tsValue.Milliseconds );
+			_sbBuffer.AppendFormat( "{0:00}:{1:00}:{2:00}.{3:000}", (long)tsValue.Days * 24 + tsValue.Hours, tsValue.Minutes, tsValue.Seconds, tsValue.Milliseconds );
 		}
 
 		#endregion
