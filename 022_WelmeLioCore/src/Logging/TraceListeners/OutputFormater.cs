@@ -99,9 +99,15 @@ namespace WelmeLio.Core.Logging.TraceListeners
 				// Ignore any blank lines - this copes with the trailing lines because they'll just be blank
 				strLine = astrLines[ i ];
 				// Skipping empty pieces means blank lines inside a message are dropped, not
-				// reproduced.
+				// reproduced; a break still closes an open line.
 				if ( strLine.Length <= 0 )
+				{
+					if ( i < astrLines.Length - 1 )
+					{
+						_LineClose();
+					}
 					continue;
+				}
 
 				// Open the line, which triggers the stamp - is this the first line we've written?
 				if ( _LineOpen( !bLineOpened, strCategory ) )
