@@ -32,12 +32,12 @@ namespace WelmeLio.Core.Logging.TraceListeners
 		#region Properties
 
 		/// <summary>
-		/// This reports true, so Trace calls it without taking its global lock, and the
-		/// unsynchronised formatter may be reached by several threads at once.
+		/// This reports false, so Trace takes its global lock around each call into the
+		/// unsynchronised formatter.
 		/// </summary>
 		public override bool IsThreadSafe
 		{
-			get { return true; }
+			get { return false; }
 		}
 
 		#endregion
