@@ -27,12 +27,12 @@ namespace WelmeLio.Core.Logging.TraceListeners
 		#region Properties
 
 		/// <summary>
-		/// This reports true, so Trace skips its global lock even though the shared buffer and
-		/// category are not locked here.
+		/// This reports false, so Trace takes its global lock around each call into the shared
+		/// buffer and category.
 		/// </summary>
 		public override bool IsThreadSafe
 		{
-			get { return true; }
+			get { return false; }
 		}
 
 		#endregion
