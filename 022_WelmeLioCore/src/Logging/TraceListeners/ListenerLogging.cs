@@ -69,17 +69,13 @@ namespace WelmeLio.Core.Logging.TraceListeners
 			}
 		}
 
-		/// <summary>
-		/// The category passed to this call is ignored; only a category buffered by an earlier
-		/// Write is used.
-		/// </summary>
 		public override void WriteLine( string message, string category )
 		{
 			_sbBuffer.Append( message );
 
 			if ( _sbBuffer.Length > 0 )
 			{
-				Logging.Write( _sbBuffer.ToString(), _strLastCategory, MessageType.DebugTrace );
+				Logging.Write( _sbBuffer.ToString(), category, MessageType.DebugTrace );
 				_sbBuffer.Length = 0;
 				_strLastCategory = string.Empty;
 			}
