@@ -191,6 +191,7 @@ namespace WelmeLio.Core.Architecture
 
                 // Newer registrations sit at index 0, so the most recently registered recipient
                 // gets the first chance to handle the message.
+                listTargets = new List<Receiver>(listTargets);
                 for (int i = 0; i < listTargets.Count; i++)
                 {
                     funcCallback = listTargets[i].GetAction<TMessage>(sender);
@@ -219,6 +220,7 @@ namespace WelmeLio.Core.Architecture
                 Func<object, TMessage, bool> funcCallback = null;
                 TMessage message = default(TMessage);
 
+                listTargets = new List<Receiver>(listTargets);
                 for (int i = 0; i < listTargets.Count; i++)
                 {
                     funcCallback = listTargets[i].GetAction<TMessage>(sender);
@@ -257,6 +259,7 @@ namespace WelmeLio.Core.Architecture
             {
                 Func<object, TMessage, bool> funcCallback = null;
 
+                listTargets = new List<Receiver>(listTargets);
                 for (int i = 0; i < listTargets.Count; i++)
                 {
                     funcCallback = listTargets[i].GetAction<TMessage>(sender);
@@ -286,6 +289,7 @@ namespace WelmeLio.Core.Architecture
                 Func<object, TMessage, bool> funcCallback = null;
                 TMessage message = default(TMessage);
 
+                listTargets = new List<Receiver>(listTargets);
                 for (int i = 0; i < listTargets.Count; i++)
                 {
                     funcCallback = listTargets[i].GetAction<TMessage>(sender);
