@@ -32,7 +32,7 @@ namespace WelmeLio.Core.Threading.Model
 			{
 			DateTime dtStart = new DateTime();
 			dtStart = GetStartTime(dtAnchor);
-			return (Int32)(dtStart - DateTime.Now).TotalMilliseconds;
+			return (Int32)Math.Min(Int32.MaxValue, (dtStart - DateTime.Now).TotalMilliseconds);
 			}
 
 		public Boolean IsRunable()
