@@ -125,7 +125,8 @@ namespace WelmeLio.Core.Threading.Model
 				for (Int32 intIndex = 0; intIndex < m_lstSchedules.Count; intIndex++)
 					{
 					jfChild = m_lstSchedules[intIndex];
-					intResult = Math.Min(intResult, jfChild.TimeUntilNextRun(dtAnchor));
+					if (jfChild.IsRunable())
+						{ intResult = Math.Min(intResult, jfChild.TimeUntilNextRun(dtAnchor)); }
 					}
 				return intResult;
 				}
