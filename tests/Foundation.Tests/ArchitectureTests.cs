@@ -40,6 +40,26 @@ namespace Foundation.Tests
             Assert.False(mediator.SendOne(sender, new Ping { Value = 1 }));
         }
 
+        private class Pong : IParameter
+        {
+        }
+
+        [Fact]
+        public void Mediator_SendAll_reaches_every_receiver_when_one_unregisters_itself()
+        {
+            var mediator = Mediator.Messenger;
+            var first = new object();
+            var second = new object();
+            int calls = 0;
+
+            mediator.Register<Pong>(second, (s, m) => { calls++; return true; });
+            mediator.Register<Pong>(first, (s, m) => { calls++; mediator.UnRegister(first); return true; });
+
+            Assert.Equal(2, mediator.SendAll(this, new Pong()));
+            Assert.Equal(2, calls);
+            mediator.UnRegister(second);
+        }
+
         [Fact]
         public void SettingStore_saves_and_reads_back_values_by_path()
         {
