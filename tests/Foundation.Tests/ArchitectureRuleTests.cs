@@ -76,6 +76,27 @@ namespace Foundation.Tests
         }
 
         [Fact]
+        public void AnEmptyBranchDoesNotSwallowTheSettingsSavedAfterIt()
+        {
+            string file = Path.Combine(_dir, "empty.settings");
+            var store = new SettingStore(file);
+            store.AddPath("View/Position");
+            store.SetValue("Width", 5);
+            store.Save();
+
+            Assert.Equal(5, new SettingStore(file).GetValue<int>("Width", 0));
+        }
+
+        [Fact]
+        public void TimeSpanIsWrittenWithItsDaysAndThreeDigitMilliseconds()
+        {
+            var builder = new LogMessageBuilder(MessageType.Information);
+            builder.Write(new TimeSpan(1, 2, 3, 4, 5));
+
+            Assert.Equal("26:03:04.005", builder.ToLogMessage().Message);
+        }
+
+        [Fact]
         public void BranchCannotTakeAValueAndWrongTypeGivesDefault()
         {
             var store = new SettingStore(Path.Combine(_dir, "branch.settings"));
