@@ -38,6 +38,15 @@ namespace AppCore.Tests
             Assert.Equal("a b", commandLine.GetOptionValue("t"));
         }
 
+        [Fact]
+        public void EntryHoldingSlashesStaysOneEntry()
+        {
+            var commandLine = new CommandLineParsed(new[] { "Source/news", "/S:Yes" });
+
+            Assert.Equal(new[] { "Source/news" }, commandLine.Entries);
+            Assert.Equal(1, commandLine.OptionCount);
+        }
+
         [Theory]
         [InlineData("/R:12", 12)]
         [InlineData("/R:abc", 3)]
