@@ -59,14 +59,15 @@ namespace WelmeLio.Core.Data.Model.Structure
             return tItem;
         }
         /// <summary>
-        /// This is an iterator, so nothing is created until the result is enumerated, and only as
-        /// far as it is enumerated. Names are split on commas and trimmed; a name that trims to
-        /// empty reaches CreateItem and the empty-name check.
+        /// Every name is created and added before this returns; the result lists each item in
+        /// order. Names are split on commas and trimmed; a name that trims to empty reaches
+        /// CreateItem and the empty-name check.
         /// </summary>
         public IEnumerable<TItem> AddNames(string strNames)
         {
             int intCount = 0;
             string[] lstNames = strNames.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            List<TItem> lstItems = new List<TItem>();
             foreach (string strName in lstNames)
             {
                 string strGiveName = strName.Trim();
@@ -81,8 +82,9 @@ namespace WelmeLio.Core.Data.Model.Structure
                     _Add(tItem);
                     intCount++;
                 }
-                yield return tItem;
+                lstItems.Add(tItem);
             }
+            return lstItems;
         }
         /// <summary>
         /// Remove an item by name
