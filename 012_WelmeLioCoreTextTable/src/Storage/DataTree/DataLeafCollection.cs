@@ -255,12 +255,12 @@ namespace WelmeLio.Core.TextTable.Storage.DataTree
             {
                 _bRenaming = true;
 
-                // A case-insensitive match counts as a clash, and that includes the node itself,
-                // so a rename that only changes case is rejected.
+                // A case-insensitive match counts as a clash unless it is the node itself, so a
+                // rename that only changes case is allowed.
                 int intFind = _FindLocation(strName);
                 int intFrom;
 
-                if (intFind >= 0)
+                if (intFind >= 0 && _lstItems[intFind] != flChanged)
                 {
                     throw new ArgumentOutOfRangeException("The name '" + strName + "' already exists in this folder.");
                 }
@@ -270,8 +270,8 @@ namespace WelmeLio.Core.TextTable.Storage.DataTree
                 _lstItems.RemoveAt(intFrom);
                 flChanged._SetName(strName);
 
-                // A found name has already thrown; the renamed item is reinserted at its
-                // original position so insertion order is kept.
+                // A clash with another node has already thrown; the renamed item is reinserted at
+                // its original position so insertion order is kept.
                 intFind = intFrom;
 
                 if (intFind > intFrom)
