@@ -323,9 +323,9 @@ namespace WelmeLio.Core.Data.Model.Structure {
 				try {
 					_bRenaming = true;
 
-					// A name already present, including the same name in other case, is rejected
-					// before anything moves.
-					if (intLocation >= 0)
+					// A name already present on another node, including the same name in other
+					// case, is rejected before anything moves.
+					if (intLocation >= 0 && _lstItems[intLocation] != flChanged)
 						throw new ArgumentOutOfRangeException("The name '" + tItem + "' already exists in this folder.");
 
 					// The node still holds the old name here, so this finds its current slot.
@@ -340,7 +340,8 @@ namespace WelmeLio.Core.Data.Model.Structure {
 					// The insertion point was found before the removal; a slot after the old one
 					// shifts down by one. Old 1 in [a,b,d], new "c" gives ~2 then 2-1=1... after
 					// removal [a,d], so "c" goes at index 1.
-					intLocation = ~intLocation;
+					if (intLocation < 0)
+						intLocation = ~intLocation;
 					if (intLocation > intOldLocation)
 						intLocation--;
 
