@@ -161,9 +161,9 @@ namespace WelmeLio.Core.Architecture.Loader
 		/// </summary>
 		private Type FindEndsWith(string strName)
 		{
-			// This is a linear, case-sensitive suffix match, and the first hit in sorted order
-			// wins. For example, "Sink" matches "A.FileSink" before "B.Sink".
-			int intIndex = _lstNames.FindIndex(str => str.EndsWith(strName));
+			// This is a linear, case-sensitive suffix match on whole name parts, and the first hit
+			// in sorted order wins. For example, "Sink" matches "B.Sink" but not "A.FileSink".
+			int intIndex = _lstNames.FindIndex(str => str.EndsWith(strName) && (str.Length == strName.Length || str[str.Length - strName.Length - 1] == '.' || str[str.Length - strName.Length - 1] == '+'));
 			if (intIndex != -1)
 				return _lstTypes[intIndex];
 
