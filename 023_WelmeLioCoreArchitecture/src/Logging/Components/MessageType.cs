@@ -30,13 +30,13 @@ namespace WelmeLio.Core.Architecture.Logging.Components
         All = Critical | Error | Warning | Information | Activity | Verbose | DebugTrace,
 
         /// <summary>
-        /// Diverse and Debug have the same bits (Critical, Error, Warning), so they compare equal.
+        /// Diverse is Critical, Error and Warning.
         /// </summary>
         Diverse = Critical | Error | Warning,
         /// <summary>
         /// Action combines Information and Activity, value 0x18.
         /// </summary>
         Action = Information | Activity,
-        Debug = Critical | Error | Warning
+        Debug = Verbose | DebugTrace
     }
 }
