@@ -29,12 +29,12 @@ namespace WelmeLio.Core.Architecture.SettingsSpecialised
       }
 
       /// <summary>
-      /// A missing setting reads as an empty string, which Split returns as one empty item, not an
-      /// empty array.
+      /// A missing setting or an empty array written reads back as an empty array.
       /// </summary>
       public static string[] StringArrayRead(this Setting ssSettings, string strName, char cSeparator)
       {
-         return ssSettings.GetValue<string>(strName, string.Empty).Split(cSeparator);
+         string strValue = ssSettings.GetValue<string>(strName, string.Empty);
+         return strValue.Length == 0 ? new string[0] : strValue.Split(cSeparator);
       }
    }
 }
