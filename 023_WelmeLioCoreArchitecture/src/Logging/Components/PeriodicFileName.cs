@@ -163,14 +163,14 @@ namespace WelmeLio.Core.Architecture.Logging.Components
     } // end public function MakeFilePath
 
     /// <summary>
-    /// Returns the ticks at the start of the current period. For the Year period, month and day
-    /// stay 0, which DateTime rejects, so that case throws.
+    /// Returns the ticks at the start of the current period. Month and day the period does not
+    /// use stay 1.
     /// </summary>
     public Int64 GetStamp()
     {
       Int32 intYear = 0;
-      Int32 intMonth = 0;
-      Int32 intDay = 0;
+      Int32 intMonth = 1;
+      Int32 intDay = 1;
       Int32 intHour = 0;
 
       DateTime dtNow = DateTime.Now;
@@ -248,8 +248,9 @@ namespace WelmeLio.Core.Architecture.Logging.Components
       if ( mtcName.Success == true )
       {
         intYear = GetGroupValue(mtcName, "year");
-        intMonth = GetGroupValue(mtcName, "month");
-        intDay = GetGroupValue(mtcName, "day");
+        // An absent month or day is taken as 1.
+        intMonth = mtcName.Groups["month"].Success ? GetGroupValue(mtcName, "month") : 1;
+        intDay = mtcName.Groups["day"].Success ? GetGroupValue(mtcName, "day") : 1;
         intHour = GetGroupValue(mtcName, "hour");
 
         try

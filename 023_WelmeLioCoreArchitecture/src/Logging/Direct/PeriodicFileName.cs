@@ -183,8 +183,8 @@ namespace WelmeLio.Core.Architecture.Logging.Direct
 		{
 			DateTime dtNow = DateTime.Now;
 			int intYear = 0;
-			int intMonth = 0;
-			int intDay = 0;
+			int intMonth = 1;
+			int intDay = 1;
 			int intHour = 0;
 
 			intYear = dtNow.Year;
@@ -208,8 +208,8 @@ namespace WelmeLio.Core.Architecture.Logging.Direct
 					break;
 			}
 
-			// Fields not used by the period stay 0; monthly example: March 2008 gives new
-			// DateTime(2008, 3, 0, 0, 0, 0).
+			// Fields not used by the period keep their initial values; monthly example: March
+			// 2008 gives new DateTime(2008, 3, 1, 0, 0, 0).
 			DateTime dtStamp = new DateTime(intYear, intMonth, intDay, intHour, 0, 0);
 			return dtStamp.Ticks;
 		}
@@ -277,12 +277,11 @@ namespace WelmeLio.Core.Architecture.Logging.Direct
 			mtcMain = reTst.Match(strFileName);
 			if (mtcMain.Success) {
 				intYear = GetGroupValue(mtcMain, "year");
-				intMonth = GetGroupValue(mtcMain, "month");
-				intDay = GetGroupValue(mtcMain, "day");
+				// An absent month or day is taken as 1; an absent hour reads as 0.
+				intMonth = mtcMain.Groups["month"].Success ? GetGroupValue(mtcMain, "month") : 1;
+				intDay = mtcMain.Groups["day"].Success ? GetGroupValue(mtcMain, "day") : 1;
 				intHour = GetGroupValue(mtcMain, "hour");
 				try {
-					// Missing parts come back from GetGroupValue as 0, and DateTime rejects month
-					// or day 0, so yearly or monthly names fall through to MinValue.
 					return new DateTime(intYear, intMonth, intDay, intHour, 0, 0);
 				}
 				catch {
