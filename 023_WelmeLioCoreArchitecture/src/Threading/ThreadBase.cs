@@ -576,6 +576,8 @@ namespace WelmeLio.Core.Architecture.Threading
             catch( Exception e )
             {
                 LastError = e;
+                if( e is ThreadAbortException )
+                    Thread.ResetAbort();
             }
             _atLastAction.Mark();
 
