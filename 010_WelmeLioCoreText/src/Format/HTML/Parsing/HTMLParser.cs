@@ -252,7 +252,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Parsing
 		{
 			if (elementProcess is HTMLElementOpen)
 			{
-				if (TagFormat.HasClose(elementProcess.NameID)) _tagStack.Push(elementProcess);
+				if (elementProcess.Structure != StructureType.TagSingle && TagFormat.HasClose(elementProcess.NameID)) _tagStack.Push(elementProcess);
 			}
 		}
 
