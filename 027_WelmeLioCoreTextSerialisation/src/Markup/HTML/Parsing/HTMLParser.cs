@@ -146,9 +146,9 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Parsing
 		}
 		protected override void PreProcessElement(HTMLElement elementProcess)
 		{
-			// Only tags that TagFormat says have a close tag are pushed, so void tags never stay
-			// on the stack.
-			if (elementProcess is HTMLElementOpen && TagFormat.HasClose(elementProcess.NameID))
+			// Only tags that TagFormat says have a close tag are pushed, so void tags and
+			// self-closed tags never stay on the stack.
+			if (elementProcess is HTMLElementOpen && elementProcess.Structure != StructureType.TagSingle && TagFormat.HasClose(elementProcess.NameID))
 				_tagStack.Push(elementProcess);
 		}
 		protected override void PostProcessElement(HTMLElement elementProcess)
