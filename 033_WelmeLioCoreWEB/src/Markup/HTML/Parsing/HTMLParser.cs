@@ -245,9 +245,9 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Parsing {
 
 		protected override void PreProcessElement( HTMLElement elementProcess ) {
 			if ( elementProcess is HTMLElementOpen ) {
-				if ( TagFormat.HasClose( elementProcess.NameID ) ) {
-					// Only tags that take a closing tag are pushed; void tags such as img never
-					// stay on the stack.
+				if ( elementProcess.Structure != StructureType.TagSingle && TagFormat.HasClose( elementProcess.NameID ) ) {
+					// Only tags that take a closing tag are pushed; void tags such as img and
+					// self-closed tags never stay on the stack.
 					this._tagStack.Push( elementProcess );
 				}
 			}
