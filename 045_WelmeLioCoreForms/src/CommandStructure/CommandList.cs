@@ -182,6 +182,8 @@ namespace WelmeLio.Core.Forms.CommandStructure
                 if (intToRemove > 0)
                 {
                     _lstCommands.RemoveRange(intFrom, intToRemove);
+                    // A save point among the removed commands can no longer be reached.
+                    if (_intStorageMarker >= intFrom) _intStorageMarker = int.MinValue;
                     _lstCommands.TrimExcess();
                 }
             }
