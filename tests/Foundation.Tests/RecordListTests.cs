@@ -3,15 +3,17 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using WelmeLio.Core.Collections.IDCollection;
+using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Collections.List.Record;
 using WelmeLio.Core.Collections.List.Record.Interface;
+using WelmeLio.Core.Collections.TreeNamed;
 using Xunit;
 
 namespace Foundation.Tests
 {
     public class RecordListTests
     {
-        public class Item : IListItem<int>
+        public class Item : IListItem<int>, INamedItem
         {
             private string _name;
             public Item(int id, string name) { ID = id; _name = name; }
@@ -30,6 +32,32 @@ namespace Foundation.Tests
         }
 
         private static int[] Ids(IEnumerable<Item> items) { return items.Select(i => i.ID).ToArray(); }
+
+        private class NamedItems : NamedItemCollection<int, Item>
+        {
+            protected override Item CreateItem(string strName) { return new Item(Count + 1, strName); }
+        }
+
+        [Fact]
+        public void AddNamesAddsEveryNameWithoutReadingTheResult()
+        {
+            var list = new NamedItems();
+            list.AddNames("b, a,b");
+            Assert.Equal(2, list.Count);
+            Assert.True(list.ContainsName("a"));
+        }
+
+        [Fact]
+        public void TreeLeafCanBeRenamedToItsOwnNameInOtherCase()
+        {
+            var root = new TreeRoot<string>("root");
+            root.Children.Add("alpha");
+            var leaf = root.Children.Add("docs");
+            leaf.Name = "Docs";
+            Assert.Equal("Docs", leaf.Name);
+            Assert.Same(leaf, root.Children.Find("docs"));
+            Assert.Equal(2, root.Children.Count);
+        }
 
         [Fact]
         public void ListIndexFollowsInsertRemoveAndMove()
