@@ -1,0 +1,61 @@
+using System.Linq;
+using WelmeLio.Core.ActionUndoStructure;
+using WelmeLio.Core.ActionUndoStructure.Interfaces;
+using WelmeLio.Core.Measurement.Distance;
+using WelmeLio.Core.Measurement.Heat;
+using WelmeLio.Core.Measurement.Heat.Units;
+using WelmeLio.Core.Shared;
+using WelmeLio.Core.WEB.Parser;
+using Xunit;
+
+namespace Foundation.Tests
+{
+    public class CoreTests
+    {
+        private class Step : IActionUndo
+        {
+            public void Undo() { }
+            public void Redo() { }
+        }
+
+        [Fact]
+        public void UndoListLeavesTheSavedStateOnceItsActionsAreReplaced()
+        {
+            var stack = new ActionUndoBroker().UndoStack;
+            stack.Push(new Step());
+            stack.Push(new Step());
+            stack.SetStorageMarker();
+            stack.Undo();
+            stack.Push(new Step());
+            Assert.False(stack.AtStorageMarker());
+        }
+
+        [Fact]
+        public void ParseHtmlYieldsTextAfterTheLastTagAndToleratesATrailingBracket()
+        {
+            var texts = new ParseHTML().ProcessPage("<p>a</p>tail").Where(t => t.Type == ParseHTML.TagType.Text).Select(t => t.TagText).ToList();
+            Assert.Equal(new[] { "a", "tail" }, texts);
+            Assert.Equal(3, new ParseHTML().ProcessPage("<b>x<").Count());
+        }
+
+        private enum Shade { Red = 1, Crimson = 1, Blue = 2 }
+
+        [Fact]
+        public void EnumLookupTakesAnEnumWithSharedValues()
+        {
+            var lookup = new EnumLookup<Shade>(Shade.Red);
+            Assert.Equal(Shade.Blue, lookup.Parse("blue"));
+        }
+
+        [Fact]
+        public void MeasurementsCompareWithOtherObjectsAndNull()
+        {
+            var temperature = new Temperature<Celsius>(20);
+            Assert.False(temperature.Equals("20"));
+            Assert.False(temperature == null);
+            Assert.True(temperature != null);
+            Assert.False(new Length<WelmeLio.Core.Measurement.Distance.Units.Metric.Meter>(2).Equals("2"));
+            Assert.True(LengthHelper.FromUnits(2, "cm").EqualsUnit(LengthHelper.FromUnits(2, "cm")));
+        }
+    }
+}
