@@ -74,7 +74,7 @@ public class MRUEntry : IComparable<MRUEntry>
 
     public override int GetHashCode()
     {
-        return (_strFileName != null) ? _strFileName.GetHashCode() : 0;
+        return (_strFileName != null) ? StringComparer.OrdinalIgnoreCase.GetHashCode(_strFileName) : 0;
     }
 
     public override bool Equals(object? obj)
