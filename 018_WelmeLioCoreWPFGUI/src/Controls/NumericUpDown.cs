@@ -1757,6 +1757,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
             }
 
             _textBox.SelectedText = insertion ?? string.Empty;
+            _textBox.Select(_textBox.SelectionStart + _textBox.SelectionLength, 0);
         }
 
         /// <summary>
