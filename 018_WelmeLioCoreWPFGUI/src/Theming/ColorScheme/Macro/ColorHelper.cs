@@ -146,9 +146,9 @@ namespace WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro
             Model.HSL hsl = TransformColor.ColorToHSL(colorBackGround);
             Model.HSL hslText = TransformColor.ColorToHSL(inColor);
 
-            // Background saturation only picks the first direction; the loop reverses it whenever
+            // Background luminance only picks the first direction; the loop reverses it whenever
             // contrast drops.
-            double step = (hsl.Saturation < 0.5) ? (GAUSSIAN_SPREAD) : -0.15;
+            double step = (hsl.Luminance < 0.5) ? (GAUSSIAN_SPREAD) : -0.15;
             // Contrast is measured with the text made opaque, while the returned colour keeps
             // inColor's alpha.
             double difference = DiffContrast(colorBackGround, TransformColor.HSLtoColor(hslText, 255));
