@@ -29,7 +29,7 @@ namespace WelmeLio.Core.Data.Persistance.Direct.Extensions
 		{
 			if (objSource != null)
 			{
-				try { return Convert.ChangeType(objSource, typeReturn, CultureInfo.InvariantCulture); }
+				try { return Convert.ChangeType(objSource, Nullable.GetUnderlyingType(typeReturn) ?? typeReturn, CultureInfo.InvariantCulture); }
 				catch { }
 			}
 
