@@ -61,7 +61,7 @@ namespace WelmeLio.Core.Data.Direct.Access
             Object objData = GetValue(intColumn);
 
             if (objData != null)
-            { try { return Convert.ChangeType(objData, typeReturn, CultureInfo.InvariantCulture); } catch (Exception) { } }
+            { try { return Convert.ChangeType(objData, Nullable.GetUnderlyingType(typeReturn) ?? typeReturn, CultureInfo.InvariantCulture); } catch (Exception) { } }
 
             return objNullValue;
         }

@@ -48,7 +48,7 @@ namespace WelmeLio.Core.Data.Direct.Extensions
         private static Object ConvertTo(Object objSource, Type typeReturn, Object objDefault)
         {
             if (objSource != null)
-            { try { return Convert.ChangeType(objSource, typeReturn, CultureInfo.InvariantCulture); } catch { } }
+            { try { return Convert.ChangeType(objSource, Nullable.GetUnderlyingType(typeReturn) ?? typeReturn, CultureInfo.InvariantCulture); } catch { } }
 
             return objDefault;
         }
