@@ -9,12 +9,12 @@ public static class CommandExecutorExtension
     #region Public Methods
 
     /// <summary>
-    /// The second argument is the row separator, so rows are split by the literal four characters
-    /// backslash r backslash n, not a line break.
+    /// The second argument is the row separator, so rows are split by a carriage return and line
+    /// feed.
     /// </summary>
     public static string ToString(this CommandExecutor ceSource)
     {
-        return ToString(ceSource, ",", "\\r\\n", string.Empty, true);
+        return ToString(ceSource, ",", "\r\n", string.Empty, true);
     }
 
     /// <summary>
