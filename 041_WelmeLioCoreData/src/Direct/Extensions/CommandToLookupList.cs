@@ -17,8 +17,7 @@ public static class CommandToLookupList
 
     public static LookupItemCollection<T> FromQuery<T>(DataSource dsData, string strSourceQuery, CommandType ctQueryType, string strCodeColumn, string strNameColumn)
     {
-        // The executor is not disposed here, unlike in DataListSource.
-        CommandExecutor quser = new(dsData, strSourceQuery, ctQueryType);
+        using CommandExecutor quser = new(dsData, strSourceQuery, ctQueryType);
         return FromCommand<T>(quser, strCodeColumn, strNameColumn);
     }
 
