@@ -220,6 +220,8 @@ namespace WelmeLio.Core.Collections.List.Record
 				foreach (TItem item in this._lstItems)
 				{
 					item.PropertyChanged -= this.ItemPropertyChanged;
+					// Emptying a filled collection is a change too.
+					intChanges++;
 				}
 				this._lstItems.Clear();
 				this._riIndex.Rebuild();
