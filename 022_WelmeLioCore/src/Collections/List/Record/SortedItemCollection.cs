@@ -512,9 +512,8 @@ namespace WelmeLio.Core.Collections.List.Record
 
 			bool bMoved = false;
 
-			// A single item is always in order; nIndex stays -1 and no Changed event is raised for
-			// it.
-			if (this._lstItems.Count > 1)
+			// A single item is always in order, so it is reported as changed in place.
+			if (this._lstItems.Count > 0)
 			{
 				nIndex = this._riIndex.GetIndex(item);
 				// The item is out of place only if its previous neighbour now sorts after it or
