@@ -1,10 +1,12 @@
 using System;
+using System.Data;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.IO;
 using System.Linq;
 using WelmeLio.Core.Data.CRM.Helper;
 using WelmeLio.Core.Data.Dialect.Common;
+using WelmeLio.Core.Data.Direct.Extensions;
 using WelmeLio.Core.Data.FactorySqLite;
 using WelmeLio.Core.Data.Helper;
 using WelmeLio.Core.Data.Macro;
@@ -70,6 +72,21 @@ namespace SQLite.Tests
             Assert.Equal("'2020-01-02  03:04:05 +00:30'", formatter.ToValue(new DateTimeOffset(2020, 1, 2, 3, 4, 5, TimeSpan.FromMinutes(30))));
             Assert.Equal("'2020-01-02  03:04:05 -00:30'", formatter.ToValue(new DateTimeOffset(2020, 1, 2, 3, 4, 5, TimeSpan.FromMinutes(-30))));
             Assert.Equal("'2020-01-02  03:04:05 -05:30'", formatter.ToValue(new DateTimeOffset(2020, 1, 2, 3, 4, 5, new TimeSpan(-5, -30, 0))));
+        }
+
+        [Fact]
+        public void CharLiteralDoublesAQuote()
+        {
+            Assert.Equal("''''", new FormatterValue(null).ToValue('\''));
+        }
+
+        [Fact]
+        public void NullableRowGetterReturnsTheStoredValue()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Count", typeof(long));
+            var row = table.Rows.Add(5L);
+            Assert.Equal(5, row.GetValue<int?>("Count", null));
         }
     }
 }
