@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using CollectionChangeAction = WelmeLio.Core.Collections.Constant.CollectionChangeAction;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Collections.List.Record;
@@ -127,6 +128,23 @@ namespace Foundation.Tests
             list.Find(3).Name = "z";
             Assert.Equal(3, list.IndexOf(3));
             Assert.Equal(0, list.IndexOf(2));
+        }
+
+        [Fact]
+        public void SortedListReportsALoneItemEditAndAnEmptyingLoad()
+        {
+            var list = new SortedItemCollection<int, Item>(new ByName());
+            list.Add(new Item(1, "m"));
+            var actions = new List<CollectionChangeAction>();
+            var properties = new List<string>();
+            list.CollectionChanged += (sender, args) => actions.Add(args.ChangeAction);
+            list.PropertyChanged += (sender, args) => properties.Add(args.PropertyName);
+
+            list.Find(1).Name = "n";
+            Assert.Contains(CollectionChangeAction.Changed, actions);
+
+            Assert.True(list.Load(new Item[0]));
+            Assert.Contains("Count", properties);
         }
 
         [Fact]
