@@ -24,7 +24,7 @@ namespace WelmeLio.Core.Text.Serialisation.Macro
 			IObjectAccessor objAccessFrom = AccessorCache.GetAccessorFromObject(objFrom);
 			object objTo = objAccessFrom.CreateInstance();
 			// A null from CreateInstance is returned as is, with nothing copied.
-			if (objTo != null) CopyProperties(objAccessFrom, objFrom, objAccessFrom, objTo);
+			if (objTo != null) objTo = CopyProperties(objAccessFrom, objFrom, objAccessFrom, objTo);
 			return objTo;
 		}
 

@@ -27,7 +27,7 @@ namespace WelmeLio.Core.Text.Serialisation.Mapper
             var objTo = objAccessFrom.CreateInstance();
 
             if (objTo != null)
-                CopyProperties(objAccessFrom, objFrom, objAccessFrom, objTo);
+                objTo = CopyProperties(objAccessFrom, objFrom, objAccessFrom, objTo);
 
             return objTo;
         }
@@ -40,7 +40,7 @@ namespace WelmeLio.Core.Text.Serialisation.Mapper
             // copying.
             T objTo = (T) objAccessTo.CreateInstance();
 
-            return (T) CopyPropertiesToTarget(objAccessFrom, objFrom, objAccessTo, objTo);
+            return (T) CopyProperties(objAccessFrom, objFrom, objAccessTo, objTo);
         }
 
         public static void CopyProperties(object objFrom, object objTo)
@@ -51,12 +51,7 @@ namespace WelmeLio.Core.Text.Serialisation.Mapper
             CopyProperties(objAccessFrom, objFrom, objAccessTo, objTo);
         }
 
-        private static void CopyProperties(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
-        {
-            CopyPropertiesToTarget(objAccessFrom, objFrom, objAccessTo, objTo);
-        }
-
-        private static object CopyPropertiesToTarget(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
+        private static object CopyProperties(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
         {
             foreach (var accessFrom in objAccessFrom)
             {

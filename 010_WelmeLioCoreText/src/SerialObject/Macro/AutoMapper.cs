@@ -31,7 +31,7 @@ namespace WelmeLio.Core.Text.SerialObject.Macro
 			if (objTo != null)
 			{
 				// CreateInstance may return null, in which case null is returned without copying.
-				CopyProperties(objAccess, objFrom, objAccess, objTo);
+				objTo = CopyProperties(objAccess, objFrom, objAccess, objTo);
 			}
 			return objTo;
 		}
@@ -43,9 +43,9 @@ namespace WelmeLio.Core.Text.SerialObject.Macro
 			T objRet;
 			IObjectAccessor objAccessTo = AccessorCache.GetAccessor(typeof(T));
 			//Create the Instance
-			objRet = (T)objAccessTo.CreateInstance();
+			object objNew = objAccessTo.CreateInstance();
 			//Copy to it
-			CopyProperties(objAccessFrom, objFrom, objAccessTo, objRet);
+			objRet = (T)CopyProperties(objAccessFrom, objFrom, objAccessTo, objNew);
 			return objRet;
 		}
 
@@ -58,7 +58,7 @@ namespace WelmeLio.Core.Text.SerialObject.Macro
 			CopyProperties(objAccessFrom, objFrom, objAccessTo, objTo);
 		}
 
-		private static void CopyProperties(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
+		private static object CopyProperties(IObjectAccessor objAccessFrom, object objFrom, IObjectAccessor objAccessTo, object objTo)
 		{
 			IValueAccessor objValAccessTo;
 			foreach (var objValAccessFrom in objAccessFrom)
@@ -113,6 +113,8 @@ namespace WelmeLio.Core.Text.SerialObject.Macro
 					}
 				}
 			}
+
+			return objTo;
 		}
 	}
 }
