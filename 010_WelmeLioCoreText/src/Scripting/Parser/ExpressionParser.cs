@@ -76,7 +76,9 @@ namespace WelmeLio.Core.Text.Scripting.Parser
             // Text after the last separator becomes the final member, e.g. "Bar" in "Foo.Bar".
             if (_sbBuffer.Length > 0)
             {
-                _expressionCurrent.MemberName = BufferClose();
+                var strName = BufferClose();
+                if (String.IsNullOrEmpty(_expressionCurrent.MemberName))
+                    _expressionCurrent.MemberName = strName;
             }
             if (!String.IsNullOrEmpty(_expressionCurrent.MemberName))
             {

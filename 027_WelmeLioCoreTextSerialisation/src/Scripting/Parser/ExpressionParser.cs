@@ -61,8 +61,11 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Parser {
             //	Clean up at the end
             if (_sbBuffer.Length > 0) {
                 // Text left in the buffer at the end becomes the last member name, as with "Name"
-                // in "Item.Name".
-                _expressionCurrent.MemberName = BufferClose();
+                // in "Item.Name"; a name already set by "(" is kept, so "Foo() " stays Foo.
+                var strName = BufferClose();
+                if (string.IsNullOrEmpty(_expressionCurrent.MemberName)) {
+                    _expressionCurrent.MemberName = strName;
+                }
             }
 
             if (!string.IsNullOrEmpty(_expressionCurrent.MemberName)) {
