@@ -43,9 +43,8 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
                 case ValueCode.UInt32:
                 case ValueCode.Int64:
                 case ValueCode.UInt64:
-                    // Integers use the current culture's ToString, unlike the float and decimal
-                    // cases below, which fix the invariant culture.
-                    textWriter.Write(objSource.ToString());
+                    // Integers use the invariant culture, like the float and decimal cases below.
+                    textWriter.Write(((IFormattable) objSource).ToString(null, CultureInfo.InvariantCulture));
                     break;
 
                 case ValueCode.Single:
