@@ -41,9 +41,8 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
                 case ValueCode.UInt32:
                 case ValueCode.Int64:
                 case ValueCode.UInt64:
-                    // Integer ToString uses the current culture; the invariant formatting used
-                    // elsewhere is not applied here.
-                    textWriter.Write(objSource.ToString());
+                    // Integers use the invariant culture, like the formatting used elsewhere.
+                    textWriter.Write(((IFormattable)objSource).ToString(null, CultureInfo.InvariantCulture));
                     break;
 
                 case ValueCode.Single:
