@@ -673,7 +673,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON
               break;
             }
           case NodeType.ExitArray:
-            if (objResult is ArrayList)
+            if (objResult is ArrayList && (valueParent == null || !typeof(ArrayList).IsAssignableFrom(valueParent.ReturnType.Type)))
             {
               objResult = ((ArrayList)objResult).ToArray(containerAccessor.ItemType.Type);
             }
