@@ -78,13 +78,13 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.Extensions
                 // parser reads one.
                 if (kvp.Value != null)
                 {
-                    // Double quotes are used unless the value contains one; a value holding both
-                    // kinds of quote still breaks the quoting.
+                    // Double quotes are used unless the value contains one; a single quote inside
+                    // single quotes is written as an entity so it cannot end the value.
                     char cDelimit = (kvp.Value.IndexOf('"') == -1) ? '"' : '\'';
 
                     sbTarget.Append("=");
                     sbTarget.Append(cDelimit);
-                    sbTarget.Append(kvp.Value);
+                    sbTarget.Append(cDelimit == '\'' ? kvp.Value.Replace("'", "&#39;") : kvp.Value);
                     sbTarget.Append(cDelimit);
                 }
                 i++;
@@ -123,7 +123,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.Extensions
             if (string.IsNullOrEmpty(strSource)) return;
 
             // Pairs without "=" never match and are dropped, so "a&b=1" yields only b.
-            Regex regexParamGrabber = new Regex(@"(?<name>[^=]*)=(?<value>[^&]*)(&|$)", RegexOptions.Compiled);
+            Regex regexParamGrabber = new Regex(@"(?<name>[^=&]*)=(?<value>[^&]*)(&|$)", RegexOptions.Compiled);
 
             MatchCollection mcParams;
 
