@@ -152,6 +152,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction
             _factTextWeight    = _htmlDocument.MetaData.Facts.Register<float>("ContentTextWeight");
 
             _intTotalTextSize   = 0;
+            _lstContentNodes.Clear();
         }
 
         private void DocumentBuilder_BranchEntered(object sender, NodeActionEventEventArgs<IHTMLNode> args)
@@ -238,7 +239,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction
             }
 
             // All per-build state is cleared, so a later build starts fresh. The content node list
-            // is not cleared, so nodes from repeated builds accumulate.
+            // is cleared when the next build starts.
             _factTextSize      = null;
             _factTextCount     = null;
             _factContentNode   = null;
