@@ -98,6 +98,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Formatting
 			_ = _sbBuffer.Append(elementOpen.NameID);
 			_ = _sbBuffer.Append(": ");
 			_ = _sbBuffer.Append(htmlParser.TagStack.Path);
+			System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
 			// The buffer is emptied after each line so lines never accumulate across events.
 			_sbBuffer.Length = 0;
 		}
@@ -109,6 +110,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Formatting
 			_ = _sbBuffer.Append(elementText.Structure);
 			_ = _sbBuffer.Append(": ");
 			_ = _sbBuffer.Append(htmlParser.TagStack.Path);
+			System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
 			_sbBuffer.Length = 0;
 		}
 
@@ -119,6 +121,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Formatting
 			_ = _sbBuffer.Append(elementClose.NameID);
 			_ = _sbBuffer.Append(": ");
 			_ = _sbBuffer.Append(htmlParser.TagStack.Path);
+			System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
 			_sbBuffer.Length = 0;
 		}
 
