@@ -122,6 +122,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
             _sbBuffer.Append(elementOpen.NameID);
             _sbBuffer.Append(": ");
             _sbBuffer.Append(htmlParser.TagStack.Path);
+            System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
             // Resetting the length empties the builder so the next event starts a fresh line. One
             // builder is shared by all events, so one instance must not take events from several
             // threads at once.
@@ -136,6 +137,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
             _sbBuffer.Append(elementText.Structure);
             _sbBuffer.Append(": ");
             _sbBuffer.Append(htmlParser.TagStack.Path);
+            System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
             _sbBuffer.Length = 0;
         }
         private void WriteDebug(IHTMLParser htmlParser, HTMLElementClose elementClose)
@@ -145,6 +147,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Formatting
             _sbBuffer.Append(elementClose.NameID);
             _sbBuffer.Append(": ");
             _sbBuffer.Append(htmlParser.TagStack.Path);
+            System.Diagnostics.Debug.WriteLine(_sbBuffer.ToString());
             _sbBuffer.Length = 0;
         }
         private void Debug_AddName()
