@@ -82,6 +82,11 @@ namespace WelmeLio.Core.Text.Scripting.Extensions
                     return false;
                 }
             }
+            else if (null == objRight)
+            {
+                // With no left value to give a type, the right side is kept as a string literal.
+                objRight = strRightProperty;
+            }
 
             int intComp;
             try
