@@ -95,8 +95,8 @@ namespace WelmeLio.Core.Text.Scripting.Parser
         }
 
         /// <summary>
-        /// Only "&lt;%" opens a token. Otherwise both characters become text without the second
-        /// being re-checked, so "&lt;&lt;%" gives "&lt;&lt;%" as text.
+        /// Only "&lt;%" opens a token. Otherwise the '&lt;' becomes text and the second character is
+        /// processed as text, so "&lt;&lt;%" still opens a token after the first '&lt;'.
         /// </summary>
         private bool ProcessOpen(char cProcess)
         {
@@ -116,10 +116,8 @@ namespace WelmeLio.Core.Text.Scripting.Parser
                 // The token isn't an ASP token
                 _processState = ProcessText;
                 _sbBuffer.Append('<');
-                _sbBuffer.Append(cProcess);
+                return ProcessText(cProcess);
             }
-
-            return false;
         }
 
         private bool ProcessToken(char cProcess)
