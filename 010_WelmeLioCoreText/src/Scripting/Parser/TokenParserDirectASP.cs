@@ -156,8 +156,8 @@ namespace WelmeLio.Core.Text.Scripting.Parser
 
         private bool ProcessClose(char cProcess)
         {
-            // A '%' not followed by '>' is kept in the token. "%%>" writes both '%' and does not
-            // close.
+            // A '%' not followed by '>' is kept in the token. In "%%>" the second '%' may still
+            // start the close.
             switch (cProcess)
             {
                 case '\t':
@@ -178,6 +178,8 @@ namespace WelmeLio.Core.Text.Scripting.Parser
 
                 default:
                     WriteTokenChar('%');
+                    if (cProcess == '%')
+                        break;
                     WriteTokenChar(cProcess);
                     _processState = ProcessToken;
                     break;
