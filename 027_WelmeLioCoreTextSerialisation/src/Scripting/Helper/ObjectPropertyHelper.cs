@@ -38,7 +38,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Helper
 				// Properties of non-public types are skipped entirely.
 				if ((typeInfo.IsPublic) || (typeInfo.IsNestedPublic))
 				{
-					if ((predicateFilter == null) || predicateFilter(strInfo))
+					if ((predicateFilter == null) || (Type.GetTypeCode(typeInfo) == TypeCode.Object) || predicateFilter(strInfo))
 					{
 						switch(Type.GetTypeCode(typeInfo))
 						{
