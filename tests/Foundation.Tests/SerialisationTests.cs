@@ -64,6 +64,19 @@ namespace Foundation.Tests
             Assert.Equal("smile \U0001F600", HTMLText.HtmlDecode("smile &#128512;"));
         }
 
+        public class Bag
+        {
+            public System.Collections.ArrayList Items { get; set; }
+        }
+
+        [Fact]
+        public void JsonDecodeFillsAMemberDeclaredAsArrayList()
+        {
+            Bag back = JSON.Decode<Bag>("{\"Items\":[\"a\",\"b\"]}");
+
+            Assert.Equal(new object[] { "a", "b" }, back.Items.ToArray());
+        }
+
         public class Timing
         {
             public System.TimeSpan Span { get; set; }
