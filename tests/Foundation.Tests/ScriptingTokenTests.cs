@@ -19,6 +19,7 @@ namespace Foundation.Tests
         [InlineData("x {Missing} y", "x ? y")]
         [InlineData("open {Name", "open {Name")]
         [InlineData("end {", "end {")]
+        [InlineData("{ Name} x", "Job1 x")]
         public void DirectParserHandlesDoubledBracesAdjacentAndUnclosedTokens(string text, string expected)
         {
             var processor = new TokenProcessor(new TokenParserDirect(), new TokenResolverObject(new Source()));
