@@ -498,28 +498,22 @@ namespace WelmeLio.Core.MVVM.ViewModelList {
                 if (_comparerModel == null) {
                     intNewIndex = intIndex;
                 } else {
-                    // A non-negative result can be any item with an equal sort key, not
-                    // necessarily this one, so an equal-keyed item may still be moved. A view
-                    // without a settable model keeps its old one, so it is placed by that.
+                    // Searched after the item is taken out of the list, so the search cannot stop
+                    // on the item itself. A view without a settable model keeps its old one, so it
+                    // is placed by that.
+                    _lstItems.RemoveAt(intIndex);
+                    _indexObject.Remove(tModel);
                     intNewIndex = _FindLocation(actionUpdate == null && !(modelView is IViewModelItem_Int<TModel>) ? modelView.Model : tModel);
-                    //Note: only need an updated search when indexobject references change
-                    if (intIndex != intNewIndex) {
-                        _lstItems.RemoveAt(intIndex);
-                        _indexObject.Remove(tModel);
-                        // A negative result is the bitwise complement of the insertion point, e.g.
-                        // ~3 = -4 means insert at 3.
-                        if (intNewIndex < 0)
-                            intNewIndex = ~intNewIndex;
-                        // The position was computed with the item still present; removing it first
-                        // shifts later positions down by one, e.g. from 2 to a found 5 becomes 4.
-                        if (intNewIndex > intIndex)
-                            intNewIndex--;
+                    // A negative result is the bitwise complement of the insertion point, e.g.
+                    // ~3 = -4 means insert at 3.
+                    if (intNewIndex < 0)
+                        intNewIndex = ~intNewIndex;
 
-                        _lstItems.Insert(intNewIndex, modelView);
-                        _indexObject.Add(tModel, intNewIndex);
+                    _lstItems.Insert(intNewIndex, modelView);
+                    _indexObject.Add(tModel, intNewIndex);
 
+                    if (intIndex != intNewIndex)
                         OnCollectionChanged(NotifyCollectionChangedAction.Move, modelView, intNewIndex, intIndex);
-                    }
                 }
 
                 if (actionUpdate != null) {
