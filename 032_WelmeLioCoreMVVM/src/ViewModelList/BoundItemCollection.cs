@@ -76,8 +76,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList {
                 } else {
                     TViewModel oldValue = _lstItems[index];
                     _lstItems[index] = value;
-                    // The index is not updated here, so the new item must wrap the same model as
-                    // the one it replaces or model lookups will be wrong.
+                    _indexObject.Rebuild();
                     OnCollectionChanged(NotifyCollectionChangedAction.Replace, value, oldValue, index);
                 }
 
