@@ -25,7 +25,8 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync
     int intNewIndex = intIndex;
     if (_comparerModel != null)
     {
-     intNewIndex = _FindLocation(tModel);
+     // A view without a settable model keeps its old one, so it is placed by that.
+     intNewIndex = _FindLocation(actionUpdate == null && !(vm is IViewModelItem_Int<TModel>) ? vm.Model : tModel);
      if (intIndex != intNewIndex)
      {
       _lstItems.RemoveAt(intIndex);
