@@ -25,23 +25,19 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync
     int intNewIndex = intIndex;
     if (_comparerModel != null)
     {
-     // A view without a settable model keeps its old one, so it is placed by that.
+     // Searched after the item is taken out of the list, so the search cannot stop on the item
+     // itself. A view without a settable model keeps its old one, so it is placed by that.
+     _lstItems.RemoveAt(intIndex);
+     _riIndex.Remove(vm);
      intNewIndex = _FindLocation(actionUpdate == null && !(vm is IViewModelItem_Int<TModel>) ? vm.Model : tModel);
+
+     if (intNewIndex < 0)
+      intNewIndex = ~intNewIndex;
+
+     _lstItems.Insert(intNewIndex, vm);
+     _riIndex.Add(vm, intNewIndex);
      if (intIndex != intNewIndex)
-     {
-      _lstItems.RemoveAt(intIndex);
-      _riIndex.Remove(vm);
-
-      if (intNewIndex < 0)
-       intNewIndex = ~intNewIndex;
-
-      if (intNewIndex > intIndex)
-       intNewIndex--;
-
-      _lstItems.Insert(intNewIndex, vm);
-      _riIndex.Add(vm, intNewIndex);
       OnCollectionChanged(NotifyCollectionChangedAction.Move, vm, intNewIndex, intIndex);
-     }
     }
 
     if (actionUpdate != null)
