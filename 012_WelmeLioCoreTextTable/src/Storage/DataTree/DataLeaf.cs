@@ -401,9 +401,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataTree
         {
             if (strName.Length > 0)
             {
-                // The pattern is not anchored at the end and allows zero characters, so any
-                // non-empty string matches it.
-                Regex regCheck = new Regex("^[0-9a-z]*", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+                Regex regCheck = new Regex("^[0-9a-z]+\\z", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
                 return regCheck.IsMatch(strName);
             }
