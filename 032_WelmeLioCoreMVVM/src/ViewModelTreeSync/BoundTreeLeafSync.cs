@@ -115,10 +115,10 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 			set
 			{
 				BoundTreeRootSync<TID, TModel> fRoot = _GetRootItem();
-				if (fRoot != null)
+				if (fRoot != null && (value || fRoot.IsItemSelected(this)))
 				{
-					// Selection is a single value kept on the root, so clearing it on any node
-					// clears the root's selection.
+					// Selection is a single value kept on the root; clearing it here clears the
+					// root's selection only when this node is the selected one.
 					fRoot.SetSelectedItem(value ? this : null);
 				}
 			}
