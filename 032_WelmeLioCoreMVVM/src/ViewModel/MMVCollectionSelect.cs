@@ -358,6 +358,8 @@ namespace WelmeLio.Core.MVVM.ViewModel
         /// <param name="tModelView"></param>
         protected override void OnItemRemoving(TModelView tModelView)
             {
+            if (_itemEditing != null && ReferenceEquals(_itemEditing, tModelView))
+                CloseEdit();
             var item = (IContainerItem_Int)tModelView;
             if (item != null)
                 item.Owner = null;
@@ -372,6 +374,7 @@ namespace WelmeLio.Core.MVVM.ViewModel
         /// </summary>
         protected override void OnListClearing()
             {
+            CloseEdit();
             // Detaches owners before the list empties so cleared entries no longer report into
             // this collection.
             foreach (var tModelView in ItemCollection)

@@ -98,8 +98,7 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
         #endregion
 
         /// <summary>
-        /// These overrides only pass through to the base; editing state is not cleared when the
-        /// editing item is removed or the list is cleared.
+        /// Removing the editing item, or clearing the list, ends the edit as cancelled.
         /// </summary>
         protected override void OnItemAdded(TViewModel tModelView)
         {
@@ -108,11 +107,14 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
 
         protected override void OnItemRemoving(TViewModel tModelView)
         {
+            if (_itemEditing != null && ReferenceEquals(_itemEditing, tModelView))
+                CloseEdit(true);
             base.OnItemRemoving(tModelView);
         }
 
         protected override void OnListClearing()
         {
+            CloseEdit(true);
             base.OnListClearing();
         }
 
