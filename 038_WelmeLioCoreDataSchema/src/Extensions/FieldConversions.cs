@@ -125,7 +125,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
                     }
                 case FieldType.Real:
                     float fltReturn;
-                    if (Single.TryParse(strInput, NumberStyles.Number, CultureInfo.CurrentCulture, out fltReturn))
+                    if (Single.TryParse(strInput, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.CurrentCulture, out fltReturn))
                     {
                         objRet = fltReturn;
                         return ConversionResult.Success;

@@ -145,7 +145,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
                     }
                     break;
                 case StorageType.Float:
-                    if (double.TryParse(strInput, NumberStyles.Number, CultureInfo.CurrentCulture, out double theFloat))
+                    if (double.TryParse(strInput, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.CurrentCulture, out double theFloat))
                     {
                         objRet = theFloat;
                         return ConversionResult.Success;
@@ -243,7 +243,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
                     }
                     break;
                 case StorageType.Float:
-                    if (double.TryParse(strInput, NumberStyles.Number, cultureInfo, out double theFloat))
+                    if (double.TryParse(strInput, NumberStyles.Number | NumberStyles.AllowExponent, cultureInfo, out double theFloat))
                     {
                         objRet = theFloat;
                         return true;
@@ -330,7 +330,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
                 case StorageType.Integer:
                 case StorageType.Float:
                 case StorageType.Decimal:
-                    if (double.TryParse(strInput, NumberStyles.Number, cultureInfo, out double theFloat))
+                    if (double.TryParse(strInput, NumberStyles.Number | NumberStyles.AllowExponent, cultureInfo, out double theFloat))
                     {
                         objRet = theFloat;
                         return true;

@@ -178,7 +178,7 @@ namespace WelmeLio.Core.Data.Schema.Extensions
 
             case StorageType.Float:
                {
-                  if (Double.TryParse(strInput, NumberStyles.Number, CultureInfo.CurrentCulture, out Double dblVal))
+                  if (Double.TryParse(strInput, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.CurrentCulture, out Double dblVal))
                   {
                      objRet = dblVal;
                      return ConversionResult.Success;
