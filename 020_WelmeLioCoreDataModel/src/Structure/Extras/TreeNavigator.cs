@@ -167,14 +167,14 @@ namespace WelmeLio.Core.Data.Model.Structure.Extras
             }
             else
             {
-                // With a root marker, only paths that pass through the root item are accepted. The
-                // part above the root is dropped, so the root item appears once at the marker. If
-                // the target lies outside the root, the stack is left unchanged.
-                int intRootIndex = lstItemPath.IndexOf(_tRootItem);
+                // With a root marker, only paths that pass through the last anchored entry are
+                // accepted. The part up to and including it is dropped, as it is already on the
+                // stack. If the target lies outside the root, the stack is left unchanged.
+                int intRootIndex = lstItemPath.IndexOf(_lstPath[_intRootMarker - 1]);
                 if (intRootIndex != -1)
                 {
                     _lstPath.RemoveRange(_intRootMarker, _lstPath.Count - _intRootMarker);
-                    lstItemPath.RemoveRange(0, intRootIndex);
+                    lstItemPath.RemoveRange(0, intRootIndex + 1);
                     _lstPath.AddRange(lstItemPath);
                 }
             }
