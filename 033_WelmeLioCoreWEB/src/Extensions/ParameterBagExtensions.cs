@@ -129,12 +129,12 @@ public static class ParameterBagExtensions
             sbTarget.Append(kpParam.Key.HtmlEncode()); 
             if(kpParam.Value != null)
                 {
-                // Values containing a double quote are wrapped in single quotes instead; a value
-                // holding both kinds is written unescaped.
+                // Values containing a double quote are wrapped in single quotes instead; a single
+                // quote inside those is written as an entity so it cannot end the value.
                 char chQuote = kpParam.Value.IndexOf('\"') == -1 ? '\"' : '\'';
                 sbTarget.Append("=");
                 sbTarget.Append(chQuote);
-                sbTarget.Append(kpParam.Value);
+                sbTarget.Append(chQuote == '\'' ? kpParam.Value.Replace("'", "&#39;") : kpParam.Value);
                 sbTarget.Append(chQuote);
                 }
 
@@ -166,8 +166,8 @@ public static class ParameterBagExtensions
                                       Func<string,string> funcDecode)
     {
     if(string.IsNullOrEmpty(strSource)) return;
-    // A value runs up to the next '&' or the end of the text; names run to the first '='.
-    Regex regQuery = new Regex(@"(?<name>[^=]*)=(?<value>[^&]*)(&|$)",RegexOptions.Compiled);
+    // A value runs up to the next '&' or the end of the text; names run to the first '=' or '&'.
+    Regex regQuery = new Regex(@"(?<name>[^=&]*)=(?<value>[^&]*)(&|$)",RegexOptions.Compiled);
 
     MatchCollection mcolMatches;
 
