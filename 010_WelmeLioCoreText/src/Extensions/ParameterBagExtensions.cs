@@ -157,8 +157,8 @@ namespace WelmeLio.Core.Text.Extensions
          if (String.IsNullOrEmpty(strSource))
             return;
 
-         // A value runs up to the next '&' or the end of the text.
-         System.Text.RegularExpressions.Regex letRegex = new System.Text.RegularExpressions.Regex(@"(?<name>[^=]*)=(?<value>[^&]*)(&|$)",
+         // A value runs up to the next '&' or the end of the text; a name runs to the first '=' or '&'.
+         System.Text.RegularExpressions.Regex letRegex = new System.Text.RegularExpressions.Regex(@"(?<name>[^=&]*)=(?<value>[^&]*)(&|$)",
             System.Text.RegularExpressions.RegexOptions.Compiled);
 
          string nameKey = null;

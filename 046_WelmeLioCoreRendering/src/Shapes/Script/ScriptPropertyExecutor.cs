@@ -28,7 +28,7 @@ namespace WelmeLio.Core.Rendering.Shapes.Script
             int intResult = 0;
             // Splits "name=value" pairs separated by &. "w=10&c=Red" gives (w,10) and (c,Red).
             // Values are used as written, without URL decoding.
-            Regex regEx = new Regex("(?<name>[^=]*)=(?<value>[^&]*)(&|$)", RegexOptions.Compiled);
+            Regex regEx = new Regex("(?<name>[^=&]*)=(?<value>[^&]*)(&|$)", RegexOptions.Compiled);
 
             string strName = null;
             string strValue = null;
