@@ -127,14 +127,13 @@ namespace WelmeLio.Core.Text.Extensions
             sbTarget.Append(HTMLText.HtmlEncode(kv.Key));
             if (kv.Value != null)
             {
-               // Uses double quotes unless the value has one, in which case it uses single quotes.
-               // The value is not escaped, so a value holding both kinds of quote is not re-read
-               // intact.
+               // Uses double quotes unless the value has one, in which case it uses single quotes;
+               // a single quote inside those is written as an entity so it cannot end the value.
                char chEncoder = kv.Value.IndexOf('\"') == -1 ? '\"' : '\'';
 
                sbTarget.Append("=");
                sbTarget.Append(chEncoder);
-               sbTarget.Append(kv.Value);
+               sbTarget.Append(chEncoder == '\'' ? kv.Value.Replace("'", "&#39;") : kv.Value);
                sbTarget.Append(chEncoder);
             }
 
