@@ -41,6 +41,7 @@ namespace WelmeLio.Core.DynamicTable.CellOperation
       _ccColumns = new ColumnCollection( this, tblCopy.Columns );
       _rcRows = new RowCollection( this, tblCopy.Rows );
       _ccCells = new CellCollection( tblCopy.Cells );
+      _cbsBlockShape = tblCopy._cbsBlockShape;
     }
     public CellBlock( BinaryReader binaryReader, bool bNewIDs )
     {
