@@ -94,14 +94,15 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation
         }
 
         /// <summary>
-        /// Private copy constructor used by Clone; it copies columns, rows and cells but leaves the
-        /// shape at None and gives the copy a fresh ID factory.
+        /// Private copy constructor used by Clone; it copies columns, rows, cells and the shape, and
+        /// gives the copy a fresh ID factory.
         /// </summary>
         private CellBlock(CellBlock tblCopy)
         {
             _ccColumns = new ColumnCollection(this, tblCopy.Columns);
             _rcRows = new RowCollection(this, tblCopy.Rows);
             _ccCells = new CellCollection(tblCopy.Cells);
+            _cbsBlockShape = tblCopy._cbsBlockShape;
         }
 
         /// <summary>
