@@ -80,6 +80,63 @@ namespace MVVM.Tests
             Assert.Equal(3, bound.IndexOf("m"));
         }
 
+        private sealed class Entry
+        {
+            public int Key;
+        }
+
+        private sealed class EntryView : IViewModelItem<Entry>
+        {
+            public EntryView(Entry model) => Model = model;
+            public Entry Model { get; }
+        }
+
+        [Fact]
+        public void SortedListMovesAnUpdatedItemToItsNewPlace()
+        {
+            var entries = Enumerable.Range(1, 5).Select(key => new Entry { Key = key }).ToArray();
+            var bound = new BoundItemCollection<Entry, EntryView>(model => new EntryView(model))
+            {
+                SortComparer = Comparer<Entry>.Create((x, y) => x.Key.CompareTo(y.Key))
+            };
+            bound.AddRange(entries);
+
+            entries[2].Key = 10;
+            bound.AddReplace(entries[2]);
+
+            Assert.Equal(new[] { 1, 2, 4, 5, 10 }, bound.Select(view => view.Model.Key).ToArray());
+            Assert.Equal(4, bound.IndexOf(entries[2]));
+        }
+
+        [Fact]
+        public void ModelListFindsItemsAfterASetOrASort()
+        {
+            var models = new BoundCollection<string>();
+            models.AddRange(new[] { "m", "c", "x" });
+
+            models[0] = "z";
+            Assert.Equal(0, models.IndexOf("z"));
+
+            models.SortComparer = StringComparer.Ordinal;
+            models.Sort();
+            Assert.True(models.Remove("x"));
+            Assert.Equal(new[] { "c", "z" }, models.ToArray());
+        }
+
+        [Fact]
+        public void TwoWayAdaptorReloadReplacesTheSource()
+        {
+            var models = new SyncableIndexed<string>(new[] { "a", "b" });
+            var bound = new BoundItemCollection<string, ItemView>(model => new ItemView(model));
+            bound.Load(models);
+
+            using (new SyncableExBoundAdaptor<string, ItemView>(models, bound))
+            {
+                bound.Load(new[] { "c" });
+                Assert.Equal(new[] { "c" }, models.ToArray());
+            }
+        }
+
         [Fact]
         public void TreeLeavesStaySortedAndRemoveWithTheirChildren()
         {
