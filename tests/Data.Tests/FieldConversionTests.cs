@@ -20,6 +20,8 @@ public class FieldConversionTests
     [InlineData(FieldType.Integer, null, false, 7L, ConversionResult.Success, 7)]
     [InlineData(FieldType.TinyInt, null, false, "200", ConversionResult.BadCast, null)]
     [InlineData(FieldType.UnsignedTinyInt, null, false, "200", ConversionResult.Success, (byte)200)]
+    [InlineData(FieldType.Float, null, false, "1E-05", ConversionResult.Success, 1E-05)]
+    [InlineData(FieldType.Real, null, false, "1E-05", ConversionResult.Success, 1E-05f)]
     [InlineData(FieldType.Bit, null, false, "2", ConversionResult.Success, true)]
     [InlineData(FieldType.Bit, null, false, "FALSE", ConversionResult.Success, false)]
     [InlineData(FieldType.VarBinary, null, false, "not base64!", ConversionResult.BadCast, null)]
