@@ -1,4 +1,5 @@
 using System.IO;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Document;
 using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
 using WelmeLio.Core.WEB.Markup.HTML.Formatting;
@@ -34,6 +35,12 @@ namespace WebIO.Tests
             Assert.Contains("<img src=\"a.png\"/>", html);
             Assert.True(html.IndexOf("<head>") < html.IndexOf("<body>"));
             Assert.Contains("</html>", html);
+        }
+
+        [Fact]
+        public void RelativePagePathIsReturnedAsGiven()
+        {
+            Assert.Equal("pages/index.htm", URLHelper.GetPath("pages/index.htm"));
         }
     }
 }
