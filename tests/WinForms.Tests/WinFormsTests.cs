@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using WelmeLio.Core.DynamicTable.CellOperation;
+using WelmeLio.Core.DynamicTable.DataOperation.Input;
 using WelmeLio.Core.DynamicTable.DataOperation.Macro;
 using WelmeLio.Core.DynamicTable.Events;
 using WelmeLio.Core.DynamicTable.Extensions;
@@ -203,6 +205,19 @@ namespace WinForms.Tests
             new CellIterator(view, new CellRect(view)) { Position = new Cell(1, 1) }.FormatedValue = "Cambridge";
 
             Assert.Equal(new[] { view.Rows[1] }, lstUpdated);
+        }
+
+        [Fact]
+        public void ImportIntoATableWithColumnsKeepsEachValueInItsColumn()
+        {
+            Table tblTarget = TableExtensions.LoadCSVFile(WriteTemp("A,B\n1,2\n"));
+            using (CSVReader readerCSV = new CSVReader(WriteTemp("B,C\n3,4\n"), Encoding.UTF8, WelmeLio.Core.TextTable.Shared.DelimeterSet.CreateCSV(), true))
+            {
+                new ImportFile(readerCSV) { NewColumnTemplate = Column.CreateTemplate("Template", Column.StorageType.Text) }.LoadInline(tblTarget);
+            }
+
+            Assert.Equal("3", tblTarget[1, tblTarget.Columns.IndexOf("B")]);
+            Assert.Equal("4", tblTarget[1, tblTarget.Columns.IndexOf("C")]);
         }
     }
 }
