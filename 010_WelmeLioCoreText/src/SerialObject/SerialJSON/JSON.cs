@@ -605,7 +605,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON
                     case NodeType.ExitArray:
                         {
                             // make a new array if necessary
-                            if (objReturn is System.Collections.ArrayList arrayList)
+                            if (objReturn is System.Collections.ArrayList arrayList && (valueParent == null || !typeof(System.Collections.ArrayList).IsAssignableFrom(valueParent.ReturnType.Type)))
                             {
                                 objReturn = arrayList.ToArray(containerAccessor.ItemType.Type);
                             }
