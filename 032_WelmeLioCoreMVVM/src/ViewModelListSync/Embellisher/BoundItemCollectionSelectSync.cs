@@ -440,6 +440,12 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
                 // this collection.
                 itemContainer.Owner = this;
             }
+
+            // An item added already selected changes the count.
+            if (tModelView.IsSelected)
+            {
+                _intSelectedCount = -1;
+            }
         }
 
         protected override void OnItemRemoving(TViewModel tModelView)
