@@ -1,4 +1,5 @@
 using System;
+using WelmeLio.Core.Text.TokenParser.Tokens;
 
 namespace WelmeLio.Core.Text.Parser.Breaks
 {
@@ -58,7 +59,7 @@ namespace WelmeLio.Core.Text.Parser.Breaks
 				// overlapping partial matches are not lost; token "aab" is found in "aaab".
 				if (_nPos > 0)
 				{
-					int nFallback = Fallback(cProcess);
+					int nFallback = StringToken<int>.Fallback(_acToken, _nPos, cProcess);
 					if (nFallback > 0)
 					{
 						_nPos = nFallback;
@@ -75,32 +76,6 @@ namespace WelmeLio.Core.Text.Parser.Breaks
 				}
 			}
 			return false;
-		}
-		/// <summary>
-		/// Gets the length of the longest token prefix that ends the matched text followed by the character.
-		/// </summary>
-		/// <param name="cProcess">The character that did not continue the match.</param>
-		/// <returns>The new match length, or 0.</returns>
-		private int Fallback (char cProcess)
-		{
-			for (int nLen = _nPos; nLen > 0; nLen--)
-			{
-				if (_acToken[nLen - 1] != cProcess)
-					continue;
-				int nStart = _nPos - nLen + 1;
-				bool bMatch = true;
-				for (int i = 0; i < nLen - 1; i++)
-				{
-					if (_acToken[nStart + i] != _acToken[i])
-					{
-						bMatch = false;
-						break;
-					}
-				}
-				if (bMatch)
-					return nLen;
-			}
-			return 0;
 		}
 		/// <summary>
 		/// Resets this instance.
