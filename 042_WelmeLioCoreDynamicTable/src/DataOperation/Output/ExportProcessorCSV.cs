@@ -144,13 +144,6 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Output
       object objValue
       )
     {
-      // The separator is written before every cell except the first, which leaves no trailing
-      // separator.
-      if( intColumn > 0 )
-      {
-        _textStorage.Output.Write( _strFieldSeparate );
-      }
-
       string strCell;
       if( objValue == null )
       {
@@ -176,6 +169,13 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Output
             break;
         }
       }
+      // The separator is written before every cell except the first, which leaves no trailing
+      // separator. It follows the formatting, so a cell that fails there leaves its separator to
+      // CellError.
+      if( intColumn > 0 )
+      {
+        _textStorage.Output.Write( _strFieldSeparate );
+      }
       Output_Cell( strCell );
     }
     public void CellError(
@@ -185,6 +185,10 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Output
       Exception expError
       )
     {
+      if( intColumn > 0 )
+      {
+        _textStorage.Output.Write( _strFieldSeparate );
+      }
       // The error text is always quoted and never passed through the formatter, so a message
       // holding the separator or quote string is written as it is.
       _textStorage.Output.Write( _strFieldOpen );
