@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 using WelmeLio.Core.DynamicTable.Events;
 using WelmeLio.Core.DynamicTable.Interfaces;
@@ -79,9 +80,10 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Capture
         }
         if (_lstRowsDeleted != null)
         {
-          foreach (rowCapture rowRecreate in _lstRowsDeleted)
+          for (int intIdx = _lstRowsDeleted.Count - 1; intIdx >= 0; intIdx--)
           {
-            // Rows are reinserted in the order they were deleted at their recorded indices;
+            rowCapture rowRecreate = _lstRowsDeleted[intIdx];
+            // Rows are reinserted in reverse of the order they were deleted at their recorded indices;
             // changing this order would shift the positions.
             _tblMonior.Rows.Insert(rowRecreate.Index, rowRecreate.Row);
           }
@@ -162,8 +164,8 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Capture
           break;
         case RowChangeType.Clearing:
           // Clearing is raised before removal, so each row's index can still be read from the
-          // collection.
-          foreach (Row rowRemove in sender)
+          // collection. Highest index first, so the reversal reinserts the lowest index first.
+          foreach (Row rowRemove in sender.Reverse())
           {
             PushRowDeleted(sender.GetIndex(rowRemove), rowRemove);
           }
@@ -175,7 +177,8 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Capture
     {
       if (e.Change == RowBlockChangeType.Removing)
       {
-        foreach (Row rowRemove in e.Rows)
+        // Highest index first, so the reversal reinserts the lowest index first.
+        foreach (Row rowRemove in e.Rows.OrderByDescending(rowSort => sender.GetIndex(rowSort)))
         {
           PushRowDeleted(sender.GetIndex(rowRemove), rowRemove);
         }
