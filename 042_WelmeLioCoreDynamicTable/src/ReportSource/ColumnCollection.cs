@@ -338,6 +338,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
             column = new Column( columnCopy );
             nNewPos = _lstColumns.Count;
             column.Parent = this;
+            column.ChangeUnits( _distanceUnit );
             _lstColumns.Add( column );
             _riIndex.Add( column, nNewPos );
          }
@@ -801,9 +802,9 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
          // A name that already ends in ".columns" is kept; otherwise the suffix is appended, so
          // "a.rpt" becomes "a.rpt.columns". A null or empty name gives an empty string.
          if ( string.Compare( Path.GetExtension( strFileName ), ".columns", StringComparison.OrdinalIgnoreCase ) == 0 )
-            return Path.GetDirectoryName( strFileName ) + Path.DirectorySeparatorChar + Path.GetFileName( strFileName );
+            return Path.Combine( Path.GetDirectoryName( strFileName ), Path.GetFileName( strFileName ) );
 
-         return Path.GetDirectoryName( strFileName ) + Path.DirectorySeparatorChar + Path.GetFileName( strFileName ) + ".columns";
+         return Path.Combine( Path.GetDirectoryName( strFileName ), Path.GetFileName( strFileName ) + ".columns" );
       }
 
       /// <summary>
