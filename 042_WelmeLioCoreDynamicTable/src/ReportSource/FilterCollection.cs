@@ -475,6 +475,10 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 			_lstEntries[index]._UpdateOwner(null);
 
 			_lstEntries.RemoveAt(index);
+			if (_lstEntries.Count == 0)
+			{
+				_fgParent.Remove(_colOwner);
+			}
 			_fgParent.OnFilterChanged();
 		}
 
@@ -709,12 +713,13 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 					if (filterTest.IsMatch(rowTest))
 					{
 						intMatches++;
-						break;
+						if (_relData == Relation.Or)
+							break;
 					}
 				}
 			}
 
-			return intMatches > 0;
+			return intMatches > 0 && (_relData == Relation.Or || intMatches == collFilters.Count);
 		}
 
 		//***************************************************************
