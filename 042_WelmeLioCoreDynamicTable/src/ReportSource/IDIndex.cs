@@ -25,7 +25,6 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 	public class IDIndexStatic<T> : IIdenifiableCollection<T>
 		where T : IIdenifiable
 	{
-		[System.NonSerialized]
 		private readonly Dictionary<uint, int> _dictIndex = new Dictionary<uint, int>();
 
 		public IDIndexStatic(List<T> lstSource)
@@ -98,7 +97,11 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 
 		public int Count
 		{
-			get { return this._dictIndex.Count; }
+			get
+			{
+				this._CheckRebuild();
+				return this._dictIndex.Count;
+			}
 		}
 
 		public T this[uint index]
