@@ -339,6 +339,8 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.RowManipulation
                 dirToggle = _lstProperties[intTry].Direction;
                 _lstProperties.RemoveAt(intTry);
             }
+            else
+                _intSameColCount = 0;
             return dirToggle;
         }
 
