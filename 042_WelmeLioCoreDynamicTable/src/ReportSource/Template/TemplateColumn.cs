@@ -157,14 +157,13 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 			set
 			{
 				// With a parent, the width is stored in the parent's units; without one it is
-				// cloned as given. A null value reaches Clone here only when the current width is
-				// not null.
+				// cloned as given. A null value clears the width.
 				if (!Object.Equals(value, this._lenColumnWidth))
 				{
 					if (this._ccParent != null)
 						this._lenColumnWidth = LengthHelper.Convert(value, this._ccParent.MeasureUnits);
 					else
-						this._lenColumnWidth = (ILength)value.Clone();
+						this._lenColumnWidth = (value != null) ? (ILength)value.Clone() : null;
 					this._FireChanged();
 				}
 			}
@@ -239,7 +238,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 					if (this._ccParent != null)
 						this._lenOutputWidth = LengthHelper.Convert(value, this._ccParent.MeasureUnits);
 					else
-						this._lenOutputWidth = (ILength)value.Clone();
+						this._lenOutputWidth = (value != null) ? (ILength)value.Clone() : null;
 					this._FireChanged();
 				}
 			}
@@ -456,8 +455,8 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 		{
 			try
 			{
-				// Only ArgumentException is swallowed when bThrow is false; FormatException from
-				// Boolean.Parse, Double.Parse or an unknown name still escapes.
+				// ArgumentException and FormatException are swallowed when bThrow is false, so bad
+				// values and unknown names are skipped.
 				switch (strName.ToLower())
 				{
 					case "namemask":		this._strNameMask = Column.CleanName(strValue, 0); break;
@@ -480,6 +479,11 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 				}
 			}
 			catch (ArgumentException)
+			{
+				if (bThrow)
+					throw;
+			}
+			catch (FormatException)
 			{
 				if (bThrow)
 					throw;
