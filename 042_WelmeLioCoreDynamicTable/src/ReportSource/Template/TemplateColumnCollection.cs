@@ -192,7 +192,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 
 			// A snapshot, because moving columns reorders the source while it is being walked.
 			List<Column> lstColumns = new List<Column>();
-			lstColumns.AddRange(columnsSource);
+			lstColumns.AddRange(ccRemove);
 
 			for (Int32 nTemplate = 0; nTemplate < this._lstColumns.Count; nTemplate++)
 			{
@@ -470,9 +470,9 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 			// Keeps the path and ensures a ".layout" ending, e.g. "a\b.xml" gives
 			// "a\b.xml.layout".
 			if (String.Compare(Path.GetExtension(strFileName), ".layout", StringComparison.OrdinalIgnoreCase) == 0)
-				return Path.GetDirectoryName(strFileName) + Path.DirectorySeparatorChar.ToString() + Path.GetFileName(strFileName);
+				return Path.Combine(Path.GetDirectoryName(strFileName) ?? String.Empty, Path.GetFileName(strFileName));
 			else
-				return Path.GetDirectoryName(strFileName) + Path.DirectorySeparatorChar.ToString() + Path.GetFileName(strFileName) + ".layout";
+				return Path.Combine(Path.GetDirectoryName(strFileName) ?? String.Empty, Path.GetFileName(strFileName) + ".layout");
 		}
 		#endregion
 
