@@ -446,7 +446,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
             _cpColumnsInterface.Clear();
             foreach (ColumnView cvCurr in _cvcColumnsActual)
             {
-                _cpColumnsInterface.Add(cvCurr.Column);
+                if (cvCurr.Visible) _cpColumnsInterface.Add(cvCurr.Column);
             }
             _cpColumnsInterface.ReleaseEvents(true);
         }
