@@ -214,8 +214,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid {
         }
 
         public ICellIterator CreateIterator() {
-            // Uses the cached bounds without refreshing them, so they may be stale until another
-            // member has refreshed them.
+            _CheckRefresh();
             return new CellIterator(_dgvSource.DataSource, _crBounds);
         }
 
