@@ -999,6 +999,8 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
                 case RowChangeType.Removed:
                     Editor_Close(true);
                     _rowHeights.RemoveRow(e.Row);
+                    _bReIndexTopRow = true;
+                    _bUpdateLayout = true;
                     break;
                 case RowChangeType.Updated:
                     _bReIndexTopRow = true;
