@@ -74,6 +74,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.Editors
                 if (DateTime.TryParse(value, out dtNew))
                 {
                     Value = dtNew;
+                    Checked = true;
                 }
                 else
                 {
