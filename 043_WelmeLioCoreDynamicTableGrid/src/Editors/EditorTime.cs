@@ -63,9 +63,9 @@ namespace WelmeLio.Core.DynamicTable.Grid.Editors
                 DateTime dtNew;
                 if (DateTime.TryParse(value, out dtNew))
                 {
-                    // Unlike the CellValue setter, this does not set Checked, so an unchecked
-                    // editor stays null.
+                    // As in the CellValue setter, only TimeOfDay is kept and Checked is set.
                     Value = new DateTime(2000, 1, 1).Add(dtNew.TimeOfDay);
+                    Checked = true;
                 }
                 else
                 {
