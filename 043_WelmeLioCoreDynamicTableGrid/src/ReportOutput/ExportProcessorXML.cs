@@ -256,7 +256,8 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 
         private string CleanElementName(string strName)
         {
-            return _reCleanElement.Replace(strName, string.Empty);
+            string strClean = _reCleanElement.Replace(strName, string.Empty);
+            return (strClean.Length == 0 || !(char.IsLetter(strClean[0]) || strClean[0] == '_')) ? "_" + strClean : strClean;
         }
     }
 }
