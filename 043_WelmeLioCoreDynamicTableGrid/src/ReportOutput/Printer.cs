@@ -394,6 +394,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 			_sfOutput.LineAlignment = StringAlignment.Near;
 
 			// Row data
+			int nFirstRow = _nCurRow;
 			while(_nCurRow < _dsSource.Rows.Count)
 			{
 				rcCell.X = rcBody.Left;
@@ -401,7 +402,12 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 
 				// Are we overrunning the bottom margin
 				if (rcCell.Y + rcCell.Height > rcBody.Bottom)
-					break;
+				{
+					// A row taller than a whole page is clipped to the space left, so it still prints
+					if (_nCurRow != nFirstRow)
+						break;
+					rcCell.Height = rcBody.Bottom - rcCell.Y;
+				}
 
 				for (int i = 0; i < _dsSource.Columns.Count; i++)
 				{
