@@ -40,8 +40,8 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 					}
 					else if (columnInfo.ColumnType == ReportSource.Column.StorageType.Text)
 					{
-						// cast the value to text
-						strValue = (string)objValue;
+						// convert the value to text
+						strValue = Convert.ToString(objValue);
 					}
 					else
 					{
