@@ -72,7 +72,10 @@ namespace WelmeLio.Core.DynamicTable.GUI.Editors
                 // Parsing uses the current culture. A failed parse unchecks the picker rather than
                 // keeping stale text.
                 if (DateTime.TryParse(value, out dtEdit) == true)
+                {
                     Value = dtEdit;
+                    Checked = true;
+                }
                 else
                     Checked = false;
             }
