@@ -97,7 +97,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
         {
             // WizardForm is null when the page is not hosted in a FormExportWizard; the radio
             // buttons then keep their designer state and DataCellFormat reads as Encoded.
-            if (WizardForm.Settings != null)
+            if (WizardForm != null && WizardForm.Settings != null)
             {
                 // Reads the same "XmlEncoding" key that OnDestroy writes, falling back to Encoded
                 // when nothing is stored.
