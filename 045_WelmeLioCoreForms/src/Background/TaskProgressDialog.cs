@@ -106,6 +106,11 @@ namespace WelmeLio.Core.Forms.Background
 			//Get latest info
 			SyncMonitoredState();
 
+			if(_monitoredTask == null)
+			{
+				return;
+			}
+
 			if(!string.IsNullOrEmpty(_monitoredTask.Name))
 			{
 				this.Text = _monitoredTask.Name;
