@@ -230,7 +230,7 @@ namespace WelmeLio.Core.Forms.Collections
 
 	        if (bAddAllFiles)
 	        {
-		        if (intX > 0)
+		        if (nCount > 0)
 		        {
 			        strFilter.Append("|");
 		        }
