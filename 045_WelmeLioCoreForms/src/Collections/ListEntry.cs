@@ -4,8 +4,8 @@ namespace WelmeLio.Core.Forms.Collections {
     // Simple class to store a per item entry in a pull-down list
     public class ListEntry : IComparable {
         /// <summary>
-        /// Equals compares the stored Value with the other object itself, so an entry equals its
-        /// raw value. Hashing uses the name.
+        /// Equals compares the stored Value with the other entry's Value, or with the other object
+        /// itself, so an entry equals its raw value. Hashing uses the Value.
         /// </summary>
         private readonly string _strName;
         private readonly object _objValue;
@@ -26,9 +26,12 @@ namespace WelmeLio.Core.Forms.Collections {
 
         public override string ToString() { return _strName; }
 
-        public override bool Equals(object obj) { return Equals(_objValue, obj); }
+        public override bool Equals(object obj) {
+            var leOther = obj as ListEntry;
+            return Equals(_objValue, leOther != null ? leOther._objValue : obj);
+        }
 
-        public override int GetHashCode() { return _strName.GetHashCode(); }
+        public override int GetHashCode() { return _objValue == null ? 0 : _objValue.GetHashCode(); }
 
         /// <summary>
         /// Any argument other than a ListEntry throws InvalidCastException. Names are compared
