@@ -88,9 +88,12 @@ namespace WelmeLio.Core.Forms.Collections
                         object oRightValue = tRight == null ? null : SortPropertyCore.GetValue(tRight);
                         int nCompareResult;
 
-                        // A null left value counts as smaller, even when the right value is null
-                        // too.
-                        if (oLeftValue == null)
+                        // A null left value counts as smaller, and two null values count as equal.
+                        if (oLeftValue == null && oRightValue == null)
+                        {
+                            nCompareResult = 0;
+                        }
+                        else if (oLeftValue == null)
                         {
                             nCompareResult = -1;
                         }
@@ -108,9 +111,9 @@ namespace WelmeLio.Core.Forms.Collections
                             nCompareResult = -nCompareResult;
                         }
 
-                        // Only a strictly negative result passes, so two equal neighbouring values
-                        // make the list report unsorted.
-                        if (nCompareResult >= 0)
+                        // Only a strictly positive result fails, so two equal neighbouring values
+                        // still count as sorted.
+                        if (nCompareResult > 0)
                         {
                             return false;
                         }
@@ -169,6 +172,8 @@ namespace WelmeLio.Core.Forms.Collections
                     // promise to keep that order.
                     return 0;
                 });
+
+            ResetBindings();
         }
 
         /// <summary>
