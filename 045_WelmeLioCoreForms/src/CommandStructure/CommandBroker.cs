@@ -141,22 +141,27 @@ namespace WelmeLio.Core.Forms.CommandStructure
                 // Set before the command is prepared so that UpdateControls calls made from inside
                 // the command are ignored.
                 _bExecuting = true;
-                icCommand = tgeTarget.PrepareCommand();
-
-                OnCommandExecuting(icCommand, aobjParams);
-
-                // Only a command whose Execute returns true can reach the undo stack; a false
-                // result still raises CommandExecuted.
-                if (icCommand.Execute(tgeTarget.Target, aobjParams))
+                try
                 {
-                    ProcessUndoCommand(tgeTarget.Target, icCommand);
+                    icCommand = tgeTarget.PrepareCommand();
 
-                    bExecuted = true;
+                    OnCommandExecuting(icCommand, aobjParams);
+
+                    // Only a command whose Execute returns true can reach the undo stack; a false
+                    // result still raises CommandExecuted.
+                    if (icCommand.Execute(tgeTarget.Target, aobjParams))
+                    {
+                        ProcessUndoCommand(tgeTarget.Target, icCommand);
+
+                        bExecuted = true;
+                    }
                 }
-
-                // Cleared before CommandExecuted is raised, so handlers of that event can call
-                // UpdateControls and have it run.
-                _bExecuting = false;
+                finally
+                {
+                    // Cleared before CommandExecuted is raised, so handlers of that event can call
+                    // UpdateControls and have it run.
+                    _bExecuting = false;
+                }
 
                 // The parameters are not passed on to CommandExecuted, so its event args always
                 // carry null.
@@ -180,23 +185,28 @@ namespace WelmeLio.Core.Forms.CommandStructure
             if (tgeTarget != null)
             {
                 _bExecuting = true;
-                icCommand = tgeTarget.PrepareCommand();
-
-                if (delInitialize != null)
+                try
                 {
-                    delInitialize(icCommand);
+                    icCommand = tgeTarget.PrepareCommand();
+
+                    if (delInitialize != null)
+                    {
+                        delInitialize(icCommand);
+                    }
+
+                    OnCommandExecuting(icCommand, null);
+
+                    if (icCommand.Execute(tgeTarget.Target, null))
+                    {
+                        ProcessUndoCommand(tgeTarget.Target, icCommand);
+
+                        bExecuted = true;
+                    }
                 }
-
-                OnCommandExecuting(icCommand, null);
-
-                if (icCommand.Execute(tgeTarget.Target, null))
+                finally
                 {
-                    ProcessUndoCommand(tgeTarget.Target, icCommand);
-
-                    bExecuted = true;
+                    _bExecuting = false;
                 }
-
-                _bExecuting = false;
 
                 OnCommandExecuted(icCommand, null);
             }
@@ -222,17 +232,21 @@ namespace WelmeLio.Core.Forms.CommandStructure
             if (tgeTarget != null)
             {
                 _bExecuting = true;
-
-                OnCommandExecuting(cmdExec, aobjParams);
-
-                if (cmdExec.Execute(tgeTarget.Target, aobjParams))
+                try
                 {
-                    ProcessUndoCommand(tgeTarget.Target, cmdExec);
+                    OnCommandExecuting(cmdExec, aobjParams);
 
-                    bExecuted = true;
+                    if (cmdExec.Execute(tgeTarget.Target, aobjParams))
+                    {
+                        ProcessUndoCommand(tgeTarget.Target, cmdExec);
+
+                        bExecuted = true;
+                    }
                 }
-
-                _bExecuting = false;
+                finally
+                {
+                    _bExecuting = false;
+                }
 
                 OnCommandExecuted(cmdExec, null);
             }
@@ -368,24 +382,29 @@ namespace WelmeLio.Core.Forms.CommandStructure
             if (tgeTarget != null)
             {
                 _bExecuting = true;
-
-                ICommand icCommand = tgeTarget.PrepareCommand();
-
-                // if available, run the code to initialize the command
-                srcCaller.InitializeCommand(icCommand);
-
-                OnCommandExecuting(icCommand, null);
-
-                // The source's Params go to Execute, but CommandExecuting above is raised with
-                // null parameters.
-                if (icCommand.Execute(tgeTarget.Target, srcCaller.Params))
+                ICommand icCommand;
+                try
                 {
-                    ProcessUndoCommand(tgeTarget.Target, icCommand);
+                    icCommand = tgeTarget.PrepareCommand();
 
-                    bExecuted = true;
+                    // if available, run the code to initialize the command
+                    srcCaller.InitializeCommand(icCommand);
+
+                    OnCommandExecuting(icCommand, null);
+
+                    // The source's Params go to Execute, but CommandExecuting above is raised with
+                    // null parameters.
+                    if (icCommand.Execute(tgeTarget.Target, srcCaller.Params))
+                    {
+                        ProcessUndoCommand(tgeTarget.Target, icCommand);
+
+                        bExecuted = true;
+                    }
                 }
-
-                _bExecuting = false;
+                finally
+                {
+                    _bExecuting = false;
+                }
 
                 OnCommandExecuted(icCommand, null);
             }
