@@ -31,18 +31,18 @@ namespace WelmeLio.Core.Forms.CommandStructure.Sources
         }
 
         /// <summary>
-        /// Click is the handler wired here, so the drop-down arrow part does not run the command by
-        /// itself.
+        /// ButtonClick is the event wired here, so the drop-down arrow part does not run the command
+        /// by itself.
         /// </summary>
         public override void Bind()
         {
-            Source.Click += ClickHandler;
+            Source.ButtonClick += ClickHandler;
             Source.Disposed += Control_Disposed;
         }
 
         public override void UnBind()
         {
-            Source.Click -= ClickHandler;
+            Source.ButtonClick -= ClickHandler;
             Source.Disposed -= Control_Disposed;
         }
     }
