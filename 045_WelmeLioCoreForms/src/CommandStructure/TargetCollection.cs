@@ -278,18 +278,18 @@ namespace WelmeLio.Core.Forms.CommandStructure
         }
 
         /// <summary>
-        /// Walks back from the end, first past entries that are descendants of the new control,
-        /// then on to the first entry that is an ancestor of it. Index 0 is never checked, and the
-        /// result is clamped to 0.
+        /// Walks back from the end, first past entries that are ancestors of the new control,
+        /// then on to the last entry that is a descendant of it. The result is the slot just after
+        /// that descendant, or 0 if there is none.
         /// </summary>
         private int FindLocation(Control cntrAscociated)
         {
-            int i = _lstTargets.Count - 1;
+            int i = _lstTargets.Count;
 
-            while ((i > 0) && (IsChildOf(_lstTargets[i].Ascociated, cntrAscociated)))
+            while ((i > 0) && (IsChildOf(_lstTargets[i - 1].Ascociated, cntrAscociated)))
                 i--;
 
-            while ((i > 0) && (!IsChildOf(cntrAscociated, _lstTargets[i].Ascociated)))
+            while ((i > 0) && (!IsChildOf(cntrAscociated, _lstTargets[i - 1].Ascociated)))
                 i--;
 
             return Math.Max(i, 0);
