@@ -292,10 +292,15 @@ namespace WelmeLio.Core.Forms.Data
             try
             {
                 ms.Write(ba, 0, ba.Length);
+                ms.Position = 0;
                 img = new Bitmap(ms);
             }
             finally
-            {   ms.Close(); }
+            {
+                // The stream stays open while the Bitmap lives; it is closed only if decoding failed.
+                if (img == null)
+                    ms.Close();
+            }
             return img;
         }
 
