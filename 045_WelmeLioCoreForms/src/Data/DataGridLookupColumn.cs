@@ -265,11 +265,12 @@ namespace WelmeLio.Core.Forms.Data
 
 		private void SetSelectedKey( object objKey )
 		{
+			cbEditor.SelectedIndex = -1;
 			for ( int i = 0; i < cbEditor.Items.Count; i++ )
 			{
 				_ListEntry li = (_ListEntry) cbEditor.Items[ i ];
 				// Boxed Equals needs the same type, so int 1 doesn't match long 1. If nothing
-				// matches, the previous selection stays.
+				// matches, nothing is selected.
 				if (li.Key.Equals( objKey ))
 				{
 					cbEditor.SelectedIndex = i;
