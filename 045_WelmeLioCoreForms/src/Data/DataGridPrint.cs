@@ -167,7 +167,7 @@ namespace WelmeLio.Core.Forms.Data
 
 					ev.Graphics.DrawRectangle( Pens.DarkGray, rcCell.X, rcCell.Y, rcCell.Width, rcCell.Height);
 
-					ev.Graphics.DrawString( m_dgSource[ m_nCurRow, dcColumn.Ordinal ].ToString(), m_fontRow, Brushes.Black, rcCell );
+					ev.Graphics.DrawString( m_dtTable.Rows[ m_nCurRow ][ dcColumn ].ToString(), m_fontRow, Brushes.Black, rcCell );
 					rcCell.X += m_anColWidths[ dcColumn.Ordinal ];
 				}
 
