@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Reflection;
 
 namespace WelmeLio.Core.Forms.Data
 {
@@ -51,8 +50,8 @@ namespace WelmeLio.Core.Forms.Data
         #region Member variables
         private ComboBox cmbbxData;
         private bool bInternalSource;
-        private PropertyInfo piValue;
-        private PropertyInfo piDisplay;
+        private PropertyDescriptor pdValue;
+        private PropertyDescriptor pdDisplay;
         #endregion
 
         #region Constructors
@@ -95,6 +94,8 @@ namespace WelmeLio.Core.Forms.Data
                 list = (IList)cmbbxData.DataSource;   
                 // Duplicate keys are not checked; RemoveItem removes every entry with the key.
                 bRet = list.Add(new _ListEntry(objKey, strName)) == -1 ? false : true;
+                if (cmbbxData.BindingContext != null)
+                    ((CurrencyManager)cmbbxData.BindingContext[list]).Refresh();
             }
             return bRet;
         }
@@ -250,16 +251,16 @@ namespace WelmeLio.Core.Forms.Data
             {
                 IList list;
 
-                list = (IList)cmbbxData.DataSource;
+                list = _GetSource();
                 foreach (object obj in list)
                 {
                     object val;
 
-                    val = piValue.GetValue(obj, null);
+                    val = pdValue.GetValue(obj);
                     // A null value in the list makes Equals throw here.
                     if (val.Equals(objKey) == true)
                     {
-                        strRet = piDisplay.GetValue(obj, null).ToString();
+                        strRet = pdDisplay.GetValue(obj).ToString();
                         break;
                     }
                 }
@@ -314,20 +315,20 @@ namespace WelmeLio.Core.Forms.Data
         {
             // The property lookups are cached from the first item and reused. They need a
             // non-empty list, and they assume every item has the same type.
-            if (piValue == null || piDisplay == null)
+            if (pdValue == null || pdDisplay == null)
             {
                 IList theSource;
 
                 theSource = _GetSource();
                 if (theSource != null && theSource.Count > 0)
                 {
-                    piValue = theSource[0].GetType().GetProperty(
-                        cmbbxData.ValueMember);
-                    piDisplay = theSource[0].GetType().GetProperty(
-                        cmbbxData.DisplayMember);
+                    pdValue = TypeDescriptor.GetProperties(theSource[0]).Find(
+                        cmbbxData.ValueMember, true);
+                    pdDisplay = TypeDescriptor.GetProperties(theSource[0]).Find(
+                        cmbbxData.DisplayMember, true);
                 }
             }
-            if (piValue == null || piDisplay == null)
+            if (pdValue == null || pdDisplay == null)
                 return false;
             else
                 return true;
