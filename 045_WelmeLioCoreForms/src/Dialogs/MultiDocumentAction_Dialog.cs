@@ -166,6 +166,10 @@ namespace WelmeLio.Core.Forms.Dialogs
 		/// </summary>
 		private void btnActAll_Click(object sender, EventArgs e)
 		{
+			foreach (ListViewItem lvItem in lvDocuments.Items)
+			{
+				lvItem.Checked = true;
+			}
 			Close();
 		}
 
