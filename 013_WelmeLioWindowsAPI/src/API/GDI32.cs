@@ -80,5 +80,8 @@ namespace WelmeLio.Windows.API.API
         /// </summary>
         [DllImport("gdi32.dll")]
         public static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteEnhMetaFile(IntPtr hemf);
     }
 }

@@ -46,12 +46,14 @@ namespace WelmeLio.Core.Forms.Dialogs.Printing
 
         private byte[] GetBytes(Image img)
         {
-            var h = (img as Metafile).GetHenhmetafile().ToInt32();
+            var hemf = (img as Metafile).GetHenhmetafile();
+            var h = hemf.ToInt32();
             // The first call, with a null buffer, only returns the size needed; the second call
             // fills the buffer.
             var len = API.GDI32.GetEnhMetaFileBits(h, 0, null);
             byte[] data = new byte[len];
             API.GDI32.GetEnhMetaFileBits(h, len, data);
+            API.GDI32.DeleteEnhMetaFile(hemf);
             return data;
         }
         private Image GetImage(byte[] data)
