@@ -99,7 +99,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
         // Read/Write properties...
         public string FindWhat {
             get { return strFindWhat; }
-            set { strFindWhat = value; }
+            set { strFindWhat = value; reSearchExp = null; }
         }
 
         public string FindWhatMRU {
@@ -109,6 +109,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
                 // Setting the MRU list also replaces FindWhat with its top entry. Set FindWhat
                 // after this if a different term is wanted.
                 strFindWhat = MRUList.GetTop(strFindWhatMRU);
+                reSearchExp = null;
             }
         }
 
@@ -147,30 +148,30 @@ namespace WelmeLio.Core.Forms.Dialogs.Search {
 
         public bool WholeWordOnly {
             get { return _textSearch.WholeWordOnly; }
-            set { _textSearch.WholeWordOnly = value; }
+            set { _textSearch.WholeWordOnly = value; reSearchExp = null; }
         }
 
         public bool MatchCase {
             get { return _textSearch.MatchCase; }
-            set { _textSearch.MatchCase = value; }
+            set { _textSearch.MatchCase = value; reSearchExp = null; }
         }
 
         public TextSearch.Meathod SearchMeathod {
             get { return _textSearch.SearchMeathod; }
-            set { _textSearch.SearchMeathod = value; }
+            set { _textSearch.SearchMeathod = value; reSearchExp = null; }
         }
 
         public TextSearch.Direction SearchDirection {
             get { return _textSearch.SearchDirection; }
-            set { _textSearch.SearchDirection = value; }
+            set { _textSearch.SearchDirection = value; reSearchExp = null; }
         }
 
         private readonly TextSearch _textSearch = new TextSearch();
 
         // Helper function to get regular expression
         public Regex GetSearchRegex() {
-            // The cached expression is cleared only in Form_Read. It is rebuilt here only after
-            // the dialog has changed since the last read, or after the dialog has closed.
+            // The cached expression is cleared in Form_Read and when a search setting is set.
+            // It is rebuilt here only after it has been cleared.
             Form_ReadUpdate();
             return reSearchExp ?? (reSearchExp = _textSearch.GetSearchRegex(strFindWhat));
         }
