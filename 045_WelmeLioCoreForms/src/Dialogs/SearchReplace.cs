@@ -457,6 +457,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 					set
 					{
 						this.strFindWhat = value;
+						this.reSearchExp = null;
 					}
 				}
 
@@ -476,6 +477,7 @@ namespace WelmeLio.Core.Forms.Dialogs
                         // Setting the MRU list also makes its top entry the current find text, so
                         // a host that restores only the MRU list still gets a matching FindWhat.
                         this.strFindWhat = MRUList.GetTop( this.strFindWhatMRU );
+                        this.reSearchExp = null;
                     }
                 }
 
@@ -614,6 +616,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 					set
 					{
 						this.bWholeWordOnly = value;
+						this.reSearchExp = null;
 					}
 				}
 
@@ -629,6 +632,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 					set
 					{
 						this.bMatchCase = value;
+						this.reSearchExp = null;
 					}
 				}
 
@@ -645,6 +649,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 					set
 					{
 						this.meathodSearch = value;
+						this.reSearchExp = null;
 					}
 				}
 
@@ -665,6 +670,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 					set
 					{
 						this.directionSearch = value;
+						this.reSearchExp = null;
 					}
 				}
 
@@ -701,8 +707,9 @@ namespace WelmeLio.Core.Forms.Dialogs
                     // options would be returned.
                     Form_ReadUpdate();
 
-                    // The Regex is built once and reused until Form_Read clears it; every caller
-                    // gets the same instance, so Match offsets can be chained across calls.
+                    // The Regex is built once and reused until Form_Read or an option setter
+                    // clears it; every caller gets the same instance, so Match offsets can be
+                    // chained across calls.
                     if ( this.reSearchExp == null )
 					{
 						string strExpression = String.Empty;
@@ -1022,9 +1029,9 @@ namespace WelmeLio.Core.Forms.Dialogs
 
                         // Update
                         this.nFormVersion = this.srfCurrent.ChangeVersion;
-                        // Dropping the cached Regex here is the only place it is invalidated, so
-                        // any option read from the dialog forces GetSearchRegex to rebuild on its
-                        // next call. Setting the public properties directly does not clear it.
+                        // Dropping the cached Regex here means any option read from the dialog
+                        // forces GetSearchRegex to rebuild on its next call. Setting the search
+                        // option properties directly clears it as well.
                         this.reSearchExp = null;
                     }
                 }
