@@ -316,7 +316,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
         private void AutoSizeTopPanel()
         {
             int iMinWidth = panelHeader.Width;
-            int iMaxBottom = 0;
+            int iMaxBottom = splitContainer.SplitterDistance - panelHeader.Padding.Top;
 
             foreach (Control control in panelHeader.Controls)
             {
