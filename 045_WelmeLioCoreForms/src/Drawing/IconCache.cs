@@ -20,6 +20,7 @@ namespace WelmeLio.Core.Forms.Drawing
         private readonly Dictionary<SystemIcons, System.Drawing.Icon> _dictSysIcons = new Dictionary<SystemIcons, System.Drawing.Icon>();
         private readonly IconEntryCollection _iecFileIcons = new IconEntryCollection();
         private bool _bFilesLocal = true;
+        private static readonly object _oLock = new object();
 
         /// <summary>
         /// Creates a new cache for holding icons
@@ -96,11 +97,14 @@ namespace WelmeLio.Core.Forms.Drawing
         {
             // Each returned handle adds one to the entry's count. Once every handle is disposed,
             // the entry frees its icon and leaves the cache, so the next request loads it again.
-            IconEntry ieIcon = FindAddIconEntry(strFileName);
-
-            if (ieIcon != null)
+            lock (_oLock)
             {
-                return new IconHandleFile(ieIcon);
+                IconEntry ieIcon = FindAddIconEntry(strFileName);
+
+                if (ieIcon != null)
+                {
+                    return new IconHandleFile(ieIcon);
+                }
             }
 
             return null;
@@ -111,12 +115,15 @@ namespace WelmeLio.Core.Forms.Drawing
         /// </summary>
         public void Clear()
         {
-            foreach (IconEntry ie in _iecFileIcons)
+            lock (_oLock)
             {
-                ie.Dispose();
-            }
+                foreach (IconEntry ie in new List<IconEntry>(_iecFileIcons))
+                {
+                    ie.Dispose();
+                }
 
-            _iecFileIcons.Clear();
+                _iecFileIcons.Clear();
+            }
 
             foreach (KeyValuePair<SystemIcons, System.Drawing.Icon> de in _dictSysIcons)
             {
@@ -285,15 +292,18 @@ namespace WelmeLio.Core.Forms.Drawing
 
 	        private void _Dispose()
 	        {
-		        // decrement the instance counter, now that we are done
-		        if (m_ieIcon != null)
+		        lock (_oLock)
 		        {
-			        m_ieIcon._DecInstanceCount();
-		        }
+			        // decrement the instance counter, now that we are done
+			        if (m_ieIcon != null)
+			        {
+				        m_ieIcon._DecInstanceCount();
+			        }
 
-		        // Clearing the reference keeps repeated Dispose calls from decrementing the count
-		        // more than once.
-		        m_ieIcon = null;
+			        // Clearing the reference keeps repeated Dispose calls from decrementing the count
+			        // more than once.
+			        m_ieIcon = null;
+		        }
 	        }
 
 	        /// <summary>
