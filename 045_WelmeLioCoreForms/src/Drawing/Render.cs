@@ -169,7 +169,7 @@ namespace WelmeLio.Core.Forms.Drawing
 	        // for the caller to destroy. The returned bitmap belongs to the caller.
 	        using (System.Drawing.Icon icon = System.Drawing.Icon.FromHandle(hIcon))
 	        {
-		        Bitmap bitmap = new Bitmap(icon.Width, icon.Height, PixelFormat.Format24bppRgb);
+		        Bitmap bitmap = new Bitmap(icon.Width, icon.Height, PixelFormat.Format32bppArgb);
 
 		        using (Graphics graphics = Graphics.FromImage(bitmap))
 		        {
