@@ -372,7 +372,13 @@ namespace WelmeLio.Core.Forms.ExternalEditor
                             // the same executable path is adopted as the process to watch. If none
                             // is found, _procEditor becomes null and IsEditComplete reports the
                             // edit finished.
-                            _procEditor.WaitForInputIdle();
+                            try
+                            {
+                                _procEditor.WaitForInputIdle();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                            }
                             if (_procEditor.HasExited)
                             {
                                 _procEditor = FindProcessInstance(_editorCmd.ExePath);
