@@ -45,7 +45,7 @@ namespace WelmeLio.Core.Forms.HelpStructure {
                     // Lifts the link above each bottom-docked control by that control's height.
                     // Example: 400 client height and a 25 high status bar give a top of 400 - 13 -
                     // 10 - 25 = 352.
-                    if ((cntrl.Dock & DockStyle.Bottom) == DockStyle.Bottom) {
+                    if (cntrl.Dock == DockStyle.Bottom) {
                         clh.Top -= cntrl.Height;
                     }
                 }
