@@ -88,6 +88,10 @@ namespace WelmeLio.Core.Forms.SettingsSpecialised
             pdTarget.DefaultPageSettings.PaperSize = psSize;
 
 		    // Margins
+		    if (paperMeasure == null)
+		    {
+			    return;
+		    }
 		    paperMeasure.PrinterMarginTop = CleanMarginSize(ssLoad.GetValue<float>(@"PaperMeasure\MarginTop", 100));
 		    // Like the top margin, each margin defaults to 100 when not stored. CleanMarginSize
 		    // turns any stored value over 1000 back into 100, so 2540 loads as 100.
@@ -127,6 +131,11 @@ namespace WelmeLio.Core.Forms.SettingsSpecialised
 		    ssSave[@"PaperSize\Name"] = pdSource.DefaultPageSettings.PaperSize.PaperName;
 		    ssSave[@"PaperSize\Width"] = pdSource.DefaultPageSettings.PaperSize.Width;
 		    ssSave[@"PaperSize\Height"] = pdSource.DefaultPageSettings.PaperSize.Height;
+
+		    if (paperMeasure == null)
+		    {
+			    return;
+		    }
 
 		    ssSave[@"PaperMeasure\PageWidth"] = paperMeasure.PageWidth;
 		    ssSave[@"PaperMeasure\PageHeight"] = paperMeasure.PageHeight;
