@@ -51,8 +51,8 @@ namespace WelmeLio.Core.Rendering.Imaging {
 
 
             using (SKCanvas canvas = new SKCanvas(bm)) {
-                var scaleX = scaledWidth / svg.Picture.CullRect.Width;
-                var scaleY = scaledHeight / svg.Picture.CullRect.Height;
+                var scaleX = scaledWidth / (svg.Picture?.CullRect.Width ?? 100);
+                var scaleY = scaledHeight / (svg.Picture?.CullRect.Height ?? 100);
                 var scale = Math.Min(scaleX, scaleY);
                 var matrix = SKMatrix.CreateScale(scale, scale);
 
@@ -60,7 +60,7 @@ namespace WelmeLio.Core.Rendering.Imaging {
 
                 canvas.Clear(SKColors.Transparent);
 
-                canvas.DrawPicture(svg.Picture, ref matrix);
+                if (svg.Picture != null) canvas.DrawPicture(svg.Picture, ref matrix);
 
             }
 
@@ -90,7 +90,7 @@ namespace WelmeLio.Core.Rendering.Imaging {
 
                 canvas.Clear(SKColors.Transparent);
 
-                canvas.DrawPicture(svg.Picture, ref matrix);
+                if (svg.Picture != null) canvas.DrawPicture(svg.Picture, ref matrix);
 
             }
 
@@ -284,7 +284,7 @@ namespace WelmeLio.Core.Rendering.Imaging {
 
             uint colFind;
             if (bitmap.ColorType == SKColorType.Rgba8888) {
-                colFind = (uint)colorFind;
+                colFind = (uint)new SKColor(colorFind.Blue, colorFind.Green, colorFind.Red, colorFind.Alpha);
             }
             else {
                 colFind = (uint)colorFind;
