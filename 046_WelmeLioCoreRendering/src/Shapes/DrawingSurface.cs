@@ -209,6 +209,7 @@ namespace WelmeLio.Core.Rendering.Shapes
             {
                 if (!Object.Equals(m_filBackground, value))
                 {
+                    this.MarkForRender();
                     // The old fill is detached so its later changes no longer invalidate this
                     // surface. The new one gets this surface as owner so its setters do. A fill
                     // has a single owner, so sharing one fill makes it point at the last surface
