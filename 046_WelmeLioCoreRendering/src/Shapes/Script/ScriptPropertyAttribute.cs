@@ -2,7 +2,7 @@ using System;
 
 namespace WelmeLio.Core.Rendering.Shapes.Script
 {
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Property)]
     public class ScriptPropertyAttribute : Attribute
     {
         /// <summary>
