@@ -16,11 +16,6 @@ namespace WelmeLio.Core.Collections.IDCollection
 		where TID : IEquatable<TID>
 		where T: IIdenifiable<TID>
 	{
-		/// <summary>
-		/// Not serialized and readonly, so after deserialization this is null and every lookup
-		/// throws.
-		/// </summary>
-		[NonSerialized]
 		readonly Dictionary<TID, int> _dictIndex = new Dictionary<TID, int>();
 
 		//--------------------------------------------------------------------
@@ -80,7 +75,6 @@ namespace WelmeLio.Core.Collections.IDCollection
 		: IIdenifiableCollection<uint, T>
 		where T: IIdenifiable<uint>
 	{
-		[NonSerialized]
 		readonly IDDictionary32<int> _dictIndex = new IDDictionary32<int>();
 
 		//--------------------------------------------------------------------
@@ -137,7 +131,6 @@ namespace WelmeLio.Core.Collections.IDCollection
 		: IIdenifiableCollection<ulong, T>
 		where T: IIdenifiable<ulong>
 	{
-		[NonSerialized]
 		readonly IDDictionary64<int> _dictIndex = new IDDictionary64<int>();
 
 		//--------------------------------------------------------------------
