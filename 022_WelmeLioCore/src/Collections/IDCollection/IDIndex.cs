@@ -38,7 +38,7 @@ namespace WelmeLio.Core.Collections.IDCollection
 		//--------------------------------------------------------------------
 		public int Count
 		{
-			get{ return this._dictIndex.Count; }
+			get{ this._CheckRebuild(); return this._dictIndex.Count; }
 		}
 
 		//--------------------------------------------------------------------
