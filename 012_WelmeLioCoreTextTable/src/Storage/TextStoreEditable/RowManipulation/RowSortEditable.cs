@@ -220,7 +220,8 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation {
 					_intSameColCount = 0;
 				dirReturn = _lstProperties[colIndex].Direction;
 				_lstProperties.RemoveAt(colIndex);
-			}
+			} else
+				_intSameColCount = 0;
 			return dirReturn;
 		}
 		private void Trim(int intSize, bool top) {
