@@ -45,7 +45,7 @@ namespace WinForms.Tests
                 throw new Exception(exThrown.Message, exThrown);
         }
 
-        private static string WriteTemp(string strText)
+        internal static string WriteTemp(string strText)
         {
             string strFile = Path.Combine(Path.GetTempPath(), "winforms-" + Guid.NewGuid().ToString("N") + ".csv");
             File.WriteAllText(strFile, strText);

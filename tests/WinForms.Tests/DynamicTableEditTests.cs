@@ -1,0 +1,37 @@
+using System.Linq;
+using WelmeLio.Core.DynamicTable.DataOperation.Macro;
+using WelmeLio.Core.DynamicTable.ReportSource;
+using WelmeLio.Core.DynamicTable.ReportSource.Views;
+using Xunit;
+
+namespace WinForms.Tests
+{
+    public class DynamicTableEditTests
+    {
+        private static string Names(Table table)
+        {
+            return string.Concat(Enumerable.Range(0, table.Rows.Count).Select(i => table[i, 0]));
+        }
+
+        /// <summary>
+        /// Undo of row deletes (as the grid's and DataCompare's delete commands capture them) puts every row back in
+        /// its place: two rows deleted one after the other at the same index, and a block of selected rows.
+        /// </summary>
+        [Fact]
+        public void DeletedRowsComeBackInTheirPlacesOnUndo()
+        {
+            Table table = TableExtensions.LoadCSVFile(WinFormsTests.WriteTemp("Name\na\nb\nc\nd\ne\n"));
+
+            table.BeginCapture();
+            table.Rows.RemoveAt(1, true);
+            table.Rows.RemoveAt(1, true);
+            table.EndCapture().ReverseChanges();
+            Assert.Equal("abcde", Names(table));
+
+            table.BeginCapture();
+            table.CreateSimpleView().Rows.RemoveBlock(new[] { table.Rows[1], table.Rows[3] });
+            table.EndCapture().ReverseChanges();
+            Assert.Equal("abcde", Names(table));
+        }
+    }
+}
