@@ -33,5 +33,19 @@ namespace WinForms.Tests
             table.EndCapture().ReverseChanges();
             Assert.Equal("abcde", Names(table));
         }
+
+        /// <summary>
+        /// Removing a column's only filter by its index shows every row again, as removing it by value does.
+        /// </summary>
+        [Fact]
+        public void RemovingTheLastFilterOfAColumnShowsAllRows()
+        {
+            Table table = TableExtensions.LoadCSVFile(WinFormsTests.WriteTemp("Name,City\nAda,London\nBarbara,Boston\nMargaret,Boston\n"));
+            ViewFilter view = new ViewFilter(table);
+            view.Filter[table.Columns[1]].Add(Filter.Comparison.Equal, "Boston");
+
+            view.Filter[table.Columns[1]].RemoveAt(0);
+            Assert.Equal(3, view.Rows.Count);
+        }
     }
 }
