@@ -47,5 +47,14 @@ namespace WinForms.Tests
             view.Filter[table.Columns[1]].RemoveAt(0);
             Assert.Equal(3, view.Rows.Count);
         }
+
+        /// <summary>
+        /// The columns file of a file named without a folder lies beside it, not at the root.
+        /// </summary>
+        [Fact]
+        public void ColumnsFileOfAPlainFileNameStaysInTheCurrentFolder()
+        {
+            Assert.Equal("export.csv.columns", ColumnCollection.MakeColumnsFileName("export.csv"));
+        }
     }
 }
