@@ -193,9 +193,8 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
                 }
             }
             // Entries now match the source order, but hidden entries would still make
-            // SourceDifferent true; events raised above set the cache to null before this
-            // assignment overwrites it.
-            _bSourceDifferent = false;
+            // SourceDifferent true, so the cache is cleared to be recomputed on the next read.
+            _bSourceDifferent = null;
         }
 
         /// <summary>
