@@ -377,12 +377,11 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
         {
           _CheckEdit();
           // A width stored while the column is in a collection is converted to the collection's
-          // units; without a parent a private clone is kept. The value must not be null here,
-          // because Clone or Convert is called on it.
+          // units; without a parent a private clone is kept. A null value clears the width.
           if(_ccParent != null)
             _lenOutputWidth = LengthHelper.Convert( value, _ccParent.MeasureUnits );
           else
-            _lenOutputWidth = (ILength)value.Clone();
+            _lenOutputWidth = (value != null) ? (ILength)value.Clone() : null;
           _FireChanged();
         }
       }
