@@ -28,8 +28,8 @@ namespace WelmeLio.Core.DynamicTable.Grid.Editors
                 DateTime dtNew;
                 if (DateTime.TryParse(value, out dtNew))
                 {
-                    // Setting Value does not change Checked, so an unchecked editor stays null.
                     Value = dtNew;
+                    Checked = true;
                 }
                 else
                 {
