@@ -27,9 +27,12 @@ namespace WelmeLio.Core.DynamicTable.GUI.Editors
                 DateTime dtEdit;
 
                 // Text that cannot be parsed clears the value by unchecking it. A successful parse
-                // leaves Checked as it was.
+                // checks it.
                 if (DateTime.TryParse(value, out dtEdit) == true)
+                {
                     Value = dtEdit;
+                    Checked = true;
+                }
                 else
                     Checked = false;
             }
