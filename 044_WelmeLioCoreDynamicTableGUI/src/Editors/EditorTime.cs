@@ -60,9 +60,12 @@ namespace WelmeLio.Core.DynamicTable.GUI.Editors
                     DateTime dtEdit;
 
                     // Only the time of day is kept; any parsed date part is dropped. A successful
-                    // parse leaves Checked as it was.
+                    // parse checks the editor.
                     if (DateTime.TryParse(value, out dtEdit) == true)
+                    {
                         Value = new DateTime(2000, 1, 1).Add(dtEdit.TimeOfDay);
+                        Checked = true;
+                    }
                     else
                         Checked = false;
                 }
