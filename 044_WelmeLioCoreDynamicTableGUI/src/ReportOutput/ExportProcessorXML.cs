@@ -128,8 +128,6 @@ namespace WelmeLio.Core.DynamicTable.GUI.ReportOutput
 
     public void CellOutput(int intRow, int intColumn, Column colSource, object objValue)
     {
-      // A name made only of stripped characters cleans to an empty string, which is not a valid
-      // element name.
       _twOut.WriteStartElement(CleanElementName(colSource.Name));
 
       if (objValue != null)
@@ -195,7 +193,8 @@ namespace WelmeLio.Core.DynamicTable.GUI.ReportOutput
 
     private string CleanElementName(string strName)
     {
-      return _reCleanElement.Replace(strName, string.Empty);
+      string strClean = _reCleanElement.Replace(strName, string.Empty);
+      return (strClean.Length == 0 || !(char.IsLetter(strClean[0]) || strClean[0] == '_')) ? "_" + strClean : strClean;
     }
 
     public enum CellFormat
