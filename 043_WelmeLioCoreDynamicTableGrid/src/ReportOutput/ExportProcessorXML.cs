@@ -178,7 +178,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
                     case Column.StorageType.Text:
                         // String columns are written as stored, without the column's display or
                         // edit formatting.
-                        strValue = (string)objValue;
+                        strValue = Convert.ToString(objValue);
                         break;
 
                     default:
