@@ -156,9 +156,8 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
 
             else if (colSource.ColumnType == Column.StorageType.Text)
             {
-                // String columns are cast directly and skip display formatting; a non-string value
-                // in such a column throws here.
-                strValue = (string) objValue;
+                // String columns are converted directly and skip display formatting.
+                strValue = Convert.ToString(objValue);
             }
 
             else
