@@ -191,7 +191,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
         case Column.StorageType.Time: _aobjData[intColumn] = DateTime.MinValue.Add(((DateTime)objValue).TimeOfDay);  break;
         case Column.StorageType.Number:_aobjData[intColumn] = Convert.ToDecimal(objValue);  break;
         case Column.StorageType.Boolean: _aobjData[intColumn] = colSource.FormatValueForDisplay(objValue); break;
-        case Column.StorageType.Text: _aobjData[intColumn] = Format_MultiLine((string)objValue); break;
+        case Column.StorageType.Text: _aobjData[intColumn] = Format_MultiLine(Convert.ToString(objValue)); break;
         case Column.StorageType.Currency:
         case Column.StorageType.Percent:
         case Column.StorageType.Decimal:
