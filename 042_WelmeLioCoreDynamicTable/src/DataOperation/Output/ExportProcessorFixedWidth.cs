@@ -102,7 +102,7 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Output
           case Column.StorageType.Text:
             // Text cells have their line breaks replaced by "|" so one record stays on one output
             // line.
-            strCell = Format_MultiLine( (string) objValue );
+            strCell = Format_MultiLine( Convert.ToString( objValue ) );
             break;
           default:
             strCell = _bDisplayDataFormat
