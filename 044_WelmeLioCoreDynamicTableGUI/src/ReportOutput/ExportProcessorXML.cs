@@ -136,7 +136,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.ReportOutput
 
         // String columns are written as stored; other types use display or edit formatting
         // depending on DisplayDataFormat.
-        strOutput = colSource.ColumnType == Column.StorageType.String? (string)objValue:
+        strOutput = colSource.ColumnType == Column.StorageType.String? Convert.ToString(objValue):
                     _bDisplayDataFormat ? colSource.FormatValueForDisplay(objValue) : colSource.FormatValueForEdit(objValue);
 
         switch (_cellFormat)
