@@ -30,7 +30,7 @@ namespace WinForms.Tests
         /// <summary>
         /// Runs the body on its own STA thread (the WinForms controls want one) and rethrows what it threw.
         /// </summary>
-        private static void RunSta(Action body)
+        internal static void RunSta(Action body)
         {
             Exception exThrown = null;
             Thread thread = new Thread(() =>
@@ -52,7 +52,7 @@ namespace WinForms.Tests
             return strFile;
         }
 
-        private static GridForm OpenGrid()
+        internal static GridForm OpenGrid()
         {
             GridForm frmGrid = new GridForm(TableExtensions.LoadCSVFile(WriteTemp(CSV)));
             frmGrid.Show();
