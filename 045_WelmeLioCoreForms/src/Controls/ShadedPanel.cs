@@ -107,7 +107,7 @@ namespace WelmeLio.Core.Forms.Controls
 			blend.Colors[0] = BackColor.DarkenHSL(0.1f * m_fltAngle);
 			blend.Positions[1] = ((fltLevel / 2) + ((1 - fltLevel) * m_fltAngle));
 			blend.Colors[1] = BackColor.LightenHSL(m_fltContrast * 0.3f);
-			blend.Positions[2] = blend.Positions[1] + fltLevel;
+			blend.Positions[2] = Math.Min(1f, blend.Positions[1] + fltLevel);
 			blend.Colors[2] = BackColor.LightenHSL(m_fltContrast * 0.3f);
 			blend.Positions[3] = 1f;
 			blend.Colors[3] = BackColor.DarkenHSL(0.1f * (1 - m_fltAngle));
