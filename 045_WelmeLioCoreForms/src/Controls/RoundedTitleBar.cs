@@ -96,7 +96,7 @@ namespace WelmeLio.Core.Forms.Controls
 			// 0.5 = 0.5, so the band runs from 0.5 to 0.525.
 			colBlend.Positions[1]	= ( fltEdgePercent / 2 ) + ( 1 - fltEdgePercent ) * m_fltAngle;
 			colBlend.Colors[1]		= BackColor.LightenHSL( ( m_fltContrast * 0.3f ) );
-			colBlend.Positions[2]	= colBlend.Positions[1] + fltEdgePercent;
+			colBlend.Positions[2]	= Math.Min( 1f, colBlend.Positions[1] + fltEdgePercent );
 			colBlend.Colors[2]		= BackColor.LightenHSL( ( m_fltContrast * 0.3f ) );
 			colBlend.Positions[3]	= 1f;
 			colBlend.Colors[3]		= BackColor.DarkenHSL( ( 0.1f * ( 1 - m_fltAngle ) ) );
