@@ -60,7 +60,7 @@ namespace WinForms.Tests
             return frmGrid;
         }
 
-        private static T Find<T>(Control ctlParent, string strName) where T : Control
+        internal static T Find<T>(Control ctlParent, string strName) where T : Control
         {
             return (T)ctlParent.Controls.Find(strName, true).Single();
         }
