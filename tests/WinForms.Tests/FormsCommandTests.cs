@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows.Forms;
 using WelmeLio.Core.DynamicTable.GUI.Dialogs;
+using WelmeLio.Core.Forms.Collections;
 using WelmeLio.Core.Forms.CommandStructure;
 using WelmeLio.Core.Forms.CommandStructure.Commands;
 using WelmeLio.Core.Forms.Dialogs.Search;
@@ -39,6 +40,23 @@ namespace WinForms.Tests
 
                     cbBroker.UpdateControls(true);
                     Assert.False(tsbFindNext.Enabled);
+                }
+            });
+        }
+
+        [Fact]
+        public void SaveFilterOfCategoriesWithoutExtensionsSuitsTheSaveDialog()
+        {
+            WinFormsTests.RunSta(() =>
+            {
+                FileListCompiler flcTypes = new FileListCompiler();
+                flcTypes.Add("Jpeg");
+                flcTypes.Add("Text");
+
+                using (SaveFileDialog dlgSave = new SaveFileDialog())
+                {
+                    dlgSave.Filter = flcTypes.MakeSaveFilter(true);
+                    Assert.Equal("All Files (*.*)|*.*", dlgSave.Filter);
                 }
             });
         }
