@@ -161,8 +161,9 @@ namespace WelmeLio.Core.Forms.Data
             Rectangle bounds, bool readOnly, string instantText, bool cellIsVisible)
         {
             _Ensure_List();
-            // A key missing from the list is silently ignored by the _SelectedValue setter, and
-            // the combo keeps its previous selection.
+            // The selection is cleared first: the _SelectedValue setter ignores a null key, and
+            // the combo would keep the previous row's selection, which Commit then writes.
+            cmbbxData.SelectedIndex = -1;
             _SelectedValue = this.GetColumnValueAtRow(source, rowNum);
             cmbbxData.Location = new Point(bounds.X, bounds.Y);
             cmbbxData.Size = new Size(bounds.Width, bounds.Height);
