@@ -34,5 +34,21 @@ namespace WinForms.Tests
                 }
             });
         }
+
+        [Fact]
+        public void SearchRegexFollowsOptionsSetByTheHost()
+        {
+            SearchReplace srSearch = new SearchReplace();
+
+            srSearch.FindWhat = "Boston";
+            Assert.True(srSearch.GetSearchRegex().IsMatch("Boston"));
+
+            srSearch.FindWhat = "London";
+            Assert.True(srSearch.GetSearchRegex().IsMatch("London"));
+            Assert.True(srSearch.GetSearchRegex().IsMatch("london"));
+
+            srSearch.MatchCase = true;
+            Assert.False(srSearch.GetSearchRegex().IsMatch("london"));
+        }
     }
 }
