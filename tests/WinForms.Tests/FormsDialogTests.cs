@@ -50,5 +50,21 @@ namespace WinForms.Tests
             srSearch.MatchCase = true;
             Assert.False(srSearch.GetSearchRegex().IsMatch("london"));
         }
+
+        [Fact]
+        public void SelectColumnShowsTheNamesOfATableSource()
+        {
+            DataTable dtCities = new DataTable();
+            dtCities.Columns.Add("ID", typeof(int));
+            dtCities.Columns.Add("Name", typeof(string));
+            dtCities.Rows.Add(1, "London");
+            dtCities.Rows.Add(2, "Boston");
+
+            DataGridSelectColumn dgscCity = new DataGridSelectColumn();
+            Assert.True(dgscCity.SetDataSource(dtCities, "Name", "ID"));
+
+            Assert.Equal("Boston", dgscCity.GetItem(2));
+            Assert.Equal("London", dgscCity.GetItem(1));
+        }
     }
 }
