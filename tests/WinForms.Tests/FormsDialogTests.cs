@@ -66,5 +66,54 @@ namespace WinForms.Tests
             Assert.Equal("Boston", dgscCity.GetItem(2));
             Assert.Equal("London", dgscCity.GetItem(1));
         }
+
+        [Fact]
+        public void GridComboColumnsWriteTheChosenKeys()
+        {
+            WinFormsTests.RunSta(() =>
+            {
+                DataTable dtPeople = new DataTable("People");
+                dtPeople.Columns.Add("Name", typeof(string));
+                dtPeople.Columns.Add("City", typeof(int));
+                dtPeople.Columns.Add("Role", typeof(int));
+                dtPeople.Rows.Add("Ada", 1, 1);
+                dtPeople.Rows.Add("Bob", 3, DBNull.Value);
+
+                DataGridSelectColumn dgscCity = new DataGridSelectColumn { MappingName = "City" };
+                DataGridLookupColumn dglcRole = new DataGridLookupColumn { MappingName = "Role" };
+                dglcRole.SetSource(new[] { new { Key = 1, Name = "Admin" }, new { Key = 2, Name = "User" } }, "Key", "Name");
+                DataGridTableStyle dgtsPeople = new DataGridTableStyle { MappingName = "People" };
+                dgtsPeople.GridColumnStyles.Add(new DataGridTextBoxColumn { MappingName = "Name" });
+                dgtsPeople.GridColumnStyles.Add(dgscCity);
+                dgtsPeople.GridColumnStyles.Add(dglcRole);
+
+                using (Form frmGrid = new Form())
+                {
+                    DataGrid dgPeople = new DataGrid { Dock = DockStyle.Fill };
+                    frmGrid.Controls.Add(dgPeople);
+                    dgPeople.TableStyles.Add(dgtsPeople);
+                    dgPeople.DataSource = dtPeople;
+                    frmGrid.Show();
+                    Application.DoEvents();
+
+                    // Cities loaded while the grid shows the column: the editor offers them and keeps the key.
+                    dgscCity.AddItem(1, "London");
+                    dgscCity.AddItem(2, "Boston");
+                    dgscCity.AddItem(3, "Paris");
+                    dgPeople.CurrentCell = new DataGridCell(1, 1);
+                    string strCityShown = dgPeople.Controls.OfType<ComboBox>().Single(cb => cb.Visible).Text;
+                    dgPeople.CurrentCell = new DataGridCell(0, 0);
+                    Assert.Equal("Paris", strCityShown);
+                    Assert.Equal(3, dtPeople.Rows[1]["City"]);
+
+                    // A row without a role, edited after a row with one: choosing the first role is written.
+                    dgPeople.CurrentCell = new DataGridCell(0, 2);
+                    dgPeople.CurrentCell = new DataGridCell(1, 2);
+                    dgPeople.Controls.OfType<ComboBox>().Single(cb => cb.Visible).SelectedIndex = 0;
+                    dgPeople.CurrentCell = new DataGridCell(0, 0);
+                    Assert.Equal(1, dtPeople.Rows[1]["Role"]);
+                }
+            });
+        }
     }
 }
