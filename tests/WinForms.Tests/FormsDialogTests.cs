@@ -115,5 +115,22 @@ namespace WinForms.Tests
                 }
             });
         }
+
+        [Fact]
+        public void WizardHeaderKeepsRoomForTheDescription()
+        {
+            WinFormsTests.RunSta(() =>
+            {
+                using (FormExportWizard frmWizard = new FormExportWizard())
+                {
+                    frmWizard.Show();
+                    Application.DoEvents();
+                    SplitContainer splitContainer = (SplitContainer)frmWizard.Controls["splitContainer"];
+                    Label lblDescription = WinFormsTests.Find<Label>(splitContainer.Panel1, "lblDescription");
+
+                    Assert.True(lblDescription.Height > lblDescription.Font.Height, "description height " + lblDescription.Height);
+                }
+            });
+        }
     }
 }
