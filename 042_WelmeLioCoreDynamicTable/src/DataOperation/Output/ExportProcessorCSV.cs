@@ -158,7 +158,7 @@ namespace WelmeLio.Core.DynamicTable.DataOperation.Output
         {
           case Column.StorageType.Text:
             strCell =
-              (string) objValue;
+              Convert.ToString( objValue );
             break;
 
           default:
