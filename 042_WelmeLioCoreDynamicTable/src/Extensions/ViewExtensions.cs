@@ -723,7 +723,7 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                 rsTarget.Rows.Add(rsTarget1);
                 for(int c = 0; c < rsTarget.Columns.Count; c++) {
                     colTarget                       = rsTarget.Columns[c];
-                    rsTarget.SetValue(rsTarget.Rows.Count - 1, colTarget, colTarget.RandomValue(rndSource));
+                    rsTarget[rsTarget1, colTarget]  = colTarget.RandomValue(rndSource);
                 }
             }
         }
