@@ -87,7 +87,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
                     {
                         // Values are encoded before link processing, the same order as the table
                         // export, so the generated anchors survive.
-                        strValue = _linkProcessor.ProcessString(WebUtility.HtmlEncode((string)value));
+                        strValue = _linkProcessor.ProcessString(WebUtility.HtmlEncode(Convert.ToString(value)));
 
                     }
                     else
