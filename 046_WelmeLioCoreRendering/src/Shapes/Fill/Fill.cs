@@ -272,7 +272,7 @@ namespace WelmeLio.Core.Rendering.Shapes.Fill
             cbColor.Colors[1] = this.BackColor.LightenHSL(m_fltContrast * 1.0f);
 
             //for second highlight
-            cbColor.Positions[2] = cbColor.Positions[1] + fltHighlight;
+            cbColor.Positions[2] = Math.Min(1.0f, cbColor.Positions[1] + fltHighlight);
             cbColor.Colors[2] = this.BackColor.LightenHSL(m_fltContrast * 1.0f);
 
             // ColorBlend positions must start at 0 and end at 1, or assigning InterpolationColors
