@@ -145,7 +145,7 @@ namespace DataCompare.Engine.Actions.AsyncExchange
                             if (source.Position > 0 && source.Size > 0)
                             {
                                 // Let the window update
-                                int progress = (int)((decimal)source.Position / (decimal)source.Size * 100);
+                                int progress = (int)(source.Position / (decimal)source.Size * 100);
                                 monitor.UpdateProgress(progress);
                             }
 

@@ -21,7 +21,7 @@ namespace DataCompare.Engine.Actions.Shared.Model
 
 
         public ActionCaptureGridChange(ICommandAction command, ActionContext context, IEditCapture undoCapture)
-            : base(command, context, (WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation.CellSelection)null)
+            : base(command, context, null)
         {
             _undoCapture = undoCapture;
         }

@@ -36,7 +36,7 @@ namespace DataCompare.Engine.Actions.Shared.Model
         }
 
         public ActionCaptureSortChange(ICommandAction command, ActionContext context, IDIndexStatic64<Row> indexUndo, RowSort rsUndo)
-            : base(command, context, (WelmeLio.Core.TextTable.Storage.TextStoreEditable.CellOperation.CellSelection)null)
+            : base(command, context, null)
         {
             _indexUndo = indexUndo;
             _rsUndo = rsUndo;
