@@ -84,7 +84,7 @@ namespace DataCompare.WPFGUI.WindowView.Main.PanelSuper
             // the adaptor starts from the restored list and builds one LocationItem per location.
             this._locations = Location_FromFile();
             this._locationsView = new Model.LocationItemCollection(this,
-                (loc) => { return new Model.LocationItem((ILocation)loc); });
+                (loc) => { return new Model.LocationItem(loc); });
             this._locationsViewSyncAdaptor = new ObservableToBoundAdaptor<ILocation, Model.LocationItem>(this._locations, this._locationsView, true);
 
             //Wire up updates
