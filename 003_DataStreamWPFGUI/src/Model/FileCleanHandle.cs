@@ -346,11 +346,11 @@ namespace DataStream.WPFGUI.Model
             }
             if (_outputFile)
             {
-                ((ZoneBase)ZoneApplication.Current).Mediator.SendOne(this, new MsgShowFile(strLocation));
+                ZoneApplication.Current.Mediator.SendOne(this, new MsgShowFile(strLocation));
             }
             else
             {
-                ((ZoneBase)ZoneApplication.Current).Mediator.SendOne(this, new MsgOpenFolder(strLocation));
+                ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenFolder(strLocation));
             }
         }
 

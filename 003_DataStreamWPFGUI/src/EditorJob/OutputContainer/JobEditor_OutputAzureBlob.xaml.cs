@@ -58,7 +58,7 @@ namespace DataStream.WPFGUI.EditorJob.OutputContainer
             // The test runs on a clone of the rule so background work is not reading the rule
             // while the user keeps editing it; the completion callback is sent back through
             // ThreadSafeHandler.
-            _trackerCheckConn = Messenger.Start((RuleOutput_AzureBlob)(object)Rule.Clone(), CheckConnection,
+            _trackerCheckConn = Messenger.Start((RuleOutput_AzureBlob)Rule.Clone(), CheckConnection,
                 (ITracker<MsgShowMessage> tracker) => ThreadSafeHandler(ConnectionChecked, tracker));
         }
         /// <summary>

@@ -1104,7 +1104,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
         /// <summary>
         /// The duration is taken as milliseconds: 2500 gives 2.5 seconds.
         /// </summary>
-        public decimal? ProcessingTime => _intProcessDataTime == null ? (decimal?)null : ((decimal)_intProcessDataTime) / 1000.0m;
+        public decimal? ProcessingTime => _intProcessDataTime == null ? null : ((decimal)_intProcessDataTime) / 1000.0m;
         /// <summary>
         /// Rows divided by seconds, for example 1000 rows in 2500 ms gives 400; null when there is
         /// no table or no positive duration.
@@ -1113,7 +1113,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
             get {
                 if (_targetGridModel.DataSource != null && _intProcessDataTime > 0) {
                     decimal? rows = _targetGridModel.DataSource?.Rows.Count;
-                    decimal? secs = _intProcessDataTime == null ? (decimal?)null : ((decimal)_intProcessDataTime) / 1000.0m;
+                    decimal? secs = _intProcessDataTime == null ? null : ((decimal)_intProcessDataTime) / 1000.0m;
 
                     if (rows != null && secs != null)
                         return rows / secs;

@@ -220,7 +220,7 @@ namespace DataStream.WPFGUI.WindowView.Main {
                 if (cleanerPage != null) {
                     // Find the actual UserControl
                     var pageControl = tabControl
-                        .FindVisualChildren<UserControl>(child => (child as FrameworkElement)?.DataContext == (object)cleanerPage)
+                        .FindVisualChildren<UserControl>(child => (child as FrameworkElement)?.DataContext == cleanerPage)
                         .FirstOrDefault();
 
                     if(pageControl != null) 

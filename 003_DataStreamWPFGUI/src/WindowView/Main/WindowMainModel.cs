@@ -380,7 +380,7 @@ public class WindowMainModel :
             string runArg = objParam.GetParameter("Yes");
             // This casts InteractiveService directly to AppEnvironmentService, so any other
             // implementation throws InvalidCastException here.
-            string fileBatch = JobBatch.MakeBatchFile(document.JobRules, ((AppEnvironmentService)InteractiveService).ExeDirectory, runArg == "Yes");
+            string fileBatch = JobBatch.MakeBatchFile(document.JobRules, InteractiveService.ExeDirectory, runArg == "Yes");
             ZoneApplication.Current!.Mediator.SendOne(this, new MsgShowFile(fileBatch));
         }
     }

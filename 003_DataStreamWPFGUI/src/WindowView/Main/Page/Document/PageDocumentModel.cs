@@ -374,13 +374,13 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document
 
       _pumpPending = true;
       Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background,
-        (Action<ITracker>) SyncDataReceived, tracker);
+        SyncDataReceived, tracker);
     }
 
     private void AsyncLoadFileTableProgressiveComplete(ITracker<LoadFileTableProgressiveResult> tracker)
     {
       Application.Current.Dispatcher.BeginInvoke(
-        (Action<ITracker<LoadFileTableProgressiveResult>>) SyncLoadFileTableProgressiveComplete, tracker);
+        SyncLoadFileTableProgressiveComplete, tracker);
     }
 
     private void SyncDataReceived(ITracker tracker)
@@ -415,7 +415,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document
         {
           Application.Current.Dispatcher.BeginInvoke(
             DispatcherPriority.Background,
-            (Action<ITracker>) SyncDataReceived,
+            SyncDataReceived,
             tracker);
         }
         else
