@@ -112,8 +112,8 @@ namespace DataTools.WPFGUI.Model
       // it is queued as null.
       var queueTask = _operationExecutor as IDataCleanTask;
       _trackerTask        = jobExecuteManager.QueueCleanTask(queueTask);
-      _trackerLastChange  = (DateTime?) null;
-      _trackerFirstChange = (DateTime?) null;
+      _trackerLastChange  = null;
+      _trackerFirstChange = null;
       return _trackerTask;
     }
 

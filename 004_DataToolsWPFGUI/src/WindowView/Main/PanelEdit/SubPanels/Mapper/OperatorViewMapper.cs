@@ -43,7 +43,7 @@ namespace DataTools.WPFGUI.WindowView.Main.PanelEdit.SubPanels.Mapper
 		/// </summary>
 		public static SubPanel_BaseModel CreateSplitOptionViewModel(ZoneBase parentZone, IPanelEdit documentContainer, SplitShape_Base tRule)
 		{
-			return s_splitOptionToModelMap.Create((object)tRule, new object[] { parentZone, documentContainer, tRule }) as SubPanel_BaseModel;
+			return s_splitOptionToModelMap.Create(tRule, new object[] { parentZone, documentContainer, tRule }) as SubPanel_BaseModel;
 		}
 	}
 }
