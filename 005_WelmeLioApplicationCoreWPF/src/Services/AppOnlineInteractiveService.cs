@@ -504,7 +504,7 @@ namespace WelmeLio.ApplicationCore.WPF.Services
             // see it again.
             var bCrashPrevious = service.AppSettings.GetValue<bool>("Application\\Crashed", false);
 
-            service.AppSettings.SetValue("Application\\Crashed", (object)null);
+            service.AppSettings.SetValue("Application\\Crashed", null);
 
             var setting = service.AppSettings.AddPath("Application\\Online");
 

@@ -122,7 +122,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.ViewModel
             var url = this.CurrentMessage?.LinkURL;
             if (!String.IsNullOrEmpty(url))
             {
-                ((ZoneBase)ZoneApplication.Current).Mediator.SendOne(this, new MsgOpenLink(url));
+                ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenLink(url));
             }
 
         }

@@ -110,7 +110,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.ViewModel
             var url = AppLicenses.TranslateLinkCode(code);
             if (!String.IsNullOrEmpty(url))
             {
-                ((ZoneBase)ZoneApplication.Current).Mediator.SendOne(this, new MsgOpenLink(url));
+                ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenLink(url));
             }
         }
 

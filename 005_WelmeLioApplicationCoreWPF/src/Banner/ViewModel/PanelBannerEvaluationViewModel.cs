@@ -98,7 +98,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.ViewModel {
             if (objParams is string param) {
                 if (param == "proeval") {
                     MsgShowAddLicense msgToken = new MsgShowAddLicense();
-                    (ZoneApplication.Current as ZoneBase).Mediator.SendOne(this, msgToken);
+                    ZoneApplication.Current.Mediator.SendOne(this, msgToken);
                     // If user entered a license, we can store it.
                     if (msgToken.License != null) {
                         // License is read as soon as SendOne returns, so only a value set during
@@ -113,7 +113,7 @@ namespace WelmeLio.ApplicationCore.WPF.Banner.ViewModel {
             var urlLink = AppLicenses.TranslateLinkCode(objParams as string);
             // A null or empty translated link sends no message.
             if (!string.IsNullOrEmpty(urlLink)) {
-                (ZoneApplication.Current as ZoneBase).Mediator.SendOne(this, new MsgOpenLink(urlLink));
+                ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenLink(urlLink));
             }
         }
 

@@ -44,7 +44,7 @@ public class PanelBannerFreeViewModel : BaseComponentViewModel
         var strURL = AppLicenses.TranslateLinkCode(strCode);
         // A link code that translates to no address is ignored.
         if (!string.IsNullOrEmpty(strURL))
-            ((ZoneBase)ZoneApplication.Current).Mediator.SendOne(this, new MsgOpenLink(strURL));
+            ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenLink(strURL));
     }
 
     private bool CanNavigate(object obj)

@@ -70,13 +70,13 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.LicenseFetch.ViewModel {
             if (objParams is string param) {
                 switch (param) {
                     case "company":
-                        (ZoneApplication.Current as ZoneBase).Mediator.SendOne(this, new MsgOpenLink(_tokenSupplier.CompanyURL));
+                        ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenLink(_tokenSupplier.CompanyURL));
                         break;
                     case "log":
                         // The environment service is located on every use, and the folder opened
                         // is UserDataPath itself.
                         var appEnv = ((WelmeLio.Core.Architecture.ZoneManager.ZoneApplication.Current.Services.Locate<WelmeLio.ApplicationCore.Boot.Interfaces.IAppEnvironmentService>()));
-                        (ZoneApplication.Current as ZoneBase).Mediator.SendOne(this, new MsgOpenFolder(appEnv.UserDataPath));
+                        ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenFolder(appEnv.UserDataPath));
                         break;
                     default:
                         break;
@@ -87,7 +87,7 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.LicenseFetch.ViewModel {
         private void ActionNavigateExternal(object objParams) {
             var urlLink = AppLicenses.TranslateLinkCode(objParams as string);
             if (!string.IsNullOrEmpty(urlLink)) {
-                (ZoneApplication.Current as ZoneBase).Mediator.SendOne(this, new MsgOpenLink(urlLink));
+                ZoneApplication.Current.Mediator.SendOne(this, new MsgOpenLink(urlLink));
             }
         }
 
@@ -104,7 +104,7 @@ namespace WelmeLio.ApplicationCore.WPF.Areas.LicenseFetch.ViewModel {
         /// </summary>
         private void ActionAddLicense(object objParams) {
             MsgShowAddLicense msgToken = new MsgShowAddLicense();
-            (ZoneApplication.Current as ZoneBase).Mediator.SendOne(this, msgToken);
+            ZoneApplication.Current.Mediator.SendOne(this, msgToken);
             // If user entered a license, we can store it.
             if (msgToken.License != null) {
                 AppLicenses.Licenses.AddLicense(msgToken.License);
