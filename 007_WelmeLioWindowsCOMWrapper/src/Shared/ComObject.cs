@@ -56,7 +56,7 @@ public abstract class ComObject : IDisposable {
 
     protected object CObject => this._comObject;
 
-    protected dynamic Binder => (dynamic)this._comObject;
+    protected dynamic Binder => _comObject;
 
     protected T? Wrap<T>(object comObj) where T : ComObject {
         // A null COM result yields null and is not tracked.

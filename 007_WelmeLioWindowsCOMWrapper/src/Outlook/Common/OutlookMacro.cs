@@ -201,11 +201,11 @@ namespace WelmeLio.Windows.COMWrapper.Outlook.Common
             const string strFilter = "[MessageClass] = 'IPM.Note'";
             var itemsScan = mfRoot.Items.Restrict(strFilter);
 
-            var mailNext = (OutlookMailItem) itemsScan.GetFirst();
+            var mailNext = itemsScan.GetFirst();
             while (mailNext != null)
             {
                 yield return mailNext;
-                mailNext = (OutlookMailItem) itemsScan.GetNext();
+                mailNext = itemsScan.GetNext();
             }
         }
     }
