@@ -39,10 +39,10 @@ namespace WelmeLio.Core.Text.TextFile
       }
       public FileFormat(SerializationInfo info, StreamingContext context)
       {
-        strLocation   = (string)info.GetString("Location");
-        strNameFormat = (string)info.GetString("NameFormat");
-        bOverwrite    = (bool)info.GetBoolean("Overwrite");
-        bSingleFile   = (bool)info.GetBoolean("SingleFile");
+        strLocation   = info.GetString("Location");
+        strNameFormat = info.GetString("NameFormat");
+        bOverwrite    = info.GetBoolean("Overwrite");
+        bSingleFile   = info.GetBoolean("SingleFile");
       }
       #endregion
         #region Properties

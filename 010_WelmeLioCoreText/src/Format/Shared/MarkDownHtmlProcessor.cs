@@ -143,7 +143,7 @@ namespace WelmeLio.Core.Text.Format.Shared
 					break;
 
 				case MarkDownTagID.Paragraph:
-					Emit(element.IsClose() ? (HTMLElement)MarkDownHtmlMap.Close(HTMLTagID.p) : MarkDownHtmlMap.Open(HTMLTagID.p), htmlParser, output);
+					Emit(element.IsClose() ? MarkDownHtmlMap.Close(HTMLTagID.p) : MarkDownHtmlMap.Open(HTMLTagID.p), htmlParser, output);
 					break;
 
 				case MarkDownTagID.Header1:
@@ -152,16 +152,16 @@ namespace WelmeLio.Core.Text.Format.Shared
 				case MarkDownTagID.Header4:
 				case MarkDownTagID.Header5:
 				case MarkDownTagID.Header6:
-					Emit(element.IsClose() ? (HTMLElement)MarkDownHtmlMap.Close(Heading(tag)) : MarkDownHtmlMap.Open(Heading(tag)), htmlParser, output);
+					Emit(element.IsClose() ? MarkDownHtmlMap.Close(Heading(tag)) : MarkDownHtmlMap.Open(Heading(tag)), htmlParser, output);
 					break;
 
 				case MarkDownTagID.BlockQuote:
-					Emit(element.IsClose() ? (HTMLElement)MarkDownHtmlMap.Close(HTMLTagID.blockquote) : MarkDownHtmlMap.Open(HTMLTagID.blockquote), htmlParser, output);
+					Emit(element.IsClose() ? MarkDownHtmlMap.Close(HTMLTagID.blockquote) : MarkDownHtmlMap.Open(HTMLTagID.blockquote), htmlParser, output);
 					break;
 
 				case MarkDownTagID.BulletList:
 				case MarkDownTagID.TaskList:
-					Emit(element.IsClose() ? (HTMLElement)MarkDownHtmlMap.Close(HTMLTagID.ul) : MarkDownHtmlMap.Open(HTMLTagID.ul), htmlParser, output);
+					Emit(element.IsClose() ? MarkDownHtmlMap.Close(HTMLTagID.ul) : MarkDownHtmlMap.Open(HTMLTagID.ul), htmlParser, output);
 					break;
 
 				case MarkDownTagID.OrderedList:
@@ -224,15 +224,15 @@ namespace WelmeLio.Core.Text.Format.Shared
 					break;
 
 				case MarkDownTagID.Strong:
-					Emit(element.IsClose() ? (HTMLElement)MarkDownHtmlMap.Close(HTMLTagID.strong) : MarkDownHtmlMap.Open(HTMLTagID.strong), htmlParser, output);
+					Emit(element.IsClose() ? MarkDownHtmlMap.Close(HTMLTagID.strong) : MarkDownHtmlMap.Open(HTMLTagID.strong), htmlParser, output);
 					break;
 
 				case MarkDownTagID.Emphasis:
-					Emit(element.IsClose() ? (HTMLElement)MarkDownHtmlMap.Close(HTMLTagID.em) : MarkDownHtmlMap.Open(HTMLTagID.em), htmlParser, output);
+					Emit(element.IsClose() ? MarkDownHtmlMap.Close(HTMLTagID.em) : MarkDownHtmlMap.Open(HTMLTagID.em), htmlParser, output);
 					break;
 
 				case MarkDownTagID.Strike:
-					Emit(element.IsClose() ? (HTMLElement)MarkDownHtmlMap.Close(HTMLTagID.del) : MarkDownHtmlMap.Open(HTMLTagID.del), htmlParser, output);
+					Emit(element.IsClose() ? MarkDownHtmlMap.Close(HTMLTagID.del) : MarkDownHtmlMap.Open(HTMLTagID.del), htmlParser, output);
 					break;
 
 				case MarkDownTagID.Link:

@@ -459,7 +459,7 @@ namespace WelmeLio.Core.Text.TextFile
             char[] acSkip = new char[_nBufferSize];
             while (lnCount > 0)
             {
-                int nRead = srText.Read(acSkip, 0, (int)Math.Min(lnCount, (long)acSkip.Length));
+                int nRead = srText.Read(acSkip, 0, (int)Math.Min(lnCount, acSkip.Length));
                 if (nRead == 0)
                     break;
                 lnCount -= nRead;

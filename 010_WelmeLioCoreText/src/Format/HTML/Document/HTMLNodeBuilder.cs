@@ -134,9 +134,9 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Document
 
 		private	bool	IsBelowTarget(IHTMLNode htmlNode)
 		{
-			for(IHTMLNode nd=_nodeCurrent; nd != null && (object)nd != (object)_nodeTarget; nd=nd.Parent)
+			for(IHTMLNode nd=_nodeCurrent; nd != null && nd != _nodeTarget; nd=nd.Parent)
 			{
-				if((object)nd == (object)htmlNode) return true;
+				if(nd == htmlNode) return true;
 			}
 			return false;
 		}

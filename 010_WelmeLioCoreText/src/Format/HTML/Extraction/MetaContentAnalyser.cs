@@ -233,7 +233,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction
                 for(; intIndex < _lstContentNodes.Count; intIndex++)
                 { 
                     htmlNode                            = _lstContentNodes[intIndex];
-                    fltWeight                           = (float)_factTextSize[htmlNode.Element] / (float)_intTotalTextSize;
+                    fltWeight                           = _factTextSize[htmlNode.Element] / (float)_intTotalTextSize;
                     _factTextWeight[htmlNode.Element]   = fltWeight;
                 }
             }
