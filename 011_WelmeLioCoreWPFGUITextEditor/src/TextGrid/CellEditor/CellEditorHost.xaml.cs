@@ -77,11 +77,11 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.CellEditor
                 Mouse.Capture(this, CaptureMode.SubTree);
                 // Focus is deferred to Loaded priority because the editor cannot take focus before
                 // it is laid out.
-                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded,(Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded, () =>
                 {
                     editControl.Focus();
-                    
-                }));
+
+                });
             }
             else
             {
