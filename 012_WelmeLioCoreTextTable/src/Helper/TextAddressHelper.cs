@@ -14,7 +14,7 @@ namespace WelmeLio.Core.TextTable.Helper
       {
         int mod = (div - 1) % 26;
         columnLetter = ((char)(65 + mod)).ToString() + columnLetter;
-        div = (int)((div - mod) / 26);
+        div = (div - mod) / 26;
       }
       return columnLetter;
     }

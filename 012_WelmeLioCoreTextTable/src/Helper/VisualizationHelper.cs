@@ -32,7 +32,7 @@ namespace WelmeLio.Core.TextTable.Helper
         sb.AppendLine("<TR>");
         foreach (IDataColumn dataColumn in stageTable.Columns)
         {
-          strValue = row[(IColumnEx)dataColumn];
+          strValue = row[dataColumn];
           sb.Append("<TD>");
           if (string.IsNullOrEmpty(strValue))
           {

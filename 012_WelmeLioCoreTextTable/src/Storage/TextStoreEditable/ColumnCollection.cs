@@ -59,12 +59,12 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
         /// BeginEdit.
         /// </summary>
         public ColumnCollection(int intColumnCount)
-            : this((ICellStore)null, intColumnCount)
+            : this(null, intColumnCount)
         {
         }
 
         public ColumnCollection(IColumnCollection ccCopy)
-            : this((ICellStore)null, ccCopy)
+            : this(null, ccCopy)
         {
         }
 
@@ -552,7 +552,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
             if (_lstColumns.Count != auintSourceIDs.Length)
                 return false;
             for (int nTargetColumn = 0; nTargetColumn < _lstColumns.Count; nTargetColumn++)
-                if (Array.IndexOf(auintSourceIDs, (ulong)_lstColumns[nTargetColumn].ID) == -1)
+                if (Array.IndexOf(auintSourceIDs, _lstColumns[nTargetColumn].ID) == -1)
                     return false;
             return true;
         }
@@ -578,7 +578,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
         {
             int[] anMapping = new int[_lstColumns.Count];
             for (int nTargetColumn = 0; nTargetColumn < _lstColumns.Count; nTargetColumn++)
-                anMapping[nTargetColumn] = Array.IndexOf(auintSourceIDs, (ulong)_lstColumns[nTargetColumn].ID);
+                anMapping[nTargetColumn] = Array.IndexOf(auintSourceIDs, _lstColumns[nTargetColumn].ID);
             return anMapping;
         }
 

@@ -513,7 +513,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
             }
 
           case StructureType.Text:
-            _cellBuffer.Append(((MarkUpElement)_enumElements.Current).Content);
+            _cellBuffer.Append(_enumElements.Current.Content);
             break;
 
           case StructureType.TagClose:

@@ -167,7 +167,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 				rowRemove._Owner = null;
 				// Clears the row's cells for every current column so no orphan values remain keyed
 				// by its ID.
-				_dataStore.Cells.Remove(_dataStore.Columns, rowRemove as IDataRow);
+				_dataStore.Cells.Remove(_dataStore.Columns, rowRemove);
 				_riIndex.Remove(rowRemove);
 				_lstRows.RemoveAt(intIndex);
 			}
@@ -183,7 +183,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 			
 			rowRemove._Owner = null;
 			_riIndex.Remove(rowRemove);
-			_dataStore.Cells.Remove(_dataStore.Columns, rowRemove as IDataRow);
+			_dataStore.Cells.Remove(_dataStore.Columns, rowRemove);
 			_lstRows.RemoveAt(index);
 		}
 

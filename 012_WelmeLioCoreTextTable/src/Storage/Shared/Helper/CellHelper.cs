@@ -10,7 +10,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Helper
         const int intLowBits = 24;
 
         public static ulong MakeCellID(uint uintColID, ulong ulngRowID)
-            => ((ulngRowID << intLowBits) & ulRowMask) | ((uint)uintColID & ulColMask);
+            => ((ulngRowID << intLowBits) & ulRowMask) | (uintColID & ulColMask);
 
         public static void SplitCellID(ulong ulngCellID, out uint uintColID, out ulong ulngRowID)
         {

@@ -306,7 +306,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Storage
         /// <returns>Column added</returns>
         public TColumn InsertNewCopy(int index, TColumn column)
         {
-            var col = (TColumn)((DataColumn)column).CreateNewCopy();
+            var col = (TColumn)column.CreateNewCopy();
             _Insert(index, col);
             return col;
         }
@@ -318,7 +318,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Storage
         /// <returns>Column added</returns>
         public TColumn InsertNewCopy(int index, string strName, TColumn column)
         {
-            var col = (TColumn)((DataColumn)column).CreateNewCopy();
+            var col = (TColumn)column.CreateNewCopy();
             col.Name = strName;
             _Insert(index, col);
             return col;
@@ -331,7 +331,7 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Storage
         /// <returns>Column added</returns>
         public TColumn InsertShadowCopy(int index, TColumn column)
         {
-            var col = (TColumn)((DataColumn)column).CreateShadowCopy();
+            var col = (TColumn)column.CreateShadowCopy();
             _Insert(index, col);
             return col;
         }

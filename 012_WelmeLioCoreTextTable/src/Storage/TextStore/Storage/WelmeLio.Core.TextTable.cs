@@ -579,7 +579,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStore.Storage
         public TextStore(DataColumnCollection<TColumn> ccCopy, ITextEntityFactory stringFactory)
         {
             _entityFactory = stringFactory;
-            _ccColumns = new DataColumnCollection<TColumn>(this, ccCopy as IDataColumnCollection);
+            _ccColumns = new DataColumnCollection<TColumn>(this, ccCopy);
             _rcRows = new TextRowCollection<TColumn, TRow>(this);
             _ccCells = new TextCellCollection<TColumn, TRow>();
         }
@@ -587,7 +587,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStore.Storage
         TextStore(TextStore<TColumn, TRow> tblCopy)
         {
             _entityFactory = tblCopy._entityFactory;
-            _ccColumns = new DataColumnCollection<TColumn>(this, tblCopy._ccColumns as IDataColumnCollection);
+            _ccColumns = new DataColumnCollection<TColumn>(this, tblCopy._ccColumns);
             _rcRows = new TextRowCollection<TColumn, TRow>(this, tblCopy._rcRows);
             _ccCells = new TextCellCollection<TColumn, TRow>(tblCopy._ccCells);
         }
@@ -847,7 +847,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStore.Storage
 
         public DataColumnCollection<TColumn> CopyColumns()
         {
-            return new DataColumnCollection<TColumn>(_entityFactory, _ccColumns as IDataColumnCollection);
+            return new DataColumnCollection<TColumn>(_entityFactory, _ccColumns);
         }
 
         /// <summary>

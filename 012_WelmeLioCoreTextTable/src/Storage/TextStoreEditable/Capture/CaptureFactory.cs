@@ -104,7 +104,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture
                 // rejects the path.
                 if (pDriveInfo.TotalSize > 0)
                 {
-                    dcPercentAvailable = (decimal)pDriveInfo.AvailableFreeSpace / (decimal)pDriveInfo.TotalSize * 100m;
+                    dcPercentAvailable = pDriveInfo.AvailableFreeSpace / (decimal)pDriveInfo.TotalSize * 100m;
                 }
                 return dcPercentAvailable > 0.05m;
             }

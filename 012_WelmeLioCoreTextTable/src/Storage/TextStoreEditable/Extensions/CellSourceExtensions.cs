@@ -74,7 +74,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 
     public static string GetValue( this ICellSource rsSource, Row rowSource, Column colSource)
     {
-      return rsSource[(IRowEx) rowSource, (IColumnEx) colSource];
+      return rsSource[rowSource, colSource];
     }
 
     public static bool IsValueEmpty( this ICellSource rsSource, int nRow, Column colSource)
@@ -89,7 +89,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 		public static void AlignContent( this ICellSource rsSource, List<Row> lstRet)
 		{
 			// The cast requires Rows to implement IIdenifiableCollection<ulong, Row>.
-			IDIndexComparer64<Row> imiEquator = new IDIndexComparer64<Row>( (IIdenifiableCollection<ulong, Row>) rsSource.Rows);
+			IDIndexComparer64<Row> imiEquator = new IDIndexComparer64<Row>(rsSource.Rows);
 			lstRet.Sort(imiEquator);
 		}
   }

@@ -50,8 +50,8 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
             // The column index is resolved against the source's column set, so nColumn counts
             // original columns; the same index on the wrapped report's own Columns may name a
             // different column.
-            get { return _rcWrapped.Rows[nRow][(IColumnEx)_rcWrapped.Source.Columns[nColumn]]; }
-            set { _rcWrapped.Rows[nRow][(IColumnEx)_rcWrapped.Source.Columns[nColumn]] = value; }
+            get { return _rcWrapped.Rows[nRow][_rcWrapped.Source.Columns[nColumn]]; }
+            set { _rcWrapped.Rows[nRow][_rcWrapped.Source.Columns[nColumn]] = value; }
         }
 
         /// <code>
@@ -63,8 +63,8 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
         /// </code>
         public string this[int nRow, Column column]
         {
-            get { return _rcWrapped.Rows[nRow][(IColumnEx)column]; }
-            set { _rcWrapped.Rows[nRow][(IColumnEx)column] = value; }
+            get { return _rcWrapped.Rows[nRow][column]; }
+            set { _rcWrapped.Rows[nRow][column] = value; }
         }
 
         /// <code>

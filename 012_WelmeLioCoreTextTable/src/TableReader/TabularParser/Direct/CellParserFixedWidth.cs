@@ -196,7 +196,7 @@ namespace WelmeLio.Core.TextTable.TableReader.TabularParser.Direct
                 // Needs more than 95% of counted rows, e.g. 20 rows need at least 20 hits since
                 // 19/20 = 0.95 is not enough. With no line break intRow is 0 and the division
                 // gives infinity, so every start column is reported.
-                if((float)kvp.Value / (float)intRow > 0.95)
+                if(kvp.Value / (float)intRow > 0.95)
                     lintColumns.Add(kvp.Key);
             }   
 
