@@ -24,7 +24,7 @@ public static class WindowHelper
     {
         // A 32-bit process uses the 32-bit entry point, and its result is widened into an IntPtr.
         if (IntPtr.Size == 4)
-            return new IntPtr((long)User32.GetClassLong32(hWnd, nIndex));
+            return new IntPtr(User32.GetClassLong32(hWnd, nIndex));
         return User32.GetClassLong64(hWnd, nIndex);
     }
 
