@@ -100,7 +100,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
                 _calendar.DisplayDateStart = Minimum;
                 _calendar.DisplayDateEnd = Maximum;
                 // The calendar holds only the date part; the time stays in Value.
-                DateTime? selected = Value == null ? (DateTime?)null : Value.Value.Date;
+                DateTime? selected = Value == null ? null : Value.Value.Date;
                 // Set only on change so an equal selection raises no extra selection event.
                 if (_calendar.SelectedDate != selected) _calendar.SelectedDate = selected;
                 if (selected != null) _calendar.DisplayDate = selected.Value;

@@ -665,7 +665,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
             // Defer so the click that set focus does not collapse the selection afterwards.
             _textBox.Dispatcher.BeginInvoke(
                 DispatcherPriority.Input,
-                (Action)SelectText);
+                SelectText);
         }
 
         /// <summary>
@@ -1567,7 +1567,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
 
             if (value is string)
             {
-                return TryParse((string)value, out decimal? parsed) ? parsed : (decimal?)null;
+                return TryParse((string)value, out decimal? parsed) ? parsed : null;
             }
 
             if (!IsNumeric(value))

@@ -82,7 +82,7 @@ namespace WelmeLio.Core.WPFGUI.Controls
             FillTimeList();
             // Deferred to Input priority so focus is set after the popup appears; FocusTimeList
             // checks IsOpen again in case it closed meanwhile.
-            _timeList.Dispatcher.BeginInvoke((Action)FocusTimeList, DispatcherPriority.Input);
+            _timeList.Dispatcher.BeginInvoke(FocusTimeList, DispatcherPriority.Input);
         }
 
         protected override void OnValueUpdated()

@@ -112,7 +112,7 @@ namespace WelmeLio.Core.WPFGUI.Services
 			}
 			return ViewManager.ShowView<TViewModel>(null, delegate (TViewModel model)
 			{
-				((IDocumentContainer)model).OpenDocument(strFileName);
+				model.OpenDocument(strFileName);
 			}) != null;
 		}
 

@@ -48,8 +48,8 @@ namespace WelmeLio.Core.WPFGUI.Theming.Applicator {
         // Tints keep the accent RGB and lower only the alpha, truncated to a byte: i=10 gives 12
         // in light mode and 64 in dark mode.
         range = darkMode
-          ? 255d - (200 * ((double)i / 10.5))
-          : 255d - (255d * ((double)i / 10.5));
+          ? 255d - (200 * (i / 10.5))
+          : 255d - (255d * (i / 10.5));
         _values.Add($"VALMEMEX.Theme.Colors.Accent.T{i:00}", Color.FromArgb((byte)range, accentBase.R, accentBase.G, accentBase.B));
       }
 
@@ -57,7 +57,7 @@ namespace WelmeLio.Core.WPFGUI.Theming.Applicator {
       for (var i = 1; i <= 10; i++) {
         // Light grays rise from 24 to 242. Dark mode scales by 0.8 and inverts, so its grays fall
         // from 235 to 60.
-        percentage = (double)i / 10.5;
+        percentage = i / 10.5;
         if (darkMode) percentage *= 0.8;
         _values.Add($"VALMEMEX.Theme.Colors.Gray.S{i:00}", GetShadedGray(percentage, darkMode));
       }
@@ -65,12 +65,12 @@ namespace WelmeLio.Core.WPFGUI.Theming.Applicator {
       // background tints
       for (var i = 1; i <= 10; i++) {
         // Uses the foreground RGB, with alpha falling from 230 at i=1 to 12 at i=10.
-        range = 255 - (255d * ((double)i / 10.5));
+        range = 255 - (255d * (i / 10.5));
         _values.Add($"VALMEMEX.Theme.Colors.Gray.T{i:00}", Color.FromArgb((byte)range, foreground.R, foreground.G, foreground.B));
       }
 
       for (var i = 1; i <= 10; i++) {
-        range = 255 - (255d * ((double)i / 10.5));
+        range = 255 - (255d * (i / 10.5));
         _values.Add($"VALMEMEX.Theme.Colors.Light.T{i:00}", Color.FromArgb((byte)range, background.R, background.G, background.B));
       }
     }

@@ -86,7 +86,7 @@ namespace WelmeLio.Core.WPFGUI.Enhancements.Behavior.DragDrop.Behaviors
                     target.CanDropData(e.Data, draggedElement))
                 {
                     // add adorner
-                    Adorner_Add(dropElement ?? (FrameworkElement)AssociatedObject);
+                    Adorner_Add(dropElement ?? AssociatedObject);
                     SetDragDropEffects(e, true, target);
                     e.Handled = true;
                 }
