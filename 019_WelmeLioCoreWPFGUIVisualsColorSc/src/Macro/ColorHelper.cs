@@ -220,7 +220,7 @@ namespace WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro
         /// <returns>WPF Color.</returns>
         public static Color PastelizeSL(byte alpha, byte red, byte green, byte blue)
         {
-            Model.HSL hslColor = TransformModel.RGBtoHSL((int)red, (int)green, (int)blue);
+            Model.HSL hslColor = TransformModel.RGBtoHSL(red, green, blue);
             hslColor.Saturation = 0.9;
             hslColor.Luminance = 0.9;
             return hslColor.HSLtoColor(alpha);

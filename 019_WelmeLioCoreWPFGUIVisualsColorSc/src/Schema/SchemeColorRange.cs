@@ -72,28 +72,28 @@ namespace WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Schema
             // The hue is clamped to 0..360 by the HSL constructor; callers wrap it with % 360
             // first.
             Model.HSL  CenterHSL = new Model.HSL(dblHue, 1.0, 0.5);
-            _colorCenter = Macro.TransformColor.HSLtoColor(CenterHSL, (byte)255);
+            _colorCenter = Macro.TransformColor.HSLtoColor(CenterHSL, 255);
 
             //Change Sat and Luminance
             CenterHSL.Saturation = 1.0;
             // Full saturation, dark: for hue 0 this is a deep red, about (128,0,0).
             CenterHSL.Luminance = 0.25;
-            _colorDark = Macro.TransformColor.HSLtoColor(CenterHSL, (byte)255);
+            _colorDark = Macro.TransformColor.HSLtoColor(CenterHSL, 255);
 
             CenterHSL.Saturation = 1.0;
             CenterHSL.Luminance = 0.75;
-            _colorLight = Macro.TransformColor.HSLtoColor(CenterHSL, (byte)255);
+            _colorLight = Macro.TransformColor.HSLtoColor(CenterHSL, 255);
 
             //Change Sat and Luminance
             CenterHSL.Saturation = 0.50;
             // Half saturation makes the outer shades greyer than Dark and Light at the same
             // luminance.
             CenterHSL.Luminance = 0.25;
-            _colorDarkDark = Macro.TransformColor.HSLtoColor(CenterHSL, (byte)255);
+            _colorDarkDark = Macro.TransformColor.HSLtoColor(CenterHSL, 255);
 
             CenterHSL.Saturation = 0.50;
             CenterHSL.Luminance = 0.75;
-            _colorLightLight = Macro.TransformColor.HSLtoColor(CenterHSL, (byte)255);
+            _colorLightLight = Macro.TransformColor.HSLtoColor(CenterHSL, 255);
         }
 
         #endregion
