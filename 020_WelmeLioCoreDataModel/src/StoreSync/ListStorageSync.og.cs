@@ -94,13 +94,13 @@ namespace WelmeLio.Core.Data.Model.StoreSync
                     case CollectionChangeAction.Added:
                         // The item is read at args.Index from the sender, so the list must still
                         // hold it at that position when the event is raised.
-                        _listStorage.AddItem((TItem)sender[args.Index]);
+                        _listStorage.AddItem(sender[args.Index]);
                         break;
                     case CollectionChangeAction.Changed:
-                        _listStorage.UpdateItem((TItem)sender[args.Index]);
+                        _listStorage.UpdateItem(sender[args.Index]);
                         break;
                     case CollectionChangeAction.Removing:
-                        _listStorage.DeleteItem((TItem)sender[args.Index]);
+                        _listStorage.DeleteItem(sender[args.Index]);
                         break;
                     case CollectionChangeAction.Reseting:
                         // Deletes every item still in the sender. This relies on Clear being
