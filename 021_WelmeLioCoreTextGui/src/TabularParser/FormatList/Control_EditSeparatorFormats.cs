@@ -157,7 +157,7 @@ namespace WelmeLio.Core.Text.Gui.TabularParser.FormatList
             this.dgvFiles.ColumnHeadersBorderStyle = System.Windows.Forms.DataGridViewHeaderBorderStyle.None;
             dataGridViewCellStyle1.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle1.BackColor = System.Drawing.Color.Lavender;
-            dataGridViewCellStyle1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            dataGridViewCellStyle1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             dataGridViewCellStyle1.ForeColor = System.Drawing.SystemColors.WindowText;
             dataGridViewCellStyle1.Padding = new System.Windows.Forms.Padding(0, 2, 0, 2);
             dataGridViewCellStyle1.SelectionBackColor = System.Drawing.SystemColors.Highlight;
@@ -271,8 +271,8 @@ namespace WelmeLio.Core.Text.Gui.TabularParser.FormatList
             // 
             // cbFieldSeparate
             // 
-            this.cbFieldSeparate.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.cbFieldSeparate.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
             this.cbFieldSeparate.Location = new System.Drawing.Point(84, 83);
             this.cbFieldSeparate.Name = "cbFieldSeparate";
             this.cbFieldSeparate.Size = new System.Drawing.Size(184, 21);
@@ -281,8 +281,8 @@ namespace WelmeLio.Core.Text.Gui.TabularParser.FormatList
             // 
             // cbFieldClose
             // 
-            this.cbFieldClose.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.cbFieldClose.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
             this.cbFieldClose.Location = new System.Drawing.Point(84, 56);
             this.cbFieldClose.Name = "cbFieldClose";
             this.cbFieldClose.Size = new System.Drawing.Size(184, 21);
@@ -291,8 +291,8 @@ namespace WelmeLio.Core.Text.Gui.TabularParser.FormatList
             // 
             // cbFieldOpen
             // 
-            this.cbFieldOpen.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.cbFieldOpen.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
             this.cbFieldOpen.Location = new System.Drawing.Point(84, 29);
             this.cbFieldOpen.Name = "cbFieldOpen";
             this.cbFieldOpen.Size = new System.Drawing.Size(184, 21);
@@ -323,8 +323,8 @@ namespace WelmeLio.Core.Text.Gui.TabularParser.FormatList
             // 
             // tbName
             // 
-            this.tbName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.tbName.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
             this.tbName.Location = new System.Drawing.Point(84, 3);
             this.tbName.Name = "tbName";
             this.tbName.Size = new System.Drawing.Size(184, 20);
