@@ -28,13 +28,13 @@ namespace WelmeLio.Core.Scripting
 			FieldInfo[] fieldInfos = _tSource.GetFields (BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public);
 			for (int intEach = 0; intEach < fieldInfos.Length; intEach++)
 			{
-				_dictKeyWords.Add (fieldInfos [intEach].Name, (MemberInfo)fieldInfos[intEach]);
+				_dictKeyWords.Add (fieldInfos [intEach].Name, fieldInfos[intEach]);
 			}
 			const BindingFlags bfFlags = (BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			PropertyInfo[] methodProperties = _tSource.GetProperties (bfFlags);
 			for (int intEach = 0; intEach < methodProperties.Length; intEach++)
 			{
-				_dictKeyWords.Add (methodProperties [intEach].Name, (MemberInfo)methodProperties[intEach]);
+				_dictKeyWords.Add (methodProperties [intEach].Name, methodProperties[intEach]);
 			}
 			if (bPropertiesOnly == false)
 			{
@@ -44,7 +44,7 @@ namespace WelmeLio.Core.Scripting
 				for (int intEach = 0; intEach < methodInfos.Length; intEach++)
 				{
 					if (!_dictKeyWords.ContainsKey (methodInfos [intEach].Name))
-						_dictKeyWords.Add (methodInfos [intEach].Name, (MemberInfo)methodInfos[intEach]);
+						_dictKeyWords.Add (methodInfos [intEach].Name, methodInfos[intEach]);
 				}
 			}
 		}

@@ -12,14 +12,14 @@ namespace WelmeLio.Core.UnitOfMeasure
 		{
 			// Divides by units per base unit, then rounds half to even. Ratio 10000 and 25000
 			// units give 2.5, which rounds to 2.
-			return ((Int64)Math.Round ((Double)unitValue / BaseUnitRatio));
+			return ((Int64)Math.Round (unitValue / BaseUnitRatio));
 		}
 		//-----------------------------------------------------------------
 		//-----------------------------------------------------------------
 		public override Int64 ConvertToUnit (Int64 baseValue)
 		{
 			// The value passes through Double, so magnitudes beyond 2^53 lose exactness.
-			return ((Int64)Math.Round ((Double)baseValue * BaseUnitRatio));
+			return ((Int64)Math.Round (baseValue * BaseUnitRatio));
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace WelmeLio.Core.Collections.Extras
 			{ return false; }
 
 			//Short circuit when it is this object
-			if (obj == (object)this)
+			if (obj == this)
 			{ return true; }
 
 			//Fail if object is not a generic pair

@@ -66,7 +66,7 @@ public class Temperature<T> : ITemperature
 		// Goes through operator ==, so equality converts into this unit and then applies
 		// TOLERANCE.
 		ITemperature other = obj as ITemperature;
-		if ((object)other == null)
+		if (other == null)
 		{
 			return false;
 		}
@@ -221,9 +221,9 @@ public class Temperature<T> : ITemperature
 	/// <returns><c>true</c> if the two temperature objects are the same.</returns>
 	public static bool operator ==(Temperature<T> x, ITemperature y)
 	{
-		if ((object)x == null || (object)y == null)
+		if ((object)x == null || y == null)
 		{
-			return (object)x == null && (object)y == null;
+			return (object)x == null && y == null;
 		}
 
 		// y is converted into x's unit before the two are compared.
@@ -242,9 +242,9 @@ public class Temperature<T> : ITemperature
 	/// <returns><c>true</c> if the two temperature objects are not the same.</returns>
 	public static bool operator !=(Temperature<T> x, ITemperature y)
 	{
-		if ((object)x == null || (object)y == null)
+		if ((object)x == null || y == null)
 		{
-			return !((object)x == null && (object)y == null);
+			return !((object)x == null && y == null);
 		}
 
 		double dblConverted = TemperatureHelper.Convert(y.Value, y.Unit, x.Unit);
