@@ -73,12 +73,12 @@ namespace WelmeLio.Core.Architecture.Threading
 
                 if( tsSlowest.Ticks > 0 )
                 {
-                    decimal     decSeconds = ((decimal)tsSlowest.Ticks / 1E7M); // Convert to seconds
+                    decimal     decSeconds = (tsSlowest.Ticks / 1E7M); // Convert to seconds
                     // Floors the divisor at 0.1 s. For example, a single count of 10 that is 0.02
                     // s old gives 10 / 0.1 = 100 per second, not 500.
                     decSeconds = Math.Max( decSeconds, 0.1M );  // At least a tenth of a second...
 
-                    return (decimal)intTotal / decSeconds;
+                    return intTotal / decSeconds;
                 }
 
                 return Decimal.Zero;

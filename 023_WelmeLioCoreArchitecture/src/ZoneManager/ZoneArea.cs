@@ -118,7 +118,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager
         public bool SendOneChildren<TMessage>(object sender, Func<TMessage> createMessage) where TMessage : class
         {
             IEnumerable<ZoneArea> zoneEnum = FindChildren<ZoneArea>();
-            TMessage objMessage = (TMessage)null;
+            TMessage objMessage = null;
 
             foreach (ZoneArea zone in zoneEnum)
             {
@@ -160,7 +160,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager
         {
             var intRecipients = 0;
             IEnumerable<ZoneArea> zoneEnum = FindChildren<ZoneArea>();
-            TMessage objMessage = (TMessage)null;
+            TMessage objMessage = null;
 
             foreach (ZoneArea zone in zoneEnum)
             {

@@ -122,7 +122,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager
                 }
             }
 
-            return (TViewModel)null;
+            return null;
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager
         public bool SendOneBubble<TMessage>(object sender, Func<TMessage> createMessage) where TMessage : class
         {
             IEnumerable<ZoneArea> zoneEnum = FindParents<ZoneArea>();
-            TMessage objMessage = (TMessage)null;
+            TMessage objMessage = null;
 
             foreach (ZoneArea zone in zoneEnum)
             {
@@ -192,7 +192,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager
         {
             var intRecipients = 0;
             IEnumerable<ZoneArea> zoneEnum = FindParents<ZoneArea>();
-            TMessage objMessage = (TMessage)null;
+            TMessage objMessage = null;
 
             foreach (ZoneArea zone in zoneEnum)
             {
@@ -221,7 +221,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager
                 }
             }
 
-            return (TZone)null;
+            return null;
         }
 
         /// <summary>

@@ -166,7 +166,7 @@ namespace WelmeLio.Core.Architecture.Threading.Executor
 			lock (_syncLock)
 			{
 				// Example: 3 busy out of 16 gives 0.1875.
-				return (decimal)_intUsedThreads/(decimal)_intRequiredThreads;
+				return _intUsedThreads / (decimal)_intRequiredThreads;
 			}
 		}
 

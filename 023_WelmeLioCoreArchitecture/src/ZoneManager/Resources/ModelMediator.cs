@@ -180,7 +180,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
 
             if (_dictListeners.TryGetValue(messageType, out colTargets))
             {
-                TMessage objMessage = (TMessage)null;
+                TMessage objMessage = null;
 
                 //  Process Recipients
                 colTargets = new List<Receiver>(colTargets);
@@ -255,7 +255,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
 
             if (_dictListeners.TryGetValue(messageType, out colTargets))
             {
-                TMessage objMessage = (TMessage)null;
+                TMessage objMessage = null;
 
                 //  Process Recipients
                 colTargets = new List<Receiver>(colTargets);

@@ -160,7 +160,7 @@ namespace WelmeLio.Core.Architecture.ZoneManager.Resources
                 }
             }
 
-            return (TViewModel)null;
+            return null;
         }
 
         /// <summary>
