@@ -179,7 +179,7 @@ namespace WelmeLio.ApplicationCore.Boot.ErrorHandlers
                     // zero; they show 0% instead.
                     if (drive.TotalSize > 0)
                     {
-                        decPercentFree = ((decimal)drive.AvailableFreeSpace / (decimal)drive.TotalSize) * 100;
+                        decPercentFree = (drive.AvailableFreeSpace / (decimal)drive.TotalSize) * 100;
                     }
                     else
                     {
@@ -188,8 +188,8 @@ namespace WelmeLio.ApplicationCore.Boot.ErrorHandlers
 
                     string strDisplay;
                     // Sizes in MB, e.g. 5368709120 free bytes divided by 1048576 gives 5,120 MB.
-                    decimal decFreeMegs = (decimal)drive.AvailableFreeSpace / (long)(1024 * 1024);
-                    decimal decTotalMegs = (decimal)drive.TotalSize / (long)(1024 * 1024);
+                    decimal decFreeMegs = (decimal)drive.AvailableFreeSpace / (1024 * 1024);
+                    decimal decTotalMegs = (decimal)drive.TotalSize / (1024 * 1024);
 
                     strDisplay = string.Format("{0:0.00}% free ({1:N0} MB of {2:N0} MB)", decPercentFree, decFreeMegs, decTotalMegs);
 
