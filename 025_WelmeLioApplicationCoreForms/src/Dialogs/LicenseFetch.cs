@@ -907,9 +907,9 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             // tableLayoutPanel
             // 
-            this.tableLayoutPanel.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.tableLayoutPanel.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.tableLayoutPanel.ColumnCount = 5;
             this.tableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 80F));
             this.tableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
@@ -939,7 +939,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             // pbStatus
             // 
-            this.pbStatus.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.pbStatus.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.pbStatus.Location = new System.Drawing.Point(387, 280);
             this.pbStatus.Name = "pbStatus";
             this.pbStatus.Size = new System.Drawing.Size(32, 32);
@@ -953,7 +953,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             this.llblTitle.BackColor = System.Drawing.Color.Transparent;
             this.tableLayoutPanel.SetColumnSpan(this.llblTitle, 5);
             this.llblTitle.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.llblTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.llblTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 14F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.llblTitle.LinkColor = System.Drawing.SystemColors.WindowText;
             this.llblTitle.Location = new System.Drawing.Point(3, 0);
             this.llblTitle.Name = "llblTitle";
@@ -987,9 +987,9 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             // llblBuyLicense
             // 
-            this.llblBuyLicense.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.llblBuyLicense.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.llblBuyLicense.AutoSize = true;
-            this.llblBuyLicense.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.llblBuyLicense.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.llblBuyLicense.Location = new System.Drawing.Point(249, 7);
             this.llblBuyLicense.Name = "llblBuyLicense";
             this.llblBuyLicense.Size = new System.Drawing.Size(95, 20);
@@ -1002,7 +1002,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // llblEnterLicense
             // 
             this.llblEnterLicense.AutoSize = true;
-            this.llblEnterLicense.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.llblEnterLicense.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.llblEnterLicense.Location = new System.Drawing.Point(30, 7);
             this.llblEnterLicense.Name = "llblEnterLicense";
             this.llblEnterLicense.Size = new System.Drawing.Size(107, 20);
@@ -1027,11 +1027,11 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             // lblStatus
             // 
-            this.lblStatus.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.lblStatus.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.tableLayoutPanel.SetColumnSpan(this.lblStatus, 2);
-            this.lblStatus.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblStatus.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.lblStatus.Location = new System.Drawing.Point(83, 277);
             this.lblStatus.Name = "lblStatus";
             this.lblStatus.Size = new System.Drawing.Size(298, 38);
@@ -1042,7 +1042,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             this.tableLayoutPanel.SetColumnSpan(this.tbEmail, 3);
             this.tbEmail.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tbEmail.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.tbEmail.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.tbEmail.Location = new System.Drawing.Point(207, 248);
             this.tbEmail.Name = "tbEmail";
             this.tbEmail.Size = new System.Drawing.Size(250, 26);
@@ -1053,7 +1053,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             this.lblEmail.AutoSize = true;
             this.lblEmail.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lblEmail.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblEmail.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.lblEmail.Location = new System.Drawing.Point(83, 245);
             this.lblEmail.Name = "lblEmail";
             this.lblEmail.Size = new System.Drawing.Size(118, 32);
@@ -1063,7 +1063,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             // btnAction
             // 
-            this.btnAction.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnAction.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnAction.Location = new System.Drawing.Point(316, 377);
             this.btnAction.Name = "btnAction";
             this.btnAction.Size = new System.Drawing.Size(75, 23);
@@ -1073,7 +1073,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // 
             // btnCancel
             // 
-            this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Location = new System.Drawing.Point(397, 377);
             this.btnCancel.Name = "btnCancel";
@@ -1090,7 +1090,7 @@ namespace WelmeLio.ApplicationCore.Forms.Dialogs
             // loadingCircle
             // 
             this.loadingCircle.Active = false;
-            this.loadingCircle.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.loadingCircle.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.loadingCircle.Color = System.Drawing.Color.ForestGreen;
             this.loadingCircle.InnerCircleRadius = 10;
             this.loadingCircle.Location = new System.Drawing.Point(425, 280);

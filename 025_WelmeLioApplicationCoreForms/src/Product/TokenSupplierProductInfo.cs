@@ -24,7 +24,7 @@ namespace WelmeLio.ApplicationCore.Forms.Product
 
       // The cast assumes PrimaryLicense is either null or a License; a null licence switches every
       // property to its plain-name fallback.
-      _licSource  = (License)_eccContext.PrimaryLicense;
+      _licSource  = _eccContext.PrimaryLicense;
       }
 
     public String CompanyAnchor
@@ -45,7 +45,7 @@ namespace WelmeLio.ApplicationCore.Forms.Product
         if (_licSource == null)
           return (_eccContext.ProductName);
 
-        return (_licSource.MakeProductAnchor((String)_eccContext.ProductName));
+        return (_licSource.MakeProductAnchor(_eccContext.ProductName));
         }
       }
 
