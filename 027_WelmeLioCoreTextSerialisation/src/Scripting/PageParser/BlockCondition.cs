@@ -36,7 +36,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.PageParser
 			}
 			else
 			{
-				isBlockNeeded = TokenResolverExtensions.EvaluateComparision((ITokenResolver)tokenResolver, _strLeftProperty, _strComparision, _strRightProperty);
+				isBlockNeeded = TokenResolverExtensions.EvaluateComparision(tokenResolver, _strLeftProperty, _strComparision, _strRightProperty);
 			}
 			
 			if (isBlockNeeded)
