@@ -48,7 +48,7 @@ namespace WelmeLio.Core.MVVM.Mapper
                     {
                         MappedType = typeInstanceView,
                         Constructor = DynamicCalls.GetInstanceCreator(typeInstanceView),
-                        ActionUpdate = actionUpdate == null ? null : (Action<object, object>)((f, t) => actionUpdate((TService)f, (TInstance)t)),
+                        ActionUpdate = actionUpdate == null ? null : ((f, t) => actionUpdate((TService)f, (TInstance)t)),
                     };
 
                     _dictMap.Add(typeServiceView, entry);

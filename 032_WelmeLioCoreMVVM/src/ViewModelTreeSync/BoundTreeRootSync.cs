@@ -33,11 +33,11 @@ public abstract class BoundTreeRootSync<TID, TModel> : BoundTreeLeafSync<TID, TM
    /// The root has no parent collection, so null is passed; the cast picks the base constructor
    /// overload.
    /// </summary>
-   protected BoundTreeRootSync(string strRootName, System.StringComparison stringComparison) : base((BoundTreeLeafCollectionSync<TID, TModel>)null, strRootName)
+   protected BoundTreeRootSync(string strRootName, System.StringComparison stringComparison) : base(null, strRootName)
    {
       _stringComparison = stringComparison;
    }
-   protected BoundTreeRootSync(TModel tModel, System.StringComparison stringComparison) : base((BoundTreeLeafCollectionSync<TID, TModel>)null, tModel)
+   protected BoundTreeRootSync(TModel tModel, System.StringComparison stringComparison) : base(null, tModel)
    {
       _stringComparison = stringComparison;
    }

@@ -369,7 +369,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
             // earlier index does not shift anything still ahead of intSource, so the scan sees
             // every item once. Example: selected at 2 and 5 gives 2 to 0, then 5 to 1, keeping
             // their relative order.
-            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this as WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel>;
+            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this;
             if (colDest != null)
             {
                 int intSource = 0;
@@ -392,7 +392,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         public void SelectionMoveUp()
         {
             // Does nothing when this collection is not an IMoveableCollection.
-            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this as WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel>;
+            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this;
             if (colDest != null)
             {
                 // Ascending order keeps a run of adjacent selected items in order. With 3 and 4
@@ -438,7 +438,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         /// </summary>
         public void SelectionMoveDown()
         {
-            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this as WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel>;
+            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this;
             if (colDest != null)
             {
                 // Descending order is the mirror of SelectionMoveUp, so a run of adjacent selected
@@ -458,7 +458,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         /// </summary>
         public void SelectionMoveBottom()
         {
-            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this as WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel>;
+            WelmeLio.Core.Collections.Interfaces.IMoveableCollection<TModel> colDest = this;
             if (colDest != null)
             {
                 // Iterate in reverse order to maintain selection.
@@ -535,7 +535,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         {
             // The item is linked back to this collection as its owner. Items that are not
             // IContainerItem_Int are left unlinked.
-            IContainerItem_Int model = tModelView as IContainerItem_Int;
+            IContainerItem_Int model = tModelView;
             if (model != null)
             {
                 model.Owner = this;
@@ -551,7 +551,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
         protected override void OnItemRemoving(TViewModel tModelView)
         {
             // Detach from the previous owner.
-            IContainerItem_Int model = tModelView as IContainerItem_Int;
+            IContainerItem_Int model = tModelView;
             if (model != null)
             {
                 // Owner is cleared so a removed item no longer refers to this collection.
@@ -574,7 +574,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher
             // here, apart from resetting the cache.
             foreach (TViewModel model in this)
             {
-                IContainerItem_Int itemModel = model as IContainerItem_Int;
+                IContainerItem_Int itemModel = model;
                 if (itemModel != null)
                 {
                     itemModel.Owner = null;

@@ -432,7 +432,7 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
         {
             // A direct cast throws when the item lacks IContainerItem_Int, so the null check only
             // covers a null item.
-            IContainerItem_Int itemContainer = (IContainerItem_Int)tModelView;
+            IContainerItem_Int itemContainer = tModelView;
 
             if (itemContainer != null)
             {
@@ -450,7 +450,7 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
 
         protected override void OnItemRemoving(TViewModel tModelView)
         {
-            IContainerItem_Int itemContainer = (IContainerItem_Int)tModelView;
+            IContainerItem_Int itemContainer = tModelView;
 
             if (itemContainer != null)
             {
@@ -468,7 +468,7 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
         {
             foreach (TViewModel m in this)
             {
-                IContainerItem_Int itemContainer = (IContainerItem_Int)m;
+                IContainerItem_Int itemContainer = m;
 
                 if (itemContainer != null)
                 {
