@@ -68,6 +68,6 @@ namespace WelmeLio.Core.WEB.Common.ImageIcons
         /// Uses the current culture, so the text can differ between machines and should not be
         /// parsed back.
         /// </summary>
-        public override string ToString() => "{Width=" + this._width.ToString((IFormatProvider)CultureInfo.CurrentCulture) + ", Height=" + this._height.ToString((IFormatProvider)CultureInfo.CurrentCulture) + "}";
+        public override string ToString() => "{Width=" + this._width.ToString(CultureInfo.CurrentCulture) + ", Height=" + this._height.ToString(CultureInfo.CurrentCulture) + "}";
     }
 }

@@ -26,7 +26,7 @@ namespace WelmeLio.Core.WEB.Markup.XML.Helper
 				// The always-true callback never stops the run early.
 				parser.ProcessSource(
 					textReader, 
-					(IXMLProcessor)stackTarget,
+					stackTarget,
 					() => true
 				);
 			}

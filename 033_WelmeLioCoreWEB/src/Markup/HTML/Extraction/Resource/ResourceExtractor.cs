@@ -21,12 +21,12 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Extraction.Resource
     private string _strBaseAddress;
 
     protected ResourceExtractor()
-      : this(null, (MIMETypeFileMap) null)
+      : this(null, null)
     {
     }
 
     protected ResourceExtractor(LinkCollection linkCollection)
-      : this(linkCollection, (MIMETypeFileMap) null)
+      : this(linkCollection, null)
     {
     }
 

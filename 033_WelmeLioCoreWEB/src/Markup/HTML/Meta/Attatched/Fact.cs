@@ -90,7 +90,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched
         /// </summary>
         public void SetValue<TVal>(IIdentifiable idObject, TVal value)
         {
-            _factStore.SetValue(idObject, (IFact)this, (object)value);
+            _factStore.SetValue(idObject, this, value);
         }
         #endregion
     }

@@ -34,7 +34,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched
         {
             // The cast to object compares references, not any overloaded equality. This check
             // stops a fact from another store from reading IDs that mean something else here.
-            if ((object)factType.FactStore != this)
+            if (factType.FactStore != this)
             {
                 throw new ArgumentException("Fact is not registered with this store.");
             }
@@ -53,7 +53,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched
 
         public void SetValue<T>(IIdentifiable idObject, Fact<T> factType, T tValue)
         {
-            if ((object)factType.FactStore != this)
+            if (factType.FactStore != this)
             {
                 throw new ArgumentException("Fact is not registered with this store.");
             }
