@@ -54,7 +54,7 @@ namespace DataStream.Engine.Descriptor.Target
         public ITarget CreateTarget(string groupName, NameValueBagObject valueBag, ILogTarget logTarget)
         {
             string targetName = GroupTargetName(groupName);
-            Action<RecordTable, TextWriter> writeText = SupportPreview ? WriteText : (Action<RecordTable, TextWriter>)null;
+            Action<RecordTable, TextWriter> writeText = SupportPreview ? WriteText : null;
             return new TargetTableBuffer(table =>
             {
                 WriteTable(targetName, table);

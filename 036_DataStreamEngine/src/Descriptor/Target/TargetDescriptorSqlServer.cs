@@ -75,7 +75,7 @@ namespace DataStream.Engine.Descriptor.Target
                 for (int index = 0; index < parameterNames.Length; index++)
                 {
                     IDbDataParameter parameter = factory.CreateParameter(parameterNames[index]);
-                    parameter.Value = values[index] ?? (object)System.DBNull.Value;
+                    parameter.Value = values[index] ?? DBNull.Value;
                     command.Parameters.Add(parameter);
                 }
                 command.ExecuteNonQuery();
