@@ -107,7 +107,7 @@ namespace WelmeLio.Core.IO.FileSystem.DeviceFilter
 				}
 				// An empty expression divides by zero; the float NaN cast to int gives no
 				// meaningful weighting.
-				_nWeighting = (int)(((float)intStars / (float)charsExpresion.Length) * 100 + ((float)intDots / (float)charsExpresion.Length) * 10);
+				_nWeighting = (int)((intStars / (float)charsExpresion.Length) * 100 + (intDots / (float)charsExpresion.Length) * 10);
 				if (!Accept) { _nWeighting *= -1; }
 			}
 		}

@@ -324,15 +324,15 @@ namespace WelmeLio.Core.IO.FileTags.EXIF
                     break;
                 case EXIFType.SignedByte:
                     if (m_abData.Length > 0)
-                        objReturn = (byte)(m_abData[0]);
+                        objReturn = m_abData[0];
                     break;
                 case EXIFType.SignedChar:
                     if (m_abData.Length > 1)
-                        objReturn = (short)BitConverter.ToInt16(m_abData, 0);
+                        objReturn = BitConverter.ToInt16(m_abData, 0);
                     break;
                 case EXIFType.SignedInt:
                     if (m_abData.Length > 3)
-                        objReturn = (int)BitConverter.ToInt32(m_abData, 0);
+                        objReturn = BitConverter.ToInt32(m_abData, 0);
                     break;
                 case EXIFType.SignedRational:
                     // Only the first rational is read. Data shorter than 8 bytes yields 0/0, which
@@ -341,26 +341,26 @@ namespace WelmeLio.Core.IO.FileTags.EXIF
                     break;
                 case EXIFType.UnsignedByte:
                     if (m_abData.Length > 0)
-                        objReturn = (byte)m_abData[0];
+                        objReturn = m_abData[0];
                     break;
                 case EXIFType.UnsignedChar:
                     if (m_abData.Length > 1)
-                        objReturn = (ushort)BitConverter.ToUInt16(m_abData, 0);
+                        objReturn = BitConverter.ToUInt16(m_abData, 0);
                     break;
                 case EXIFType.UnsignedInt:
                     if (m_abData.Length > 3)
-                        objReturn = (uint)BitConverter.ToUInt32(m_abData, 0);
+                        objReturn = BitConverter.ToUInt32(m_abData, 0);
                     break;
                 case EXIFType.UnsignedRational:
                     objReturn = new URational(m_abData);
                     break;
                 case EXIFType.Float:
                     if (m_abData.Length > 3)
-                        objReturn = (float)BitConverter.ToSingle(m_abData, 0);
+                        objReturn = BitConverter.ToSingle(m_abData, 0);
                     break;
                 case EXIFType.Double:
                     if (m_abData.Length > 7)
-                        objReturn = (double)BitConverter.ToDouble(m_abData, 0);
+                        objReturn = BitConverter.ToDouble(m_abData, 0);
                     break;
                 case EXIFType.Undefined:
                     // This falls back to a dash-separated hex dump of the bytes, such as
