@@ -168,13 +168,13 @@ namespace WelmeLio.Core.Data.Schema.Model
         /// <summary>Returns an <see cref="IEnumerator"/> that enumerates the <see cref="FieldCollection"/>.</summary>
         IEnumerator IEnumerable.GetEnumerator()
 		{
-			return (IEnumerator)_lstFields.GetEnumerator();
+			return _lstFields.GetEnumerator();
 		}
 
 		/// <summary>Returns an <see cref="System.Collections.Generic.IEnumerator{T}"/> that enumerates the <see cref="FieldCollection"/>.</summary>
 		IEnumerator<Field> IEnumerable<Field>.GetEnumerator()
 		{
-			return (IEnumerator<Field>)_lstFields.GetEnumerator();
+			return _lstFields.GetEnumerator();
 		}
 	}
 }

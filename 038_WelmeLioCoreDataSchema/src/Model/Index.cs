@@ -81,7 +81,7 @@ namespace WelmeLio.Core.Data.Schema.Model
         public IEnumerator<Field> GetEnumerator()
         {
             if (ResolveNames())
-                return (IEnumerator<Field>)_lsFields.GetEnumerator();
+                return _lsFields.GetEnumerator();
             return Enumerable.Empty<Field>().GetEnumerator();
         }
 
@@ -89,7 +89,7 @@ namespace WelmeLio.Core.Data.Schema.Model
         IEnumerator IEnumerable.GetEnumerator()
         {
             if (ResolveNames())
-                return (IEnumerator)_lsFields.GetEnumerator();
+                return _lsFields.GetEnumerator();
             return Enumerable.Empty<Field>().GetEnumerator();
         }
 

@@ -155,14 +155,14 @@ namespace WelmeLio.Core.Data.Schema.Shared
 		/// <summary>Enumerate the collection of object.</summary>
 		public IEnumerator<ITable> GetEnumerator()
 		{
-			return (IEnumerator<ITable>)_afldTables.GetEnumerator();
+			return _afldTables.GetEnumerator();
 		}
 
 		/// <summary>Returns an <see cref="IEnumerator"/> that enumerates the <see cref="TableCollection"/>.</summary>
 		/// <returns>An <see cref="IEnumerator"/> that enumerates the <see cref="TableCollection"/>.</returns>
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return (IEnumerator)_afldTables.GetEnumerator();
+			return _afldTables.GetEnumerator();
 		}
 
 		// Internals -----------------------------------------------------------------

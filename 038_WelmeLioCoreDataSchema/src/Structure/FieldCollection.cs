@@ -215,14 +215,14 @@ namespace WelmeLio.Core.Data.Schema.Structure
 		{
 			// The cast boxes List<Field>.Enumerator; the enumerator still throws if the list
 			// changes while it is being enumerated.
-			return (IEnumerator<Field>)this._afldFields.GetEnumerator();
+			return this._afldFields.GetEnumerator();
 		}
 
 		/// <summary>Returns an <see cref="IEnumerator"/> that enumerates the <see cref="FieldCollection"/>.</summary>
 		/// <returns>An <see cref="IEnumerator"/> that enumerates the <see cref="FieldCollection"/>.</returns>
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return (IEnumerator)this._afldFields.GetEnumerator();
+			return this._afldFields.GetEnumerator();
 		}
 
 		// Internals -----------------------------------------------------------------
