@@ -47,8 +47,8 @@ namespace WelmeLio.Core.DynamicTable.CellOperation
     {
       IIDMap mapFilterIDs =
         ( bNewIDs )
-        ? (IIDMap) new IDMap( Column.NextID, Row.NextID )
-        : (IIDMap) new IDMapTransparent( );
+        ? new IDMap(Column.NextID, Row.NextID)
+        : new IDMapTransparent();
 
       // Read order must match ToFile: shape, then columns, rows and cells.
       _cbsBlockShape = (CellBlock.Shape) binaryReader.ReadInt32( );
@@ -235,8 +235,8 @@ namespace WelmeLio.Core.DynamicTable.CellOperation
 
     public void AddCell( ICellSource rsFrom, int nRow, int nColumn )
     {
-      Column clThis = (Column) rsFrom.Columns[ nColumn ];
-      Row rwThis = (Row) rsFrom.Rows[ nRow ];
+      Column clThis = rsFrom.Columns[nColumn];
+      Row rwThis = rsFrom.Rows[nRow];
       // Cells are keyed by the source's row and column objects; copies are added only the first
       // time a row or column is seen.
       _ccCells[ clThis, rwThis ] = rsFrom[ rwThis, clThis ];

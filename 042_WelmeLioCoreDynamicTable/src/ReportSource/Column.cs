@@ -216,7 +216,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
       else
         binaryWriter.Write( "-" );
       binaryWriter.Write( _bAllowWrap == null ? (short)-1 : (_bAllowWrap.Value ? (short)1 : (short)0) );
-      binaryWriter.Write( _alAlignment == null ? (int)-1 : (int)_alAlignment.Value );
+      binaryWriter.Write( _alAlignment == null ? -1 : (int)_alAlignment.Value );
       binaryWriter.Write( _bUseTextEditor == null ? (short)-1 : (_bUseTextEditor.Value ? (short)1 : (short)0) );
       binaryWriter.Write( _uintID );
     }

@@ -183,7 +183,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 			{
 				// With a table, the changes are staged in a detached copy and applied in one step
 				// at the end.
-				ccRemove = new ColumnCollection((ICellStore)null, columnsSource);
+				ccRemove = new ColumnCollection(null, columnsSource);
 			}
 			else
 			{
@@ -222,12 +222,12 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 						if (!hmtAssoc.Contains(col))
 						{
 							// Create a new column from the template as we want to replace the column.
-							((IColumnDescriptor)col).SetFromCopy(tcSearch, true);
+							col.SetFromCopy(tcSearch, true);
 							hmtAssoc.Add(col);
 						}
 						else
 						{
-							((IColumnDescriptor)col).UpdateFromCopy(tcSearch, false);
+							col.UpdateFromCopy(tcSearch, false);
 						}
 					}
 				}
@@ -434,7 +434,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 			{
 				TemplateColumn colCurrent = new TemplateColumn();
 				colCurrent.NameMask = cvCurrent.Column.Name;
-				((IColumnDescriptor)colCurrent).SetFromCopy(cvCurrent.Column, true);
+				colCurrent.SetFromCopy(cvCurrent.Column, true);
 				colCurrent.Placement = TemplateColumn.MergePosition.TemplatePosition;
 				colCurrent.ColumnWidth = new Length<Pixel>(cvCurrent.Width);
 				colCurrent.Visible = cvCurrent.Visible;
@@ -455,7 +455,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Template
 				// Added before copying so the copy runs with the parent's units; a duplicate name
 				// is silently refused by Add.
 				tccReturn.Add(tcCurrent);
-				((IColumnDescriptor)tcCurrent).SetFromCopy(colCurrent, true);
+				tcCurrent.SetFromCopy(colCurrent, true);
 				tcCurrent.Placement = TemplateColumn.MergePosition.TemplatePosition;
 				tcCurrent.Visible = true;
 			}

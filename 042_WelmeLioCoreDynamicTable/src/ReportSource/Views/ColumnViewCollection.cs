@@ -129,7 +129,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return ((IEnumerator)_lstEntries.GetEnumerator());
+            return _lstEntries.GetEnumerator();
         }
 
         /// <summary>

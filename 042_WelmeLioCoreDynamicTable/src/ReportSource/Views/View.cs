@@ -299,7 +299,7 @@ namespace WelmeLio.Core.DynamicTable.ReportSource.Views
             }
             if (rsFrom.Rows is IIdenifiableCollection<ulong, Row>)
             {
-                _rpRows.AlignOrder((IIdenifiableCollection<ulong, Row>)rsFrom.Rows);
+                _rpRows.AlignOrder(rsFrom.Rows);
             }
         }
 
