@@ -184,7 +184,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.ReportOutput
                     default:
                         // DisplayDataFormat picks the column's display format when true and its
                         // edit format when false.
-                        strValue = _bDisplayDataFormat ? (string)colSource.FormatValueForDisplay(objValue) : (string)colSource.FormatValueForEdit(objValue);
+                        strValue = _bDisplayDataFormat ? colSource.FormatValueForDisplay(objValue) : colSource.FormatValueForEdit(objValue);
                         break;
                 }
 
