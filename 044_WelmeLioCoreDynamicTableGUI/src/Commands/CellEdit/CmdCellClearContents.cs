@@ -33,7 +33,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellEdit
                     // Only edits made between BeginCapture and EndCapture go into the capture that
                     // Undo reverses.
                     view.Source.BeginCapture();
-                    ((IReportSource)view).RangeBlank(csContainer.Selection);
+                    view.RangeBlank(csContainer.Selection);
                     _ecUndo = view.Source.EndCapture();
                 }
                 // If the selection is empty, this returns whatever capture an earlier Execute

@@ -70,16 +70,16 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellEdit
                 switch (direction)
                 {
                     case Direction.Down:
-                        ((IReportSource)view).RangeShiftDown(cellRectSelection, false, intOffset);
+                        view.RangeShiftDown(cellRectSelection, false, intOffset);
                         break;
                     case Direction.Up:
-                        ((IReportSource)view).RangeShiftUp(cellRectSelection, false, intOffset);
+                        view.RangeShiftUp(cellRectSelection, false, intOffset);
                         break;
                     case Direction.Right:
-                        ((IReportSource)view).RangeShiftRight(cellRectSelection, false, intOffset);
+                        view.RangeShiftRight(cellRectSelection, false, intOffset);
                         break;
                     case Direction.Left:
-                        ((IReportSource)view).RangeShiftLeft(cellRectSelection, false, intOffset);
+                        view.RangeShiftLeft(cellRectSelection, false, intOffset);
                         break;
                 }
                 _ecUndo = view.Source.EndCapture();

@@ -51,7 +51,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellEdit
                         // place in the grid. Example: a 2-row selection adds 2 rows, then shifts
                         // from the selection to the new last row.
                         view.Rows.InsertNew(view.Rows.Count, intOffset);
-                        cellRectSelection = cellRectSelection.UpdateBottom(((ICellSource)csContainer.DataSource).Rows.Count - 1);
+                        cellRectSelection = cellRectSelection.UpdateBottom(csContainer.DataSource.Rows.Count - 1);
                         break;
                     case Direction.Up:
                         intOffset = cellRectSelection.Height;
@@ -68,7 +68,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.CellEdit
                     // count.
                     case Direction.Right:
                         intOffset = cellRectSelection.Width;
-                        cellRectSelection = cellRectSelection.UpdateRight(((ICellSource)csContainer.DataSource).Columns.Count - 1);
+                        cellRectSelection = cellRectSelection.UpdateRight(csContainer.DataSource.Columns.Count - 1);
                         break;
                     case Direction.Left:
                         intOffset = cellRectSelection.Width;

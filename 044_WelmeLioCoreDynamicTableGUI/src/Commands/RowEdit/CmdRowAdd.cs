@@ -116,7 +116,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.RowEdit
             ICellSelectionContainer cscSrc = target.Control as ICellSelectionContainer;
             return cscSrc != null
                 && cscSrc.DataSource is ViewTable
-                && (((ICellSource)cscSrc.DataSource).Rows.Count == 0
+                && (cscSrc.DataSource.Rows.Count == 0
                     || !cscSrc.Selection.IsColumns()
                     || cscSrc.Selection.IsAll())
                 ? CommandState.Executable

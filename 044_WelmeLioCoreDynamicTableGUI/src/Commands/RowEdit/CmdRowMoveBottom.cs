@@ -28,7 +28,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Commands.RowEdit
                 && cscSrc.DataSource is ReportSource.Views.View
                 && cscSrc.Selection.IsRows()
                 && !cscSrc.Selection.IsReadOnly()
-                && cscSrc.Selection.Bounds.BottomRow < ((ICellSource)cscSrc.DataSource).Rows.Count-1
+                && cscSrc.Selection.Bounds.BottomRow < cscSrc.DataSource.Rows.Count-1
                 ? CommandState.Executable
                 : CommandState.Block;
         }
