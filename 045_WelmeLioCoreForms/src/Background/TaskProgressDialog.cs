@@ -240,7 +240,7 @@ namespace WelmeLio.Core.Forms.Background
 			// 
 			tableLayoutPanel.SetColumnSpan(lblStatus, 2);
 			lblStatus.Dock			= System.Windows.Forms.DockStyle.Fill;
-			lblStatus.Font			= new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			lblStatus.Font			= new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			lblStatus.Location		= new System.Drawing.Point(8, 5);
 			lblStatus.Name			= "lblStatus";
 			lblStatus.Size			= new System.Drawing.Size(328, 75);

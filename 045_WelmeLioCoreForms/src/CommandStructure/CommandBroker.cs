@@ -220,7 +220,7 @@ namespace WelmeLio.Core.Forms.CommandStructure
         /// </summary>
         public bool Execute(ICommand cmdExec)
         {
-            return Execute(cmdExec, (object[])null);
+            return Execute(cmdExec, null);
         }
 
         public bool Execute(ICommand cmdExec, object[] aobjParams)

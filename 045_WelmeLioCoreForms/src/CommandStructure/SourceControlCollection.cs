@@ -44,17 +44,17 @@ namespace WelmeLio.Core.Forms.CommandStructure
 
         public void Add(Button btnAdd, Type typCommand)
         {
-            Add(btnAdd, typCommand, (InitializeCommandDelegate)null, (object[])null);
+            Add(btnAdd, typCommand, null, null);
         }
 
         public void Add(Button btnAdd, Type typCommand, InitializeCommandDelegate delInitialize)
         {
-            Add(btnAdd, typCommand, delInitialize, (object[])null);
+            Add(btnAdd, typCommand, delInitialize, null);
         }
 
         public void Add(Button btnAdd, Type typCommand, object[] aobjParams)
         {
-            Add(btnAdd, typCommand, (InitializeCommandDelegate)null, aobjParams);
+            Add(btnAdd, typCommand, null, aobjParams);
         }
 
         public void Add(Button btnAdd, Type typCommand, InitializeCommandDelegate delInitialize, object[] aobjParams)
@@ -73,17 +73,17 @@ namespace WelmeLio.Core.Forms.CommandStructure
 
         public void Add(ToolStripButton tsiAdd, Type typCommand)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, (object[])null);
+            Add(tsiAdd, typCommand, null, null);
         }
 
         public void Add(ToolStripButton tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize)
         {
-            Add(tsiAdd, typCommand, delInitialize, (object[])null);
+            Add(tsiAdd, typCommand, delInitialize, null);
         }
 
         public void Add(ToolStripButton tsiAdd, Type typCommand, object[] aobjParams)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, aobjParams);
+            Add(tsiAdd, typCommand, null, aobjParams);
         }
 
         public void Add(ToolStripButton tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize, object[] aobjParams)
@@ -98,17 +98,17 @@ namespace WelmeLio.Core.Forms.CommandStructure
 
         public void Add(ToolStripSplitButton tsiAdd, Type typCommand)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, (object[])null);
+            Add(tsiAdd, typCommand, null, null);
         }
 
         public void Add(ToolStripSplitButton tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize)
         {
-            Add(tsiAdd, typCommand, delInitialize, (object[])null);
+            Add(tsiAdd, typCommand, delInitialize, null);
         }
 
         public void Add(ToolStripSplitButton tsiAdd, Type typCommand, object[] aobjParams)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, aobjParams);
+            Add(tsiAdd, typCommand, null, aobjParams);
         }
 
         public void Add(ToolStripSplitButton tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize, object[] aobjParams)
@@ -123,17 +123,17 @@ namespace WelmeLio.Core.Forms.CommandStructure
 
         public void Add(ToolStripDropDownButton tsiAdd, Type typCommand)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, (object[])null);
+            Add(tsiAdd, typCommand, null, null);
         }
 
         public void Add(ToolStripDropDownButton tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize)
         {
-            Add(tsiAdd, typCommand, delInitialize, (object[])null);
+            Add(tsiAdd, typCommand, delInitialize, null);
         }
 
         public void Add(ToolStripDropDownButton tsiAdd, Type typCommand, object[] aobjParams)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, aobjParams);
+            Add(tsiAdd, typCommand, null, aobjParams);
         }
 
         public void Add(ToolStripDropDownButton tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize, object[] aobjParams)
@@ -148,17 +148,17 @@ namespace WelmeLio.Core.Forms.CommandStructure
 
         public void Add(ToolStripMenuItem tsiAdd, Type typCommand)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, (object[])null);
+            Add(tsiAdd, typCommand, null, null);
         }
 
         public void Add(ToolStripMenuItem tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize)
         {
-            Add(tsiAdd, typCommand, delInitialize, (object[])null);
+            Add(tsiAdd, typCommand, delInitialize, null);
         }
 
         public void Add(ToolStripMenuItem tsiAdd, Type typCommand, object[] aobjParams)
         {
-            Add(tsiAdd, typCommand, (InitializeCommandDelegate)null, aobjParams);
+            Add(tsiAdd, typCommand, null, aobjParams);
         }
 
         public void Add(ToolStripMenuItem tsiAdd, Type typCommand, InitializeCommandDelegate delInitialize, object[] aobjParams)
@@ -173,17 +173,17 @@ namespace WelmeLio.Core.Forms.CommandStructure
 
         public void Add(LinkLabel llblAdd, Type typCommand)
         {
-            Add(llblAdd, typCommand, (InitializeCommandDelegate)null, (object[])null);
+            Add(llblAdd, typCommand, null, null);
         }
 
         public void Add(LinkLabel llblAdd, Type typCommand, InitializeCommandDelegate delInitialize)
         {
-            Add(llblAdd, typCommand, delInitialize, (object[])null);
+            Add(llblAdd, typCommand, delInitialize, null);
         }
 
         public void Add(LinkLabel llblAdd, Type typCommand, object[] aobjParams)
         {
-            Add(llblAdd, typCommand, (InitializeCommandDelegate)null, aobjParams);
+            Add(llblAdd, typCommand, null, aobjParams);
         }
 
         public void Add(LinkLabel llblAdd, Type typCommand, InitializeCommandDelegate delInitialize, object[] aobjParams)

@@ -361,7 +361,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 			// 
 			// btnCancel
 			// 
-			this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.btnCancel.Location = new System.Drawing.Point(323, 181);
 			this.btnCancel.Name = "btnCancel";
@@ -373,7 +373,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 			// 
 			// btnActAll
 			// 
-			this.btnActAll.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnActAll.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btnActAll.DialogResult = System.Windows.Forms.DialogResult.Yes;
 			this.btnActAll.Location = new System.Drawing.Point(14, 181);
 			this.btnActAll.Name = "btnActAll";
@@ -385,7 +385,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 			// 
 			// btnActSelected
 			// 
-			this.btnActSelected.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnActSelected.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btnActSelected.DialogResult = System.Windows.Forms.DialogResult.Yes;
 			this.btnActSelected.Location = new System.Drawing.Point(117, 181);
 			this.btnActSelected.Name = "btnActSelected";
@@ -397,7 +397,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 			// 
 			// btnActNone
 			// 
-			this.btnActNone.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnActNone.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btnActNone.DialogResult = System.Windows.Forms.DialogResult.No;
 			this.btnActNone.Location = new System.Drawing.Point(220, 181);
 			this.btnActNone.Name = "btnActNone";
@@ -409,8 +409,8 @@ namespace WelmeLio.Core.Forms.Dialogs
 			// 
 			// lblMessage
 			// 
-			this.lblMessage.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+			this.lblMessage.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
 			this.lblMessage.Location = new System.Drawing.Point(12, 13);
 			this.lblMessage.Name = "lblMessage";
 			this.lblMessage.Size = new System.Drawing.Size(408, 45);
@@ -419,9 +419,9 @@ namespace WelmeLio.Core.Forms.Dialogs
 			// 
 			// lvDocuments
 			// 
-			this.lvDocuments.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-            | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+			this.lvDocuments.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            | System.Windows.Forms.AnchorStyles.Left)
+            | System.Windows.Forms.AnchorStyles.Right);
 			this.lvDocuments.CheckBoxes = true;
 			this.lvDocuments.FullRowSelect = true;
 			this.lvDocuments.Location = new System.Drawing.Point(14, 61);

@@ -20,11 +20,11 @@ namespace WelmeLio.Core.Forms.Drawing
             // Set up the ImageMatrix
             float[][] fltaAtt =
             {
-                new[] {0.299f, 0.299f, 0.299f, (float) 0, (float) 0},
-                new[] {0.587f, 0.587f, 0.587f, (float) 0, (float) 0},
-                new[] {0.114f, 0.114f, 0.114f, (float) 0, (float) 0},
-                new[] {(float) 0, (float) 0, (float) 0, (float) 1, (float) 0},
-                new[] {(float) 0, (float) 0, (float) 0, (float) 0, (float) 1}
+                new[] {0.299f, 0.299f, 0.299f,  0,  0 },
+                new[] {0.587f, 0.587f, 0.587f,  0,  0 },
+                new[] {0.114f, 0.114f, 0.114f,  0,  0 },
+                new[] { 0, 0, 0, 1, (float) 0},
+                new[] { 0, 0, 0, 0, (float) 1}
             };
 
             // Each row gives how much one input channel adds to the output red, green and blue.
@@ -135,7 +135,7 @@ namespace WelmeLio.Core.Forms.Drawing
             // 1), so this ratio puts the solid colour on the original rectangle's edge, with
             // transparency beyond it. For example, a 100 by 40 rectangle inflated by 10 becomes
             // 120 by 60, and 10 / 30 gives about 0.33.
-            float fBorderRatio = (float)nBorder / (Math.Min(rectDest.Width, rectDest.Height) / 2f);
+            float fBorderRatio = nBorder / (Math.Min(rectDest.Width, rectDest.Height) / 2f);
 
             ColorBlend cbBlend = new ColorBlend
             {

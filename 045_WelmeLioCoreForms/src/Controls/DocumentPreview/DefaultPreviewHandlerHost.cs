@@ -119,7 +119,7 @@ namespace WelmeLio.Core.Forms.Controls.DocumentPreview
 					if (!string.IsNullOrEmpty(strProgId)) strClsid = ReadDefault(strProgId + "\\ShellEx\\" + PreviewHandlerGuid);
 				}
 
-				return Guid.TryParse(strClsid, out Guid guid) ? guid : (Guid?)null;
+				return Guid.TryParse(strClsid, out Guid guid) ? guid : null;
 			}
 			catch (Exception)
 			{

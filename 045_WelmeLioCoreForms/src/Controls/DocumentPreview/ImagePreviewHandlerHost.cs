@@ -114,8 +114,8 @@ namespace WelmeLio.Core.Forms.Controls.DocumentPreview
 				// Shrink or grow by the larger ratio so both sides fit. An 800×400 image in a
 				// 200×200 panel gives factors 4 and 2; using 4 sizes it to 200×100 and places it
 				// at (0, 50).
-				float wfactor = ((float)_imageCurrent.Width / (float)this.Width);
-				float hfactor = ((float)_imageCurrent.Height / (float)this.Height);
+				float wfactor = (_imageCurrent.Width / (float)this.Width);
+				float hfactor = (_imageCurrent.Height / (float)this.Height);
 				float nfactor = Math.Max(wfactor, hfactor);
 				// Avoids dividing by a zero factor below.
 				if (nfactor != 0)

@@ -372,9 +372,9 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
             // 
             // splitContainer
             // 
-            this.splitContainer.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.splitContainer.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.splitContainer.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
             this.splitContainer.Location = new System.Drawing.Point(0, 0);
             this.splitContainer.Name = "splitContainer";
@@ -407,9 +407,9 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
             // 
             // lblDescription
             // 
-            this.lblDescription.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            this.lblDescription.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.lblDescription.BackColor = System.Drawing.Color.Transparent;
             this.lblDescription.Location = new System.Drawing.Point(12, 34);
             this.lblDescription.Name = "lblDescription";
@@ -421,7 +421,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
             // 
             this.lblStepTitle.AutoSize = true;
             this.lblStepTitle.BackColor = System.Drawing.Color.Transparent;
-            this.lblStepTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblStepTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.lblStepTitle.Location = new System.Drawing.Point(12, 12);
             this.lblStepTitle.Name = "lblStepTitle";
             this.lblStepTitle.Size = new System.Drawing.Size(40, 17);
@@ -430,7 +430,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
             // 
             // btnCancel
             // 
-            this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Location = new System.Drawing.Point(534, 363);
             this.btnCancel.Name = "btnCancel";
@@ -442,7 +442,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
             // 
             // btnNextFinish
             // 
-            this.btnNextFinish.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnNextFinish.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnNextFinish.Location = new System.Drawing.Point(442, 363);
             this.btnNextFinish.Name = "btnNextFinish";
             this.btnNextFinish.Size = new System.Drawing.Size(75, 30);
@@ -453,7 +453,7 @@ namespace WelmeLio.Core.Forms.Dialogs.Wizard
             // 
             // btnPrevious
             // 
-            this.btnPrevious.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnPrevious.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnPrevious.Location = new System.Drawing.Point(361, 363);
             this.btnPrevious.Name = "btnPrevious";
             this.btnPrevious.Size = new System.Drawing.Size(75, 30);
