@@ -64,7 +64,7 @@ namespace SQLite.Tests
         {
             var crud = CRUDOperatorCache.Operator<Contact>(_scope);
             Assert.Null(crud.FetchSingle(_scope, new { Id = 9 }));
-            Assert.Null(crud.FetchUpdate(_scope, new { Id = 9 }, (Action<Contact>)(c => c.Name = "x")));
+            Assert.Null(crud.FetchUpdate(_scope, new { Id = 9 }, c => c.Name = "x"));
             Assert.Empty(crud.FetchAll(_scope));
 
             var made = crud.InsertWhere(_scope, new { Id = 9 }, () => new Contact { Id = 9, Name = "new" });
@@ -110,7 +110,7 @@ namespace SQLite.Tests
 
             Assert.Null(crud.FetchSingle(_scope, new { Id = 1 }));
             Assert.Empty(crud.FetchAll(_scope));
-            var hidden = crud.FetchUpdate(_scope, new { Id = 1 }, (Action<Note>)(n => { }));
+            var hidden = crud.FetchUpdate(_scope, new { Id = 1 }, n => { });
             Assert.NotNull(hidden);
 
             crud.UnDeleteWhere(_scope, new { Id = 2 });
