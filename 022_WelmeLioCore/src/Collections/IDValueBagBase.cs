@@ -222,8 +222,7 @@ namespace WelmeLio.Core.Collections
                 {
                     // Convert uses the bag's format provider, which is InvariantCulture by
                     // default, so "1.5" converts the same way on every machine.
-                    TConv retConv = (TConv)Convert.ChangeType(tValue, Nullable.GetUnderlyingType(typeof(TConv)) ?? typeof(TConv), _formatProvider);
-                    return retConv;
+                    return (TConv)Convert.ChangeType(tValue, Nullable.GetUnderlyingType(typeof(TConv)) ?? typeof(TConv), _formatProvider);
                 }
                 catch (Exception) { }
             }

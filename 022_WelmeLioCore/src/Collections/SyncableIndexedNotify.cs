@@ -349,8 +349,7 @@ namespace WelmeLio.Core.Collections
         /// <returns></returns>
         public int IndexOf(T tItem)
         {
-            int intIndex = _listItems.IndexOf(tItem);
-            return intIndex;
+            return _listItems.IndexOf(tItem);
         }
         
         /// <summary>

@@ -16,8 +16,7 @@ namespace WelmeLio.Core.Extensions
             var regex = new Regex(@"\s+", RegexOptions.Compiled | RegexOptions.IgnoreCase);
             // Whitespace runs are already single spaces, so trimming spaces clears both ends;
             // "\t\n" becomes "".
-            string trim = regex.Replace(strOriginal, " ").Trim(' ');
-            return trim;
+            return regex.Replace(strOriginal, " ").Trim(' ');
         }
     }
 }

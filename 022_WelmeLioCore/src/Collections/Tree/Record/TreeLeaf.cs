@@ -297,9 +297,7 @@ namespace WelmeLio.Core.Collections.Tree.Record
                  tli = tli.Parent;
             }
 
-            TreeRoot<TID, TItem> trtRoot = tli as TreeRoot<TID, TItem>;
-
-            return trtRoot;
+            return tli as TreeRoot<TID, TItem>;
         }
 
 
