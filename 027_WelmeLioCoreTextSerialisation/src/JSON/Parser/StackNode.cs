@@ -149,9 +149,7 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Parser
       // Yields from innermost to outermost, the reverse of the order used by Path and FullPath.
       for (int intIndex = _lstNodes.Count - 1; intIndex >= 0; intIndex--)
       {
-        Node nodeCheck = _lstNodes[intIndex];
-
-        yield return nodeCheck;
+        yield return _lstNodes[intIndex];
       }
     }
 

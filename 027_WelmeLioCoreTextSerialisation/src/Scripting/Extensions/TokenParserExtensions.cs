@@ -10,11 +10,9 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Extensions
 	{
 		public static IEnumerable<string> GetStringTokens(this ITokenParser tokenParser, string strExpression)
 		{
-			var enumeratorTokens     = tokenParser.GetStringParts(strExpression)
+			return tokenParser.GetStringParts(strExpression)
 				.Where(part => (part.PartType == ParsedPart.Type.Token))
 				.Select(part => part.Content);
-
-			return enumeratorTokens;
 		}
 	}
 }

@@ -249,9 +249,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.Specialised
 
         private object _ResolveObjectToken(object objAnchor, ExpressionParser.Expression expressionResolve)
         {
-            object objResolved = ObjectAccessors[objAnchor.GetType()].Resolve(objAnchor, expressionResolve);
-
-            return objResolved;
+            return ObjectAccessors[objAnchor.GetType()].Resolve(objAnchor, expressionResolve);
         }
 
         private ObjectAccessorCollection _objectAccessors;

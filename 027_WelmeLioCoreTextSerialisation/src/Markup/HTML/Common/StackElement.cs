@@ -231,8 +231,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
 			// Yields innermost first, the reverse of the order used by Path.
 			for (int intIndex = _lstTags.Count - 1; intIndex >= 0; intIndex--)
 			{
-				HTMLElement htmlElement = _lstTags[intIndex];
-				yield return htmlElement;
+				yield return _lstTags[intIndex];
 			}
 		}
 

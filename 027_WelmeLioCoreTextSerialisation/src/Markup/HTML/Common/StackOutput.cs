@@ -312,8 +312,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
             for (; lStart >= 0; lStart--)
             {
                 var p = _lstTags[lStart];
-                var htmlElement = p.Element;
-                yield return htmlElement;
+                yield return p.Element;
             }
         }
 
