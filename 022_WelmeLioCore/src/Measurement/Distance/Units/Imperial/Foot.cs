@@ -10,7 +10,7 @@ namespace WelmeLio.Core.Measurement.Distance.Units.Imperial
         /// Multiplying units per yard by yards per meter gives units per meter, so 3 ft per yard
         /// becomes about 3.28 ft per meter.
         /// </summary>
-        public double BaseFactor { get { return SchemaFactor * 1.0936132983377078; } }
+        public double BaseFactor { get { return SchemaFactor * Yard.CrossFactor; } }
 
         /// <summary>
         /// The imperial schema counts units per yard, and a yard is three feet.

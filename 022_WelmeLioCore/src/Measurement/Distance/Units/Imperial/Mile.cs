@@ -10,7 +10,7 @@ namespace WelmeLio.Core.Measurement.Distance.Units.Imperial
         /// Multiplying units per yard by yards per meter gives units per meter, so 1/1760 mile per
         /// yard becomes about 0.000621 mile per meter.
         /// </summary>
-        public double BaseFactor { get { return SchemaFactor * 1.0936132983377078; } }
+        public double BaseFactor { get { return SchemaFactor * Yard.CrossFactor; } }
 
         /// <summary>
         /// The imperial schema counts units per yard, and a mile is 1760 yards.

@@ -12,7 +12,7 @@ namespace WelmeLio.Core.Measurement.Distance.Units.Machine
 
         public Schema Schema { get { return Schema.Imperial; } }
 
-        public double BaseFactor { get { return SchemaFactor * 1.0936132983377078; } }
+        public double BaseFactor { get { return SchemaFactor * Imperial.Yard.CrossFactor; } }
 
         /// <summary>
         /// Pixels per yard: 36 inches times DPI, giving 3456 at 96 DPI.
