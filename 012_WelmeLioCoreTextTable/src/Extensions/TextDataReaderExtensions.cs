@@ -22,8 +22,7 @@ namespace WelmeLio.Core.TextTable.Extensions
           int mapIndex = mappings[i];
           if (mapIndex >= 0 && mapIndex < dataReader.FieldCount)
           {
-            string value = dataReader[mapIndex]?.Trim();
-            valuesRet[i] = value;
+            valuesRet[i] = dataReader[mapIndex]?.Trim();
           }
           else
           {

@@ -126,8 +126,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 					var strRef = value;
 					// Only ASCII letters, digits and hyphens are kept; "ab_1 2" becomes "ab12". If
 					// every character is stripped, the ID ends up as an empty string, not null.
-					var strResult = Regex.Replace(strRef, "[^A-Za-z0-9-]", string.Empty);
-					_docummentID = strResult;
+					_docummentID = Regex.Replace(strRef, "[^A-Za-z0-9-]", string.Empty);
 				}
 			}
 		}

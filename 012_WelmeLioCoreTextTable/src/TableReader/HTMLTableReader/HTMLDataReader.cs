@@ -189,9 +189,7 @@ namespace WelmeLio.Core.TextTable.TableReader.HTMLTableReader
 
     public String[] GetValues()
       {
-      var astrBuffer = _astrCurrentLine.Select(cell => cell.Value).ToArray();
-
-      return astrBuffer;
+      return _astrCurrentLine.Select(cell => cell.Value).ToArray();
       }
 
     public Int32 GetValues(IList<String> rowBuffer)

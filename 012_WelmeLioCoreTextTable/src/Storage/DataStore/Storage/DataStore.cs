@@ -240,9 +240,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 		/// </remarks>
 		public Shared.Storage.DataColumnCollection<TColumn> CopyColumns()
 		{
-			var ccReturn = new Shared.Storage.DataColumnCollection<TColumn>(_objectFactory, _ccColumns);
-
-			return ccReturn;
+			return new Shared.Storage.DataColumnCollection<TColumn>(_objectFactory, _ccColumns);
 		}
 
 		/// <summary>

@@ -383,8 +383,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 
                 for (var intColumnCur = crRange.LeftColumn; intColumnCur <= crRange.RightColumn; intColumnCur++)
                 {
-                    var val = rsTarget[intRowCur, intColumnCur];
-                    rsTarget[intOffset, intColumnCur] = val;
+                    rsTarget[intOffset, intColumnCur] = rsTarget[intRowCur, intColumnCur];
                 }
             }
         }
@@ -403,8 +402,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
                         continue;
                     }
 
-                    var val = rsTarget[intRowCur, intColumnCur];
-                    rsTarget[intOffset, intColumnCur] = val;
+                    rsTarget[intOffset, intColumnCur] = rsTarget[intRowCur, intColumnCur];
                 }
             }
         }
@@ -422,8 +420,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 
                 for (var intRowCur = crRange.TopRow; intRowCur <= crRange.BottomRow; intRowCur++)
                 {
-                    var val = rsTarget[intRowCur, intColumnCur];
-                    rsTarget[intRowCur, intOffset] = val;
+                    rsTarget[intRowCur, intOffset] = rsTarget[intRowCur, intColumnCur];
                 }
             }
         }
@@ -442,8 +439,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Extensions
 
                 for (var intRowCur = crRange.TopRow; intRowCur <= crRange.BottomRow; intRowCur++)
                 {
-                    var val = rsTarget[intRowCur, intColumnCur];
-                    rsTarget[intRowCur, intOffset] = val;
+                    rsTarget[intRowCur, intOffset] = rsTarget[intRowCur, intColumnCur];
                 }
             }
         }

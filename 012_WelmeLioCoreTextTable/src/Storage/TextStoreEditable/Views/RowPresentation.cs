@@ -676,10 +676,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Views
                 {
                     // Uses at least two threads, even on a single-core machine.
                     var threads = Math.Max(2, Environment.ProcessorCount);
-                    List<Row> lstSorted = _lstEntries.AsParallel().WithDegreeOfParallelism(threads).OrderBy(p => p, _rowSort.CreateExecuter(_matchCaseSort, _ignoreSymbolsSort, _cultureInfoSort)).ToList();
                     // The sorted list is a new instance, so the ID index is rebuilt over it. The
                     // old index would still point at the previous list.
-                    _lstEntries = lstSorted;
+                    _lstEntries = _lstEntries.AsParallel().WithDegreeOfParallelism(threads).OrderBy(p => p, _rowSort.CreateExecuter(_matchCaseSort, _ignoreSymbolsSort, _cultureInfoSort)).ToList();
                     _riIndex = new IDIndex64<Row>(_lstEntries);
                 }
                 else
