@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Model;
 
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Helper
@@ -70,7 +71,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Helper
 			// A missing file yields an empty sequence rather than an error.
 			if ( !File.Exists ( _cellsChangePath ) ) yield break;
 			using ( var streamCells = new FileStream ( _cellsChangePath,
-			                                           FileMode.Open, FileAccess.Read, FileShare.None, 32768 ) )
+			                                           FileMode.Open, FileAccess.Read, FileShare.None, FileConstants.BUFFER_SIZE_READ ) )
 			using ( var readerCells = new BinaryReader ( streamCells ) )
 			{
 				// Records are read until the end of the stream; each is a UInt64 cell ID followed
@@ -97,7 +98,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Helper
 		{
 			if ( !File.Exists ( _rowsAddedPath ) ) yield break;
 			using ( var streamRowsAdded = new FileStream ( _rowsAddedPath,
-			                                               FileMode.Open, FileAccess.Read, FileShare.None, 32768 ) )
+			                                               FileMode.Open, FileAccess.Read, FileShare.None, FileConstants.BUFFER_SIZE_READ ) )
 			using ( var readerRowsAdded = new BinaryReader ( streamRowsAdded ) )
 			{
 				// Each record is an Int32 index followed by a UInt64 row ID, 12 bytes in all.
@@ -123,7 +124,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Helper
 		{
 			if ( !File.Exists ( _rowsDeletedPath ) ) yield break;
 			using ( var streamRowsDeleted = new FileStream ( _rowsDeletedPath,
-			                                                 FileMode.Open, FileAccess.Read, FileShare.None, 32768 ) )
+			                                                 FileMode.Open, FileAccess.Read, FileShare.None, FileConstants.BUFFER_SIZE_READ ) )
 			using ( var readerRowsDeleted = new BinaryReader ( streamRowsDeleted ) )
 			{
 				while ( streamRowsDeleted.Position < streamRowsDeleted.Length )

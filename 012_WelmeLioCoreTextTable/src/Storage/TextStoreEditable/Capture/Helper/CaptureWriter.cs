@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Constant;
 
 namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Helper
 {
@@ -264,7 +265,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable.Capture.Helper
                                                     System.IO.FileMode.Create,
                                                     FileAccess.Write,
                                                     FileShare.None,
-                                                    16384,
+                                                    FileConstants.BUFFER_SIZE_WRITE,
                                                     FileOptions.WriteThrough);
                 }
                 catch (Exception ex) when (ex is System.IO.IOException || ex is UnauthorizedAccessException)
