@@ -61,15 +61,15 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 			// rows attach to the new table.
 			_csOwner = csOwner;
 			_riIndex = new IDIndex64<Row>(_lstRows);
-			for (int intIndex1 = 0; intIndex1 < rcCopy._lstRows.Count; intIndex1++)
+			for (int intIndex = 0; intIndex < rcCopy._lstRows.Count; intIndex++)
 			{
 				// Each row is rebuilt with the new owner rather than shared, so the two
 				// collections never hold the same Row instance.
-				var intRef1 = new Row(_csOwner, rcCopy._lstRows[intIndex1]);
-				_lstRows.Add(intRef1);
+				var rowNew = new Row(_csOwner, rcCopy._lstRows[intIndex]);
+				_lstRows.Add(rowNew);
 				// The list and the index are filled in step, so the position given to the index is
 				// always the row's position in the list.
-				_riIndex.Add(intRef1, intIndex1);
+				_riIndex.Add(rowNew, intIndex);
 			}
 		}
 
@@ -90,9 +90,9 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 			{
 				// Row IDs read from the stream pass through idMap, so rows loaded here can take
 				// IDs different from the ones that were saved.
-				var intRef1 = new Row(_csOwner, binaryReader, idMap);
-				_lstRows.Add(intRef1);
-				_riIndex.Add(intRef1, intIndex);
+				var rowNew = new Row(_csOwner, binaryReader, idMap);
+				_lstRows.Add(rowNew);
+				_riIndex.Add(rowNew, intIndex);
 			}
 		}
 
@@ -105,8 +105,8 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 			// Layout is the row count followed by each row in list order; the reader constructor
 			// expects exactly this order.
 			binaryWriter.Write(_lstRows.Count);
-			foreach (var intRef1 in _lstRows)
-			    intRef1.WriteBinary(binaryWriter);
+			foreach (var row in _lstRows)
+			    row.WriteBinary(binaryWriter);
 		}
 		#endregion Constructor
 		#region Properties
@@ -299,7 +299,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 			OnRowChange(RowChangeType.Clearing, null, -1);
 			// Rows are detached before the cells are cleared, so no row left outside still points
 			// at this table.
-			for (var intIndex1 = 0; intIndex1 < _lstRows.Count; intIndex1++) _lstRows[intIndex1]._Owner = null;
+			for (var intIndex = 0; intIndex < _lstRows.Count; intIndex++) _lstRows[intIndex]._Owner = null;
 			// Clearing rows also clears every cell in the owning table, whatever column it is in.
 			_csOwner.Cells.Clear();
 			_lstRows.Clear();
@@ -423,19 +423,19 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 		internal void CopyFrom(IRowCollection rcCopy)
 		{
 			// Add bulk rows.
-			for (var intIndex1 = 0; intIndex1 < rcCopy.Count; intIndex1++)
+			for (var intIndex = 0; intIndex < rcCopy.Count; intIndex++)
 			{
 				// Add row copy.
-				var rowCopy = rcCopy[intIndex1];
+				var rowCopy = rcCopy[intIndex];
 				// Both the row and its cells are copied, so the source table is left unchanged.
-				var intRef1 = new Row(_csOwner, rowCopy);
-				_lstRows.Add(intRef1);
+				var rowNew = new Row(_csOwner, rowCopy);
+				_lstRows.Add(rowNew);
 				// The index is given the source position, which matches the list position only
 				// when this collection was empty before the copy.
-				_riIndex.Add(intRef1, intIndex1);
+				_riIndex.Add(rowNew, intIndex);
 
 				// Add cell copy.
-				_csOwner.Cells.DuplicateRow(_csOwner.Columns, rowCopy, intRef1);
+				_csOwner.Cells.DuplicateRow(_csOwner.Columns, rowCopy, rowNew);
 			}
 
 			// One Reset event is raised for the whole copy instead of an event for each row.

@@ -483,10 +483,10 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
 		public Row CreateRow(Row rowDuplicate)
 		{
 			_CheckDisposed();
-			var row1 = new Row(this);
+			var rowNew = new Row(this);
 			// Only the cells are copied; the new row gets a fresh ID and is not added to Rows.
-			_ccCells.DuplicateRow(_ccColumns, rowDuplicate, row1);
-			return row1;
+			_ccCells.DuplicateRow(_ccColumns, rowDuplicate, rowNew);
+			return rowNew;
 		}
 
 		/// <summary>Create a row with specified ID.</summary>
