@@ -25,17 +25,17 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
             CellRect    crTarget    = new CellRect(cellOffset, dcSource);
             crTarget.ClipWidthTo(rsTarget);
             if(!crTarget.IsEmpty()){
-                                    Row             rsTarget1;
-                                    Column          colTarget1;
+                                    Row             rowTarget;
+                                    Column          colTarget;
                                     object          objSource, objTarget;
                                     
                 for(int intRowTarget = crTarget.TopRow;
                         intRowTarget <= crTarget.BottomRow;
                         intRowTarget++) {
                     if(intRowTarget > rsTarget.Rows.Count - 1) {
-                        rsTarget1       = rsTarget.Rows.AddNew();
+                        rowTarget       = rsTarget.Rows.AddNew();
                     } else {
-                        rsTarget1       = 
+                        rowTarget       = 
                             bOverwrite
                                 ? rsTarget.Rows[intRowTarget]
                                 : rsTarget.Rows.InsertNew(intRowTarget);
@@ -44,8 +44,8 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                             intColumnTarget <= crTarget.RightColumn
                                 && intColumnTarget < rsTarget.Columns.Count;
                             intColumnTarget++) {
-                        colTarget1          = rsTarget.Columns[intColumnTarget];
-                        if(colTarget1.ReadOnly.GetValueOrDefault(false)) { continue; }  
+                        colTarget          = rsTarget.Columns[intColumnTarget];
+                        if(colTarget.ReadOnly.GetValueOrDefault(false)) { continue; }  
                         // The source position is the target position minus the offset. For
                         // example, target (5, 3) with offset (4, 1) reads source (1, 2).
                         objSource       = 
@@ -55,14 +55,14 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                         // otherwise the target is cleared.
                         if(objSource.IsEmpty()) {
                             if(!emptyTransparent) {
-                                rsTarget[rsTarget1, colTarget1] = null;
+                                rsTarget[rowTarget, colTarget] = null;
                             }
                         } else {
-                            if(colTarget1.TryConvertType(objSource, out objTarget)) {
-                                rsTarget[rsTarget1, colTarget1]     = objTarget;
+                            if(colTarget.TryConvertType(objSource, out objTarget)) {
+                                rsTarget[rowTarget, colTarget]     = objTarget;
                             } else {
                                 // A value that the column type rejects is still stored, as text.
-                                rsTarget[rsTarget1, colTarget1]     = objSource.ToString();
+                                rsTarget[rowTarget, colTarget]     = objSource.ToString();
                             }
                         }
                     }
@@ -95,7 +95,7 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                 Column.CreateTemplate("Paste Column", Column.StorageType.Text));
             List<string>    lstValues   = null;
             int             intRow;
-            Row             rsTarget1;
+            Row             rowTarget;
             Column          colTarget;
             object          objSource, objTarget;
                                     
@@ -104,10 +104,10 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                     lstValues = csvReader.FetchNext()) {
                 if(intRowPosition
                         > rsTarget.Rows.Count - 1) {
-                    rsTarget1       = 
+                    rowTarget       = 
                             rsTarget.Rows.AddNew();
                 } else {
-                    rsTarget1       = 
+                    rowTarget       = 
                             bOverwrite
                                 ? rsTarget.Rows[intRowPosition]
                                 : rsTarget.Rows
@@ -126,9 +126,9 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                         if(colTarget.ReadOnly.GetValueOrDefault(false)) { continue; }          
                         objSource   = lstValues[j];
                         if(colTarget.TryConvertType(objSource, out objTarget)) {
-                            rsTarget1[colTarget] = objTarget;
+                            rowTarget[colTarget] = objTarget;
                         }else{
-                            rsTarget1[colTarget] = objSource;
+                            rowTarget[colTarget] = objSource;
                         }
                     }
                 }
@@ -138,9 +138,9 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                 
         public static void RangeBlank(  this IReportSource              rsTarget,
                                         IStoreEnumerator            crRange) {
-            foreach(Cell cl1 in crRange.Cells()) {
-                                    if(rsTarget.Columns[cl1.Column].ReadOnly.GetValueOrDefault(false)) { continue; }
-                rsTarget[cl1.Row, cl1.Column] = null;
+            foreach(Cell cell in crRange.Cells()) {
+                                    if(rsTarget.Columns[cell.Column].ReadOnly.GetValueOrDefault(false)) { continue; }
+                rsTarget[cell.Row, cell.Column] = null;
             }
         }
         
@@ -148,10 +148,10 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                                             IStoreEnumerator        crRange,
                                             object                  objValue,
                                             bool                    emptyTransparent) {
-            foreach(Cell cl1 in crRange.Cells()) {
-                                    if(rsTarget.Columns[cl1.Column].ReadOnly.GetValueOrDefault(false)) { continue; }
+            foreach(Cell cell in crRange.Cells()) {
+                                    if(rsTarget.Columns[cell.Column].ReadOnly.GetValueOrDefault(false)) { continue; }
                 if(!emptyTransparent || !objValue.IsEmpty()) {
-                    rsTarget.SetValue(cl1.Row, cl1.Column, objValue);
+                    rsTarget.SetValue(cell.Row, cell.Column, objValue);
                 }
             }
         }
@@ -671,26 +671,26 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                                         int                     intRowOffset,
                                         CellBlock               dcSource) {
             Row         rsSource;
-            Row         rsTarget1;
+            Row         rowTarget;
             // One buffer is reused for every source row.
             object[]    aobjValues  = new object[dcSource.Columns.Count];
             for(int intRowSource = 0;
                     intRowSource < dcSource.Rows.Count;
                     intRowSource++) {
                 rsSource            = dcSource.Rows[intRowSource];
-                rsTarget1           = rsTarget.Source.CreateRow();
-                rsTarget1.SetValues(rsSource.GetValues(aobjValues));
-                rsTarget.Rows.Insert(intRowOffset++, rsTarget1);
+                rowTarget           = rsTarget.Source.CreateRow();
+                rowTarget.SetValues(rsSource.GetValues(aobjValues));
+                rsTarget.Rows.Insert(intRowOffset++, rowTarget);
             }
         }
         
         public static void RowsInsertBlank( this View           rsTarget,
                                             int                 intCount) {
-            Row         rsTarget1;
+            Row         rowTarget;
 
             for(int i = 0; i < intCount; i++) {
-                rsTarget1           = rsTarget.Source.CreateRow();
-                rsTarget.Rows.Add(rsTarget1);
+                rowTarget           = rsTarget.Source.CreateRow();
+                rsTarget.Rows.Add(rowTarget);
             }
         }
         
@@ -701,29 +701,29 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
         public static void RowsInsertBlank( this View           rsTarget,
                                             int                 intPosition,
                                             int                 intCount) {
-            Row         rsTarget1;
+            Row         rowTarget;
 
             for(int i = 0; i < intCount; i++) {
-                rsTarget1           = rsTarget.Source.CreateRow();
-                rsTarget.Rows.Insert(intPosition, rsTarget1);
+                rowTarget           = rsTarget.Source.CreateRow();
+                rsTarget.Rows.Insert(intPosition, rowTarget);
             }
         }
 
         public static void RowsInsertRandom(   
                                             this View           rsTarget,
                                             int                 intCount) {
-            Row                 rsTarget1;
+            Row                 rowTarget;
             Column              colTarget;
             // The seed is taken from the clock, so each call produces different values.
             Random              rndSource   = new Random((int)DateTime.Now.Ticks);
             
             
             for(int r = 0; r < intCount; r++) {
-                rsTarget1           = rsTarget.Source.CreateRow();
-                rsTarget.Rows.Add(rsTarget1);
+                rowTarget           = rsTarget.Source.CreateRow();
+                rsTarget.Rows.Add(rowTarget);
                 for(int c = 0; c < rsTarget.Columns.Count; c++) {
                     colTarget                       = rsTarget.Columns[c];
-                    rsTarget[rsTarget1, colTarget]  = colTarget.RandomValue(rndSource);
+                    rsTarget[rowTarget, colTarget]  = colTarget.RandomValue(rndSource);
                 }
             }
         }
@@ -796,11 +796,11 @@ namespace WelmeLio.Core.DynamicTable.Extensions {
                                             IStoreEnumerator        crRange) {
             try{
                 rsTarget.Source.Columns.BeginEdit();
-                foreach(Column cl1 in crRange.CellColumns()) {
-                    if(!cl1.ReadOnly.GetValueOrDefault(false)) {
+                foreach(Column column in crRange.CellColumns()) {
+                    if(!column.ReadOnly.GetValueOrDefault(false)) {
                         rsTarget.Source.Cells
-                                .Remove(cl1, rsTarget.Source.Rows);
-                        rsTarget.Source.Columns.Remove(cl1);
+                                .Remove(column, rsTarget.Source.Rows);
+                        rsTarget.Source.Columns.Remove(column);
                     }
                 }
             }finally{
