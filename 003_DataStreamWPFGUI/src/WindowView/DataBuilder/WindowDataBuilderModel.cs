@@ -1194,12 +1194,10 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
 
                 // The first item flagged as target wins; with no target, DataCleanerTarget becomes
                 // null and every add-rule command is disabled.
-                DataCleanRules ruleCleaner = (_cleanerItems
+                DataCleanerTarget = (_cleanerItems
                     ?.Where(item => item.IsTarget)
                     .Select(item => item.DataCleaner)
                     .FirstOrDefault( ));
-
-                DataCleanerTarget = ruleCleaner;
             }
 
             // Handle source refresh
@@ -1616,9 +1614,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
 
                 if (intIndexColumn != -1 && intIndexRow != -1) {
                     Cell cellNew = new Cell(intIndexColumn, intIndexRow);
-                    CellSelection selectNew = new CellSelection(cellNew);
-
-                    StageCellCurrent = selectNew;
+                    StageCellCurrent = new CellSelection(cellNew);
 
                     _sourceGridModel.ScrollModelIntoView(cellNew);
                 }
@@ -1636,9 +1632,7 @@ namespace DataStream.WPFGUI.WindowView.DataBuilder {
 
                 if (intIndexColumn != -1 && intIndexRow != -1) {
                     Cell cellNew = new Cell(intIndexColumn, intIndexRow);
-                    CellSelection selectNew = new CellSelection(cellNew);
-
-                    PreviewCellCurrent = selectNew;
+                    PreviewCellCurrent = new CellSelection(cellNew);
 
                     _targetGridModel.ScrollModelIntoView(cellNew);
                 }

@@ -243,9 +243,7 @@ namespace DataStream.WPFGUI.WindowView.Main {
             var pTL = new CustomPopupPlacement(new Point(10, targetSize.Height + 10), PopupPrimaryAxis.Vertical); 
             var pTLHorz = new CustomPopupPlacement(new Point(10, -popupSize.Height - 10), PopupPrimaryAxis.Horizontal);
 
-            var placements = new CustomPopupPlacement[]{pTLHorz, pTL, pTRHorz, pTR};
-
-            return placements;
+            return new CustomPopupPlacement[]{pTLHorz, pTL, pTRHorz, pTR};
         }
         
     }

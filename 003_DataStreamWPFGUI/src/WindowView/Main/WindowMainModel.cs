@@ -1664,12 +1664,10 @@ public class WindowMainModel :
         cleanerRules.InitialiseNew();
         cleanerRules.UndoEnabled = true;
 
-        PageEditorCleanerModel page = new(zoneArea)
+        return new(zoneArea)
         {
             CleanerHandle = SharedResources.OpenCleanerCache.Wrap(cleanerRules)
         };
-
-        return page;
     }
 
     /// <summary>
@@ -1679,19 +1677,17 @@ public class WindowMainModel :
     private PageEditorCleanerModel Cleaner_Open(ZoneArea zoneArea, string strFileName)
     {
         PageEditorCleanerModel viewCleaner = new(zoneArea);
-        OpenCleanerHandle cleanerHandle = SharedResources.OpenCleanerCache.Open(strFileName, () =>
+        viewCleaner.CleanerHandle = SharedResources.OpenCleanerCache.Open(strFileName, () =>
         {
             return DataCleanRules.FromFile(strFileName);
         });
-        viewCleaner.CleanerHandle = cleanerHandle;
         return viewCleaner;
     }
     private PageEditorCleanerModel Cleaner_Open(ZoneArea zoneArea, CleanerReference cleanerReference)
     {
         PageEditorCleanerModel viewCleaner = new(zoneArea);
 
-        OpenCleanerHandle cleanerHandle = SharedResources.OpenCleanerCache.Open(cleanerReference);
-        viewCleaner.CleanerHandle = cleanerHandle;
+        viewCleaner.CleanerHandle = SharedResources.OpenCleanerCache.Open(cleanerReference);
         return viewCleaner;
     }
 

@@ -50,8 +50,6 @@ public class PreviewTargetDescriptor : ITargetDescriptor
 	{
 		// The value bag is passed on with a null-forgiving operator, so a null bag reaches the
 		// target unchecked.
-		var result = new TargetPreview(this._previewTable, valueBag!);
-
-		return result;
+		return new TargetPreview(this._previewTable, valueBag!);
 	}
 }

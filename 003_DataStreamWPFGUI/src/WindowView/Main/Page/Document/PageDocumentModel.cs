@@ -278,9 +278,7 @@ namespace DataStream.WPFGUI.WindowView.Main.Page.Document
     public static PageDocumentModel Document_Open(ZoneArea zoneArea, string strFileName)
     {
       PageDocumentModel result = new PageDocumentModel(zoneArea);
-      DataDocument data = DataDocument.FromFile(strFileName);
-
-      result.DataDocument = data;
+      result.DataDocument = DataDocument.FromFile(strFileName);
       result.Page_UpdateTitle();
 
       result.StartLoadFileTableProgressive(false);

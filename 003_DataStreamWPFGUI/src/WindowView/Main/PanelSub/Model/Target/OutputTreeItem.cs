@@ -37,8 +37,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Target
 
                 // Null when the topmost ancestor is not an OutputTreeRoot, such as a subtree that
                 // has been detached.
-                var objRet = objWork as OutputTreeRoot;
-                return objRet;
+                return objWork as OutputTreeRoot;
             }
         }
 
