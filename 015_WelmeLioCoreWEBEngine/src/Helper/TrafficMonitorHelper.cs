@@ -58,9 +58,7 @@ namespace WelmeLio.Core.WEBEngine.Helper
       }
 
       var srErrorStatus = errorProcess.ProcessNetError();
-      var bAddStatus = trafficMonitorService.AddSample(srErrorStatus);
-
-      return bAddStatus;
+      return trafficMonitorService.AddSample(srErrorStatus);
     }
 
     public static bool LogStatus(this ITrafficMonitorService trafficMonitorService, ResponseStatus responseStatus)
@@ -70,9 +68,7 @@ namespace WelmeLio.Core.WEBEngine.Helper
         return false;
       }
 
-      var bAddStatus = trafficMonitorService.AddSample(responseStatus);
-
-      return bAddStatus;
+      return trafficMonitorService.AddSample(responseStatus);
     }
   }
 }
