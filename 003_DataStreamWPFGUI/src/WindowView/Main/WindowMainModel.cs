@@ -28,6 +28,7 @@ using DataStream.WPFGUI.WindowView.Main.Control;
 using DataStream.WPFGUI.WindowView.Main.Helper;
 using DataStream.WPFGUI.WindowView.Main.Interface;
 using DataStream.WPFGUI.WindowView.Main.Model;
+using DataStream.WPFGUI.WindowView.Main.Notification.Constants;
 using DataStream.WPFGUI.WindowView.Main.Notification.Model;
 using DataStream.WPFGUI.WindowView.Main.Notification.MessageBar;
 using DataStream.WPFGUI.WindowView.Main.Page.Document;
@@ -1803,8 +1804,8 @@ public class WindowMainModel :
         #region Notifications & Process
 
         // The purge thresholds are passed to NotificationCollection, which decides what they mean.
-        _notificationCollection.PurgeOldMessages(1500, 3500);
-        _notificationCollection.PurgeOldTasks(350);
+        _notificationCollection.PurgeOldMessages(VisualTiming.TIME_KEEP_MESSAGES, VisualTiming.TIME_KEEP_WARNINGS);
+        _notificationCollection.PurgeOldTasks(VisualTiming.TIME_KEEP_TASKS);
 
         if (!_notificationCollection.ShowNotifications)
         {
