@@ -175,7 +175,7 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
             // this slot is still checked.
             while (nItem < _treeRoot.Children.Count)
             {
-                if (_treeRoot.Children[nItem] is ProfileTreeItemProfile ff && ff.Rule?.ID == ruleID)
+                if (_treeRoot.Children[nItem] is ProfileTreeItemProfile itemProfile && itemProfile.Rule?.ID == ruleID)
                 {
                     _treeRoot.Children.RemoveAt(nItem);
                     result++;
@@ -223,9 +223,9 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
 
                 foreach (ISourceProfile profile in sourceResult.Result)
                 {
-                    ProfileTreeItemProfile pp = new ProfileTreeItemProfile(profile);
-                    _treeRoot.Children.Add(pp);
-                    _parent.Owner.StartFetchItems(pp);
+                    ProfileTreeItemProfile itemProfile = new ProfileTreeItemProfile(profile);
+                    _treeRoot.Children.Add(itemProfile);
+                    _parent.Owner.StartFetchItems(itemProfile);
                 }
 
                 // The item expands only when at least one profile was found.
@@ -243,9 +243,9 @@ namespace DataStream.WPFGUI.WindowView.Main.PanelSub.Model.Source
             // Only selection, not deselection, of a descriptor node is reported to the panel.
             if (args.Item.IsSelected)
             {
-                if (args.Item is ProfileTreeItemDescriptor idd)
+                if (args.Item is ProfileTreeItemDescriptor itemDescriptor)
                 {
-                    this.Owner?.Owner?.SourceItemSelected(idd);
+                    this.Owner?.Owner?.SourceItemSelected(itemDescriptor);
                 }
             }
         }
