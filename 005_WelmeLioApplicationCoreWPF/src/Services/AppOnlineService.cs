@@ -147,9 +147,7 @@ namespace WelmeLio.ApplicationCore.WPF.Services
 
             string strWebUrl = licCurrent.MakeProductWEBCallURL( "PostError", _bSecureConnection );
             XmlCall action = new XmlCall( 5000 );
-            ErrorResponse resultErrorPost = action.Execute< ErrorPost, ErrorResponse >( strWebUrl, postError );
-
-            return resultErrorPost;
+            return action.Execute< ErrorPost, ErrorResponse >( strWebUrl, postError );
         }
 
         /// <summary>
