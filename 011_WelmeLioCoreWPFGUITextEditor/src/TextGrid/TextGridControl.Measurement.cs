@@ -664,8 +664,7 @@ partial class TextGridControl
     {
         // Line height times lines plus vertical padding top and bottom. For example, 18 × 3 + 2 ×
         // 1 = 56 px.
-        var result = _renderer.SingleLineHeight * lineCount + (CellPaddingVerticalScaled * 2.0);
-        return result;
+        return _renderer.SingleLineHeight * lineCount + (CellPaddingVerticalScaled * 2.0);
     }
 
     private void ReadModelExtent()
@@ -2704,8 +2703,7 @@ partial class TextGridControl
 
         // Banker's rounding. For example, 2 × 1.25 = 2.5 rounds to 2, and 3 × 1.25 = 3.75 rounds
         // to 4.
-        var result = Math.Round(pixelCount, MidpointRounding.ToEven);
-        return result;
+        return Math.Round(pixelCount, MidpointRounding.ToEven);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -2713,8 +2711,7 @@ partial class TextGridControl
     {
         var pixelCount = height * DpiYKoef;
 
-        var result = Math.Round(pixelCount, MidpointRounding.ToEven);
-        return result;
+        return Math.Round(pixelCount, MidpointRounding.ToEven);
     }
     #endregion
 

@@ -64,8 +64,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme.Macro
             };
             // Running CreateScheme directly on the initializer keeps these defaults independent of
             // any other factory instance.
-            var test = factory.CreateScheme();
-            return test;
+            return factory.CreateScheme();
         }
         public static GridScheme CreateDefaultDark()
         {
@@ -77,8 +76,7 @@ namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme.Macro
                 ColorAccent = Colors.DarkCyan,
                 ColorTypeHint = Colors.Transparent,
             };
-            var test = factory.CreateScheme();
-            return test;
+            return factory.CreateScheme();
         }
         ////////////////////////////////////////////////////////////////////////////////////////////////////////////////////
         /// Public Functions
