@@ -159,11 +159,10 @@ namespace WelmeLio.Core.WPFGUI.Theming.HTMLStyle
         private static TokenProcessor CreateProcessor(HTMLStyleColors styleColors)
         {
             var resolver = new TokenResolverObject(styleColors);
-            var tokenProcessor = new TokenProcessor(new TokenParserDirect(), resolver)
+            return new TokenProcessor(new TokenParserDirect(), resolver)
             {
                 PostProcessor = s => String.IsNullOrEmpty(s) ? String.Empty : s.Replace("#FF", "#")
             };
-            return tokenProcessor;
         }
     }
 }

@@ -119,8 +119,7 @@ namespace WelmeLio.Core.WPFGUI.Areas.Background.ViewModel
             if (_viewTracker == null) return false;
 
             // The command is enabled only while at least one row is selected.
-            var any = _viewTracker.Any(t => t.IsSelected);
-            return any;
+            return _viewTracker.Any(t => t.IsSelected);
         }
 
         private void _trackerCollection_CollectionChanged(

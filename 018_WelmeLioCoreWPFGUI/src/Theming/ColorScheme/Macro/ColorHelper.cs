@@ -493,8 +493,7 @@ namespace WelmeLio.Core.WPFGUI.Theming.ColorScheme.Macro
             // 360] the result is the signed shortest turn in [-180, 180), e.g. from 350 to 10
             // gives 20.
             double difference = (angle2 - angle1 + 180) % 360 - 180;
-            double f = difference < -180 ? difference + 360 : difference;
-            return f;
+            return difference < -180 ? difference + 360 : difference;
         }
 
         /// <summary>
