@@ -573,9 +573,7 @@ namespace WelmeLio.Core.WPFGUI.Visuals.ColorScheme.Macro
 
             // At x = midpoint this returns the amplitude; with deviation 0.15 it is about 0.031 at
             // 0.3 away from the midpoint (0.5 × e^-2).
-            double response = amplitude * Math.Exp(-gaus);
-
-            return response;
+            return amplitude * Math.Exp(-gaus);
         }
 
         /// <summary>
