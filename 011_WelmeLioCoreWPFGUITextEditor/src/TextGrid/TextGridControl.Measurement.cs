@@ -15,6 +15,7 @@ using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.GridRender;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Helper;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support;
 using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Support.ColorScheme;
+using WelmeLio.Core.WPFGUI.TextEditor.TextGrid.CellEditor;
 using SelectionChangedEventArgs = WelmeLio.Core.WPFGUI.TextEditor.TextGrid.Events.SelectionChangedEventArgs;
 
 namespace WelmeLio.Core.WPFGUI.TextEditor.TextGrid;
@@ -1595,9 +1596,9 @@ partial class TextGridControl
 
         // The size is held to the grid area past the headers, with a floor of 125 × 75 px.
         editWidth = Math.Min(GridAreaWidth - RowHeaderWidth, editWidth);
-        editWidth = Math.Max(125, editWidth);
+        editWidth = Math.Max(CellEditorHost.MIN_WIDTH, editWidth);
         editHeight = Math.Min(GridAreaHeight - ColumnHeaderHeight, editHeight);
-        editHeight = Math.Max(75, editHeight);
+        editHeight = Math.Max(CellEditorHost.MIN_HEIGHT, editHeight);
 
         // The frame is shifted back inside the grid area; the left and top edges win over the
         // right and bottom edges.
