@@ -44,7 +44,7 @@ namespace WelmeLio.Core.WPFGUI.Services
 			ApplicationInstance.Current.Mediator.Register<MsgShowOpenFile>(this, Handler_ShowOpenFile);
 			ApplicationInstance.Current.Mediator.Register<MsgShowSaveFile>(this, Handler_ShowSaveFile);
 			ApplicationInstance.Current.Mediator.Register<MsgShowOpenLink>(this, Handler_ShowOpenLink);
-			ApplicationInstance.Current.Mediator.Register<MsgShowOpenFolder>(this, Handler_ShowOpenFolder2);
+			ApplicationInstance.Current.Mediator.Register<MsgShowOpenFolder>(this, Handler_ShowOpenFolder);
 			ApplicationInstance.Current.Mediator.Register<MsgShowChooseFont>(this, Handler_ShowChooseFont);
 			ApplicationInstance.Current.Mediator.Register<MsgShowChooseColor>(this, Handler_ShowChooseColor);
 			ApplicationInstance.Current.Mediator.Register<MsgShowFile>(this, Handler_ShowFile);
@@ -249,7 +249,7 @@ namespace WelmeLio.Core.WPFGUI.Services
 			return true;
 		}
 
-		private bool Handler_ShowOpenFolder2(object sender, MsgShowOpenFolder showOpenFolder)
+		private bool Handler_ShowOpenFolder(object sender, MsgShowOpenFolder showOpenFolder)
 		{
 			FolderPicker picker = new FolderPicker();
 			
