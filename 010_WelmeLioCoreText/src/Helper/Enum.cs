@@ -21,9 +21,7 @@ namespace WelmeLio.Core.Text.Helper
         {
             // Name matching is case-sensitive; an unknown name or a T that is not an enum makes
             // System.Enum.Parse throw.
-            T tResult = (T)System.Enum.Parse(typeof(T), value);
-
-            return tResult;
+            return (T)System.Enum.Parse(typeof(T), value);
         }
         /// <summary>
         /// Provides all the values of the requested Enum. It will "Start" the enum by typed <typeparamref name="T"/> and

@@ -14,9 +14,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Extensions
         {
             IHTMLNode htmlNodeHtml = htmlDocument.AddPath("html");
             htmlNodeHtml.AddPath("head");
-            IHTMLNode htmlNodeBody = htmlNodeHtml.AddPath("body");
-
-            return htmlNodeBody;
+            return htmlNodeHtml.AddPath("body");
         }
 
         public static void AddBasicStyle(this HTMLDocument htmlDocument)

@@ -333,9 +333,7 @@ namespace WelmeLio.Core.Text.Format.HTML.PipeLine
 		{
 			for (int intIndex = (_lstTags.Count - 1); intIndex >= 0; intIndex--)
 			{
-				HTMLElement element = _lstTags[intIndex].Element;
-
-				yield return element;
+				yield return _lstTags[intIndex].Element;
 			}
 		}
 

@@ -270,8 +270,7 @@ namespace WelmeLio.Core.Text.Format.XML.PipeLine {
         /// </summary>
         public IEnumerable<XMLElement>        Iterate() {
             for (int intIndex = this._lstTags.Count - 1; intIndex >= 0; intIndex--) {
-                XMLElement element = this._lstTags[intIndex].Element;
-                yield return element;
+                yield return this._lstTags[intIndex].Element;
            }
         }
         public IEnumerable<T>                 Iterate<T>() where T: XMLElement {          

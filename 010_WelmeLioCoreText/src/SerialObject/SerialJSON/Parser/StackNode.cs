@@ -167,8 +167,7 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Parser
         {
             for (int intIndex = lstNodes.Count - 1; intIndex >= 0; intIndex--)
             {
-                Node node = lstNodes[intIndex];
-                yield return node;
+                yield return lstNodes[intIndex];
             }
         }
         public IEnumerable<Node> Iterate(Func<Node, bool> funcMatch)
