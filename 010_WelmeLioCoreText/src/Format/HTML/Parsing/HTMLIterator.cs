@@ -21,7 +21,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Parsing
 		public HTMLIterator() : base()
 		{
 			_tagStack = new StackElement();
-			_tagIDCache = new EnumCache<TagID>(TagID.Unknown, 25);
+			_tagIDCache = new EnumCache<TagID>(TagID.Unknown, HTMLExtra.MAX_TAG_LENGTH);
 		}
 
 

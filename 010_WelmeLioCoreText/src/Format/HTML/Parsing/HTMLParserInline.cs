@@ -25,7 +25,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Parsing
     {
       // Tag names are mapped to TagID through a cache; names that match no TagID become
       // TagID.Unknown.
-      _tagIDCache = new EnumCache<TagID>( TagID.Unknown, 25 );
+      _tagIDCache = new EnumCache<TagID>( TagID.Unknown, HTMLExtra.MAX_TAG_LENGTH );
     }
 
     #endregion Constructors
