@@ -84,8 +84,7 @@ namespace DataCompare.Engine.Actions.Direct.Edit
             if (columns == null || columns.Length == 0)
             {
                 // With no columns given, every column forms the comparison key.
-                var ans = dv.Columns.ToArray(); // Copy so objParam is null safe
-                columns = ans;
+                columns = dv.Columns.ToArray(); // Copy so objParam is null safe
             }
 
             // The key comparer applies case and symbol settings, with culture taken when the

@@ -67,8 +67,7 @@ namespace DataCompare.Engine.Actions.Direct.Edit
             if (columns == null || columns.Length == 0)
             {
                 // With no columns given, a row is empty only if every column is empty.
-                var ans = dv.Columns.ToArray(); // Copy so objParam is null safe
-                columns = ans;
+                columns = dv.Columns.ToArray(); // Copy so objParam is null safe
             }
 
             // Case does not affect emptiness, so matching case is always off here.
