@@ -90,15 +90,13 @@ namespace DataCompare.WPFGUI.Helper
                 return ExchangeOptionsCSV.Default();
 
             // Clipboard detection is on by default only when the local list separator is a comma.
-            ExchangeOptionsCSV options = new ExchangeOptionsCSV
+            return new ExchangeOptionsCSV
             {
                 AutoDetectEnabled = userSettings.GetValue<bool>("Defaults/AutoDetectClipboard/Enable", DataProfileHelper.LocalListSeparator == ","),
                 UseProfileOpenClose = userSettings.GetValue<bool>("Defaults/AutoDetectClipboard/UseProfileOpenClose", true),
                 UseProfileEscape = userSettings.GetValue<bool>("Defaults/AutoDetectClipboard/UseProfileEscape", false),
                 MaxCellSize = userSettings.GetValue<int>("File/MaxCellSize", 128),
             };
-
-            return options;
         }
 
     }

@@ -735,15 +735,13 @@ namespace DataCompare.WPFGUI.WindowView.Main
 
             // WPF tries the placements in array order and uses the first that fits on screen.
             // Upper left is preferred and lower right is the last resort.
-            var result = new CustomPopupPlacement[]
+            return new CustomPopupPlacement[]
             {
                 placementUpperLeft,
                 placementLowerLeft,
                 placementUpperRight,
                 placementLowerRight
             };
-
-            return result;
         }
 
         #endregion
