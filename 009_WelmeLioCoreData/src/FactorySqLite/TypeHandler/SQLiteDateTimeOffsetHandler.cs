@@ -40,8 +40,7 @@ namespace WelmeLio.Core.Data.FactorySqLite.TypeHandler
         {
             // Converts to the same fixed base offset used in Parse, then drops the offset so only
             // the wall-clock DateTime is stored.
-            var dbValue = value.ToOffset(databaseTimeZone.BaseUtcOffset).DateTime;
-            parameter.Value = dbValue;
+            parameter.Value = value.ToOffset(databaseTimeZone.BaseUtcOffset).DateTime;
         }
 
         bool TryGetDateTime(object value, out DateTime dateTimeValue)
