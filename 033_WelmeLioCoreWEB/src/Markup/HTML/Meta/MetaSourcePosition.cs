@@ -151,8 +151,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta
         {
             if (_factPosition != null)
             {
-                TextPosition textPosition = new TextPosition(intStartPos, intEndPos - intStartPos);
-                _factPosition[htmlElement] = textPosition;
+                _factPosition[htmlElement] = new TextPosition(intStartPos, intEndPos - intStartPos);
             }
         }
 

@@ -222,11 +222,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.PipeLine
 			// Iterate the wrappers (Backwards order)
 			for (int intIndex = (_lstTags.Count - 1); intIndex >= 0; intIndex--)
 			{
-				// get the element...
-				HTMLElement htmlEl = _lstTags[intIndex];
-
 				// yield it...
-				yield return htmlEl;
+				yield return _lstTags[intIndex];
 			}
 		}
 

@@ -403,11 +403,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.PipeLine
 			// Iterate the wrappers (Backwards order)
 			for (int intIndex = (_lstTags.Count - 1); intIndex >= 0; intIndex--)
 			{
-				// get the element...
-				HTMLElement htmlEl = _lstTags[intIndex].Element;
-
 				// yield it...
-				yield return htmlEl;
+				yield return _lstTags[intIndex].Element;
 			}
 		}
 

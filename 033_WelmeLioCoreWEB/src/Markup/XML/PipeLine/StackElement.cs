@@ -145,8 +145,7 @@ namespace WelmeLio.Core.WEB.Markup.XML.PipeLine
 		{
 			for (int intIndex = this._lstTags.Count - 1; intIndex >= 0; intIndex--)
 			{
-				XMLElement elementEach = this._lstTags[intIndex];
-				yield return elementEach;
+				yield return this._lstTags[intIndex];
 			}
 		}
 

@@ -305,8 +305,7 @@ namespace WelmeLio.Core.WEB.Markup.XML.PipeLine
         {
             for (int intIndex = this._lstTags.Count - 1; intIndex >= 0; intIndex--)
             {
-                XMLElement elementEach = this._lstTags[intIndex].Element;
-                yield return elementEach;
+                yield return this._lstTags[intIndex].Element;
             }
         }
 
@@ -350,8 +349,7 @@ namespace WelmeLio.Core.WEB.Markup.XML.PipeLine
             {
                 for (int intIndex = indexFind; intIndex < this._lstTags.Count; intIndex++)
                 {
-	                TWrapper wrapperEach = this._lstTags[intIndex];
-                    yield return wrapperEach;
+                    yield return this._lstTags[intIndex];
                 }
             }
         }
