@@ -21,10 +21,10 @@ namespace DataCompare.Engine.Helper
             View view = presenter.DocumentView.DataView;
             if (view.Columns.Count > 0)
             {
-                int test = presenter.Selection.Bounds.LeftColumn;
-                if (view.Columns.IsIndexInRange(test))
+                int leftColumn = presenter.Selection.Bounds.LeftColumn;
+                if (view.Columns.IsIndexInRange(leftColumn))
                 {
-                    return view.Columns[test].ID;
+                    return view.Columns[leftColumn].ID;
                 }
 
                 return view.Columns[0].ID;

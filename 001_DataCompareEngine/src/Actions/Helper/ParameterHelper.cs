@@ -46,13 +46,13 @@ namespace DataCompare.Engine.Actions.Helper
         /// </summary>
         public static bool? ExtractLock(this object objParam)
         {
-            string lock2 = objParam as string;
+            string lockText = objParam as string;
             // A two-character string is read by its second letter; otherwise a boxed bool is
             // passed through, and any other value gives null.
-            if (!string.IsNullOrEmpty(lock2) && lock2.Length == 2)
+            if (!string.IsNullOrEmpty(lockText) && lockText.Length == 2)
             {
-                if (lock2[1] == 'L') return true;
-                if (lock2[1] == 'U') return false;
+                if (lockText[1] == 'L') return true;
+                if (lockText[1] == 'U') return false;
             }
             if (objParam is bool) return (bool)objParam;
             return null;

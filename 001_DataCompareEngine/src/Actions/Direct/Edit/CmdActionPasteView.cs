@@ -91,10 +91,10 @@ namespace DataCompare.Engine.Actions.Direct.Edit
                 && tempPath.Length > 0)
             {
                 // Load the serialised clipboard block.
-                var tempfm = DataApp.Shared.WPFGUI.Macro.ClipboardManager.LoadCellBlock(tempPath, false);
+                var fileBlock = DataApp.Shared.WPFGUI.Macro.ClipboardManager.LoadCellBlock(tempPath, false);
                 // An unreadable block file ends the command before capture begins, so no empty
                 // undo entry is recorded.
-                if (tempfm == null) { return null; }
+                if (fileBlock == null) { return null; }
 
                 // Every change from here to EndCapture is grouped into one undo step; each branch
                 // must fall through to the EndCapture below.
@@ -102,20 +102,20 @@ namespace DataCompare.Engine.Actions.Direct.Edit
 
                 // A single cell fills every selected cell instead of being placed once at the
                 // top-left corner.
-                if (placement == CellPlacement.Replace && tempfm.IsSingle())
+                if (placement == CellPlacement.Replace && fileBlock.IsSingle())
                 {
-                    viewData.RangeSetValue(rangeSource, tempfm[0, 0], replaceAll);
+                    viewData.RangeSetValue(rangeSource, fileBlock[0, 0], replaceAll);
                 }
                 else if (placement == CellPlacement.Replace
-                            && tempfm.IsBlock() && tempfm.Rows.Count == 1
-                            && tempfm.Columns.Count == cs.Bounds.Width)
+                            && fileBlock.IsBlock() && fileBlock.Rows.Count == 1
+                            && fileBlock.Columns.Count == cs.Bounds.Width)
                 {
                     // A one-row block whose width equals the selection width is written into each
                     // selected row; for example a 3-cell row over a 3-wide, 5-high selection sets
                     // all 15 cells.
-                    viewData.RangeSetValues(cs.Bounds, tempfm.GetRowData(0), replaceAll);
+                    viewData.RangeSetValues(cs.Bounds, fileBlock.GetRowData(0), replaceAll);
                 }
-                else if (tempfm.IsRows())
+                else if (fileBlock.IsRows())
                 {
                     // Append places the rows after the last one, so the start index equals the
                     // current row count.
@@ -132,12 +132,12 @@ namespace DataCompare.Engine.Actions.Direct.Edit
                     }
                     // The start row was taken from the selection top before the delete, so the
                     // insert lands where the deleted rows began.
-                    viewData.RowsInsert(startRow, tempfm);
+                    viewData.RowsInsert(startRow, fileBlock);
 
-                    context.ResolveSide().Presenter.SelectRows(startRow, tempfm.Rows.Count);
+                    context.ResolveSide().Presenter.SelectRows(startRow, fileBlock.Rows.Count);
                     context.ResolveSide().Presenter.GotoRow(startRow);
                 }
-                else if (tempfm.IsColumns())
+                else if (fileBlock.IsColumns())
                 {
                     var startColumn = placement == CellPlacement.Append
                         ? viewData.Columns.Count
@@ -150,9 +150,9 @@ namespace DataCompare.Engine.Actions.Direct.Edit
                     {
                         viewData.ColumnsDelete(rangeSource);
                     }
-                    viewData.ColumnsInsert(startColumn, tempfm);
+                    viewData.ColumnsInsert(startColumn, fileBlock);
 
-                    context.ResolveSide().Presenter.SelectColumns(startColumn, tempfm.Columns.Count);
+                    context.ResolveSide().Presenter.SelectColumns(startColumn, fileBlock.Columns.Count);
                     context.ResolveSide().Presenter.GotoColumn(startColumn);
                 }
                 else
@@ -164,12 +164,12 @@ namespace DataCompare.Engine.Actions.Direct.Edit
 
                     // The third argument is true only for Replace, so Append inserts without
                     // overwriting existing cells.
-                    viewData.RangeInsert(topLeft, tempfm,
+                    viewData.RangeInsert(topLeft, fileBlock,
                         placement == CellPlacement.Replace,
                         replaceAll);
 
-                    var rect3 = new CellRect(topLeft, tempfm);
-                    context.ResolveSide().Presenter.SelectCells(rect3);
+                    var pastedRect = new CellRect(topLeft, fileBlock);
+                    context.ResolveSide().Presenter.SelectCells(pastedRect);
                     context.ResolveSide().Presenter.GotoRow(topLeft.Row);
                 }
 
@@ -246,8 +246,8 @@ namespace DataCompare.Engine.Actions.Direct.Edit
                         placement == CellPlacement.Replace,
                         replaceAll);
 
-                    var rect3 = new CellRect(topLeft, cb);
-                    context.ResolveSide().Presenter.SelectCells(rect3);
+                    var pastedRect = new CellRect(topLeft, cb);
+                    context.ResolveSide().Presenter.SelectCells(pastedRect);
                     context.ResolveSide().Presenter.GotoRow(topLeft.Row);
                 }
                 return new ActionCaptureGridChange(this, context, cs, viewData.Source.EndCapture());
