@@ -102,14 +102,14 @@ namespace DataCompare.WPFGUI.WindowView.Main.Page.Shared.Panel
         {
             // Each candidate keeps a 25-unit margin inside the grid; for example, a 1000x600 grid
             // and a 200x100 popup give (775, 475) for bottom-right.
-            CustomPopupPlacement cc1 = new CustomPopupPlacement(new Point(targetSize.Width - popupSize.Width - 25 , targetSize.Height - popupSize.Height - 25), PopupPrimaryAxis.Vertical);
-            CustomPopupPlacement cc2 = new CustomPopupPlacement(new Point(targetSize.Width - popupSize.Width - 25 , 25), PopupPrimaryAxis.Horizontal);
-            CustomPopupPlacement cc3 = new CustomPopupPlacement(new Point(25, targetSize.Height - popupSize.Height - 25), PopupPrimaryAxis.Vertical);
-            CustomPopupPlacement cc4 = new CustomPopupPlacement(new Point(25, 25), PopupPrimaryAxis.Horizontal);
+            CustomPopupPlacement placementLowerRight = new CustomPopupPlacement(new Point(targetSize.Width - popupSize.Width - 25 , targetSize.Height - popupSize.Height - 25), PopupPrimaryAxis.Vertical);
+            CustomPopupPlacement placementUpperRight = new CustomPopupPlacement(new Point(targetSize.Width - popupSize.Width - 25 , 25), PopupPrimaryAxis.Horizontal);
+            CustomPopupPlacement placementLowerLeft = new CustomPopupPlacement(new Point(25, targetSize.Height - popupSize.Height - 25), PopupPrimaryAxis.Vertical);
+            CustomPopupPlacement placementUpperLeft = new CustomPopupPlacement(new Point(25, 25), PopupPrimaryAxis.Horizontal);
 
             // Order sets preference: top-right first, then bottom-right, bottom-left and top-left,
             // and WPF takes the first one that fits on screen.
-            return new CustomPopupPlacement[] { cc2, cc1, cc3, cc4 };
+            return new CustomPopupPlacement[] { placementUpperRight, placementLowerRight, placementLowerLeft, placementUpperLeft };
         }
 
         /// <summary>
