@@ -220,10 +220,10 @@ namespace WelmeLio.Core.Data.CRM.Helper
                             break;
 
                         case DataType.Custom:
-                            var type2 = ParseTypeName(type.CustomDataType);
+                            var customType = ParseTypeName(type.CustomDataType);
 
-                            if (type2 != FieldType.Unknown)
-                                fieldRecord.FieldType = type2;
+                            if (customType != FieldType.Unknown)
+                                fieldRecord.FieldType = customType;
                             break;
                     }
                 }
