@@ -605,13 +605,11 @@ namespace WelmeLio.Core.Text.Gui.Dialogs {
         private DelimeterSet TextFile_CreateTokenSet() {
             // Each delimiter is decoded from the control's text every time, so the token set
             // always reflects the current settings.
-            DelimeterSet andlmTokenSet = new DelimeterSet() {
+            return new DelimeterSet() {
                 FieldOpen       = DelimeterSet.DecodeChar(textDelimeterControl.FieldOpen),
                 FieldClose      = DelimeterSet.DecodeChar(textDelimeterControl.FieldClose),
                 FieldSeparate   = DelimeterSet.DecodeChar(textDelimeterControl.FieldSeparate),
             };
-
-            return andlmTokenSet;
         }
 
         private int FindMappedColumn(string strName, int intDefault) {

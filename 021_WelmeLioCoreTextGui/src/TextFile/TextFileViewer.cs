@@ -107,8 +107,7 @@ namespace WelmeLio.Core.Text.Gui.TextFile
 			// Use the dropped text as the file name.
 			if (drgevent.Data.GetDataPresent(DataFormats.Text))
 			{
-				string s = (string)drgevent.Data.GetData(DataFormats.Text);
-				FileName = s;
+				FileName = (string)drgevent.Data.GetData(DataFormats.Text);
 			}
 
 			// Use the first of the files dropped, e.g. from Windows Explorer.
