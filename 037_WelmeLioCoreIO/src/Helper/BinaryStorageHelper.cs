@@ -109,8 +109,7 @@ namespace WelmeLio.Core.IO.Helper
         {
             bool bHasValue = reader.ReadBoolean();
             if (!bHasValue) return null;
-            int iValue = reader.ReadInt32();
-            return iValue;
+            return reader.ReadInt32();
         }
 
         public static void Write(this BinaryWriter writer, int? value)
@@ -124,8 +123,7 @@ namespace WelmeLio.Core.IO.Helper
         {
             bool bHasValue = reader.ReadBoolean();
             if (!bHasValue) return null;
-            long lnValue = reader.ReadInt64();
-            return lnValue;
+            return reader.ReadInt64();
         }
 
         public static void Write(this BinaryWriter writer, long? value)

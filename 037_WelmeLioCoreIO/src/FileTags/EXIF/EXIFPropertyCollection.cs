@@ -105,8 +105,7 @@ namespace WelmeLio.Core.IO.FileTags.EXIF
                 // Image.FromFile keeps the file locked until the image is disposed. The finally
                 // block releases it on both paths, after the collection has copied the properties.
                 img = System.Drawing.Image.FromFile(strFileName); 
-                EXIFPropertyCollection collection = new EXIFPropertyCollection(img);
-                return collection;
+                return new EXIFPropertyCollection(img);
             }
             catch (Exception)
             {
