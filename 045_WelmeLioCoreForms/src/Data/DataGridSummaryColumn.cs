@@ -374,8 +374,7 @@ namespace WelmeLio.Core.Forms.Data
 
 			public int Add(SummaryProperty value) 
 			{
-				int i = innerArray.Add(value);
-				return i;
+				return innerArray.Add(value);
 			}
 
 			public void AddRange(SummaryProperty[] array)

@@ -137,13 +137,11 @@ namespace WelmeLio.Core.Forms.Drawing
             // 120 by 60, and 10 / 30 gives about 0.33.
             float fBorderRatio = nBorder / (Math.Min(rectDest.Width, rectDest.Height) / 2f);
 
-            ColorBlend cbBlend = new ColorBlend
+            pgbBrush.InterpolationColors = new ColorBlend
             {
                 Colors = new[] { colTransparent, colSolid, colTransparent, colTransparent },
                 Positions = new[] { 0f, fBorderRatio, fBorderRatio, 1f },
             };
-
-            pgbBrush.InterpolationColors = cbBlend;
 
 
             Pen pen = new Pen(pgbBrush, nBorder * 1.4f);
