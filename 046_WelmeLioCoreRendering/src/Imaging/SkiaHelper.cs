@@ -22,8 +22,7 @@ namespace WelmeLio.Core.Rendering.Imaging {
         }
 
         public static SKBitmap LoadImage(Stream sourceStream) {
-            var im = SKBitmap.Decode(sourceStream);
-            return im;
+            return SKBitmap.Decode(sourceStream);
 
         }
 
