@@ -2767,7 +2767,7 @@ namespace WelmeLio.Core.DynamicTable.Grid.EditorGrid
             // The line height is measured from a sample with an ascender and a descender, so one
             // text line of the font fits. It is kept at 4 px or more.
             _intLineHeight = MeasureDisplayStringHeight(grUpdate, @"@Xy", Font);
-            _intLineHeight = Math.Max(_intLineHeight, 4);
+            _intLineHeight = Math.Max(_intLineHeight, MIN_LINE_HEIGHT);
             // The column header is one and a half lines tall. For example, 17 px lines give a 25
             // px header.
             _intColumnHeaderHeight = (int)(_intLineHeight * 1.5);
