@@ -25,11 +25,9 @@ namespace WelmeLio.Core.Forms.Controls
 			InitializeComponent();
 			this.AutoSize = false;
 			ToolStripControlHost toolStripControlHost = new ToolStripControlHost(content);
-			ToolStripControlHost toolStripControlHost2 = toolStripControlHost;
-			ToolStripControlHost toolStripControlHost3 = toolStripControlHost;
 			Padding padding = new Padding(0);
-			toolStripControlHost3.Margin = padding;
-			toolStripControlHost2.Padding = padding;
+			toolStripControlHost.Margin = padding;
+			toolStripControlHost.Padding = padding;
 			this.Margin = (this.Padding = padding);
 			// Min and max are pinned to the current size so the host item cannot resize the
 			// content. Only OnSizeChanged changes it afterwards.
