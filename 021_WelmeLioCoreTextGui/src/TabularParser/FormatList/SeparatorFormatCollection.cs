@@ -524,9 +524,9 @@ namespace WelmeLio.Core.Text.Gui.TabularParser.FormatList
             _lstSeparatorFormats.Clear();
             for (int intIndex = 0; intIndex < rcSource._lstSeparatorFormats.Count; intIndex++)
             {
-                SeparatorFormat rdfg = new SeparatorFormat(rcSource._lstSeparatorFormats[intIndex]);
-                rdfg.Parent = this;
-                _lstSeparatorFormats.Add(rdfg);
+                SeparatorFormat sfmtNew = new SeparatorFormat(rcSource._lstSeparatorFormats[intIndex]);
+                sfmtNew.Parent = this;
+                _lstSeparatorFormats.Add(sfmtNew);
             }
 
             _UpdateOrdinals(0);
