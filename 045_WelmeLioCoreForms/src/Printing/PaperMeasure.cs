@@ -241,18 +241,18 @@ namespace WelmeLio.Core.Forms.Printing
         /// <summary>
         /// Copies the margins from the user bindings into a Margins object.
         /// </summary>
-        /// <param name="marginsSource">Margins object to set the margins on.</param>
-        public void GetPrinterMargins(Margins marginsSource)
+        /// <param name="marginsTarget">Margins object to set the margins on.</param>
+        public void GetPrinterMargins(Margins marginsTarget)
         {
-            if (marginsSource == null)
+            if (marginsTarget == null)
                 return;
 
             // The cast truncates toward zero, so a round trip through SetPrinterMargins can come
             // back one lower when the float lands just under the whole number.
-            marginsSource.Top = (int)PrinterMarginTop;
-            marginsSource.Bottom = (int)PrinterMarginBottom;
-            marginsSource.Left = (int)PrinterMarginLeft;
-            marginsSource.Right = (int)PrinterMarginRight;
+            marginsTarget.Top = (int)PrinterMarginTop;
+            marginsTarget.Bottom = (int)PrinterMarginBottom;
+            marginsTarget.Left = (int)PrinterMarginLeft;
+            marginsTarget.Right = (int)PrinterMarginRight;
         }
 
 
