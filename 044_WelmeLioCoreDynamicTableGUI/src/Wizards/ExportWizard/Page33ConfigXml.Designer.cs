@@ -148,7 +148,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
             this.Controls.Add(this.gbFileOptions);
             this.Name = "Page33ConfigXml";
             this.Size = new System.Drawing.Size(620, 300);
-            this.Load += new System.EventHandler(this.Page22ConfigFixed_Load);
+            this.Load += new System.EventHandler(this.Page33ConfigXml_Load);
             this.gbFileOptions.ResumeLayout(false);
             this.tlpMain.ResumeLayout(false);
             this.tlpMain.PerformLayout();

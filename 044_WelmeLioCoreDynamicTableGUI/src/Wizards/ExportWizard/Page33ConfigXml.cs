@@ -12,12 +12,12 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
         {
             InitializeComponent();
             InitialiseEncodings();
-            Disposed += Page22ConfigFixed_Disposed;
+            Disposed += Page33ConfigXml_Disposed;
         }
 
-        private void Page22ConfigFixed_Disposed(object sender, EventArgs e)
+        private void Page33ConfigXml_Disposed(object sender, EventArgs e)
         {
-            Disposed -= Page22ConfigFixed_Disposed;
+            Disposed -= Page33ConfigXml_Disposed;
         }
 
         public ExportProcessorXML.CellFormat DataCellFormat
@@ -125,7 +125,7 @@ namespace WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard
 
         #endregion
 
-        private void Page22ConfigFixed_Load(object sender, EventArgs e)
+        private void Page33ConfigXml_Load(object sender, EventArgs e)
         {
         }
 
