@@ -218,8 +218,7 @@ namespace WelmeLio.Core.Architecture.Logging.Components
 		public string TimeStamp
 		{
 			get {
-				string strStamp = String.Format("{0:HH:mm:ss.fff}", System.DateTime.Now);
-				return strStamp;
+				return String.Format("{0:HH:mm:ss.fff}", System.DateTime.Now);
 			}
 		}
 
