@@ -70,8 +70,7 @@ namespace WelmeLio.ApplicationCore.Boot.Action
 
         string FindExecutable(IProductInfo productInfo)
         {
-            string filePath = GetAppPath(productInfo.Name);
-            return filePath;
+            return GetAppPath(productInfo.Name);
         }
 
         string GetAppPath(string productName)
