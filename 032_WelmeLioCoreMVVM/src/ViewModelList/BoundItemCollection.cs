@@ -301,8 +301,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList {
         public TViewModel FindEntry(TModel item) {
             int intIndex = _indexObject.GetIndex(item);
             if (intIndex != -1) {
-                TViewModel viewItem = _lstItems[intIndex];
-                return viewItem;
+                return _lstItems[intIndex];
             } else
                 return null;
         }
