@@ -326,18 +326,18 @@ namespace WelmeLio.Core.MVVM.ViewModelTreeSync
 				return false;
 			}
 
-			List<BoundTreeLeafSync<TID, TModel>> lstBandCPath = treeLeafAbove.GetPathItems(true, false).ToList();
+			List<BoundTreeLeafSync<TID, TModel>> lstAbovePath = treeLeafAbove.GetPathItems(true, false).ToList();
 			List<BoundTreeLeafSync<TID, TModel>> lstPath = GetPathItems(true, false).ToList();
 			Int32 i = 0;
-			for (; i < lstBandCPath.Count && i < lstPath.Count; i++)
+			for (; i < lstAbovePath.Count && i < lstPath.Count; i++)
 			{
-				if (!String.Equals(lstBandCPath[i].Name, lstPath[i].Name, _tlcOwner.NameComparison))
+				if (!String.Equals(lstAbovePath[i].Name, lstPath[i].Name, _tlcOwner.NameComparison))
 				{
 					break;
 				}
 			}
 
-			return (i == lstBandCPath.Count);
+			return (i == lstAbovePath.Count);
 		}
 
 		public void ReIndex(TID oldIdentity)
