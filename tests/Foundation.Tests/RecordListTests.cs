@@ -148,6 +148,21 @@ namespace Foundation.Tests
         }
 
         [Fact]
+        public void HybridDictionaryLookupOfAnAbsentKeyLeavesAWalkGoing()
+        {
+            var dict = new IDDictionary64Hybrid<string>();
+            dict.Set(1, "one");
+            dict.Set(2, "two");
+            var keys = new List<ulong>();
+            foreach (var pair in dict)
+            {
+                keys.Add(pair.Key);
+                Assert.False(dict.Contains(300 + pair.Key));
+            }
+            Assert.Equal(new ulong[] { 1, 2 }, keys);
+        }
+
+        [Fact]
         public void StaticIndexMapsIdsToPositionsLastDuplicateWinning()
         {
             var items = new List<Item> { new Item(5, "a"), new Item(7, "b"), new Item(5, "c") };

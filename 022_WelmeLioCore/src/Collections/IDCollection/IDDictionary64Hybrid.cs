@@ -56,7 +56,7 @@ namespace WelmeLio.Core.Collections.IDCollection
     {
       // The count grows only when the inner store reports the key as new. Replacing an existing
       // value leaves Count unchanged.
-      var blnNew = ResolveContainer(ulngKey).Set(ulngKey, objValue);
+      var blnNew = ResolveContainer(ulngKey, true).Set(ulngKey, objValue);
       if (blnNew)
       {
         _intCount = _intCount + 1;
@@ -72,7 +72,7 @@ namespace WelmeLio.Core.Collections.IDCollection
     /// </summary>
     public bool TrySet(ulong ulngKey, TValue objValue, out TValue oldValue)
     {
-      var blnNew = ResolveContainer(ulngKey).TrySet(ulngKey, objValue, out oldValue);
+      var blnNew = ResolveContainer(ulngKey, true).TrySet(ulngKey, objValue, out oldValue);
       if (blnNew)
       {
         _intCount = _intCount + 1;
@@ -150,21 +150,21 @@ namespace WelmeLio.Core.Collections.IDCollection
     }
 
     // Collects the interchained dictionary.
-    private IDDictionary64<TValue> ResolveContainer(ulong ulngKey)
+    private IDDictionary64<TValue> ResolveContainer(ulong ulngKey, bool blnCreate = false)
     {
       IDDictionary64<TValue> dictNext;
       // ROOTSIZE is 255, so keys spread over at most 255 inner stores, numbered 0 to 254. For
       // example, key 300 goes to store 300 % 255 = 45, and key 555 also goes to 45.
       var uintKey = (uint)(ulngKey % ROOTSIZE);
       var blnGetNext = _dictHybrid.TryGetValue(uintKey, out dictNext);
-      // Every call resolves through here, including Get, TryGet, Contains and Remove. Even a
-      // lookup of an absent key creates and keeps an empty inner store for its slot. A walk that
-      // is in progress is therefore unsettled by such a lookup if it touches a new slot, because
-      // the outer Dictionary changes.
+      // Every call resolves through here, including Get, TryGet, Contains and Remove. Only Set
+      // and TrySet keep the store made for an empty slot; a lookup gets a passing empty one, so
+      // the outer Dictionary, and any walk in progress over it, is left as it was.
       if (!blnGetNext)
       {
         dictNext = new IDDictionary64<TValue>();
-        _dictHybrid.Add(uintKey, dictNext);
+        if (blnCreate)
+          _dictHybrid.Add(uintKey, dictNext);
       }
 
       return dictNext;
@@ -210,8 +210,8 @@ namespace WelmeLio.Core.Collections.IDCollection
           _enumParent = _idDictionary._dictHybrid.GetEnumerator();
         }
 
-        // The loop skips empty inner stores, such as those created by lookups of absent keys,
-        // until an entry is found or the outer stores run out.
+        // The loop skips empty inner stores, such as those emptied by removals, until an entry is
+        // found or the outer stores run out.
         while (true)
         {
           if (_enumContainer == null)
