@@ -1,6 +1,7 @@
 using System.Linq;
 using WelmeLio.Core.ActionUndoStructure;
 using WelmeLio.Core.ActionUndoStructure.Interfaces;
+using WelmeLio.Core.Common;
 using WelmeLio.Core.Measurement.Distance;
 using WelmeLio.Core.Measurement.Heat;
 using WelmeLio.Core.Measurement.Heat.Units;
@@ -36,6 +37,22 @@ namespace Foundation.Tests
             var texts = new ParseHTML().ProcessPage("<p>a</p>tail").Where(t => t.Type == ParseHTML.TagType.Text).Select(t => t.TagText).ToList();
             Assert.Equal(new[] { "a", "tail" }, texts);
             Assert.Equal(3, new ParseHTML().ProcessPage("<b>x<").Count());
+        }
+
+        private class Person : NotificationObjectValidate
+        {
+            private string _name = "";
+            public Person() { SetValidator<string>("Name", () => _name.Length == 0 ? "required" : null); }
+            public string Name { set { SetAndNotifyChanged(ref _name, value, "Name", (name, v) => { }); } }
+        }
+
+        [Fact]
+        public void ValidationFollowsAValueSetWithAChangedCallback()
+        {
+            var person = new Person();
+            Assert.Equal("required", person["Name"]);
+            person.Name = "Ann";
+            Assert.Null(person["Name"]);
         }
 
         private enum Shade { Red = 1, Crimson = 1, Blue = 2 }

@@ -72,6 +72,17 @@ namespace WelmeLio.Core.Common
             return true;
         }
 
+        /// <summary>
+        /// Marks the property's validator stale before its change is raised, so the other setters
+        /// inherited from NotificationObject refresh validation as SetAndNotify does
+        /// </summary>
+        /// <param name="propertyName">Name of the changed property; null names no one property</param>
+        protected override void RaisePropertyChanged(string propertyName = null)
+        {
+            if (propertyName != null) ValidateRefresh(propertyName);
+            base.RaisePropertyChanged(propertyName);
+        }
+
         #endregion
 
         #region IDataErrorInfo Helper Methods
