@@ -354,7 +354,7 @@ namespace WelmeLio.Core.WEB.Resource
 				if ( _stmResponse != null )
 				{
 					// Streams and responses are closed only on success; on error or abort the
-					// references are just dropped.
+					// references are just dropped, and the request abort below releases them.
 					if ( expError == null )
 						_stmResponse.Close ();
 					_stmResponse = null;
@@ -367,8 +367,7 @@ namespace WelmeLio.Core.WEB.Resource
 				}
 				if ( _hwrRequest != null )
 				{
-					if ( expError == null )
-						_hwrRequest.Abort ();
+					_hwrRequest.Abort ();
 					_hwrRequest = null;
 				}
 
