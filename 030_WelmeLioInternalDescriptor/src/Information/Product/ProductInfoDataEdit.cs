@@ -13,11 +13,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Name => "Garridor Data Edit";
         public string Description => "A new modern CSV Editor - the ultimate CSV and tabular text editor. Packed with powerful tools, it can open, edit and export any format of delimited text.";
         public Image Icon => Resources.PROD_DATA_EDIT;
-        /// <summary>
-        /// Shares its path and home with ProductInfoDataStream, so both point to the same online
-        /// page.
-        /// </summary>
-        public string ProductPath => $"GarridorDataStream";
-        public string OnlineHome => "Products/GarridorDataStream";
+        public string ProductPath => $"GarridorDataEdit";
+        public string OnlineHome => "Products/GarridorDataEdit";
     }
 }

@@ -14,9 +14,6 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Name => "Garridor Data Stream";
         public string Description => "Complementing Garridor Data Edit, an application that automates cleaning, processing and converting large CSV and data files.";
         public Image Icon => Resources.PROD_DATA_CLNR;
-        /// <summary>
-        /// Same path and home as ProductInfoDataEdit.
-        /// </summary>
         public string ProductPath => $"GarridorDataStream";
         public string OnlineHome => "Products/GarridorDataStream";
     }
