@@ -45,5 +45,11 @@ namespace WebIO.Tests
 
             Assert.Equal("<ul><li>a</li><li>b</li></ul>", MarkDownMarkup.ToHtml(markDown));
         }
+
+        [Fact]
+        public void ImageInsideALinkStaysInTheLinkLabel()
+        {
+            Assert.Equal("[![logo](logo.png)](home.html)", MarkDownMarkup.ToMarkDown("<p><a href=\"home.html\"><img src=\"logo.png\" alt=\"logo\"></a></p>").Trim());
+        }
     }
 }

@@ -1258,6 +1258,11 @@ namespace WelmeLio.Core.Text.Format.Shared
 					label.Append( "~~" );
 				else if( token.Tag == MarkDownTagID.CodeSpan && image != null )
 					label.Append( "`" ).Append( image.Parameter( "text" ) ).Append( "`" );
+				else if( token.Tag == MarkDownTagID.Image && image != null )
+					label.Append( "![" ).Append( image.Parameter( "alt" ) ).Append( "](" ).Append( image.Parameter( "src" ) )
+						.Append( image.Parameter( "title" ).Length > 0 ? " \"" + image.Parameter( "title" ) + "\"" : string.Empty ).Append( ")" );
+				else if( token is MarkDownElementHTMLOpen )
+					label.Append( ((MarkDownElementHTMLOpen)token).Markup );
 				else if( token.Tag == MarkDownTagID.SoftBreak )
 					label.Append( ' ' );
 				else if( token.Tag == MarkDownTagID.HardBreak )
