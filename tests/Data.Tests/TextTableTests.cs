@@ -1,8 +1,15 @@
+using System;
 using System.IO;
 using System.Linq;
 using WelmeLio.Core.Text.Extensions;
+using WelmeLio.Core.TextTable.Implementation.TableBuffer;
 using WelmeLio.Core.TextTable.Implementation.TableRecord.Extensions;
 using WelmeLio.Core.TextTable.Shared;
+using WelmeLio.Core.TextTable.Storage.DataStore.Interface;
+using WelmeLio.Core.TextTable.Storage.DataStore.Storage;
+using WelmeLio.Core.TextTable.Storage.Shared.Constants;
+using WelmeLio.Core.TextTable.Storage.Shared.Interface;
+using WelmeLio.Core.TextTable.Storage.Shared.Storage;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation;
@@ -53,5 +60,40 @@ public class TextTableTests
         view.Rows.Sort = new RowSort(sort);
 
         Assert.Equal(new[] { "Ann", "Cid", "Bob" }, Enumerable.Range(0, view.Rows.Count).Select(i => view.Rows[i][name]).ToArray());
+    }
+
+    private sealed class LoadedBufferTable : DataStore<DataColumn, BufferRow>
+    {
+        public LoadedBufferTable(BinaryReader reader) : base(reader, new Factory()) { }
+
+        private sealed class Factory : IDataEntityFactory
+        {
+            public IDataColumn CreateColumn(IDataColumnCollection owner) => new DataColumn(owner);
+            public IDataColumn CreateColumn(IDataColumnCollection owner, IColumnEx column) => new DataColumn(owner, column, false);
+            public IDataColumn CreateColumn(IDataColumnCollection owner, BinaryReader reader) => new DataColumn(owner, reader);
+            public IDataRow CreateRow(IDataStore store) => new BufferRow(store);
+            public IDataRow CreateRow(IDataStore store, IRowEx row) => new BufferRow(store, row);
+            public IDataRow CreateRow(IDataStore store, BinaryReader reader) => new BufferRow(store, reader);
+        }
+    }
+
+    [Fact]
+    public void BufferTableValuesSurviveSaveAndLoad()
+    {
+        var table = new BufferTable();
+        var row = new BufferRow(table);
+        table.Rows.Add(row);
+        row[table.Columns.Add("Float", StorageType.Float)] = 2.5;
+        row[table.Columns.Add("Guid", StorageType.UniqueIdentifier)] = new Guid("0f8fad5b-d9cb-469f-a165-70867728950e");
+        row[table.Columns.Add("Time", StorageType.Time)] = TimeSpan.FromMinutes(90);
+        row[table.Columns.Add("Offset", StorageType.DateTimeOffset)] = new DateTimeOffset(2024, 5, 6, 7, 8, 9, TimeSpan.FromHours(2));
+        row[table.Columns.Add("Binary", StorageType.Binary)] = new byte[] { 1, 2, 3 };
+
+        var stream = new MemoryStream();
+        table.WriteBinary(new BinaryWriter(stream));
+        stream.Position = 0;
+        var loaded = new LoadedBufferTable(new BinaryReader(stream));
+
+        Assert.Equal(row.GetValues(), loaded.Rows[0].GetValues());
     }
 }

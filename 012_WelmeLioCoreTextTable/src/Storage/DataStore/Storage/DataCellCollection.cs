@@ -1,6 +1,7 @@
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.TextTable.Storage.DataStore.Interface.Internal;
+using WelmeLio.Core.TextTable.Storage.Shared.Constants;
 using WelmeLio.Core.TextTable.Storage.Shared.Helper;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using System;
@@ -41,8 +42,9 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 
 		public DataCellCollection(BinaryReader binaryReader)
 		{
-			// The record layout is count, then for each cell its ID, its TypeCode as an int, then
-			// the value; it must match WriteBinary exactly.
+			// The record layout is count, then for each cell its ID, its TypeCode as an int, for
+			// TypeCode Object its StorageType as an int, then the value; it must match WriteBinary
+			// exactly.
 			int intCount = binaryReader.ReadInt32();
 			while (intCount-- > 0)
 			{
@@ -72,8 +74,39 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 						objValue = binaryReader.ReadInt64();
 						break;
 
-					// Only bool, DateTime, decimal, string and long values survive a save and
-					// load; anything else stops the load here.
+					case TypeCode.Double:
+						objValue = binaryReader.ReadDouble();
+						break;
+
+					// Guid, TimeSpan, DateTimeOffset and byte arrays share TypeCode Object, so the
+					// StorageType written after it tells them apart.
+					case TypeCode.Object:
+						switch ((StorageType)binaryReader.ReadInt32())
+						{
+							case StorageType.Binary:
+								objValue = binaryReader.ReadBytes(binaryReader.ReadInt32());
+								break;
+
+							case StorageType.Time:
+								objValue = new TimeSpan(binaryReader.ReadInt64());
+								break;
+
+							case StorageType.DateTimeOffset:
+								objValue = new DateTimeOffset(binaryReader.ReadInt64(), new TimeSpan(binaryReader.ReadInt64()));
+								break;
+
+							case StorageType.UniqueIdentifier:
+								objValue = new Guid(binaryReader.ReadBytes(16));
+								break;
+
+							default:
+								throw new FileLoadException("Unhandled serialization type");
+						}
+						break;
+
+					// Only bool, DateTime, decimal, string, long, double, Guid, TimeSpan,
+					// DateTimeOffset and byte array values survive a save and load; anything else
+					// stops the load here.
 					default:
 						throw new FileLoadException("Unhandled serialization type");
 				}
@@ -88,11 +121,12 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 			// meet a null value.
 			binaryWriter.Write(_dictCells.Count);
 			TypeCode enumTypeCode;
+			StorageType enumStorageType;
 
 			foreach (KeyValuePair<ulong, object> kvpTemp in _dictCells)
 			{
 				// An int value has TypeCode Int32 and falls to the default branch, so a cell set
-				// to an int cannot be saved; store numbers as long or decimal.
+				// to an int cannot be saved; store numbers as long, double or decimal.
 				enumTypeCode = Type.GetTypeCode(kvpTemp.Value.GetType());
 				binaryWriter.Write(kvpTemp.Key);
 				binaryWriter.Write((int)enumTypeCode);
@@ -119,6 +153,39 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 
 					case TypeCode.Int64:
 						binaryWriter.Write((Int64)kvpTemp.Value);
+						break;
+
+					case TypeCode.Double:
+						binaryWriter.Write((double)kvpTemp.Value);
+						break;
+
+					case TypeCode.Object:
+						enumStorageType = DatumHelper.SystemTypeToColumnType(kvpTemp.Value.GetType());
+						binaryWriter.Write((int)enumStorageType);
+
+						switch (enumStorageType)
+						{
+							case StorageType.Binary:
+								binaryWriter.Write(((byte[])kvpTemp.Value).Length);
+								binaryWriter.Write((byte[])kvpTemp.Value);
+								break;
+
+							case StorageType.Time:
+								binaryWriter.Write(((TimeSpan)kvpTemp.Value).Ticks);
+								break;
+
+							case StorageType.DateTimeOffset:
+								binaryWriter.Write(((DateTimeOffset)kvpTemp.Value).Ticks);
+								binaryWriter.Write(((DateTimeOffset)kvpTemp.Value).Offset.Ticks);
+								break;
+
+							case StorageType.UniqueIdentifier:
+								binaryWriter.Write(((Guid)kvpTemp.Value).ToByteArray());
+								break;
+
+							default:
+								throw new FileLoadException("Unhandled serialization type");
+						}
 						break;
 
 					default:
