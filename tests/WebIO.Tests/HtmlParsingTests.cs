@@ -1,5 +1,6 @@
 using System.IO;
 using WelmeLio.Core.Text.Format.Shared;
+using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Document;
 using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
 using WelmeLio.Core.WEB.Markup.HTML.Formatting;
@@ -50,6 +51,12 @@ namespace WebIO.Tests
         public void ImageInsideALinkStaysInTheLinkLabel()
         {
             Assert.Equal("[![logo](logo.png)](home.html)", MarkDownMarkup.ToMarkDown("<p><a href=\"home.html\"><img src=\"logo.png\" alt=\"logo\"></a></p>").Trim());
+        }
+
+        [Fact]
+        public void BareAmpersandInTextIsKeptWhenDecoded()
+        {
+            Assert.Equal("Smith & Jones, AT&T", new HTMLTextDecoder().Decode("Smith & Jones, AT&T"));
         }
     }
 }

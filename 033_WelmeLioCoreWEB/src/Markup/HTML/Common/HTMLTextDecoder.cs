@@ -6,7 +6,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
 {
     /// <summary>
     /// Decodes HTML character references: "&amp;name;" is resolved by HTMLText.DecodeSymbol, and
-    /// "&amp;#digits;" is parsed as a decimal code.
+    /// "&amp;#digits;" is parsed as a decimal code. A "&amp;" that starts no known name is kept as text.
     /// </summary>
     public class HTMLTextDecoder
     {
@@ -23,7 +23,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
 
 
         /// <summary>
-        /// An entity left without ";" at the end of input is dropped, not copied as text.
+        /// A name left without ";" at the end of input is copied as text; a numeric entity left so
+        /// is dropped.
         /// </summary>
         public string Decode(string strSource)
         {
@@ -37,6 +38,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
                 char ch = strSource[intIndex];
                 _charProcDelegate(ch);
             }
+            if (_charProcDelegate == (ProcessCharDelegate)ProcessSymbol)
+                _sbBuffer.Append('&').Append(_sbSymbol);
             return GetBuffer();
         }
 
@@ -54,8 +57,8 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
         }
 
         /// <summary>
-        /// Collects the name of a named entity; whitespace inside it is skipped, so "&amp;a mp;" is
-        /// read as "amp".
+        /// Collects the name of a named entity; any other character, such as the space in
+        /// "Smith &amp; Jones", ends it and the "&amp;" and name are copied as text.
         /// </summary>
         private bool ProcessSymbol(char cProcess)
         {
@@ -75,21 +78,30 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
                     break;
                 case ';':
                     char chCharCoce = HTMLText.DecodeSymbol(_sbSymbol.ToString());
-                    // Unknown names, which come back as zero, produce no output at all.
+                    // Unknown names, which come back as zero, are copied as text.
                     if (chCharCoce != 0)
                     {
                         _sbBuffer.Append(chCharCoce);
                     }
+                    else
+                    {
+                        _sbBuffer.Append('&').Append(_sbSymbol).Append(cProcess);
+                    }
                     _sbSymbol.Length = 0;
                     _charProcDelegate = ProcessText;
                     return true;
-                case '\t':
-                case '\n':
-                case '\r':
-                case ' ':
-                    break;
                 default:
-                    _sbSymbol.Append(cProcess);
+                    if (char.IsLetterOrDigit(cProcess))
+                    {
+                        _sbSymbol.Append(cProcess);
+                    }
+                    else
+                    {
+                        _sbBuffer.Append('&').Append(_sbSymbol);
+                        _sbSymbol.Length = 0;
+                        _charProcDelegate = ProcessText;
+                        ProcessText(cProcess);
+                    }
                     break;
             }
             return false;
