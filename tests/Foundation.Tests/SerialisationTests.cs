@@ -59,6 +59,12 @@ namespace Foundation.Tests
         }
 
         [Fact]
+        public void HtmlDecodeKeepsABareAmpersandAndTheTextAfterIt()
+        {
+            Assert.Equal("Smith & Jones, AT&T", HTMLText.HtmlDecode("Smith & Jones, AT&T"));
+        }
+
+        [Fact]
         public void HtmlDecodeTurnsANumericEntityAboveFFFFIntoASurrogatePair()
         {
             Assert.Equal("smile \U0001F600", HTMLText.HtmlDecode("smile &#128512;"));

@@ -56,8 +56,10 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
                 // matters.
                 _charProcDelegate(cProcess);
             }
-            // An entity with no closing ";" at the end of input is dropped, e.g. "a&amp" decodes
-            // to "a".
+            // A name with no closing ";" at the end of input is copied as text, e.g. "a&amp" stays
+            // "a&amp"; a numeric entity left so is dropped.
+            if (_charProcDelegate == (ProcessCharDelegate)ProcessSymbol)
+                _sbBuffer.Append('&').Append(_sbSymbol);
             return GetBuffer();
         }
 
@@ -70,8 +72,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
             switch (cProcess)
             {
                 case '&':
-                    // The "&" itself is never written out; a lone "&" followed by text swallows
-                    // that text until the next ";".
+                    // The "&" is held back until ProcessSymbol knows whether a name follows.
                     _charProcDelegate = ProcessSymbol;
                     break;
                 default:
@@ -106,25 +107,34 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Common
                     char cDecoded = (char)0;
                     cDecoded = HTMLText.DecodeSymbol(_sbSymbol.ToString());
 
-                    // A zero result from DecodeSymbol is taken as an unknown name and writes
-                    // nothing.
+                    // A zero result from DecodeSymbol is taken as an unknown name, which is copied
+                    // as text.
                     if (cDecoded != (char)0)
                     {
                         _sbBuffer.Append(cDecoded);
+                    }
+                    else
+                    {
+                        _sbBuffer.Append('&').Append(_sbSymbol).Append(cProcess);
                     }
                     _sbSymbol.Length = 0;
                     _charProcDelegate = ProcessText;
                     return true;
 
-                // Whitespace inside an entity is dropped, so "&am p;" is read as "&amp;".
-                case ' ':
-                case '\n':
-                case '\r':
-                case '\t':
-                    /* ignore these mid symbol as the symbol appears not to have been closed with ; */
-                    break;
+                // Any other character, such as the space in "Smith & Jones", ends the name, and
+                // the "&" and name are copied as text.
                 default:
-                    _sbSymbol.Append(cProcess);
+                    if (char.IsLetterOrDigit(cProcess))
+                    {
+                        _sbSymbol.Append(cProcess);
+                    }
+                    else
+                    {
+                        _sbBuffer.Append('&').Append(_sbSymbol);
+                        _sbSymbol.Length = 0;
+                        _charProcDelegate = ProcessText;
+                        ProcessText(cProcess);
+                    }
                     break;
             }
             return false;
