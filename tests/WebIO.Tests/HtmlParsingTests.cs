@@ -58,5 +58,14 @@ namespace WebIO.Tests
         {
             Assert.Equal("Smith & Jones, AT&T", new HTMLTextDecoder().Decode("Smith & Jones, AT&T"));
         }
+
+        [Fact]
+        public void ParagraphsParsedFromTextLeaveNoTagOpen()
+        {
+            var parser = new HTMLParserText();
+            parser.ProcessSource("one\n\ntwo\n", new HTMLDocumentBuilder(new HTMLDocument()));
+
+            Assert.Equal(0, parser.TagStack.Count);
+        }
     }
 }

@@ -169,10 +169,13 @@ public class HTMLParserText : IHTMLParser
     protected HTMLElement PostProcessElement(HTMLElement elementProcess)
     {
         _intElementCount++;
-        if (elementProcess is HTMLElementClose htmlElementClose && htmlElementClose.HasOpenTag())
+        if (elementProcess is HTMLElementClose htmlElementClose)
         {
-            // The stack is unwound to the matching name, keeping open and close pairs balanced.
-            _tagStack.PopUnwind(htmlElementClose.NameID);
+            // The close tag is linked to its open tag before the stack is unwound to the matching
+            // name, keeping open and close pairs balanced.
+            htmlElementClose.OpenTag = _tagStack.FindMatching(htmlElementClose.NameID) as HTMLElementOpen;
+            if (htmlElementClose.HasOpenTag())
+                _tagStack.PopUnwind(htmlElementClose.NameID);
         }
         return elementProcess;
     }
