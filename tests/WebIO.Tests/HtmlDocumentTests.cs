@@ -4,6 +4,7 @@ using WelmeLio.Core.WEB.Markup.HTML.Document;
 using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
 using WelmeLio.Core.WEB.Markup.HTML.Formatting;
 using WelmeLio.Core.WEB.Markup.HTML.Parsing;
+using WelmeLio.Core.WEB.Markup.XML.Helper;
 using Xunit;
 
 namespace WebIO.Tests
@@ -41,6 +42,12 @@ namespace WebIO.Tests
         public void RelativePagePathIsReturnedAsGiven()
         {
             Assert.Equal("pages/index.htm", URLHelper.GetPath("pages/index.htm"));
+        }
+
+        [Fact]
+        public void XmlFormatterIndentsSiblingTagsAlike()
+        {
+            Assert.Equal("<a>\r\n\t<b>x</b>\r\n\t<c></c>\r\n</a>", "<a><b>x</b><c></c></a>".XMLFormat());
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.XML.Elements;
 using WelmeLio.Core.WEB.Markup.XML.Interface;
@@ -147,9 +148,9 @@ namespace WelmeLio.Core.WEB.Markup.XML.Formatting
 		public void OnCloseTag(IXMLParser xmlParser, XMLElementClose elementClose)
 		{
 			var entryTag = Stack_Remove(elementClose);
-			// A tag that held no elements or text closes on the same line, as in <a></a>;
-			// otherwise the close tag starts a new indented line.
-			var bCloseInline = entryTag != null && (!entryTag.WasEmpty());
+			// A tag that held no elements, or only text, closes on the same line, as in <a>x</a>,
+			// so its text is kept as it was; otherwise the close tag starts a new indented line.
+			var bCloseInline = entryTag != null && entryTag.ElementCount > 0;
 			
 			// Flush out any text
 			Output_PurgeText();
@@ -291,15 +292,18 @@ namespace WelmeLio.Core.WEB.Markup.XML.Formatting
 		}
 		
 		/// <summary>
-		/// Unwinds by element ID, so a close tag must carry the ID matched by the stack; the
-		/// compiler indent is resynced even when nothing was popped.
+		/// Unwinds to the innermost open tag of the close tag's name, matched as the parser matches
+		/// it, since a close tag carries its own ID; the compiler indent is resynced even when
+		/// nothing was popped.
 		/// </summary>
 		TagEntry Stack_Remove(XMLElement xmlElement)
 		{
 			TagEntry entryTag = null;
 			if (m_stkTags.Count > 0)
 			{
-				entryTag = m_stkTags.PopUnwind(xmlElement.ID);
+				var entryOpen = m_stkTags.LastOrDefault(tagEntry => string.Equals(tagEntry.Element.Name, xmlElement.Name, StringComparison.OrdinalIgnoreCase));
+				if (entryOpen != null)
+					entryTag = m_stkTags.PopUnwind(entryOpen.Element.ID);
 			}
 			m_textCompiler.Indent = m_stkTags.Count;
 			return entryTag; 
