@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Threading;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.Architecture.Interface;
 using WelmeLio.Core.Architecture.Settings;
+using WelmeLio.Core.Architecture.Threading;
+using WelmeLio.Core.Architecture.Threading.Background;
 using Xunit;
 
 namespace Foundation.Tests
@@ -58,6 +61,23 @@ namespace Foundation.Tests
             Assert.Equal(2, mediator.SendAll(this, new Pong()));
             Assert.Equal(2, calls);
             mediator.UnRegister(second);
+        }
+
+        private class Step : TaskMonitored
+        {
+            protected override void ExecuteTask(WelmeLio.Core.Architecture.Threading.Background.IMonitor monitor) { monitor.UpdateProgress(1); }
+        }
+
+        [Fact]
+        public void Monitor_Age_counts_from_the_last_change()
+        {
+            var task = new Step();
+            Thread.Sleep(300);
+            DateTime before = DateTime.Now;
+            ((ITask)task).Execute(null, null);
+            int age = task.Monitor.Age;
+
+            Assert.True(age <= (DateTime.Now - before).TotalMilliseconds, age.ToString());
         }
 
         [Fact]

@@ -84,7 +84,7 @@ namespace WelmeLio.Core.Architecture.Threading.Background
 		}
 
 		/// <summary>
-		/// Age (in milliseconds)
+		/// Age (in milliseconds) since LastChange, or since creation before any change.
 		/// </summary>
 		public int Age
 		{
@@ -92,7 +92,7 @@ namespace WelmeLio.Core.Architecture.Threading.Background
 			{
 				lock (_syncLock)
 				{
-					var tsAge = (DateTime.Now - _dtCreated);
+					var tsAge = (DateTime.Now - (_dtLastChange > _dtCreated ? _dtLastChange : _dtCreated));
 					return (int)tsAge.TotalMilliseconds;
 				}
 			}
