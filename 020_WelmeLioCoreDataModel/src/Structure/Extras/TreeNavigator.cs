@@ -230,9 +230,9 @@ namespace WelmeLio.Core.Data.Model.Structure.Extras
                         }
                         else
                         {
-                            // A missing component on a non-creating walk clears the whole stack,
-                            // including the root-path entries, and returns false.
-                            _lstPath.Clear();
+                            // A missing component on a non-creating walk unwinds the stack to the
+                            // root marker, keeping the root-path entries, and returns false.
+                            _lstPath.RemoveRange(_intRootMarker, _lstPath.Count - _intRootMarker);
                             return false;
                         }
                     }
