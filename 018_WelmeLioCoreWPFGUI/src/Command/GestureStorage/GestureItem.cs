@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Windows.Input;
 using System.Xml.Serialization;
@@ -212,8 +213,16 @@ namespace WelmeLio.Core.WPFGUI.Command.GestureStorage
         public KeyGesture ToGesture()
         {
             // The KeyGesture constructor throws NotSupportedException for combinations it does not
-            // accept, such as a letter key without a modifier. DisplayName calls this.
-            return new KeyGesture(_key, _modifiers);
+            // accept, such as a letter key without a modifier; those give null, which DisplayName
+            // and ToCommands allow for.
+            try
+            {
+                return new KeyGesture(_key, _modifiers);
+            }
+            catch (NotSupportedException)
+            {
+                return null;
+            }
         }
 
         public override bool Equals(object obj)
