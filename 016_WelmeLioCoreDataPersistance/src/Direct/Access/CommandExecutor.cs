@@ -11,8 +11,8 @@ namespace WelmeLio.Core.Data.Persistance.Direct.Access
 {
     /// <summary>
     /// Holds one connection and one command, which every execution reuses. Each Execute opens the
-    /// connection and closes it when done, but the objects live until Dispose, so one instance
-    /// should run only one command at a time.
+    /// connection and closes it when done, but the objects live until Dispose or a new DataSource,
+    /// so one instance should run only one command at a time.
     /// </summary>
     public class CommandExecutor : IDisposable
     {
@@ -86,7 +86,18 @@ namespace WelmeLio.Core.Data.Persistance.Direct.Access
             GC.SuppressFinalize(this);
         }
 
-        public DataSource DataSource { get { return _dsData; } }
+        public DataSource DataSource
+        {
+            get { return _dsData; }
+            set
+            {
+                if (!object.Equals(_dsData, value))
+                {
+                    CommandDestroy();
+                    _dsData = value;
+                }
+            }
+        }
         public string SourceQuery
         {
             get { return _strCommandText; }
