@@ -10,9 +10,9 @@ using WelmeLio.Core.Data.Management;
 namespace WelmeLio.Core.Data.Direct.Access
 {
 	/// <summary>
-	/// Wraps one connection and one command from a DataSource and keeps both until Dispose. Each
-	/// Execute call opens the connection and closes it again before returning, so no connection
-	/// stays open between calls.
+	/// Wraps one connection and one command from a DataSource and keeps both until Dispose or a
+	/// new DataSource. Each Execute call opens the connection and closes it again before
+	/// returning, so no connection stays open between calls.
 	/// </summary>
 	public class CommandExecutor : IDisposable
 	{
@@ -103,7 +103,7 @@ namespace WelmeLio.Core.Data.Direct.Access
 
 		#region Properties
 		private bool _bDisposed = false;
-		private readonly DataSource _dsData = null;
+		private DataSource _dsData = null;
 
 		private CommandType _ctCommandType = CommandType.StoredProcedure;
 		private int _intTimeout = 30;
@@ -118,6 +118,14 @@ namespace WelmeLio.Core.Data.Direct.Access
 		public DataSource DataSource
 		{
 			get { return _dsData; }
+			set
+			{
+				if (Object.Equals(_dsData, value) == false)
+				{
+					CommandDestroy();
+					_dsData = value;
+				}
+			}
 		}
 
 		public string SourceQuery
