@@ -111,5 +111,12 @@ namespace Foundation.Tests
             Assert.Null(back.Main);
             Assert.Empty(back.Rules);
         }
+
+        [Fact]
+        public void UntypedDecodeKeepsABareWordAsText()
+        {
+            Assert.Equal("auto", JSON.Decode("auto"));
+            Assert.Equal(false, JSON.Decode("false"));
+        }
     }
 }

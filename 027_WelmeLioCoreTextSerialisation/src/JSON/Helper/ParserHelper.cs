@@ -183,13 +183,14 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Helper
 					break;
 				case TypeHint.Text:
 					{
-						// Every Text token becomes a bool: only "true", in any case, gives true
-						// and all other text gives false.
+						// Only "true" and "false", in any case, become a bool; any other text is
+						// kept as it is.
 						if (string.Compare(strSource, "true", StringComparison.OrdinalIgnoreCase) == 0)
 							return true;
-						else
+						else if (string.Compare(strSource, "false", StringComparison.OrdinalIgnoreCase) == 0)
 							return false;
  					}
+					break;
 			}
 			return strSource;
 		}

@@ -155,9 +155,13 @@ namespace WelmeLio.Core.Text.Serialisation.JSON.Text
                         return true;
                     }
 
-                    // Any Text hint other than "true", ignoring case, gives false, so ordinary
-                    // strings read as false here.
-                    return false;
+                    // Only "false", ignoring case, gives false; any other Text hint keeps its
+                    // text.
+                    if (String.Compare(strSource, "false", StringComparison.OrdinalIgnoreCase) == 0)
+                    {
+                        return false;
+                    }
+                    break;
             }
 
             return strSource;
