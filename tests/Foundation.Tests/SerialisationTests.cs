@@ -97,5 +97,20 @@ namespace Foundation.Tests
 
             Assert.Equal(timing.Span, back.Span);
         }
+
+        public struct Slot
+        {
+            public Item Main { get; set; }
+        }
+
+        [Fact]
+        public void CloneIntoAStructKeepsItsNestedObject()
+        {
+            var job = new Job { Main = new Item { Name = "a", Count = 7 } };
+
+            Slot slot = WelmeLio.Core.Text.Serialisation.Macro.AutoMapper.CloneObject<Slot>(job);
+
+            Assert.Equal(7, slot.Main.Count);
+        }
     }
 }

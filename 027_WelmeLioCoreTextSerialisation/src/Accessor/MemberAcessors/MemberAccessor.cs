@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using static WelmeLio.Core.Text.Serialisation.Accessor.Common.Compiled;
 using WelmeLio.Core.Text.Serialisation.Accessor.Interface;
 
@@ -112,7 +113,14 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor.MemberAcessors
                 // type, not the unwrapped type.
                 objValue = _objectAccessor.Cache[_typeMetaReturn.Type].CreateInstance();
                 try
-                    { _genericSetter(objTarget, objValue); }
+                    {
+                    // A struct owner is set on a new boxed copy, so its fields are copied back into
+                    // the caller's box to keep the created instance there.
+                    object objOwner = _genericSetter(objTarget, objValue);
+                    if (objOwner != objTarget)
+                        foreach (FieldInfo fieldInfo in objTarget.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                            fieldInfo.SetValue(objTarget, fieldInfo.GetValue(objOwner));
+                    }
                 catch (Exception)
                     { throw; }
                 }
