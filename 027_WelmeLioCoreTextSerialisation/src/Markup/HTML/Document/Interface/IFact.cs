@@ -8,7 +8,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Document.Interface
   /// </summary>
   public interface IFact
   {
-    FactStore FactStore { get; }
+    FactStore FactStore { get; set; }
 
     uint ID { get; }
 

@@ -10,7 +10,7 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Meta.Attatched
     public class Fact<T> : IFact
     {
         // ====================================================================================================
-        private readonly FactStore      _factStore;
+        private FactStore               _factStore;
 
         private readonly UInt32         _uintID;
         private readonly String         _strName;
@@ -54,6 +54,10 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Meta.Attatched
             get
             {
                 return (_factStore);
+            }
+            set
+            {
+                _factStore = value;
             }
         }
 

@@ -95,6 +95,8 @@ namespace WelmeLio.Core.Text.Serialisation.Markup.HTML.Meta.Attatched
                 // without removing its store data.
                 if (!factCollection._dictFacts.ContainsKey(kvp.Key))
                 {
+                    // A moved fact now belongs to the target store, where its data goes.
+                    kvp.Value.FactStore = factCollection._factStore;
                     factCollection._dictFacts.Add(kvp.Key, kvp.Value);
                 }
             }
