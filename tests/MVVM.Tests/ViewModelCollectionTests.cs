@@ -158,5 +158,19 @@ namespace MVVM.Tests
             Assert.Null(root.Children.Find("Docs"));
             Assert.Equal(CollectionChangeAction.Removed, treeChanges.Last());
         }
+
+        [Fact]
+        public void DeferredViewTakesInSourceChangesWhenReleased()
+        {
+            var models = new SyncableIndexed<string>(new[] { "a", "b" });
+            var view = new MMVCollection<string>(models);
+            Assert.Equal(2, view.Count);
+
+            using (view.DeferRefresh())
+                models.Add("c");
+
+            Assert.Equal(3, view.Count);
+            Assert.Equal("c", view[2]);
+        }
     }
 }

@@ -351,7 +351,10 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			// While a refresh is deferred, source changes are not applied one at a time; the list
 			// is rebuilt when the last defer handle is disposed.
 			if (_intDeferringRefresh > 0)
-			{ return; }
+			{
+				_bRefreshView = true;
+				return;
+			}
 
 			switch (args.ChangeAction)
 			{
