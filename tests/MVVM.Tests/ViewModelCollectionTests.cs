@@ -7,6 +7,7 @@ using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Collections.List.Indexed;
 using WelmeLio.Core.MVVM.ListSync;
 using WelmeLio.Core.MVVM.ViewModel;
+using WelmeLio.Core.MVVM.ViewModel.BoundTypes;
 using WelmeLio.Core.MVVM.ViewModel.Interfaces;
 using WelmeLio.Core.MVVM.ViewModelList;
 using WelmeLio.Core.MVVM.ViewModelTree;
@@ -171,6 +172,20 @@ namespace MVVM.Tests
 
             Assert.Equal(3, view.Count);
             Assert.Equal("c", view[2]);
+        }
+
+        [Fact]
+        public void SettingSeveralChecksRaisesOneCheckChange()
+        {
+            var models = new SyncableIndexed<string>(new[] { "a", "b", "c" });
+            var checks = new MMVCollectionCheck<string, ItemCheck<string>>(models, model => new ItemCheck<string>(model));
+            var changed = new List<ItemCheck<string>>();
+            checks.CheckChanged += (sender, args) => changed.Add(args.Item);
+
+            checks.SetCheckedItems(new[] { "a", "c" });
+
+            Assert.Equal(new ItemCheck<string>[] { null }, changed.ToArray());
+            Assert.Equal(2, checks.CheckedCount);
         }
     }
 }

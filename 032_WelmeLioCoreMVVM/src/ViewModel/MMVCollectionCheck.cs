@@ -146,8 +146,9 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			ItemCheck<TModel> itemCheck =
 				item as ItemCheck<TModel>;
 
-			// Items that are not ItemCheck are ignored and do not invalidate the count.
-			if (itemCheck != null)
+			// Items that are not ItemCheck are ignored and do not invalidate the count; while a bulk
+			// set holds notices, the change is only marked for its single event.
+			if (itemCheck != null && _holdCheckChange.EventTest())
 			{ OnCheckChanged(itemCheck); }
 		}
 	}

@@ -120,7 +120,7 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher {
         }
 
         void ICheckableContainer_Int<TModel>.NotifyCheckChanged(ICheckableItem<TModel> item) {
-            if (item is ItemCheck<TModel> modelCheck) {
+            if (item is ItemCheck<TModel> modelCheck && _holdCheckChange.EventTest()) {
                 OnCheckChanged(modelCheck);
             }
         }

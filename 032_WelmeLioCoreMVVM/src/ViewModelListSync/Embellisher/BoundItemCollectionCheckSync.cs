@@ -131,8 +131,9 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
   void ICheckableContainer_Int<TModel>.NotifyCheckChanged(ICheckableItem<TModel> item)
   {
    var itemCon = item as ItemCheckSync<TID, TModel>;
-   // Items of any other type are ignored.
-   if (itemCon != null)
+   // Items of any other type are ignored; while a bulk set holds notices, the change is only
+   // marked for its single event.
+   if (itemCon != null && _holdCheckChange.EventTest())
     OnCheckChanged(itemCon);
   }
  }
