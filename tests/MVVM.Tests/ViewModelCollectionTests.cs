@@ -5,11 +5,14 @@ using System.Linq;
 using WelmeLio.Core.Collections.Constant;
 using WelmeLio.Core.Collections.Interfaces;
 using WelmeLio.Core.Collections.List.Indexed;
+using WelmeLio.Core.Collections.List.Record.Interface;
 using WelmeLio.Core.MVVM.ListSync;
 using WelmeLio.Core.MVVM.ViewModel;
 using WelmeLio.Core.MVVM.ViewModel.BoundTypes;
+using WelmeLio.Core.MVVM.ViewModel.BoundTypesSync;
 using WelmeLio.Core.MVVM.ViewModel.Interfaces;
 using WelmeLio.Core.MVVM.ViewModelList;
+using WelmeLio.Core.MVVM.ViewModelListSync.Embellisher;
 using WelmeLio.Core.MVVM.ViewModelTree;
 using Xunit;
 
@@ -186,6 +189,26 @@ namespace MVVM.Tests
 
             Assert.Equal(new ItemCheck<string>[] { null }, changed.ToArray());
             Assert.Equal(2, checks.CheckedCount);
+        }
+
+        private sealed class Row : IListItem<int>
+        {
+            public int ID { get; set; }
+            public bool Ticked;
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+        }
+
+        [Fact]
+        public void CheckedCountTakesInAnAddedTickedRow()
+        {
+            var rows = new BoundItemCollectionCheckSync<int, Row, ItemCheckSync<int, Row>>(
+                row => new ItemCheckSync<int, Row>(row) { IsChecked = row.Ticked });
+            rows.Add(new Row { ID = 1 });
+            Assert.Equal(0, rows.CheckedCount);
+
+            rows.Add(new Row { ID = 2, Ticked = true });
+
+            Assert.Equal(1, rows.CheckedCount);
         }
     }
 }

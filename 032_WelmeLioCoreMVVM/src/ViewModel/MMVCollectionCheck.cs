@@ -125,6 +125,15 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			{ _evntCheckChanged(this, new CheckChangeEventEventArgs<TModel, TModelView>(item)); }
 		}
 
+		protected override void OnItemAdded(TModelView tModelView)
+		{
+			// An item added already checked changes the count.
+			if (tModelView.IsChecked ?? false)
+			{ _intCheckedCount = -1; }
+
+			base.OnItemAdded(tModelView);
+		}
+
 		protected override void OnItemRemoving(TModelView tModelView)
 		{
 			// Only a checked item changes the count, so removing an unchecked one keeps the cache.

@@ -105,6 +105,15 @@ namespace WelmeLio.Core.MVVM.ViewModelList.Embellisher {
             }
         }
 
+        protected override void OnItemAdded(TViewModel tModelView) {
+            // An item added already checked changes the count.
+            if (tModelView.IsChecked == true) {
+                _intCheckedCount = -1;
+            }
+
+            base.OnItemAdded(tModelView);
+        }
+
         protected override void OnItemRemoving(TViewModel tModelView) {
             // Removing an unchecked item leaves the count unchanged, so the cache is kept.
             if (tModelView.IsChecked == true) {

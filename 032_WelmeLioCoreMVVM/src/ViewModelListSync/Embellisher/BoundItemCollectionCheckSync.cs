@@ -113,6 +113,15 @@ namespace WelmeLio.Core.MVVM.ViewModelListSync.Embellisher
     _evntCheckChanged(this, new BoundCheckChangeSyncEventArgs<TID, TModel>(item));
   }
 
+  protected override void OnItemAdded(TViewModel tModelView)
+  {
+   // An entry added already ticked changes the count.
+   if (tModelView.IsChecked ?? false)
+    _intCheckedCount = -1;
+
+   base.OnItemAdded(tModelView);
+  }
+
   protected override void OnItemRemoving(TViewModel tModelView)
   {
    // Removing an unchecked entry cannot change the count, so the cache stays valid.
