@@ -79,5 +79,12 @@ namespace Text.Tests
 				File.Delete(path);
 			}
 		}
+
+		[Fact]
+		public void Json_UntypedDecodeKeepsABareWordAsText()
+		{
+			Assert.Equal("auto", WelmeLio.Core.Text.SerialObject.SerialJSON.JSON.Decode("auto"));
+			Assert.Equal(false, WelmeLio.Core.Text.SerialObject.SerialJSON.JSON.Decode("false"));
+		}
 	}
 }

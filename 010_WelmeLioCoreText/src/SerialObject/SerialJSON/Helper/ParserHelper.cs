@@ -135,12 +135,13 @@ namespace WelmeLio.Core.Text.SerialObject.SerialJSON.Helper
 						return decRetValue;
 					break;
 				case TypeHint.Text:
-					// Any text other than a case-insensitive "true" becomes false, so ordinary
-					// strings with this hint turn into false.
+					// Only "true" and "false", in any case, become a bool; any other text is kept
+					// as it is.
 					if (String.Compare(strSource, bool.TrueString, StringComparison.OrdinalIgnoreCase) == 0)
 						return true;
-					else
+					else if (String.Compare(strSource, bool.FalseString, StringComparison.OrdinalIgnoreCase) == 0)
 						return false;
+					break;
 			}
 			return strSource;
 		}
