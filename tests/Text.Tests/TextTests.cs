@@ -86,5 +86,30 @@ namespace Text.Tests
 			Assert.Equal("auto", WelmeLio.Core.Text.SerialObject.SerialJSON.JSON.Decode("auto"));
 			Assert.Equal(false, WelmeLio.Core.Text.SerialObject.SerialJSON.JSON.Decode("false"));
 		}
+
+		public class Part
+		{
+			public int Count { get; set; }
+		}
+
+		public class Holder
+		{
+			public Part Main { get; set; }
+		}
+
+		public struct Slot
+		{
+			public Part Main { get; set; }
+		}
+
+		[Fact]
+		public void AutoMapper_CloneIntoAStructKeepsItsNestedObject()
+		{
+			var holder = new Holder { Main = new Part { Count = 7 } };
+
+			Slot slot = WelmeLio.Core.Text.SerialObject.Macro.AutoMapper.CloneObject<Slot>(holder);
+
+			Assert.Equal(7, slot.Main.Count);
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using WelmeLio.Core.Text.SerialObject.Accessor.Interface;
 using System;
+using System.Reflection;
 using static WelmeLio.Core.Text.SerialObject.Accessor.Common.Compiled;
 
 namespace WelmeLio.Core.Text.SerialObject.Accessor.MemberAcessors
@@ -131,9 +132,12 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor.MemberAcessors
         objReturn = _objectAccessor.Cache[_typeMetaReturn.Type].CreateInstance();
         try
         {
-          // The setter's return value is ignored here, so a boxed struct target is not passed back
-          // to the caller.
-          _genericSetter(objTarget, objReturn);
+          // A struct owner is set on a new boxed copy, so its fields are copied back into the
+          // caller's box to keep the created instance there.
+          object objOwner = _genericSetter(objTarget, objReturn);
+          if (objOwner != objTarget)
+            foreach (FieldInfo fieldInfo in objTarget.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+              fieldInfo.SetValue(objTarget, fieldInfo.GetValue(objOwner));
         }
         catch (Exception)
         {
