@@ -2,6 +2,7 @@ using System.IO;
 using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Document;
 using WelmeLio.Core.WEB.Markup.HTML.Document.Navigation;
+using WelmeLio.Core.WEB.Markup.HTML.Elements;
 using WelmeLio.Core.WEB.Markup.HTML.Formatting;
 using WelmeLio.Core.WEB.Markup.HTML.Parsing;
 using WelmeLio.Core.WEB.Markup.XML.Helper;
@@ -48,6 +49,21 @@ namespace WebIO.Tests
         public void XmlFormatterIndentsSiblingTagsAlike()
         {
             Assert.Equal("<a>\r\n\t<b>x</b>\r\n\t<c></c>\r\n</a>", "<a><b>x</b><c></c></a>".XMLFormat());
+        }
+
+        [Fact]
+        public void FactSetBeforeASnippetIsReadThroughTheDocumentAfterIt()
+        {
+            var document = new HTMLDocument();
+            new HTMLParser().ProcessSource("<p>a</p><div>b</div>", new HTMLDocumentBuilder(document));
+            HTMLElement para = document.Children[0].Element;
+            var mark = document.MetaData.Facts.Register<int>("Mark");
+            mark[para] = 3;
+
+            ((HTMLNode)document.Children[1]).AddHTMLSnippet("<b>c</b>");
+
+            Assert.Equal(3, mark[para]);
+            Assert.Equal(3, document.MetaData[para, mark]);
         }
     }
 }

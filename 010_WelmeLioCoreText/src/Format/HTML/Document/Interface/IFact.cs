@@ -9,7 +9,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Document.Interface
     /// </summary>
     public interface IFact
     {
-        FactStore FactStore { get; }
+        FactStore FactStore { get; set; }
         uint ID { get; }
         string Name { get; }
         Type TypeData { get; }

@@ -11,7 +11,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched
     /// </summary>
     public class Fact<T> : IFact
     {
-        private readonly FactStore _factStore;
+        private FactStore _factStore;
         private readonly uint _uintID;
         private readonly string _strName;
         private readonly T _tDefault;
@@ -39,6 +39,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched
         public FactStore FactStore
         {
             get { return _factStore; }
+            set { _factStore = value; }
         }
 
         public uint ID

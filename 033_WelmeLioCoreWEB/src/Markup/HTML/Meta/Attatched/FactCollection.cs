@@ -94,7 +94,11 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Meta.Attatched
                 // On a name clash the target's fact wins. Data moved under the source fact's ID
                 // then cannot be reached through that name.
                 if (factCollection._dictFacts.ContainsKey(namedPair.Key) == false)
+                {
+                    // A moved fact now belongs to the target store, where its data goes.
+                    namedPair.Value.FactStore = factCollection._factStore;
                     factCollection._dictFacts.Add(namedPair.Key, namedPair.Value);
+                }
             }
 
             _dictFacts.Clear();
