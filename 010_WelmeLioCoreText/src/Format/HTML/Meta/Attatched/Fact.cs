@@ -11,7 +11,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Meta.Attatched
   {
     #region Fields
 
-    private readonly FactStore _factStore;
+    private FactStore _factStore;
 
     private readonly uint _uintID;
 
@@ -51,7 +51,7 @@ namespace WelmeLio.Core.Text.Format.HTML.Meta.Attatched
 
     #region Properties
 
-    public FactStore FactStore => _factStore;
+    public FactStore FactStore { get => _factStore; set => _factStore = value; }
 
     public uint ID => _uintID;
 

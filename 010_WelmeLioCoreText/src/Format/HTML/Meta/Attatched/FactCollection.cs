@@ -88,7 +88,11 @@ namespace WelmeLio.Core.Text.Format.HTML.Meta.Attatched
       // Allows existing ID's to be reused.
       foreach (KeyValuePair<string, IFact> kvpFact in _dictFacts)
         if (!factCollection._dictFacts.ContainsKey(kvpFact.Key))
+        {
+          // A moved fact now belongs to the target store, where its data goes.
+          kvpFact.Value.FactStore = factCollection._factStore;
           factCollection._dictFacts.Add(kvpFact.Key, kvpFact.Value);
+        }
 
       // Cleared afterwards so that no fact is reachable from both collections.
       _dictFacts.Clear(); // We're migrating, so remove these facts.
