@@ -1,4 +1,5 @@
 using System.IO;
+using WelmeLio.Core.Text.Helper;
 using WelmeLio.Core.Text.RuleEngine;
 using WelmeLio.Core.Text.RuleEngine.RuleProcessors;
 using WelmeLio.Core.Text.RuleEngine.Rules;
@@ -85,6 +86,13 @@ namespace Text.Tests
 		{
 			Assert.Equal("auto", WelmeLio.Core.Text.SerialObject.SerialJSON.JSON.Decode("auto"));
 			Assert.Equal(false, WelmeLio.Core.Text.SerialObject.SerialJSON.JSON.Decode("false"));
+		}
+
+		[Fact]
+		public void TextSearch_RegExReplaceWithABadEscapeIsAnExpressionError()
+		{
+			var search = new TextSearch { SearchMeathod = TextSearch.Meathod.RegEx };
+			Assert.Throws<TextSearch.FindExpressionException>(() => search.GetReplaceWithExp(@"C:\path"));
 		}
 
 		public class Part

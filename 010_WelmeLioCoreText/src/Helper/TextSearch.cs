@@ -170,7 +170,14 @@ namespace WelmeLio.Core.Text.Helper
             else
             {
                 var exp = new Regex(LineBreak.ExpressionString.Replace(@"\", @"\\"));
-                return Regex.Unescape(exp.Replace(strReplaceWith, Environment.NewLine));
+                try
+                {
+                    return Regex.Unescape(exp.Replace(strReplaceWith, Environment.NewLine));
+                }
+                catch (ArgumentException ex)
+                {
+                    throw new FindExpressionException("There is an error in the replace expression.", ex);
+                }
             }
         }
 
@@ -184,7 +191,8 @@ namespace WelmeLio.Core.Text.Helper
             #region Constructors
 
             /// <summary>
-            /// Thrown whenever the find expression is not a valid regular expression.
+            /// Thrown whenever the find expression is not a valid regular expression, or the
+            /// replace expression holds an invalid escape.
             /// </summary>
             public FindExpressionException(string strMessage, ArgumentException expRegex)
                 : base(strMessage, expRegex)

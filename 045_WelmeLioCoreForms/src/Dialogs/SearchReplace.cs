@@ -161,7 +161,7 @@ namespace WelmeLio.Core.Forms.Dialogs
 			#region Custom Exceptions
 
 				/// <summary>
-				/// Exception from find expression
+				/// Exception from find or replace expression
 				/// </summary>
 				public class FindExpressionException : System.ApplicationException
 				{
@@ -555,7 +555,14 @@ namespace WelmeLio.Core.Forms.Dialogs
 						// Line-break tokens are swapped for Environment.NewLine first, then
 						// Regex.Unescape turns escapes such as \t into real characters, so the
 						// result is literal replacement text rather than a pattern.
-						return Regex.Unescape( r.Replace( this.strReplaceWith, Environment.NewLine ) );
+						try
+						{
+							return Regex.Unescape( r.Replace( this.strReplaceWith, Environment.NewLine ) );
+						}
+						catch( ArgumentException expInner )
+						{
+							throw new FindExpressionException( "There is an error in the replace expression.", expInner );
+						}
 					}
 				}
 
