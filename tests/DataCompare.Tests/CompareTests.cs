@@ -17,6 +17,7 @@ using DataCompare.Engine.Document;
 using DataCompare.Engine.Document.Compare;
 using DataCompare.WPFGUI.ActionView.CompareNavigate;
 using DataCompare.WPFGUI.ViewControl.ColumnSelectMap;
+using DataCompare.WPFGUI.ViewControl.ColumnSelectMap.Model;
 using DataCompare.WPFGUI.WindowView.Main.Page.Shared.Interface;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
@@ -78,6 +79,20 @@ public class CompareTests
         Assert.Equal(1, summary.ColumnCount);
         Assert.Equal(1, summary.RowCount);
         Assert.Equal(1, summary.CellCount);
+    }
+
+    /// <summary>
+    /// A map row whose right column is picked twice is still found by the list, so it can be removed.
+    /// </summary>
+    [Fact]
+    public void MapRowWithItsColumnsChangedIsRemoved()
+    {
+        var columns = Document("A,B,C").MainView.DataView.Columns;
+        var map = new ColumnMapItemCollection(item => new WelmeLio.Core.MVVM.ViewModel.BoundTypes.ItemSelect<ColumnMapItem>(item));
+        var row = map[map.AddLeft(columns[0])].Model;
+        row.RightColumn = columns[1];
+        row.RightColumn = columns[2];
+        Assert.True(map.Remove(row));
     }
 
     /// <summary>

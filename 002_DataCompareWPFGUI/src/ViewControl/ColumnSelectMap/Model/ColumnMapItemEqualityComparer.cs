@@ -1,4 +1,3 @@
-using WelmeLio.Core.Extensions;
 using System.Collections.Generic;
 
 namespace DataCompare.WPFGUI.ViewControl.ColumnSelectMap.Model
@@ -36,15 +35,12 @@ namespace DataCompare.WPFGUI.ViewControl.ColumnSelectMap.Model
         }
 
         /// <summary>
-        /// Hashes the column objects themselves, not their IDs as Equals does.
+        /// One hash for every pair: Equals matches on the left ID or else on the right one, which no
+        /// hash of the columns can follow, and a listed pair's columns change in place.
         /// </summary>
         public int GetHashCode(ColumnMapItem obj)
         {
-            int n = 17;
-
-            n = n.HashObject(obj.LeftColumn);
-            n = n.HashObject(obj.RightColumn);
-            return n;
+            return 17;
         }
     }
 }
