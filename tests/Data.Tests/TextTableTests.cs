@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using WelmeLio.Core.Text.Extensions;
 using WelmeLio.Core.TextTable.Implementation.TableBuffer;
+using WelmeLio.Core.TextTable.Implementation.TableRecord;
 using WelmeLio.Core.TextTable.Implementation.TableRecord.Extensions;
 using WelmeLio.Core.TextTable.Shared;
 using WelmeLio.Core.TextTable.Storage.DataStore.Interface;
@@ -10,6 +11,8 @@ using WelmeLio.Core.TextTable.Storage.DataStore.Storage;
 using WelmeLio.Core.TextTable.Storage.Shared.Constants;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
 using WelmeLio.Core.TextTable.Storage.Shared.Storage;
+using WelmeLio.Core.TextTable.Storage.TextStore.Interface;
+using WelmeLio.Core.TextTable.Storage.TextStore.Storage;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.Constant;
 using WelmeLio.Core.TextTable.Storage.TextStoreEditable.RowManipulation;
@@ -95,5 +98,33 @@ public class TextTableTests
         var loaded = new LoadedBufferTable(new BinaryReader(stream));
 
         Assert.Equal(row.GetValues(), loaded.Rows[0].GetValues());
+    }
+
+    private sealed class LoadedRecordTable : TextStore<DataColumn, RecordRow>
+    {
+        public LoadedRecordTable(BinaryReader reader) : base(reader, new Factory()) { }
+
+        private sealed class Factory : ITextEntityFactory
+        {
+            public IDataColumn CreateColumn(IDataColumnCollection owner) => new DataColumn(owner);
+            public IDataColumn CreateColumn(IDataColumnCollection owner, IColumnEx column) => new DataColumn(owner, column, false);
+            public IDataColumn CreateColumn(IDataColumnCollection owner, BinaryReader reader) => new DataColumn(owner, reader);
+            public ITextRow CreateRow(ITextStore store) => new RecordRow(store);
+            public ITextRow CreateRow(ITextStore store, ITextRow row) => new RecordRow(store, row);
+            public ITextRow CreateRow(ITextStore store, BinaryReader reader) => new RecordRow(store, reader);
+        }
+    }
+
+    [Fact]
+    public void LoadedTextStoreGivesNewRowUnusedID()
+    {
+        var table = new RecordTable(1);
+        table.Rows.Add(table.CreateRow());
+        var stream = new MemoryStream();
+        table.WriteBinary(new BinaryWriter(stream));
+        stream.Position = 0;
+        var loaded = new LoadedRecordTable(new BinaryReader(stream));
+
+        Assert.NotEqual(loaded.Rows[0].ID, loaded.CreateRow().ID);
     }
 }

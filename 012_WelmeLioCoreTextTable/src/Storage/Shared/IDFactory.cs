@@ -38,6 +38,11 @@ namespace WelmeLio.Core.TextTable.Storage.Shared
             _uintColumnID = System.Math.Max(columnID + 1, _uintColumnID);
         }
 
+        internal void SyncRowID(ulong rowID)
+        {
+            _lngRowID = System.Math.Max(rowID + 1, _lngRowID);
+        }
+
         /// <summary>
         /// Makes sure the current factory is in sync with the columns and rows
         /// </summary>

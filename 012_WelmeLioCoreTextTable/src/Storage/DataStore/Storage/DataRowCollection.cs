@@ -50,6 +50,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 				var rowTemp = (TRow)_dataStore.FactoryData.CreateRow(_dataStore as IDataStore, rcCopy._lstRows[intIndex]);
 				_lstRows.Add(rowTemp);
 				_riIndex.Add(rowTemp, intIndex);
+				_dataStore.IDFactory.SyncRowID(rowTemp.ID);
 			}
 		}
 
@@ -66,6 +67,7 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 
 				_lstRows.Add(rowTemp);
 				_riIndex.Add(rowTemp, intIndex);
+				_dataStore.IDFactory.SyncRowID(rowTemp.ID);
 			}
 		}
 

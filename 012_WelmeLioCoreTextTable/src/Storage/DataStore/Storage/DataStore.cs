@@ -76,8 +76,8 @@ namespace WelmeLio.Core.TextTable.Storage.DataStore.Storage
 			// Columns, rows and cells are read in this order, matching WriteBinary.
 			_ccColumns = new Shared.Storage.DataColumnCollection<TColumn>(this, binaryReader);
 			_rcRows = new DataRowCollection<TColumn, TRow>(this, binaryReader);
-			// The ID factory is not restored from the stream, so new rows after a load get IDs
-			// from a fresh factory.
+			// The ID factory is not restored from the stream; the rows read advance it past their
+			// IDs, so new rows after a load get unused IDs.
 			_ccCells = new DataCellCollection<TColumn, TRow>(binaryReader);
 		}
 

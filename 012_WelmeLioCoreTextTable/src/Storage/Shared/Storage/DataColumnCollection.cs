@@ -115,9 +115,9 @@ namespace WelmeLio.Core.TextTable.Storage.Shared.Storage
                 col._Owner = this;
                 _lstColumns.Add(col);
                 _riIndex.Add(col, i);
-                // Ordinals are set directly here and the ID factory is not synced with the loaded
-                // IDs.
+                // Ordinals are set directly here and the ID factory is synced with each loaded ID.
                 col.Ordinal = i;
+                _idFactory.SyncColumnID(col.ID);
             }
         }
 

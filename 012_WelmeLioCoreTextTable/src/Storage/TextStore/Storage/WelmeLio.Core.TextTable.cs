@@ -330,6 +330,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStore.Storage
                 var rNew = _textStore.FactoryText.CreateRow(_textStore as ITextStore, rcCopy._lstRows[intIndex]) as TRow;
                 _lstRows.Add(rNew);
                 _riIndex.Add(rNew, intIndex);
+                _textStore.IDFactory.SyncRowID(rNew.ID);
             }
         }
 
@@ -352,6 +353,7 @@ namespace WelmeLio.Core.TextTable.Storage.TextStore.Storage
                 row._Owner = _textStore;
                 _lstRows.Add(row);
                 _riIndex.Add(row, intIndex);
+                _textStore.IDFactory.SyncRowID(row.ID);
             }
         }
 
