@@ -81,6 +81,14 @@ namespace SQLite.Tests
         }
 
         [Fact]
+        public void FloatFieldDefinitionHasNoSize()
+        {
+            var field = new WelmeLio.Core.Data.Schema.Structure.Table().Fields.Add("Rate");
+            field.FieldType = WelmeLio.Core.Data.Schema.Shared.FieldType.Float;
+            Assert.Equal("Double NULL", new SQLiteDataObjectFactory().FormatterField.FieldDefinition(field));
+        }
+
+        [Fact]
         public void NullableRowGetterReturnsTheStoredValue()
         {
             var table = new DataTable();

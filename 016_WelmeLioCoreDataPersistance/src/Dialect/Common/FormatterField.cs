@@ -97,8 +97,6 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 			switch (fldField.FieldType) {
 				case FieldType.Char:
 				case FieldType.NChar:
-				// Double takes a size in parentheses like fixed strings. A missing size becomes 1.
-				case FieldType.Float:
 					bufferOutput.Append(_dataFactory.TypeConverter.GetTypeName(fldField.FieldType));
 					bufferOutput.Append("(");
 					bufferOutput.Append(fldField.Size ?? 1);
