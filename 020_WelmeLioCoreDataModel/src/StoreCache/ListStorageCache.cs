@@ -89,14 +89,13 @@ namespace WelmeLio.Core.Data.Model.StoreCache
         {
             if (!_bAllFetched)
             {
-                // Set before the fetch, so if the fetch throws, it is not retried and the cache
-                // stays partial.
-                _bAllFetched = true;
-
                 foreach (TItem item in _listStorage.FetchAll())
                 {
                     _dictCache[item.ID] = item;
                 }
+
+                // Set after the fetch, so if the fetch throws, the next full fetch tries again.
+                _bAllFetched = true;
             }
         }
         #endregion

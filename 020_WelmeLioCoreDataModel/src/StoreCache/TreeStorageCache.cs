@@ -16,8 +16,8 @@ namespace WelmeLio.Core.Data.Model.StoreCache
         private readonly ITreeStorage<TID, TItem> _treeStorage;
         private readonly Dictionary<TID, TItem> _dictCache = new Dictionary<TID, TItem>();
         /// <summary>
-        /// Set before the full fetch runs, so the store's FetchAll is called at most once per cache
-        /// instance, even if that enumeration throws.
+        /// Set once the full fetch has run, so the store's FetchAll is called once per cache
+        /// instance, or again if that enumeration threw.
         /// </summary>
         private bool _bAllFetched;
 
@@ -167,15 +167,15 @@ namespace WelmeLio.Core.Data.Model.StoreCache
         {
             if (!_bAllFetched)
             {
-                //We only ever do it once.
-                _bAllFetched = true;
-
                 // Replaces entries already fetched singly, so the full-fetch versions win.
                 foreach (TItem itmFull in _treeStorage.FetchAll())
                 {
                     //All items in the FetchAll() call will be cached.
                     _dictCache[itmFull.ID] = itmFull;
                 }
+
+                //We only ever do it once.
+                _bAllFetched = true;
             }
         }
     }
