@@ -178,6 +178,16 @@ namespace MVVM.Tests
         }
 
         [Fact]
+        public void UnreadViewTakesInASourceAddOnce()
+        {
+            var models = new SyncableIndexed<string>(new[] { "a" });
+            var view = new MMVCollection<string>(models);
+            models.Add("b");
+            Assert.Equal(2, view.Count);
+            Assert.Equal("b", view[1]);
+        }
+
+        [Fact]
         public void SettingSeveralChecksRaisesOneCheckChange()
         {
             var models = new SyncableIndexed<string>(new[] { "a", "b", "c" });

@@ -360,9 +360,13 @@ namespace WelmeLio.Core.MVVM.ViewModel
 			{
 				case CollectionChangeAction.Added:
 				{
-					// The pending rebuild must run first, otherwise the incoming index would be
-					// applied to a stale list; no Reset is raised because an Add event follows.
-					this.Refresh_Check(false);
+					// A pending rebuild reads the source with the new item already in it, so it
+					// raises Reset and the item is not inserted again.
+					if (_bRefreshView)
+					{
+						this.Refresh_Check(true);
+						break;
+					}
 
 					//AddItem
 					TModelView tModelView =
@@ -406,7 +410,13 @@ namespace WelmeLio.Core.MVVM.ViewModel
 					int intNewLocation =
 						-1;
 
-					this.Refresh_Check(false);
+					// A pending rebuild reads the source already moved, so the move is not
+					// applied again.
+					if (_bRefreshView)
+					{
+						this.Refresh_Check(true);
+						break;
+					}
 					// When filtered, both locations stay -1 and the move is skipped, because
 					// source indexes do not map to view indexes.
 					if (this.Filter_IsFiltered())
