@@ -60,6 +60,12 @@ namespace WebIO.Tests
         }
 
         [Fact]
+        public void PercentEscapeTakesTwoHexDigits()
+        {
+            Assert.Equal("a=b&c d", new URLTextDecoder().Decode("a%3Db%26c+d"));
+        }
+
+        [Fact]
         public void ParagraphsParsedFromTextLeaveNoTagOpen()
         {
             var parser = new HTMLParserText();

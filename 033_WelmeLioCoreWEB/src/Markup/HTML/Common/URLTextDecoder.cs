@@ -4,8 +4,8 @@ using System.Text;
 namespace WelmeLio.Core.WEB.Markup.HTML.Common
 {
     /// <summary>
-    /// Decodes percent-encoded text with a small state machine; "+" becomes a space, and hex digits
-    /// after "%" collect until a non-hex character or another "%" ends the escape.
+    /// Decodes percent-encoded text with a small state machine; "+" becomes a space, and up to two
+    /// hex digits after "%" make one character.
     /// </summary>
     public class URLTextDecoder
     {
@@ -103,8 +103,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
 
 
         /// <summary>
-        /// Each escape is one run of hex digits, with no limit of two digits: "%41" gives 'A',
-        /// while "%263A" gives the single character U+263A.
+        /// Each escape takes at most two hex digits: "%41" gives 'A', while "%263A" gives "&3A".
         /// </summary>
         private bool ProcessSymbolNumeric(char cProcess)
         {
@@ -133,10 +132,15 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
                 case 'e':
                 case 'f':
                     _sbSymbol.Append(cProcess);
+                    if (_sbSymbol.Length == 2)
+                    {
+                        // The second digit ends the escape; what follows is text again.
+                        _charProcDelegate = ProcessText;
+                        return AppendSymbolBuffer();
+                    }
                     break;
                 case '%':
-                    // A second "%" ends the current escape and stays in hex mode, so "%41%42"
-                    // decodes to "AB".
+                    // A "%" after a single digit ends that escape and starts the next one.
                     return AppendSymbolBuffer();
                 default:
                     // A non-hex character ends the escape; it is copied as a literal, and decoding
@@ -178,8 +182,7 @@ namespace WelmeLio.Core.WEB.Markup.HTML.Common
         }
 
         /// <summary>
-        /// Builds the value four bits per digit and keeps only the low 16 bits, so runs longer than
-        /// four digits wrap when cast to char.
+        /// Builds the value four bits per digit from the one or two digits collected.
         /// </summary>
         private char GetSymbolBuffer()
         {
