@@ -112,5 +112,12 @@ namespace Foundation.Tests
 
             Assert.Equal(7, slot.Main.Count);
         }
+
+        [Fact]
+        public void NullAccessorSetValueGivesBackTheTarget()
+        {
+            var item = new Item { Name = "a" };
+            Assert.Same(item, JSON.AccessorCache.CreateNullAccessor(typeof(int)).SetValue(item, 1));
+        }
     }
 }

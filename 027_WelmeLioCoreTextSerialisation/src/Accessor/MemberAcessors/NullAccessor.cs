@@ -9,8 +9,8 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor.MemberAcessors
         {
         #region Private Members and Constructor
         /// <summary>
-        /// Stands in where no real member exists. Every operation is a no-op that returns null, and
-        /// it always reports itself read-only.
+        /// Stands in where no real member exists. Every operation is a no-op: reads return null,
+        /// setters return the target unchanged, and it always reports itself read-only.
         /// </summary>
         private readonly ObjectAccessorCache _accessorCache;
         private readonly TypeMeta _typeMeta;
@@ -39,14 +39,13 @@ namespace WelmeLio.Core.Text.Serialisation.Accessor.MemberAcessors
             { return null; }
 
         /// <summary>
-        /// Returns null rather than the target, unlike MemberAccessor on a read-only member, which
-        /// returns the target.
+        /// Returns the target, like MemberAccessor on a read-only member.
         /// </summary>
         public object SetValue(object objTarget, object objValue)
-            { return null; }
+            { return objTarget; }
 
         public object SetValueConvert(object objTarget, object objValue)
-            { return null; }
+            { return objTarget; }
 
         public object EnterValue(object objTarget)
             { return null; }

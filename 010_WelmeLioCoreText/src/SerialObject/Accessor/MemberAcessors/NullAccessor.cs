@@ -57,12 +57,12 @@ namespace WelmeLio.Core.Text.SerialObject.Accessor.MemberAcessors
 
     public object SetValue(object objTarget, object objValue)
     {
-      return null;
+      return objTarget;
     }
 
     public object SetValueConvert(object objTarget, object objValue)
     {
-      return null;
+      return objTarget;
     }
 
     public object EnterValue(object objTarget)
