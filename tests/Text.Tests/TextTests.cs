@@ -119,5 +119,14 @@ namespace Text.Tests
 
 			Assert.Equal(7, slot.Main.Count);
 		}
+
+		[Fact]
+		public void ObjectValidator_ChecksAPublicProperty()
+		{
+			var validator = new WelmeLio.Core.Text.Validation.ObjectValidator<Holder>();
+			validator.Rules.AddField("Main", new WelmeLio.Core.Text.Validation.GenericValidators.NotNullValidator());
+
+			Assert.Equal(1, validator.Validate(new Holder()));
+		}
 	}
 }
