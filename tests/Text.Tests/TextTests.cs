@@ -82,6 +82,17 @@ namespace Text.Tests
 		}
 
 		[Fact]
+		public void LogMemory_OneLineAddedCountsOne()
+		{
+			var log = new WelmeLio.Core.Text.TextFile.LogMemory();
+			int lines = -1;
+			log.Changed += (sender, change) => lines = change.NumberLines;
+			log.WriteLine("one");
+
+			Assert.Equal(1, lines);
+		}
+
+		[Fact]
 		public void Json_UntypedDecodeKeepsABareWordAsText()
 		{
 			Assert.Equal("auto", WelmeLio.Core.Text.SerialObject.SerialJSON.JSON.Decode("auto"));

@@ -66,8 +66,8 @@ namespace WelmeLio.Core.Text.TextFile
     }
     protected override void OnAddLines(StringCollection scNewLines)
     {
-      // The new lines run from this index to Count-1; with no lines the last index comes out below
-      // the first.
+      // The new lines run from this index up to, but not including, Count, as LastLine is
+      // exclusive.
       int nFirstLine = alLines.Count;
 
       foreach(string strLine in scNewLines)
@@ -75,7 +75,7 @@ namespace WelmeLio.Core.Text.TextFile
         alLines.Add(strLine);
       }
 
-      OnChanged(TextSourceChange.Action.Added, nFirstLine, alLines.Count-1);
+      OnChanged(TextSourceChange.Action.Added, nFirstLine, alLines.Count);
     }
     protected virtual void OnChanged(TextSourceChange.Action actChange, int nFirstLine, int nLastLine)
     {
