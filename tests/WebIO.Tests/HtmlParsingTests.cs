@@ -1,4 +1,6 @@
 using System.IO;
+using WelmeLio.Core.Text.Format.MarkDown.Editing;
+using WelmeLio.Core.Text.Format.MarkDown.Editing.Constant;
 using WelmeLio.Core.Text.Format.Shared;
 using WelmeLio.Core.WEB.Markup.HTML.Common;
 using WelmeLio.Core.WEB.Markup.HTML.Document;
@@ -45,6 +47,15 @@ namespace WebIO.Tests
             string markDown = MarkDownMarkup.Convert("- a\n\n- b\n");
 
             Assert.Equal("<ul><li>a</li><li>b</li></ul>", MarkDownMarkup.ToHtml(markDown));
+        }
+
+        [Fact]
+        public void RuleAddedAfterAParagraphStaysARule()
+        {
+            var text = new System.Text.StringBuilder("Hello");
+            MarkDownEdit.Apply(text, 5, 0, MarkDownEditKind.Rule, out _, out _);
+
+            Assert.Equal("Hello\n\n---\n", text.ToString());
         }
 
         [Fact]

@@ -40,6 +40,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
         private bool _tightNext;
         private bool _suppressGap;
         private bool _forceGap;
+        private bool _paragraphEnded;
         private bool _markerPending;
         private readonly StringBuilder _inline = new StringBuilder();
 
@@ -78,7 +79,8 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
 
         /// <summary>
         /// Collapse blank block lines. With it off, blocks keep loose spacing.
-        /// Blank lines around raw markup blocks are never collapsed.
+        /// Blank lines around raw markup blocks, and after a paragraph that a
+        /// paragraph or rule follows, are never collapsed.
         /// </summary>
         public bool Compact
         {
@@ -169,6 +171,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
             _tightNext = false;
             _suppressGap = false;
             _forceGap = false;
+            _paragraphEnded = false;
             _markerPending = false;
             _inCode = false;
             _inTable = false;
@@ -367,6 +370,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
 
         private void OpenFlow(int headingLevel)
         {
+            _forceGap |= _compact && _paragraphEnded && headingLevel == 0;
             BeginBlock(_tightNext);
             _headingLevel = headingLevel;
         }
@@ -374,6 +378,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
         private void CloseFlow()
         {
             FlushPending(false);
+            _paragraphEnded = _headingLevel == 0;
             _headingLevel = 0;
             _tightNext = false;
         }
@@ -633,6 +638,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
 
         private void WriteThematic()
         {
+            _forceGap |= _compact && _paragraphEnded;
             BeginBlock(_tightNext);
             WriteContentLine(LinePrefix(false), "---");
         }
@@ -654,6 +660,7 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
             _suppressGap = false;
             _tightNext = false;
             _headingLevel = 0;
+            _paragraphEnded = false;
         }
 
         private void WriteText(string text)
@@ -827,8 +834,9 @@ namespace WelmeLio.Core.Text.Format.MarkDown.Formatting
             {
                 WriteNewLine();
             }
-            // In tight or compact mode the blank line is skipped unless a raw markup block forced
-            // it. This keeps the separation that raw blocks need to re-parse as blocks.
+            // In tight or compact mode the blank line is skipped unless a raw markup block, or a
+            // paragraph or rule after a paragraph, forced it. This keeps the separation that these
+            // blocks need to re-parse as blocks.
             if (tight || _compact)
             {
                 if (!_forceGap)
