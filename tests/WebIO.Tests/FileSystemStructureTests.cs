@@ -38,6 +38,17 @@ namespace WebIO.Tests
         }
 
         [Fact]
+        public void CompareKeepsEntriesDifferingAtTheSamePlace()
+        {
+            var output = new TreeRoot();
+            var comparer = new Comparer { RelationShip = Comparer.Difference.Different };
+
+            comparer.Compare(output, new TreeRoot("a.txt", "b.txt", "d.txt"), new TreeRoot("a.txt", "c.txt", "d.txt"));
+
+            Assert.Equal(new[] { "b.txt", "c.txt" }, output.Files.Select(f => f.Name).ToArray());
+        }
+
+        [Fact]
         public void MoveRenameAndReAddKeepADirectoryAndItsChildren()
         {
             var root = new TreeRoot("a.txt", "b.txt");

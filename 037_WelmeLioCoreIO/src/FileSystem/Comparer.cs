@@ -249,8 +249,8 @@ namespace WelmeLio.Core.IO.FileSystem
 					
 					// fileLeft & fileRight copies are to limit off range exceptions
 					fileL			= dirLeft.Files[iBegL];
-					// Both sides advance together, so iBegL and iEndR always hold the same value
-					// at this point.
+					// Both sides advance together unless an unmatched item held one back, so
+					// iBegL and iEndR need not hold the same value at this point.
 					fileR			= dirRight.Files[iEndR];
 					
 					// Initial match
@@ -334,9 +334,43 @@ namespace WelmeLio.Core.IO.FileSystem
 						fileRight		= fileR;
 						bMatch			= true;
 					}
+					// No match, the left sorts first so has no match on the right
+					else if (string.Compare(fileL.Name, fileR.Name, true) < 0)
+					{
+						if (fileL.IsDirectory() == false)
+						{
+							dFound		+= ProcessFile(dirDest, fileL, null);
+						}
+						else
+						{
+							Directory	dirNew		= (Directory)fileL.Clone();
+							dirDest.Files.Add(dirNew);
+							dFound += IterateDirectory(dirNew, (Directory)fileL, null);
+						}
+
+						// The right item is compared again with the next left one
+						--iEndR;
+					}
+					// No match, the right sorts first so has no match on the left
+					else
+					{
+						if (fileR.IsDirectory() == false)
+						{
+							dFound		+= ProcessFile(dirDest, null, fileR);
+						}
+						else
+						{
+							Directory	dirNew		= (Directory)fileR.Clone();
+							dirDest.Files.Add(dirNew);
+							dFound += IterateDirectory(dirNew, null, (Directory)fileR);
+						}
+
+						// The left item is compared again with the next right one
+						--iBegL;
+					}
 					
-					// Unmatched pairs with no forward or backward match are skipped and never
-					// reach the output.
+					// Unmatched items with no forward or backward match went out alone above;
+					// only matched pairs reach this.
 					if (bMatch == true)
 					{
 						// If matching directories, recurse
@@ -362,8 +396,9 @@ namespace WelmeLio.Core.IO.FileSystem
 
 					// Step both sides
 					++iBegL;
-					// Both cursors step together; the loop ends at the shorter list, and trailing
-					// items of the longer one are handled after it.
+					// Both cursors step together, unless an unmatched item held one back; the loop
+					// ends at the shorter list, and trailing items of the longer one are handled
+					// after it.
 					++iEndR;
 				}
 

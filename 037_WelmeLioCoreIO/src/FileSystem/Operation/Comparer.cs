@@ -179,8 +179,9 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 				bool bBeenProcessed = false;
 				FileRecord fileLeftRunner = dirLeft.Files[0];
 				FileRecord fileRightRunner = dirRight.Files[0];
-				// Both indexes advance together, and the loop stops when either side runs out, so
-				// entries past the shorter side are handled after the loop.
+				// Both indexes advance together, unless an unmatched entry holds the other side back,
+				// and the loop stops when either side runs out, so entries past the shorter side are
+				// handled after the loop.
 				for (; x < nLeftCount && y < nRightCount; x++, y++)
 				{
 					FileRecord fileLeft = dirLeft.Files[x];
@@ -239,8 +240,34 @@ namespace WelmeLio.Core.IO.FileSystem.Operation
 						fileRightRunner = fileRight;
 						bBeenProcessed = true;
 					}
-					// A mismatch with neither runner name matching is skipped, so neither entry
-					// adds anything.
+					else if (String.Compare(fileLeft.Name, fileRight.Name) < 0)//No runner match, the left sorts first so has no match on the right
+					{
+						if (fileLeft.IsDirectory() == true)
+						{
+							DirectoryRecord _dirClone = (DirectoryRecord)fileLeft.Clone();
+							dirDest.Files.Add(_dirClone);
+							nModifications += IterateDirectory(_dirClone, (DirectoryRecord)fileLeft, null);
+						} else {
+							nModifications += ProcessFile(dirDest, fileLeft, null);
+						}
+						// The right entry is compared again with the next left one.
+						y--;
+					}
+					else//No runner match, the right sorts first so has no match on the left
+					{
+						if (fileRight.IsDirectory() == true)
+						{
+							DirectoryRecord _dirClone = (DirectoryRecord)fileRight.Clone();
+							dirDest.Files.Add(_dirClone);
+							nModifications += IterateDirectory(_dirClone, null, (DirectoryRecord)fileRight);
+						} else {
+							nModifications += ProcessFile(dirDest, null, fileRight);
+						}
+						// The left entry is compared again with the next right one.
+						x--;
+					}
+					// A mismatch with neither runner name matching has gone out alone above, so
+					// only matched pairs are compared here.
 					if (bBeenProcessed == true)
 					{
 						if(fileLeft.IsDirectory() == true)
