@@ -35,6 +35,21 @@ namespace WinForms.Tests
         }
 
         /// <summary>
+        /// Undo puts back the value a cell had before a capture in which it was changed twice.
+        /// </summary>
+        [Fact]
+        public void CellChangedTwiceComesBackToItsFirstValueOnUndo()
+        {
+            Table table = TableExtensions.LoadCSVFile(WinFormsTests.WriteTemp("Name\na\nb\n"));
+
+            table.BeginCapture();
+            table[1, 0] = "x";
+            table[1, 0] = "y";
+            table.EndCapture().ReverseChanges();
+            Assert.Equal("ab", Names(table));
+        }
+
+        /// <summary>
         /// Removing a column's only filter by its index shows every row again, as removing it by value does.
         /// </summary>
         [Fact]

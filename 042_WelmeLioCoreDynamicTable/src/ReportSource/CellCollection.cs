@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.DynamicTable.Events;
 using WelmeLio.Core.DynamicTable.Interfaces;
@@ -214,14 +215,14 @@ namespace WelmeLio.Core.DynamicTable.ReportSource
 
 		/// <summary>
 		/// Applies captured values like _Add: null deletes, equal values are skipped, other changes
-		/// count and raise events.
+		/// count and raise events. Newest first, so a cell captured twice ends at its oldest value.
 		/// </summary>
 		public void CaptureApply(CellCapture ccSource)
 		{
 			object objOldValue = null;
 			bool bIsNew;
 
-			foreach (CellCapture.Cell cellTest in ccSource)
+			foreach (CellCapture.Cell cellTest in Enumerable.Reverse(ccSource))
 			{
 				if (cellTest.Value != null)
 				{

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace WelmeLio.Core.DynamicTable.ReportSource.Capture
 {
   /// <summary>
-  /// Ordered list of cell IDs with their prior values, replayed in insertion order; duplicates of
-  /// one ID are kept.
+  /// Ordered list of cell IDs with their prior values, replayed newest first; duplicates of one ID
+  /// are kept.
   /// </summary>
   internal class CellCapture : IEnumerable<CellCapture.Cell>
   {
