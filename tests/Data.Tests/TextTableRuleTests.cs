@@ -287,6 +287,17 @@ public class TextTableRuleTests
     }
 
     [Fact]
+    public void CellChangedTwiceIsUndoneToItsFirstValue()
+    {
+        var (table, name, _) = MakeTable(("a", "1"), ("b", "2"));
+        table.BeginCapture();
+        table[1, name] = "x";
+        table[1, name] = "y";
+        table.EndCapture().ReverseChanges();
+        Assert.Equal("ab", Names(table, name));
+    }
+
+    [Fact]
     public void SeveralRowDeletesAreUndoneInPlace()
     {
         var (table, name, key) = MakeTable(("a", "1"), ("b", "2"), ("c", "3"), ("d", "4"), ("e", "5"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using WelmeLio.Core.Collections.IDCollection;
 using WelmeLio.Core.TextTable.Storage.Shared.Interface;
@@ -186,7 +187,8 @@ namespace WelmeLio.Core.TextTable.Storage.TextStoreEditable
         //
         public void CaptureApply(IEditCaptureInt ccSource)
         {
-            foreach (CellRec cRec in ccSource.CellChanges())
+            // Newest first, so a cell captured twice ends at the value it had before the first.
+            foreach (CellRec cRec in Enumerable.Reverse(ccSource.CellChanges()))
             {
                 string strOld;
                 // An empty value in the capture means delete, and deleting a missing cell raises
