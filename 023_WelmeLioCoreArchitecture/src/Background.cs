@@ -306,8 +306,7 @@ namespace WelmeLio.Core.Architecture
             // is never queued.
             Monitor<TParameter, TResult>        monitor = new Monitor<TParameter, TResult>( null, paramIn );
 
-            // Errors are logged and stored on the monitor instead of being rethrown, so the caller
-            // only sees the result and never the exception.
+            // Errors are logged and stored on the monitor, then rethrown to the caller.
             try
             {
                 monitor.TaskStarted();
@@ -320,9 +319,9 @@ namespace WelmeLio.Core.Architecture
             {
                 AppLog.Output.WriteError( "Executing task '" + action + "'.", "Embedded Task", expError );
                 monitor.TaskComplete( expError );
+                throw;
             }
 
-            // After a failure this is whatever the monitor holds as the result, not an exception.
             return monitor.Result;
         }
         #endregion

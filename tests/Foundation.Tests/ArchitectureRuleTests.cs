@@ -31,12 +31,11 @@ namespace Foundation.Tests
             public void Abandon() { }
         }
 
-        [Theory]
-        [InlineData(21, 42)]
-        [InlineData(-1, 0)]
-        public void RunExecutesTheActionOnTheCallingThreadAndSwallowsItsError(int input, int expected)
+        [Fact]
+        public void RunExecutesTheActionOnTheCallingThreadAndRethrowsItsError()
         {
-            Assert.Equal(expected, Background.Messenger.Run<Doubler, int, int>(input));
+            Assert.Equal(42, Background.Messenger.Run<Doubler, int, int>(21));
+            Assert.Throws<InvalidOperationException>(() => Background.Messenger.Run<Doubler, int, int>(-1));
         }
 
         [Fact]
