@@ -15,6 +15,12 @@ namespace AppCore.Tests
             Assert.Equal("P", commandLine.GetOptionValue("O"));
         }
 
+        [Fact]
+        public void CmdLineParsedRepeatedOptionKeepsLastValue()
+        {
+            Assert.Equal("2", new CmdLineParsed(new[] { "/a:1", "/A:2" }).GetOptionValue("a"));
+        }
+
         [Theory]
         [InlineData("/S")]
         [InlineData("/S:")]

@@ -107,9 +107,8 @@ namespace WelmeLio.ApplicationCore.Boot.Local
 				Match m = rexOpt.Match(astrArgs[ii]);
 				if (m.Success)
 				{
-					// Dictionary.Add throws on a repeated option name, compared
-					// case-insensitively, so "/a:1 /A:2" fails construction.
-					_dictOptions.Add(m.Groups["opt"].Value, m.Groups["value"].Value);
+					// A repeated option name, compared case-insensitively, keeps its last value.
+					_dictOptions[m.Groups["opt"].Value] = m.Groups["value"].Value;
 				}
 				else
 				{

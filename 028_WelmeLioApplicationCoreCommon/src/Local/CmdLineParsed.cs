@@ -85,9 +85,8 @@ namespace WelmeLio.ApplicationCore.Common.Local
 
                 if(mtLook.Success)
                 {
-                    // Dictionary.Add throws on a repeated option name, ignoring case, so a
-                    // duplicate option fails construction.
-                    _dictOptions.Add(mtLook.Groups["opt"].Value, mtLook.Groups["value"].Value);
+                    // A repeated option name, ignoring case, keeps its last value.
+                    _dictOptions[mtLook.Groups["opt"].Value] = mtLook.Groups["value"].Value;
                 }
                 else
                 {
