@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using WelmeLio.Core.ActionUndoStructure;
 using WelmeLio.Core.ActionUndoStructure.Interfaces;
@@ -73,6 +74,13 @@ namespace Foundation.Tests
             Assert.True(temperature != null);
             Assert.False(new Length<WelmeLio.Core.Measurement.Distance.Units.Metric.Meter>(2).Equals("2"));
             Assert.True(LengthHelper.FromUnits(2, "cm").EqualsUnit(LengthHelper.FromUnits(2, "cm")));
+        }
+
+        [Fact]
+        public void EqualMeasurementsShareAHashSetEntry()
+        {
+            Assert.Single(new HashSet<object> { LengthHelper.FromUnits(2, "m"), LengthHelper.FromUnits(200, "cm"), LengthHelper.FromUnits(2, "m") });
+            Assert.Single(new HashSet<object> { new Temperature<Celsius>(20), new Temperature<Celsius>(20) });
         }
     }
 }

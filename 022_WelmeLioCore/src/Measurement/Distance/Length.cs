@@ -78,7 +78,9 @@ public class Length<T> : ILength, ICloneable
 
 	public override int GetHashCode()
 	{
-		return _dblValue.GetHashCode() ^ _tUnit.GetHashCode();
+		// Equal lengths can differ in unit and by up to LengthHelper.TOLERANCE, so neither value
+		// nor unit can go into the hash.
+		return 0;
 	}
 
 	/// <summary>

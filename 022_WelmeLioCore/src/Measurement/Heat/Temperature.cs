@@ -76,7 +76,9 @@ public class Temperature<T> : ITemperature
 
 	public override int GetHashCode()
 	{
-		return _dblValue.GetHashCode() ^ _tUnit.GetHashCode();
+		// Equal temperatures can differ in unit and by up to TOLERANCE, so neither value nor unit
+		// can go into the hash.
+		return 0;
 	}
 
 	/// <summary>
