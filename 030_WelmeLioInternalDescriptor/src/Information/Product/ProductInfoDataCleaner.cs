@@ -28,13 +28,13 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         /// <summary>
         /// representative icon image of the program
         /// </summary>
-        public System.Drawing.Image Icon
+        public System.Windows.Media.ImageSource Icon
         {
             // The getter has no backing field, so each read of Icon evaluates the resource lookup
             // again rather than reusing an earlier result. A caller that draws the icon
             // repeatedly, such as an installer list, can keep one reference instead of reading the
             // property each time.
-            get => Properties.Resources.PROD_DATA_CLNR;
+            get => Helper.ResourceHelper.LoadImage("PROD_DATA_CLNR");
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using WelmeLio.Internal.Descriptor.Interface;
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 
 namespace WelmeLio.Internal.Descriptor.Information.Product
 {
@@ -27,11 +28,10 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
             get { return "Complementing Garridor CSV Editor, an application that automates cleaning, processing and converting large CSV and data files."; }
         }
 
-        public Image Icon
+        public ImageSource Icon
         {
-            // Each read returns whatever the generated resource property returns; nothing is
-            // cached in this class.
-            get { return Properties.Resources.PROD_DATA_CLNR; }
+            // Each read loads the image again; nothing is cached in this class.
+            get { return ResourceHelper.LoadImage("PROD_DATA_CLNR"); }
         }
 
         public string ProductPath

@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -12,7 +13,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Code => "DATA-EDIT";
         public string Name => "Garridor Data Edit";
         public string Description => "A new modern CSV Editor - the ultimate CSV and tabular text editor. Packed with powerful tools, it can open, edit and export any format of delimited text.";
-        public Image Icon => Resources.PROD_DATA_EDIT;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_DATA_EDIT");
         public string ProductPath => $"GarridorDataEdit";
         public string OnlineHome => "Products/GarridorDataEdit";
     }

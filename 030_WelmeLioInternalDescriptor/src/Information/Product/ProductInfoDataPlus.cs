@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -13,7 +14,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Code => "DATA-PLUS";
         public string Name => "Garridor Data Plus";
         public string Description => "";
-        public Image Icon => Resources.PROD_DATA_TOOL;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_DATA_TOOL");
         public string ProductPath => "GarridorDataPlus";
         public string OnlineHome => "Products/GarridorDataPlus";
     }

@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -13,7 +14,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Code => "DATA-CLNR";
         public string Name => "Garridor Data Stream";
         public string Description => "Complementing Garridor Data Edit, an application that automates cleaning, processing and converting large CSV and data files.";
-        public Image Icon => Resources.PROD_DATA_CLNR;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_DATA_CLNR");
         public string ProductPath => $"GarridorDataStream";
         public string OnlineHome => "Products/GarridorDataStream";
     }

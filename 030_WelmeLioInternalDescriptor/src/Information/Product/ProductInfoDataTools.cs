@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -17,7 +18,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         /// for an empty string.
         /// </summary>
         public string Description => "";
-        public Image Icon => Resources.PROD_DATA_TOOL;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_DATA_TOOL");
         public string ProductPath => $"GarridorDataTools";
         public string OnlineHome => "Products/GarridorDataTools";
     }

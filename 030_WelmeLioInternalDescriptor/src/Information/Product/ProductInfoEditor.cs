@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -12,7 +13,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Code => "EDITR";
         public string Name => "Garridor CSV Editor";
         public string Description => "CSV File Editor to edit, view, sort and clean data.";
-        public Image Icon => Resources.PROD_EDITR;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_EDITR");
         public string ProductPath => $"GarridorEditor";
         public string OnlineHome => "Products/GarridorEditor";
     }

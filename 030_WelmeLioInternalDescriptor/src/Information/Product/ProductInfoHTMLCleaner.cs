@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -15,7 +16,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Code => "HTML-CLNR";
         public string Name => "Garridor HTML Cleaner";
         public string Description => "A utility to process and clean HTML documents, based on configurable rules. Perfect for Blogs and Content Management Systems like SharePoint.";
-        public Image Icon => Resources.PROD_HTML_CLNR;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_HTML_CLNR");
         public string ProductPath => $"GarridorHTMLCleaner";
         public string OnlineHome => "Products/GarridorHTMLCleaner";
     }

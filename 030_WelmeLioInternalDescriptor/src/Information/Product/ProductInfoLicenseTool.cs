@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -13,7 +14,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         public string Code => "UTIL-LIC";
         public string Name => "Garridor License Tool";
         public string Description => "A utility to help with licensing issues.";
-        public Image Icon => Resources.PROD_UTIL_LIC;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_UTIL_LIC");
         public string ProductPath => $"GarridorLicenseTool";
         public string OnlineHome => "Products/GarridorLicenseTool";
     }

@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -15,7 +16,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         /// Passed through token resolution, so any token markup in this text is expanded.
         /// </summary>
         public string Description => "A powerful tool for renaming many files in one go, using rules like search/replace and MP3/image tags.";
-        public Image Icon => Resources.PROD_RENAM;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_RENAM");
         public string ProductPath => $"GarridorRenamer";
         public string OnlineHome => "Products/GarridorRenamer";
     }

@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -16,7 +17,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         /// it.
         /// </summary>
         public string Description => "A fully featured, syntax highlighting, editor for VisualFiles scripts.";
-        public Image Icon => Resources.PROD_VF_SCPTED;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_VF_SCPTED");
         public string ProductPath => $"VisualFilesScriptEditor";
         public string OnlineHome => "Products/VisualFilesScriptEditor";
     }

@@ -1,4 +1,5 @@
-using System.Drawing;
+using System.Windows.Media;
+using WelmeLio.Internal.Descriptor.Helper;
 using WelmeLio.Internal.Descriptor.Interface;
 using WelmeLio.Internal.Descriptor.Properties;
 
@@ -16,7 +17,7 @@ namespace WelmeLio.Internal.Descriptor.Information.Product
         /// Passed through token resolution before display.
         /// </summary>
         public string Description => "A utility to store 100's or 1000's of web links. With automatic filing, perfect for organizing and consolidating link collections, and for Internet-based research.";
-        public Image Icon => Resources.PROD_LINKR;
+        public ImageSource Icon => ResourceHelper.LoadImage("PROD_LINKR");
         public string ProductPath => $"GarridorWEBLynx";
         public string OnlineHome => "Products/GarridorWEBLynx";
     }
