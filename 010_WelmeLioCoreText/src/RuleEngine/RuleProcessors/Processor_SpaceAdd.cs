@@ -41,6 +41,12 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
             {
                 foreach (char cVal in strSource)
                 {
+                    // After and Around both put a space after the punctuation once the next character
+                    // is seen, unless that one is a space, so none goes at the end of the string.
+                    if (_pExpWhere != Rule.Placement.Before && cVal != ' ' && sbTemp.Length > 0 && char.IsPunctuation(sbTemp[sbTemp.Length - 1]))
+                    {
+                        sbTemp.Append(' ');
+                    }
                     if (char.IsPunctuation(cVal))
                     {
                         // Adds the leading space unless one is already there or this is the first
@@ -50,12 +56,6 @@ namespace WelmeLio.Core.Text.RuleEngine.RuleProcessors
                             sbTemp.Append(' ');
                         }
                         sbTemp.Append(cVal);
-                        // After and Around both put a space after the punctuation, even at the end
-                        // of the string.
-                        if (_pExpWhere != Rule.Placement.Before)
-                        {
-                            sbTemp.Append(' ');
-                        }
                     }
                     else
                         sbTemp.Append(cVal);
