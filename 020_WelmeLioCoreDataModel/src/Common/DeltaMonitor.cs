@@ -38,7 +38,7 @@ namespace WelmeLio.Core.Data.Model.Common
         {
             DeltaChange change;
 
-            // Empty input means everything is gone: Delete if times were held, otherwise None. The
+            // Empty input means everything is gone: Clear if times were held, otherwise None. The
             // state is then reset.
             if (changeTrack.IsNullOrEmpty())
             {
