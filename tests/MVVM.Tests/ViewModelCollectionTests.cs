@@ -188,6 +188,20 @@ namespace MVVM.Tests
         }
 
         [Fact]
+        public void ViewResetsBeforeASourceRemoveOverAPendingRebuild()
+        {
+            var view = new MMVCollection<string>(new SyncableIndexed<string>(new[] { "a", "b" }));
+            Assert.Equal(2, view.Count);
+            var models = new SyncableIndexed<string>(new[] { "x", "y" });
+            view.ObservableSource = models;
+            var actions = new List<string>();
+            view.CollectionChanged += (s, e) => actions.Add(e.Action.ToString());
+            models.RemoveAt(1);
+            Assert.Equal("Reset,Remove", string.Join(",", actions));
+            Assert.Equal("x", view[0]);
+        }
+
+        [Fact]
         public void SettingSeveralChecksRaisesOneCheckChange()
         {
             var models = new SyncableIndexed<string>(new[] { "a", "b", "c" });

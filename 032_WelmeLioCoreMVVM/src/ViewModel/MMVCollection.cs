@@ -450,7 +450,9 @@ namespace WelmeLio.Core.MVVM.ViewModel
 
 				case CollectionChangeAction.Removing:
 				{
-					this.Refresh_Check(false);
+					// A pending rebuild reads the source with the item still in it, so it raises
+					// Reset and the removal below follows it.
+					this.Refresh_Check(true);
 
 					//Remove
 					int intRemovedLocation =
