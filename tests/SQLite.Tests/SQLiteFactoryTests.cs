@@ -89,6 +89,14 @@ namespace SQLite.Tests
         }
 
         [Fact]
+        public void DecimalFieldDefinitionWithoutPrecisionHasNoSize()
+        {
+            var field = new WelmeLio.Core.Data.Schema.Structure.Table().Fields.Add("Price");
+            field.FieldType = WelmeLio.Core.Data.Schema.Shared.FieldType.Decimal;
+            Assert.Equal("Decimal NULL", new SQLiteDataObjectFactory().FormatterField.FieldDefinition(field));
+        }
+
+        [Fact]
         public void NullableRowGetterReturnsTheStoredValue()
         {
             var table = new DataTable();

@@ -119,12 +119,16 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 					break;
 				case FieldType.Decimal:
 					bufferOutput.Append(_dataFactory.TypeConverter.GetTypeName(fldField.FieldType));
-					bufferOutput.Append("(");
-					// A null precision or scale appends nothing, which leaves text such as "(,)".
-					bufferOutput.Append(fldField.NumericPrecision);
-					bufferOutput.Append(",");
-					bufferOutput.Append(fldField.NumericScale);
-					bufferOutput.Append(")");
+					// A null precision leaves the bare type name, and a null scale leaves "(precision)".
+					if (fldField.NumericPrecision.HasValue) {
+						bufferOutput.Append("(");
+						bufferOutput.Append(fldField.NumericPrecision);
+						if (fldField.NumericScale.HasValue) {
+							bufferOutput.Append(",");
+							bufferOutput.Append(fldField.NumericScale);
+						}
+						bufferOutput.Append(")");
+					}
 					break;
 				default:
 					bufferOutput.Append(_dataFactory.TypeConverter.GetTypeName(fldField.FieldType));
