@@ -29,6 +29,19 @@ namespace WelmeLio.Core.Data.FactorySql
             get { return "@"; }
         }
 
+        /// <summary>
+        /// Binary literals take the 0x form, such as 0x0AFF.
+        /// </summary>
+        public override string BinaryPrefix
+        {
+            get { return "0x"; }
+        }
+
+        public override string BinarySuffix
+        {
+            get { return string.Empty; }
+        }
+
         public override bool UseIdentityCommand
         {
             get { return _bUseIdentityCommand; }

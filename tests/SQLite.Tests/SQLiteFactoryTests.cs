@@ -81,6 +81,12 @@ namespace SQLite.Tests
         }
 
         [Fact]
+        public void ByteArrayLiteralIsABlob()
+        {
+            Assert.Equal("X'0AFF'", new SQLiteDataObjectFactory().FormatterValue.ToValue(new byte[] { 0x0A, 0xFF }));
+        }
+
+        [Fact]
         public void FloatFieldDefinitionHasNoSize()
         {
             var field = new WelmeLio.Core.Data.Schema.Structure.Table().Fields.Add("Rate");

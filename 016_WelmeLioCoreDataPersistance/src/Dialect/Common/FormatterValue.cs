@@ -234,15 +234,17 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 		}
 
 		/// <summary>
-		/// Bytes become uppercase hex pairs with no quotes or prefix, so { 0x0A, 0xFF } gives 0AFF.
-		/// An empty array gives empty text.
+		/// Bytes become uppercase hex pairs inside the dialect's binary prefix and suffix, so
+		/// { 0x0A, 0xFF } gives X'0AFF', or 0x0AFF for SQL Server. An empty array gives X'' or 0x.
 		/// </summary>
 		private void FormatBytes(StringBuilder stringBuilder, object objSource) {
 			var arrBytes = objSource as byte[];
 			if (arrBytes != null) {
+				stringBuilder.Append(this._dataFactory.Dialect.BinaryPrefix);
 				for (var iPart = 0; iPart < arrBytes.Length; iPart++) {
 					stringBuilder.AppendFormat("{0:X2}", arrBytes[iPart]);
 				}
+				stringBuilder.Append(this._dataFactory.Dialect.BinarySuffix);
 			}
 		}
 

@@ -30,6 +30,17 @@ namespace WelmeLio.Core.Data.Dialect.Common {
 			get { return "MAX"; }
 		}
 
+		/// <summary>
+		/// Written before and after the hex digits of a binary literal, as in X'0AFF'.
+		/// </summary>
+		public virtual string BinaryPrefix {
+			get { return "X'"; }
+		}
+
+		public virtual string BinarySuffix {
+			get { return "'"; }
+		}
+
 		#endregion
 
 		#region "Formatting"
