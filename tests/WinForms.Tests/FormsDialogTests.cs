@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using WelmeLio.Core.DynamicTable.GUI.Wizards.ExportWizard;
@@ -112,6 +113,36 @@ namespace WinForms.Tests
                     dgPeople.Controls.OfType<ComboBox>().Single(cb => cb.Visible).SelectedIndex = 0;
                     dgPeople.CurrentCell = new DataGridCell(0, 0);
                     Assert.Equal(1, dtPeople.Rows[1]["Role"]);
+                }
+            });
+        }
+
+        [Fact]
+        public void PictureColumnWritesAPictureSetOnAnEmptyRow()
+        {
+            WinFormsTests.RunSta(() =>
+            {
+                DataTable dtPeople = new DataTable("People");
+                dtPeople.Columns.Add("Name", typeof(string));
+                dtPeople.Columns.Add("Photo", typeof(byte[]));
+                dtPeople.Rows.Add("Ada", DBNull.Value);
+                DataGridTableStyle dgtsPeople = new DataGridTableStyle { MappingName = "People" };
+                dgtsPeople.GridColumnStyles.Add(new DataGridTextBoxColumn { MappingName = "Name" });
+                dgtsPeople.GridColumnStyles.Add(new DataGridDataPictureColumn { MappingName = "Photo" });
+
+                using (Form frmGrid = new Form())
+                {
+                    DataGrid dgPeople = new DataGrid { Dock = DockStyle.Fill };
+                    frmGrid.Controls.Add(dgPeople);
+                    dgPeople.TableStyles.Add(dgtsPeople);
+                    dgPeople.DataSource = dtPeople;
+                    frmGrid.Show();
+                    Application.DoEvents();
+
+                    dgPeople.CurrentCell = new DataGridCell(0, 1);
+                    dgPeople.Controls.OfType<DataPicture>().Single().Image = new Bitmap(4, 4);
+                    dgPeople.CurrentCell = new DataGridCell(0, 0);
+                    Assert.IsType<byte[]>(dtPeople.Rows[0]["Photo"]);
                 }
             });
         }

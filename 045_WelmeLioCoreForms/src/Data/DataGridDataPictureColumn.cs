@@ -244,13 +244,17 @@ namespace WelmeLio.Core.Forms.Data
             int rowNum, Image imgSource)
         {
             object dest;
+            bool bEmpty;
 
             dest = GetColumnValueAtRow(dataSource, rowNum);
-            // The new image is stored in the same form the row already holds; any other kind of
-            // value, DBNull included, is left unchanged.
-            if (dest is Image)
+            bEmpty = dest == null || dest is DBNull;
+            // The new image is stored in the same form the row already holds; an empty row (null or
+            // DBNull) takes an Image if the column's type is one, else a byte array. Any other kind
+            // of value is left unchanged.
+            if (dest is Image
+                || (bEmpty && typeof(Image).IsAssignableFrom(this.PropertyDescriptor.PropertyType)))
                 SetColumnValueAtRow(dataSource, rowNum, imgSource);
-            else if (dest is byte[])
+            else if (dest is byte[] || bEmpty)
             {
                 byte[] buff = imageToByteArray(imgSource);
 
