@@ -93,7 +93,7 @@ namespace WelmeLio.Core.Text.Serialisation.Scripting.PageParser
 							{
 								case "beginloop":
 									string strParam = m.Groups["param"].Value;
-									var blockLoop = new BlockLoop(blockCurrent, strParam);
+									var blockLoop = new BlockLoop(blockCurrent, strParam, true);
 									blockCurrent.Add(blockLoop);
 									blockCurrent = blockLoop;
 									// Trims trailing line breaks from the last text written since
