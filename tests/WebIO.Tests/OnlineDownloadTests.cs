@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using WelmeLio.Core.Architecture;
 using WelmeLio.Core.WEB.Action;
+using WelmeLio.Core.WEB.Resource;
 using Xunit;
 
 namespace WebIO.Tests
@@ -37,6 +38,24 @@ namespace WebIO.Tests
                 Assert.Equal(3, new FileInfo(result.FileName).Length);
             }
             Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public async Task AsyncFetchGivesUpWhenTheServerNeverAnswers()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add($"http://localhost:{port}/");
+                listener.Start();
+                listener.GetContextAsync(); // taken, never answered
+                Task fetching = Task.Run(() => new ResourceFetch_Async(1).Fetch($"http://localhost:{port}/page", new ResultText()));
+                Assert.Same(fetching, await Task.WhenAny(fetching, Task.Delay(15000)));
+                Assert.Equal(WebExceptionStatus.Timeout, (await Assert.ThrowsAsync<WebException>(() => fetching)).Status);
+            }
         }
     }
 }

@@ -81,7 +81,7 @@ namespace WelmeLio.Core.WEB.Resource
 				}
 
 				//Fetch Data
-				_fsCurrent.FetchData ();
+				_fsCurrent.FetchData ( _nTimeOut );
 			}
 			finally
 			{
@@ -207,18 +207,19 @@ namespace WelmeLio.Core.WEB.Resource
 			#region Main Fetch Process
 
 			/// <summary>
-			/// Fetch data from URL (blocking call)
+			/// Fetch data from URL (blocking call); it fails once nTimeOut seconds pass with no data
 			/// </summary>
-			public void FetchData ()
+			public void FetchData ( int nTimeOut )
 			{
 				BeginWEBRequest ();
 
 				//Wait for completion
 				lock ( _objLock )
 				{
-					//Wait until operation has completed
+					//Wait until operation has completed; each read pulses, so the wait restarts
 					while ( !_bComplete )
-						Monitor.Wait ( _objLock, 500 );
+						if ( !Monitor.Wait ( _objLock, nTimeOut * 1000 ) && !_bComplete )
+							CompleteOperation ( new WebException ( "The operation has timed out", WebExceptionStatus.Timeout ) );
 
 					//Check for error
 					if ( _expError == null )
@@ -326,6 +327,7 @@ namespace WelmeLio.Core.WEB.Resource
 							{
 								//Append data
 								_resPage.AppendData ( _abReadBuffer, nRead );
+								Monitor.Pulse ( _objLock );
 
 								//Continue reading
 								_stmResponse.BeginRead ( _abReadBuffer, 0, BUFFER_SIZE, _acbRead, this );
