@@ -69,7 +69,7 @@ namespace WinForms.Tests
         }
 
         [Fact]
-        public void GridComboColumnsWriteTheChosenKeys()
+        public void GridColumnsWriteTheChosenValues()
         {
             WinFormsTests.RunSta(() =>
             {
@@ -77,8 +77,9 @@ namespace WinForms.Tests
                 dtPeople.Columns.Add("Name", typeof(string));
                 dtPeople.Columns.Add("City", typeof(int));
                 dtPeople.Columns.Add("Role", typeof(int));
-                dtPeople.Rows.Add("Ada", 1, 1);
-                dtPeople.Rows.Add("Bob", 3, DBNull.Value);
+                dtPeople.Columns.Add("Photo", typeof(byte[]));
+                dtPeople.Rows.Add("Ada", 1, 1, DBNull.Value);
+                dtPeople.Rows.Add("Bob", 3, DBNull.Value, DBNull.Value);
 
                 DataGridSelectColumn dgscCity = new DataGridSelectColumn { MappingName = "City" };
                 DataGridLookupColumn dglcRole = new DataGridLookupColumn { MappingName = "Role" };
@@ -87,6 +88,7 @@ namespace WinForms.Tests
                 dgtsPeople.GridColumnStyles.Add(new DataGridTextBoxColumn { MappingName = "Name" });
                 dgtsPeople.GridColumnStyles.Add(dgscCity);
                 dgtsPeople.GridColumnStyles.Add(dglcRole);
+                dgtsPeople.GridColumnStyles.Add(new DataGridDataPictureColumn { MappingName = "Photo" });
 
                 using (Form frmGrid = new Form())
                 {
@@ -113,33 +115,9 @@ namespace WinForms.Tests
                     dgPeople.Controls.OfType<ComboBox>().Single(cb => cb.Visible).SelectedIndex = 0;
                     dgPeople.CurrentCell = new DataGridCell(0, 0);
                     Assert.Equal(1, dtPeople.Rows[1]["Role"]);
-                }
-            });
-        }
 
-        [Fact]
-        public void PictureColumnWritesAPictureSetOnAnEmptyRow()
-        {
-            WinFormsTests.RunSta(() =>
-            {
-                DataTable dtPeople = new DataTable("People");
-                dtPeople.Columns.Add("Name", typeof(string));
-                dtPeople.Columns.Add("Photo", typeof(byte[]));
-                dtPeople.Rows.Add("Ada", DBNull.Value);
-                DataGridTableStyle dgtsPeople = new DataGridTableStyle { MappingName = "People" };
-                dgtsPeople.GridColumnStyles.Add(new DataGridTextBoxColumn { MappingName = "Name" });
-                dgtsPeople.GridColumnStyles.Add(new DataGridDataPictureColumn { MappingName = "Photo" });
-
-                using (Form frmGrid = new Form())
-                {
-                    DataGrid dgPeople = new DataGrid { Dock = DockStyle.Fill };
-                    frmGrid.Controls.Add(dgPeople);
-                    dgPeople.TableStyles.Add(dgtsPeople);
-                    dgPeople.DataSource = dtPeople;
-                    frmGrid.Show();
-                    Application.DoEvents();
-
-                    dgPeople.CurrentCell = new DataGridCell(0, 1);
+                    // A picture set on a row without one is written.
+                    dgPeople.CurrentCell = new DataGridCell(0, 3);
                     dgPeople.Controls.OfType<DataPicture>().Single().Image = new Bitmap(4, 4);
                     dgPeople.CurrentCell = new DataGridCell(0, 0);
                     Assert.IsType<byte[]>(dtPeople.Rows[0]["Photo"]);
